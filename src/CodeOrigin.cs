@@ -1,0 +1,9 @@
+/// <summary>
+/// UserCode is the default value.
+/// </summary>
+enum CodeOrigin
+{
+	UserCode,
+	CustomAssemblyCode,
+	SystemAssemblyCode
+}

@@ -1,0 +1,83 @@
+/// <summary>
+/// Text tagged with a kind; the kind picks the prefix used when the text is emitted.
+/// </summary>
+public sealed class _g633
+{
+    private readonly string _text;
+    public Copyright_LorriVik_g1516 _g634 { get; }
+    public bool _g635 { get; }
+    public _g633(string text, Copyright_LorriVik_g1516 kind, bool flag)
+    {
+        _text = text;
+        _g634 = kind;
+        _g635 = flag;
+    }
+    public override string ToString()
+    {
+        return _text + " (" + _g634.ToString() + ")";
+    }
+    public string Copyright_LorriVik_g636
+    {
+        get
+        {
+            switch (_g634)
+            {
+                case Copyright_LorriVik_g1516.Note:
+                    return Options.Copyright_LorriVik_g501._g522 + _text;
+                case Copyright_LorriVik_g1516.Warning:
+                    return Options.Copyright_LorriVik_g501._g524 + _text;
+                case Copyright_LorriVik_g1516.Task:
+                    return Options.Copyright_LorriVik_g501.Copyright_LorriVik_g526 + _text;
+                // Kinds other than Note, Warning and Task produce an empty string, not the bare
+                // text.
+                default:
+                    return "";
+            }
+        }
+    }
+}
+
+/// <summary>
+/// Builds the year span shown for a product name.
+/// </summary>
+public static class CopyrightInfo
+{
+    private static string FirstYear(string productName)
+    {
+        switch (productName)
+        {
+            case "Java to Python Converter":
+            case "C++ to Python Converter":
+                return "2021";
+            case "C# to Python Converter":
+                return "2022";
+            case "Instant C#":
+            case "Instant VB":
+                return "2003";
+            case "C# to C++ Converter":
+                return "2004";
+            case "C++ to C# Converter":
+            case "C++ to Java Converter":
+                return "2006";
+            case "Java to C++ Converter":
+            case "Java to C# Converter":
+            case "C# to Java Converter":
+                return "2007";
+            default:
+                // Unknown product names give an empty first year, so the range then starts with "
+                // - ".
+                return "";
+        }
+    }
+    private static string CurrentYear { get { return "2024"; } }
+    /// <summary>
+    /// Example: "Instant C#" gives "2003 - 2024"; a product whose first year equals the current
+    /// year gives just "2024".
+    /// </summary>
+    public static string CopyrightYearRange(string productName)
+    {
+        if (FirstYear(productName) == CurrentYear)
+            return CurrentYear;
+        return FirstYear(productName) + " - " + CurrentYear;
+    }
+}

@@ -1,0 +1,712 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal static partial class DeclareConverter {
+	private static void InitializeTypeLists() {
+		if (Copyright_LorriVik_g2091) {
+			_g2102.Add("Name");
+			_g2102.Add("Text");
+			Copyright_LorriVik_g2106.Add("Enabled");
+			Copyright_LorriVik_g2106.Add("Visible");
+			_g2100.Add("Capacity");
+			_g2100.Add("Count");
+			_g2100.Add("Length");
+			_g2100.Add("Index");
+			_g2100.Add("Width");
+			_g2100.Add("Height");
+		}
+
+		if (AppCore._g192) {
+			_g2104.Add("str");
+		}
+
+		if (Copyright_LorriVik_g2091) {
+			// Trim, TrimEnd, TrimStart and ToString also go into _g2103 below. One name can sit in
+			// both the function and method lists.
+			_g2104.Add("Substring");
+			_g2104.Add("Trim");
+			_g2104.Add("TrimEnd");
+			_g2104.Add("TrimStart");
+			_g2104.Add("ToString");
+		}
+
+		if (AppCore._g192) {
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("int", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("len", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("find", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("rfind", VariableTypes.Int, true));
+		}
+
+		if (Copyright_LorriVik_g2091) {
+			// The third argument differs per entry here. These are true while the bare-name
+			// entries like Asc or std.stoi are false.
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Count", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToInt16", VariableTypes.Short, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToInt32", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToInt64", VariableTypes.Long, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToUInt16", VariableTypes.UnsignedShort, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToUInt32", VariableTypes.UnsignedInt, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToUInt64", VariableTypes.UnsignedLong, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("IndexOf", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("IndexOfAny", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("LastIndexOf", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("LastIndexOfAny", VariableTypes.Int, true));
+		}
+
+		if (AppCore._g184) {
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Asc", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("AscW", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Len", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("InStr", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("InStrRev", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("LBound", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("UBound", VariableTypes.Int, false));
+		}
+
+		if (AppCore._g192) {
+			_g2103.Add("casefold");
+			_g2103.Add("lstrip");
+			_g2103.Add("rstrip");
+			_g2103.Add("strip");
+			_g2103.Add("upper");
+		}
+
+		if (Copyright_LorriVik_g2091) {
+			_g2103.Add("Trim");
+			_g2103.Add("TrimEnd");
+			_g2103.Add("TrimStart");
+			_g2103.Add("ToUpper");
+			_g2103.Add("ToLower");
+			_g2103.Add("ToString");
+		}
+
+		if (AppCore._g192) {
+			_g2107.Add("endswith");
+			_g2107.Add("isalpha");
+			_g2107.Add("isalum");
+			_g2107.Add("isdigit");
+			_g2107.Add("islower");
+			_g2107.Add("isspace");
+			_g2107.Add("isupper");
+			_g2107.Add("startswith");
+		}
+
+		if (Copyright_LorriVik_g2091) {
+			_g2107.Add("Contains");
+			_g2107.Add("Equals");
+			_g2107.Add("Exists");
+			_g2107.Add("StartsWith");
+			_g2107.Add("EndsWith");
+			_g2107.Add("ToBoolean");
+		}
+
+		if (AppCore._g189) {
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("std.stoi", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("std.stoll", VariableTypes.Long, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("std.stoul", VariableTypes.UnsignedInt, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("std.stoull", VariableTypes.UnsignedLong, false));
+		}
+
+		if (AppCore._g175) {
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("DateTimeHelperClass.CurrentUnixTimeMillis", VariableTypes.Long, false));
+		}
+
+		if (AppCore.Copyright_LorriVik_g181 || AppCore._g178) {
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("length", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("size", VariableTypes.Int, true));
+		}
+
+		if (AppCore._g195) {
+			// For _g195, "length" is both a string property in _g2100 and an int conversion below,
+			// since it appears with and without a call.
+			_g2100.Add("length");
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("length", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("size", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("getLength", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Integer.valueOf", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Short.valueOf", VariableTypes.Short, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Long.valueOf", VariableTypes.Long, false));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseInt", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseShort", VariableTypes.Short, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseLong", VariableTypes.Long, true));
+
+			// These three parse entries are added only when _g190 is also set, on top of _g195.
+			if (AppCore._g190) {
+				Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseUInt", VariableTypes.UnsignedInt, true));
+				Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseUShort", VariableTypes.UnsignedShort, true));
+				Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseULong", VariableTypes.UnsignedLong, true));
+			}
+
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("indexOf", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("lastIndexOf", VariableTypes.Int, true));
+			_g2103.Add("trim");
+			_g2103.Add("toLowerCase");
+			_g2103.Add("toUpperCase");
+			_g2103.Add("toString");
+			_g2103.Add("substring");
+			// "substring" is registered both as a method and as a function name.
+			_g2104.Add("substring");
+			_g2107.Add("contains");
+			_g2107.Add("equals");
+			_g2107.Add("exists");
+			_g2107.Add("startsWith");
+			_g2107.Add("endsWith");
+		}
+	}
+
+	/// <summary>
+	/// These return the live lists that InitializeTypeLists fills, so callers see whatever entries
+	/// have been added so far.
+	/// </summary>
+	public static IReadOnlyList<string> StringPropertyNames {
+		get {
+			return _g2102;
+		}
+	}
+
+	public static IReadOnlyList<string> StringMethodNames {
+		get {
+			return _g2103;
+		}
+	}
+
+	public static IReadOnlyList<string> StringFunctionNames {
+		get {
+			return _g2104;
+		}
+	}
+
+	public static bool IsCharLiteral(string expression) {
+		// Only a lone literal counts: anything before or after the literal (for example 'a' + x)
+		// makes this false even when the literal itself is a single character.
+		if (Copyright_LorriVik_g1921(expression, out var stringValue, out var before, out var after, false, false) && IsStringField(stringValue) == VariableTypes.Char && before.Length == 0 && after.Length == 0) {
+			return true;
+		}
+
+		return false;
+	}
+
+	private static bool IsCharExpression(string expression) {
+		if (SyntaxMatcher._g1837(expression)) {
+			return true;
+		}
+
+		if (AppCore._g193) {
+			if (SyntaxMatcher._g1838(expression)) {
+				return true;
+			}
+			// Each length check runs before the fully qualified prefix test, so a text shorter
+			// than the qualified name never reaches that comparison.
+			if (SyntaxMatcher._g1835(expression, 0, "ChrW", false, !AppCore._g184) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.ChrW".Length && SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.Strings.ChrW", false, !AppCore._g184) || SyntaxMatcher._g1835(expression, 0, "Chr", false, !AppCore._g184) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.Chr".Length && SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.Strings.Chr", false, !AppCore._g184)) {
+				return true;
+			}
+		}
+
+		// A trailing ']' (or ')' in the _g184 mode) is taken as an index into a string-typed
+		// expression, which yields one character.
+		if (StringChecks.Copyright_LorriVik_g1791(expression, ']') || AppCore._g184 && StringChecks.Copyright_LorriVik_g1791(expression, ')')) {
+			var lastLeftParenthesis = ParenthesesConverter.LastLeftParenthesis(expression, expression.Length - 1);
+			// A result above zero leaves room for the expression being indexed, so a text that
+			// opens with its own bracket is not treated as indexing.
+			if (lastLeftParenthesis > 0) {
+				var beforeLeftParenthesis = expression.Substring(0, lastLeftParenthesis).TrimEnd();
+				if (IsStringCode(beforeLeftParenthesis)) {
+					// In the _g184 mode a call like s.Trim()(0) ends in ')' too. When the part
+					// before the last '(' ends in one of the _g2103 method names, it returns false
+					// at once instead of trying the checks below.
+					if (AppCore._g184) {
+						foreach (var charAt in _g2103) {
+							if (SyntaxMatcher.Copyright_LorriVik_g1836(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + charAt, false, false)) {
+								return false;
+							}
+						}
+					}
+					return true;
+				}
+			}
+		}
+
+		if (expression.IndexOf('.') > -1) {
+			// CrLf and NewLine are excluded here because IsStringCode reports those two as
+			// strings. Every other ControlChars member counts as a char.
+			if (AppCore._g184 && expression.Length > "Microsoft.VisualBasic.ControlChars.".Length) {
+				// VBConstants.vbNewLine.ToString()
+				if (StringChecks._g1792(expression, ".ToString()")) {
+					return false;
+				}
+				if (SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.ControlChars.", false, false) && !string.Equals(expression, "Microsoft.VisualBasic.ControlChars.CrLf", StringComparison.OrdinalIgnoreCase) && !string.Equals(expression, "Microsoft.VisualBasic.ControlChars.NewLine", StringComparison.OrdinalIgnoreCase)) {
+					return true;
+				}
+			}
+			if (AppCore._g193 && expression[expression.Length - 1] == ']') {
+				// This finds the opening bracket that matches the final ']', so the test can look
+				// for ".Chars" just before it, as in s.Chars[3].
+				var lastRightBracket = ParenthesesConverter.LastLeftParenthesis(expression, expression.Length - 1);
+				if (lastRightBracket > -1 && SyntaxMatcher.Copyright_LorriVik_g1836(expression, lastRightBracket - 1, ".Chars", true, true)) {
+					return true;
+				}
+			}
+			if (expression[expression.Length - 1] == ')') {
+				var lastLeftParenthesis = ParenthesesConverter.LastLeftParenthesis(expression, expression.Length - 1);
+				if (lastLeftParenthesis > -1) {
+					if (AppCore._g195 && SyntaxMatcher.Copyright_LorriVik_g1836(expression, lastLeftParenthesis - 1, ".charAt", true, true)) {
+						return true;
+					}
+					if (AppCore._g193 && SyntaxMatcher.Copyright_LorriVik_g1836(expression, lastLeftParenthesis - 1, ".Chars", true, true)) {
+						return true;
+					}
+				}
+				//char.ToUpper() and char.ToLower()
+				if (Copyright_LorriVik_g2091 && expression.IndexOf('(') > -1) {
+					bool getCharType = false;
+					if (StringChecks._g1789(expression, "System.Char.ToUpper(") || StringChecks._g1789(expression, "System.Char.ToLower(")) {
+						getCharType = true;
+					}
+					else if (StringChecks._g1789(expression, "char.ToUpper(") || StringChecks._g1789(expression, "char.ToLower(")) {
+						getCharType = true;
+					}
+					else if (StringChecks._g1789(expression, "Char.ToUpper(") || StringChecks._g1789(expression, "Char.ToLower(") || StringChecks._g1789(expression, "Character.ToUpper(") || StringChecks._g1789(expression, "Character.ToLower(")) {
+						getCharType = true;
+					}
+					if (getCharType) {
+						int index = expression.IndexOf('(');
+						// The first '(' must close at the very end. Otherwise char.ToUpper(c) +
+						// "x" would be taken for a single char.
+						if (ParenthesesConverter.matchingParenthesis(expression, index) == expression.Length - 1) {
+							return true;
+						}
+					}
+				}
+			}
+		}
+
+		return false;
+	}
+
+	private static void RemoveOuterParentheses(ref string expression) {
+		// This loops so nested wrappers like ((x)) are fully removed. A leading '*' is stripped
+		// after each layer, so (*(p)) also reduces to p.
+		while (ExpressionUtils._g2045(expression)) {
+			//remove outer parentheses
+			expression = expression.Substring(1, expression.Length - 2).Trim();
+			//remove pointer dereference
+			if (AppCore._g189 && StringChecks._g1788(expression, '*')) {
+				expression = expression.TrimStart('*', ' ');
+			}
+		}
+	}
+
+	/// <summary>
+	/// This expects a non-empty expression, because the first character is read without a length
+	/// check. With skipOperatorChecks set, the operator scans are skipped but the _g1839 test at
+	/// the end still runs.
+	/// </summary>
+	private static bool IsBooleanExpression(string expression, bool skipOperatorChecks) {
+		if (expression[0] == '!') {
+			return true;
+		}
+
+		if (AppCore._g184) {
+			// If(IsNothing(text), "Default", MyClass.getDefaultText());
+			if (StringChecks._g1789(expression, "IsNothing(") || StringChecks._g1789(expression, "IsDBNull(") || StringChecks._g1789(expression, "IsNumeric(") || StringChecks._g1789(expression, "IsError(") || StringChecks._g1789(expression, "IsDate(") || StringChecks._g1789(expression, "IsArray(") || StringChecks._g1789(expression, "IsReference(")) {
+				return true;
+			}
+		}
+
+		if (!skipOperatorChecks) {
+			if (AppCore._g193 && StringChecks._g1789(expression, "TypeOf ")) {
+				return true;
+			}
+			if (AppCore.Copyright_LorriVik_g196 || AppCore._g192) {
+				int index = -1;
+				// The same rule applies to every keyword scan below. A match counts only outside
+				// round brackets, and only when no '?' follows it outside round brackets. A
+				// trailing '?' means the operator sits in the condition of a ternary, and the
+				// whole expression has the branch type. A match at index 0 is never taken, because
+				// the loop needs a result above 0.
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "is", index + 1, true)) > 0) {
+					if (index < expression.Length - 1) {
+						int nextIndex = expression.IndexOf('?', index + 1);
+						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+								if (AppCore._g192) {
+									// For _g192 a later "else" means the match is in the condition
+									// of an "a if cond else b" form, so the value is a branch
+									// rather than a bool.
+									if (SyntaxMatcher._g1858(expression, "else", index, true) == -1) {
+										return true;
+									}
+								}
+								else {
+									return true;
+								}
+							}
+						}
+					}
+				}
+			}
+			// return foo instanceof Reader;
+			if (AppCore._g195) {
+				int index = -1;
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "instanceof", index + 1, true)) > 0) {
+					if (index < expression.Length - 1) {
+						int nextIndex = expression.IndexOf('?', index + 1);
+						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+								return true;
+							}
+						}
+					}
+				}
+			}
+			// if not isinstance(value, int):
+			if (AppCore._g192 && StringChecks._g1789(expression, "isinstance(")) {
+				return true;
+			}
+			// if myvar is not null then
+			// if myvar is @not null then		
+			if (AppCore._g174) {
+				int index = -1;
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "is @not", index + 1, true)) > 0) {
+					if (index < expression.Length - 1) {
+						int nextIndex = expression.IndexOf('?', index + 1);
+						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+								return true;
+							}
+						}
+					}
+				}
+			}
+			else if (AppCore.Copyright_LorriVik_g196 || AppCore._g192) {
+				int index = -1;
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "is not", index + 1, true)) > 0) {
+					if (index < expression.Length - 1) {
+						int nextIndex = expression.IndexOf('?', index + 1);
+						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+								if (AppCore._g192) {
+									if (SyntaxMatcher._g1858(expression, "else", index, true) == -1) {
+										return true;
+									}
+								}
+								else {
+									return true;
+								}
+							}
+						}
+					}
+				}
+			}
+
+			if (AppCore._g192) {
+				int index = -1;
+				// The same "else" guard keeps "a if x in y else b" from being read as a membership
+				// test.
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "in", index + 1, true)) > 0) {
+					if (index < expression.Length - 1) {
+						int nextIndex = expression.IndexOf('?', index + 1);
+						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round) && SyntaxMatcher._g1858(expression, "else", index, true) == -1) {
+								return true;
+							}
+						}
+					}
+				}
+			}
+
+			if (AppCore._g193) {
+				{
+					int index = -1;
+					while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "Is", index + 1, true)) > 0) {
+						if (index < expression.Length - 1) {
+							int nextIndex = expression.IndexOf('?', index + 1);
+							if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+								if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+									return true;
+								}
+							}
+						}
+					}
+				}
+				{
+					// This is a separate scan from "Is" above. Whether "Is" also matches inside
+					// "IsNot" depends on SyntaxMatcher, so both are kept.
+					int index = -1;
+					while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "IsNot", index + 1, true)) > 0) {
+						if (index < expression.Length - 1) {
+							int nextIndex = expression.IndexOf('?', index + 1);
+							if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+								if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+									return true;
+								}
+							}
+						}
+					}
+				}
+			}
+
+			if (AppCore._g184) {
+				//VB.NET uses the single '=' operator for comparing
+				int index = -1;
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, '=', index + 1)) > 0) {
+					// Reading index - 1 is safe because the loop only accepts index > 0. A '='
+					// after ':' (named argument :=) or before '>' is not a comparison.
+					if (index < expression.Length - 1 && expression[index - 1] != ':' && expression[index + 1] != '>') {
+						int nextIndex = expression.IndexOf('?', index + 1);
+						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							//example: Dim x As New Integer() {1 = 3, 4, 6}
+							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round) && !ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Curly)) {
+								return true;
+							}
+						}
+					}
+				}
+			}
+			else {
+				int index = -1;
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "==", index + 1, true)) > 0) {
+					if (index < expression.Length - 1) {
+						int nextIndex = expression.IndexOf('?', index + 1);
+						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+								return true;
+							}
+						}
+					}
+				}
+
+				index = -1;
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "!=", index + 1, true)) > 0) {
+					if (index < expression.Length - 1) {
+						int nextIndex = expression.IndexOf('?', index + 1);
+						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+								return true;
+							}
+						}
+					}
+				}
+			}
+
+			{
+				int index = -1;
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, '<', index + 1)) > 0) {
+					if (index < expression.Length - 1) {
+						// In "<<" the second '<' is stepped over so a shift is not read as
+						// less-than. The next search starts after it.
+						if (expression[index + 1] == '<') {
+							index++;
+						}
+						else {
+							int nextIndex = expression.IndexOf('?', index + 1);
+							if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+								// findEndTokenOfTernary2 returning -1 rules out '<' that belongs
+								// to a ternary. This does not separate generic brackets like
+								// List<int>.
+								if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round) && ParenthesesConverter.findEndTokenOfTernary2(expression, index) == -1) {
+									return true;
+								}
+							}
+						}
+					}
+				}
+			}
+			{
+				int index = -1;
+				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, '>', index + 1)) > 0) {
+					if (index < expression.Length - 1) {
+						// ">>" is skipped the same way. A '>' after '=' or '-' belongs to "=>" or
+						// "->" and is not a comparison.
+						if (expression[index + 1] == '>') {
+							index++;
+						}
+						else if (expression[index - 1] != '=' && expression[index - 1] != '-') {
+							int nextIndex = expression.IndexOf('?', index + 1);
+							if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+								if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round) && ParenthesesConverter.findStartOfTernary2(expression, index) == -1) {
+									return true;
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+		if (SyntaxMatcher._g1839(expression)) {
+			return true;
+		}
+
+		return false;
+	}
+
+	private static bool IsBooleanMethodCall(string expression) {
+		if (expression.Length == 0) {
+			return false;
+		}
+
+		if (AppCore._g189) {
+			//Convert pointer member access
+			expression = expression.Replace("->", ".");
+		}
+
+		if (expression.IndexOf('.') == -1) {
+			return false;
+		}
+
+		if (expression[expression.Length - 1] == ')') {
+			var lastLeftParenthesis = ParenthesesConverter.LastLeftParenthesis(expression, expression.Length - 1);
+			// Only a call whose text from _g267 between the last '(' and the closing ')' is
+			// non-empty is checked here. For example, x.Contains(y) qualifies.
+			if (lastLeftParenthesis > -1 && ParenthesesConverter._g267(expression, lastLeftParenthesis, expression.Length - 1).Length > 0) {
+				var beforeLeftParenthesis = expression.Substring(0, lastLeftParenthesis).TrimEnd();
+				foreach (var method in _g2107) {
+					if (AppCore._g184) {
+						// The _g184 mode uses SyntaxMatcher for the name match, and the other
+						// modes use a plain suffix test.
+						if (!SyntaxMatcher.Copyright_LorriVik_g1836(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + method, false, false)) {
+							continue;
+						}
+						return true;
+					}
+					else if (StringChecks._g1792(beforeLeftParenthesis, "." + method)) {
+						return true;
+					}
+				}
+			}
+		}
+		else {
+			foreach (var staticClass in Copyright_LorriVik_g2106) {
+				if (AppCore._g184 && SyntaxMatcher.Copyright_LorriVik_g1836(expression, expression.Length - 1, "." + staticClass, false, false) || (!AppCore._g184 && StringChecks._g1792(expression, "." + staticClass))) {
+					//Make sure it's not a Static field encountered on a Class
+					int lastIndex = expression.LastIndexOf('.');
+					var objectReference = expression.Substring(0, lastIndex);
+					// When the part before the last dot is known to TypeCatalog, the member is
+					// treated as a static field on that type and not reported as boolean.
+					if (!TypeCatalog.Copyright_LorriVik_g2621._g1918(objectReference)) {
+						return true;
+					}
+				}
+			}
+		}
+
+		return false;
+	}
+
+	public static bool IsStringLiteral(string expression) {
+		// This is the string counterpart of IsCharLiteral. The whole text must be one literal with
+		// nothing before or after it.
+		if (Copyright_LorriVik_g1921(expression, out var stringValue, out var before, out var after, false, false) && IsStringField(stringValue) == VariableTypes.String && before.Length == 0 && after.Length == 0) {
+			return true;
+		}
+		return false;
+	}
+
+	private static bool IsStringCode(string expression) {
+		if (SyntaxMatcher.Copyright_LorriVik_g1841(expression)) {
+			return true;
+		}
+
+		if (AppCore._g192 && StringChecks._g1789(expression, "str(")) {
+			return true;
+		}
+
+		if (StringExpressions._g1249(expression)) {
+			return true;
+		}
+
+		if (AppCore._g189 && StringChecks.Copyright_LorriVik_g1791(expression, ')')) {
+			// "::" is rewritten to "." so std::string(...) and std::wstring(...) match the dotted
+			// prefixes.
+			if (StringChecks._g1789(expression.Replace("::", "."), "std.string(") || StringChecks._g1789(expression.Replace("::", "."), "std.wstring(")) {
+				return true;
+			}
+		}
+
+		if (AppCore._g193 && _g2105.Contains(expression)) {
+			return true;
+		}
+
+		if (AppCore._g174) {
+			if (StringChecks._g1789(expression, "NameOf(")) {
+				int index = expression.IndexOf('(');
+				// The nameof call must span the whole expression. nameof(x) + y is left to the
+				// other checks.
+				if (ParenthesesConverter.matchingParenthesis(expression, index) == expression.Length - 1) {
+					return true;
+				}
+			}
+		}
+		else if (AppCore._g173) {
+			if (StringChecks._g1789(expression, "nameof(")) {
+				int index = expression.IndexOf('(');
+				if (ParenthesesConverter.matchingParenthesis(expression, index) == expression.Length - 1) {
+					return true;
+				}
+			}
+		}
+
+		//Catch calls to the string helper class's NewString
+		if (StringChecks.Copyright_LorriVik_g1791(expression, ')') && StringChecks._g1789(expression, HelperClasses.StringHelperClassName) && StringChecks._g1789(expression, HelperClasses.StringHelperClassName + ".NewString(")) {
+			return true;
+		}
+
+		if (AppCore._g184 && expression.IndexOf('.') > -1) {
+			if (expression.Length > "My.MyApplication".Length && StringChecks._g1789(expression, "My.MyApplication")) {
+				// Any My.MyApplication expression ends the method here, so names not listed return
+				// false without reaching the later checks.
+				switch (expression) {
+					case "My.MyApplication.Application.Info.AssemblyName":
+					case "My.MyApplication.Application.Info.CompanyName":
+					case "My.MyApplication.Application.Info.Description":
+					case "My.MyApplication.Application.Info.ProductName":
+					case "My.MyApplication.Application.Info.Copyright":
+					case "My.MyApplication.Application.Info.Trademark":
+					case "My.MyApplication.Application.Info.DirectoryPath":
+					case "My.MyApplication.Application.Info.StackTrace":
+					case "My.MyApplication.Application.Info.Title":
+						return true;
+					default:
+						return false;
+				}
+			}
+			// String methods
+			if (expression.Length > "Microsoft.VisualBasic.".Length && StringChecks._g1789(expression, "Microsoft.VisualBasic.")) {
+				if (SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.Strings.", false, false)) {
+					// The identifier right after the Strings. prefix picks the method. For
+					// example, "Microsoft.VisualBasic.Strings.Left(s, 2)" gives "Left".
+					string methodCalled = expression.Substring("Microsoft.VisualBasic.Strings.".Length);
+					string IDofMethod = IdentifierParser.Copyright_LorriVik_g1231(methodCalled, 0);
+					switch (IDofMethod) {
+						case "Left":
+						case "Trim":
+						case "Right":
+						case "RTrim":
+						case "LTrim":
+						case "LCase":
+						case "UCase":
+						case "Mid":
+						return true;
+					}
+				}
+				// Vb.NET constants
+				else if (SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.ControlChars.", false, false)) {
+					// These two ControlChars members hold two characters, which is why
+					// IsCharExpression excludes exactly these.
+					if (string.Equals(expression, "Microsoft.VisualBasic.ControlChars.CrLf", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.ControlChars.NewLine", StringComparison.OrdinalIgnoreCase)) {
+						return true;
+					}
+				}
+				else if (SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.Constants.", false, false)) {
+					if (string.Equals(expression, "Microsoft.VisualBasic.Constants.vbCrLf", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbNewLine", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbLf", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbCr", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbFormFeed", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbBack", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbNullChar", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbTab", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbVerticalTab", StringComparison.OrdinalIgnoreCase)) {
+						return true;
+					}
+				}
+			}
+		}
+
+		return false;
+	}
+}

@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Text;
+
+/// <summary>
+/// Tracks one loop, switch or if/else block for label generation. State starts at HeaderState and
+/// moves to WaitingForClosingBrace.
+/// </summary>
+internal sealed class Expression
+{
+	public BlockTypes BlockType { get; private set; }
+	public BlockStates State { get; private set; }
+	public bool SwitchOnEnumClass { get; private set; }
+
+	private readonly string _label = "";
+
+	public string SwitchEnumTypeName { get; private set; } = "";
+
+	public Expression(BlockTypes blockType, ConversionContext context)
+	{
+		BlockType = blockType;
+		State = BlockStates.HeaderState;
+
+		// With a null context the label stays empty, and AppendClosingLine then emits no break or
+		// continue labels.
+		if (context != null)
+		{
+			context.GetLabel(BlockType, out string label);
+			_label = label;
+		}
+	}
+
+	public Expression(BlockTypes blockType, BlockStates state, ConversionContext context) :
+		this(blockType, context)
+	{
+		State = state;
+	}
+
+	/// <summary>
+	/// A shallow copy. All fields are strings, bools or enums, so the copy shares no mutable state.
+	/// </summary>
+	public Expression Clone => (Expression)MemberwiseClone();
+
+	public void WaitForClosingBrace() => State = BlockStates.WaitingForClosingBrace;
+
+	public void ChangeElseIfToElse()
+	{
+		if (BlockType == BlockTypes.ElseIfBlock)
+			BlockType = BlockTypes.ElseBlock;
+	}
+
+	public void AppendClosingLine(string line, List<string> lines, int lineIndex, StringBuilder output, ref string trailingComment, bool keepSemicolon)
+	{
+		// The continue label goes before the closing line, one indent deeper, so it stays inside
+		// the loop body. The break label is placed after the closing line.
+		if (IsLoop(BlockType) && _label.Length > 0)
+			AppendLabel(output, CodeFormatter.IndentUnit + _label + PassConverter.ContinueLabelSuffix + ":", true, lines, lineIndex);
+
+		if (keepSemicolon)
+			output.Append("\r\n" + line);
+		else
+			output.Append("\r\n" + line.TrimEnd(';'));
+
+		if (_label.Length > 0)
+			AppendLabel(output, _label + PassConverter.BreakLabelSuffix + ":", false, lines, lineIndex);
+
+		if (trailingComment.Length > 0)
+		{
+			output.Append(" " + CodeComments.LineCommentStart + trailingComment);
+			trailingComment = "";
+		}
+	}
+
+	public void CheckSwitchOnEnum(ref string line)
+	{
+		int openParenthesisIndex = line.IndexOf('(');
+		if (openParenthesisIndex > -1 && VariableTypes.TryGetExpressionType(BracketParser.ContentsWithinEnclosure(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
+		{
+			if (Options.CSharp_Preferences_Settings.ConvertEnumsToNullable && typeName == "System.Nullable" && generics.Length > 0)
+			{
+				string innerTypeName = BracketParser.ContentsWithinEnclosure(generics, 0);
+				if (TypeRegistry.Enums.Contains(innerTypeName))
+					SwitchEnumTypeName = innerTypeName;
+			}
+			else if (TypeRegistry.Enums.Contains(typeName))
+			{
+				SwitchEnumTypeName = typeName;
+			}
+
+			if (SwitchEnumTypeName.Length > 0 && Options.CSharp_Preferences_Settings.ConvertComplexEnumsToClasses && TypeRegistry.Enums.IsComplexEnum(SwitchEnumTypeName))
+			{
+				SwitchOnEnumClass = true;
+				// Assumes the line ends with the closing parenthesis of the switch header. For
+				// example, "switch (color)" becomes "switch (color.innerEnumValue)".
+				line = line.Substring(0, line.Length - 1) + ".innerEnumValue)";
+			}
+		}
+	}
+
+	private static bool IsLoop(BlockTypes blockType) =>
+		blockType == BlockTypes.ForLoop || blockType == BlockTypes.DoWhileLoop || blockType == BlockTypes.WhileLoop;
+
+	/// <summary>
+	/// A label must be followed by a statement. A semicolon is added when the next code line is a
+	/// closing brace or when no code line follows.
+	/// </summary>
+	private static void AppendLabel(StringBuilder output, string label, bool alwaysAddSemicolon, List<string> lines, int lineIndex)
+	{
+		bool addSemicolon = false;
+		if (alwaysAddSemicolon)
+		{
+			addSemicolon = true;
+		}
+		else if (lineIndex < lines.Count - 1)
+		{
+			int nextLineIndex = FileParsingMethods.IndexOfNextCodeLine(lines, lineIndex + 1);
+			if (nextLineIndex == -1)
+				addSemicolon = true;
+			else if (ConversionHelperClass.NextNonSpaceCharIs(lines[nextLineIndex], 0, '}', true))
+				addSemicolon = true;
+		}
+		else
+		{
+			addSemicolon = true;
+		}
+
+		output.Append("\r\n" + label + (addSemicolon ? ";" : ""));
+	}
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// None is last, so the default value is ArrayObjectType.
+/// </summary>
+enum IndexedObjectKind
+{
+	ArrayObjectType,
+	ClassInheritsOrIsOfTypeAbstractClassWithNoValue,
+	NonGenericTypeWithIndexer,
+	None
+};

@@ -1,0 +1,9 @@
+/// <summary>
+/// ListType is the default value.
+/// </summary>
+enum InitializerTargetType
+{
+	ListType,
+	DictionaryType,
+	ArrayType
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// None is the default value.
+/// </summary>
+enum MemberCategory
+{
+	None,
+	Fields,
+	Methods,
+	Properties
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// InterfaceProperty is the default value.
+/// </summary>
+enum PropertyConversionKind
+{
+	InterfaceProperty,
+	AbstractProperty,
+	NormalProperty
+}

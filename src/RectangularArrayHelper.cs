@@ -1,0 +1,343 @@
+using System.Collections.Generic;
+
+internal static class RectangularArrayHelper
+{
+	public static void Clear()
+	{
+		arrayTypes.Clear();
+	}
+	public static void AddArrayType(string typeName, string genericConstraint, IReadOnlyList<string> sizes)
+	{
+		// Registration runs on every call, even when the array type is already recorded below.
+		Copyright_LorriVik_g2341._g2349(_g2340._g1365);
+
+		// The key separates generic from non-generic types and the dimension counts. "int" with no
+		// constraint and two sizes gives "int2", and with a constraint gives "intGeneric2".
+		string key = typeName + (genericConstraint.Length > 0 ? "Generic" : "") + sizes.Count.ToString();
+
+		// TryAdd keeps the first entry for a key, so later calls with the same name, generic flag
+		// and rank add nothing. Only the number of sizes is stored, not their values.
+		arrayTypes.TryAdd(key, new ArrayType(typeName, genericConstraint, sizes.Count));
+	}
+
+	public static string ClassName
+	{
+		get
+		{
+			return "RectangularArrays";
+		}
+	}
+
+	public static string FileName
+	{
+		get
+		{
+			if (AppCore.Copyright_LorriVik_g176)
+			{
+				return "contoso_rectangular_arrays.h";
+			}
+			else
+			{
+				return "ContosoRectangularArrays" + AppCore._g248;
+			}
+		}
+	}
+
+	public static string GetMethodName(string typeName)
+	{
+		// Each dotted segment is trimmed and passed through _g1842 separately before the pieces
+		// are joined, so qualified names produce one identifier with no dots.
+		if (typeName.IndexOf('.') > -1)
+		{
+			string[] names = _g1807._g1853(typeName, '.', false);
+			typeName = "";
+			for (int i = 0; i < names.Length; i++)
+			{
+				typeName += _g1807._g1842(names[i].Trim());
+			}
+		}
+		else
+		{
+			typeName = _g1807._g1842(typeName);
+		}
+
+		return "Rectangular" + typeName + "Array";
+	}
+
+	static string Header => _g322._g324 + " ----------------------------------------------------------------------------------------\r\n" + _g322._g324 + " Copyright © " + CopyrightInfo.CopyrightYearRange(AppCore.ProductName) + " LorriVik, Inc.\r\n" + _g322._g324 + " This class can be used by anyone provided that the copyright notice remains intact.\r\n" + _g322._g324 + "\r\n" + _g322._g324 + " This class includes methods to convert Java rectangular arrays (jagged arrays\r\n" + _g322._g324 + " with inner arrays of the same length).\r\n" + _g322._g324 + " ----------------------------------------------------------------------------------------";
+
+	public static string SupportClass
+	{
+		get
+		{
+			// With no registered types the helper class is omitted entirely, so callers get an
+			// empty string rather than an empty class.
+			if (arrayTypes.Count > 0)
+			{
+				string supportClass = "";
+				supportClass += Header;
+
+				if (AppCore._g175) // C#
+				{
+					supportClass += "\r\ninternal static class " + ClassName + "\r\n{";
+				}
+				else if (AppCore.Copyright_LorriVik_g176) // C++
+				{
+					supportClass += "\r\nclass ";
+					supportClass += ClassName + "\r\n{";
+					supportClass += "\r\npublic:";
+				}
+
+				bool blankLineNeeded = false;
+				// Methods appear in dictionary enumeration order, with one blank line between them
+				// but none before the first.
+				foreach (string key in arrayTypes.Keys)
+				{
+					if (blankLineNeeded)
+					{
+						supportClass += "\r\n";
+					}
+					else
+					{
+						blankLineNeeded = true;
+					}
+
+					supportClass += "\r\n" + arrayTypes[key].GetMethodCode();
+				}
+
+				if (AppCore._g175) // C#
+				{
+					supportClass += "\r\n}";
+				}
+				else if (AppCore.Copyright_LorriVik_g176) // C++
+				{
+					supportClass += "\r\n};";
+				}
+
+				return supportClass;
+			}
+			else
+			{
+				return "";
+			}
+		}
+	}
+
+	private static readonly Dictionary<string, ArrayType> arrayTypes = new Dictionary<string, ArrayType>();
+
+	private sealed class ArrayType
+	{
+		private readonly string typeName;
+		private readonly string genericConstraint;
+		private readonly int dimensionCount;
+		private readonly bool omitExtraPointer;
+
+		public ArrayType(string typeName, string genericConstraint, int dimensionCount)
+		{
+			this.typeName = typeName;
+			this.genericConstraint = genericConstraint;
+			this.dimensionCount = dimensionCount;
+		}
+
+		public string GetMethodCode()
+		{
+			// Only whether a constraint exists matters here. Its text is never written into the
+			// generated code, which always uses a single parameter named T.
+			string genericConstraint = this.genericConstraint.Length > 0 ? "<T>" : "";
+			string typeName = this.typeName + genericConstraint;
+			int dimensions = dimensionCount;
+
+			string result = "";
+			string cppCoreType = "";
+			if (AppCore._g175) // C#
+			{
+				cppCoreType = typeName + _g1807._g1878(dimensions, "[]");
+				result = _g2208._g2219 + "public static " + cppCoreType;
+				result += " " + RectangularArrayHelper.GetMethodName(this.typeName) + genericConstraint + "(";
+			}
+			else if (AppCore.Copyright_LorriVik_g176) // C++
+			{
+				if (omitExtraPointer)
+				{
+					cppCoreType = typeName + _g1807._g1878(dimensions, "*");
+				}
+				else
+				{
+					// In C++ the return type's pointer depth depends on omitExtraPointer, so the
+					// allocations below must use the same choice or the types won't match.
+					cppCoreType = typeName + _g1807._g1878(1 + dimensions, "*");
+				}
+
+				if (genericConstraint.Length > 0)
+				{
+					result = _g2208._g2219 + "template<typename T>\r\n";
+				}
+
+				result += _g2208._g2219 + "static " + cppCoreType;
+				result += " " + RectangularArrayHelper.GetMethodName(this.typeName) + "(";
+			}
+
+			for (int dimension = 1; dimension <= dimensions; dimension++)
+			{
+				if (dimension > 1)
+				{
+					result += ", ";
+				}
+
+				result += "int size" + dimension.ToString();
+			}
+
+			result += ")";
+
+			result += "\r\n" + _g2208._g2219 + "{";
+			string newArrayName = "newArray";
+
+			string extraIndent = "";
+			for (int dimension = 1; dimension <= dimensions; dimension++)
+			{
+				// The first two levels indent by one unit and deeper levels by two, because from
+				// level 3 on each loop is wrapped in an extra if block.
+				if (dimension == 1 || dimension == 2)
+				{
+					extraIndent += _g2208._g2219;
+				}
+				else
+				{
+					extraIndent += _g1807._g1878(2, _g2208._g2219);
+				}
+
+				string arrayIndexVarName = "array" + dimension.ToString();
+				string currentSizeVarName = "size" + dimension.ToString();
+
+				if (AppCore._g175) // C#
+				{
+					if (dimension == 1)
+					{
+						result += "\r\n" + _g2208._g2219 + _g2208._g2219 + cppCoreType + " " + newArrayName;
+					}
+					else
+					{
+						string numArrayElements = "";
+						for (int j = 1; j < dimension; j++)
+						{
+							numArrayElements += "[array" + j.ToString() + "]";
+						}
+
+						result += "\r\n" + extraIndent + _g2208._g2219 + newArrayName + numArrayElements;
+					}
+
+					// Only the outermost remaining dimension gets a size. The inner levels stay
+					// unsized and are filled in by the nested loops.
+					result += " = new " + typeName + "[" + currentSizeVarName + "]" + _g1807._g1878(dimensions - dimension, "[]") + ";";
+				}
+				else if (AppCore.Copyright_LorriVik_g176) // C++
+				{
+					if (dimension == 1)
+					{
+						result += "\r\n" + _g2208._g2219 + _g2208._g2219 + cppCoreType + " " + newArrayName;
+					}
+					else
+					{
+						string numArrayElements = "";
+						for (int j = 1; j < dimension; j++)
+						{
+							numArrayElements += "[array" + j.ToString() + "]";
+						}
+
+						result += "\r\n" + extraIndent + _g2208._g2219 + newArrayName + numArrayElements;
+					}
+
+					if (omitExtraPointer)
+					{
+						result += " = new " + typeName + _g1807._g1878(dimensions - dimension, "*") + "[" + currentSizeVarName + "]";
+					}
+					else
+					{
+						result += " = new " + typeName + _g1807._g1878(1 + dimensions - dimension, "*") + "[" + currentSizeVarName + "]";
+					}
+
+					if (dimension == dimensions)
+					{
+						// Only the innermost C++ allocation gets "{}", so the leaf elements are
+						// value-initialized while the pointer levels are assigned by the loops.
+						result += " {}";
+					}
+
+					result += ";";
+				}
+
+				if (dimension < dimensions)
+				{
+					string indent;
+					if (dimension + 1 > 2)
+					{
+						indent = extraIndent + _g2208._g2219 + _g2208._g2219;
+					}
+					else
+					{
+						indent = extraIndent + _g2208._g2219;
+					}
+					string nextSizeVarName = "size" + (dimension + 1).ToString();
+					// From the third dimension on, the loop is skipped when the next size is
+					// negative, so callers can leave the deeper levels unallocated.
+					if (dimension + 1 > 2)
+					{
+						result += "\r\n" + extraIndent + _g2208._g2219 + "if (" + nextSizeVarName + " > -1)";
+						result += "\r\n" + extraIndent + _g2208._g2219 + "{";
+					}
+					result += "\r\n" + indent + "for (int " + arrayIndexVarName + " = 0; " + arrayIndexVarName + " < " + currentSizeVarName + "; " + arrayIndexVarName + "++)";
+					result += "\r\n" + indent + "{";
+				}
+			}
+
+			// Closing braces are written innermost first and undo the indent steps above exactly.
+			// Level 2 removes one unit, and deeper levels remove two units and close both the loop
+			// and its if block.
+			for (int dimension = dimensions; dimension > 1; dimension--)
+			{
+				if (dimension == 2)
+				{
+					// The length checks keep Substring from throwing if the indent is already
+					// shorter than the amount being removed.
+					if (extraIndent.Length >= _g2208._g2219.Length)
+					{
+						extraIndent = extraIndent.Substring(_g2208._g2219.Length);
+					}
+				}
+				else
+				{
+					if (extraIndent.Length >= _g2208._g2219.Length * 2)
+					{
+						extraIndent = extraIndent.Substring(_g2208._g2219.Length * 2);
+					}
+				}
+
+				string indent;
+				if (dimension > 2)
+				{
+					indent = extraIndent + _g2208._g2219 + _g2208._g2219;
+				}
+				else
+				{
+					indent = extraIndent + _g2208._g2219;
+				}
+
+				result += "\r\n" + indent + "}";
+
+				if (dimension > 2)
+				{
+					result += "\r\n" + extraIndent + _g2208._g2219 + "}";
+				}
+			}
+
+			result += "\r\n";
+
+			result += "\r\n" + _g2208._g2219 + _g2208._g2219 + "return " + newArrayName + ";";
+
+			result += "\r\n" + _g2208._g2219 + "}";
+
+			return result;
+		}
+	}
+
+}

@@ -1,0 +1,1961 @@
+using System;
+using System.Collections.Generic;
+
+internal static class ReferenceAnalyzer
+{
+
+    /// <summary>
+    /// Both caches are keyed only by text and, for qualifiers, by position, with no language
+    /// setting in the key, so they must be cleared before analysing with different AppCore flags.
+    /// </summary>
+    public static void ClearCaches()
+    {
+        SplitCache.Clear();
+        QualifierCache.Clear();
+    }
+
+    /// <summary>
+    /// Returns false only when the name follows a member separator but no qualifier can be read;
+    /// start and end are then both -1.
+    /// </summary>
+    public static bool GetReferenceBounds(string line, string name, int position, out string qualifier, out int start, out int end)
+    {
+        if (_g1222._g1230(line, position) == true)
+        {
+            qualifier = GetQualifier(line, position);
+
+            if (qualifier.Length > 0)
+                start = _g1784._g1797(line, qualifier, position - 1);
+            else
+            {
+                start = -1;
+                end = -1;
+
+                return false;
+            }
+        }
+        else
+        {
+            qualifier = "";
+            start = position;
+        }
+
+        // For a plain reference, end is exclusive: for position 4 and name "Foo", end is 7.
+        end = position + name.Length;
+
+        return true;
+    }
+
+    /// <summary>
+    /// Finds the span of a call including its argument list and any type arguments; returns false
+    /// when no end beyond position can be determined.
+    /// </summary>
+    public static bool GetCallBounds(string line, string name, int position, _g607 method,
+        out string qualifier, out int start, out int end, out string typeArguments)
+    {
+        if (_g1222._g1230(line, position) == true)
+        {
+            qualifier = GetQualifier(line, position);
+
+            if (qualifier.Length > 0)
+                start = _g1784._g1797(line, qualifier, position - 1);
+            else
+            {
+                start = -1;
+                end = -1;
+                typeArguments = "";
+
+                return false;
+            }
+        }
+        else
+        {
+            qualifier = "";
+            start = position;
+        }
+
+        if (AppCore._g184)
+        {
+            typeArguments = "";
+
+            // A property that takes no parameters ends at its name unless it is written with an
+            // empty "()" directly after it.
+            if (method != null && method.Copyright_LorriVik_g611 == true && method._g613 == false)
+            {
+                if (position + name.Length < line.Length && _g1807._g1872(line, position + name.Length) == '(')
+                {
+                    int openParen = line.IndexOf('(', position + name.Length);
+
+                    if (method != null && method._g614 == 0)
+                    {
+                        // With zero parameters, only an empty argument list is absorbed into the
+                        // span; any non-empty list after the name is left outside it.
+                        if (_g1807._g1872(line, openParen + 1) == ')')
+                            end = 1 + line.IndexOf(')', openParen + 1);
+                        else
+                            end = position + name.Length;
+                    }
+                    else
+                        end = 1 + Copyright_LorriVik_g261._g269(line, openParen);
+                }
+                else
+                    end = position + name.Length;
+            }
+            else
+            {
+                int afterName = position + name.Length;
+
+                if (afterName < line.Length)
+                {
+                    char nextChar = _g1807._g1872(line, afterName);
+
+                    if (nextChar == '(')
+                    {
+                        int openParen = line.IndexOf('(', afterName);
+                        int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+
+                        // Generic arguments written as "(Of T)" are captured in typeArguments, and
+                        // a second parenthesised group after them is taken as the real argument
+                        // list.
+                        if (_g1807._g1835(line, openParen, "(Of ", false, true) == true)
+                        {
+                            // An unmatched "(Of" leaves the span at the bare name so the caller
+                            // does not read past the line.
+                            if (closeParen == -1)
+                                end = afterName;
+                            else
+                            {
+                                // The captured text includes both parentheses; for "(Of T)"
+                                // starting at 10, closeParen is 15 and the length is 6.
+                                typeArguments = line.Substring(openParen, 1 + closeParen - openParen);
+
+                                if (closeParen + 1 < line.Length && _g1807._g1872(line, closeParen + 1) == '(')
+                                {
+                                    openParen = line.IndexOf('(', closeParen + 1);
+                                    end = 1 + Copyright_LorriVik_g261._g269(line, openParen);
+                                }
+                                else
+                                    end = closeParen + 1;
+                            }
+                        }
+                        else
+                            end = closeParen + 1;
+                    }
+                    else if (nextChar == '<')
+                    {
+                        int openAngle = line.IndexOf('<', afterName);
+                        int closeAngle = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, openAngle);
+
+                        // An unmatched '<' is treated as a comparison operator rather than type
+                        // arguments, so the span stops at the name.
+                        if (closeAngle == -1)
+                            end = afterName;
+                        else
+                        {
+                            typeArguments = line.Substring(openAngle, 1 + closeAngle - openAngle);
+
+                            if (closeAngle + 1 < line.Length && _g1807._g1872(line, closeAngle + 1) == '(')
+                            {
+                                int argumentsOpen = line.IndexOf('(', closeAngle + 1);
+                                end = 1 + Copyright_LorriVik_g261._g269(line, argumentsOpen);
+                            }
+                            else
+                                end = closeAngle + 1;
+                        }
+                    }
+                    else
+                        end = afterName;
+                }
+                else
+                    end = afterName;
+            }
+        }
+        else if (method != null && method.Copyright_LorriVik_g611 == true)
+        {
+            end = position + name.Length;
+            typeArguments = "";
+        }
+        else
+        {
+            int argumentsOpen = _g1975._g2012(line, position, name, out typeArguments);
+
+            // When no argument list is found, end is -1 and the method reports failure through the
+            // end <= position check.
+            if (argumentsOpen > -1)
+                end = 1 + Copyright_LorriVik_g261._g269(line, argumentsOpen);
+            else
+                end = -1;
+        }
+
+        // Covers both the -1 sentinel and any span that does not extend past the start of the
+        // name.
+        if (end <= position)
+            return false;
+        else
+            return true;
+    }
+
+    /// <summary>
+    /// Reports whether the name is assigned to, and returns the operator and the trimmed text on
+    /// its right.
+    /// </summary>
+    public static bool IsAssignmentTarget(string line, string name, int position, out string assignedValue, out string assignmentOperator)
+    {
+        assignedValue = "";
+        assignmentOperator = "";
+
+        string qualifiedName = _g1975._g2035(line, position + name.Length, _g1973.None);
+
+        // In this mode the target must start the statement; any text other than the qualifier
+        // before it means the name is being read, not assigned.
+        if (AppCore._g184 &&
+            line.Substring(0, position - (qualifiedName.Length - name.Length)).Trim().Length > 0)
+            return false;
+
+        string rest = line.Substring(position + name.Length).TrimStart();
+
+        // "==" is ruled out first so that an equality test is not mistaken for a plain assignment.
+        if (_g1784._g1788(rest, '=') && !_g1784._g1789(rest, "=="))
+            assignmentOperator = "=";
+        else if (_g1784._g1789(rest, "+="))
+            assignmentOperator = "+=";
+        else if (_g1784._g1789(rest, "-="))
+            assignmentOperator = "-=";
+        else if (_g1784._g1789(rest, "*="))
+            assignmentOperator = "*=";
+        else if (_g1784._g1789(rest, "/="))
+            assignmentOperator = "/=";
+        else if (AppCore._g184 && _g1784._g1789(rest, "\\="))
+            assignmentOperator = "\\=";
+        else if (_g1784._g1789(rest, "&="))
+            assignmentOperator = "&=";
+        else if (_g1784._g1789(rest, "|="))
+            assignmentOperator = "|=";
+        else if (_g1784._g1789(rest, "^="))
+            assignmentOperator = "^=";
+
+        if (assignmentOperator.Length > 0)
+        {
+            // The operator is searched for from the end of the name, so an identical operator
+            // earlier in the line is not picked up.
+            int operatorPosition = _g1784._g1794(line, assignmentOperator, position + name.Length);
+
+            if (AppCore._g187)
+            {
+                // An '=' that lies inside curly braces is part of an initializer, so no assigned
+                // value is reported, though the method still returns true.
+                if (assignmentOperator == "=" && Copyright_LorriVik_g261._g280(line, operatorPosition, _g259.Curly) == true)
+                    assignedValue = "";
+                else
+                    assignedValue = line.Substring(operatorPosition + assignmentOperator.Length).Trim();
+            }
+            else
+                assignedValue = line.Substring(operatorPosition + assignmentOperator.Length).Trim();
+
+            return true;
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Works like IsAssignmentTarget for a target followed by a parenthesised index, reading the
+    /// operator after the matching close parenthesis.
+    /// </summary>
+    public static bool IsIndexedAssignmentTarget(string line, int openParen, out string assignedValue, out string assignmentOperator)
+    {
+        assignedValue = "";
+        assignmentOperator = "";
+
+        if (AppCore._g184)
+        {
+            string qualifiedName = _g1975._g2035(line, openParen, _g1973.None);
+
+            // When the only text before the parenthesis is the qualified name itself, the
+            // statement is a call rather than an indexed assignment.
+            if (line.Substring(0, openParen).Trim() == qualifiedName)
+                return false;
+        }
+
+        int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+
+        // An unmatched parenthesis means no index can be delimited, so the line is not treated as
+        // an assignment.
+        if (closeParen > -1)
+        {
+            string rest = line.Substring(closeParen + 1).TrimStart();
+
+            if (_g1784._g1788(rest, '=') && !_g1784._g1789(rest, "=="))
+                assignmentOperator = "=";
+            else if (_g1784._g1789(rest, "+="))
+                assignmentOperator = "+=";
+            else if (_g1784._g1789(rest, "-="))
+                assignmentOperator = "-=";
+            else if (_g1784._g1789(rest, "*="))
+                assignmentOperator = "*=";
+            else if (_g1784._g1789(rest, "/="))
+                assignmentOperator = "/=";
+            else if (AppCore._g184 && _g1784._g1789(rest, "\\="))
+                assignmentOperator = "\\=";
+            else if (_g1784._g1789(rest, "&="))
+                assignmentOperator = "&=";
+            else if (_g1784._g1789(rest, "|="))
+                assignmentOperator = "|=";
+            else if (_g1784._g1789(rest, "^="))
+                assignmentOperator = "^=";
+
+            if (assignmentOperator.Length > 0)
+            {
+                int operatorPosition = _g1784._g1794(line, assignmentOperator, closeParen + 1);
+                assignedValue = line.Substring(operatorPosition + assignmentOperator.Length).Trim();
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public static string GetQualifier(string line, int position)
+    {
+        string cachedQualifier;
+
+        // A hit returns the stored qualifier without re-reading the line, so the cache must be
+        // cleared whenever the same line text could resolve differently, for example when the
+        // target language flags change.
+        if (QualifierCache.TryGetValue(line + position.ToString(), out cachedQualifier) == true)
+            return cachedQualifier;
+
+        string qualifier;
+
+        if (AppCore._g194)
+        {
+            // Indexes position - 1 and position - 2 without a bounds check, so callers must pass a
+            // position of at least 2 on this path.
+            if (line[position - 1] == ':' && line[position - 2] == ':')
+                qualifier = _g1975._g2035(line, position - 2, _g1973.None).Trim();
+            else if (line[position - 1] == '>' && line[position - 2] == '-')
+                qualifier = _g1975._g2035(line, position - 2, _g1973.None).Trim();
+            else if (AppCore.Copyright_LorriVik_g181 && position - 2 > 0 && line[position - 2] == '?')
+                qualifier = _g1975._g2035(line, position - 2, _g1973.None).Trim();
+            else
+                qualifier = _g1975._g2035(line, position - 1, _g1973.None).Trim();
+        }
+        else if (AppCore._g182 || AppCore._g174 || AppCore._g183)
+        {
+            if (position - 2 > 0 && line[position - 2] == '?')
+                qualifier = _g1975._g2035(line, position - 2, _g1973.None).Trim();
+            else
+                qualifier = _g1975._g2035(line, position - 1, _g1973.None).Trim();
+        }
+        else
+            qualifier = _g1975._g2035(line, position - 1, _g1973.None).Trim();
+
+        if (_g1784._g1788(qualifier, '('))
+        {
+            int closeParen = Copyright_LorriVik_g261._g269(qualifier, 0);
+
+            // A qualifier that is wholly one parenthesised group, or is a group followed by a
+            // member access, is returned unchanged.
+            if (closeParen == qualifier.Length - 1)
+            {
+                // Cache keys join the line text and the position with no separator, so line "a1"
+                // at position 2 and line "a" at position 12 produce the same key "a12" and share
+                // one cached qualifier.
+                QualifierCache.Add(line + position.ToString(), qualifier);
+                return qualifier;
+            }
+            else if (qualifier[closeParen + 1] == '.')
+            {
+                QualifierCache.Add(line + position.ToString(), qualifier);
+                return qualifier;
+            }
+            else
+            {
+                // When the parenthesised part is followed by neither the end of the string nor a
+                // dot, it is treated as a cast, and only the text after the closing parenthesis is
+                // kept; for "(Foo)bar" the cached qualifier is "bar".
+                string afterCast = qualifier.Substring(closeParen + 1).TrimStart();
+                QualifierCache.Add(line + position.ToString(), afterCast);
+                return afterCast;
+            }
+        }
+        else if (_g1784._g1789(qualifier, _g1398._g1434 + " "))
+            qualifier = qualifier.Substring(_g1398._g1434.Length + 1);
+
+        QualifierCache.Add(line + position.ToString(), qualifier);
+
+        return qualifier;
+    }
+
+    /// <summary>
+    /// Returns true when the name at position is taken to refer to the given member; any exclusion
+    /// rule below makes it false.
+    /// </summary>
+    public static bool IsMemberReference(string line, string name, int position, _g340 scope, bool isStatic,
+        string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, _g607 method, bool checkAssignment, _g338 codeKind,
+        IReadOnlyList<_g2615> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
+    {
+        // An unqualified name cannot refer to a global member, so it is rejected before any
+        // costlier check.
+        if (qualifier.Length == 0 && scope == _g340.Global)
+            return false;
+
+        if (IsFalseReference(line, position, name, qualifier, false, checkAssignment, codeKind, scope, method, argumentTypes, checkArgumentTypes, checkUnqualifiedArgumentTypes, excludeCallsWithArguments, isStandaloneStatement))
+            return false;
+
+        if (qualifier.Length > 0)
+        {
+            // Constructor-like members skip the qualifier checks, because their qualifier is not a
+            // type or instance expression.
+            if (method == null || method._g610 == false)
+            {
+                if (scope == _g340.ClassLevel || scope == _g340.Global)
+                {
+                    if (typeName.Length == 0)
+                    {
+                        if (IsPropertyAccessedWithoutCall(line, qualifier, name, position))
+                            return false;
+                    }
+                    else
+                    {
+                        if (IsQualifierMismatch(scope, typeName, typeParameterCount, typeParameters, isStatic, qualifier, fullTypeName, codeKind, method))
+                            return false;
+                    }
+                }
+            }
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Same decision as IsMemberReference for a type name, with no member information passed to the
+    /// exclusion rules.
+    /// </summary>
+    public static bool IsTypeReference(string line, string name, int position, _g340 scope, bool isStatic,
+        string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, bool checkAssignment, _g338 codeKind, bool isStandaloneStatement = false)
+    {
+        if (qualifier.Length == 0 && scope == _g340.Global)
+            return false;
+
+        if (IsFalseReference(line, position, name, qualifier, true, checkAssignment, codeKind, scope, null, null, false, false, false, isStandaloneStatement))
+            return false;
+
+        if (qualifier.Length > 0)
+        {
+            if (typeName.Length == 0)
+            {
+                if (IsPropertyAccessedWithoutCall(line, qualifier, name, position))
+                    return false;
+            }
+            else
+            {
+                if (IsQualifierMismatch(scope, typeName, typeParameterCount, typeParameters, isStatic, qualifier, fullTypeName, codeKind, null))
+                    return false;
+            }
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Checks only the exclusion rules, with user-code and local scope fixed and no qualifier.
+    /// </summary>
+    public static bool IsLocalTypeReference(string line, string name, int position, bool checkAssignment, bool isStandaloneStatement = false)
+    {
+        if (IsFalseReference(line, position, name, "", true, checkAssignment, _g338.UserCode, _g340.Local, null, null, false, false, false, isStandaloneStatement))
+            return false;
+        else
+            return true;
+    }
+
+    /// <summary>
+    /// Decides from the first '=' in the line whether the name is on the receiving side of an
+    /// assignment.
+    /// </summary>
+    private static bool IsLeftOfAssignment(string line, bool isTypeReference, int position, char nextChar)
+    {
+        if (isTypeReference)
+        {
+            if (AppCore._g188 == false)
+            {
+                int equalsPosition = _g1807.Copyright_LorriVik_g1856(line, '=', 0);
+
+                if (equalsPosition > -1)
+                {
+                    // For a type, a name directly followed by '=' or ',' is a variable being
+                    // declared or listed, not the type being used.
+                    if (position < equalsPosition && nextChar != '=' && nextChar != ',')
+                        return true;
+                }
+                else if (nextChar != '\0' && nextChar != ';' && nextChar != ',')
+                    return true;
+            }
+        }
+        else
+        {
+            int equalsPosition = _g1807.Copyright_LorriVik_g1856(line, '=', 0);
+
+            // A non-type name with no '=' in the line, or one that appears before the first '=',
+            // counts as being on the left side.
+            if (equalsPosition == -1 || position < equalsPosition)
+                return true;
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Returns true when the word before the name marks a declaration, a modifier or an operator
+    /// context in which the name is not a reference.
+    /// </summary>
+    private static bool IsPrecededByKeyword(string line, string precedingWord, _g607 method, string name, int position)
+    {
+        if (_g1398._g1427(precedingWord))
+        {
+            if (method == null || method._g610 == false)
+            {
+                if (precedingWord == _g1398._g1434)
+                    return true;
+            }
+
+            if (AppCore._g188)
+            {
+                if (precedingWord == "As")
+                    return true;
+                else if (precedingWord == "Of")
+                    return true;
+                else if (method == null)
+                {
+                    if (precedingWord == "MustOverride" || precedingWord == "Overrides" ||
+                        precedingWord == "Overridable" || precedingWord == "NotOverridable" ||
+                        precedingWord == "Overloads")
+                        return true;
+                }
+                else if (precedingWord == "Dim" || precedingWord == "Const")
+                    return true;
+            }
+            else
+            {
+                switch (precedingWord)
+                {
+                    case "private":
+                    case "public":
+                    case "static":
+                    case "protected":
+                    case "internal":
+                    case "abstract":
+                    case "const":
+                        return true;
+                }
+            }
+
+            if (AppCore.Copyright_LorriVik_g191)
+            {
+                if (precedingWord == "readonly" || precedingWord == "as" ||
+                    precedingWord == "is" || precedingWord == "sealed" ||
+                    precedingWord == "override")
+                    return true;
+            }
+            else if (AppCore._g190)
+            {
+                if (precedingWord == "instanceof" || precedingWord == "final")
+                    return true;
+            }
+
+        }
+
+        if (AppCore._g184)
+        {
+            if (precedingWord == "AddressOf")
+                return true;
+            else if (precedingWord == "Of")
+                return true;
+            else if (precedingWord == "Is" || precedingWord == "IsNot")
+            {
+                // Only applies when the text at position differs from the name, which can happen
+                // once type arguments have shifted the line.
+                if (line.Substring(position, name.Length) != name)
+                {
+                    int typeOfPosition = _g1807._g1858(line, "TypeOf", 0, true);
+
+                    // "Is" or "IsNot" counts as a type test only when "TypeOf" occurs earlier in
+                    // the line.
+                    if (typeOfPosition > -1 && typeOfPosition < position)
+                        return true;
+                }
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Applies the method-specific exclusion rules. Assumes method is non-null, as IsFalseReference
+    /// only calls it in that case.
+    /// </summary>
+    private static bool IsExcludedMethodReference(string line, _g607 method, int position, int start, string name, string qualifier, char nextChar, int end,
+        IReadOnlyList<_g2615> argumentTypes, bool isStandaloneStatement, bool excludeCallsWithArguments, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, _g340 scope)
+    {
+        if (qualifier.Length == 0 && scope == _g340.ClassLevel)
+            if (AppCore._g184 && method != null && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1926(name))
+                return true;
+
+        if (start > 0)
+        {
+            // For ordinary methods, any text before the qualified name means the call is part of a
+            // larger expression, except after a lambda header.
+            if (method.Copyright_LorriVik_g611 == false && method._g609 == false && method._g610 == false)
+            {
+                string preceding = line.Substring(0, start).Trim();
+
+                if (preceding.Length > 0)
+                {
+                    if (AppCore._g188)
+                    {
+                        bool followsLambdaHeader = false;
+
+                        // A preceding text ending in ")" that follows "Sub" or "Function" is a
+                        // lambda header, after which a standalone call is allowed.
+                        if (_g1784.Copyright_LorriVik_g1791(preceding, ')'))
+                        {
+                            int openParen = Copyright_LorriVik_g261._g274(preceding, preceding.Length - 1);
+
+                            if (openParen > 0)
+                            {
+                                string header = preceding.Substring(0, openParen).TrimEnd();
+
+                                if (_g1807.Copyright_LorriVik_g1836(header, header.Length - 1, "Sub", false, true) == true ||
+                                    _g1807.Copyright_LorriVik_g1836(header, header.Length - 1, "Function", false, true) == true)
+                                {
+                                    followsLambdaHeader = true;
+                                }
+                            }
+                        }
+
+                        if (followsLambdaHeader == false)
+                            return true;
+                    }
+                    else
+                    {
+                        if (_g1784._g1792(preceding, "->") == false && _g1784._g1792(preceding, "=>") == false)
+                        {
+                            // After an arrow, or after the start of a "for(" header, a preceding
+                            // text does not exclude the call.
+                            if (preceding.IndexOf('(') == -1 || _g1784._g1785(preceding) != "for(")
+                                return true;
+                        }
+                    }
+                }
+            }
+
+            if (method._g610 == false)
+            {
+                // A keyword directly before the start of the name means an object is being created
+                // rather than a method called, except for constructor-like members.
+                if (_g1807.Copyright_LorriVik_g1836(line, start - 1, _g1398._g1434, true, true) == true)
+                    return true;
+            }
+        }
+
+        if (method._g613 == false)
+        {
+            if (nextChar == '(' && AppCore._g184 && isStandaloneStatement)
+            {
+                int openParen = line.IndexOf('(', position);
+                int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+
+                if (closeParen > -1)
+                {
+                    if (Copyright_LorriVik_g261._g267(line, openParen, closeParen).Length > 0)
+                    {
+                        if (excludeCallsWithArguments)
+                            return true;
+
+                        int callEnd = Copyright_LorriVik_g261._g289(line, openParen);
+
+                        // A standalone call whose span covers the whole trimmed line and has
+                        // arguments is excluded; compare the lengths, not the texts.
+                        if (line.Substring(start, 1 + callEnd - start).Length == line.Trim().Length)
+                            return true;
+                    }
+                }
+            }
+            else if (nextChar == '(' &&
+                        AppCore._g184 && isStandaloneStatement == false)
+            {
+                int openParen = line.IndexOf('(', position);
+
+                // In this mode, an argument list with content after a name used inside an
+                // expression is excluded.
+                if (Copyright_LorriVik_g261._g267(line, openParen).Length > 0)
+                    return true;
+            }
+            else if (nextChar == '(' && AppCore._g184 == false)
+            {
+                if (method.Copyright_LorriVik_g611)
+                    return true;
+
+                int openParen = line.IndexOf('(', position);
+
+                if (Copyright_LorriVik_g261._g267(line, openParen).Length > 0)
+                    return true;
+            }
+            else
+            {
+                if (AppCore._g184 == false && method.Copyright_LorriVik_g611 == false)
+                    return true;
+
+                if (qualifier.Length > 0)
+                {
+                    // The qualified text from start to end is looked up as a whole; the "::" and
+                    // "->" separators are normalised to '.' first.
+                    string reference = line.Substring(start, end - start);
+
+                    if (AppCore._g189)
+                        reference = reference.Replace("::", ".").Replace("->", ".");
+
+                    if (_g2670.Copyright_LorriVik_g2621._g1950(reference) == true)
+                        return true;
+                }
+                else
+                {
+                    if (_g2670.Copyright_LorriVik_g2621._g1925(name) == true)
+                        return true;
+
+                    if (_g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1931(name, out _) == true)
+                        return true;
+                }
+            }
+        }
+
+        bool isParameterizedProperty = (AppCore._g184 && method.Copyright_LorriVik_g611 == true && method._g613 == true);
+
+        if (method.Copyright_LorriVik_g611 == false || isParameterizedProperty == true)
+        {
+            if (line.Length > end)
+            {
+                if (AppCore._g184)
+                {
+                    string rest = line.Substring(end).Trim();
+
+                    if (rest.Length >= 2)
+                    {
+                        // A second character of '=' marks a comparison or a compound assignment;
+                        // comparisons exclude only non-property members.
+                        if (rest[1] == '=')
+                        {
+                            if (rest[0] == '=' || rest[0] == '!' || rest[0] == '<' || rest[0] == '>')
+                            {
+                                if (method._g609 == false && isParameterizedProperty == false)
+                                    return true;
+                            }
+                            else
+                                return true;
+                        }
+                        else if (rest[0] == '=')
+                            return true;
+                    }
+                }
+
+                string typeArguments;
+
+                int argumentsOpen = _g1975._g2012(line, position, name, out typeArguments);
+
+                if (argumentsOpen > -1)
+                {
+                    if (method._g614 > 0)
+                    {
+                        string arguments = Copyright_LorriVik_g261._g267(line, argumentsOpen);
+                        int argumentCount;
+
+                        // An empty list means zero arguments; otherwise the count is taken from a
+                        // comma split, such as 3 for "a, b, c".
+                        if (arguments.Length == 0)
+                            argumentCount = 0;
+                        else
+                            argumentCount = _g1807._g1853(arguments, ',', false).Length;
+
+                        // Fewer arguments than required rules the call out; more than allowed is
+                        // accepted only when the member has a variable argument list.
+                        if (argumentCount < method._g615)
+                            return true;
+
+                        if (argumentCount > method._g614)
+                        {
+                            if (method.Copyright_LorriVik_g616 == false)
+                                return true;
+                        }
+                        else if (argumentTypes != null)
+                        {
+                            // Argument types are compared only when requested, or for unqualified
+                            // calls when that narrower check is requested.
+                            if (checkArgumentTypes || (checkUnqualifiedArgumentTypes == true && qualifier.Length == 0))
+                            {
+                                if (arguments.Length > 0)
+                                {
+                                    if (_g1664.Copyright_LorriVik_g1671(_g1807._g1853(arguments, ',', false), method, argumentTypes) == true)
+                                        return true;
+                                }
+                            }
+                        }
+                    }
+
+                    if (method._g609 == false && isParameterizedProperty == false)
+                    {
+                        int argumentsClose = Copyright_LorriVik_g261._g269(line, argumentsOpen);
+
+                        // A member access chained directly onto the call result excludes the match
+                        // for non-property members.
+                        if (argumentsClose > -1 && argumentsClose + 1 < line.Length)
+                        {
+                            if (AppCore._g189)
+                            {
+                                if (line[argumentsClose + 1] == '.' || _g1807._g1835(line, argumentsClose + 1, "->", false, true) ||
+                                    _g1807._g1835(line, argumentsClose + 1, "::", false, true) == true)
+                                {
+                                    return true;
+                                }
+                            }
+                            else
+                            {
+                                if (line[argumentsClose + 1] == '.')
+                                    return true;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    if (AppCore._g184)
+                    {
+                        // With no argument list, a member that needs at least one argument cannot
+                        // be the target.
+                        if (method._g615 > 0)
+                            return true;
+
+                        if (method._g609 == false && method.Copyright_LorriVik_g611 == false)
+                            return true;
+                    }
+                    else
+                    {
+                        return true;
+                    }
+                }
+            }
+            else if (AppCore._g184)
+            {
+                if (method._g615 > 0)
+                    return true;
+            }
+            else
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Excludes a type name that is actually called, or an unqualified class-level name the type
+    /// index knows under that name.
+    /// </summary>
+    private static bool IsExcludedTypeReference(string line, char nextChar, bool isStandaloneStatement, int position, int start, string qualifier, string name, _g340 scope)
+    {
+        if (nextChar == '(')
+        {
+            if (isStandaloneStatement)
+            {
+                int openParen = line.IndexOf('(', position);
+                int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+
+                if (closeParen > -1)
+                {
+                    if (Copyright_LorriVik_g261._g267(line, openParen, closeParen).Length > 0)
+                    {
+                        int callEnd = Copyright_LorriVik_g261._g289(line, openParen);
+
+                        // A standalone statement whose whole trimmed line is this call with
+                        // arguments is a call statement, not a type use.
+                        if (line.Substring(start, 1 + callEnd - start).Length == line.Trim().Length)
+                            return true;
+                    }
+                }
+            }
+            else
+                return true;
+        }
+
+        if (qualifier.Length == 0 && scope == _g340.ClassLevel)
+            if (_g2670.Copyright_LorriVik_g2621._g1925(name) == true)
+                return true;
+
+        return false;
+    }
+
+    /// <summary>
+    /// Context rules for unqualified names. Non-type names are only checked when the member is
+    /// property-like; members with required parameters return early.
+    /// </summary>
+    private static bool IsExcludedByContext(string line, _g607 method, bool isTypeReference, char nextChar, int position, string name, int end, string precedingWord)
+    {
+        if (AppCore._g184)
+        {
+            if (isTypeReference == false && (method == null || (method.Copyright_LorriVik_g611 == false && method._g615 != 0)))
+                return false;
+        }
+        else
+        {
+            if (isTypeReference == false && (method == null || method.Copyright_LorriVik_g611 == false))
+                return false;
+        }
+
+        Copyright_LorriVik_g2741 typeInfo;
+
+        // A known type followed by '.' and a member that type declares is a static access, not a
+        // reference to this member.
+        if (AppCore._g184 == false && nextChar == '.' && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1906(name, out typeInfo) == true)
+        {
+            string following = _g1222.Copyright_LorriVik_g1231(line, end + 1);
+
+            if (following.Length > 0 && typeInfo._g1754(following))
+                return true;
+        }
+
+        if (position > 1)
+        {
+            if (_g653._g667(line, name, position) == true)
+                return true;
+        }
+
+        string preceding;
+        char previousChar;
+
+        if (position > 0)
+        {
+            preceding = line.Substring(0, position).TrimEnd();
+            previousChar = _g1807._g1874(line, position - 1);
+        }
+        else
+        {
+            preceding = "";
+            previousChar = '\0';
+        }
+
+        if (AppCore._g193)
+        {
+            if (previousChar == '=')
+            {
+                // In an equality test against "TypeOf", a single word between "TypeOf" and the
+                // operator means the name is the compared type.
+                if (_g1784._g1792(preceding, "==") || _g1784._g1792(preceding, "!="))
+                {
+                    int typeOfPosition = _g1807._g1858(preceding, "TypeOf", 0, true);
+
+                    if (typeOfPosition > -1)
+                    {
+                        // Subtracts one so the substring stops before the two-character operator,
+                        // for example before "==" in "TypeOf x ==".
+                        int equalsPosition = preceding.LastIndexOf('=') - 1;
+
+                        if (_g1222._g1227(preceding.Substring(0, equalsPosition).TrimEnd().Substring(typeOfPosition + "TypeOf".Length).Trim()))
+                            return true;
+                    }
+                }
+            }
+            else if (AppCore._g173 && isTypeReference && previousChar == '(' && _g1807.Copyright_LorriVik_g1836(preceding, preceding.Length - 1, "default(", false, true) == true)
+                return true;
+        }
+
+        if (isTypeReference && AppCore.Copyright_LorriVik_g196)
+        {
+            if (previousChar == '(' && _g1807.Copyright_LorriVik_g1836(preceding, preceding.Length - 1, "foreach (", false, true) == true)
+                return true;
+        }
+        
+        if (end < line.Length)
+        {
+            if (nextChar == '>' || nextChar == ',' || nextChar == '<')
+            {
+                // A name inside angle brackets, opened by '<' or ',' before it, is a type
+                // argument.
+                if (position > 0 && Copyright_LorriVik_g261._g280(line, position, _g259.Angle))
+                {
+                    if (previousChar == '<' || previousChar == ',')
+                        return true;
+                }
+            }
+            else if (AppCore._g188 == false &&
+               nextChar == ')' && position > 0 && previousChar == '(')
+            {
+                int closeParen = line.IndexOf(')', end);
+
+                if (closeParen + 1 < line.Length && _g1222._g1223(_g1807._g1872(line, closeParen + 1)))
+                {
+                    string nextWord = _g1222._g1232(line, closeParen + 1);
+
+                    if (AppCore._g173 || AppCore.Copyright_LorriVik_g181 || AppCore._g182 || AppCore._g183)
+                    {
+                        if (_g1398._g1427(nextWord) == false && _g1398.Copyright_LorriVik_g1421(nextWord) == false)
+                            return true;
+                    }
+                    else if (AppCore._g174)
+                    {
+                        if (_g1398._g1427(nextWord) == false && _g1398._g1418(nextWord) == false)
+                            return true;
+                    }
+                    else
+                    {
+                        if (_g1398._g1427(nextWord) == false)
+                            return true;
+                    }
+                }
+            }
+        }
+
+        if (position > 1)
+        {
+            if (AppCore.Copyright_LorriVik_g196 && _g1807._g1874(line, position - 1) == '(' && _g1807.Copyright_LorriVik_g1836(line, position - 1, "typeof(", false, true))
+            {
+                if (_g1807.Copyright_LorriVik_g1836(line, position - 1, ".typeof(", false, true) == false)
+                    return true;
+            }
+
+            if (AppCore._g193 && _g1807._g1874(line, position - 1) == '(' && _g1807.Copyright_LorriVik_g1836(line, position - 1, "GetType(", false, true))
+            {
+                if (_g1807.Copyright_LorriVik_g1836(line, position - 1, ".GetType(", false, true) == false)
+                    return true;
+            }
+
+            if (AppCore._g194 && _g1807._g1874(line, position - 1) == '(' && _g1807.Copyright_LorriVik_g1836(line, position - 1, "typeid(", false, true) == true)
+                return true;
+
+            if (AppCore._g195 && end < line.Length && line[end] == '.' && _g1807._g1835(line, end, ".class", false, true))
+                return true;
+
+            // With no keyword before it, a name followed by a word is a declaration unless that
+            // word is one of the listed operator keywords.
+            if (precedingWord.Length == 0 && _g1222._g1225(nextChar) == true)
+            {
+                string nextWord = _g1222._g1232(line, end);
+
+                // An empty next word counts as a declaration as well.
+                if (nextWord.Length == 0)
+                    return true;
+
+                bool isOperatorKeyword = false;
+
+                if (AppCore._g192 && nextWord == "is")
+                    isOperatorKeyword = true;
+
+                if (isOperatorKeyword == false && AppCore._g195)
+                    if (nextWord == "instanceof" || nextWord == "is")
+                        isOperatorKeyword = true;
+
+                if (isOperatorKeyword == false && AppCore.Copyright_LorriVik_g196)
+                {
+                    if (nextWord == "is" || nextWord == "as" ||
+                        nextWord == "in" || nextWord == "switch")
+                    {
+                        isOperatorKeyword = true;
+                    }
+                }
+
+                if (isOperatorKeyword == false && AppCore._g193)
+                {
+                    if (nextWord == "Is" ||
+                        nextWord == "In" ||
+                        nextWord == "Or" ||
+                        nextWord == "As" ||
+                        nextWord == "IsNot" ||
+                        nextWord == "OrElse" ||
+                        nextWord == "And" ||
+                        nextWord == "AndAlso" ||
+                        nextWord == "Then")
+                    {
+                        isOperatorKeyword = true;
+                    }
+                }
+
+                if (isOperatorKeyword == false)
+                    return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// A constructor call must be reached through a keyword; an unprefixed name is allowed only for
+    /// the this or base forms at the start of the line.
+    /// </summary>
+    private static bool IsExcludedConstructorCall(string line, string precedingWord, string name)
+    {
+		if (precedingWord.Length == 0)
+		{
+            if (AppCore._g188)
+			{
+				if (name != "Me.New" &&
+                    name != "MyBase.New")
+				{
+				    return true;
+				}
+            }
+			else if (name == _g1398.Copyright_LorriVik_g1436 || name == _g1398._g1437)
+			{
+                if (_g1807._g1835(line, 0, name, true, true) == false)
+				{
+				    return true;
+				}
+			}
+			else
+			{
+				return true;
+			}
+		}
+		else if (precedingWord != _g1398._g1434)
+		{
+			return true;
+		}
+
+        return false;
+    }
+
+    /// <summary>
+    /// Removes the type-argument block directly after the name from the local copy of the line, so
+    /// later checks see the next real character.
+    /// </summary>
+    private static bool RemoveTypeArguments(ref string line, int end, char nextChar)
+    {
+        if (end < line.Length)
+        {
+            if (nextChar == '<')
+            {
+                int openAngle = line.IndexOf('<', end);
+                int closeAngle = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, openAngle);
+
+                if (closeAngle > -1)
+                {
+                    line = line.Remove(openAngle, 1 + closeAngle - openAngle);
+
+                    return true;
+                }
+            }
+            else if (AppCore._g193 && nextChar == '(' && _g1807._g1835(line, end, "(Of ", true, true))
+            {
+                int openParen = line.IndexOf('(', end);
+                int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+
+                if (closeParen > -1)
+                {
+                    line = line.Remove(openParen, 1 + closeParen - openParen);
+
+                    return true;
+                }
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Runs the exclusion rules in order and returns true at the first that applies; a true result
+    /// means the match is not a real reference.
+    /// </summary>
+    public static bool IsFalseReference(string line, int position, string name, string qualifier, bool isTypeReference, bool checkAssignment, _g338 codeKind, _g340 scope,
+        _g607 method, IReadOnlyList<_g2615> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
+    {
+        int end = position + name.Length;
+
+        char nextChar = _g1807._g1872(line, end);
+
+        // After type arguments are removed, only generic methods and constructor-like members can
+        // remain references; nextChar is re-read from the shortened line.
+        if (RemoveTypeArguments(ref line, end, nextChar))
+        {
+            if (method == null || method.Copyright_LorriVik_g611)
+                return true;
+            else if (method._g617 || method._g610)
+            {
+                nextChar = _g1807._g1872(line, end);
+            }
+            else
+                return true;
+        }
+
+        if (AppCore._g184 && nextChar == ':')
+        {
+            // ":=" after the name is a named argument, not a reference.
+            if (_g1807._g1835(line, end, ":=", true, true))
+                return true;
+        }
+
+        if (AppCore._g189)
+        {
+            if (isTypeReference && nextChar == '*')
+            {
+                // A pointer '*' after a type name is removed so that the assignment checks see the
+                // character after it.
+                int starPosition = line.IndexOf('*', end);
+
+                line = line.Remove(starPosition, 1);
+                nextChar = _g1807._g1872(line, end);
+            }
+        }
+
+        if (checkAssignment)
+            if (IsLeftOfAssignment(line, isTypeReference, position, nextChar))
+                return true;
+
+        if (qualifier.Length > 0)
+        {
+            if (AppCore._g187 || AppCore._g184)
+            {
+                // Qualifiers naming the System namespace refer to library members, so they are
+                // never counted.
+                if (qualifier == "System")
+                    return true;
+                else if (codeKind != _g338.SystemAssemblyCode)
+                {
+                    if (qualifier.IndexOf('.') > -1 && _g1784._g1789(qualifier, "System."))
+                        return true;
+                    else if (AppCore._g189)
+                    {
+                        if (qualifier.IndexOf(':') > -1 && _g1784._g1789(qualifier, "System::"))
+                            return true;
+                    }
+                }
+            }
+        }
+
+        string precedingWord;
+        int start;
+
+        if (position > 1)
+        {
+            if (qualifier.Length > 0)
+            {
+                int qualifierStart = _g1784._g1797(line, qualifier, position - 1);
+
+                start = qualifierStart;
+
+                // qualifier.Length is always positive here, so the preceding word is read only for
+                // constructor-like members.
+                if (qualifier.Length == 0 || (method != null && method._g610))
+                {
+                    precedingWord = _g1222._g1229(line, qualifierStart - 1);
+                }
+                else
+                    precedingWord = "";
+            }
+            else
+            {
+                precedingWord = _g1222._g1229(line, position - 1);
+                start = position;
+            }
+        }
+        else
+        {
+            precedingWord = "";
+            start = position;
+        }
+
+        if (method != null && method._g610 == true)
+        {
+            if (IsExcludedConstructorCall(line, precedingWord, name))
+                return true;
+        }
+
+        if (precedingWord.Length > 0 && qualifier.Length == 0)
+            if (IsPrecededByKeyword(line, precedingWord, method, name, position))
+                return true;
+
+        if (qualifier.Length == 0)
+            if (IsExcludedByContext(line, method, isTypeReference, nextChar, position, name, end, precedingWord))
+                return true;
+
+        if (isTypeReference)
+            if (IsExcludedTypeReference(line, nextChar, isStandaloneStatement, position, start, qualifier, name, scope))
+                return true;
+
+        if (method != null)
+            if (IsExcludedMethodReference(line, method, position, start, name, qualifier, nextChar, end, argumentTypes, isStandaloneStatement, excludeCallsWithArguments, checkArgumentTypes, checkUnqualifiedArgumentTypes, scope))
+                return true;
+
+        return false;
+    }
+
+    /// <summary>
+    /// Splits an expression into the qualifier before its last member access and the member name,
+    /// after removing trailing element access, indexing, calls and type arguments.
+    /// </summary>
+    public static void SplitExpression(ref string expression, out string productName, out string qualifier, out bool hasQualifier, out bool isElementAccess)
+    {
+        productName = "";
+        qualifier = "";
+        hasQualifier = false;
+        isElementAccess = false;
+
+        expression = expression.Trim();
+
+        if (expression.Length == 0)
+            return;
+
+        if (AppCore._g195)
+        {
+            isElementAccess = RemoveGetCall(ref expression);
+        }
+        else if (AppCore._g173)
+        {
+            isElementAccess = RemoveElementAtCall(ref expression);
+        }
+        else
+        {
+            isElementAccess = false;
+        }
+
+        if (AppCore._g185)
+        {
+            if (isElementAccess == false)
+                isElementAccess = RemoveAtCall(ref expression);
+        }
+
+        // Safe because an empty expression returned above and the strip helpers keep at least a
+        // prefix.
+        char firstChar = expression[0];
+
+        if (_g1222._g1223(firstChar) == false && firstChar != '(')
+            return;
+
+        if (firstChar == '(')
+        {
+            int closeParen = Copyright_LorriVik_g261._g269(expression, 0);
+
+            if (closeParen > -1 && closeParen < expression.Length - 1)
+            {
+                // A parenthesised part followed directly by a word is a cast with an operand; it
+                // is not split.
+                if (_g1222._g1223(_g1807._g1872(expression, closeParen + 1)))
+                    return;
+            }
+        }
+
+        string normalized = expression;
+
+        if (AppCore._g194)
+            normalized = normalized.Replace("::", ".").Replace("->", ".");
+
+        SplitResult cached;
+
+        // The cache is consulted only after the leading checks have run, because early returns
+        // above never add an entry and must be re-evaluated on every call.
+        if (SplitCache.TryGetValue(expression, out cached))
+        {
+            qualifier = cached.Qualifier;
+            hasQualifier = cached.HasQualifier;
+            productName = cached.ProductName;
+
+            return;
+        }
+
+        if (normalized[normalized.Length - 1] == ']')
+        {
+            int bracketOpen = Copyright_LorriVik_g261._g279(normalized, normalized.Length - 1);
+
+            // Returning here adds no cache entry, so the same expression is re-examined on later
+            // calls.
+            if (bracketOpen > 0)
+                normalized = normalized.Substring(0, bracketOpen).TrimEnd();
+            else
+                return;
+        }
+
+        if (normalized[normalized.Length - 1] == ')')
+        {
+            int parenOpen = Copyright_LorriVik_g261._g274(normalized, normalized.Length - 1);
+
+            if (parenOpen > 0)
+                normalized = normalized.Substring(0, parenOpen).TrimEnd();
+            else
+                return;
+        }
+
+        if (normalized.Length > 0)
+        {
+            if (normalized[normalized.Length - 1] == '>')
+            {
+                int angleOpen = Copyright_LorriVik_g261._g292(normalized, normalized.Length - 1);
+
+                if (angleOpen > -1)
+                    normalized = normalized.Substring(0, angleOpen).TrimEnd();
+            }
+            else if (AppCore._g193 && normalized[normalized.Length - 1] == ')')
+            {
+                int parenOpen = Copyright_LorriVik_g261._g274(normalized, normalized.Length - 1);
+
+                if (parenOpen > -1)
+                {
+                    if (_g1807._g1835(normalized, parenOpen, "(Of ", false, true))
+                        normalized = normalized.Substring(0, parenOpen).TrimEnd();
+                }
+            }
+        }
+
+        int lastDot = _g1807._g1860(normalized, '.', -1);
+
+        if (lastDot > -1)
+        {
+            if (AppCore._g187 || AppCore._g184)
+            {
+                // A dotted name the type index knows as a whole is returned entirely as the name,
+                // with no qualifier.
+                if (_g2670.Copyright_LorriVik_g2621._g1925(normalized))
+                {
+                    productName = normalized;
+
+                    SplitCache.Add(expression, new SplitResult(qualifier, hasQualifier, productName));
+                    return;
+                }
+            }
+
+            string lastPart = normalized.Substring(lastDot + 1);
+
+            if (_g1975.Copyright_LorriVik_g2036(normalized, lastDot, _g1973.None) == lastPart)
+            {
+                productName = _g1222.Copyright_LorriVik_g1231(lastPart, 0);
+
+                qualifier = _g1975._g2035(normalized, lastDot, _g1973.None);
+
+                if (qualifier.Length > 0)
+                {
+                    // A qualifier shorter than the text before the dot means the part in front is
+                    // not a single qualified chain; no name is reported.
+                    if (qualifier.Length < normalized.Substring(0, lastDot).Length)
+                    {
+                        productName = "";
+                        SplitCache.Add(expression, new SplitResult(qualifier, hasQualifier, productName));
+                        return;
+                    }
+
+                    hasQualifier = true;
+
+                    if (qualifier[0] == '(' && _g1807._g1872(qualifier, 0) != '(')
+                    {
+                        int castClose = Copyright_LorriVik_g261._g269(qualifier, 0);
+
+                        if (castClose > -1 && castClose != qualifier.Length - 1 && castClose + 1 < qualifier.Length)
+                            qualifier = qualifier.Substring(castClose + 1).Trim();
+                    }
+                }
+            }
+        }
+        else if (_g1975.Copyright_LorriVik_g2036(normalized, -1, _g1973.None) == normalized)
+        {
+            productName = _g1222.Copyright_LorriVik_g1231(normalized, 0);
+        }
+
+        SplitCache.Add(expression, new SplitResult(qualifier, hasQualifier, productName));
+    }
+
+    /// <summary>
+    /// Strips a trailing ".at(...)" call and returns true when it did, marking the expression as
+    /// element access.
+    /// </summary>
+    private static bool RemoveAtCall(ref string expression)
+    {
+        if (expression.Length > 0 && expression[expression.Length - 1] == ')')
+        {
+            int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+
+            if (openParen > -1 && _g1807.Copyright_LorriVik_g1836(expression, openParen - 1, ".at", false, true))
+            {
+                int callStart = _g1784._g1797(expression, ".at", openParen);
+
+                expression = expression.Substring(0, callStart);
+                
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    private static bool RemoveGetCall(ref string expression)
+    {
+        if (expression.Length > 0 && expression[expression.Length - 1] == ')')
+        {
+            int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+
+            if (openParen > -1 && _g1807.Copyright_LorriVik_g1836(expression, openParen - 1, ".get", false, true))
+            {
+                int callStart = _g1784._g1797(expression, ".get", openParen);
+
+                expression = expression.Substring(0, callStart);
+
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    private static bool RemoveElementAtCall(ref string expression)
+    {
+        if (expression.Length > 0 && expression[expression.Length - 1] == ')')
+        {
+            int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+
+            if (openParen > 0)
+            {
+                if (_g1807.Copyright_LorriVik_g1836(expression, openParen - 1, ".ElementAt", false, true))
+                {
+                    int callStart = _g1784._g1797(expression, ".ElementAt", openParen);
+
+                    expression = expression.Substring(0, callStart);
+                    
+                    return true;
+                }
+                else if (_g1807.Copyright_LorriVik_g1836(expression, openParen - 1, ".ElementAtOrDefault", false, true))
+                {
+                    int callStart = _g1784._g1797(expression, ".ElementAtOrDefault", openParen);
+
+                    expression = expression.Substring(0, callStart);
+
+                    return true;
+                }
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Checks an expression's trailing argument list against the allowed range; isIndexed reports
+    /// trailing brackets or a second call.
+    /// </summary>
+    public static bool MatchesMethodCall(string expression, int maxArguments, int minArguments, bool hasParamArray, out bool isIndexed)
+    {
+        isIndexed = false;
+
+        if (expression.Length == 0)
+            return false;
+
+        if (expression[expression.Length - 1] == ']')
+        {
+            int bracketOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+
+            if (bracketOpen > 0)
+                expression = expression.Substring(0, bracketOpen).TrimEnd();
+
+            isIndexed = true;
+        }
+
+        if (AppCore._g193 && expression[expression.Length - 1] == ')')
+        {
+            int typeArgumentsOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+
+            if (_g1807._g1835(expression, typeArgumentsOpen, "(Of ", false, true))
+            {
+                int typeArgumentsClose = Copyright_LorriVik_g261._g269(expression, typeArgumentsOpen);
+
+                if (typeArgumentsClose > -1)
+                    expression = expression.Remove(typeArgumentsOpen, 1 + typeArgumentsClose - typeArgumentsOpen);
+                else
+                    return false;
+            }
+        }
+
+        if (expression[expression.Length - 1] == ')')
+        {
+            int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+
+            if (openParen == -1)
+                return false;
+
+            if (AppCore._g193)
+            {
+                int lastOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+
+                // When the outer group is not the last, the trailing group is an index, so the
+                // call's own argument list is found after cutting it off.
+                if (openParen != lastOpen)
+                {
+                    int lastClose = Copyright_LorriVik_g261._g269(expression, lastOpen);
+
+                    if (lastClose > -1)
+                    {
+                        isIndexed = true;
+
+                        expression = expression.Substring(0, lastClose + 1).TrimEnd();
+                        openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+                    }
+                    else
+                        return false;
+                }
+            }
+
+            string arguments = Copyright_LorriVik_g261._g267(expression, openParen);
+
+            if (arguments.Length == 0)
+            {
+                if (minArguments > 0)
+                    return false;
+            }
+            else
+            {
+                if (maxArguments == 0)
+                    return false;
+
+                string[] argumentList = _g1807._g1853(arguments, ',', false);
+
+                // The count comes from a comma split; exceeding maxArguments is accepted only with
+                // a variable argument list.
+                if (argumentList.Length < minArguments)
+                    return false;
+                else if (argumentList.Length > maxArguments)
+                {
+                    if (hasParamArray == false)
+                        return false;
+                }
+            }
+        }
+        else
+        {
+            if (AppCore._g184)
+            {
+                if (minArguments > 0)
+                    return false;
+
+                return true;
+            }
+            else
+                return false; // must have left parentheses ALWAYS in Java, C#, C++, and others
+        }
+
+        return true;
+    }
+
+    public static bool MatchesPropertyAccess(string expression, string name, out bool hasArguments)
+    {
+        hasArguments = false;
+
+        if (expression.Length == 0)
+            return false;
+
+        if (expression[expression.Length - 1] == ']')
+        {
+            int bracketOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+
+            if (bracketOpen > 0)
+                expression = expression.Substring(0, bracketOpen).TrimEnd();
+
+            hasArguments = true;
+        }
+
+        if (expression[expression.Length - 1] == ')')
+        {
+            // A trailing ")" is accepted at once for names starting with "get" or "Get", since
+            // those are accessor calls.
+            if (_g1784._g1789(name, "get") || _g1784._g1789(name, "Get"))
+                return true;
+
+            if (AppCore._g184)
+            {
+                int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+
+                if (openParen == -1)
+                    return false;
+
+                if (_g1807._g1835(expression, openParen, "(Of ", false, true))
+                    return false;
+
+                if (Copyright_LorriVik_g261._g267(expression, openParen, expression.Length - 1).Length > 0)
+                {
+                    hasArguments = true;
+                    return true;
+                }
+                else
+                    return true;
+            }
+            else
+                return false; // must have left parentheses ALWAYS in Java, C#, C++, and others
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Accepts a field access with no trailing call; in the mode allowing parentheses, only a
+    /// non-empty group counts, and it counts as indexing.
+    /// </summary>
+    public static bool MatchesFieldAccess(string expression, out bool hasArguments)
+    {
+        hasArguments = false;
+
+        if (expression.Length == 0)
+            return false;
+
+        if (expression[expression.Length - 1] == ']')
+        {
+            int bracketOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+
+            if (bracketOpen > 0)
+                expression = expression.Substring(0, bracketOpen).TrimEnd();
+
+            hasArguments = true;
+        }
+
+        if (expression[expression.Length - 1] == ')')
+        {
+            if (AppCore._g184)
+            {
+                int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+
+                if (openParen == -1)
+                    return false;
+
+                if (_g1807._g1835(expression, openParen, "(Of ", false, true))
+                    return false;
+
+                if (Copyright_LorriVik_g261._g267(expression, openParen, expression.Length - 1).Length > 0)
+                {
+                    hasArguments = true;
+                    return true;
+                }
+                else
+                    return false;
+            }
+            else
+                return false; // must have left parentheses ALWAYS in Java, C#, C++, and others
+        }
+
+        return true;
+    }
+
+    private static bool IsPropertyAccessedWithoutCall(string line, string qualifier, string name, int position)
+    {
+        char nextChar;
+
+        if (position + name.Length < line.Length)
+            nextChar = _g1807._g1872(line, position + name.Length);
+        else
+            nextChar = '\0';
+
+        // Neither a call nor an assignment follows the name.
+        if (nextChar != '(' && nextChar != '=')
+        {
+            // A qualifier ending just before the separator with ')' is a call result; "ToString"
+            // and "GetEnumerator" are never treated this way.
+            if (position > 1 && line[position - 2] != ')' &&
+                name != "ToString" && name != "GetEnumerator")
+            {
+                if (_g2670.Copyright_LorriVik_g2621._g1918(qualifier))
+                    return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Returns true when the qualifier does not fit the declaring type or static-ness; false when
+    /// it matches the type, a type parameter or a known base.
+    /// </summary>
+    public static bool IsQualifierMismatch(_g340 scope, string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, bool isStatic, string qualifier, string fullTypeName, _g338 codeKind, _g607 method)
+    {
+        if (qualifier.Length == 0)
+            return true;
+
+        // A static member cannot be reached through a call result, except through the construction
+        // form checked below, where the whole qualifier is one group.
+        if (isStatic && _g1784.Copyright_LorriVik_g1791(qualifier, ')'))
+        {
+            if (AppCore._g185 && _g1784._g1789(qualifier, "(" + _g1398._g1434 + " " + typeName + "("))
+            {
+                int openParen = qualifier.IndexOf('(');
+
+                if (Copyright_LorriVik_g261._g269(qualifier, openParen) == qualifier.Length - 1)
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        bool allowsQualifiedAccess = (AppCore._g184 || AppCore.Copyright_LorriVik_g186);
+
+        if (scope == _g340.ClassLevel)
+        {
+            if (isStatic)
+			{
+				if (_g2090._g2193(qualifier, typeName))
+				{
+					return false;
+				}
+                else if (allowsQualifiedAccess)
+                {
+                    if (qualifier == _g1398.Copyright_LorriVik_g1436 || qualifier == _g1398._g1437)
+                        return false;
+
+                    string qualifierType, typeArguments, pointerPart;
+
+                    if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore._g187 || AppCore._g184, false))
+                        if (_g2090._g2193(qualifierType, typeName))
+                            return false;
+                }
+
+				if (typeParameters != null)
+				{
+					for (int index = typeParameters.Count - 1; index >= 0; index--)
+					{
+						if (_g2090._g2193(qualifier, typeParameters[index]))
+						{
+                            return false;
+						}
+					}
+				}
+
+                return true;
+            }
+            else
+            {
+                if (qualifier == _g1398.Copyright_LorriVik_g1436)
+                    return false;
+
+                // Assumes typeParameters is non-null for non-static class-level members.
+                if (qualifier == _g1398._g1437 && typeParameters.Count > 0)
+                    return false;
+
+				string qualifierType, typeArguments, pointerPart;
+				
+				if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore._g187 || AppCore._g184, false))
+				{
+					if (_g2090._g2193(qualifierType, _g2620.Copyright_LorriVik_g2621._g1727))
+						return false;
+
+					// Arity comes from the type-argument text and is 0 when there is none.
+					int arity = typeArguments.Length > 0 ? _g1204._g1213(typeArguments) : 0;
+
+					if (_g2670.Copyright_LorriVik_g2621._g1913(qualifierType, arity, fullTypeName, typeParameterCount))
+						return false;
+				}
+
+                return true;
+            }
+        }
+
+        if (isStatic)
+        {
+            string baseName;
+
+            // A generic qualifier must match a generic type and a plain one a non-generic type
+            // before the names are compared.
+            if (_g1784.Copyright_LorriVik_g1791(qualifier, '>'))
+            {
+                if (typeParameterCount == 0)
+                    return true;
+
+                int angleOpen = qualifier.IndexOf('<');
+
+                if (angleOpen > -1)
+                    baseName = qualifier.Substring(0, angleOpen).TrimEnd();
+                else
+                    return true;
+            }
+            else
+            {
+                if (typeParameterCount > 0)
+                    return true;
+
+                baseName = qualifier;
+            }
+
+            if (_g2090._g2193(baseName, typeName))
+            {
+                return false;
+            }
+            
+            if (_g2670.Copyright_LorriVik_g2621._g1913(baseName, 0, typeName, typeParameterCount))
+                return false;
+
+            if (allowsQualifiedAccess == false)
+                return true;
+        }
+
+        if (isStatic == false || allowsQualifiedAccess)
+        {
+            if (AppCore._g185)
+            {
+                if (_g1784._g1789(qualifier, "(" + _g1398._g1434 + " " + typeName + "("))
+                {
+                    int openParen = qualifier.IndexOf('(');
+
+                    if (Copyright_LorriVik_g261._g269(qualifier, openParen) == qualifier.Length - 1)
+                    {
+                        return false;
+                    }
+                }
+            }
+
+            string qualifierType, typeArguments, pointerPart;
+
+            if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, false, false))
+            {
+                int arity = typeArguments.Length > 0 ? _g1204._g1213(typeArguments) : 0;
+
+                // A pointer qualifier never matches the type.
+                if (pointerPart.Length > 0)
+                    return true;
+
+                if (typeParameterCount == 0 && typeArguments.Length > 0)
+                    return true;
+                else if (typeParameterCount > 0 && typeArguments.Length == 0)
+                    return true;
+
+                if (_g2090._g2193(qualifierType, typeName))
+                    return false;
+
+                if (_g2670.Copyright_LorriVik_g2621._g1913(qualifierType, arity, typeName, typeParameterCount))
+                    return false;
+
+                if (_g2670.Copyright_LorriVik_g2621._g1910(qualifierType, arity, typeName))
+                    return false;
+            }
+
+            return true;
+        }
+
+        return false;
+    }
+
+
+    /// <summary>
+    /// Dictionary.Add throws on a duplicate key, so every path must check the cache first and then
+    /// add at most once per call.
+    /// </summary>
+    private static readonly Dictionary<string, SplitResult> SplitCache = new Dictionary<string, SplitResult>();
+
+    /// <summary>
+    /// Holds one qualifier per line and position pair; written with Add, so a second computation
+    /// for the same key would throw instead of overwriting.
+    /// </summary>
+    private static readonly Dictionary<string, string> QualifierCache = new Dictionary<string, string>();
+
+    /// <summary>
+    /// An immutable cached result of SplitExpression; the empty results are cached as well.
+    /// </summary>
+    private sealed class SplitResult
+    {
+        public string Qualifier { get; } = "";
+        public bool HasQualifier { get; }
+        public string ProductName { get; } = "";
+
+        public SplitResult(string qualifier, bool hasQualifier, string productName)
+        {
+            Qualifier = qualifier;
+            HasQualifier = hasQualifier;
+            ProductName = productName;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Severity levels for scanner findings.
+/// </summary>
+public enum ScanItemType
+{
+	Note,
+	Warning,
+	Task
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Describes how a second scope relates to a first.
+/// </summary>
+enum ScopeRelation
+{
+	SameScope,
+	SecondIsOutsideOfFirst,
+	SecondIsNestedWithinFirst
+}

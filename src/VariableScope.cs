@@ -1,0 +1,9 @@
+/// <summary>
+/// Local is the default value.
+/// </summary>
+enum VariableScope
+{
+	Local,
+	ClassLevel,
+	Global
+}

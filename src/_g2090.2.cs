@@ -1,0 +1,473 @@
+internal static partial class _g2090
+{
+	/// <summary>
+	/// Maps a kind to its type name in the target language. Kinds with no case here, None included,
+	/// give an empty string, so callers must allow for "".
+	/// </summary>
+	private static string _g2158(Copyright_LorriVik_g341 kind, _g344 language)
+	{
+		switch (kind)
+		{
+			case Copyright_LorriVik_g341.Int:
+				if (language == _g344.VBCode)
+					return "Integer";
+				else
+					return "int";
+			case Copyright_LorriVik_g341.Long:
+				if (language == _g344.VBCode)
+					return "Long";
+				else if (language == _g344.CPlusCode)
+					return "long long";
+				else
+					return "long";
+			case Copyright_LorriVik_g341.Short:
+				if (language == _g344.VBCode)
+					return "Short";
+				else
+					return "short";
+			case Copyright_LorriVik_g341.Byte:
+				if (language == _g344.VBCode)
+					return "Byte";
+				else if (language == _g344.JavaCode)
+					return "byte";
+				else if (language == _g344.CPlusCode)
+					return "unsigned char";
+				else
+					return "byte";
+			case Copyright_LorriVik_g341.SByte:
+				if (language == _g344.VBCode)
+					return "SByte";
+				else if (language == _g344.JavaCode)
+					return "sbyte";
+				else if (language == _g344.CPlusCode)
+					return "signed char";
+				else
+					return "sbyte";
+			case Copyright_LorriVik_g341.Double:
+				if (language == _g344.VBCode)
+					return "Double";
+				else
+					return "double";
+			case Copyright_LorriVik_g341.Float:
+				if (language == _g344.VBCode)
+					return "Single";
+				else
+					return "float";
+			case Copyright_LorriVik_g341.Decimal:
+				if (language == _g344.VBCode || language == _g344.CPlusCode)
+					return "Decimal";
+				else if (language == _g344.JavaCode)
+					return "java.math.BigDecimal";
+				else
+					return "decimal";
+			case Copyright_LorriVik_g341.Char:
+				if (language == _g344.VBCode)
+					return "Char";
+				else if (language == _g344.CPlusCode)
+					return "wchar_t";
+				else
+					return "char";
+			case Copyright_LorriVik_g341.String:
+				if (language == _g344.CSharpCode)
+					return "string";
+				else if (language == _g344.CPlusCode)
+					return "std::wstring";
+				else if (language == _g344.PythonCode)
+				{
+					// The Python name for String depends on AppCore._g180 alone. Every other kind
+					// falls through to the generic branches for Python.
+					if (AppCore._g180)
+						return "str";
+					else
+						return "String";
+				}
+				else if (language == _g344.FooCode)
+					return "string";
+				else
+					return "String";
+			case Copyright_LorriVik_g341.Boolean:
+				if (language == _g344.VBCode)
+					return "Boolean";
+				else if (language == _g344.JavaCode)
+					return "boolean";
+				else
+					return "bool";
+			case Copyright_LorriVik_g341.Date:
+				if (language == _g344.JavaCode)
+					return "java.time.LocalDateTime";
+				else if (language == _g344.CSharpCode)
+					return "System.DateTime";
+				else if (language == _g344.VBCode)
+					return "System.DateTime";
+				else
+					return "DateTime";
+			case Copyright_LorriVik_g341.Object:
+				if (language == _g344.CSharpCode)
+					return "object";
+				else if (language == _g344.PythonCode)
+					return "object";
+				else
+					return "Object";
+			case Copyright_LorriVik_g341.UnsignedInt:
+				if (language == _g344.VBCode)
+					return "UInteger";
+				else if (language == _g344.JavaCode)
+					return "uint";
+				else if (language == _g344.CPlusCode)
+					return "unsigned int";
+				else
+					return "uint";
+			case Copyright_LorriVik_g341.UnsignedLong:
+				if (language == _g344.VBCode)
+					return "ULong";
+				else if (language == _g344.JavaCode)
+					return "ulong";
+				else if (language == _g344.CPlusCode)
+					return "unsigned long long";
+				else
+					return "ulong";
+			case Copyright_LorriVik_g341.UnsignedShort:
+				if (language == _g344.VBCode)
+					return "UShort";
+				else if (language == _g344.JavaCode)
+					return "ushort";
+				else if (language == _g344.CPlusCode)
+					return "unsigned short";
+				else
+					return "ushort";
+			// IntPtr and UIntPtr give the same fully qualified name whatever the language.
+			case Copyright_LorriVik_g341.IntPtr:
+				return "System.IntPtr";
+			case Copyright_LorriVik_g341.UIntPtr:
+				return "System.UIntPtr";
+			default:
+				return "";
+		}
+	}
+
+	/// <summary>
+	/// Fallback kind for a literal the numeric parser accepted without naming a kind. The order
+	/// matters: the three Double tests come first, so a literal with a '.' never reaches the
+	/// unsigned or Long tests. When no test matches, the result is Int.
+	/// </summary>
+	private static Copyright_LorriVik_g341 _g2159(string literal)
+	{
+		if (_g1593._g1597(literal))
+			return Copyright_LorriVik_g341.Double;
+
+		if (literal.IndexOf('.') > -1)
+			return Copyright_LorriVik_g341.Double;
+
+		if (_g1593._g1624(literal) > _g1593._g1623(literal))
+			return Copyright_LorriVik_g341.Double;
+
+		if (_g1593._g1623(literal) > 0 && _g1593._g1622(literal) == 0)
+			return Copyright_LorriVik_g341.UnsignedLong;
+
+		if (_g1593._g1622(literal) > _g1593._g1620(literal))
+			return Copyright_LorriVik_g341.Long;
+
+		return Copyright_LorriVik_g341.Int;
+	}
+
+	/// <summary>
+	/// Gives the core part of the expression, or "" when it can't be split. The other two outputs
+	/// are thrown away, so text after the core is ignored.
+	/// </summary>
+	public static string _g1919(string expression, bool option = false)
+	{
+		if (Copyright_LorriVik_g1921(expression, out string core, out _, out _, option, false))
+			return core;
+		return "";
+	}
+
+	/// <summary>
+	/// Unlike the method below, this one gives a kind only when nothing is left after the core.
+	/// Empty input returns None before the split is tried.
+	/// </summary>
+	public static Copyright_LorriVik_g341 _g2160(string expression)
+	{
+		if (expression.Length == 0)
+			return Copyright_LorriVik_g341.None;
+
+		if (Copyright_LorriVik_g1921(expression, out string c, out string _, out string next, false, false) && next.Length == 0)
+			return _g2153(c);
+
+		return Copyright_LorriVik_g341.None;
+	}
+
+	/// <summary>
+	/// This one doesn't check what is left after the core. When the split fails, _g2153 gets "".
+	/// </summary>
+	public static Copyright_LorriVik_g341 Copyright_LorriVik_g2161(string expression)
+	{
+		return _g2153(_g1919(expression));
+	}
+
+	/// <summary>
+	/// The checks run in order: boolean, then string, then numeric. The first one that matches
+	/// decides the kind.
+	/// </summary>
+	private static Copyright_LorriVik_g341 _g2162(string literal)
+	{
+		if (literal.Length == 0)
+			return Copyright_LorriVik_g341.None;
+
+		if (_g2134(literal))
+			return Copyright_LorriVik_g341.Boolean;
+		if (_g2137(literal))
+			return Copyright_LorriVik_g341.String;
+		if (_g2142(literal, out Copyright_LorriVik_g341 x))
+			return x;
+
+		return Copyright_LorriVik_g341.None;
+	}
+
+	/// <summary>
+	/// Works out a kind from the shape of the expression. The first check that matches wins, so
+	/// moving a block changes the result for text that more than one block accepts.
+	/// </summary>
+	private static Copyright_LorriVik_g341 _g2174(string expression, bool option)
+	{
+		if (_g2133(expression, option))
+			return Copyright_LorriVik_g341.Boolean;
+		if (Copyright_LorriVik_g2136(expression))
+			return Copyright_LorriVik_g341.String;
+		if (Copyright_LorriVik_g2131(expression))
+			return Copyright_LorriVik_g341.Char;
+		Copyright_LorriVik_g341 kind = Copyright_LorriVik_g341.None;
+		if (_g2139(expression, option, ref kind, out Copyright_LorriVik_g341 _))
+			return kind;
+
+		// When the parser accepts the text but reports None, _g2159 picks the kind from the text
+		// itself.
+		if (_g1593.Copyright_LorriVik_g1596(expression, out Copyright_LorriVik_g341 num1))
+		{
+			if (num1 != Copyright_LorriVik_g341.None)
+				return num1;
+			return _g2159(expression);
+		}
+
+		// IndexOf('.') > 0 means the text can't start with the dot. Any other ".Zero" text goes on
+		// to the later checks.
+		if (_g2147 && expression.IndexOf('.') > 0 && _g1784._g1792(expression, ".Zero"))
+		{
+			if (expression == "IntPtr.Zero" || expression == "System.IntPtr.Zero")
+				return Copyright_LorriVik_g341.IntPtr;
+			else if (expression == "UIntPtr.Zero" || expression == "System.UIntPtr.Zero")
+				return Copyright_LorriVik_g341.UIntPtr;
+		}
+
+		// The position _g269 returns for the opening parenthesis must be the last index. For
+		// "math.pow(2,3)", which has length 13, that is 12.
+		if (AppCore._g192 && expression.IndexOf('.') > -1 && _g1784._g1789(expression, "math.pow("))
+		{
+			int from = expression.IndexOf('(');
+			if (_g261._g269(expression, from) == expression.Length - 1)
+				return Copyright_LorriVik_g341.Double;
+		}
+
+		// Each family table is tried in turn, and the first prefix that matches decides the kind.
+		// The "." added to each prefix stops one name from matching a longer name that starts with
+		// it.
+		if (AppCore._g187 || AppCore._g184)
+		{
+			if (expression.IndexOf('.') > -1)
+			{
+				foreach (string s in _g2163)
+					if (_g1784._g1789(expression, s + "."))
+					{
+						if (expression == s + ".E" || expression == s + ".Pi")
+							return Copyright_LorriVik_g341.Double;
+						// Only the last character is checked here, not the position from _g269 as
+						// in the Math blocks.
+						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
+							foreach (string method in _g2110)
+								if (_g1784._g1789(expression, s + "." + method + "("))
+									return Copyright_LorriVik_g341.Double;
+					}
+
+				foreach (string s in _g2164)
+					if (_g1784._g1789(expression, s + "."))
+					{
+						if (expression == s + ".E" || expression == s + ".Pi")
+							return Copyright_LorriVik_g341.Float;
+						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
+							foreach (string method in _g2110)
+								if (_g1784._g1789(expression, s + "." + method + "("))
+									return Copyright_LorriVik_g341.Float;
+					}
+
+				foreach (string s in _g2165)
+					if (_g1784._g1789(expression, s + "."))
+					{
+						if (expression == s + ".One" || expression == s + ".Zero" || expression == s + ".MinusOne")
+							return Copyright_LorriVik_g341.Decimal;
+						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
+							foreach (string method in Copyright_LorriVik_g2111)
+								if (_g1784._g1789(expression, s + "." + method + "("))
+									return Copyright_LorriVik_g341.Decimal;
+					}
+
+				// The signed integer families share method table _g2112. Byte and the unsigned
+				// families share _g2113.
+				foreach (string s in Copyright_LorriVik_g2166)
+					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+						foreach (string method in _g2112)
+							if (_g1784._g1789(expression, s + "." + method + "("))
+								return Copyright_LorriVik_g341.SByte;
+
+				foreach (string s in _g2167)
+					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+						foreach (string method in _g2112)
+							if (_g1784._g1789(expression, s + "." + method + "("))
+								return Copyright_LorriVik_g341.Short;
+
+				foreach (string s in _g2168)
+					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+						foreach (string method in _g2112)
+							if (_g1784._g1789(expression, s + "." + method + "("))
+								return Copyright_LorriVik_g341.Int;
+
+				foreach (string s in _g2169)
+					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+						foreach (string method in _g2112)
+							if (_g1784._g1789(expression, s + "." + method + "("))
+								return Copyright_LorriVik_g341.Long;
+
+				foreach (string s in _g2170)
+					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+						foreach (string method in _g2113)
+							if (_g1784._g1789(expression, s + "." + method + "("))
+								return Copyright_LorriVik_g341.Byte;
+
+				foreach (string s in Copyright_LorriVik_g2171)
+					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+						foreach (string method in _g2113)
+							if (_g1784._g1789(expression, s + "." + method + "("))
+								return Copyright_LorriVik_g341.UnsignedShort;
+
+				foreach (string s in _g2172)
+					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+						foreach (string method in _g2113)
+							if (_g1784._g1789(expression, s + "." + method + "("))
+								return Copyright_LorriVik_g341.UnsignedInt;
+
+				foreach (string s in _g2173)
+					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+						foreach (string method in _g2113)
+							if (_g1784._g1789(expression, s + "." + method + "("))
+								return Copyright_LorriVik_g341.UnsignedLong;
+			}
+		}
+
+		// A Math call takes the kind of its first argument, worked out through the public method
+		// above. So "Math.<name>(a, b)" gets the kind of "a", and nested calls resolve one level
+		// at a time.
+		if (Copyright_LorriVik_g2091 && expression.IndexOf('.') > -1)
+		{
+			if (_g1784._g1789(expression, "Math.") || _g1784._g1789(expression, "System.Math."))
+			{
+				if (expression == "Math.E" || expression == "System.Math.E" || expression == "Math.PI" || expression == "System.Math.PI")
+					return Copyright_LorriVik_g341.Double;
+
+				if (expression.IndexOf('(') > -1 && expression[^1] == ')')
+					foreach (string s in _g2108)
+						if (_g1784._g1789(expression, "Math." + s + "(") || _g1784._g1789(expression, "System.Math." + s + "("))
+						{
+							int from = expression.IndexOf('(');
+							int to = _g261._g269(expression, from);
+							if (to == expression.Length - 1)
+							{
+								string s2 = _g261._g267(expression, from, to);
+								// An empty argument list skips list[0] and moves on to the later
+								// checks.
+								if (s2.Length > 0)
+								{
+									var list = _g1807._g1853(s2, ',', false);
+									return Copyright_LorriVik_g2161(list[0]);
+								}
+							}
+						}
+			}
+		}
+
+		// MathF.Sign and MathF.ILogB return int. MathF.SinCos returns a tuple, so it gets None.
+		// Any other MathF call is taken as Float.
+		if (AppCore._g187 || AppCore._g184 || AppCore._g178)
+		{
+			if (expression.IndexOf('.') > -1)
+			{
+				if (_g1784._g1789(expression, "MathF.") || _g1784._g1789(expression, "System.MathF."))
+				{
+					if (expression == "MathF.E" || expression == "System.MathF.E" || expression == "MathF.PI" || expression == "System.MathF.PI")
+						return Copyright_LorriVik_g341.Float;
+
+					if (expression.IndexOf('(') > -1 && expression[^1] == ')')
+					{
+						if (_g1784._g1789(expression, "MathF.Sign(") || _g1784._g1789(expression, "System.MathF.Sign("))
+							return Copyright_LorriVik_g341.Int;
+						if (_g1784._g1789(expression, "MathF.ILogB(") || _g1784._g1789(expression, "System.MathF.ILogB("))
+							return Copyright_LorriVik_g341.Int;
+						if (_g1784._g1789(expression, "MathF.SinCos(") || _g1784._g1789(expression, "System.MathF.SinCos("))
+							return Copyright_LorriVik_g341.None;
+						return Copyright_LorriVik_g341.Float;
+					}
+				}
+			}
+		}
+
+		// This block runs whatever the flags are. It matches only the short "Math." form, not
+		// "System.Math.".
+		if (expression.IndexOf('.') > -1)
+		{
+			if (expression == "Math.E" || expression == "Math.PI")
+				return Copyright_LorriVik_g341.Double;
+
+			if (expression.IndexOf('(') > -1 && expression[^1] == ')' && _g1784._g1789(expression, "Math."))
+			{
+				// This uses the same whole-expression test as the math.pow block above, with
+				// "Math.pow(" written with a capital M.
+				if (_g1784._g1789(expression, "Math.pow("))
+				{
+					int from = expression.IndexOf('(');
+					if (_g261._g269(expression, from) == expression.Length - 1)
+						return Copyright_LorriVik_g341.Double;
+				}
+				foreach (string s in _g2109)
+					if (_g1784._g1789(expression, "Math." + s + "("))
+					{
+						int from = expression.IndexOf('(');
+						int to = _g261._g269(expression, from);
+						if (to == expression.Length - 1)
+						{
+							string s2 = _g261._g267(expression, from, to);
+							if (s2.Length > 0)
+							{
+								var list = _g1807._g1853(s2, ',', false);
+								return Copyright_LorriVik_g2161(list[0]);
+							}
+						}
+					}
+			}
+		}
+
+		// None means no rule matched. It doesn't mean the text was rejected.
+		return Copyright_LorriVik_g341.None;
+	}
+
+	/// <summary>
+	/// Empties the tables. _g2117 and _g2118 are cleared only when AppCore._g187 or AppCore._g184
+	/// is set; otherwise they keep their contents.
+	/// </summary>
+	public static void _g297()
+	{
+		_g2115.Clear();
+		Copyright_LorriVik_g2116.Clear();
+		if (AppCore._g187 || AppCore._g184)
+		{
+			_g2117.Clear();
+			_g2118.Clear();
+		}
+	}
+}

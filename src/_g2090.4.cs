@@ -1,0 +1,413 @@
+using System;
+internal static partial class _g2090
+{
+    // Determines if the current index is for a Pointer in C++ that's likely the joining of multiplication with a variable.
+    // For example:  a * b = c
+    public static bool IsMultiplication(string line, int index, string token, bool option = false)
+    {
+        // The position just past the token, used to read the character that follows it; it can
+        // equal line.Length when the token ends the line.
+        int endIndex = index + token.Length;
+        string textBefore;
+        if (index > 0)
+            textBefore = line.Substring(0, index); // text before
+        else
+            textBefore = "";
+        // A match ending right before the asterisk stops the check at once, ahead of every
+        // language-specific rule.
+        if (index > 0 && _g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, _g1398._g1434 + " ", false, true))
+            return false;
+
+        if (AppCore._g185)
+        {
+            // Empty text before the token means it starts the line; only then does a token equal
+            // to structName read as a pointer, as in ADDRESS(*this).
+            string structName = _g2620.Copyright_LorriVik_g2621._g1718();
+            if (textBefore.Trim().Length == 0)
+            {
+                if (structName == token) // e.g. ADDRESS(*this) -> ADDRESSOF(this)
+                    return false;
+            }
+            else if (structName.Length == 0 && _g1807._g1835(line, endIndex, "::", false, true))
+                return false;
+        }
+
+        if (index > 0)
+        {
+            if (AppCore.Copyright_LorriVik_g196)
+            {
+                // After "as" or "is" the token names a type, so the asterisk belongs to a pointer
+                // type.
+                if (_g1807.Copyright_LorriVik_g1836(line, index - 1, "as", true, true))
+                    return false;
+                if (_g1807.Copyright_LorriVik_g1836(line, index - 1, "is", true, true))
+                    return false;
+                // A compound assignment before the token makes the asterisk multiplication, unless
+                // a '.' follows and starts a member access.
+                if ((_g1807.Copyright_LorriVik_g1836(line, index - 1, "+=", true, true)
+                || _g1807.Copyright_LorriVik_g1836(line, index - 1, "-=", true, true))
+                    && (endIndex >= line.Length || line[endIndex] != '.'))
+                    return true;
+            }
+            if (AppCore._g195)
+            {
+                if (_g1807.Copyright_LorriVik_g1836(line, index - 1, "instanceof", true, true))
+                    return false;
+            }
+        }
+
+        // Stays zero when the token ends the line, so none of the checks on the following
+        // character match.
+        char c = (char)0;
+        if (endIndex < line.Length)
+        {
+            c = _g1807._g1872(line, endIndex);
+            // An operator character right after the token means the asterisk joins two operands,
+            // as in "a * b - c".
+            if (AppCore._g193 && c == '\\')
+                return true;
+            else if (c == '-') // e.g. "(A * b) - c"
+                return true;
+            else if (c == '+' || c == '/' || (c == '|' && !_g1807._g1835(line, endIndex, "||", true, true)))
+                return true;
+            else if (c == '*' || (c == '&' && !_g1807._g1835(line, endIndex, "&&", true, true)))
+            {
+                // A doubled '*' or a single '&' counts as multiplication only when the _g194
+                // language setting is off.
+                if (!AppCore._g194)
+                    return true;
+            }
+            else if (c == ',') // e.g. method((count * width), height)
+            {
+                // A comma inside angle brackets separates template arguments, so the
+                // list-of-arguments rule applies only outside them.
+                if (!Copyright_LorriVik_g261._g280(line, index, _g259.Angle))
+                {
+                    if (AppCore._g195)
+                    {
+                        if (_g1807._g1858(line, _g743._g758, 0, true) > -1 && (_g1807._g1858(line, _g743._g750, 0, true) > -1 || _g1807._g1858(line, _g743._g769, 0, true) > -1))
+                            return false;
+                    }
+
+                    if (AppCore.Copyright_LorriVik_g196 && line.IndexOf(':') > -1)
+                    {
+                        if (_g1807._g1858(line, _g743._g750, 0, true) > -1 || _g1807._g1858(line, _g743.Copyright_LorriVik_g786, 0, true) > -1 || _g1807._g1858(line, _g743._g769, 0, true) > -1)
+                            return false;
+                    }
+
+                    if (AppCore._g188)
+                    {
+                        // In an Inherits or Implements list the comma separates type names, not
+                        // expressions.
+                        if (_g1807._g1858(line, "Inherits", 0, true) > -1 || _g1807._g1858(line, "Implements", 0, true) > -1)
+                            return false;
+                    }
+
+                    return true;
+                }
+            }
+            else if (c == ')')
+            {
+                // This check runs first; when _g653._g667 matches, the other ')' rules are
+                // skipped.
+                if (_g653._g667(line, token, index))
+                    return false;
+
+                int closeParen = line.IndexOf(')', endIndex);
+                // The partner of the first ')' after the token; the keyword just before it tells a
+                // cast or operator argument from a grouped product.
+                int openParen = Copyright_LorriVik_g261._g274(line, closeParen);
+                if (openParen > 0)
+                {
+                    if (AppCore._g194 || AppCore.Copyright_LorriVik_g196)
+                    {
+                        if (_g1807.Copyright_LorriVik_g1836(line, openParen - 1, "sizeof", true, true))
+                            return false;
+                    }
+                    if (AppCore.Copyright_LorriVik_g196)
+                    {
+                        if (_g1807.Copyright_LorriVik_g1836(line, openParen - 1, "typeof", true, true))
+                            return false;
+                        if (_g1807.Copyright_LorriVik_g1836(line, openParen - 1, _g743._g753, true, true))
+                            return false;
+                        // A parenthesized group holding nothing but the token after the _g749
+                        // keyword is a type operand, not a product.
+                        if ((Copyright_LorriVik_g261.Copyright_LorriVik_g266(line, openParen, closeParen)).Trim() == token && (_g1807.Copyright_LorriVik_g1836(line, openParen - 1, _g743._g749, true, true)))
+                            return false;
+                    }
+                }
+                return true;
+            }
+            else if (c == '(')
+            {
+                if (AppCore._g194)
+                {
+                    // Inside std::function<...> the asterisk belongs to a parameter type.
+                    if (_g1784._g1792(textBefore, "std::function<")) // e.g. "std::function<void (int*)> ptr;"
+                        return false;
+                    // A cast after return or throw, or a function pointer assigned with '=', keeps
+                    // the pointer reading; any other "(" after the token is a call on the right
+                    // operand.
+                    if ((index <= 0 || _g1807._g1874(line, index - 1) != '=') // not e.g. function pointer: "void (*functionPtr)(double)= &FunctionName;"
+                    && (!_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "return ", false, true) // e.g. "return (maxvar*)(v + i);"
+                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "return (", false, true) // e.g. "return (maxvar*)(v + i);"
+                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "return(", false, true) // e.g. "return (maxvar*)(v + i);"
+                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "throw ", false, true) // e.g. "throw (maxvar*)(v + i);"
+                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "throw (", false, true) // e.g. "throw (maxvar*)(v + i);"
+                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "throw(", false, true))) // e.g. "throw (maxvar*)(v + i);"
+                        return true;
+                }
+                else
+                    return true;
+            }
+            else if (c == '<')
+            {
+                int openAngle = line.IndexOf('<', endIndex);
+                int closeAngle = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, openAngle);
+                // A template call such as "a * f<int>(x)" is recognized by a '(' right after the
+                // matching '>'.
+                if (closeAngle > -1 && (closeAngle + 1) < line.Length && _g1807._g1872(line, closeAngle + 1) == '(')
+                    return true;
+            }
+            else if (c == '>')
+            {
+                // An empty pair such as "*<>" is a type, not an operand.
+                if (_g1807._g1874(line, index - 1) == '<')
+                    return false;
+            }
+            else if (c == '=')
+            {
+                return true;
+            }
+            else if (c == '!')
+            {
+                return true;
+            }
+            // e.g. a * b[c]
+            else if (c == '[' && index > 0)
+            {
+                // The character before the asterisk must end an operand; '<', ',', '(', '.', a
+                // letter, digit or '_' point to a declaration such as "int *a[3]".
+                char previous = _g1807._g1874(line, index - 1);
+                if (previous != (char)0 && previous != '<' && previous != ',' && previous != '(' && previous != '.' && !_g1222._g1225(previous) && !Char.IsDigit(previous) && previous != '_')
+                    return true;
+            }
+        }
+
+        // With a '.' after the token, the known members of the token's type decide: a member that
+        // exists makes it a pointer dereference.
+        if (c == '.') // e.g. a * b.c
+        {
+            string memberName = _g1222.Copyright_LorriVik_g1231(line, (endIndex + 1));
+            if (memberName.Length > 0)
+            {
+                Copyright_LorriVik_g2741 typeInfo;
+                if (_g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1906(token, out typeInfo))
+                {
+                    if (typeInfo._g1754(memberName))
+                        return false;
+                    return true;
+                }
+            }
+        }
+
+        // Qualified names skip the lookups by simple name.
+        if (token.IndexOf('.') == -1)
+        {
+            // A token already known by that name is a variable, so the asterisk multiplies it.
+            if (_g2670.Copyright_LorriVik_g2621._g1925(token))
+                return true;
+
+            _g2745 classInfo;
+            if (_g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1931(token, out classInfo))
+            {
+                if (endIndex < line.Length)
+                {
+                    string textAfter = line.Substring(endIndex).TrimStart();
+                    // A token followed by its own name again, or by its _g2719 name, is a
+                    // declaration of that type.
+                    if (_g1807._g1835(textAfter, 0, token, false, true) ||
+                       (classInfo._g2719.Length > 0 && _g1807._g1835(textAfter, 0, classInfo._g2719, false, true))
+                       )
+                        return false;
+                    else if (_g1222._g1223(c) && !_g1398._g1427(_g1222._g1232(line, endIndex)))
+                        return false;
+                }
+
+                // A known class name with no declaration after it still counts as multiplication.
+                return true;
+            }
+        }
+
+        if (index > 0)
+        {
+            char charBefore = _g1807._g1872(line, index - 1);
+            if (AppCore._g194)
+            {
+                // Two asterisks in a row, as in "(T*)*vft[i]", put multiplication on the second.
+                if (charBefore == '*') // for example in multiplication in a function pointer declaration: "(VoidFuncInt*)*vft[(int)E.D]"
+                    return true;
+                if (charBefore == '&')
+                {
+                    if (!_g1807.Copyright_LorriVik_g1836(line, index - 1, "&&", true, true))
+                        return true;
+                }
+            }
+
+            if (charBefore == '>') // e.g. vector<TestClass> * tc  --  vector<TestClass>::const_iterator * tc;
+            {
+                // When the '>' before the asterisk closes a template, the text before the matching
+                // '<' is compared with the token.
+                int closeAngleBefore = line.LastIndexOf('>', index - 1);
+                int openAngleBefore = Copyright_LorriVik_g261._g292(line, closeAngleBefore);
+                if (openAngleBefore > -1 && token.Length > 0 && _g1807.Copyright_LorriVik_g1836(line, openAngleBefore - 1, token, true, true))
+                    return true;
+            }
+            else if (charBefore == '(')
+            {
+                // A cast inside default(...), foreach (...) or for (...) starts with a pointer
+                // type.
+                if (AppCore._g173 && _g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "default(", false, true)) // e.g. "default((int *) 0)"
+                    return false;
+                if (AppCore.Copyright_LorriVik_g196 && _g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "foreach (", false, true)) // e.g. "foreach (int *i in test)"
+                    return false;
+                if (AppCore._g195 || AppCore._g194)
+                {
+                    if (_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "for (", false, true))
+                        return false;
+                }
+            }
+            else if (charBefore == ']')
+            {
+                // An indexed value such as "a[i] * b" is always an operand.
+                return true;
+            }
+            else if (_g1222._g1224(charBefore))
+            {
+                string wordBefore = _g1222._g1229(line, index - 1);
+                if (wordBefore.Length == 0)
+                    return false;
+                // After a type-declaring keyword the token is a type name.
+                if (wordBefore == "class" || wordBefore == "struct" || wordBefore == "interface" || wordBefore == "enum" || wordBefore == "delegate")
+                    return false;
+                if (AppCore._g193)
+                {
+                    switch (wordBefore)
+                    {
+                        case "Class":
+                        case "Structure":
+                        case "Interface":
+                        case "Enum":
+                        case "Delegate":
+                            return false;
+                        // Visual Basic declaration keywords start a name, so the asterisk that
+                        // follows is an operator.
+                        case "Protected":
+                        case "Dim":
+                        case "Public":
+                        case "Friend":
+                        case "Private":
+                        case "Shadows":
+                            return true;
+                    }
+                }
+                // After a keyword of either language group the asterisk is multiplication only for
+                // the listed keywords; "In" and "in" count only when no member access follows.
+                if (_g1398._g1428(wordBefore))
+                {
+                    if (Copyright_LorriVik_g2151(wordBefore))
+                        return true;
+                    if (AppCore._g184 && c != '.' && wordBefore == "In")
+                        return true;
+                    if (AppCore._g187 && c != '.' && wordBefore == "in")
+                        return true;
+                    if (AppCore._g184 && wordBefore == "Select")
+                        return true;
+                    if (AppCore._g184 && wordBefore == "Each")
+                        return true;
+                    return false;
+                }
+                if (_g1398._g1427(wordBefore))
+                {
+                    if (Copyright_LorriVik_g2151(wordBefore))
+                        return true;
+                    if (AppCore._g188 && c != '.' && wordBefore == "In")
+                        return true;
+                    if (AppCore.Copyright_LorriVik_g191 && c != '.' && wordBefore == "in")
+                        return true;
+                    if (AppCore._g188 && wordBefore == "Select")
+                        return true;
+                    if (AppCore._g188 && wordBefore == "Each")
+                        return true;
+                    return false;
+                }
+                // Any other word before the asterisk is taken as an operand.
+                return true;
+            }
+        }
+
+        // No rule matched, so the pointer reading is the default.
+        return false;
+    }
+
+    /// <summary>
+    /// Tests whether a name ends with a fixed suffix and reports the kind that belongs to it.
+    /// </summary>
+    private sealed class SuffixMatcher
+    {
+        private readonly string suffix;
+        private readonly Copyright_LorriVik_g341 kind;
+        private readonly bool qualifiedOnly;
+
+        public SuffixMatcher(string suffix, Copyright_LorriVik_g341 kind, bool qualifiedOnly)
+        {
+            this.suffix = suffix;
+            this.kind = kind;
+            this.qualifiedOnly = qualifiedOnly;
+        }
+
+        public bool TryMatch(string text, out Copyright_LorriVik_g341 result)
+        {
+            // A qualified name must match ".suffix" so that the suffix is a whole last segment.
+            if (text.IndexOf('.') > -1)
+            {
+                // When _g184 is set, the end test goes through _g1807 rather than _g1784._g1792.
+                if (AppCore._g184)
+                {
+                    if (_g1807.Copyright_LorriVik_g1836(text, text.Length - 1, "." + suffix, false, false))
+                    {
+                        result = kind;
+                        return true;
+                    }
+                }
+                else if (_g1784._g1792(text, "." + suffix))
+                {
+                    result = kind;
+                    return true;
+                }
+            }
+
+            // When qualifiedOnly is set, an unqualified match is never accepted.
+            if (!qualifiedOnly)
+            {
+                if (AppCore._g184)
+                {
+                    if (_g1807.Copyright_LorriVik_g1836(text, text.Length - 1, suffix, false, false))
+                    {
+                        result = kind;
+                        return true;
+                    }
+                }
+                else if (_g1784._g1792(text, suffix))
+                {
+                    result = kind;
+                    return true;
+                }
+            }
+
+            // result is always assigned, as the out parameter requires.
+            result = Copyright_LorriVik_g341.None;
+            return false;
+        }
+    }
+}

@@ -1,0 +1,866 @@
+using System;
+
+static partial class _g2090
+{
+    /// <summary>
+    /// Returns true when the expression looks like a member access, a parameterless method call or
+    /// a format call listed in the configured tables. A name with no dot is never a match, nor is
+    /// the empty string.
+    /// </summary>
+    public static bool _g2137(string expression)
+    {
+        int openParenIndex;
+        if (expression.Length == 0)
+            return false;
+        // For this flag, "->" is turned into "." first, so the dot test and the suffix tables
+        // apply to pointer member access too.
+        if (AppCore._g189)
+            expression = expression.Replace("->", ".");
+        if (expression.IndexOf('.') == -1)
+            return false;
+        if (AppCore._g187 || AppCore._g184)
+        {
+            if (_g1784._g1789(expression, "System"))
+            {
+                // These two names are namespaces, so they must not match as member accesses even
+                // though they contain a dot.
+                if (expression == "System.Text" || expression == "System.Drawing.Text")
+                    return false;
+            }
+        }
+        if (expression[expression.Length - 1] == ')')
+        {
+            if (_g1784._g1792(expression, "()"))
+            {
+                foreach (string methodName in _g2103)
+                {
+                    if (AppCore._g184)
+                    {
+                        // Under this flag the suffix is compared through the helper that scans
+                        // back from the last character with two false options, instead of the
+                        // plain ends-with test used for the other flags.
+                        if (_g1807.Copyright_LorriVik_g1836(expression, expression.Length - 1, "." + methodName + "()", false, false))
+                            return true;
+                    }
+                    else if (_g1784._g1792(expression, "." + methodName + "()"))
+                        return true;
+                }
+            }
+            openParenIndex = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            // A format call counts only when the bracket after the callee holds at least one
+            // character of arguments.
+            if (openParenIndex > -1 && Copyright_LorriVik_g261._g267(expression, openParenIndex, expression.Length - 1).Length > 0)
+            {
+                string callee = expression.Substring(0, openParenIndex).TrimEnd();
+                // The format method's spelling depends on the source language, so each spelling is
+                // accepted only under its own flag.
+                if (AppCore.Copyright_LorriVik_g196 && callee == "string.Format")
+                    return true;
+                else if (AppCore._g193 && callee == "String.Format")
+                    return true;
+                else if (AppCore._g195 && callee == "String.format")
+                    return true;
+                else
+                {
+                    foreach (string formatName in _g2104)
+                    {
+                        if (AppCore._g184)
+                        {
+                            if (_g1807.Copyright_LorriVik_g1836(callee, callee.Length - 1, "." + formatName, false, false))
+                                return true;
+                        }
+                        else if (_g1784._g1792(callee, "." + formatName))
+                            return true;
+                    }
+                }
+            }
+        }
+        else
+        {
+            foreach (string property in _g2102)
+            {
+                if (AppCore._g184 && _g1807.Copyright_LorriVik_g1836(expression, expression.Length - 1, "." + property, false, false) || !AppCore._g184 && _g1784._g1792(expression, "." + property))
+                {
+                    int dotIndex = expression.LastIndexOf('.');
+                    string owner = expression.Substring(0, dotIndex);
+                    // The owner before the last dot is checked as well, and a match is rejected
+                    // when that check returns true for the owner.
+                    if (!_g2670.Copyright_LorriVik_g2621._g1918(owner))
+                        return true;
+                }
+            }
+            if (Copyright_LorriVik_g2091)
+            {
+                if (expression == "Environment.NewLine" || expression == "System.Environment.NewLine")
+                    return true;
+            }
+        }
+        return false;
+    }
+    /// <summary>
+    /// True only when the parsed text is a type name with nothing left over. Under the g2091
+    /// setting a suffix may be part of the type. Otherwise the name has to pass the integral test
+    /// and carry no suffix.
+    /// </summary>
+    public static bool _g2138(string expression)
+    {
+        string typeName;
+        string typeSuffix;
+        string remainder;
+        bool parsed = Copyright_LorriVik_g1921(expression, out typeName, out typeSuffix, out remainder, false, false);
+        if (parsed)
+        {
+            if (Copyright_LorriVik_g2091)
+            {
+                if (_g2204(typeName, typeSuffix) && remainder.Length == 0)
+                    return true;
+            }
+            else if (_g2144(typeName) && typeSuffix.Length == 0 && remainder.Length == 0)
+                return true;
+        }
+        return false;
+    }
+    /// <summary>
+    /// Infers an expression's type. An unbracketed shift counts as Int ahead of every other rule.
+    /// resultType is filled only while it is still None, so the first finding across repeated calls
+    /// is the one kept.
+    /// </summary>
+    private static bool _g2139(string expression, bool skipShifts, ref Copyright_LorriVik_g341 resultType, out Copyright_LorriVik_g341 foundType)
+    {
+        foundType = Copyright_LorriVik_g341.None;
+        int shiftRightIndex;
+        int shiftLeftIndex;
+        if (expression.Length == 0)
+            return false;
+        // Shift scanning can be skipped so that a caller which already split the expression on
+        // shifts does not get Int back for every part.
+        if (!skipShifts)
+        {
+            if (expression.IndexOf('>') > -1)
+            {
+                shiftRightIndex = -1;
+                // The search restarts one past each hit, so a ">>" inside round or square brackets
+                // does not stop the scan of later operators in the same expression.
+                while ((shiftRightIndex = _g1807.Copyright_LorriVik_g1856(expression, ">>", shiftRightIndex + 1, true)) > -1)
+                {
+                    // Only a shift at the outer level decides the type. A shift inside a call
+                    // argument or an index does not type the whole expression.
+                    if (!Copyright_LorriVik_g261._g280(expression, shiftRightIndex, _g259.Round) && !Copyright_LorriVik_g261._g280(expression, shiftRightIndex, _g259.Square) && Copyright_LorriVik_g261._g292(expression, shiftRightIndex) == -1)
+                    {
+                        // For this flag, a ">>" whose left side is exactly "cin" is a stream read,
+                        // not a shift, so nothing is inferred.
+                        if (AppCore._g185 && expression.Substring(0, shiftRightIndex).TrimEnd() == "cin")
+                            return false;
+                        else
+                        {
+                            foundType = Copyright_LorriVik_g341.Int;
+                            if (resultType == Copyright_LorriVik_g341.None)
+                                resultType = foundType;
+                            return true;
+                        }
+                    }
+                }
+            }
+            if (expression.IndexOf('<') > -1)
+            {
+                shiftLeftIndex = -1;
+                while ((shiftLeftIndex = _g1807.Copyright_LorriVik_g1856(expression, "<<", shiftLeftIndex + 1, true)) > -1)
+                {
+                    if (!Copyright_LorriVik_g261._g280(expression, shiftLeftIndex, _g259.Round) && !Copyright_LorriVik_g261._g280(expression, shiftLeftIndex, _g259.Square) && Copyright_LorriVik_g261.Copyright_LorriVik_g291(expression, shiftLeftIndex) == -1)
+                    {
+                        foundType = Copyright_LorriVik_g341.Int;
+                        if (resultType == Copyright_LorriVik_g341.None)
+                            resultType = foundType;
+                        return true;
+                    }
+                }
+            }
+        }
+        // With no outer shift, the type comes from the expression inferrer, and resultType follows
+        // the same first-finding-wins rule.
+        if (_g1593._g1598(expression, out foundType))
+        {
+            if (resultType == Copyright_LorriVik_g341.None)
+                resultType = foundType;
+            return true;
+        }
+        return false;
+    }
+    /// <summary>
+    /// Widens current toward candidate by the same rank as the two-argument version, but only ever
+    /// moves up. A candidate that ranks below the current value, or a non-integer candidate, leaves
+    /// current unchanged. None is replaced by the candidate whatever it is.
+    /// </summary>
+    private static void _g2140(Copyright_LorriVik_g341 candidate, ref Copyright_LorriVik_g341 current)
+    {
+        if (current == Copyright_LorriVik_g341.None)
+            current = candidate;
+        else if (current != Copyright_LorriVik_g341.UnsignedLong)
+        {
+            if (candidate == Copyright_LorriVik_g341.UnsignedLong)
+                current = Copyright_LorriVik_g341.UnsignedLong;
+            else if (current != Copyright_LorriVik_g341.Long)
+            {
+                if (candidate == Copyright_LorriVik_g341.Long)
+                    current = Copyright_LorriVik_g341.Long;
+                else if (current != Copyright_LorriVik_g341.UnsignedInt)
+                {
+                    if (candidate == Copyright_LorriVik_g341.UnsignedInt)
+                        current = Copyright_LorriVik_g341.UnsignedInt;
+                    else if (current != Copyright_LorriVik_g341.Int)
+                    {
+                        if (candidate == Copyright_LorriVik_g341.Int)
+                            current = Copyright_LorriVik_g341.Int;
+                        else if (current != Copyright_LorriVik_g341.UnsignedShort)
+                        {
+                            if (candidate == Copyright_LorriVik_g341.UnsignedShort)
+                                current = Copyright_LorriVik_g341.UnsignedShort;
+                            else if (current != Copyright_LorriVik_g341.Short)
+                            {
+                                if (candidate == Copyright_LorriVik_g341.Short)
+                                    current = Copyright_LorriVik_g341.Short;
+                                else if (current != Copyright_LorriVik_g341.Byte)
+                                {
+                                    if (candidate == Copyright_LorriVik_g341.Byte)
+                                        current = Copyright_LorriVik_g341.Byte;
+                                    else if (current != Copyright_LorriVik_g341.SByte)
+                                    {
+                                        if (candidate == Copyright_LorriVik_g341.SByte)
+                                            current = Copyright_LorriVik_g341.SByte;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// Picks the wider of two integer kinds by a fixed rank: UnsignedLong, Long, UnsignedInt, Int,
+    /// UnsignedShort, Short, Byte, SByte. For example, Int with UnsignedShort gives Int, and Short
+    /// with Long gives Long.
+    /// </summary>
+    public static Copyright_LorriVik_g341 Copyright_LorriVik_g2141(Copyright_LorriVik_g341 first, Copyright_LorriVik_g341 second)
+    {
+        if (first == Copyright_LorriVik_g341.UnsignedLong || second == Copyright_LorriVik_g341.UnsignedLong)
+            return Copyright_LorriVik_g341.UnsignedLong;
+        else if (first == Copyright_LorriVik_g341.Long || second == Copyright_LorriVik_g341.Long)
+            return Copyright_LorriVik_g341.Long;
+        else if (first == Copyright_LorriVik_g341.UnsignedInt || second == Copyright_LorriVik_g341.UnsignedInt)
+            return Copyright_LorriVik_g341.UnsignedInt;
+        else if (first == Copyright_LorriVik_g341.Int || second == Copyright_LorriVik_g341.Int)
+            return Copyright_LorriVik_g341.Int;
+        else if (first == Copyright_LorriVik_g341.UnsignedShort || second == Copyright_LorriVik_g341.UnsignedShort)
+            return Copyright_LorriVik_g341.UnsignedShort;
+        else if (first == Copyright_LorriVik_g341.Short || second == Copyright_LorriVik_g341.Short)
+            return Copyright_LorriVik_g341.Short;
+        else if (first == Copyright_LorriVik_g341.Byte || second == Copyright_LorriVik_g341.Byte)
+            return Copyright_LorriVik_g341.Byte;
+        else if (first == Copyright_LorriVik_g341.SByte || second == Copyright_LorriVik_g341.SByte)
+            return Copyright_LorriVik_g341.SByte;
+        // Reached when neither argument is one of the ranked integer kinds, including when both
+        // are None, so the caller still gets Short rather than None.
+        return Copyright_LorriVik_g341.Short;
+    }
+    /// <summary>
+    /// Infers Int or another rule type for a call or a member read. Any comparison, assignment or
+    /// logical operator in the callee makes the result None, so a boolean expression ending in a
+    /// call is not typed as that call.
+    /// </summary>
+    private static bool _g2142(string expression, out Copyright_LorriVik_g341 type)
+    {
+        type = Copyright_LorriVik_g341.None;
+        if (expression.Length == 0)
+            return false;
+        if (AppCore._g189)
+            expression = expression.Replace("->", ".");
+        if (expression[expression.Length - 1] == ')')
+        {
+            // If no opening bracket matches the final ')', the text is not a single call, so the
+            // method returns false.
+            int openParenIndex = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            if (openParenIndex == -1)
+                return false;
+            string callee = expression.Substring(0, openParenIndex);
+            if (callee.IndexOf('<') == -1 && callee.IndexOf('>') == -1 && callee.IndexOf('=') == -1 && _g1807.Copyright_LorriVik_g1856(callee, "&&", 0, true) == -1 && _g1807.Copyright_LorriVik_g1856(callee, "||", 0, true) == -1 && (!AppCore._g184 || _g1807._g1858(callee, "AndAlso", 0, true) == -1 && _g1807._g1858(callee, "OrElse", 0, true) == -1))
+            {
+                foreach (_g2090._g2120 rule in Copyright_LorriVik_g2101)
+                {
+                    if (rule._g2123(callee, out type))
+                        return true;
+                }
+            }
+        }
+        else if (expression.IndexOf('<') == -1 && expression.IndexOf('>') == -1 && expression.IndexOf('=') == -1 && _g1807.Copyright_LorriVik_g1856(expression, "&&", 0, true) == -1 && _g1807.Copyright_LorriVik_g1856(expression, "||", 0, true) == -1)
+        {
+            if (!AppCore._g184 || _g1807._g1858(expression, "AndAlso", 0, true) == -1 && _g1807._g1858(expression, "OrElse", 0, true) == -1)
+            {
+                foreach (string member in _g2100)
+                {
+                    if (_g1784._g1792(expression, "." + member))
+                    {
+                        // The owner is the text before ".member". Its length is worked out from
+                        // the suffix so that only the final member is removed.
+                        string owner = expression.Substring(0, expression.Length - ("." + member).Length);
+                        if (!_g2670.Copyright_LorriVik_g2621._g1918(owner))
+                        {
+                            type = Copyright_LorriVik_g341.Int;
+                            return true;
+                        }
+                    }
+                }
+            }
+        }
+        return false;
+    }
+    /// <summary>
+    /// Also true for any trailing .Value or -&gt;Value, whatever the owner is.
+    /// </summary>
+    public static bool _g2143(string expression)
+    {
+        Copyright_LorriVik_g341 type;
+        if (_g2142(expression, out type))
+            return true;
+        if (_g1784._g1792(expression, ".Value"))
+            return true;
+        if (AppCore._g189 && _g1784._g1792(expression, "->Value"))
+            return true;
+        return false;
+    }
+    /// <summary>
+    /// Generic, array and, under this flag, parenthesised type names are never integral. This guard
+    /// returns before the name is looked up.
+    /// </summary>
+    public static bool _g2144(string typeName)
+    {
+        if (_g1784.Copyright_LorriVik_g1791(typeName, '>') || _g1784.Copyright_LorriVik_g1791(typeName, ']'))
+            return false;
+        if (AppCore._g184 && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+            return false;
+        return _g2144(_g2153(typeName));
+    }
+    public static bool _g2144(string typeName, out Copyright_LorriVik_g341 type)
+    {
+        Copyright_LorriVik_g341 found = _g2153(typeName);
+        if (_g2144(found))
+        {
+            type = found;
+            return true;
+        }
+        type = Copyright_LorriVik_g341.None;
+        return false;
+    }
+    /// <summary>
+    /// Byte, SByte and UnsignedShort do not count as integral here, though Short does. Char and
+    /// Boolean do not count either.
+    /// </summary>
+    public static bool _g2144(Copyright_LorriVik_g341 type)
+    {
+        if (type == Copyright_LorriVik_g341.Int || type == Copyright_LorriVik_g341.UnsignedInt || type == Copyright_LorriVik_g341.Long || type == Copyright_LorriVik_g341.UnsignedLong || type == Copyright_LorriVik_g341.Short || type == Copyright_LorriVik_g341.IntPtr || type == Copyright_LorriVik_g341.UIntPtr)
+            return true;
+        return false;
+    }
+    /// <summary>
+    /// Covers the four narrow integer kinds, both signed and unsigned.
+    /// </summary>
+    private static bool _g2145(Copyright_LorriVik_g341 type)
+    {
+        if (type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.SByte || type == Copyright_LorriVik_g341.Short || type == Copyright_LorriVik_g341.UnsignedShort)
+            return true;
+        return false;
+    }
+    private static bool _g2145(string typeName)
+    {
+        return _g2145(_g2153(typeName));
+    }
+    /// <summary>
+    /// Maps a source type name to its framework name. A name that already starts with "System." is
+    /// returned unchanged, after "::" has been turned into "." for this flag. A generic, array or
+    /// unknown name gives "".
+    /// </summary>
+    public static string Copyright_LorriVik_g2146(string typeName)
+    {
+        if (typeName.Length == 0)
+            return "";
+        if (AppCore._g189)
+            typeName = typeName.Replace("::", ".");
+        if (_g1784._g1789(typeName, "System."))
+            return typeName;
+        if (AppCore._g184 && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+            return "";
+        if (_g1784.Copyright_LorriVik_g1791(typeName, '>') || _g1784.Copyright_LorriVik_g1791(typeName, ']'))
+            return "";
+        Copyright_LorriVik_g341 type = _g2153(typeName);
+        switch (type)
+        {
+            case Copyright_LorriVik_g341.String:
+                return "System.String";
+            case Copyright_LorriVik_g341.Boolean:
+                return "System.Boolean";
+            case Copyright_LorriVik_g341.Byte:
+                return "System.Byte";
+            case Copyright_LorriVik_g341.Char:
+                return "System.Char";
+            case Copyright_LorriVik_g341.Date:
+                return "System.DateTime";
+            case Copyright_LorriVik_g341.Decimal:
+                return "System.Decimal";
+            case Copyright_LorriVik_g341.Double:
+                return "System.Double";
+            case Copyright_LorriVik_g341.Float:
+                return "System.Single";
+            case Copyright_LorriVik_g341.Int:
+                return "System.Int32";
+            case Copyright_LorriVik_g341.Long:
+                return "System.Int64";
+            case Copyright_LorriVik_g341.Object:
+                return "System.Object";
+            case Copyright_LorriVik_g341.SByte:
+                return "System.SByte";
+            case Copyright_LorriVik_g341.Short:
+                return "System.Int16";
+            case Copyright_LorriVik_g341.UnsignedInt:
+                return "System.UInt32";
+            case Copyright_LorriVik_g341.UnsignedLong:
+                return "System.UInt64";
+            case Copyright_LorriVik_g341.UnsignedShort:
+                return "System.UInt16";
+            case Copyright_LorriVik_g341.IntPtr:
+                return "System.IntPtr";
+            case Copyright_LorriVik_g341.UIntPtr:
+                return "System.UIntPtr";
+        }
+        return "";
+    }
+    /// <summary>
+    /// True only when none of the three listed language flags is set.
+    /// </summary>
+    private static bool _g2147
+    {
+        get { return !AppCore.Copyright_LorriVik_g186 && !AppCore._g179 && !AppCore._g180; }
+    }
+    public static bool _g2148(string typeName)
+    {
+        return _g2148(_g2153(typeName));
+    }
+    /// <summary>
+    /// Accepts every integer kind plus Boolean and Char. Float, Double and Decimal are not
+    /// included.
+    /// </summary>
+    public static bool _g2148(Copyright_LorriVik_g341 type)
+    {
+        if (type == Copyright_LorriVik_g341.Boolean || type == Copyright_LorriVik_g341.Int || type == Copyright_LorriVik_g341.UnsignedInt || type == Copyright_LorriVik_g341.Long || type == Copyright_LorriVik_g341.UnsignedLong || type == Copyright_LorriVik_g341.UnsignedShort || type == Copyright_LorriVik_g341.Short || type == Copyright_LorriVik_g341.IntPtr || type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.UIntPtr || type == Copyright_LorriVik_g341.SByte || type == Copyright_LorriVik_g341.Char)
+            return true;
+        return false;
+    }
+    public static bool _g2149(string typeName)
+    {
+        Copyright_LorriVik_g341 type = _g2153(typeName);
+        if (type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.Long || type == Copyright_LorriVik_g341.UnsignedLong)
+            return true;
+        return false;
+    }
+    public static bool _g2149(Copyright_LorriVik_g341 type)
+    {
+        if (type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.Long || type == Copyright_LorriVik_g341.UnsignedLong)
+            return true;
+        return false;
+    }
+    /// <summary>
+    /// Only Byte, UnsignedShort and SByte are accepted. Short is not.
+    /// </summary>
+    public static bool _g2150(Copyright_LorriVik_g341 type)
+    {
+        if (type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.UnsignedShort || type == Copyright_LorriVik_g341.SByte)
+            return true;
+        return false;
+    }
+    /// <summary>
+    /// True for any name that the lookup maps to a primitive type. Generic, array and, under this
+    /// flag, parenthesised names are excluded.
+    /// </summary>
+    public static bool Copyright_LorriVik_g2151(string typeName)
+    {
+        if (_g1784.Copyright_LorriVik_g1791(typeName, '>') || _g1784.Copyright_LorriVik_g1791(typeName, ']'))
+            return false;
+        if (AppCore._g184 && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+            return false;
+        return _g2153(typeName) != Copyright_LorriVik_g341.None;
+    }
+    public static bool _g2152(string typeName)
+    {
+        return _g2152(_g2153(typeName));
+    }
+    /// <summary>
+    /// Any integral type, or a floating, decimal, character, boolean, pointer-sized or date type,
+    /// counts as numeric here.
+    /// </summary>
+    public static bool _g2152(Copyright_LorriVik_g341 type)
+    {
+        if (_g2144(type))
+            return true;
+        switch (type)
+        {
+            case Copyright_LorriVik_g341.Double:
+            case Copyright_LorriVik_g341.Float:
+            case Copyright_LorriVik_g341.Decimal:
+            case Copyright_LorriVik_g341.Char:
+            case Copyright_LorriVik_g341.Boolean:
+            case Copyright_LorriVik_g341.IntPtr:
+            case Copyright_LorriVik_g341.UIntPtr:
+            case Copyright_LorriVik_g341.Date:
+                return true;
+        }
+        return false;
+    }
+    /// <summary>
+    /// Maps a type name to a primitive type using the table of the first language flag that is set
+    /// and has the name. Empty, generic, array and, under this flag, parenthesised names give None.
+    /// "::" is turned into "." before the lookup.
+    /// </summary>
+    public static Copyright_LorriVik_g341 _g2153(string typeName)
+    {
+        if (typeName.Length == 0)
+            return Copyright_LorriVik_g341.None;
+        if (AppCore._g184 && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+            return Copyright_LorriVik_g341.None;
+        if (_g1784.Copyright_LorriVik_g1791(typeName, '>') || _g1784.Copyright_LorriVik_g1791(typeName, ']'))
+            return Copyright_LorriVik_g341.None;
+        if (AppCore._g189)
+            typeName = typeName.Replace("::", ".");
+        Copyright_LorriVik_g341 type;
+        if (AppCore._g184 && _g2098.TryGetValue(typeName, out type))
+            return type;
+        else if (AppCore._g188 && _g2099.TryGetValue(typeName, out type))
+            return type;
+        else if (AppCore._g192 && _g2093.TryGetValue(typeName, out type))
+            return type;
+        else if (AppCore._g189 && _g2092.TryGetValue(typeName, out type))
+            return type;
+        else if (AppCore.Copyright_LorriVik_g186 && Copyright_LorriVik_g2096.TryGetValue(typeName, out type))
+            return type;
+        else if (AppCore._g190 && _g2097.TryGetValue(typeName, out type))
+            return type;
+        else if (AppCore._g187 && _g2094.TryGetValue(typeName, out type))
+            return type;
+        else if (AppCore.Copyright_LorriVik_g191 && _g2095.TryGetValue(typeName, out type))
+            return type;
+        return Copyright_LorriVik_g341.None;
+    }
+    /// <summary>
+    /// Unlike the lookup above, this uses one table whatever the language, and it does not reject
+    /// generic or array names.
+    /// </summary>
+    public static Copyright_LorriVik_g341 _g2154(string typeName)
+    {
+        if (typeName.Length == 0)
+            return Copyright_LorriVik_g341.None;
+        if (AppCore._g189)
+            typeName = typeName.Replace("::", ".");
+        Copyright_LorriVik_g341 type;
+        if (_g2119.TryGetValue(typeName, out type))
+            return type;
+        return Copyright_LorriVik_g341.None;
+    }
+    /// <summary>
+    /// True when the name is a primitive keyword or alias for the active language. Only the first
+    /// matching flag branch is checked, so the order of the flags sets which language wins.
+    /// </summary>
+    public static bool _g2155(string typeName)
+    {
+        if (AppCore._g190)
+        {
+            switch (typeName)
+            {
+                case "int":
+                case "uint":
+                    return true;
+
+                case "long":
+                case "ulong":
+                    return true;
+
+                case "short":
+                case "ushort":
+                    return true;
+
+                case "byte":
+                case "sbyte":
+                    return true;
+
+                case "double":
+                    return true;
+
+                case "float":
+                    return true;
+
+                case "char":
+                    return true;
+
+                case "boolean":
+                    return true;
+            }
+        }
+        else if (AppCore._g192)
+        {
+            switch (typeName)
+            {
+                case "int":
+                    return true;
+                case "long":
+                    return true;
+                case "short":
+                    return true;
+                case "byte":
+                case "sbyte":
+                    return true;
+                case "double":
+                    return true;
+                case "float":
+                    return true;
+                case "char":
+                    return true;
+                case "bool":
+                    return true;
+            }
+            // The framework names such as Int32 and System.Int32 are accepted under this language
+            // only when this extra flag is set.
+            if (AppCore._g183)
+            {
+                switch (typeName)
+                {
+                    case "Int32":
+                    case "System.Int32":
+                        return true;
+                    case "UInt32":
+                    case "System.UInt32":
+                        return true;
+                    case "Int64":
+                    case "System.Int64":
+                        return true;
+                    case "UInt64":
+                    case "System.UInt64":
+                        return true;
+                    case "Int16":
+                    case "System.Int16":
+                        return true;
+                    case "UInt16":
+                    case "System.UInt16":
+                        return true;
+                    case "Byte":
+                    case "System.Byte":
+                        return true;
+                    case "SByte":
+                    case "System.SByte":
+                        return true;
+                    case "Double":
+                    case "System.Double":
+                        return true;
+                    case "Single":
+                    case "System.Single":
+                        return true;
+                    case "Char":
+                    case "System.Char":
+                        return true;
+                    case "Boolean":
+                    case "System.Boolean":
+                        return true;
+                    default:
+                        if (AppCore._g183)
+                        {
+                            if (typeName == "uint" || typeName == "ulong" || typeName == "ushort")
+                                return true;
+                        }
+                        break;
+                }
+            }
+        }
+        else if (AppCore._g189)
+        {
+            switch (typeName)
+            {
+                case "int":
+                    return true;
+
+                case "long":
+                case "TangibleCoreTempLong":
+                    return true;
+
+                case "short":
+                    return true;
+
+                case "byte":
+                case "TangibleCoreTempUnsignedChar":
+                    return true;
+
+                case "sbyte":
+                case "TangibleCoreTempSignedChar":
+                    return true;
+
+                case "double":
+                    return true;
+
+                case "float":
+                    return true;
+
+                case "char":
+                case "wchar_t":
+                    return true;
+
+                case "bool":
+                    return true;
+
+                case "uint":
+                case "TangibleCoreTempUnsignedInt":
+                    return true;
+
+                case "ulong":
+                case "TangibleCoreTempUnsignedLong":
+                    return true;
+
+                case "ushort":
+                case "TangibleCoreTempUnsignedShort":
+                    return true;
+            }
+        }
+        else if (AppCore.Copyright_LorriVik_g191)
+        {
+            switch (typeName)
+            {
+                case "int":
+                case "Int32":
+                case "System.Int32":
+                    return true;
+
+                case "Int64":
+                case "System.Int64":
+                case "long":
+                    return true;
+
+                case "short":
+                case "Int16":
+                case "System.Int16":
+                    return true;
+
+                case "byte":
+                case "Byte":
+                case "System.Byte":
+                    return true;
+
+                case "sbyte":
+                case "SByte":
+                case "System.SByte":
+                    return true;
+
+                case "double":
+                case "Double":
+                case "System.Double":
+                    return true;
+
+                case "float":
+                case "Single":
+                case "System.Single":
+                    return true;
+
+                case "char":
+                case "Char":
+                case "System.Char":
+                    return true;
+
+                case "bool":
+                case "Boolean":
+                case "System.Boolean":
+                    return true;
+
+                case "uint":
+                case "UInt32":
+                case "System.UInt32":
+                    return true;
+
+                case "ulong":
+                case "UInt64":
+                case "System.UInt64":
+                    return true;
+
+                case "UInt16":
+                case "ushort":
+                case "System.UInt16":
+                    return true;
+            }
+        }
+        else if (AppCore._g188)
+        {
+            switch (typeName)
+            {
+                case "Integer":
+                case "Int32":
+                case "System.Int32":
+                    return true;
+
+                case "Int64":
+                case "System.Int64":
+                case "Long":
+                    return true;
+
+                case "Short":
+                case "Int16":
+                case "System.Int16":
+                    return true;
+
+                case "Byte":
+                case "System.Byte":
+                    return true;
+
+                case "SByte":
+                case "System.SByte":
+                    return true;
+
+                case "Double":
+                case "System.Double":
+                    return true;
+
+                case "Single":
+                case "System.Single":
+                    return true;
+
+                case "Char":
+                case "System.Char":
+                    return true;
+
+                case "Boolean":
+                case "System.Boolean":
+                    return true;
+
+                case "UInt32":
+                case "System.UInt32":
+                case "UInteger":
+                    return true;
+
+                case "ULong":
+                case "UInt64":
+                case "System.UInt64":
+                    return true;
+
+                case "UShort":
+                case "UInt16":
+                case "System.UInt16":
+                    return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Formats the type with the AppCore setting _g244. The other variant below uses _g243.
+    /// </summary>
+    public static string Copyright_LorriVik_g2156(Copyright_LorriVik_g341 type)
+    {
+        return _g2158(type, AppCore._g244);
+    }
+
+    public static string _g2157(Copyright_LorriVik_g341 type)
+    {
+        return _g2158(type, AppCore._g243);
+    }
+}

@@ -1,0 +1,378 @@
+using System.Collections.Generic;
+
+
+
+/// <summary>
+/// Turns Java list and map factory calls into target-language collection initializers.
+/// </summary>
+static class _g498
+{
+
+    /// <summary>
+    /// Returns true and replaces expression when a List.of or Arrays.asList call (or its bare or
+    /// "new"-wrapped form) can become an initializer; otherwise returns false, though the java.util
+    /// prefixes may already have been shortened.
+    /// </summary>
+    public static bool _g499(ref string expression, string typeName, string typeArguments)
+    {
+        /* this function looks at patterns of the form:
+         * 
+         * LIST<VALTYPE> LISTNAME = java.util.LIST.of(VAL1, VAL2, VAL3);
+         * ...
+         * LIST<VALTYPE> LISTNAME = java.util.Arrays.asList(VAL1, VAL2, VAL3);
+         * 
+         * this function looks at patterns of the form:
+         * LIST<VALTYPE> LISTNAME = java.util.LIST.of();
+        */
+        expression = _g1807._g1852(expression, "java.util.List.of", "List.of", true, true);
+        // Shortening the qualified names first lets the prefix checks below match both the
+        // qualified and the unqualified spellings.
+        expression = _g1807._g1852(expression, "java.util.Arrays.asList", "Arrays.asList", true, true);
+
+        if (_g1975._g2045(expression))
+            expression = _g1975.Copyright_LorriVik_g2046(expression);
+
+        string listStr = "";
+        if (_g1784._g1789(expression, "Arrays.asList(") || _g1784._g1789(expression, "asList("))
+            listStr = expression;
+        else if (_g1784._g1789(expression, "List.of(") || _g1784._g1789(expression, "of("))
+            listStr = expression;
+        else if (_g1784._g1789(expression, _g1398._g1434 + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        {
+            // For an expression starting with the "new" token and ending in ')', this finds the
+            // parenthesis that matches the final ')', so the factory call is looked for right
+            // after it.
+            int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            if (parenCounter > -1)
+            {
+                if (_g1807._g1835(expression, parenCounter + 1, "Arrays.asList(", true, true) || _g1807._g1835(expression, parenCounter + 1, "asList(", true, true))
+                    listStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
+                else if (_g1807._g1835(expression, parenCounter + 1, "List.of(", true, true) || _g1807._g1835(expression, parenCounter + 1, "of(", true, true))
+                    listStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
+            }
+        }
+
+        if (listStr.Length > 0)
+        {
+            int leftParen = listStr.IndexOf('(');
+            int rightParen = Copyright_LorriVik_g261._g269(listStr, leftParen);
+            if (rightParen > -1)
+            {
+                string listArgs = Copyright_LorriVik_g261._g267(listStr, leftParen, rightParen);
+
+                string newClassName;
+                string leftJava;
+                string rightJava;
+                // Splits the element type into class name and the surrounding type-argument
+                // brackets, used to recognise an array-creation argument.
+                _g1975._g2014(_g1204._g1220(typeArguments), out newClassName, out leftJava, out rightJava);
+                int posNew = -1;
+                string rightCSharp;
+                if (Options._g1338._g1340)
+                {
+                    rightCSharp = _g2287.Copyright_LorriVik_g2291(newClassName) + leftJava + rightJava;
+                }
+                else
+                    rightCSharp = newClassName + leftJava + rightJava;
+                // posNew marks where '[' would follow a "new T" array creation passed as the
+                // single argument; -1 means none was recognised.
+                if (_g1784._g1789(listArgs, _g1398._g1434 + " " + rightCSharp))
+                    posNew = (_g1398._g1434 + " " + rightCSharp).Length;
+                else if (_g1784._g1789(listArgs, _g1398._g1434 + " ArrayList" + leftJava + rightJava))
+                    posNew = (_g1398._g1434 + " ArrayList" + leftJava + rightJava).Length;
+                else if (_g1784._g1789(listArgs, _g1398._g1434 + " java.util.ArrayList" + leftJava + rightJava))
+                    posNew = (_g1398._g1434 + " java.util.ArrayList" + leftJava + rightJava).Length;
+                else if (AppCore._g175)
+                {
+                    if (_g1784._g1789(listArgs, _g1398._g1434 + " System.Nullable<" + rightCSharp + ">"))
+                        posNew = (_g1398._g1434 + " System.Nullable<" + rightCSharp + ">").Length;
+                    else if (_g1784._g1789(listArgs, _g1398._g1434 + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">"))
+                        posNew = (_g1398._g1434 + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">").Length;
+                    else if (_g1784._g1789(listArgs, _g1398._g1434 + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
+                        posNew = (_g1398._g1434 + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
+                }
+                else if (AppCore.Copyright_LorriVik_g176)
+                {
+                    // The prefix tested here starts with a literal "new", while posNew is measured
+                    // with _g1398._g1434; the two lengths agree only when that token is "new".
+                    if (_g1784._g1789(listArgs, "new std::optional<" + rightCSharp + ">"))
+                        posNew = (_g1398._g1434 + " std::optional<" + rightCSharp + ">").Length;
+                    else if (_g1784._g1789(listArgs, "new std::optional<" + "ArrayList" + leftJava + rightJava + ">"))
+                        posNew = (_g1398._g1434 + " std::optional<" + "ArrayList" + leftJava + rightJava + ">").Length;
+                    else if (_g1784._g1789(listArgs, "new std::optional<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
+                        posNew = (_g1398._g1434 + " std::optional<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
+                }
+                // An IList target cannot be instantiated, so the concrete List is used in the C#
+                // output.
+                if (AppCore._g175 && typeName == "System.Collections.Generic.IList")
+                    typeName = "System.Collections.Generic.List";
+                if (posNew > -1 && posNew < listArgs.Length && _g1807._g1872(listArgs, posNew) == '[')
+                {
+                    int leftSquareBracket = listArgs.IndexOf('[', posNew);
+                    int rightSquareBracket = Copyright_LorriVik_g261._g289(listArgs, leftSquareBracket);
+                    if (rightSquareBracket > -1)
+                    {
+                        // A bare sized array with no initializer: the size becomes the constructor
+                        // argument (C# passes the whole argument text), or in Python a list
+                        // comprehension of default values of that length.
+                        if (rightSquareBracket + 1 == listArgs.Length)
+                        {
+                            if (AppCore._g175)
+                                expression = _g1398._g1434 + " " + typeName + typeArguments + "(" + listArgs + ")";
+                            else if (AppCore.Copyright_LorriVik_g176)
+                            {
+                                string typeArgsStr = listArgs.Substring(leftSquareBracket + 1, rightSquareBracket - leftSquareBracket - 1);
+                                expression = _g1398._g1434 + " " + typeName + typeArguments + "(" + typeArgsStr + ")";
+                            }
+                            else if (AppCore._g177)
+                            {
+                                string typeArgsStr = listArgs.Substring(leftSquareBracket + 1, rightSquareBracket - leftSquareBracket - 1);
+                                Copyright_LorriVik_g341 valueType = _g2090._g2153(newClassName);
+                                string initialVal;
+                                if (_g2090._g2148(valueType))
+                                    initialVal = "0";
+                                else if (valueType == Copyright_LorriVik_g341.Boolean)
+                                    initialVal = "False";
+                                else if (valueType == Copyright_LorriVik_g341.Char)
+                                    initialVal = @"'\0'";
+                                else
+                                    initialVal = "None";
+                                // Example: with size n and an int element type this yields [0 for
+                                // _ in range(n)].
+                                expression = "[" + initialVal + " for _ in range(" + typeArgsStr + ")]";
+                            }
+                            return true;
+                        }
+                        else if (rightSquareBracket + 1 < listArgs.Length && _g1807._g1872(listArgs, rightSquareBracket + 1) == '{')
+                        {
+                            // it has an initializer
+                            int leftInitializer = listArgs.IndexOf('{', rightSquareBracket + 1);
+                            // The initializer is used only when its closing brace is the last
+                            // character of the argument; trailing text leaves the method to return
+                            // false.
+                            if (Copyright_LorriVik_g261._g269(listArgs, leftInitializer) == listArgs.Length - 1)
+                            {
+                                string initializer = Copyright_LorriVik_g261._g267(listArgs, leftInitializer, listArgs.Length - 1);
+
+                                string initializerCombined = "{" + initializer + "}";
+                                int newArrayInitializerEnd = initializerCombined.Length - 1;
+                                _g1270._g1283(ref initializerCombined,
+                                    _g1204._g1219(typeArguments), "", _g337.ListType, 1,
+                                    0,
+                                    ref newArrayInitializerEnd);
+                                // Strips the braces added around the initializer so that _g1283
+                                // could convert it as an array initializer.
+                                initializer = initializerCombined.Substring(1, initializerCombined.Length - 2);
+
+                                if (AppCore._g175)
+                                    expression = _g1398._g1434 + " " + typeName + typeArguments + " {" + initializer + "}";
+                                else if (AppCore.Copyright_LorriVik_g176)
+                                    expression = _g1398._g1434 + " " + typeName + typeArguments + " {" + initializer + "}";
+                                else if (AppCore._g177)
+                                    expression = "[" + initializer + "]";
+                                return true;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    string initializer;
+                    if (_g1784._g1788(typeArguments, '<'))
+                    {
+                        string collectionType = Copyright_LorriVik_g261._g267(typeArguments, 0);
+                        // Nested collections: each element is converted recursively with the inner
+                        // type's brackets, so List.of(List.of(1), List.of(2)) becomes a nested
+                        // initializer.
+                        if (AppCore._g175 && _g1784._g1789(collectionType, "System.Collections.Generic.List<") ||
+                            (AppCore.Copyright_LorriVik_g176 && _g1784._g1789(collectionType, "std::vector<")) ||
+                            (AppCore._g177 && (_g1784._g1789(collectionType, "ArrayList<") || _g1784._g1789(collectionType, "java.util.ArrayList<"))))
+                        {
+                            string leftJavaCollection;
+                            string rightJavaCollection;
+                            string rightCSharpCollection;
+                            _g1975._g2014(collectionType, out leftJavaCollection, out rightJavaCollection, out rightCSharpCollection);
+                            string[] initializerArr = _g1807._g1853(listArgs, ',', false);
+                            string initStr = "";
+                            for (int i = 0; i < initializerArr.Length; ++i)
+                            {
+                                if (i > 0)
+                                    initStr += ", ";
+                                string initVal = initializerArr[i].Trim();
+                                _g499(ref initVal, leftJavaCollection, rightJavaCollection);
+                                initStr += initVal;
+                            }
+                            listArgs = initStr;
+                        }
+                    }
+
+                    // Braces are added only so _g1283 sees an array initializer, and are stripped
+                    // again after conversion.
+                    initializer = "{" + listArgs + "}";
+                    int newArrayInit_End = initializer.Length - 1;
+                    _g1270._g1283(ref initializer,
+                        _g1204._g1219(typeArguments), "", _g337.ListType, 1,
+                        0,
+                        ref newArrayInit_End);
+                    listArgs = initializer.Substring(1, initializer.Length - 2);
+
+                    if (AppCore._g175)
+                        expression = _g1398._g1434 + " " + typeName + typeArguments + " {" + listArgs + "}";
+                    else if (AppCore.Copyright_LorriVik_g176)
+                        expression = _g1398._g1434 + " " + typeName + typeArguments + " {" + listArgs + "}";
+                    else if (AppCore._g177)
+                        expression = "[" + listArgs + "]";
+                    // An empty argument list also reaches here and gives an empty initializer,
+                    // e.g. "{}" or "[]".
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+    /// <summary>
+    /// Returns true and replaces expression when a Map.ofEntries or Map.of call can become a
+    /// dictionary initializer; any malformed entry or odd argument count makes it return false.
+    /// </summary>
+    public static bool _g500(ref string expression, string typeName, string typeArguments)
+    {
+        /* this function looks at patterns of the form:
+         * 
+         * MAP<KEYTYPE,VALTYPE> MAPNAME = java.util.MAP.ofEntries(entry(KEY1, VAL1), entry(KEY2, VAL2), entry(KEY3, VAL3));
+         * ...
+         * MAP<KEYTYPE,VALTYPE> MAPNAME = java.util.MAP.ofEntries();
+        */
+        expression = _g1807._g1852(expression, "java.util.Map.ofEntries", "Map.ofEntries", true, true);
+        expression = _g1807._g1852(expression, "java.util.Map.entry", "Map.entry", true, true);
+
+        string mapStr = "";
+        if (_g1784._g1789(expression, "Map.ofEntries(") || _g1784._g1789(expression, "ofEntries("))
+            mapStr = expression;
+        else if (_g1784._g1789(expression, _g1398._g1434 + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        {
+            int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            if (parenCounter > -1)
+            {
+                if (_g1807._g1835(expression, parenCounter + 1, "Map.ofEntries(", true, true) || _g1807._g1835(expression, parenCounter + 1, "ofEntries(", true, true))
+                    mapStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
+            }
+        }
+
+        if (mapStr.Length > 0)
+        {
+            int leftParen = mapStr.IndexOf('(');
+            int rightParen = Copyright_LorriVik_g261._g269(mapStr, leftParen);
+            if (rightParen > -1)
+            {
+                string mapArgs = Copyright_LorriVik_g261._g267(mapStr, leftParen, rightParen);
+                if (mapArgs.Length > 0)
+                {
+                    // The second type argument is the value type; values are converted through it
+                    // while keys are copied as written.
+                    _g2554 keyValueTypeArg = new _g2554(_g1204._g1212(typeArguments)[1], "", "");
+                    string[] mapArr = _g1807._g1853(mapArgs, ',', false);
+                    string csharpInitVal = "";
+                    for (int i = 0; i < mapArr.Length; ++i)
+                    {
+                        string entry = mapArr[i].Trim();
+                        if (_g1784._g1789(entry, "Map.entry(") || _g1784._g1789(entry, "entry("))
+                        {
+                            int leftParenEntry = entry.IndexOf('(');
+                            int rightParenEntry = Copyright_LorriVik_g261._g269(entry, leftParenEntry);
+                            if (rightParenEntry == -1)
+                                return false;
+                            string entryArgs = Copyright_LorriVik_g261._g267(entry, leftParenEntry, rightParenEntry);
+                            string[] entryArr = _g1807._g1853(entryArgs, ',', false);
+                            // Each entry must have exactly two non-empty arguments, otherwise the
+                            // whole conversion is abandoned.
+                            if (entryArgs.Length == 0 || entryArr.Length != 2)
+                                return false;
+                            if (i > 0)
+                                csharpInitVal += ", ";
+                            string valueArg = entryArr[1].Trim();
+                            keyValueTypeArg._g2563(ref valueArg, false); // convert any unconverted value types
+                            // Example: entry(1, "a"), entry(2, "b") gives {1, "a"}, {2, "b"}.
+                            csharpInitVal += "{" + entryArr[0].Trim() + ", " + valueArg + "}";
+                        }
+                        else
+                            return false;
+                    }
+
+                    if (AppCore._g175)
+                    {
+                        // If the member is declared as an interface, change it to the corresponding initializer type:
+                        if (typeName == "System.Collections.Generic.IDictionary")
+                            typeName = "System.Collections.Generic.Dictionary";
+                        expression = _g1398._g1434 + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
+                    }
+                    else if (AppCore.Copyright_LorriVik_g176)
+                        expression = _g1398._g1434 + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
+                    else if (AppCore._g177)
+                        expression = "{ " + csharpInitVal + " }";
+                    return true;
+                }
+            }
+        }
+
+        // Only after ofEntries fails is Map.of tried, so "Map.of" does not match the start of
+        // "Map.ofEntries".
+        expression = _g1807._g1852(expression, "java.util.Map.of", "Map.of", true, true);
+
+        mapStr = "";
+        if (_g1784._g1789(expression, "Map.of(") || _g1784._g1789(expression, "of("))
+            mapStr = expression;
+        else if (_g1784._g1789(expression, _g1398._g1434 + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        {
+            int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            if (parenCounter > -1)
+            {
+                if (_g1807._g1835(expression, parenCounter + 1, "Map.of(", true, true) || _g1807._g1835(expression, parenCounter + 1, "of(", true, true))
+                    mapStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
+            }
+        }
+
+        if (mapStr.Length > 0)
+        {
+            int leftParen = mapStr.IndexOf('(');
+            int rightParen = Copyright_LorriVik_g261._g269(mapStr, leftParen);
+            if (rightParen > -1)
+            {
+                string mapArgs = Copyright_LorriVik_g261._g267(mapStr, leftParen, rightParen);
+                if (mapArgs.Length > 0)
+                {
+                    string[] mapArr = _g1807._g1853(mapArgs, ',', false);
+                    // Map.of takes alternating keys and values, so an odd count cannot be paired;
+                    // e.g. Map.of(1, "a", 2, "b") gives {1, "a"}, {2, "b"}.
+                    if (mapArr.Length % 2 != 0)
+                        return false;
+                    _g2554 keyValueTypeArg = new _g2554(_g1204._g1212(typeArguments)[1], "", "");
+                    string csharpInitVal = "";
+                    for (int i = 0; i < mapArr.Length; i += 2)
+                    {
+                        string key = mapArr[i].Trim();
+                        string value = mapArr[i + 1].Trim();
+                        if (i > 0)
+                            csharpInitVal += ", ";
+                        keyValueTypeArg._g2563(ref value, false); // convert any unconverted value types
+                        csharpInitVal += "{" + key + ", " + value + "}";
+                    }
+
+                    if (AppCore._g175)
+                    {
+                        // If the member is declared as an interface, change it to the corresponding initializer type:
+                        if (typeName == "System.Collections.Generic.IDictionary")
+                            typeName = "System.Collections.Generic.Dictionary";
+                        expression = _g1398._g1434 + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
+                    }
+                    else if (AppCore.Copyright_LorriVik_g176)
+                        expression = _g1398._g1434 + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
+                    else if (AppCore._g177)
+                        expression = "{ " + csharpInitVal + " }";
+                    return true;
+                }
+            }
+        }
+        // An empty Map.of() or Map.ofEntries() call also ends here with false.
+        return false;
+    }
+}

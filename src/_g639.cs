@@ -1,0 +1,152 @@
+using System.Collections.Generic;
+using System;
+
+static partial class _g639
+{
+    /// <summary>
+    /// Returns the longest run of consecutive double quotes in text, 0 when there are none; e.g.
+    /// a"""b""c gives 3.
+    /// </summary>
+    public static int _g640(string text)
+    {
+        int maxCount = 0;
+
+        int pos = -1;
+        while ((pos = text.IndexOf('"', pos + 1)) > -1)
+        {
+            int count = 1;
+
+            for (int k = pos + 1; k < text.Length; ++k)
+            {
+                if (text[k] != '"')
+                    break;
+                // Advancing pos past the run makes the next IndexOf start after it, so one run is
+                // never counted again from its middle.
+                pos++;
+                count++;
+            }
+
+            if (count > maxCount)
+                maxCount = count;
+        }
+        return maxCount;
+
+    }
+
+    /// <summary>
+    /// When the option is on, drops the type written between "new" and "(" after an '=', leaving a
+    /// target-typed "new(...)".
+    /// </summary>
+    public static void Copyright_LorriVik_g641(ref string line)
+    {
+        if (Options.Copyright_LorriVik_g646._g648)
+        {
+            int pos = _g1807._g1858(line, "new", 0, true);
+            // pos > 0 is needed so pos - 1 is a valid index; only assignments, not bare "new"
+            // expressions, are rewritten.
+            if (pos > 0 && _g1807._g1874(line, pos - 1) == '=')
+            {
+                int leftParen = line.IndexOf('(', pos);
+                if (leftParen > -1)
+                {
+                    int posStart = (pos + "new".Length);
+                    string typeProx = line.Substring(posStart, leftParen - posStart).Trim();
+                    // The type is removed only when the same text also appears before "new", i.e.
+                    // it is already named in the declaration.
+                    if (_g1784._g1794(line, typeProx) < pos)
+                        line = line.Remove(posStart, leftParen - posStart);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// True when the line, ignoring leading whitespace, starts with one of the four access keywords
+    /// followed by a space.
+    /// </summary>
+    public static bool _g642(string line)
+    {
+        string trimmed = line.TrimStart();
+        return _g1784._g1789(trimmed, "private ") || _g1784._g1789(trimmed, "public ") ||
+            _g1784._g1789(trimmed, "protected ") || _g1784._g1789(trimmed, "internal ");
+    }
+
+    /// <summary>
+    /// "private protected" is accepted only in the mode gated by AppCore._g173; the other combined
+    /// forms are always accepted.
+    /// </summary>
+    public static bool _g643(string modifier)
+    {
+        return modifier == "public" || modifier == "private" || modifier == "internal" || modifier == "protected" || (AppCore._g173 && modifier == "private protected") || modifier == "protected internal" || modifier == "internal protected";
+    }
+
+    /// <summary>
+    /// Default-value literal for a built-in type; types matched by _g2144 all get "0" before the
+    /// switch is reached.
+    /// </summary>
+    public static string _g644(Copyright_LorriVik_g341 type)
+    {
+        if (_g2090._g2144(type))
+            return "0";
+
+        switch (type)
+        {
+            case Copyright_LorriVik_g341.String:
+                return "null";
+            case Copyright_LorriVik_g341.Double:
+                // The Double suffix depends on the target mode: "0R" under AppCore._g173, "0D"
+                // otherwise.
+                if (AppCore._g173)
+                    return "0R";
+                return "0D";
+            case Copyright_LorriVik_g341.Float:
+                return "0F";
+            case Copyright_LorriVik_g341.Boolean:
+                return "false";
+            case Copyright_LorriVik_g341.Object:
+                return "null";
+            case Copyright_LorriVik_g341.Char:
+                if (AppCore._g184)
+                    return "Microsoft.VisualBasic.ControlChars.NullChar";
+                return @"'\0'";
+            case Copyright_LorriVik_g341.Decimal:
+                return "0";
+            case Copyright_LorriVik_g341.Date:
+                if (AppCore._g173)
+                    return "default(System.DateTime)";
+                return "default(DateTime)";
+            case Copyright_LorriVik_g341.IntPtr:
+                return "System.IntPtr.Zero";
+            case Copyright_LorriVik_g341.UIntPtr:
+                return "System.UIntPtr.Zero";
+            // Any type not listed defaults to "null".
+            default:
+                return "null";
+        }
+    }
+    /// <summary>
+    /// Default value for a type name: built-in types first (unless skipped), then "0" for names
+    /// _g1918 matches, then "default(T)" or "null" depending on the _g843 lookup.
+    /// </summary>
+    public static string _g644(string typeName, string scope, bool skipBuiltInTypes)
+    {
+        if (!skipBuiltInTypes)
+        {
+            Copyright_LorriVik_g341 csharpType = _g2090._g2153(typeName);
+            // A value of 0 from _g2153 means the name is not a built-in type.
+            if ((int)csharpType != 0)
+                return _g644(csharpType);
+        }
+
+        if (_g2670.Copyright_LorriVik_g2621._g1918(typeName))
+            return "0";
+
+        _g843 tp = new _g843(typeName, scope);
+
+        // A non-negative index in either field of the lookup selects "default(T)"; otherwise the
+        // default is "null".
+        if (tp.Copyright_LorriVik_g846 > -1 || tp._g844 > -1)
+            return "default(" + typeName + ")";
+        return "null";
+    }
+}
