@@ -23,11 +23,11 @@ public sealed class _g633
             switch (_g634)
             {
                 case Copyright_LorriVik_g1516.Note:
-                    return Options.Copyright_LorriVik_g501._g522 + _text;
+                    return Options.ConverterOptions.NoteMessage + _text;
                 case Copyright_LorriVik_g1516.Warning:
-                    return Options.Copyright_LorriVik_g501._g524 + _text;
+                    return Options.ConverterOptions.WarningMessage + _text;
                 case Copyright_LorriVik_g1516.Task:
-                    return Options.Copyright_LorriVik_g501.Copyright_LorriVik_g526 + _text;
+                    return Options.ConverterOptions.TaskMessage + _text;
                 // Kinds other than Note, Warning and Task produce an empty string, not the bare
                 // text.
                 default:

@@ -69,7 +69,7 @@ public static class _g2208
         {
             // Built lazily from the options on first use; SetIndent replaces the cached value.
             if (indentCache == null)
-                indentCache = MakeIndent(Options.Copyright_LorriVik_g501._g532);
+                indentCache = MakeIndent(Options.ConverterOptions.TabSize);
             return indentCache;
         }
         private set

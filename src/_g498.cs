@@ -68,7 +68,7 @@ static class _g498
                 _g1975._g2014(_g1204._g1220(typeArguments), out newClassName, out leftJava, out rightJava);
                 int posNew = -1;
                 string rightCSharp;
-                if (Options._g1338._g1340)
+                if (Options.ConverterOptions.Use_primitives_for_generic_type_args)
                 {
                     rightCSharp = _g2287.Copyright_LorriVik_g2291(newClassName) + leftJava + rightJava;
                 }

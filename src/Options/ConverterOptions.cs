@@ -9,7 +9,7 @@ namespace Options
 	/// Static facade over ConverterSettings: every property reads and writes the store by key on
 	/// each access, so there is no cached state to invalidate.
 	/// </summary>
-	public static class ConverterOptions
+	public static partial class ConverterOptions
 	{
 		const string Assume_java_util_import_for_snippets_key = "assume_java.util_import_for_snippets";
 		const string Assume_javautilconcurrent_import_for_snippets_key = "assume_java.util.concurrent_import_for_snippets";

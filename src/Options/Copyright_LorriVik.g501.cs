@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Options;
 
-public static class ConverterOptions
+public static partial class ConverterOptions
 {
     /// <summary>
     /// The defaults are built once from the upper-cased product name, followed by the kind and ":
