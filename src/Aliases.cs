@@ -21,6 +21,7 @@ global using _g259 = BracketType;
 global using _g337 = InitializerTargetType;
 global using ConversionStruct = ConvertedFileInfo;
 global using AppCore = Common.AppCore;
+global using Phases = ConversionPasses;
 
 /// <summary>Named by `using EvteTo;`; holds nothing the files use.</summary>
 namespace EvteTo { }

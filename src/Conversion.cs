@@ -114,11 +114,11 @@ public sealed class Conversion
 			// for every file, and only CancelForCaughtException ends Convert early.
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex1 + 1);
 			}
 
-			ConversionDictionary[key].SetInput(FirstPassConversion.PerformFirstPass(ConversionDictionary[key].input, out int NumberOfWarnings, false, false, ConversionDictionary[key].SourceFileName, false));
+			ConversionDictionary[key].SetConvertedCode(FirstPassConversion.PerformFirstPass(ConversionDictionary[key].ConvertedCode, out int NumberOfWarnings, false, false, ConversionDictionary[key].SourceFileName, false));
 			WarningCount += NumberOfWarnings;
 			// Returning here skips the writing loop, so no output file is written for any input.
 			if (AppCore.CancelForCaughtException)
@@ -131,7 +131,7 @@ public sealed class Conversion
 
 		// This pass runs only when the option is off, and its loop never checks
 		// CancelForCaughtException.
-		if (!Options.CSharp_Preferences_Settings.AddSingleInterfaceTypeArgumentToGenerics)
+		if (!Options.ConversionOptions.AddSingleInterfaceTypeArgumentToGenerics)
 		{
 			foreach (string key in ConversionDictionary.Keys)
 			{
@@ -139,17 +139,17 @@ public sealed class Conversion
 
 				if (!ConversionProgress_BackgroundWorker.CancellationPending)
 				{
-					this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+					this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 					this.FileProgressBarValue.Report(ConversionIndex2 + 1);
 				}
 
-				string Input = ConversionDictionary[key].input;
+				string Input = ConversionDictionary[key].ConvertedCode;
 				// Empty text is skipped, so the correction never runs on a file that is empty
 				// after the first pass.
 				if (Input.Length > 0)
 				{
 					ConstraintCorrection.CorrectAllConstraintVarianceErrors_IncludeNullable(ref Input);
-					ConversionDictionary[key].SetInput(Input);
+					ConversionDictionary[key].SetConvertedCode(Input);
 				}
 			}
 		}
@@ -164,14 +164,14 @@ public sealed class Conversion
 
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex3 + 1);
 			}
 
 			// Passes three to eight do not call SetInput. They leave the text unchanged and only
 			// feed PassConverter, for the ordered categories: types, base classes, members,
 			// interface members, body replacements, field initializers.
-			PassConverter.PerformConversionPass(ConversionDictionary[key].input, ConversionPasses.TypesAndStaticMembers, false, ConversionDictionary[key].FilePath, "");
+			PassConverter.PerformConversionPass(ConversionDictionary[key].ConvertedCode, ConversionPasses.TypesAndStaticMembers, false, ConversionDictionary[key].SourcePath, "");
 
 			if (AppCore.CancelForCaughtException)
 				return;
@@ -187,11 +187,11 @@ public sealed class Conversion
 
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex4 + 1);
 			}
 
-			PassConverter.PerformConversionPass(ConversionDictionary[key].input, ConversionPasses.BaseClasses, false, ConversionDictionary[key].FilePath, "");
+			PassConverter.PerformConversionPass(ConversionDictionary[key].ConvertedCode, ConversionPasses.BaseClasses, false, ConversionDictionary[key].SourcePath, "");
 
 			if (AppCore.CancelForCaughtException)
 				return;
@@ -207,11 +207,11 @@ public sealed class Conversion
 
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex5 + 1);
 			}
 
-			PassConverter.PerformConversionPass(ConversionDictionary[key].input, ConversionPasses.Members, false, ConversionDictionary[key].FilePath, "");
+			PassConverter.PerformConversionPass(ConversionDictionary[key].ConvertedCode, ConversionPasses.Members, false, ConversionDictionary[key].SourcePath, "");
 
 			if (AppCore.CancelForCaughtException)
 				return;
@@ -227,11 +227,11 @@ public sealed class Conversion
 
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex6 + 1);
 			}
 
-			PassConverter.PerformConversionPass(ConversionDictionary[key].input, ConversionPasses.BaseInterfaceMembers, false, ConversionDictionary[key].FilePath, "");
+			PassConverter.PerformConversionPass(ConversionDictionary[key].ConvertedCode, ConversionPasses.BaseInterfaceMembers, false, ConversionDictionary[key].SourcePath, "");
 
 			if (AppCore.CancelForCaughtException)
 				return;
@@ -247,11 +247,11 @@ public sealed class Conversion
 
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex7 + 1);
 			}
 
-			PassConverter.PerformConversionPass(ConversionDictionary[key].input, ConversionPasses.BodyReplacements, false, ConversionDictionary[key].FilePath, "");
+			PassConverter.PerformConversionPass(ConversionDictionary[key].ConvertedCode, ConversionPasses.BodyReplacements, false, ConversionDictionary[key].SourcePath, "");
 
 			if (AppCore.CancelForCaughtException)
 				return;
@@ -267,11 +267,11 @@ public sealed class Conversion
 
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex8 + 1);
 			}
 
-			PassConverter.PerformConversionPass(ConversionDictionary[key].input, ConversionPasses.FieldInitializers, false, ConversionDictionary[key].FilePath, "");
+			PassConverter.PerformConversionPass(ConversionDictionary[key].ConvertedCode, ConversionPasses.FieldInitializers, false, ConversionDictionary[key].SourcePath, "");
 
 			if (AppCore.CancelForCaughtException)
 				return;
@@ -287,11 +287,11 @@ public sealed class Conversion
 
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex9 + 1);
 			}
 
-			ConversionDictionary[key].SetInput(ConversionContext.ProcessText(ConversionDictionary[key].input, false, false, false, ConversionDictionary[key].FilePath));
+			ConversionDictionary[key].SetConvertedCode(ConversionContext.ProcessText(ConversionDictionary[key].ConvertedCode, false, false, false, ConversionDictionary[key].SourcePath));
 			if (AppCore.CancelForCaughtException)
 				return;
 		}
@@ -306,13 +306,13 @@ public sealed class Conversion
 
 			if (!ConversionProgress_BackgroundWorker.CancellationPending)
 			{
-				this.FilesLabelText.Report(ConversionDictionary[key].SourceFilePath);
+				this.FilesLabelText.Report(ConversionDictionary[key].SourcePath);
 				this.FileProgressBarValue.Report(ConversionIndex10 + 1);
 			}
 
 			// Leading line breaks are trimmed here and trimmed again when writing, so the written
 			// file never starts with a blank line.
-			ConversionDictionary[key].SetInput(ConversionBase.ProcessText(ConversionDictionary[key].input, ConversionDictionary[key].FilePath, false).TrimStart(new char[] {'\n', '\r'}));
+			ConversionDictionary[key].SetConvertedCode(ConversionBase.ProcessText(ConversionDictionary[key].ConvertedCode, ConversionDictionary[key].SourcePath, false).TrimStart(new char[] {'\n', '\r'}));
 
 			if (AppCore.CancelForCaughtException)
 				return;
@@ -323,7 +323,7 @@ public sealed class Conversion
 		foreach (string key in ConversionDictionary.Keys)
 		{
 			// Write the resulting file:
-			CommonConversion.WriteFileWithEncoding(ConversionDictionary[key].ResultingCSharpFile, ConversionDictionary[key].input.TrimStart(new char[] {'\n', '\r'}), ConversionDictionary[key].FileEncoding);
+			CommonConversion.WriteFileWithEncoding(ConversionDictionary[key].DestinationPath, ConversionDictionary[key].ConvertedCode.TrimStart(new char[] {'\n', '\r'}), ConversionDictionary[key].InputEncoding);
 		}
 		// Runs after every C# file has been written and takes only the C# extension, so it depends
 		// on the files already being on disk.

@@ -373,6 +373,23 @@ namespace Options
 
         private const String _useNullableGuid = "use_nullable_guid";
 
+        /// <summary>
+        /// When set, the folder conversion leaves out its pass that turns wildcard type arguments of
+        /// method parameters into type parameters.
+        /// </summary>
+        public static bool AddSingleInterfaceTypeArgumentToGenerics
+        {
+            get
+            {
+                return Options.GetBool(_addSingleInterfaceTypeArgumentToGenerics, false);
+            }
+            set
+            {
+                Options.SetBool(_addSingleInterfaceTypeArgumentToGenerics, value);
+            }
+        }
+
+        private const String _addSingleInterfaceTypeArgumentToGenerics = "add_single_interface_type_argument_to_generics";
 
     }
 }

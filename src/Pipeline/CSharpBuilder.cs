@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// The build step: rewrites each Java declaration of a unit as C#, in place, using what the
+/// recording phases found (the types of every file of the conversion, base classes, the interface
+/// members a class implements). Bodies keep their statements; the formatter lays the result out.
+/// </summary>
+internal static class CSharpBuilder
+{
+	private sealed class Edit
+	{
+		public int Start;
+		public int End;
+		public string Text;
+	}
+
+	public static string Build(JavaUnit unit)
+	{
+		List<Edit> edits = new();
+		foreach (JavaType type in unit.AllTypes)
+		{
+			if (AppCore.Cancelled)
+				return unit.Text;
+			if (type.Outer == null && type.Name == TypeWrapper.ClassName)
+			{
+				// the wrapper class of a snippet: only its body is written
+				edits.Add(new Edit { Start = type.Start, End = type.HeaderEnd + 1, Text = "" });
+				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd + 1, Text = "" });
+			}
+			else
+			{
+				RemoveAnnotations(unit, type.Annotations, edits);
+				edits.Add(new Edit { Start = type.ModifiersStart, End = type.HeaderEnd, Text = TypeHeader(type) + " " });
+			}
+			foreach (JavaMember member in type.Members)
+			{
+				RemoveAnnotations(unit, member.Annotations, edits);
+				if (member.Kind == StatementKind.FieldDeclaration)
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.TypeStart, Text = FieldModifiers(member) });
+				else if (member.Kind != StatementKind.Other)
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = MethodHeader(member) + (member.Kind == StatementKind.MethodHeader ? " " : "") });
+			}
+		}
+
+		List<string> usings = new();
+		foreach (JavaImport import in unit.Imports.Where(i => !i.IsStatic))
+		{
+			// imports of the Java library are not namespaces of the target; a user package is
+			string package = import.Name.EndsWith(".*", StringComparison.Ordinal) ? import.Name.Substring(0, import.Name.Length - 2) : import.Name.Substring(0, Math.Max(0, import.Name.LastIndexOf('.')));
+			if (package.Length > 0 && !package.StartsWith("java.", StringComparison.Ordinal) && !package.StartsWith("javax.", StringComparison.Ordinal) && !usings.Contains(package))
+				usings.Add(package);
+			edits.Add(WholeLines(unit, import.Start, import.End));
+		}
+
+		string newLine = unit.NewLine;
+		string end = "";
+		if (unit.PackageStart >= 0)
+		{
+			edits.Add(new Edit { Start = unit.PackageStart, End = unit.PackageEnd, Text = "namespace " + unit.Package + newLine + "{" });
+			end = newLine + "}";
+		}
+
+		// an incomplete input can give ranges that overlap or run past its end: the later one is left out
+		StringBuilder result = new(unit.Text);
+		int applied = unit.Text.Length;
+		foreach (Edit edit in edits.OrderByDescending(e => e.Start))
+		{
+			if (edit.End > applied || edit.End < edit.Start)
+				continue;
+			result.Remove(edit.Start, edit.End - edit.Start).Insert(edit.Start, edit.Text);
+			applied = edit.Start;
+		}
+		string text = SpellTypes(result.ToString());
+		if (end.Length > 0)
+			text = text.TrimEnd() + end + (text.Length > text.TrimEnd().Length ? newLine : "");
+
+		if (usings.Count > 0)
+			text = string.Concat(usings.Select(u => "using " + u + ";" + newLine)) + newLine + text.TrimStart('\r', '\n');
+		return text;
+	}
+
+	/// <summary>An edit that removes the range together with its line when nothing else stands on that line.</summary>
+	private static Edit WholeLines(JavaUnit unit, int start, int end)
+	{
+		string text = unit.Text;
+		int lineStart = start;
+		while (lineStart > 0 && (text[lineStart - 1] == ' ' || text[lineStart - 1] == '\t'))
+			lineStart--;
+		int lineEnd = end;
+		while (lineEnd < text.Length && (text[lineEnd] == ' ' || text[lineEnd] == '\t'))
+			lineEnd++;
+		bool startsLine = lineStart == 0 || text[lineStart - 1] == '\n' || text[lineStart - 1] == '\r';
+		bool endsLine = lineEnd == text.Length || text[lineEnd] == '\n' || text[lineEnd] == '\r';
+		if (!startsLine || !endsLine)
+			return new Edit { Start = start, End = end, Text = "" };
+		if (lineEnd < text.Length && text[lineEnd] == '\r')
+			lineEnd++;
+		if (lineEnd < text.Length && text[lineEnd] == '\n')
+			lineEnd++;
+		return new Edit { Start = lineStart, End = lineEnd, Text = "" };
+	}
+
+	/// <summary>Annotations whose meaning the modifiers carry are dropped.</summary>
+	private static void RemoveAnnotations(JavaUnit unit, List<JavaAnnotation> annotations, List<Edit> edits)
+	{
+		foreach (JavaAnnotation annotation in annotations.Where(a => a.Name == "Override"))
+			edits.Add(WholeLines(unit, annotation.Start, annotation.End));
+	}
+
+	private static string Access(List<string> modifiers)
+	{
+		return modifiers.FirstOrDefault(m => m == "public" || m == "protected" || m == "private");
+	}
+
+	private static string TypeHeader(JavaType type)
+	{
+		List<string> words = new();
+		string access = Access(type.Modifiers) ?? (Options.ConversionOptions.PromoteTypesToPublic ? "public" : "internal");
+		words.Add(access);
+		if (type.Has("abstract") && type.Kind == TypeDeclarationKind.ClassType)
+			words.Add("abstract");
+		if (type.Has("final") && type.Kind == TypeDeclarationKind.ClassType)
+			words.Add("sealed");
+		words.Add(type.IsAnnotationType ? "class" : type.Kind switch
+		{
+			TypeDeclarationKind.InterfaceType => "interface",
+			TypeDeclarationKind.EnumType => "enum",
+			TypeDeclarationKind.RecordType => "record class",
+			_ => "class"
+		});
+		(string parameters, string where) = TypeParameters(type.TypeParameters);
+		string header = string.Join(" ", words) + " " + type.Name + parameters;
+		if (type.RecordComponents != null)
+			header += "(" + Parameters(type.RecordComponents) + ")";
+		List<string> bases = type.Kind == TypeDeclarationKind.EnumType ? new List<string>() : type.Extends.Concat(type.Implements).ToList();
+		if (bases.Count > 0)
+			header += " : " + string.Join(", ", bases);
+		return header + where;
+	}
+
+	/// <summary>"&lt;T extends A &amp; B, U&gt;" gives "&lt;T, U&gt;" and " where T : A, B".</summary>
+	private static (string Parameters, string Where) TypeParameters(string typeParameters)
+	{
+		if (typeParameters.Length < 2 || typeParameters[^1] != '>')
+			return (typeParameters, "");
+		List<string> names = new();
+		StringBuilder where = new();
+		foreach (string parameter in JavaParser.SplitTopLevel(typeParameters.Substring(1, typeParameters.Length - 2), ','))
+		{
+			Match bound = Regex.Match(parameter, @"^(\S+)\s+extends\s+(.+)$", RegexOptions.Singleline);
+			if (!bound.Success)
+			{
+				names.Add(parameter);
+				continue;
+			}
+			names.Add(bound.Groups[1].Value);
+			where.Append(" where " + bound.Groups[1].Value + " : " + string.Join(", ", JavaParser.SplitTopLevel(bound.Groups[2].Value, '&')));
+		}
+		return ("<" + string.Join(", ", names) + ">", where.ToString());
+	}
+
+	private static string FieldModifiers(JavaMember field)
+	{
+		// the fields of an interface are its constants
+		if (field.Owner.Kind == TypeDeclarationKind.InterfaceType)
+			return IsLiteral(field.Initializer) ? "const " : "static readonly ";
+		List<string> words = new() { Access(field.Modifiers) ?? "internal" };
+		bool constant = field.Has("static") && field.Has("final") && IsLiteral(field.Initializer);
+		if (constant)
+			words.Add("const");
+		else
+		{
+			if (field.Has("static"))
+				words.Add("static");
+			if (field.Has("final"))
+				words.Add("readonly");
+		}
+		if (field.Has("volatile"))
+			words.Add("volatile");
+		return string.Join(" ", words) + " ";
+	}
+
+	private static bool IsLiteral(string value)
+	{
+		return Regex.IsMatch(value, @"^(-?[0-9][0-9_a-fA-FxXlLdDfF.]*|""([^""\\]|\\.)*""|'([^'\\]|\\.)+'|true|false)$");
+	}
+
+	private static string MethodHeader(JavaMember method)
+	{
+		JavaType owner = method.Owner;
+		List<string> words = new();
+		if (owner.Kind == TypeDeclarationKind.InterfaceType)
+		{
+			// interface members keep what C# allows of their modifiers
+			words.AddRange(method.Modifiers.Where(m => m == "static" || m == "private"));
+		}
+		else
+		{
+			string access = Access(method.Modifiers);
+			if (access == null)
+				access = method.IsConstructor || method.Has("static") || !Options.ConversionOptions.PromoteNonPrivateInstanceMethodsToPublic ? "internal" : "public";
+			else if (access == "protected" && !method.Has("static") && !method.IsConstructor && Options.ConversionOptions.PromoteNonPrivateInstanceMethodsToPublic)
+				access = "public";
+			words.Add(access);
+			if (method.Has("static"))
+				words.Add("static");
+			if (method.Has("abstract"))
+				words.Add("abstract");
+			if (method.Has("native"))
+				words.Add("extern");
+			if (!method.IsConstructor && !method.Has("static") && access != "private" && !method.Has("abstract"))
+			{
+				if (Overrides(method))
+					words.Add(method.Has("final") ? "sealed override" : "override");
+				else if (!method.Has("final") && CanBeDerived(owner))
+					words.Add("virtual");
+			}
+		}
+		(string parameters, string where) = TypeParameters(method.TypeParameters);
+		string header = string.Join(" ", words.Append(method.Type).Where(w => w.Length > 0));
+		return (header.Length > 0 ? header + " " : "") + method.Name + parameters + "(" + Parameters(method.Parameters) + ")" + where;
+	}
+
+	/// <summary>
+	/// A method overrides when a base class of the conversion declares it, or when it is marked
+	/// @Override and is not only the member of an interface that its type implements.
+	/// </summary>
+	private static bool Overrides(JavaMember method)
+	{
+		for (JavaType b = method.Owner.BaseClass; b != null; b = b.BaseClass)
+		{
+			if (b.Methods.Any(m => PassConverter.SameSignature(m, method) && !m.Has("private") && !m.Has("static")))
+				return true;
+		}
+		return method.HasAnnotation("Override") && !(method.Owner.Extends.Count == 0 && method.Owner.ImplementedInterfaceMembers.Contains(method));
+	}
+
+	private static bool CanBeDerived(JavaType type)
+	{
+		return type.Kind == TypeDeclarationKind.ClassType && !type.Has("final") && !type.IsAnnotationType;
+	}
+
+	/// <summary>Java parameters in C#: final ones are 'in' parameters (or plain, by the option), varargs are params arrays.</summary>
+	private static string Parameters(string parameters)
+	{
+		List<string> result = new();
+		foreach (string parameter in JavaParser.SplitTopLevel(parameters, ','))
+		{
+			string p = Regex.Replace(parameter, @"@[\w.]+(\([^)]*\))?\s*", "");
+			if (p.StartsWith("final ", StringComparison.Ordinal))
+				p = (Options.ConversionOptions.ConvertFinalParamsToCSharpInParams ? "in " : "") + p.Substring(6).TrimStart();
+			Match varargs = Regex.Match(p, @"^(.*?)\s*\.\.\.\s*(\w+)$");
+			if (varargs.Success)
+				p = "params " + varargs.Groups[1].Value + "[] " + varargs.Groups[2].Value;
+			result.Add(p);
+		}
+		return string.Join(", ", result);
+	}
+
+	private static readonly Dictionary<string, string> typeSpellings = new()
+	{
+		["String"] = "string", ["Object"] = "object", ["boolean"] = "bool", ["Boolean"] = "bool",
+		["Integer"] = "int", ["Long"] = "long", ["Short"] = "short", ["Double"] = "double", ["Float"] = "float",
+		["Character"] = "char", ["Byte"] = "sbyte", ["byte"] = "sbyte"
+	};
+
+	/// <summary>Spells the Java primitive and wrapper type names as the C# keywords, in code only.</summary>
+	private static string SpellTypes(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		StringBuilder result = new();
+		int i = 0;
+		while (i < text.Length)
+		{
+			if (code[i] && Scanner.IsNameChar(text[i]) && (i == 0 || !Scanner.IsNameChar(text[i - 1]) && text[i - 1] != '.'))
+			{
+				int end = i;
+				while (end < text.Length && Scanner.IsNameChar(text[end]))
+					end++;
+				string word = text.Substring(i, end - i);
+				result.Append(typeSpellings.TryGetValue(word, out string spelling) ? spelling : word);
+				i = end;
+				continue;
+			}
+			result.Append(text[i]);
+			i++;
+		}
+		return result.ToString();
+	}
+}

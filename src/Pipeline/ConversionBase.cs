@@ -1,0 +1,220 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+/// <summary>
+/// The formatter: every block brace on a line of its own, one statement a line, indentation by
+/// brace depth (tabs, or TabSize spaces, by the options), switch labels at their brace's depth and
+/// their statements one deeper, one space before a trailing comment, no trailing whitespace, runs
+/// of blank lines made one, and the line breaks of the input.
+/// </summary>
+internal static class ConversionBase
+{
+	public static string ProcessText(string text, string file, bool addTabForMultiLineStrings)
+	{
+		return ConversionContext.Guard(() => Indent(SplitLines(text), JavaParser.NewLineOf(text)), text);
+	}
+
+	private sealed class Line
+	{
+		public readonly StringBuilder Text = new();
+		/// <summary>The line starts inside a multi-line literal or comment.</summary>
+		public bool StartsInLiteral;
+		public bool StartsInComment;
+	}
+
+	/// <summary>Splits the text into lines, moving block braces and second statements onto lines of their own.</summary>
+	private static List<Line> SplitLines(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		List<Line> lines = new() { new Line() };
+		Stack<bool> braces = new(); // true: a block brace; false: an initializer brace
+		int parens = 0;
+		bool breakBeforeCode = false;
+		char previous = '\0';
+
+		void NewLine(int at)
+		{
+			Line line = new();
+			if (at < text.Length && !code[at])
+			{
+				int start = at;
+				while (start > 0 && !code[start - 1])
+					start--;
+				bool comment = text[start] == '/';
+				line.StartsInComment = comment;
+				line.StartsInLiteral = !comment;
+			}
+			lines.Add(line);
+		}
+		bool LineHasCode() => lines[^1].Text.ToString().Trim().Length > 0;
+
+		for (int i = 0; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (c == '\r' || c == '\n')
+			{
+				if (c == '\r' && i + 1 < text.Length && text[i + 1] == '\n')
+					i++;
+				NewLine(i + 1);
+				breakBeforeCode = false;
+				continue;
+			}
+			if (!code[i])
+			{
+				// a comment after a statement stays on its line; other text after it starts a new line
+				bool comment = c == '/' && (i == 0 || code[i - 1]);
+				if (breakBeforeCode && !comment && LineHasCode())
+					NewLine(i);
+				breakBeforeCode = false;
+				lines[^1].Text.Append(c);
+				continue;
+			}
+			if (char.IsWhiteSpace(c))
+			{
+				lines[^1].Text.Append(c);
+				continue;
+			}
+			if (breakBeforeCode && !(previous == '}' && (c == ';' || c == ')' || c == ',' || c == '.')))
+			{
+				if (LineHasCode())
+					NewLine(i);
+			}
+			breakBeforeCode = false;
+			if (c == '{')
+			{
+				bool block = !(previous == '=' || previous == ',' || previous == '(' || previous == '[' || previous == '{' || previous == ']');
+				braces.Push(block);
+				if (block)
+				{
+					if (LineHasCode())
+						NewLine(i);
+					lines[^1].Text.Append(c);
+					breakBeforeCode = true;
+				}
+				else
+					lines[^1].Text.Append(c);
+			}
+			else if (c == '}')
+			{
+				bool block = braces.Count == 0 || braces.Pop();
+				if (block && LineHasCode())
+					NewLine(i);
+				lines[^1].Text.Append(c);
+				breakBeforeCode = block;
+			}
+			else
+			{
+				if (c == '(')
+					parens++;
+				else if (c == ')')
+					parens--;
+				lines[^1].Text.Append(c);
+				if (c == ';' && parens == 0)
+					breakBeforeCode = true;
+				else if (c == ':' && parens == 0 && (i + 1 >= text.Length || text[i + 1] != ':'))
+				{
+					// the statements after a case label go on the lines below it
+					string sofar = lines[^1].Text.ToString().Trim();
+					breakBeforeCode = IsCaseLabel(sofar) && sofar.IndexOf(':') == sofar.Length - 1;
+				}
+			}
+			previous = c;
+		}
+		return lines;
+	}
+
+	private sealed class Block
+	{
+		public int Level;
+		public bool IsSwitch;
+	}
+
+	private static string Indent(List<Line> lines, string newLine)
+	{
+		string unit = Common.AppSettings.GetBool("leading_white_space_tabs", true) ? "\t" : new string(' ', Common.AppSettings.GetInt("tab_size", 4));
+		List<string> result = new();
+		Stack<Block> blocks = new();
+		Stack<int> parens = new(); // the number of open blocks where each open parenthesis stands
+		bool switchPending = false;
+		foreach (Line line in lines)
+		{
+			string raw = line.Text.ToString();
+			if (line.StartsInLiteral)
+			{
+				result.Add(raw);
+				continue;
+			}
+			string t = raw.Trim();
+			if (t.Length == 0)
+			{
+				if (result.Count > 0 && result[^1].Length > 0 && result[^1].Trim() != "{")
+					result.Add("");
+				continue;
+			}
+			int level = blocks.Count == 0 ? 0 : blocks.Peek().Level + 1;
+			if (line.StartsInComment)
+			{
+				result.Add(Repeat(unit, level) + (t.StartsWith('*') ? " " : "") + t);
+				continue;
+			}
+			t = OneSpaceBeforeComment(t, JavaParser.CodeMask(t));
+			bool[] code = JavaParser.CodeMask(t);
+
+			if (t[0] == '}')
+			{
+				level = blocks.Count == 0 ? 0 : blocks.Peek().Level;
+				if (result.Count > 0 && result[^1].Length == 0)
+					result.RemoveAt(result.Count - 1);
+			}
+			else
+			{
+				if (t[0] != '{' && parens.Count > 0 && parens.Peek() == blocks.Count)
+					level++;
+				if (blocks.Count > 0 && blocks.Peek().IsSwitch && IsCaseLabel(t))
+					level--;
+			}
+			result.Add(Repeat(unit, level) + t);
+
+			for (int i = 0; i < t.Length; i++)
+			{
+				if (!code[i])
+					continue;
+				if (t[i] == '{')
+				{
+					blocks.Push(new Block { Level = level, IsSwitch = switchPending });
+					switchPending = false;
+				}
+				else if (t[i] == '}' && blocks.Count > 0)
+					blocks.Pop();
+				else if (t[i] == '(')
+					parens.Push(blocks.Count);
+				else if (t[i] == ')' && parens.Count > 0)
+					parens.Pop();
+			}
+			if (t != "{")
+				switchPending = System.Text.RegularExpressions.Regex.IsMatch(t, @"\bswitch\b") && t[^1] != ';';
+		}
+		while (result.Count > 0 && result[^1].Length == 0)
+			result.RemoveAt(result.Count - 1);
+		return string.Join(newLine, result) + (lines.Count > 1 && lines[^1].Text.Length == 0 ? newLine : "");
+	}
+
+	private static bool IsCaseLabel(string line) => line.StartsWith("case ") || line.StartsWith("default:") || line.StartsWith("default ->") || line == "default";
+
+	/// <summary>Exactly one space between the code of a line and its trailing // comment.</summary>
+	private static string OneSpaceBeforeComment(string line, bool[] code)
+	{
+		for (int i = 1; i < line.Length - 1; i++)
+		{
+			if (!code[i] && line[i] == '/' && line[i + 1] == '/' && code[i - 1])
+			{
+				string before = line.Substring(0, i).TrimEnd();
+				return before.Length == 0 ? line : before + " " + line.Substring(i);
+			}
+		}
+		return line;
+	}
+
+	private static string Repeat(string unit, int count) => string.Concat(Enumerable.Repeat(unit, System.Math.Max(0, count)));
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// What a conversion knows: the Java read from each file (by the file's path, "" for a snippet)
+/// and what the recording phases found in it. In a folder conversion the types of every file are
+/// known while any file is converted.
+/// </summary>
+internal sealed class ConversionContext
+{
+	private static readonly Dictionary<string, JavaUnit> units = new();
+	private static readonly Dictionary<string, List<JavaType>> typesByName = new();
+
+	/// <summary>True while a snippet is converted: its step errors reach the caller.</summary>
+	public static bool IsSnippet { get; private set; }
+	/// <summary>The error that set AppCore.CancelForCaughtException.</summary>
+	public static Exception CaughtException { get; private set; }
+
+	/// <summary>Forgets every earlier conversion; a snippet conversion starts with this.</summary>
+	public static void Reset(bool isSnippet)
+	{
+		units.Clear();
+		typesByName.Clear();
+		IsSnippet = isSnippet;
+		CaughtException = null;
+		AppCore.CancelForCaughtException = false;
+	}
+
+	/// <summary>
+	/// Runs one step of a folder conversion; an error ends the conversion through
+	/// AppCore.CancelForCaughtException instead of leaving the loop of passes.
+	/// </summary>
+	public static T Guard<T>(Func<T> step, T whenCaught)
+	{
+		if (IsSnippet)
+			return step();
+		try
+		{
+			return step();
+		}
+		catch (Exception exception)
+		{
+			CaughtException = exception;
+			AppCore.CancelForCaughtException = true;
+			return whenCaught;
+		}
+	}
+
+	/// <summary>The Java of the file read into declarations; read again when the text changed.</summary>
+	public static JavaUnit UnitFor(string text, string file)
+	{
+		file ??= "";
+		if (units.TryGetValue(file, out JavaUnit unit) && unit.Text == text)
+			return unit;
+		if (unit != null)
+		{
+			foreach (List<JavaType> list in typesByName.Values)
+				list.RemoveAll(t => t.File == file);
+		}
+		unit = JavaParser.Parse(text, file);
+		units[file] = unit;
+		return unit;
+	}
+
+	public static void RegisterType(JavaType type)
+	{
+		if (!typesByName.TryGetValue(type.Name, out List<JavaType> list))
+			typesByName[type.Name] = list = new List<JavaType>();
+		if (!list.Contains(type))
+			list.Add(type);
+	}
+
+	/// <summary>The type declared under this name in any file of the conversion, or null.</summary>
+	public static JavaType FindType(string name)
+	{
+		int generic = name.IndexOf('<');
+		if (generic >= 0)
+			name = name.Substring(0, generic);
+		name = name.Trim();
+		string simple = name.Substring(name.LastIndexOf('.') + 1);
+		if (!typesByName.TryGetValue(simple, out List<JavaType> list) || list.Count == 0)
+			return null;
+		return list.FirstOrDefault(t => t.FullName == name || name.EndsWith("." + t.FullName, StringComparison.Ordinal)) ?? list[0];
+	}
+
+	/// <summary>
+	/// True when the top level holds only a package, imports and type declarations (with their
+	/// comments and annotations): a whole file, which needs no wrapper class.
+	/// </summary>
+	public static bool IsPartialNamespace(string text)
+	{
+		JavaUnit unit = JavaParser.Parse(text, "");
+		return unit.TopLevelMembers.Count == 0 && unit.Types.Count > 0;
+	}
+
+	public static void ProcessPhase(string text, ConversionPasses pass, bool isPartialNamespace, string file, string unused)
+	{
+		PassConverter.PerformConversionPass(text, pass, isPartialNamespace, file, unused);
+	}
+
+	/// <summary>The build step: writes the C# for the Java, from what the recording phases found.</summary>
+	public static string ProcessText(string text, bool unused1, bool unused2, bool isPartialNamespace, string file)
+	{
+		return Guard(() => CSharpBuilder.Build(UnitFor(text, file)), text);
+	}
+}

@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// The first pass: starts a snippet conversion afresh, and reads the Java into the form the later
+/// steps use (Java's unicode escapes outside literals are the characters they stand for). The
+/// warnings are the notes it writes.
+/// </summary>
+internal static class FirstPassConversion
+{
+	public static string PerformFirstPass(string text, out int warnings, bool isSnippet, bool addTabForMultiLineStrings, string file, bool unused)
+	{
+		// a folder conversion after a snippet, or after one that an error ended, starts afresh too
+		if (isSnippet || ConversionContext.IsSnippet || AppCore.CancelForCaughtException)
+			ConversionContext.Reset(isSnippet);
+		warnings = 0;
+		return ConversionContext.Guard(() => TranslateUnicodeEscapes(text), text);
+	}
+
+	private static string TranslateUnicodeEscapes(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		return Regex.Replace(text, @"(?<!\\)\\u+([0-9a-fA-F]{4})", m => code[m.Index] ? ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString() : m.Value);
+	}
+}
+
+/// <summary>A snippet that is not a whole file goes into a class for the conversion; the build step writes only its body.</summary>
+internal static class TypeWrapper
+{
+	public const string ClassName = CoreTempTypeNames.Temp;
+
+	public static void WrapInClass(ref string text)
+	{
+		string newLine = JavaParser.NewLineOf(text);
+		text = "class " + ClassName + newLine + "{" + newLine + text + newLine + "}";
+	}
+}
+
+/// <summary>The end of a snippet conversion: its static imports, then the state is let go.</summary>
+internal static class OutputCleanup
+{
+	public static void Apply(ref string text)
+	{
+		text = JavaImportsConverter.ConvertImportStatic(text);
+		ConversionContext.Reset(true);
+	}
+}
+
+/// <summary>
+/// The second pass of a folder conversion: method parameters with wildcard type arguments, which C#
+/// has no form for, become type parameters of the method ("List&lt;? extends Number&gt; a" gives
+/// "&lt;T extends Number&gt;" and "List&lt;T&gt; a"). A constructor can have no type parameters: there
+/// the bound itself is taken, as it is for "? super X".
+/// </summary>
+internal static class ConstraintCorrection
+{
+	public static void CorrectAllConstraintVarianceErrors_IncludeNullable(ref string text)
+	{
+		string input = text;
+		text = ConversionContext.Guard(() => Correct(input), input);
+	}
+
+	private static string Correct(string text)
+	{
+		JavaUnit unit = JavaParser.Parse(text, "");
+		StringBuilder result = new(text);
+		foreach (JavaMember method in unit.AllTypes.SelectMany(t => t.Methods).Where(m => m.Parameters.Contains('?')).OrderByDescending(m => m.Start))
+		{
+			int open = text.IndexOf('(', method.TypeStart);
+			List<string> names = new();
+			List<string> used = method.ParameterList.Select(p => p.Type).Append(method.TypeParameters).Append(method.Owner.TypeParameters).ToList();
+			string parameters = Regex.Replace(method.Parameters, @"\?(\s+(extends|super)\s+([\w.]+(<[^<>]*>)?))?", m =>
+			{
+				if (method.IsConstructor || m.Groups[2].Value == "super")
+					return m.Groups[3].Success ? m.Groups[3].Value : "Object";
+				string name = "T";
+				for (int n = 1; used.Any(u => Regex.IsMatch(u, @"\b" + name + @"\b")) || names.Any(x => x.StartsWith(name + " ") || x == name); n++)
+					name = "T" + n;
+				names.Add(m.Groups[3].Success ? name + " extends " + m.Groups[3].Value : name);
+				return name;
+			});
+			int closeParen = JavaParser.MatchingBracket(text, unit.Code, open);
+			if (closeParen < 0)
+				continue;
+			result.Remove(open + 1, closeParen - open - 1).Insert(open + 1, parameters);
+			if (names.Count == 0)
+				continue;
+			if (method.TypeParameters.Length > 0)
+			{
+				int close = text.IndexOf('>', method.TypeStart);
+				result.Insert(close, ", " + string.Join(", ", names));
+			}
+			else
+				result.Insert(method.TypeStart, "<" + string.Join(", ", names) + "> ");
+		}
+		return result.ToString();
+	}
+}
+
+/// <summary>
+/// Java's static imports as C# 'using static' lines: "import static a.B.m;" and
+/// "import static a.B.*;" both give "using static a.B;", once.
+/// </summary>
+internal static class JavaImportsConverter
+{
+	/// <summary>After a folder conversion: the static imports of every file it wrote with the extension.</summary>
+	public static void ConvertAllJavaImportStaticStatements(string extension)
+	{
+		foreach ((string path, Encoding encoding) in CommonConversion.WrittenFiles.Where(f => f.Path.EndsWith(extension, StringComparison.OrdinalIgnoreCase)))
+		{
+			string text = File.ReadAllText(path, encoding);
+			string converted = ConvertImportStatic(text);
+			if (converted != text)
+				File.WriteAllText(path, converted, encoding);
+		}
+		CommonConversion.WrittenFiles.Clear();
+		ConversionContext.Reset(false);
+	}
+
+	public static string ConvertImportStatic(string text)
+	{
+		HashSet<string> seen = new();
+		string newLine = JavaParser.NewLineOf(text);
+		return Regex.Replace(text, @"^([ \t]*)import\s+static\s+([\w.]+)\.(\w+|\*)\s*;[ \t]*(\r\n|\r|\n)?", m =>
+			seen.Add(m.Groups[2].Value) ? m.Groups[1].Value + "using static " + m.Groups[2].Value + ";" + m.Groups[4].Value : "", RegexOptions.Multiline);
+	}
+}
+
+/// <summary>Reading and writing the files of a folder conversion, each in its own encoding.</summary>
+internal static class CommonConversion
+{
+	/// <summary>The files written since the last folder conversion ended, with their encodings.</summary>
+	public static readonly List<(string Path, Encoding Encoding)> WrittenFiles = new();
+
+	/// <summary>
+	/// Reads the file in the encoding its byte order mark names; without one, UTF-16 is known by its
+	/// zero bytes, and other text is UTF-8 when it decodes as UTF-8, else Latin-1.
+	/// </summary>
+	public static void ConvertFromFileEncoding(string path, out string text, out Encoding encoding)
+	{
+		byte[] bytes = File.ReadAllBytes(path);
+		encoding = DetectEncoding(bytes);
+		int preamble = encoding.GetPreamble().Length;
+		text = encoding.GetString(bytes, preamble, bytes.Length - preamble);
+	}
+
+	private static Encoding DetectEncoding(byte[] b)
+	{
+		if (b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF)
+			return new UTF8Encoding(true);
+		if (b.Length >= 4 && b[0] == 0xFF && b[1] == 0xFE && b[2] == 0 && b[3] == 0)
+			return new UTF32Encoding(false, true);
+		if (b.Length >= 2 && b[0] == 0xFF && b[1] == 0xFE)
+			return new UnicodeEncoding(false, true);
+		if (b.Length >= 2 && b[0] == 0xFE && b[1] == 0xFF)
+			return new UnicodeEncoding(true, true);
+		int pairs = b.Length / 2;
+		if (pairs > 0)
+		{
+			int zeroOdd = 0, zeroEven = 0;
+			for (int i = 0; i + 1 < b.Length; i += 2)
+			{
+				zeroEven += b[i] == 0 ? 1 : 0;
+				zeroOdd += b[i + 1] == 0 ? 1 : 0;
+			}
+			if (zeroOdd > pairs / 2 && zeroEven == 0)
+				return new UnicodeEncoding(false, false);
+			if (zeroEven > pairs / 2 && zeroOdd == 0)
+				return new UnicodeEncoding(true, false);
+		}
+		try
+		{
+			new UTF8Encoding(false, true).GetString(b);
+			return new UTF8Encoding(false);
+		}
+		catch (DecoderFallbackException)
+		{
+			return Encoding.Latin1;
+		}
+	}
+
+	/// <summary>Writes the text in the encoding, with its byte order mark when the encoding has one.</summary>
+	public static void WriteFileWithEncoding(string path, string text, Encoding encoding)
+	{
+		File.WriteAllText(path, text, encoding);
+		WrittenFiles.Add((path, encoding));
+	}
+}
+
+/// <summary>The file helpers of the folder driver.</summary>
+internal static class ConversionHelperClass
+{
+	/// <summary>The path with its old extension replaced by the new one, or the new one added when it has not the old one and add is set.</summary>
+	public static string ChangeFileExtension(string path, string oldExtension, string newExtension, bool caseSensitive, bool add)
+	{
+		if (path.EndsWith(oldExtension, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase))
+			return path.Substring(0, path.Length - oldExtension.Length) + newExtension;
+		return add ? path + newExtension : path;
+	}
+
+	/// <summary>True when the value ends at index, after the whitespace before index when skipWhitespace is set.</summary>
+	public static bool PrecedingNonSpaceStringIs(string text, int index, string value, bool skipWhitespace, bool caseSensitive)
+	{
+		if (skipWhitespace)
+			while (index >= 0 && char.IsWhiteSpace(text[index]))
+				index--;
+		int start = index - value.Length + 1;
+		return value.Length > 0 && start >= 0 && string.Compare(text, start, value, 0, value.Length, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase) == 0;
+	}
+}
+
+/// <summary>The host's cancel request, as the folder driver reads it.</summary>
+internal static class ConversionProgress_BackgroundWorker
+{
+	public static bool CancellationPending => AppCore.Cancelled;
+}
+
+// the snippet driver's names for the steps
+internal static class SourceParser
+{
+	public static string Parse(string text, out int warnings, bool isSnippet, bool addTabForMultiLineStrings, string file, bool unused) =>
+		FirstPassConversion.PerformFirstPass(text, out warnings, isSnippet, addTabForMultiLineStrings, file, unused);
+}
+
+internal static class OutputBuilder
+{
+	public static string Build(string text, bool unused1, bool unused2, bool isPartialNamespace, string file) =>
+		ConversionContext.ProcessText(text, unused1, unused2, isPartialNamespace, file);
+}
+
+internal static class OutputFormatter
+{
+	public static string Format(string text, string file, bool addTabForMultiLineStrings) =>
+		ConversionBase.ProcessText(text, file, addTabForMultiLineStrings);
+}
+
+namespace Options
+{
+	/// <summary>General options of the conversion.</summary>
+	public static class General
+	{
+		private const string NoWrapperClassKey = "no_wrapper_class";
+
+		/// <summary>When set, a snippet that is not a whole file is converted without a wrapper class.</summary>
+		public static bool NoWrapperClass
+		{
+			get { return Common.AppSettings.GetBool(NoWrapperClassKey, false); }
+			set { Common.AppSettings.SetBool(NoWrapperClassKey, value); }
+		}
+	}
+}

@@ -1,0 +1,136 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// The recording phases, in the order both drivers run them. MethodBodies is the snippet driver's
+/// name for BodyReplacements.
+/// </summary>
+internal enum ConversionPasses
+{
+	TypesAndStaticMembers,
+	BaseClasses,
+	Members,
+	BaseInterfaceMembers,
+	BodyReplacements,
+	FieldInitializers,
+	MethodBodies = BodyReplacements
+}
+
+/// <summary>
+/// Runs one recording phase over one file. The phases change no text: each records in the
+/// ConversionContext what the later phases and the build step need.
+/// </summary>
+internal static class PassConverter
+{
+	public static void PerformConversionPass(string text, ConversionPasses pass, bool isPartialNamespace, string file, string unused)
+	{
+		ConversionContext.Guard(() =>
+		{
+			Record(ConversionContext.UnitFor(text, file), pass);
+			return true;
+		}, false);
+	}
+
+	private static void Record(JavaUnit unit, ConversionPasses pass)
+	{
+		foreach (JavaType type in unit.AllTypes)
+		{
+			if (AppCore.Cancelled)
+				return;
+			switch (pass)
+			{
+				case ConversionPasses.TypesAndStaticMembers:
+					ConversionContext.RegisterType(type);
+					type.IsComplexEnum = type.Kind == TypeDeclarationKind.EnumType && (type.Members.Count > 0 || type.NestedTypes.Count > 0 || type.EnumConstants.Any(c => c.Arguments != null || c.HasBody));
+					break;
+				case ConversionPasses.BaseClasses:
+					type.BaseClass = type.Kind == TypeDeclarationKind.ClassType && type.Extends.Count > 0 ? ConversionContext.FindType(type.Extends[0]) : null;
+					type.Interfaces.Clear();
+					type.Interfaces.AddRange(type.Implements.Select(ConversionContext.FindType).Where(t => t != null));
+					break;
+				case ConversionPasses.Members:
+					type.FieldTypes.Clear();
+					foreach (JavaMember field in type.Members.Where(m => m.Kind == StatementKind.FieldDeclaration))
+						type.FieldTypes[field.Name] = field.Type;
+					break;
+				case ConversionPasses.BaseInterfaceMembers:
+					type.ImplementedInterfaceMembers.Clear();
+					foreach (JavaMember method in type.Methods.Where(m => !m.IsConstructor))
+					{
+						if (AllInterfaces(type).Any(i => i.Methods.Any(m => SameSignature(m, method))))
+							type.ImplementedInterfaceMembers.Add(method);
+					}
+					break;
+				case ConversionPasses.BodyReplacements:
+					foreach (JavaMember method in type.Methods)
+					{
+						method.Locals.Clear();
+						foreach ((string parameterType, string name) in method.ParameterList)
+							method.Locals[name] = parameterType;
+						if (method.BodyEnd > method.HeaderEnd)
+							RecordLocals(unit, method);
+					}
+					break;
+				case ConversionPasses.FieldInitializers:
+					type.FieldInitializers.Clear();
+					foreach (JavaMember field in type.Members.Where(m => m.Kind == StatementKind.FieldDeclaration && m.Initializer.Length > 0))
+						type.FieldInitializers[field.Name] = field.Initializer;
+					break;
+			}
+		}
+	}
+
+	/// <summary>The interfaces the type implements, also through its base classes and through interfaces they extend.</summary>
+	public static IEnumerable<JavaType> AllInterfaces(JavaType type)
+	{
+		HashSet<JavaType> seen = new();
+		Stack<JavaType> pending = new();
+		for (JavaType t = type; t != null && seen.Add(t); t = t.BaseClass)
+			foreach (JavaType i in t.Interfaces)
+				pending.Push(i);
+		while (pending.Count > 0)
+		{
+			JavaType i = pending.Pop();
+			if (!seen.Add(i))
+				continue;
+			yield return i;
+			foreach (JavaType extended in i.Interfaces)
+				pending.Push(extended);
+		}
+	}
+
+	public static bool SameSignature(JavaMember a, JavaMember b) => a.Name == b.Name && a.ParameterList.Count == b.ParameterList.Count;
+
+	/// <summary>Records the local variable declarations of a method body: the name and its declared type.</summary>
+	private static void RecordLocals(JavaUnit unit, JavaMember method)
+	{
+		string body = unit.Text.Substring(method.HeaderEnd + 1, method.BodyEnd - method.HeaderEnd - 1);
+		bool[] code = JavaParser.CodeMask(body);
+		int statementStart = 0;
+		for (int i = 0; i <= body.Length; i++)
+		{
+			if (i < body.Length && !(code[i] && (body[i] == ';' || body[i] == '{' || body[i] == '}' || body[i] == '(')))
+				continue;
+			string statement = body.Substring(statementStart, i - statementStart);
+			int equals = statement.IndexOf('=');
+			int colon = statement.IndexOf(':');
+			string declaration = (equals >= 0 ? statement.Substring(0, equals) : colon >= 0 ? statement.Substring(0, colon) : statement).Trim();
+			if (declaration.StartsWith("final ", System.StringComparison.Ordinal))
+				declaration = declaration.Substring(6).Trim();
+			(string type, string name) = JavaParser.SplitDeclaration(declaration);
+			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type) && !statementWords.Contains(name))
+				method.Locals[name] = type;
+			statementStart = i + 1;
+		}
+	}
+
+	private static readonly HashSet<string> statementWords = new() { "return", "new", "throw", "else", "case", "goto", "assert", "yield", "instanceof", "do", "try", "finally", "break", "continue" };
+
+	/// <summary>A type as a declaration names it: a dotted name with type arguments and array brackets.</summary>
+	private static bool IsTypeName(string type)
+	{
+		string plain = Regex.Replace(type, "<.*>", "");
+		return Regex.IsMatch(plain, @"^[\p{L}_$][\w$]*(\.[\p{L}_$][\w$]*)*(\[\])*$");
+	}
+}

@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Text;
+using Xunit;
+
+public class PipelineTests
+{
+	private static string Convert(string java)
+	{
+		ConversionProcess process = new(java, false, "");
+		process.Convert();
+		return process.Result;
+	}
+
+	[Fact]
+	public void ASnippetConvertsToCSharp()
+	{
+		Assert.Equal("internal class Foo\n{\n\tpublic virtual void run(string s, bool b)\n\t{\n\t}\n}",
+			Convert("class Foo { public void run(String s, boolean b) { } }\n"));
+	}
+
+	[Fact]
+	public void AFolderConvertsEachFileBesideItInItsOwnEncodingSeeingTheTypesOfTheOthers()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "converter-folder-" + Path.GetRandomFileName());
+		Directory.CreateDirectory(Path.Combine(folder, "sub"));
+		string a = Path.Combine(folder, "A.java");
+		string b = Path.Combine(folder, "sub", "B.java");
+		File.WriteAllText(a, "package p;\nimport static p.Util.max;\npublic class A extends B {\n    public void run() { }\n}\n", new UTF8Encoding(false));
+		File.WriteAllText(b, "package p;\npublic class B {\n    public void run() { }\n    void take(java.util.List<? extends Number> numbers) { }\n}\n", Encoding.Unicode);
+
+		Conversion conversion = new(new[] { a, b }, ".java", ".cs");
+		conversion.SetupProgress(new Progress<string>(), new Progress<string>(), new Progress<int>(), new Progress<int>());
+		conversion.Convert();
+
+		Assert.False(AppCore.CancelForCaughtException);
+		byte[] aBytes = File.ReadAllBytes(Path.Combine(folder, "A.cs"));
+		byte[] bBytes = File.ReadAllBytes(Path.Combine(folder, "sub", "B.cs"));
+		Assert.NotEqual(0xEF, aBytes[0]);
+		Assert.Equal(new byte[] { 0xFF, 0xFE }, bBytes[..2]);
+		Assert.Equal("namespace p\n{\n\tusing static p.Util;\n\tpublic class A : B\n\t{\n\t\tpublic override void run()\n\t\t{\n\t\t}\n\t}\n}\n", Encoding.UTF8.GetString(aBytes));
+		Assert.Equal("namespace p\n{\n\tpublic class B\n\t{\n\t\tpublic virtual void run()\n\t\t{\n\t\t}\n\t\tinternal virtual void take<T>(java.util.List<T> numbers) where T : Number\n\t\t{\n\t\t}\n\t}\n}\n",
+			Encoding.Unicode.GetString(bBytes, 2, bBytes.Length - 2));
+		Directory.Delete(folder, true);
+	}
+
+	[Fact]
+	public void TheFormatterLaysOutBlocksLabelsInitializersAndCommentsInTheInputsLineBreaks()
+	{
+		string java = "void f(int x) {\r  switch (x) {\r  case 1: x = 2; break;\r  default:\r    break;\r  }\r  int[] a = {1, 2};    // kept\r  if (x > 1) { x--; } else { x++; }\r}";
+		Assert.Equal("internal virtual void f(int x)\r{\r\tswitch (x)\r\t{\r\tcase 1:\r\t\tx = 2;\r\t\tbreak;\r\tdefault:\r\t\tbreak;\r\t}\r\tint[] a = {1, 2}; // kept\r\tif (x > 1)\r\t{\r\t\tx--;\r\t}\r\telse\r\t{\r\t\tx++;\r\t}\r}",
+			Convert(java));
+	}
+
+	[Fact]
+	public void DeclarationsGetTheirCSharpModifiers()
+	{
+		string java = "final class A<T extends Comparable<T> & Cloneable> implements I {\n" +
+			"    static final int MAX = 10;\n    private final String name;\n" +
+			"    A(final String name, Object... rest) throws Exception { }\n" +
+			"    public final void sealedOne() { }\n    private void hidden() { }\n" +
+			"    protected abstract void later();\n    static <E> void generic(E e) { }\n    void inPackage() { }\n}\n" +
+			"interface I { void inPackage(); }\n";
+		Assert.Equal("internal sealed class A<T> : I where T : Comparable<T>, Cloneable\n{\n" +
+			"\tinternal const int MAX = 10;\n\tprivate readonly string name;\n" +
+			"\tinternal A(in string name, params object[] rest)\n\t{\n\t}\n" +
+			"\tpublic void sealedOne()\n\t{\n\t}\n\tprivate void hidden()\n\t{\n\t}\n" +
+			"\tprotected abstract void later();\n\tinternal static void generic<E>(E e)\n\t{\n\t}\n\tinternal void inPackage()\n\t{\n\t}\n}\n" +
+			"internal interface I\n{\n\tvoid inPackage();\n}",
+			Convert(java));
+	}
+
+	[Fact]
+	public void ACancelledSnippetConversionGivesNoResult()
+	{
+		AppCore.Copyright_LorriVik_g216 = true;
+		try
+		{
+			Assert.Equal("", Convert("class Foo { }"));
+		}
+		finally
+		{
+			AppCore.Copyright_LorriVik_g216 = false;
+		}
+	}
+}
