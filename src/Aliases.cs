@@ -9,6 +9,7 @@ global using _g344 = CodeLanguage;
 global using TypeNaming = CodeLanguage;
 global using ConverterDiagnostic = ConversionCommentType;
 global using _g632 = ConversionCommentType;
+global using Msg = _g633;
 global using Copyright_LorriVik_g1516 = ScanItemType;
 global using CodeDiagnostic = ScanItemType;
 global using HelperClassType = HelperClassKind;
@@ -22,6 +23,9 @@ global using _g337 = InitializerTargetType;
 global using ConversionStruct = ConvertedFileInfo;
 global using AppCore = Common.AppCore;
 global using Phases = ConversionPasses;
+global using IdentifierKind = MemberAccessKind;
+global using TrackedBlockKind = CodeBlockKind;
+global using BlockTracker = ConversionContext;
 
 /// <summary>Named by `using EvteTo;`; holds nothing the files use.</summary>
 namespace EvteTo { }

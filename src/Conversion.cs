@@ -81,7 +81,7 @@ public sealed class Conversion
 			string CSharpFilePath = ConversionHelperClass.ChangeFileExtension(this.ListOfFilesToConvert[i], this.JavaFileExtensionWithPeriod, this.CSharpFileExtensionWithSharp, false, true);
 
 			// Replace the reserved file suffix at the end of the C# file path:
-			if (ConversionHelperClass.PrecedingNonSpaceStringIs(CSharpFilePath, CSharpFilePath.Length - 1, AppCore.ReservedFileSuffix, false, false))
+			if (TextScanner.EndsWithTokenAt(CSharpFilePath, CSharpFilePath.Length - 1, AppCore.ReservedFileSuffix, false, false))
 			{
 				CSharpFilePath = CSharpFilePath.Substring(0, CSharpFilePath.Length - AppCore.ReservedFileSuffix.Length) + AppCore.ReservedFileSuffixReplacement;
 			}

@@ -63,7 +63,7 @@ public static class ConversionHistory
             treeDepth++;
 
         if (treeDepth > 1)
-            treeLines.Add(_g1807._g1878(treeDepth - 1, "    ") + message);
+            treeLines.Add(TextScanner.Repeat(treeDepth - 1, "    ") + message);
         else
             treeLines.Add(message);
 

@@ -13,7 +13,7 @@ public static class ConversionBypass
 			int index = -1;
 			// Each insertion puts the marker after the match, and the next search starts at index
 			// + 1, so the same word is not found again.
-			while ((index = _g1807._g1858(code, word, index + 1, true)) > -1)
+			while ((index = TextScanner.IndexOfWord(code, word, index + 1, true)) > -1)
 				code = code.Insert(index + word.Length, MarkerText);
 
 			// For a dotted word the last part is also marked, since the code may use it
@@ -23,7 +23,7 @@ public static class ConversionBypass
 			{
 				string lastPart = word.Substring(lastDot + 1);
 				int partIndex = -1;
-				while ((partIndex = _g1807._g1858(code, lastPart, partIndex + 1, true)) > -1)
+				while ((partIndex = TextScanner.IndexOfWord(code, lastPart, partIndex + 1, true)) > -1)
 					code = code.Insert(partIndex + lastPart.Length, MarkerText);
 			}
 		}
@@ -53,7 +53,7 @@ public static class TypeMapping
 		{
 			sourceName = sourceName.Replace("::", ".");
 		}
-		string[] sourceParts = _g1807._g1853(sourceName, '.', false);
+		string[] sourceParts = TextScanner.SplitTopLevel(sourceName, '.', false);
 		sourceName = "";
 		for (int i = 0; i < sourceParts.Length; i++)
 		{
@@ -87,7 +87,7 @@ public static class TypeMapping
 			if (AppCore._g189)
 				targetName = targetName.Replace("::", ".");
 
-			string[] targetParts = _g1807._g1853(targetName, '.', false);
+			string[] targetParts = TextScanner.SplitTopLevel(targetName, '.', false);
 			targetName = "";
 			for (int i = 0; i < targetParts.Length; i++)
 			{
@@ -168,15 +168,15 @@ public static class TypeMapping
 		{
 			// Split the type from removed 'Of <T>' parts.
 			string remainder;
-			_g1975._g2014(replacedText, out newTypeName, out newTypeArguments, out remainder);
+			Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(replacedText, out newTypeName, out newTypeArguments, out remainder);
 			// When the mapped and original clauses use different bracket styles, the new clause is
 			// converted to the original style.
 			if (AppCore._g193 && newTypeArguments.Length > 0)
 			{
 				if (_g1784._g1788(newTypeArguments, '<') && _g1784._g1788(typeArguments, '('))
-					newTypeArguments = _g1204._g1217(newTypeArguments);
+					newTypeArguments = Util.ConvTypeArgCase(newTypeArguments);
 				else if (_g1784._g1788(newTypeArguments, '(') && _g1784._g1788(typeArguments, '<'))
-					newTypeArguments = _g1204._g1218(newTypeArguments);
+					newTypeArguments = Util.ConvertFromVbTypeArgs(newTypeArguments);
 			}
 
 			return true;
@@ -321,7 +321,7 @@ public static class TypeMapping
 				{
 					// Loop through all occurrences of the type name.
 					int index = -1;
-					while ((index = _g1807._g1858(code, sourceBase, index + 1, true)) > -1)
+					while ((index = TextScanner.IndexOfWord(code, sourceBase, index + 1, true)) > -1)
 					{
 						// Checked on every hit so a long replacement can stop as soon as this flag
 						// is raised; the code is left partly converted.
@@ -336,7 +336,7 @@ public static class TypeMapping
 								// A name repeated around "::" is rewritten as a whole, and index
 								// moves past the first half so the second half is not matched
 								// again.
-								if (_g1807._g1835(code, index, sourceBase + "::" + sourceBase, false, true))
+								if (TextScanner.StartsWithTokenAt(code, index, sourceBase + "::" + sourceBase, false, true))
 								{
 									code = _g1784.Copyright_LorriVik_g1786(code, index, (sourceBase + "::" + sourceBase).Length, targetType + "::" + targetType);
 									index += sourceBase.Length;
@@ -346,7 +346,7 @@ public static class TypeMapping
 								int afterName = index + sourceBase.Length;
 								// A name followed by "::" is a scope qualifier, so it is replaced
 								// without any argument-clause handling.
-								if (_g1807._g1835(code, afterName, "::", false, true))
+								if (TextScanner.StartsWithTokenAt(code, afterName, "::", false, true))
 								{
 									// Update the name and continue to look for more occurrences of the type name.
 									code = _g1784.Copyright_LorriVik_g1786(code, index, sourceBase.Length, targetType);
@@ -405,7 +405,7 @@ public static class TypeMapping
 					{
 						string scopedSourceBase = sourceBase.Replace(".", "::");
 						index = -1;
-						while ((index = _g1807._g1858(code, scopedSourceBase, index + 1, true)) > -1)
+						while ((index = TextScanner.IndexOfWord(code, scopedSourceBase, index + 1, true)) > -1)
 						{
 							if (AppCore.Copyright_LorriVik_g216)
 								return;
@@ -459,12 +459,12 @@ public static class TypeMapping
 					if (sourceBase.IndexOf('.') > -1 || (AppCore._g185 && sourceBase.Contains("::")))
 					{
 						// Check whether type name is an inner type that is marked to blend into a previous type.
-						string innerName = _g1975.Copyright_LorriVik_g2021(sourceBase);
+						string innerName = Code_Conversion_Core.ExpressionScanner.GetShortTypeName(sourceBase);
 
 						if (_g2090._g2193(innerName, sourceBase))
 						{
 							int innerIndex = -1;
-							while ((innerIndex = _g1807._g1858(code, innerName, innerIndex + 1, true)) > -1)
+							while ((innerIndex = TextScanner.IndexOfWord(code, innerName, innerIndex + 1, true)) > -1)
 							{
 								if (AppCore.Copyright_LorriVik_g216)
 									return;
@@ -497,18 +497,18 @@ public static class TypeMapping
 										// of the target or by the full target.
 										bool declaresType = false;
 										if (AppCore.Copyright_LorriVik_g186)
-											declaresType = _g1807._g1858(code, "class", 0, true) > -1 || _g1807._g1858(code, "interface", 0, true) > -1;
+											declaresType = TextScanner.IndexOfWord(code, "class", 0, true) > -1 || TextScanner.IndexOfWord(code, "interface", 0, true) > -1;
 										else if (AppCore._g187)
-											declaresType = _g1807._g1858(code, "class", 0, true) > -1 || _g1807._g1858(code, "struct", 0, true) > -1 || _g1807._g1858(code, "interface", 0, true) > -1;
+											declaresType = TextScanner.IndexOfWord(code, "class", 0, true) > -1 || TextScanner.IndexOfWord(code, "struct", 0, true) > -1 || TextScanner.IndexOfWord(code, "interface", 0, true) > -1;
 										else if (AppCore._g184)
-											declaresType = _g1807._g1858(code, "Class", 0, true) > -1 || _g1807._g1858(code, "Structure", 0, true) > -1 || _g1807._g1858(code, "Interface", 0, true) > -1;
+											declaresType = TextScanner.IndexOfWord(code, "Class", 0, true) > -1 || TextScanner.IndexOfWord(code, "Structure", 0, true) > -1 || TextScanner.IndexOfWord(code, "Interface", 0, true) > -1;
 										else if (AppCore._g185)
-											declaresType = _g1807._g1858(code, "class", 0, true) > -1 || _g1807._g1858(code, "struct", 0, true) > -1;
+											declaresType = TextScanner.IndexOfWord(code, "class", 0, true) > -1 || TextScanner.IndexOfWord(code, "struct", 0, true) > -1;
 
 										if (declaresType)
 										{
 											// Update the name and continue to look for more occurrences of the type name.
-											string innerTargetName = _g1975.Copyright_LorriVik_g2021(targetBase);
+											string innerTargetName = Code_Conversion_Core.ExpressionScanner.GetShortTypeName(targetBase);
 											code = _g1784.Copyright_LorriVik_g1786(code, innerIndex, innerName.Length, innerTargetName);
 										}
 										else
@@ -537,9 +537,9 @@ public static class TypeMapping
 			return null;
 
 		if (_g1784._g1788(typeArguments, '<') && _g1784.Copyright_LorriVik_g1791(typeArguments, '>'))
-			return _g1807._g1853(typeArguments.Substring(1, typeArguments.Length - 2).Trim(), ',', false);
+			return TextScanner.SplitTopLevel(typeArguments.Substring(1, typeArguments.Length - 2).Trim(), ',', false);
 		else if (_g1784._g1789(typeArguments, "(Of ") && _g1784.Copyright_LorriVik_g1791(typeArguments, ')'))
-			return _g1807._g1853(typeArguments.Substring("(Of ".Length, typeArguments.Length - (1 + "(Of ".Length)).Trim(), ',', false);
+			return TextScanner.SplitTopLevel(typeArguments.Substring("(Of ".Length, typeArguments.Length - (1 + "(Of ".Length)).Trim(), ',', false);
 
 		return null;
 	}
@@ -559,7 +559,7 @@ public static class TypeMapping
 			// An empty clause such as "List<>" keeps the whole text as the base name and no
 			// arguments.
 			if (clauseContent.Length > 0)
-				arguments = _g1807._g1853(clauseContent, ',', false);
+				arguments = TextScanner.SplitTopLevel(clauseContent, ',', false);
 			else
 			{
 				baseName = type;
@@ -577,7 +577,7 @@ public static class TypeMapping
 				// The "Of " prefix is cut from the clause content, leaving only the argument list.
 				clauseContent = clauseContent.Substring("Of ".Length).Trim();
 				if (clauseContent.Length > 0)
-					arguments = _g1807._g1853(clauseContent, ',', false);
+					arguments = TextScanner.SplitTopLevel(clauseContent, ',', false);
 				else
 				{
 					baseName = type;
@@ -608,22 +608,22 @@ public static class TypeMapping
 		string[] codeArguments = null;
 		// Only the first non-space character after the name is checked, so "List <int>" still
 		// counts as having a clause; clauseStart is then the real bracket position.
-		if (position < code.Length && _g1807._g1872(code, position) == '<') // C#, Java
+		if (position < code.Length && TextScanner.CharAhead(code, position) == '<') // C#, Java
 		{
 			clauseStart = code.IndexOf('<', position);
 			clauseEnd = Copyright_LorriVik_g261.Copyright_LorriVik_g291(code, clauseStart);
 			// An unclosed clause rejects the match, so the name is not replaced at all.
 			if (clauseEnd > -1)
-				codeArguments = _g1807._g1853(Copyright_LorriVik_g261._g267(code, clauseStart, clauseEnd), ',', false);
+				codeArguments = TextScanner.SplitTopLevel(Copyright_LorriVik_g261._g267(code, clauseStart, clauseEnd), ',', false);
 			else
 				return false;
 		}
-		else if ((position < code.Length) && _g1807._g1835(code, position, "(Of ", true, true)) // VB
+		else if ((position < code.Length) && TextScanner.StartsWithTokenAt(code, position, "(Of ", true, true)) // VB
 		{
 			clauseStart = code.IndexOf('(', position);
 			clauseEnd = Copyright_LorriVik_g261._g269(code, clauseStart);
 			if (clauseEnd > -1)
-				codeArguments = _g1807._g1853(Copyright_LorriVik_g261._g267(code, clauseStart, clauseEnd).Substring("Of ".Length).Trim(), ',', false);
+				codeArguments = TextScanner.SplitTopLevel(Copyright_LorriVik_g261._g267(code, clauseStart, clauseEnd).Substring("Of ".Length).Trim(), ',', false);
 			else
 				return false;
 		}
@@ -770,7 +770,7 @@ public static class TypeMapping
 		foreach (string type in types)
 		{
 			// Check for the type with a template in the declaration.
-			_g1975._g2013(type, out string typeName, out string typeArguments);
+			Code_Conversion_Core.ExpressionScanner.SplitGenericType(type, out string typeName, out string typeArguments);
 			IReadOnlyList<string> sourceTypes = FindSourceTypes(typeName, typeArguments);
 			if (sourceTypes.Count > 0)
 			{
@@ -794,7 +794,7 @@ public static class TypeMapping
 		foreach (string type in types)
 		{
 			// Check for the type with a template in the declaration.
-			_g1975._g2013(type, out string typeName, out string typeArguments);
+			Code_Conversion_Core.ExpressionScanner.SplitGenericType(type, out string typeName, out string typeArguments);
 			IReadOnlyList<string> sourceTypes = FindSourceTypes(typeName, typeArguments);
 			if (sourceTypes.Count > 0)
 			{

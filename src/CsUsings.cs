@@ -153,7 +153,7 @@ internal sealed class CsUsings
         int i = -1;
         // Each search resumes at i + 1. After a removal the next text has shifted left onto
         // position i, and that text is never re-examined.
-        while ((i = _g1807._g1858(code, util.Name, i + 1, true)) > -1)
+        while ((i = TextScanner.IndexOfWord(code, util.Name, i + 1, true)) > -1)
         {
             // When this flag is set the method returns false straight away, even if earlier
             // matches were already removed from code.
@@ -162,7 +162,7 @@ internal sealed class CsUsings
 
             // The namespace must be followed by a dot. For example, "System" found in "SystemX" is
             // not followed by a dot and is not stripped.
-            if (_g1807._g1872(code, i + util.Name.Length) == '.')
+            if (TextScanner.CharAhead(code, i + util.Name.Length) == '.')
             {
                 bool matches = false;
 
@@ -172,7 +172,7 @@ internal sealed class CsUsings
 
                 if (util.Members.Count > 0)
                 {
-                    string word = _g1222.ElvaLin_g1231(code, start);
+                    string word = Scanner.ReadName(code, start);
                     if (word.Length > 0)
                     {
                         foreach (string member in util.Members)
@@ -246,7 +246,7 @@ internal sealed class CsUsings
                 if (AppCore.ElvaLin_g191)
                 {
                     string decl = "using " + util.Name + ";";
-                    if (_g1807.ElvaLin_g1856(code.ToString(), decl, 0, true) == -1)
+                    if (TextScanner.IndexOfCode(code.ToString(), decl, 0, true) == -1)
                     {
                         if (u.Length > 0)
                             u += "\r\n";
@@ -259,7 +259,7 @@ internal sealed class CsUsings
                     // Appending CRLF to the search text keeps a longer namespace from counting as
                     // present. For example, "Imports System.IO" would otherwise be found inside
                     // "Imports System.IO.Compression".
-                    if (_g1807.ElvaLin_g1856(code.ToString(), decl + "\r\n", 0, true) == -1)
+                    if (TextScanner.IndexOfCode(code.ToString(), decl + "\r\n", 0, true) == -1)
                     {
                         if (u.Length > 0)
                             u += "\r\n";

@@ -63,7 +63,7 @@ internal static class CsharpConverter
             foreach (string s in defaultSwitchBlocks[currentSwitchBlockSection])
             {
                 insertionIndex++;
-                lines.Insert(insertionIndex, padding + StatementConverter.OneIndent + s);
+                lines.Insert(insertionIndex, padding + _g2208.Indent + s);
             }
             insertionIndex++;
             lines.Insert(insertionIndex, padding + "}");

@@ -27,7 +27,7 @@ static partial class DataTypes
                // by one, but the scan still moves forward.
                while ((position = expression.IndexOf(separator, position + 1)) > 0)
                {
-                    char previous = ParseUtils.PreviousNonSpaceChar(expression, position - 1);
+                    char previous = TextScanner.CharBehind(expression, position - 1);
                     switch (previous)
                     {
                          case '*':
@@ -55,14 +55,14 @@ static partial class DataTypes
           // A top-level "&&" or "||" makes the whole expression boolean. An occurrence inside
           // round brackets is skipped because it belongs to a nested sub-expression, not to the
           // outer result.
-          int andPosition = ParseUtils.IndexOfOutsideStrings(expression, "&&", 0, true);
-          if (andPosition > -1 && !BracketMatcher.IsInsideBrackets(expression, andPosition, BracketType.Round))
+          int andPosition = TextScanner.IndexOfCode(expression, "&&", 0, true);
+          if (andPosition > -1 && !Copyright_LorriVik_g261._g280(expression, andPosition, BracketType.Round))
           {
                typeName = GetStyledTypeName(BasicType.Boolean, naming);
                return true;
           }
-          int orPosition = ParseUtils.IndexOfOutsideStrings(expression, "||", 0, true);
-          if (orPosition > -1 && !BracketMatcher.IsInsideBrackets(expression, orPosition, BracketType.Round))
+          int orPosition = TextScanner.IndexOfCode(expression, "||", 0, true);
+          if (orPosition > -1 && !Copyright_LorriVik_g261._g280(expression, orPosition, BracketType.Round))
           {
                typeName = GetStyledTypeName(BasicType.Boolean, naming);
                return true;
@@ -87,9 +87,9 @@ static partial class DataTypes
                     // In Python syntax, a '-' right after the words "if" or "else" belongs to the
                     // operand of a conditional expression and is not a subtraction. That case is
                     // skipped.
-                    if (!AppCore.PythonSyntax || op != '-' || !ParseUtils.EndsWithWordAt(expression, operatorPosition - 1, "if", true, true) && !ParseUtils.EndsWithWordAt(expression, operatorPosition - 1, "else", true, true))
+                    if (!AppCore.PythonSyntax || op != '-' || !TextScanner.EndsWithTokenAt(expression, operatorPosition - 1, "if", true, true) && !TextScanner.EndsWithTokenAt(expression, operatorPosition - 1, "else", true, true))
                     {
-                         string[] parts = ParseUtils.SplitOutsideBrackets(expression, op, false);
+                         string[] parts = TextScanner.SplitTopLevel(expression, op, false);
                          if (parts.Length > 1)
                          {
                               // If any part after a '-' starts with '>', the '-' is half of a "->"
@@ -100,7 +100,7 @@ static partial class DataTypes
                                    bool isArrow = false;
                                    for (int arrowIndex = 1; arrowIndex < parts.Length; arrowIndex++)
                                    {
-                                        if (ParseUtils.StartsWithAt(parts[arrowIndex], 0, '>', true))
+                                        if (TextScanner.StartsWithTokenAt(parts[arrowIndex], 0, '>', true))
                                         {
                                              isArrow = true;
                                              break;
@@ -406,7 +406,7 @@ static partial class DataTypes
           typeName = "";
           genericPart = "";
           arrayPart = "";
-          int groupPosition = AppCore.CaseInsensitive ? ParseUtils.IndexOfWord(expression, "group", 0, false) : ParseUtils.IndexOfWord(expression, "group", 0, true);
+          int groupPosition = AppCore.CaseInsensitive ? TextScanner.IndexOfWord(expression, "group", 0, false) : TextScanner.IndexOfWord(expression, "group", 0, true);
           // groupPosition + 5 is the character just after the word "group". A '.' there means
           // member access rather than the query keyword.
           if (TextUtils.EndsWith(expression, '}') || (groupPosition > -1 && groupPosition + 5 < expression.Length && expression[groupPosition + 5] != '.'))
@@ -425,10 +425,10 @@ static partial class DataTypes
                }
                return false;
           }
-          bool startsWithFrom = ParseUtils.StartsWithAt(expression, 0, "from", false, !AppCore.CaseInsensitive);
+          bool startsWithFrom = TextScanner.StartsWithTokenAt(expression, 0, "from", false, !AppCore.CaseInsensitive);
           // A query wrapped as "(from ...)" is recognised only when the expression also ends in
           // ')'. The operator called after the closing bracket then decides the result shape.
-          bool isWrappedQuery = !startsWithFrom && ParseUtils.StartsWithAt(expression, 0, "(from", false, !AppCore.CaseInsensitive) && TextUtils.EndsWith(expression, ')');
+          bool isWrappedQuery = !startsWithFrom && TextScanner.StartsWithTokenAt(expression, 0, "(from", false, !AppCore.CaseInsensitive) && TextUtils.EndsWith(expression, ')');
           bool isParallel = false;
           bool isQueryable = false;
           bool isSingleElement = false;
@@ -506,7 +506,7 @@ static partial class DataTypes
                          // The query text inside the leading bracket replaces the expression, so
                          // the "from" parsing below works on the bare query. If that text is
                          // empty, the query is not treated as wrapped.
-                         expression = BracketMatcher.GetBracketContents(expression, 0);
+                         expression = Copyright_LorriVik_g261._g267(expression, 0);
                          if (expression.Length > 0)
                               hasQuery = true;
                     }
@@ -523,7 +523,7 @@ static partial class DataTypes
                if (rangeVariable.Length > 0)
                {
                     int rangeEnd = TextUtils.IndexOf(expression, rangeVariable, fromLength) + rangeVariable.Length;
-                    int inPosition = AppCore.CaseInsensitive ? ParseUtils.IndexOfWord(expression, "In", rangeEnd, true) : ParseUtils.IndexOfWord(expression, "in", rangeEnd, true);
+                    int inPosition = AppCore.CaseInsensitive ? TextScanner.IndexOfWord(expression, "In", rangeEnd, true) : TextScanner.IndexOfWord(expression, "in", rangeEnd, true);
                     if (inPosition > -1)
                     {
                          // sourceStart skips the two characters of "in" to reach the source
@@ -656,7 +656,7 @@ static partial class DataTypes
           expression = expression.Replace('[', '(').Replace(']', ')');
           if (expression[expression.Length - 1] == ')')
           {
-               int indexerStart = BracketMatcher.FindOpeningParenthesis(expression, expression.Length - 1);
+               int indexerStart = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
                if (indexerStart == -1)
                     return false;
                string target = expression.Substring(0, indexerStart);
@@ -667,7 +667,7 @@ static partial class DataTypes
                     if (TextUtils.EndsWith(target, ')') || TextUtils.EndsWith(target, ").Item"))
                     {
                          int rowEnd = target.LastIndexOf(')');
-                         int rowStart = BracketMatcher.FindOpeningParenthesis(target, rowEnd);
+                         int rowStart = Copyright_LorriVik_g261._g274(target, rowEnd);
                          if (rowStart == -1)
                               return false;
                          string rowsExpression = target.Substring(0, rowStart);
@@ -719,11 +719,11 @@ static partial class DataTypes
           int position = nameEnd;
           if (nameEnd < expression.Length)
           {
-               char next = ParseUtils.NextNonSpaceChar(expression, nameEnd);
+               char next = TextScanner.CharAhead(expression, nameEnd);
                if (next == '<')
                {
                     int genericStart = expression.IndexOf('<', nameEnd);
-                    int genericEnd = BracketMatcher.FindClosingAngleBracket(expression, genericStart);
+                    int genericEnd = Copyright_LorriVik_g261.Copyright_LorriVik_g291(expression, genericStart);
                     if (genericEnd == -1)
                          return false;
                     // genericPart keeps its brackets, for example "<int, string>". If nothing
@@ -732,9 +732,9 @@ static partial class DataTypes
                     if (genericEnd + 1 == expression.Length)
                          return true;
                     position = genericEnd + 1;
-                    next = ParseUtils.NextNonSpaceChar(expression, position);
+                    next = TextScanner.CharAhead(expression, position);
                }
-               else if (AppCore.VbOperators && next == '(' && ParseUtils.StartsWithAt(expression, nameEnd, "(Of ", true, true))
+               else if (AppCore.VbOperators && next == '(' && TextScanner.StartsWithTokenAt(expression, nameEnd, "(Of ", true, true))
                {
                     int genericStart = expression.IndexOf('(', nameEnd);
                     int genericEnd = BracketMatcher.FindMatchingBracket(expression, genericStart);
@@ -744,15 +744,15 @@ static partial class DataTypes
                     if (genericEnd + 1 == expression.Length)
                          return true;
                     position = genericEnd + 1;
-                    next = ParseUtils.NextNonSpaceChar(expression, position);
+                    next = TextScanner.CharAhead(expression, position);
                }
                if (next == '[')
                {
                     int rankStart = expression.IndexOf('[', position);
-                    int rankEnd = BracketMatcher.FindClosingBracket(expression, rankStart);
+                    int rankEnd = Copyright_LorriVik_g261._g269(expression, rankStart);
                     if (rankEnd > -1)
                     {
-                         if (rankEnd + 1 < expression.Length && ParseUtils.NextNonSpaceChar(expression, rankEnd + 1) == '{')
+                         if (rankEnd + 1 < expression.Length && TextScanner.CharAhead(expression, rankEnd + 1) == '{')
                          {
                               int initializerStart = expression.IndexOf('{', rankEnd + 1);
                               int initializerEnd = BracketMatcher.FindMatchingBracket(expression, initializerStart);
@@ -760,7 +760,7 @@ static partial class DataTypes
                                    return false;
                               // An indexer applied after the initializer means the expression
                               // selects an element, not the array, so typing is refused.
-                              if (ParseUtils.NextNonSpaceChar(expression, initializerEnd + 1) == '[')
+                              if (TextScanner.CharAhead(expression, initializerEnd + 1) == '[')
                                    return false;
                          }
                          string rank = expression.Substring(rankStart, 1 + rankEnd - rankStart);
@@ -769,13 +769,13 @@ static partial class DataTypes
                          arrayPart = ParseUtils.KeepOnly(rank, "[],");
                          if (AppCore.ImplicitArrays && typeName.Length == 0)
                          {
-                              if (rankEnd + 1 < expression.Length && ParseUtils.NextNonSpaceChar(expression, rankEnd + 1) == '{')
+                              if (rankEnd + 1 < expression.Length && TextScanner.CharAhead(expression, rankEnd + 1) == '{')
                               {
                                    int initializerStart = expression.IndexOf('{', rankEnd + 1);
-                                   string initializer = BracketMatcher.GetBracketContents(expression, initializerStart);
+                                   string initializer = Copyright_LorriVik_g261._g267(expression, initializerStart);
                                    if (initializer.Length > 0)
                                    {
-                                        TryGetExpressionType(ParseUtils.SplitOutsideBrackets(initializer, ',', false)[0].Trim(), out typeName, out _, out _, false, false);
+                                        TryGetExpressionType(TextScanner.SplitTopLevel(initializer, ',', false)[0].Trim(), out typeName, out _, out _, false, false);
                                         return true;
                                    }
                                    return false;
@@ -787,23 +787,23 @@ static partial class DataTypes
                else if (next == '(')
                {
                     int argumentsStart = expression.IndexOf('(', position);
-                    int argumentsEnd = BracketMatcher.FindClosingBracket(expression, argumentsStart);
+                    int argumentsEnd = Copyright_LorriVik_g261._g269(expression, argumentsStart);
                     if (argumentsEnd > -1)
                     {
                          if (argumentsEnd == expression.Length - 1)
                               return true;
                          // A member access after the constructor call means the result is that
                          // member's type, which cannot be known here.
-                         if (ParseUtils.NextNonSpaceChar(expression, argumentsEnd + 1) == '.')
+                         if (TextScanner.CharAhead(expression, argumentsEnd + 1) == '.')
                               return false;
                          // In VB, "New T(n) {...}" is an array when the braces hold plain values.
                          // Braces whose contents contain '=' are an object initializer instead.
-                         if (AppCore.VbOperators && TextUtils.EndsWith(expression, '}') && argumentsEnd + 1 < expression.Length && ParseUtils.NextNonSpaceChar(expression, argumentsEnd + 1) == '{')
+                         if (AppCore.VbOperators && TextUtils.EndsWith(expression, '}') && argumentsEnd + 1 < expression.Length && TextScanner.CharAhead(expression, argumentsEnd + 1) == '{')
                          {
                               int initializerStart = expression.IndexOf('{', argumentsEnd + 1);
                               int initializerEnd = expression.Length - 1;
-                              string initializer = BracketMatcher.GetTextBetween(expression, initializerStart, initializerEnd);
-                              if (initializer.Length == 0 || ParseUtils.SplitOutsideBrackets(initializer, '=', false).Length == 1)
+                              string initializer = Copyright_LorriVik_g261._g267(expression, initializerStart, initializerEnd);
+                              if (initializer.Length == 0 || TextScanner.SplitTopLevel(initializer, '=', false).Length == 1)
                               {
                                    string rank = expression.Substring(argumentsStart, 1 + argumentsEnd - argumentsStart);
                                    arrayPart = ParseUtils.KeepOnly(rank, "(),");

@@ -188,7 +188,7 @@ internal static partial class DeclareConverter {
 	}
 
 	private static bool IsCharExpression(string expression) {
-		if (SyntaxMatcher._g1837(expression)) {
+		if (TextScanner.IsCharLiteral(expression)) {
 			return true;
 		}
 
@@ -198,15 +198,15 @@ internal static partial class DeclareConverter {
 			}
 			// Each length check runs before the fully qualified prefix test, so a text shorter
 			// than the qualified name never reaches that comparison.
-			if (SyntaxMatcher._g1835(expression, 0, "ChrW", false, !AppCore._g184) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.ChrW".Length && SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.Strings.ChrW", false, !AppCore._g184) || SyntaxMatcher._g1835(expression, 0, "Chr", false, !AppCore._g184) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.Chr".Length && SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.Strings.Chr", false, !AppCore._g184)) {
+			if (TextScanner.StartsWithTokenAt(expression, 0, "ChrW", false, !AppCore._g184) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.ChrW".Length && TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Strings.ChrW", false, !AppCore._g184) || TextScanner.StartsWithTokenAt(expression, 0, "Chr", false, !AppCore._g184) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.Chr".Length && TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Strings.Chr", false, !AppCore._g184)) {
 				return true;
 			}
 		}
 
 		// A trailing ']' (or ')' in the _g184 mode) is taken as an index into a string-typed
 		// expression, which yields one character.
-		if (StringChecks.Copyright_LorriVik_g1791(expression, ']') || AppCore._g184 && StringChecks.Copyright_LorriVik_g1791(expression, ')')) {
-			var lastLeftParenthesis = ParenthesesConverter.LastLeftParenthesis(expression, expression.Length - 1);
+		if (_g1784.Copyright_LorriVik_g1791(expression, ']') || AppCore._g184 && _g1784.Copyright_LorriVik_g1791(expression, ')')) {
+			var lastLeftParenthesis = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
 			// A result above zero leaves room for the expression being indexed, so a text that
 			// opens with its own bracket is not treated as indexing.
 			if (lastLeftParenthesis > 0) {
@@ -217,7 +217,7 @@ internal static partial class DeclareConverter {
 					// at once instead of trying the checks below.
 					if (AppCore._g184) {
 						foreach (var charAt in _g2103) {
-							if (SyntaxMatcher.Copyright_LorriVik_g1836(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + charAt, false, false)) {
+							if (TextScanner.EndsWithTokenAt(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + charAt, false, false)) {
 								return false;
 							}
 						}
@@ -232,48 +232,48 @@ internal static partial class DeclareConverter {
 			// strings. Every other ControlChars member counts as a char.
 			if (AppCore._g184 && expression.Length > "Microsoft.VisualBasic.ControlChars.".Length) {
 				// VBConstants.vbNewLine.ToString()
-				if (StringChecks._g1792(expression, ".ToString()")) {
+				if (_g1784._g1792(expression, ".ToString()")) {
 					return false;
 				}
-				if (SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.ControlChars.", false, false) && !string.Equals(expression, "Microsoft.VisualBasic.ControlChars.CrLf", StringComparison.OrdinalIgnoreCase) && !string.Equals(expression, "Microsoft.VisualBasic.ControlChars.NewLine", StringComparison.OrdinalIgnoreCase)) {
+				if (TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.ControlChars.", false, false) && !string.Equals(expression, "Microsoft.VisualBasic.ControlChars.CrLf", StringComparison.OrdinalIgnoreCase) && !string.Equals(expression, "Microsoft.VisualBasic.ControlChars.NewLine", StringComparison.OrdinalIgnoreCase)) {
 					return true;
 				}
 			}
 			if (AppCore._g193 && expression[expression.Length - 1] == ']') {
 				// This finds the opening bracket that matches the final ']', so the test can look
 				// for ".Chars" just before it, as in s.Chars[3].
-				var lastRightBracket = ParenthesesConverter.LastLeftParenthesis(expression, expression.Length - 1);
-				if (lastRightBracket > -1 && SyntaxMatcher.Copyright_LorriVik_g1836(expression, lastRightBracket - 1, ".Chars", true, true)) {
+				var lastRightBracket = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+				if (lastRightBracket > -1 && TextScanner.EndsWithTokenAt(expression, lastRightBracket - 1, ".Chars", true, true)) {
 					return true;
 				}
 			}
 			if (expression[expression.Length - 1] == ')') {
-				var lastLeftParenthesis = ParenthesesConverter.LastLeftParenthesis(expression, expression.Length - 1);
+				var lastLeftParenthesis = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
 				if (lastLeftParenthesis > -1) {
-					if (AppCore._g195 && SyntaxMatcher.Copyright_LorriVik_g1836(expression, lastLeftParenthesis - 1, ".charAt", true, true)) {
+					if (AppCore._g195 && TextScanner.EndsWithTokenAt(expression, lastLeftParenthesis - 1, ".charAt", true, true)) {
 						return true;
 					}
-					if (AppCore._g193 && SyntaxMatcher.Copyright_LorriVik_g1836(expression, lastLeftParenthesis - 1, ".Chars", true, true)) {
+					if (AppCore._g193 && TextScanner.EndsWithTokenAt(expression, lastLeftParenthesis - 1, ".Chars", true, true)) {
 						return true;
 					}
 				}
 				//char.ToUpper() and char.ToLower()
 				if (Copyright_LorriVik_g2091 && expression.IndexOf('(') > -1) {
 					bool getCharType = false;
-					if (StringChecks._g1789(expression, "System.Char.ToUpper(") || StringChecks._g1789(expression, "System.Char.ToLower(")) {
+					if (_g1784._g1789(expression, "System.Char.ToUpper(") || _g1784._g1789(expression, "System.Char.ToLower(")) {
 						getCharType = true;
 					}
-					else if (StringChecks._g1789(expression, "char.ToUpper(") || StringChecks._g1789(expression, "char.ToLower(")) {
+					else if (_g1784._g1789(expression, "char.ToUpper(") || _g1784._g1789(expression, "char.ToLower(")) {
 						getCharType = true;
 					}
-					else if (StringChecks._g1789(expression, "Char.ToUpper(") || StringChecks._g1789(expression, "Char.ToLower(") || StringChecks._g1789(expression, "Character.ToUpper(") || StringChecks._g1789(expression, "Character.ToLower(")) {
+					else if (_g1784._g1789(expression, "Char.ToUpper(") || _g1784._g1789(expression, "Char.ToLower(") || _g1784._g1789(expression, "Character.ToUpper(") || _g1784._g1789(expression, "Character.ToLower(")) {
 						getCharType = true;
 					}
 					if (getCharType) {
 						int index = expression.IndexOf('(');
 						// The first '(' must close at the very end. Otherwise char.ToUpper(c) +
 						// "x" would be taken for a single char.
-						if (ParenthesesConverter.matchingParenthesis(expression, index) == expression.Length - 1) {
+						if (Copyright_LorriVik_g261._g269(expression, index) == expression.Length - 1) {
 							return true;
 						}
 					}
@@ -287,11 +287,11 @@ internal static partial class DeclareConverter {
 	private static void RemoveOuterParentheses(ref string expression) {
 		// This loops so nested wrappers like ((x)) are fully removed. A leading '*' is stripped
 		// after each layer, so (*(p)) also reduces to p.
-		while (ExpressionUtils._g2045(expression)) {
+		while (Code_Conversion_Core.ExpressionScanner.IsFullyParenthesized(expression)) {
 			//remove outer parentheses
 			expression = expression.Substring(1, expression.Length - 2).Trim();
 			//remove pointer dereference
-			if (AppCore._g189 && StringChecks._g1788(expression, '*')) {
+			if (AppCore._g189 && _g1784._g1788(expression, '*')) {
 				expression = expression.TrimStart('*', ' ');
 			}
 		}
@@ -309,13 +309,13 @@ internal static partial class DeclareConverter {
 
 		if (AppCore._g184) {
 			// If(IsNothing(text), "Default", MyClass.getDefaultText());
-			if (StringChecks._g1789(expression, "IsNothing(") || StringChecks._g1789(expression, "IsDBNull(") || StringChecks._g1789(expression, "IsNumeric(") || StringChecks._g1789(expression, "IsError(") || StringChecks._g1789(expression, "IsDate(") || StringChecks._g1789(expression, "IsArray(") || StringChecks._g1789(expression, "IsReference(")) {
+			if (_g1784._g1789(expression, "IsNothing(") || _g1784._g1789(expression, "IsDBNull(") || _g1784._g1789(expression, "IsNumeric(") || _g1784._g1789(expression, "IsError(") || _g1784._g1789(expression, "IsDate(") || _g1784._g1789(expression, "IsArray(") || _g1784._g1789(expression, "IsReference(")) {
 				return true;
 			}
 		}
 
 		if (!skipOperatorChecks) {
-			if (AppCore._g193 && StringChecks._g1789(expression, "TypeOf ")) {
+			if (AppCore._g193 && _g1784._g1789(expression, "TypeOf ")) {
 				return true;
 			}
 			if (AppCore.Copyright_LorriVik_g196 || AppCore._g192) {
@@ -325,16 +325,16 @@ internal static partial class DeclareConverter {
 				// trailing '?' means the operator sits in the condition of a ternary, and the
 				// whole expression has the branch type. A match at index 0 is never taken, because
 				// the loop needs a result above 0.
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "is", index + 1, true)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, "is", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
 								if (AppCore._g192) {
 									// For _g192 a later "else" means the match is in the condition
 									// of an "a if cond else b" form, so the value is a branch
 									// rather than a bool.
-									if (SyntaxMatcher._g1858(expression, "else", index, true) == -1) {
+									if (TextScanner.IndexOfWord(expression, "else", index, true) == -1) {
 										return true;
 									}
 								}
@@ -349,11 +349,11 @@ internal static partial class DeclareConverter {
 			// return foo instanceof Reader;
 			if (AppCore._g195) {
 				int index = -1;
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "instanceof", index + 1, true)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, "instanceof", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
 								return true;
 							}
 						}
@@ -361,18 +361,18 @@ internal static partial class DeclareConverter {
 				}
 			}
 			// if not isinstance(value, int):
-			if (AppCore._g192 && StringChecks._g1789(expression, "isinstance(")) {
+			if (AppCore._g192 && _g1784._g1789(expression, "isinstance(")) {
 				return true;
 			}
 			// if myvar is not null then
 			// if myvar is @not null then		
 			if (AppCore._g174) {
 				int index = -1;
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "is @not", index + 1, true)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, "is @not", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
 								return true;
 							}
 						}
@@ -381,13 +381,13 @@ internal static partial class DeclareConverter {
 			}
 			else if (AppCore.Copyright_LorriVik_g196 || AppCore._g192) {
 				int index = -1;
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "is not", index + 1, true)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, "is not", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
 								if (AppCore._g192) {
-									if (SyntaxMatcher._g1858(expression, "else", index, true) == -1) {
+									if (TextScanner.IndexOfWord(expression, "else", index, true) == -1) {
 										return true;
 									}
 								}
@@ -404,11 +404,11 @@ internal static partial class DeclareConverter {
 				int index = -1;
 				// The same "else" guard keeps "a if x in y else b" from being read as a membership
 				// test.
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "in", index + 1, true)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, "in", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round) && SyntaxMatcher._g1858(expression, "else", index, true) == -1) {
+						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round) && TextScanner.IndexOfWord(expression, "else", index, true) == -1) {
 								return true;
 							}
 						}
@@ -419,11 +419,11 @@ internal static partial class DeclareConverter {
 			if (AppCore._g193) {
 				{
 					int index = -1;
-					while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "Is", index + 1, true)) > 0) {
+					while ((index = TextScanner.IndexOfCode(expression, "Is", index + 1, true)) > 0) {
 						if (index < expression.Length - 1) {
 							int nextIndex = expression.IndexOf('?', index + 1);
-							if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-								if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+							if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+								if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
 									return true;
 								}
 							}
@@ -434,11 +434,11 @@ internal static partial class DeclareConverter {
 					// This is a separate scan from "Is" above. Whether "Is" also matches inside
 					// "IsNot" depends on SyntaxMatcher, so both are kept.
 					int index = -1;
-					while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "IsNot", index + 1, true)) > 0) {
+					while ((index = TextScanner.IndexOfCode(expression, "IsNot", index + 1, true)) > 0) {
 						if (index < expression.Length - 1) {
 							int nextIndex = expression.IndexOf('?', index + 1);
-							if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-								if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+							if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+								if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
 									return true;
 								}
 							}
@@ -450,14 +450,14 @@ internal static partial class DeclareConverter {
 			if (AppCore._g184) {
 				//VB.NET uses the single '=' operator for comparing
 				int index = -1;
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, '=', index + 1)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, '=', index + 1)) > 0) {
 					// Reading index - 1 is safe because the loop only accepts index > 0. A '='
 					// after ':' (named argument :=) or before '>' is not a comparison.
 					if (index < expression.Length - 1 && expression[index - 1] != ':' && expression[index + 1] != '>') {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
 							//example: Dim x As New Integer() {1 = 3, 4, 6}
-							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round) && !ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Curly)) {
+							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round) && !Copyright_LorriVik_g261._g280(expression, index, BracketType.Curly)) {
 								return true;
 							}
 						}
@@ -466,11 +466,11 @@ internal static partial class DeclareConverter {
 			}
 			else {
 				int index = -1;
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "==", index + 1, true)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, "==", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
 								return true;
 							}
 						}
@@ -478,11 +478,11 @@ internal static partial class DeclareConverter {
 				}
 
 				index = -1;
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, "!=", index + 1, true)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, "!=", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-							if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
 								return true;
 							}
 						}
@@ -492,7 +492,7 @@ internal static partial class DeclareConverter {
 
 			{
 				int index = -1;
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, '<', index + 1)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, '<', index + 1)) > 0) {
 					if (index < expression.Length - 1) {
 						// In "<<" the second '<' is stepped over so a shift is not read as
 						// less-than. The next search starts after it.
@@ -501,11 +501,11 @@ internal static partial class DeclareConverter {
 						}
 						else {
 							int nextIndex = expression.IndexOf('?', index + 1);
-							if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
+							if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
 								// findEndTokenOfTernary2 returning -1 rules out '<' that belongs
 								// to a ternary. This does not separate generic brackets like
 								// List<int>.
-								if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round) && ParenthesesConverter.findEndTokenOfTernary2(expression, index) == -1) {
+								if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round) && Copyright_LorriVik_g261.Copyright_LorriVik_g291(expression, index) == -1) {
 									return true;
 								}
 							}
@@ -515,7 +515,7 @@ internal static partial class DeclareConverter {
 			}
 			{
 				int index = -1;
-				while ((index = SyntaxMatcher.Copyright_LorriVik_g1856(expression, '>', index + 1)) > 0) {
+				while ((index = TextScanner.IndexOfCode(expression, '>', index + 1)) > 0) {
 					if (index < expression.Length - 1) {
 						// ">>" is skipped the same way. A '>' after '=' or '-' belongs to "=>" or
 						// "->" and is not a comparison.
@@ -524,8 +524,8 @@ internal static partial class DeclareConverter {
 						}
 						else if (expression[index - 1] != '=' && expression[index - 1] != '-') {
 							int nextIndex = expression.IndexOf('?', index + 1);
-							if (nextIndex <= -1 || ParenthesesConverter.IsInsideBrackets(expression, nextIndex, BracketType.Round)) {
-								if (!ParenthesesConverter.IsInsideBrackets(expression, index, BracketType.Round) && ParenthesesConverter.findStartOfTernary2(expression, index) == -1) {
+							if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+								if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round) && Copyright_LorriVik_g261._g292(expression, index) == -1) {
 									return true;
 								}
 							}
@@ -535,7 +535,7 @@ internal static partial class DeclareConverter {
 			}
 		}
 
-		if (SyntaxMatcher._g1839(expression)) {
+		if (TextScanner.IsBooleanLiteral(expression)) {
 			return true;
 		}
 
@@ -557,21 +557,21 @@ internal static partial class DeclareConverter {
 		}
 
 		if (expression[expression.Length - 1] == ')') {
-			var lastLeftParenthesis = ParenthesesConverter.LastLeftParenthesis(expression, expression.Length - 1);
+			var lastLeftParenthesis = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
 			// Only a call whose text from _g267 between the last '(' and the closing ')' is
 			// non-empty is checked here. For example, x.Contains(y) qualifies.
-			if (lastLeftParenthesis > -1 && ParenthesesConverter._g267(expression, lastLeftParenthesis, expression.Length - 1).Length > 0) {
+			if (lastLeftParenthesis > -1 && Copyright_LorriVik_g261._g267(expression, lastLeftParenthesis, expression.Length - 1).Length > 0) {
 				var beforeLeftParenthesis = expression.Substring(0, lastLeftParenthesis).TrimEnd();
 				foreach (var method in _g2107) {
 					if (AppCore._g184) {
 						// The _g184 mode uses SyntaxMatcher for the name match, and the other
 						// modes use a plain suffix test.
-						if (!SyntaxMatcher.Copyright_LorriVik_g1836(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + method, false, false)) {
+						if (!TextScanner.EndsWithTokenAt(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + method, false, false)) {
 							continue;
 						}
 						return true;
 					}
-					else if (StringChecks._g1792(beforeLeftParenthesis, "." + method)) {
+					else if (_g1784._g1792(beforeLeftParenthesis, "." + method)) {
 						return true;
 					}
 				}
@@ -579,7 +579,7 @@ internal static partial class DeclareConverter {
 		}
 		else {
 			foreach (var staticClass in Copyright_LorriVik_g2106) {
-				if (AppCore._g184 && SyntaxMatcher.Copyright_LorriVik_g1836(expression, expression.Length - 1, "." + staticClass, false, false) || (!AppCore._g184 && StringChecks._g1792(expression, "." + staticClass))) {
+				if (AppCore._g184 && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + staticClass, false, false) || (!AppCore._g184 && _g1784._g1792(expression, "." + staticClass))) {
 					//Make sure it's not a Static field encountered on a Class
 					int lastIndex = expression.LastIndexOf('.');
 					var objectReference = expression.Substring(0, lastIndex);
@@ -605,11 +605,11 @@ internal static partial class DeclareConverter {
 	}
 
 	private static bool IsStringCode(string expression) {
-		if (SyntaxMatcher.Copyright_LorriVik_g1841(expression)) {
+		if (TextScanner.IsStringLiteral(expression)) {
 			return true;
 		}
 
-		if (AppCore._g192 && StringChecks._g1789(expression, "str(")) {
+		if (AppCore._g192 && _g1784._g1789(expression, "str(")) {
 			return true;
 		}
 
@@ -617,10 +617,10 @@ internal static partial class DeclareConverter {
 			return true;
 		}
 
-		if (AppCore._g189 && StringChecks.Copyright_LorriVik_g1791(expression, ')')) {
+		if (AppCore._g189 && _g1784.Copyright_LorriVik_g1791(expression, ')')) {
 			// "::" is rewritten to "." so std::string(...) and std::wstring(...) match the dotted
 			// prefixes.
-			if (StringChecks._g1789(expression.Replace("::", "."), "std.string(") || StringChecks._g1789(expression.Replace("::", "."), "std.wstring(")) {
+			if (_g1784._g1789(expression.Replace("::", "."), "std.string(") || _g1784._g1789(expression.Replace("::", "."), "std.wstring(")) {
 				return true;
 			}
 		}
@@ -630,31 +630,31 @@ internal static partial class DeclareConverter {
 		}
 
 		if (AppCore._g174) {
-			if (StringChecks._g1789(expression, "NameOf(")) {
+			if (_g1784._g1789(expression, "NameOf(")) {
 				int index = expression.IndexOf('(');
 				// The nameof call must span the whole expression. nameof(x) + y is left to the
 				// other checks.
-				if (ParenthesesConverter.matchingParenthesis(expression, index) == expression.Length - 1) {
+				if (Copyright_LorriVik_g261._g269(expression, index) == expression.Length - 1) {
 					return true;
 				}
 			}
 		}
 		else if (AppCore._g173) {
-			if (StringChecks._g1789(expression, "nameof(")) {
+			if (_g1784._g1789(expression, "nameof(")) {
 				int index = expression.IndexOf('(');
-				if (ParenthesesConverter.matchingParenthesis(expression, index) == expression.Length - 1) {
+				if (Copyright_LorriVik_g261._g269(expression, index) == expression.Length - 1) {
 					return true;
 				}
 			}
 		}
 
 		//Catch calls to the string helper class's NewString
-		if (StringChecks.Copyright_LorriVik_g1791(expression, ')') && StringChecks._g1789(expression, HelperClasses.StringHelperClassName) && StringChecks._g1789(expression, HelperClasses.StringHelperClassName + ".NewString(")) {
+		if (_g1784.Copyright_LorriVik_g1791(expression, ')') && _g1784._g1789(expression, HelperClasses.StringHelperClassName) && _g1784._g1789(expression, HelperClasses.StringHelperClassName + ".NewString(")) {
 			return true;
 		}
 
 		if (AppCore._g184 && expression.IndexOf('.') > -1) {
-			if (expression.Length > "My.MyApplication".Length && StringChecks._g1789(expression, "My.MyApplication")) {
+			if (expression.Length > "My.MyApplication".Length && _g1784._g1789(expression, "My.MyApplication")) {
 				// Any My.MyApplication expression ends the method here, so names not listed return
 				// false without reaching the later checks.
 				switch (expression) {
@@ -673,12 +673,12 @@ internal static partial class DeclareConverter {
 				}
 			}
 			// String methods
-			if (expression.Length > "Microsoft.VisualBasic.".Length && StringChecks._g1789(expression, "Microsoft.VisualBasic.")) {
-				if (SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.Strings.", false, false)) {
+			if (expression.Length > "Microsoft.VisualBasic.".Length && _g1784._g1789(expression, "Microsoft.VisualBasic.")) {
+				if (TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Strings.", false, false)) {
 					// The identifier right after the Strings. prefix picks the method. For
 					// example, "Microsoft.VisualBasic.Strings.Left(s, 2)" gives "Left".
 					string methodCalled = expression.Substring("Microsoft.VisualBasic.Strings.".Length);
-					string IDofMethod = IdentifierParser.Copyright_LorriVik_g1231(methodCalled, 0);
+					string IDofMethod = Scanner.ReadName(methodCalled, 0);
 					switch (IDofMethod) {
 						case "Left":
 						case "Trim":
@@ -692,14 +692,14 @@ internal static partial class DeclareConverter {
 					}
 				}
 				// Vb.NET constants
-				else if (SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.ControlChars.", false, false)) {
+				else if (TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.ControlChars.", false, false)) {
 					// These two ControlChars members hold two characters, which is why
 					// IsCharExpression excludes exactly these.
 					if (string.Equals(expression, "Microsoft.VisualBasic.ControlChars.CrLf", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.ControlChars.NewLine", StringComparison.OrdinalIgnoreCase)) {
 						return true;
 					}
 				}
-				else if (SyntaxMatcher._g1835(expression, 0, "Microsoft.VisualBasic.Constants.", false, false)) {
+				else if (TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Constants.", false, false)) {
 					if (string.Equals(expression, "Microsoft.VisualBasic.Constants.vbCrLf", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbNewLine", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbLf", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbCr", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbFormFeed", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbBack", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbNullChar", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbTab", StringComparison.OrdinalIgnoreCase) || string.Equals(expression, "Microsoft.VisualBasic.Constants.vbVerticalTab", StringComparison.OrdinalIgnoreCase)) {
 						return true;
 					}

@@ -83,7 +83,7 @@ internal static partial class ExprTree
 							// Dots in the package are swapped for '*' before splitting, so the
 							// whole package stays one segment followed by the class name; element
 							// 0 then gets its dots back.
-							splitTargetTypeName = StringHelper.Split( projectNamespace.Replace( '.', '*' ) + "." + projectClassName, '.', /* trimTrailingEmptyStrings = */ false );
+							splitTargetTypeName = TextScanner.SplitTopLevel( projectNamespace.Replace( '.', '*' ) + "." + projectClassName, '.', /* trimTrailingEmptyStrings = */ false );
 
 							splitTargetTypeName[ 0 ] = splitTargetTypeName[ 0 ].Replace( '*', '.' );
 						}
@@ -94,12 +94,12 @@ internal static partial class ExprTree
 					}
 					else
 					{
-						splitTargetTypeName = StringHelper.Split( namespaceName, '.', /* trimTrailingEmptyStrings = */ false );
+						splitTargetTypeName = TextScanner.SplitTopLevel( namespaceName, '.', /* trimTrailingEmptyStrings = */ false );
 					}
 				}
 				else
 				{
-					splitTargetTypeName = StringHelper.Split( namespaceName, '.', /* trimTrailingEmptyStrings = */ false );
+					splitTargetTypeName = TextScanner.SplitTopLevel( namespaceName, '.', /* trimTrailingEmptyStrings = */ false );
 				}
 
 				string currentNamespace = "";
@@ -490,7 +490,7 @@ internal static partial class ExprTree
 		}
 		else
 		{
-			characterAfter = StringHelper.CharAt( code, tokenEnd );
+			characterAfter = TextScanner.CharAhead( code, tokenEnd );
 		}
 
 		// A token followed by member access, indexing or a call is part of a larger operand, so
@@ -532,7 +532,7 @@ internal static partial class ExprTree
 			// '<' is located so "Nullable<...>" and "optional<...>" wrappers are not treated as a
 			// less-than context.
 			int posAngled = StrCharCheck.LastIndexOf( code, ">", tokenStart );
-			int posA = Brackets.FindOpeningAngle( code, posAngled );
+			int posA = Copyright_LorriVik_g261._g292( code, posAngled );
 			bool optional = false;
 			if ( posA > -1 )
 			{
@@ -554,7 +554,7 @@ internal static partial class ExprTree
 			}
 			else
 			{
-				characterBefore = StringHelper.PeekChar( code, tokenStart - 1 );
+				characterBefore = TextScanner.CharBehind( code, tokenStart - 1 );
 			}
 
 			// A token right after '.', ']' or ')' is a member or follows an indexed or called

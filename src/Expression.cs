@@ -53,7 +53,7 @@ internal sealed class Expression
 		// The continue label goes before the closing line, one indent deeper, so it stays inside
 		// the loop body. The break label is placed after the closing line.
 		if (IsLoop(BlockType) && _label.Length > 0)
-			AppendLabel(output, CodeFormatter.IndentUnit + _label + PassConverter.ContinueLabelSuffix + ":", true, lines, lineIndex);
+			AppendLabel(output, _g2208.Indent + _label + PassConverter.ContinueLabelSuffix + ":", true, lines, lineIndex);
 
 		if (keepSemicolon)
 			output.Append("\r\n" + line);
@@ -65,7 +65,7 @@ internal sealed class Expression
 
 		if (trailingComment.Length > 0)
 		{
-			output.Append(" " + CodeComments.LineCommentStart + trailingComment);
+			output.Append(" " + _g322._g324 + trailingComment);
 			trailingComment = "";
 		}
 	}
@@ -73,11 +73,11 @@ internal sealed class Expression
 	public void CheckSwitchOnEnum(ref string line)
 	{
 		int openParenthesisIndex = line.IndexOf('(');
-		if (openParenthesisIndex > -1 && VariableTypes.TryGetExpressionType(BracketParser.ContentsWithinEnclosure(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
+		if (openParenthesisIndex > -1 && VariableTypes.TryGetExpressionType(Copyright_LorriVik_g261._g267(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
 		{
 			if (Options.CSharp_Preferences_Settings.ConvertEnumsToNullable && typeName == "System.Nullable" && generics.Length > 0)
 			{
-				string innerTypeName = BracketParser.ContentsWithinEnclosure(generics, 0);
+				string innerTypeName = Copyright_LorriVik_g261._g267(generics, 0);
 				if (TypeRegistry.Enums.Contains(innerTypeName))
 					SwitchEnumTypeName = innerTypeName;
 			}
@@ -115,7 +115,7 @@ internal sealed class Expression
 			int nextLineIndex = FileParsingMethods.IndexOfNextCodeLine(lines, lineIndex + 1);
 			if (nextLineIndex == -1)
 				addSemicolon = true;
-			else if (ConversionHelperClass.NextNonSpaceCharIs(lines[nextLineIndex], 0, '}', true))
+			else if (TextScanner.StartsWithTokenAt(lines[nextLineIndex], 0, '}', true))
 				addSemicolon = true;
 		}
 		else

@@ -17,7 +17,7 @@ internal static partial class TypeResolver
                 int index = TokenParser.IndexOfToken(str, " as ", 0, true);
                 // A " as " inside round brackets belongs to an inner expression and is ignored.
                 // Otherwise everything after " as " is taken as the type.
-                if (index > -1 && !StringHelper.IsEnclosedInDelimiters(str, index, StringDelimiter.Round))
+                if (index > -1 && !Copyright_LorriVik_g261._g280(str, index, StringDelimiter.Round))
                 {
                     ParsingHelper.ParseTypeNameWithNullableSymbols(str.Substring(index + " as ".Length).Trim(), out type, out exprPart, out endChar);
                     return true;
@@ -25,12 +25,12 @@ internal static partial class TypeResolver
             }
             if (str.IndexOf('(') == -1)
                 return false;
-            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && StringUtils.StartsWithOrdinal(str, "System."))
+            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && _g1784._g1789(str, "System."))
                 str = str.Substring("System.".Length);
             if (str.IndexOf('.') > -1 && Copyright_LorriVik_g2091)
-                if (StringUtils.StartsWithOrdinal(str, "Convert.To") || StringUtils.StartsWithOrdinal(str, "System.Convert.To"))
+                if (_g1784._g1789(str, "Convert.To") || _g1784._g1789(str, "System.Convert.To"))
                 {
-                    int index = StringUtils.IndexOfOrdinal(str, ".To");
+                    int index = _g1784._g1794(str, ".To");
                     // This reads the word that starts just after the dot, so "Convert.ToInt32(x)"
                     // yields "ToInt32". An unknown method name leaves type empty and falls through
                     // to the later checks.
@@ -90,96 +90,96 @@ internal static partial class TypeResolver
                         int index2 = str.IndexOf('(');
                         if (index2 == -1)
                             return false;
-                        if (StringHelper.FindClosingBracket(str, index2) != str.Length - 1)
+                        if (Copyright_LorriVik_g261._g269(str, index2) != str.Length - 1)
                             return false;
                         return true;
                     }
                 }
             // Java parse methods are matched by exact prefix including the '(', so a qualified
             // call such as "java.lang.Integer.parseInt(" does not match.
-            if (AppCore.JAVATOCSHARPCONVERT && str.IndexOf('.') > -1 && StringUtils.IndexOfOrdinal(str, ".parse") > -1)
+            if (AppCore.JAVATOCSHARPCONVERT && str.IndexOf('.') > -1 && _g1784._g1794(str, ".parse") > -1)
             {
-                if (StringUtils.StartsWithOrdinal(str, "Boolean.parseBoolean("))
+                if (_g1784._g1789(str, "Boolean.parseBoolean("))
                     type = GetNetType(TypeInfo.Boolean);
-                else if (StringUtils.StartsWithOrdinal(str, "Double.parseDouble("))
+                else if (_g1784._g1789(str, "Double.parseDouble("))
                     type = GetNetType(TypeInfo.Double);
-                else if (StringUtils.StartsWithOrdinal(str, "Float.parseFloat("))
+                else if (_g1784._g1789(str, "Float.parseFloat("))
                     type = GetNetType(TypeInfo.Float);
-                else if (StringUtils.StartsWithOrdinal(str, "Integer.parseInt("))
+                else if (_g1784._g1789(str, "Integer.parseInt("))
                     type = GetNetType(TypeInfo.Int);
-                else if (StringUtils.StartsWithOrdinal(str, "Short.parseShort("))
+                else if (_g1784._g1789(str, "Short.parseShort("))
                     type = GetNetType(TypeInfo.Short);
-                else if (StringUtils.StartsWithOrdinal(str, "Long.parseLong("))
+                else if (_g1784._g1789(str, "Long.parseLong("))
                     type = GetNetType(TypeInfo.Long);
-                else if (StringUtils.StartsWithOrdinal(str, "UInteger.parseUInt("))
+                else if (_g1784._g1789(str, "UInteger.parseUInt("))
                     type = GetNetType(TypeInfo.UnsignedInt);
-                else if (StringUtils.StartsWithOrdinal(str, "UShort.parseUShort("))
+                else if (_g1784._g1789(str, "UShort.parseUShort("))
                     type = GetNetType(TypeInfo.UnsignedShort);
-                else if (StringUtils.StartsWithOrdinal(str, "ULong.parseULong("))
+                else if (_g1784._g1789(str, "ULong.parseULong("))
                     type = GetNetType(TypeInfo.UnsignedLong);
-                else if (StringUtils.StartsWithOrdinal(str, "Byte.parseByte("))
+                else if (_g1784._g1789(str, "Byte.parseByte("))
                     type = GetNetType(TypeInfo.Byte);
-                else if (StringUtils.StartsWithOrdinal(str, "SByte.parseSByte("))
+                else if (_g1784._g1789(str, "SByte.parseSByte("))
                     type = GetNetType(TypeInfo.SByte);
                 if (type.Length > 0)
                 {
                     int index = str.IndexOf('(');
                     if (index == -1)
                         return false;
-                    if (StringHelper.FindClosingBracket(str, index) != str.Length - 1)
+                    if (Copyright_LorriVik_g261._g269(str, index) != str.Length - 1)
                         return false;
                     return true;
                 }
             }
             // Both the keyword spelling and the framework type name are accepted for each type,
             // e.g. "int.Parse(" and "Int32.Parse(" both give Int.
-            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && StringUtils.IndexOfOrdinal(str, ".Parse") > -1)
+            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && _g1784._g1794(str, ".Parse") > -1)
             {
-                if (StringUtils.StartsWithOrdinal(str, "bool.Parse(") || StringUtils.StartsWithOrdinal(str, "Boolean.Parse("))
+                if (_g1784._g1789(str, "bool.Parse(") || _g1784._g1789(str, "Boolean.Parse("))
                     type = GetNetType(TypeInfo.Boolean);
-                else if (StringUtils.StartsWithOrdinal(str, "double.Parse(") || StringUtils.StartsWithOrdinal(str, "Double.Parse("))
+                else if (_g1784._g1789(str, "double.Parse(") || _g1784._g1789(str, "Double.Parse("))
                     type = GetNetType(TypeInfo.Double);
-                else if (StringUtils.StartsWithOrdinal(str, "float.Parse(") || StringUtils.StartsWithOrdinal(str, "Single.Parse("))
+                else if (_g1784._g1789(str, "float.Parse(") || _g1784._g1789(str, "Single.Parse("))
                     type = GetNetType(TypeInfo.Float);
-                else if (StringUtils.StartsWithOrdinal(str, "char.Parse(") || StringUtils.StartsWithOrdinal(str, "Char.Parse("))
+                else if (_g1784._g1789(str, "char.Parse(") || _g1784._g1789(str, "Char.Parse("))
                     type = GetNetType(TypeInfo.Char);
-                else if (StringUtils.StartsWithOrdinal(str, "Date.Parse(") || StringUtils.StartsWithOrdinal(str, "DateTime.Parse("))
+                else if (_g1784._g1789(str, "Date.Parse(") || _g1784._g1789(str, "DateTime.Parse("))
                     type = GetNetType(TypeInfo.Date);
-                else if (StringUtils.StartsWithOrdinal(str, "decimal.Parse(") || StringUtils.StartsWithOrdinal(str, "Decimal.Parse("))
+                else if (_g1784._g1789(str, "decimal.Parse(") || _g1784._g1789(str, "Decimal.Parse("))
                     type = GetNetType(TypeInfo.Decimal);
-                else if (StringUtils.StartsWithOrdinal(str, "int.Parse(") || StringUtils.StartsWithOrdinal(str, "Integer.Parse(") || StringUtils.StartsWithOrdinal(str, "Int32.Parse("))
+                else if (_g1784._g1789(str, "int.Parse(") || _g1784._g1789(str, "Integer.Parse(") || _g1784._g1789(str, "Int32.Parse("))
                     type = GetNetType(TypeInfo.Int);
-                else if (StringUtils.StartsWithOrdinal(str, "short.Parse(") || StringUtils.StartsWithOrdinal(str, "Short.Parse(") || StringUtils.StartsWithOrdinal(str, "Int16.Parse("))
+                else if (_g1784._g1789(str, "short.Parse(") || _g1784._g1789(str, "Short.Parse(") || _g1784._g1789(str, "Int16.Parse("))
                     type = GetNetType(TypeInfo.Short);
-                else if (StringUtils.StartsWithOrdinal(str, "long.Parse(") || StringUtils.StartsWithOrdinal(str, "Long.Parse(") || StringUtils.StartsWithOrdinal(str, "Int64.Parse("))
+                else if (_g1784._g1789(str, "long.Parse(") || _g1784._g1789(str, "Long.Parse(") || _g1784._g1789(str, "Int64.Parse("))
                     type = GetNetType(TypeInfo.Long);
-                else if (StringUtils.StartsWithOrdinal(str, "byte.Parse(") || StringUtils.StartsWithOrdinal(str, "Byte.Parse("))
+                else if (_g1784._g1789(str, "byte.Parse(") || _g1784._g1789(str, "Byte.Parse("))
                     type = GetNetType(TypeInfo.Byte);
-                else if (StringUtils.StartsWithOrdinal(str, "sbyte.Parse(") || StringUtils.StartsWithOrdinal(str, "SByte.Parse("))
+                else if (_g1784._g1789(str, "sbyte.Parse(") || _g1784._g1789(str, "SByte.Parse("))
                     type = GetNetType(TypeInfo.SByte);
-                else if (StringUtils.StartsWithOrdinal(str, "uint.Parse(") || StringUtils.StartsWithOrdinal(str, "UInteger.Parse(") || StringUtils.StartsWithOrdinal(str, "UInt32.Parse("))
+                else if (_g1784._g1789(str, "uint.Parse(") || _g1784._g1789(str, "UInteger.Parse(") || _g1784._g1789(str, "UInt32.Parse("))
                     type = GetNetType(TypeInfo.UnsignedInt);
-                else if (StringUtils.StartsWithOrdinal(str, "ushort.Parse(") || StringUtils.StartsWithOrdinal(str, "UShort.Parse(") || StringUtils.StartsWithOrdinal(str, "UInt16.Parse("))
+                else if (_g1784._g1789(str, "ushort.Parse(") || _g1784._g1789(str, "UShort.Parse(") || _g1784._g1789(str, "UInt16.Parse("))
                     type = GetNetType(TypeInfo.UnsignedShort);
-                else if (StringUtils.StartsWithOrdinal(str, "ulong.Parse(") || StringUtils.StartsWithOrdinal(str, "ULong.Parse(") || StringUtils.StartsWithOrdinal(str, "UInt64.Parse("))
+                else if (_g1784._g1789(str, "ulong.Parse(") || _g1784._g1789(str, "ULong.Parse(") || _g1784._g1789(str, "UInt64.Parse("))
                     type = GetNetType(TypeInfo.UnsignedLong);
                 else if (AppCore.ConvertHelpMethods)
                 {
-                    if (StringUtils.StartsWithOrdinal(str, "int.Parse("))
+                    if (_g1784._g1789(str, "int.Parse("))
                         type = GetNetType(TypeInfo.Int);
-                    else if (StringUtils.StartsWithOrdinal(str, "short.Parse("))
+                    else if (_g1784._g1789(str, "short.Parse("))
                         type = GetNetType(TypeInfo.Short);
-                    else if (StringUtils.StartsWithOrdinal(str, "DorbevoCoreTempLong.Parse("))
+                    else if (_g1784._g1789(str, "DorbevoCoreTempLong.Parse("))
                         type = GetNetType(TypeInfo.Long);
-                    else if (StringUtils.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedChar.Parse("))
+                    else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedChar.Parse("))
                         type = GetNetType(TypeInfo.Byte);
-                    else if (StringUtils.StartsWithOrdinal(str, "DorbevoCoreTempSignedChar.Parse("))
+                    else if (_g1784._g1789(str, "DorbevoCoreTempSignedChar.Parse("))
                         type = GetNetType(TypeInfo.SByte);
-                    else if (StringUtils.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedInt.Parse("))
+                    else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedInt.Parse("))
                         type = GetNetType(TypeInfo.UnsignedInt);
-                    else if (StringUtils.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedShort.Parse("))
+                    else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedShort.Parse("))
                         type = GetNetType(TypeInfo.UnsignedShort);
-                    else if (StringUtils.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedLong.Parse("))
+                    else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedLong.Parse("))
                         type = GetNetType(TypeInfo.UnsignedLong);
                 }
                 // As with the other call forms, a parse call followed by more text, such as
@@ -189,7 +189,7 @@ internal static partial class TypeResolver
                     int index = str.IndexOf('(');
                     if (index == -1)
                         return false;
-                    if (StringHelper.FindClosingBracket(str, index) != str.Length - 1)
+                    if (Copyright_LorriVik_g261._g269(str, index) != str.Length - 1)
                         return false;
                     return true;
                 }
@@ -198,7 +198,7 @@ internal static partial class TypeResolver
             // not empty.
             if (str[0] == '(')
             {
-                int closingBracketIndex = StringHelper.FindClosingBracket(str, 0);
+                int closingBracketIndex = Copyright_LorriVik_g261._g269(str, 0);
                 if (closingBracketIndex == -1)
                     return false;
                 // A bracket group with nothing after it is a parenthesised expression, not a cast,
@@ -207,7 +207,7 @@ internal static partial class TypeResolver
                     return false;
                 // Trailing pointer and reference markers are dropped before validation, so "(char
                 // *)p" checks "char".
-                string castTypeStr = StringHelper.GetTextBetween(str, 0, closingBracketIndex).TrimEnd(new char[] { '*', '&', ' ' });
+                string castTypeStr = Copyright_LorriVik_g261._g267(str, 0, closingBracketIndex).TrimEnd(new char[] { '*', '&', ' ' });
                 if (castTypeStr.Length > 0)
                 {
                     string castTypeStr2;
@@ -216,7 +216,7 @@ internal static partial class TypeResolver
                     // "List<int>[]" is what gets parsed into type below.
                     if (castTypeStr[castTypeStr.Length - 1] == ']')
                     {
-                        int arrTypeClosingBracketIndex = StringHelper.FindOpeningSquareBracket(castTypeStr, castTypeStr.Length - 1);
+                        int arrTypeClosingBracketIndex = Copyright_LorriVik_g261._g274(castTypeStr, castTypeStr.Length - 1);
                         castTypeStr2 = castTypeStr.Substring(0, arrTypeClosingBracketIndex).TrimEnd();
                     }
                     else
@@ -228,7 +228,7 @@ internal static partial class TypeResolver
                         string genTypeArgs;
                         if (castTypeStr2[castTypeStr2.Length - 1] == '>')
                         {
-                            int genArgsStartIndex = StringHelper.FindOpeningAngleBracket(castTypeStr2, castTypeStr2.Length - 1);
+                            int genArgsStartIndex = Copyright_LorriVik_g261._g292(castTypeStr2, castTypeStr2.Length - 1);
                             genTypeArgs = castTypeStr2.Substring(0, genArgsStartIndex).TrimEnd();
                         }
                         else
@@ -253,22 +253,22 @@ internal static partial class TypeResolver
             // This handles C++ style casts. The type is the text between the first '<' and its
             // matching '>', and the call's brackets must close at the end of the string.
             if (AppCore.ConvertHelpMethods && str.IndexOf('<') > -1 && str.IndexOf('_') > -1)
-                if (StringUtils.StartsWithOrdinal(str, "static_cast<") || StringUtils.StartsWithOrdinal(str, "dynamic_cast<"))
+                if (_g1784._g1789(str, "static_cast<") || _g1784._g1789(str, "dynamic_cast<"))
                 {
                     int greaterThanIndex = str.IndexOf('<');
-                    int closingIndex = StringHelper.FindClosingAngleBracket(str, greaterThanIndex);
+                    int closingIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(str, greaterThanIndex);
                     // Only a '(' may follow the closing '>', optionally after whitespace.
                     // Otherwise the text is not a cast call.
-                    if (closingIndex == str.Length || TokenParser.GetNextChar(str, closingIndex + 1) != '(')
+                    if (closingIndex == str.Length || TextScanner.CharAhead(str, closingIndex + 1) != '(')
                         return false;
                     int openingBracketIndex = str.IndexOf('(', closingIndex + 1);
                     if (openingBracketIndex == -1)
                         return false;
-                    if (StringHelper.FindClosingBracket(str, openingBracketIndex) != str.Length - 1)
+                    if (Copyright_LorriVik_g261._g269(str, openingBracketIndex) != str.Length - 1)
                         return false;
                     // Only trailing '*' and spaces are trimmed here, unlike the C-style branch,
                     // which also trims '&'.
-                    ParsingHelper.ParseTypeNameWithNullableSymbols(StringHelper.GetTextBetween(str, greaterThanIndex, closingIndex).TrimEnd(new char[] { '*', ' ' }), out type, out exprPart, out endChar);
+                    ParsingHelper.ParseTypeNameWithNullableSymbols(Copyright_LorriVik_g261._g267(str, greaterThanIndex, closingIndex).TrimEnd(new char[] { '*', ' ' }), out type, out exprPart, out endChar);
                     return true;
                 }
             if (AppCore.VBCONVERT4)
@@ -276,18 +276,18 @@ internal static partial class TypeResolver
                 // These conversion keywords take the expression first and the type second, so
                 // exactly two top-level arguments are needed. Any other count falls through and,
                 // since none of the later prefixes match these names, ends in false.
-                if (StringUtils.StartsWithOrdinal(str, "CType(") || StringUtils.StartsWithOrdinal(str, "DirectCast(") || StringUtils.StartsWithOrdinal(str, "TryCast(") || StringUtils.StartsWithOrdinal(str, "CTypeDynamic("))
+                if (_g1784._g1789(str, "CType(") || _g1784._g1789(str, "DirectCast(") || _g1784._g1789(str, "TryCast(") || _g1784._g1789(str, "CTypeDynamic("))
                 {
                     int openingBracketIndex = str.IndexOf('(');
                     if (openingBracketIndex == -1)
                         return false;
-                    int closingBracketIndex = StringHelper.FindClosingBracket(str, openingBracketIndex);
+                    int closingBracketIndex = Copyright_LorriVik_g261._g269(str, openingBracketIndex);
                     if (closingBracketIndex != str.Length - 1)
                         return false;
-                    string argsStr = StringHelper.GetTextBetween(str, openingBracketIndex, closingBracketIndex);
+                    string argsStr = Copyright_LorriVik_g261._g267(str, openingBracketIndex, closingBracketIndex);
                     if (argsStr.Length > 0)
                     {
-                        string[] args = TokenParser.Split(argsStr, ',', false);
+                        string[] args = TextScanner.SplitTopLevel(argsStr, ',', false);
                         if (args.Length == 2)
                         {
                             ParsingHelper.ParseTypeNameWithNullableSymbols(args[1].Trim(), out type, out exprPart, out endChar);
@@ -297,44 +297,44 @@ internal static partial class TypeResolver
                 }
                 // The single-argument VB conversion functions have a fixed target type. They only
                 // count when the call is the whole expression.
-                if (StringUtils.StartsWithOrdinal(str, "CStr("))
+                if (_g1784._g1789(str, "CStr("))
                     type = GetNetType(TypeInfo.String);
-                else if (StringUtils.StartsWithOrdinal(str, "CObj("))
+                else if (_g1784._g1789(str, "CObj("))
                     type = GetNetType(TypeInfo.Object);
-                else if (StringUtils.StartsWithOrdinal(str, "CBool("))
+                else if (_g1784._g1789(str, "CBool("))
                     type = GetNetType(TypeInfo.Boolean);
-                else if (StringUtils.StartsWithOrdinal(str, "CDbl("))
+                else if (_g1784._g1789(str, "CDbl("))
                     type = GetNetType(TypeInfo.Double);
-                else if (StringUtils.StartsWithOrdinal(str, "CSng("))
+                else if (_g1784._g1789(str, "CSng("))
                     type = GetNetType(TypeInfo.Float);
-                else if (StringUtils.StartsWithOrdinal(str, "CChar("))
+                else if (_g1784._g1789(str, "CChar("))
                     type = GetNetType(TypeInfo.Char);
-                else if (StringUtils.StartsWithOrdinal(str, "CDate("))
+                else if (_g1784._g1789(str, "CDate("))
                     type = GetNetType(TypeInfo.Date);
-                else if (StringUtils.StartsWithOrdinal(str, "CDec("))
+                else if (_g1784._g1789(str, "CDec("))
                     type = GetNetType(TypeInfo.Decimal);
-                else if (StringUtils.StartsWithOrdinal(str, "CInt("))
+                else if (_g1784._g1789(str, "CInt("))
                     type = GetNetType(TypeInfo.Int);
-                else if (StringUtils.StartsWithOrdinal(str, "CShort("))
+                else if (_g1784._g1789(str, "CShort("))
                     type = GetNetType(TypeInfo.Short);
-                else if (StringUtils.StartsWithOrdinal(str, "CLng("))
+                else if (_g1784._g1789(str, "CLng("))
                     type = GetNetType(TypeInfo.Long);
-                else if (StringUtils.StartsWithOrdinal(str, "CByte("))
+                else if (_g1784._g1789(str, "CByte("))
                     type = GetNetType(TypeInfo.Byte);
-                else if (StringUtils.StartsWithOrdinal(str, "CSByte("))
+                else if (_g1784._g1789(str, "CSByte("))
                     type = GetNetType(TypeInfo.SByte);
-                else if (StringUtils.StartsWithOrdinal(str, "CUInt("))
+                else if (_g1784._g1789(str, "CUInt("))
                     type = GetNetType(TypeInfo.UnsignedInt);
-                else if (StringUtils.StartsWithOrdinal(str, "CUShort("))
+                else if (_g1784._g1789(str, "CUShort("))
                     type = GetNetType(TypeInfo.UnsignedShort);
-                else if (StringUtils.StartsWithOrdinal(str, "CULng("))
+                else if (_g1784._g1789(str, "CULng("))
                     type = GetNetType(TypeInfo.UnsignedLong);
                 if (type.Length > 0)
                 {
                     int index = str.IndexOf('(');
                     if (index == -1)
                         return false;
-                    if (StringHelper.FindClosingBracket(str, index) != str.Length - 1)
+                    if (Copyright_LorriVik_g261._g269(str, index) != str.Length - 1)
                         return false;
                     return true;
                 }
@@ -354,12 +354,12 @@ internal static partial class TypeResolver
             {
                 if (AppCore.VB2CS || AppCore.VBCONVERT4)
                 {
-                    if (StringUtils.StartsWithOrdinal(src, "System."))
+                    if (_g1784._g1789(src, "System."))
                         return src;
                 }
                 if (AppCore.JAVATOCSHARPCONVERT)
                 {
-                    if (StringUtils.StartsWithOrdinal(src, "java."))
+                    if (_g1784._g1789(src, "java."))
                         return src;
                 }
             }
@@ -487,7 +487,7 @@ internal static partial class TypeResolver
             {
                 noteName = noteName.Replace("::", ".").Replace("->", ".");
             }
-            if (!AppCore.HandlePackagesAndNamespaces && noteName.IndexOf('.') > -1 && noteName.Length > "DorbevoGlobalScope".Length && StringUtils.StartsWithOrdinal(noteName, "DorbevoGlobalScope."))
+            if (!AppCore.HandlePackagesAndNamespaces && noteName.IndexOf('.') > -1 && noteName.Length > "DorbevoGlobalScope".Length && _g1784._g1789(noteName, "DorbevoGlobalScope."))
                 noteName = noteName.Substring("DorbevoGlobalScope.".Length);
             TypeNameHelper.TrimTypeSuffixes(ref noteName, false);
         }
@@ -502,7 +502,7 @@ internal static partial class TypeResolver
             {
                 replacedKey = replacedKey.Replace("::", ".").Replace("->", ".");
             }
-            if (!AppCore.HandlePackagesAndNamespaces && replacedKey.IndexOf('.') > -1 && replacedKey.Length > "DorbevoGlobalScope".Length && StringUtils.StartsWithOrdinal(replacedKey, "DorbevoGlobalScope."))
+            if (!AppCore.HandlePackagesAndNamespaces && replacedKey.IndexOf('.') > -1 && replacedKey.Length > "DorbevoGlobalScope".Length && _g1784._g1789(replacedKey, "DorbevoGlobalScope."))
                 replacedKey = replacedKey.Substring("DorbevoGlobalScope.".Length);
         }
 
@@ -511,7 +511,7 @@ internal static partial class TypeResolver
             // This is checked before any trimming. A short name equals a direct member of an
             // enabled Java package, e.g. "ArrayList" equals "java.util.ArrayList", but
             // "concurrent.Foo" does not match through the first test.
-            if (GeneralOptions.ConvertJavaCollections && StringUtils.StartsWithOrdinal(replacement, "java.util."))
+            if (GeneralOptions.ConvertJavaCollections && _g1784._g1789(replacement, "java.util."))
             {
                 if (Options.CollectionsOption.ConvertJavaUtilClasses && "java.util." + noteName == replacement)
                     return true;
@@ -526,7 +526,7 @@ internal static partial class TypeResolver
             // match tried first.
             TrimNoteSymbols(ref noteName);
             TrimReplacementSymbols(ref replacement);
-            if (StringUtils.StartsWithOrdinal(noteName, "System.") && !StringUtils.StartsWithOrdinal(replacement, "System."))
+            if (_g1784._g1789(noteName, "System.") && !_g1784._g1789(replacement, "System."))
                 replacement = TypeParser.RemoveSystemFromTypeName(replacement);
 
             if (noteName == replacement)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using EvteTo;
 
 /// <summary>
@@ -67,4 +68,45 @@ internal static class Keywords
     public static string Virtual { get; } = "virtual";
     public static string Void { get; } = "void";
     public static string While { get; } = "while";
+
+    private static readonly HashSet<string> reservedWords = new()
+    {
+        // Java
+        "abstract", "assert", "boolean", "break", "byte", "case", "catch", "char", "class", "const", "continue",
+        "default", "do", "double", "else", "enum", "extends", "final", "finally", "float", "for", "goto", "if",
+        "implements", "import", "instanceof", "int", "interface", "long", "native", "new", "package", "private",
+        "protected", "public", "return", "short", "static", "strictfp", "super", "switch", "synchronized", "this",
+        "throw", "throws", "transient", "try", "void", "volatile", "while", "true", "false", "null",
+        // C#
+        "as", "base", "bool", "checked", "decimal", "delegate", "event", "explicit", "extern", "fixed", "foreach",
+        "implicit", "in", "internal", "is", "lock", "namespace", "object", "operator", "out", "override", "params",
+        "readonly", "ref", "sbyte", "sealed", "sizeof", "stackalloc", "string", "struct", "typeof", "uint", "ulong",
+        "unchecked", "unsafe", "ushort", "using", "virtual"
+    };
+
+    private static readonly HashSet<string> primitiveTypes = new()
+    {
+        "boolean", "byte", "char", "short", "int", "long", "float", "double",
+        "bool", "sbyte", "ushort", "uint", "ulong", "decimal", "string", "object"
+    };
+
+    private static readonly HashSet<string> queryWords = new()
+    {
+        "from", "where", "select", "group", "into", "orderby", "join", "let", "in", "on", "equals", "by", "ascending", "descending"
+    };
+
+    private static readonly HashSet<string> vbQueryWords = new(System.StringComparer.OrdinalIgnoreCase)
+    {
+        "From", "Where", "Select", "Group", "By", "Into", "Order", "Join", "Let", "On", "Equals", "Aggregate", "Distinct", "Skip", "Take", "Ascending", "Descending"
+    };
+
+    /// <summary>A reserved word of the code scanned (Java) or written (C#).</summary>
+    public static bool IsKeyword(string word) => reservedWords.Contains(word);
+
+    /// <summary>A primitive type keyword of either language.</summary>
+    public static bool IsPrimitiveType(string word) => primitiveTypes.Contains(word);
+
+    public static bool IsQueryKeyword(string word) => queryWords.Contains(word);
+
+    public static bool IsVBQueryKeyword(string word) => vbQueryWords.Contains(word);
 }

@@ -6,5 +6,6 @@ enum MemberAccessKind
 	Field,
 	Method,
 	Local,
+	Type,
 	None
 }

@@ -49,16 +49,16 @@ internal static class RectangularArrayHelper
 		// are joined, so qualified names produce one identifier with no dots.
 		if (typeName.IndexOf('.') > -1)
 		{
-			string[] names = _g1807._g1853(typeName, '.', false);
+			string[] names = TextScanner.SplitTopLevel(typeName, '.', false);
 			typeName = "";
 			for (int i = 0; i < names.Length; i++)
 			{
-				typeName += _g1807._g1842(names[i].Trim());
+				typeName += TextScanner.UpperCaseFirst(names[i].Trim());
 			}
 		}
 		else
 		{
-			typeName = _g1807._g1842(typeName);
+			typeName = TextScanner.UpperCaseFirst(typeName);
 		}
 
 		return "Rectangular" + typeName + "Array";
@@ -151,29 +151,29 @@ internal static class RectangularArrayHelper
 			string cppCoreType = "";
 			if (AppCore._g175) // C#
 			{
-				cppCoreType = typeName + _g1807._g1878(dimensions, "[]");
-				result = _g2208._g2219 + "public static " + cppCoreType;
+				cppCoreType = typeName + TextScanner.Repeat(dimensions, "[]");
+				result = _g2208.Indent + "public static " + cppCoreType;
 				result += " " + RectangularArrayHelper.GetMethodName(this.typeName) + genericConstraint + "(";
 			}
 			else if (AppCore.Copyright_LorriVik_g176) // C++
 			{
 				if (omitExtraPointer)
 				{
-					cppCoreType = typeName + _g1807._g1878(dimensions, "*");
+					cppCoreType = typeName + TextScanner.Repeat(dimensions, "*");
 				}
 				else
 				{
 					// In C++ the return type's pointer depth depends on omitExtraPointer, so the
 					// allocations below must use the same choice or the types won't match.
-					cppCoreType = typeName + _g1807._g1878(1 + dimensions, "*");
+					cppCoreType = typeName + TextScanner.Repeat(1 + dimensions, "*");
 				}
 
 				if (genericConstraint.Length > 0)
 				{
-					result = _g2208._g2219 + "template<typename T>\r\n";
+					result = _g2208.Indent + "template<typename T>\r\n";
 				}
 
-				result += _g2208._g2219 + "static " + cppCoreType;
+				result += _g2208.Indent + "static " + cppCoreType;
 				result += " " + RectangularArrayHelper.GetMethodName(this.typeName) + "(";
 			}
 
@@ -189,7 +189,7 @@ internal static class RectangularArrayHelper
 
 			result += ")";
 
-			result += "\r\n" + _g2208._g2219 + "{";
+			result += "\r\n" + _g2208.Indent + "{";
 			string newArrayName = "newArray";
 
 			string extraIndent = "";
@@ -199,11 +199,11 @@ internal static class RectangularArrayHelper
 				// level 3 on each loop is wrapped in an extra if block.
 				if (dimension == 1 || dimension == 2)
 				{
-					extraIndent += _g2208._g2219;
+					extraIndent += _g2208.Indent;
 				}
 				else
 				{
-					extraIndent += _g1807._g1878(2, _g2208._g2219);
+					extraIndent += TextScanner.Repeat(2, _g2208.Indent);
 				}
 
 				string arrayIndexVarName = "array" + dimension.ToString();
@@ -213,7 +213,7 @@ internal static class RectangularArrayHelper
 				{
 					if (dimension == 1)
 					{
-						result += "\r\n" + _g2208._g2219 + _g2208._g2219 + cppCoreType + " " + newArrayName;
+						result += "\r\n" + _g2208.Indent + _g2208.Indent + cppCoreType + " " + newArrayName;
 					}
 					else
 					{
@@ -223,18 +223,18 @@ internal static class RectangularArrayHelper
 							numArrayElements += "[array" + j.ToString() + "]";
 						}
 
-						result += "\r\n" + extraIndent + _g2208._g2219 + newArrayName + numArrayElements;
+						result += "\r\n" + extraIndent + _g2208.Indent + newArrayName + numArrayElements;
 					}
 
 					// Only the outermost remaining dimension gets a size. The inner levels stay
 					// unsized and are filled in by the nested loops.
-					result += " = new " + typeName + "[" + currentSizeVarName + "]" + _g1807._g1878(dimensions - dimension, "[]") + ";";
+					result += " = new " + typeName + "[" + currentSizeVarName + "]" + TextScanner.Repeat(dimensions - dimension, "[]") + ";";
 				}
 				else if (AppCore.Copyright_LorriVik_g176) // C++
 				{
 					if (dimension == 1)
 					{
-						result += "\r\n" + _g2208._g2219 + _g2208._g2219 + cppCoreType + " " + newArrayName;
+						result += "\r\n" + _g2208.Indent + _g2208.Indent + cppCoreType + " " + newArrayName;
 					}
 					else
 					{
@@ -244,16 +244,16 @@ internal static class RectangularArrayHelper
 							numArrayElements += "[array" + j.ToString() + "]";
 						}
 
-						result += "\r\n" + extraIndent + _g2208._g2219 + newArrayName + numArrayElements;
+						result += "\r\n" + extraIndent + _g2208.Indent + newArrayName + numArrayElements;
 					}
 
 					if (omitExtraPointer)
 					{
-						result += " = new " + typeName + _g1807._g1878(dimensions - dimension, "*") + "[" + currentSizeVarName + "]";
+						result += " = new " + typeName + TextScanner.Repeat(dimensions - dimension, "*") + "[" + currentSizeVarName + "]";
 					}
 					else
 					{
-						result += " = new " + typeName + _g1807._g1878(1 + dimensions - dimension, "*") + "[" + currentSizeVarName + "]";
+						result += " = new " + typeName + TextScanner.Repeat(1 + dimensions - dimension, "*") + "[" + currentSizeVarName + "]";
 					}
 
 					if (dimension == dimensions)
@@ -271,19 +271,19 @@ internal static class RectangularArrayHelper
 					string indent;
 					if (dimension + 1 > 2)
 					{
-						indent = extraIndent + _g2208._g2219 + _g2208._g2219;
+						indent = extraIndent + _g2208.Indent + _g2208.Indent;
 					}
 					else
 					{
-						indent = extraIndent + _g2208._g2219;
+						indent = extraIndent + _g2208.Indent;
 					}
 					string nextSizeVarName = "size" + (dimension + 1).ToString();
 					// From the third dimension on, the loop is skipped when the next size is
 					// negative, so callers can leave the deeper levels unallocated.
 					if (dimension + 1 > 2)
 					{
-						result += "\r\n" + extraIndent + _g2208._g2219 + "if (" + nextSizeVarName + " > -1)";
-						result += "\r\n" + extraIndent + _g2208._g2219 + "{";
+						result += "\r\n" + extraIndent + _g2208.Indent + "if (" + nextSizeVarName + " > -1)";
+						result += "\r\n" + extraIndent + _g2208.Indent + "{";
 					}
 					result += "\r\n" + indent + "for (int " + arrayIndexVarName + " = 0; " + arrayIndexVarName + " < " + currentSizeVarName + "; " + arrayIndexVarName + "++)";
 					result += "\r\n" + indent + "{";
@@ -299,42 +299,42 @@ internal static class RectangularArrayHelper
 				{
 					// The length checks keep Substring from throwing if the indent is already
 					// shorter than the amount being removed.
-					if (extraIndent.Length >= _g2208._g2219.Length)
+					if (extraIndent.Length >= _g2208.Indent.Length)
 					{
-						extraIndent = extraIndent.Substring(_g2208._g2219.Length);
+						extraIndent = extraIndent.Substring(_g2208.Indent.Length);
 					}
 				}
 				else
 				{
-					if (extraIndent.Length >= _g2208._g2219.Length * 2)
+					if (extraIndent.Length >= _g2208.Indent.Length * 2)
 					{
-						extraIndent = extraIndent.Substring(_g2208._g2219.Length * 2);
+						extraIndent = extraIndent.Substring(_g2208.Indent.Length * 2);
 					}
 				}
 
 				string indent;
 				if (dimension > 2)
 				{
-					indent = extraIndent + _g2208._g2219 + _g2208._g2219;
+					indent = extraIndent + _g2208.Indent + _g2208.Indent;
 				}
 				else
 				{
-					indent = extraIndent + _g2208._g2219;
+					indent = extraIndent + _g2208.Indent;
 				}
 
 				result += "\r\n" + indent + "}";
 
 				if (dimension > 2)
 				{
-					result += "\r\n" + extraIndent + _g2208._g2219 + "}";
+					result += "\r\n" + extraIndent + _g2208.Indent + "}";
 				}
 			}
 
 			result += "\r\n";
 
-			result += "\r\n" + _g2208._g2219 + _g2208._g2219 + "return " + newArrayName + ";";
+			result += "\r\n" + _g2208.Indent + _g2208.Indent + "return " + newArrayName + ";";
 
-			result += "\r\n" + _g2208._g2219 + "}";
+			result += "\r\n" + _g2208.Indent + "}";
 
 			return result;
 		}

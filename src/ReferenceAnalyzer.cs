@@ -20,7 +20,7 @@ internal static class ReferenceAnalyzer
     /// </summary>
     public static bool GetReferenceBounds(string line, string name, int position, out string qualifier, out int start, out int end)
     {
-        if (_g1222._g1230(line, position) == true)
+        if (Scanner.EndsIdentifier(line, position) == true)
         {
             qualifier = GetQualifier(line, position);
 
@@ -53,7 +53,7 @@ internal static class ReferenceAnalyzer
     public static bool GetCallBounds(string line, string name, int position, _g607 method,
         out string qualifier, out int start, out int end, out string typeArguments)
     {
-        if (_g1222._g1230(line, position) == true)
+        if (Scanner.EndsIdentifier(line, position) == true)
         {
             qualifier = GetQualifier(line, position);
 
@@ -82,7 +82,7 @@ internal static class ReferenceAnalyzer
             // empty "()" directly after it.
             if (method != null && method.Copyright_LorriVik_g611 == true && method._g613 == false)
             {
-                if (position + name.Length < line.Length && _g1807._g1872(line, position + name.Length) == '(')
+                if (position + name.Length < line.Length && TextScanner.CharAhead(line, position + name.Length) == '(')
                 {
                     int openParen = line.IndexOf('(', position + name.Length);
 
@@ -90,7 +90,7 @@ internal static class ReferenceAnalyzer
                     {
                         // With zero parameters, only an empty argument list is absorbed into the
                         // span; any non-empty list after the name is left outside it.
-                        if (_g1807._g1872(line, openParen + 1) == ')')
+                        if (TextScanner.CharAhead(line, openParen + 1) == ')')
                             end = 1 + line.IndexOf(')', openParen + 1);
                         else
                             end = position + name.Length;
@@ -107,7 +107,7 @@ internal static class ReferenceAnalyzer
 
                 if (afterName < line.Length)
                 {
-                    char nextChar = _g1807._g1872(line, afterName);
+                    char nextChar = TextScanner.CharAhead(line, afterName);
 
                     if (nextChar == '(')
                     {
@@ -117,7 +117,7 @@ internal static class ReferenceAnalyzer
                         // Generic arguments written as "(Of T)" are captured in typeArguments, and
                         // a second parenthesised group after them is taken as the real argument
                         // list.
-                        if (_g1807._g1835(line, openParen, "(Of ", false, true) == true)
+                        if (TextScanner.StartsWithTokenAt(line, openParen, "(Of ", false, true) == true)
                         {
                             // An unmatched "(Of" leaves the span at the bare name so the caller
                             // does not read past the line.
@@ -129,7 +129,7 @@ internal static class ReferenceAnalyzer
                                 // starting at 10, closeParen is 15 and the length is 6.
                                 typeArguments = line.Substring(openParen, 1 + closeParen - openParen);
 
-                                if (closeParen + 1 < line.Length && _g1807._g1872(line, closeParen + 1) == '(')
+                                if (closeParen + 1 < line.Length && TextScanner.CharAhead(line, closeParen + 1) == '(')
                                 {
                                     openParen = line.IndexOf('(', closeParen + 1);
                                     end = 1 + Copyright_LorriVik_g261._g269(line, openParen);
@@ -154,7 +154,7 @@ internal static class ReferenceAnalyzer
                         {
                             typeArguments = line.Substring(openAngle, 1 + closeAngle - openAngle);
 
-                            if (closeAngle + 1 < line.Length && _g1807._g1872(line, closeAngle + 1) == '(')
+                            if (closeAngle + 1 < line.Length && TextScanner.CharAhead(line, closeAngle + 1) == '(')
                             {
                                 int argumentsOpen = line.IndexOf('(', closeAngle + 1);
                                 end = 1 + Copyright_LorriVik_g261._g269(line, argumentsOpen);
@@ -177,7 +177,7 @@ internal static class ReferenceAnalyzer
         }
         else
         {
-            int argumentsOpen = _g1975._g2012(line, position, name, out typeArguments);
+            int argumentsOpen = Code_Conversion_Core.ExpressionScanner.FindArgumentListStart(line, position, name, out typeArguments);
 
             // When no argument list is found, end is -1 and the method reports failure through the
             // end <= position check.
@@ -204,7 +204,7 @@ internal static class ReferenceAnalyzer
         assignedValue = "";
         assignmentOperator = "";
 
-        string qualifiedName = _g1975._g2035(line, position + name.Length, _g1973.None);
+        string qualifiedName = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position + name.Length, _g1973.None);
 
         // In this mode the target must start the statement; any text other than the qualifier
         // before it means the name is being read, not assigned.
@@ -269,7 +269,7 @@ internal static class ReferenceAnalyzer
 
         if (AppCore._g184)
         {
-            string qualifiedName = _g1975._g2035(line, openParen, _g1973.None);
+            string qualifiedName = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, openParen, _g1973.None);
 
             // When the only text before the parenthesis is the qualified name itself, the
             // statement is a call rather than an indexed assignment.
@@ -331,23 +331,23 @@ internal static class ReferenceAnalyzer
             // Indexes position - 1 and position - 2 without a bounds check, so callers must pass a
             // position of at least 2 on this path.
             if (line[position - 1] == ':' && line[position - 2] == ':')
-                qualifier = _g1975._g2035(line, position - 2, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, _g1973.None).Trim();
             else if (line[position - 1] == '>' && line[position - 2] == '-')
-                qualifier = _g1975._g2035(line, position - 2, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, _g1973.None).Trim();
             else if (AppCore.Copyright_LorriVik_g181 && position - 2 > 0 && line[position - 2] == '?')
-                qualifier = _g1975._g2035(line, position - 2, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, _g1973.None).Trim();
             else
-                qualifier = _g1975._g2035(line, position - 1, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, _g1973.None).Trim();
         }
         else if (AppCore._g182 || AppCore._g174 || AppCore._g183)
         {
             if (position - 2 > 0 && line[position - 2] == '?')
-                qualifier = _g1975._g2035(line, position - 2, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, _g1973.None).Trim();
             else
-                qualifier = _g1975._g2035(line, position - 1, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, _g1973.None).Trim();
         }
         else
-            qualifier = _g1975._g2035(line, position - 1, _g1973.None).Trim();
+            qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, _g1973.None).Trim();
 
         if (_g1784._g1788(qualifier, '('))
         {
@@ -478,7 +478,7 @@ internal static class ReferenceAnalyzer
         {
             if (AppCore._g188 == false)
             {
-                int equalsPosition = _g1807.Copyright_LorriVik_g1856(line, '=', 0);
+                int equalsPosition = TextScanner.IndexOfCode(line, '=', 0);
 
                 if (equalsPosition > -1)
                 {
@@ -493,7 +493,7 @@ internal static class ReferenceAnalyzer
         }
         else
         {
-            int equalsPosition = _g1807.Copyright_LorriVik_g1856(line, '=', 0);
+            int equalsPosition = TextScanner.IndexOfCode(line, '=', 0);
 
             // A non-type name with no '=' in the line, or one that appears before the first '=',
             // counts as being on the left side.
@@ -576,7 +576,7 @@ internal static class ReferenceAnalyzer
                 // once type arguments have shifted the line.
                 if (line.Substring(position, name.Length) != name)
                 {
-                    int typeOfPosition = _g1807._g1858(line, "TypeOf", 0, true);
+                    int typeOfPosition = TextScanner.IndexOfWord(line, "TypeOf", 0, true);
 
                     // "Is" or "IsNot" counts as a type test only when "TypeOf" occurs earlier in
                     // the line.
@@ -624,8 +624,8 @@ internal static class ReferenceAnalyzer
                             {
                                 string header = preceding.Substring(0, openParen).TrimEnd();
 
-                                if (_g1807.Copyright_LorriVik_g1836(header, header.Length - 1, "Sub", false, true) == true ||
-                                    _g1807.Copyright_LorriVik_g1836(header, header.Length - 1, "Function", false, true) == true)
+                                if (TextScanner.EndsWithTokenAt(header, header.Length - 1, "Sub", false, true) == true ||
+                                    TextScanner.EndsWithTokenAt(header, header.Length - 1, "Function", false, true) == true)
                                 {
                                     followsLambdaHeader = true;
                                 }
@@ -652,7 +652,7 @@ internal static class ReferenceAnalyzer
             {
                 // A keyword directly before the start of the name means an object is being created
                 // rather than a method called, except for constructor-like members.
-                if (_g1807.Copyright_LorriVik_g1836(line, start - 1, _g1398._g1434, true, true) == true)
+                if (TextScanner.EndsWithTokenAt(line, start - 1, _g1398._g1434, true, true) == true)
                     return true;
             }
         }
@@ -759,7 +759,7 @@ internal static class ReferenceAnalyzer
 
                 string typeArguments;
 
-                int argumentsOpen = _g1975._g2012(line, position, name, out typeArguments);
+                int argumentsOpen = Code_Conversion_Core.ExpressionScanner.FindArgumentListStart(line, position, name, out typeArguments);
 
                 if (argumentsOpen > -1)
                 {
@@ -773,7 +773,7 @@ internal static class ReferenceAnalyzer
                         if (arguments.Length == 0)
                             argumentCount = 0;
                         else
-                            argumentCount = _g1807._g1853(arguments, ',', false).Length;
+                            argumentCount = TextScanner.SplitTopLevel(arguments, ',', false).Length;
 
                         // Fewer arguments than required rules the call out; more than allowed is
                         // accepted only when the member has a variable argument list.
@@ -793,7 +793,7 @@ internal static class ReferenceAnalyzer
                             {
                                 if (arguments.Length > 0)
                                 {
-                                    if (_g1664.Copyright_LorriVik_g1671(_g1807._g1853(arguments, ',', false), method, argumentTypes) == true)
+                                    if (_g1664.Copyright_LorriVik_g1671(TextScanner.SplitTopLevel(arguments, ',', false), method, argumentTypes) == true)
                                         return true;
                                 }
                             }
@@ -810,8 +810,8 @@ internal static class ReferenceAnalyzer
                         {
                             if (AppCore._g189)
                             {
-                                if (line[argumentsClose + 1] == '.' || _g1807._g1835(line, argumentsClose + 1, "->", false, true) ||
-                                    _g1807._g1835(line, argumentsClose + 1, "::", false, true) == true)
+                                if (line[argumentsClose + 1] == '.' || TextScanner.StartsWithTokenAt(line, argumentsClose + 1, "->", false, true) ||
+                                    TextScanner.StartsWithTokenAt(line, argumentsClose + 1, "::", false, true) == true)
                                 {
                                     return true;
                                 }
@@ -916,7 +916,7 @@ internal static class ReferenceAnalyzer
         // reference to this member.
         if (AppCore._g184 == false && nextChar == '.' && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1906(name, out typeInfo) == true)
         {
-            string following = _g1222.Copyright_LorriVik_g1231(line, end + 1);
+            string following = Scanner.ReadName(line, end + 1);
 
             if (following.Length > 0 && typeInfo._g1754(following))
                 return true;
@@ -934,7 +934,7 @@ internal static class ReferenceAnalyzer
         if (position > 0)
         {
             preceding = line.Substring(0, position).TrimEnd();
-            previousChar = _g1807._g1874(line, position - 1);
+            previousChar = TextScanner.CharBehind(line, position - 1);
         }
         else
         {
@@ -950,7 +950,7 @@ internal static class ReferenceAnalyzer
                 // operator means the name is the compared type.
                 if (_g1784._g1792(preceding, "==") || _g1784._g1792(preceding, "!="))
                 {
-                    int typeOfPosition = _g1807._g1858(preceding, "TypeOf", 0, true);
+                    int typeOfPosition = TextScanner.IndexOfWord(preceding, "TypeOf", 0, true);
 
                     if (typeOfPosition > -1)
                     {
@@ -958,18 +958,18 @@ internal static class ReferenceAnalyzer
                         // for example before "==" in "TypeOf x ==".
                         int equalsPosition = preceding.LastIndexOf('=') - 1;
 
-                        if (_g1222._g1227(preceding.Substring(0, equalsPosition).TrimEnd().Substring(typeOfPosition + "TypeOf".Length).Trim()))
+                        if (Scanner.IsValidIdentifierName(preceding.Substring(0, equalsPosition).TrimEnd().Substring(typeOfPosition + "TypeOf".Length).Trim()))
                             return true;
                     }
                 }
             }
-            else if (AppCore._g173 && isTypeReference && previousChar == '(' && _g1807.Copyright_LorriVik_g1836(preceding, preceding.Length - 1, "default(", false, true) == true)
+            else if (AppCore._g173 && isTypeReference && previousChar == '(' && TextScanner.EndsWithTokenAt(preceding, preceding.Length - 1, "default(", false, true) == true)
                 return true;
         }
 
         if (isTypeReference && AppCore.Copyright_LorriVik_g196)
         {
-            if (previousChar == '(' && _g1807.Copyright_LorriVik_g1836(preceding, preceding.Length - 1, "foreach (", false, true) == true)
+            if (previousChar == '(' && TextScanner.EndsWithTokenAt(preceding, preceding.Length - 1, "foreach (", false, true) == true)
                 return true;
         }
         
@@ -990,9 +990,9 @@ internal static class ReferenceAnalyzer
             {
                 int closeParen = line.IndexOf(')', end);
 
-                if (closeParen + 1 < line.Length && _g1222._g1223(_g1807._g1872(line, closeParen + 1)))
+                if (closeParen + 1 < line.Length && Scanner.IsFirstNameChar(TextScanner.CharAhead(line, closeParen + 1)))
                 {
-                    string nextWord = _g1222._g1232(line, closeParen + 1);
+                    string nextWord = Scanner.ReadFullyQualifiedIdentifier(line, closeParen + 1);
 
                     if (AppCore._g173 || AppCore.Copyright_LorriVik_g181 || AppCore._g182 || AppCore._g183)
                     {
@@ -1015,29 +1015,29 @@ internal static class ReferenceAnalyzer
 
         if (position > 1)
         {
-            if (AppCore.Copyright_LorriVik_g196 && _g1807._g1874(line, position - 1) == '(' && _g1807.Copyright_LorriVik_g1836(line, position - 1, "typeof(", false, true))
+            if (AppCore.Copyright_LorriVik_g196 && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "typeof(", false, true))
             {
-                if (_g1807.Copyright_LorriVik_g1836(line, position - 1, ".typeof(", false, true) == false)
+                if (TextScanner.EndsWithTokenAt(line, position - 1, ".typeof(", false, true) == false)
                     return true;
             }
 
-            if (AppCore._g193 && _g1807._g1874(line, position - 1) == '(' && _g1807.Copyright_LorriVik_g1836(line, position - 1, "GetType(", false, true))
+            if (AppCore._g193 && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "GetType(", false, true))
             {
-                if (_g1807.Copyright_LorriVik_g1836(line, position - 1, ".GetType(", false, true) == false)
+                if (TextScanner.EndsWithTokenAt(line, position - 1, ".GetType(", false, true) == false)
                     return true;
             }
 
-            if (AppCore._g194 && _g1807._g1874(line, position - 1) == '(' && _g1807.Copyright_LorriVik_g1836(line, position - 1, "typeid(", false, true) == true)
+            if (AppCore._g194 && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "typeid(", false, true) == true)
                 return true;
 
-            if (AppCore._g195 && end < line.Length && line[end] == '.' && _g1807._g1835(line, end, ".class", false, true))
+            if (AppCore._g195 && end < line.Length && line[end] == '.' && TextScanner.StartsWithTokenAt(line, end, ".class", false, true))
                 return true;
 
             // With no keyword before it, a name followed by a word is a declaration unless that
             // word is one of the listed operator keywords.
-            if (precedingWord.Length == 0 && _g1222._g1225(nextChar) == true)
+            if (precedingWord.Length == 0 && Scanner.IsLetterChar(nextChar) == true)
             {
-                string nextWord = _g1222._g1232(line, end);
+                string nextWord = Scanner.ReadFullyQualifiedIdentifier(line, end);
 
                 // An empty next word counts as a declaration as well.
                 if (nextWord.Length == 0)
@@ -1103,7 +1103,7 @@ internal static class ReferenceAnalyzer
             }
 			else if (name == _g1398.Copyright_LorriVik_g1436 || name == _g1398._g1437)
 			{
-                if (_g1807._g1835(line, 0, name, true, true) == false)
+                if (TextScanner.StartsWithTokenAt(line, 0, name, true, true) == false)
 				{
 				    return true;
 				}
@@ -1141,7 +1141,7 @@ internal static class ReferenceAnalyzer
                     return true;
                 }
             }
-            else if (AppCore._g193 && nextChar == '(' && _g1807._g1835(line, end, "(Of ", true, true))
+            else if (AppCore._g193 && nextChar == '(' && TextScanner.StartsWithTokenAt(line, end, "(Of ", true, true))
             {
                 int openParen = line.IndexOf('(', end);
                 int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
@@ -1167,7 +1167,7 @@ internal static class ReferenceAnalyzer
     {
         int end = position + name.Length;
 
-        char nextChar = _g1807._g1872(line, end);
+        char nextChar = TextScanner.CharAhead(line, end);
 
         // After type arguments are removed, only generic methods and constructor-like members can
         // remain references; nextChar is re-read from the shortened line.
@@ -1177,7 +1177,7 @@ internal static class ReferenceAnalyzer
                 return true;
             else if (method._g617 || method._g610)
             {
-                nextChar = _g1807._g1872(line, end);
+                nextChar = TextScanner.CharAhead(line, end);
             }
             else
                 return true;
@@ -1186,7 +1186,7 @@ internal static class ReferenceAnalyzer
         if (AppCore._g184 && nextChar == ':')
         {
             // ":=" after the name is a named argument, not a reference.
-            if (_g1807._g1835(line, end, ":=", true, true))
+            if (TextScanner.StartsWithTokenAt(line, end, ":=", true, true))
                 return true;
         }
 
@@ -1199,7 +1199,7 @@ internal static class ReferenceAnalyzer
                 int starPosition = line.IndexOf('*', end);
 
                 line = line.Remove(starPosition, 1);
-                nextChar = _g1807._g1872(line, end);
+                nextChar = TextScanner.CharAhead(line, end);
             }
         }
 
@@ -1243,14 +1243,14 @@ internal static class ReferenceAnalyzer
                 // constructor-like members.
                 if (qualifier.Length == 0 || (method != null && method._g610))
                 {
-                    precedingWord = _g1222._g1229(line, qualifierStart - 1);
+                    precedingWord = Scanner.ReadFullyQualifiedIdentifierBackwards(line, qualifierStart - 1);
                 }
                 else
                     precedingWord = "";
             }
             else
             {
-                precedingWord = _g1222._g1229(line, position - 1);
+                precedingWord = Scanner.ReadFullyQualifiedIdentifierBackwards(line, position - 1);
                 start = position;
             }
         }
@@ -1324,7 +1324,7 @@ internal static class ReferenceAnalyzer
         // prefix.
         char firstChar = expression[0];
 
-        if (_g1222._g1223(firstChar) == false && firstChar != '(')
+        if (Scanner.IsFirstNameChar(firstChar) == false && firstChar != '(')
             return;
 
         if (firstChar == '(')
@@ -1335,7 +1335,7 @@ internal static class ReferenceAnalyzer
             {
                 // A parenthesised part followed directly by a word is a cast with an operand; it
                 // is not split.
-                if (_g1222._g1223(_g1807._g1872(expression, closeParen + 1)))
+                if (Scanner.IsFirstNameChar(TextScanner.CharAhead(expression, closeParen + 1)))
                     return;
             }
         }
@@ -1395,13 +1395,13 @@ internal static class ReferenceAnalyzer
 
                 if (parenOpen > -1)
                 {
-                    if (_g1807._g1835(normalized, parenOpen, "(Of ", false, true))
+                    if (TextScanner.StartsWithTokenAt(normalized, parenOpen, "(Of ", false, true))
                         normalized = normalized.Substring(0, parenOpen).TrimEnd();
                 }
             }
         }
 
-        int lastDot = _g1807._g1860(normalized, '.', -1);
+        int lastDot = TextScanner.LastIndexOfCode(normalized, '.', -1);
 
         if (lastDot > -1)
         {
@@ -1420,11 +1420,11 @@ internal static class ReferenceAnalyzer
 
             string lastPart = normalized.Substring(lastDot + 1);
 
-            if (_g1975.Copyright_LorriVik_g2036(normalized, lastDot, _g1973.None) == lastPart)
+            if (Code_Conversion_Core.ExpressionScanner.GetRightOperand(normalized, lastDot, _g1973.None) == lastPart)
             {
-                productName = _g1222.Copyright_LorriVik_g1231(lastPart, 0);
+                productName = Scanner.ReadName(lastPart, 0);
 
-                qualifier = _g1975._g2035(normalized, lastDot, _g1973.None);
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(normalized, lastDot, _g1973.None);
 
                 if (qualifier.Length > 0)
                 {
@@ -1439,7 +1439,7 @@ internal static class ReferenceAnalyzer
 
                     hasQualifier = true;
 
-                    if (qualifier[0] == '(' && _g1807._g1872(qualifier, 0) != '(')
+                    if (qualifier[0] == '(' && TextScanner.CharAhead(qualifier, 0) != '(')
                     {
                         int castClose = Copyright_LorriVik_g261._g269(qualifier, 0);
 
@@ -1449,9 +1449,9 @@ internal static class ReferenceAnalyzer
                 }
             }
         }
-        else if (_g1975.Copyright_LorriVik_g2036(normalized, -1, _g1973.None) == normalized)
+        else if (Code_Conversion_Core.ExpressionScanner.GetRightOperand(normalized, -1, _g1973.None) == normalized)
         {
-            productName = _g1222.Copyright_LorriVik_g1231(normalized, 0);
+            productName = Scanner.ReadName(normalized, 0);
         }
 
         SplitCache.Add(expression, new SplitResult(qualifier, hasQualifier, productName));
@@ -1467,7 +1467,7 @@ internal static class ReferenceAnalyzer
         {
             int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
 
-            if (openParen > -1 && _g1807.Copyright_LorriVik_g1836(expression, openParen - 1, ".at", false, true))
+            if (openParen > -1 && TextScanner.EndsWithTokenAt(expression, openParen - 1, ".at", false, true))
             {
                 int callStart = _g1784._g1797(expression, ".at", openParen);
 
@@ -1486,7 +1486,7 @@ internal static class ReferenceAnalyzer
         {
             int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
 
-            if (openParen > -1 && _g1807.Copyright_LorriVik_g1836(expression, openParen - 1, ".get", false, true))
+            if (openParen > -1 && TextScanner.EndsWithTokenAt(expression, openParen - 1, ".get", false, true))
             {
                 int callStart = _g1784._g1797(expression, ".get", openParen);
 
@@ -1507,7 +1507,7 @@ internal static class ReferenceAnalyzer
 
             if (openParen > 0)
             {
-                if (_g1807.Copyright_LorriVik_g1836(expression, openParen - 1, ".ElementAt", false, true))
+                if (TextScanner.EndsWithTokenAt(expression, openParen - 1, ".ElementAt", false, true))
                 {
                     int callStart = _g1784._g1797(expression, ".ElementAt", openParen);
 
@@ -1515,7 +1515,7 @@ internal static class ReferenceAnalyzer
                     
                     return true;
                 }
-                else if (_g1807.Copyright_LorriVik_g1836(expression, openParen - 1, ".ElementAtOrDefault", false, true))
+                else if (TextScanner.EndsWithTokenAt(expression, openParen - 1, ".ElementAtOrDefault", false, true))
                 {
                     int callStart = _g1784._g1797(expression, ".ElementAtOrDefault", openParen);
 
@@ -1554,7 +1554,7 @@ internal static class ReferenceAnalyzer
         {
             int typeArgumentsOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
 
-            if (_g1807._g1835(expression, typeArgumentsOpen, "(Of ", false, true))
+            if (TextScanner.StartsWithTokenAt(expression, typeArgumentsOpen, "(Of ", false, true))
             {
                 int typeArgumentsClose = Copyright_LorriVik_g261._g269(expression, typeArgumentsOpen);
 
@@ -1606,7 +1606,7 @@ internal static class ReferenceAnalyzer
                 if (maxArguments == 0)
                     return false;
 
-                string[] argumentList = _g1807._g1853(arguments, ',', false);
+                string[] argumentList = TextScanner.SplitTopLevel(arguments, ',', false);
 
                 // The count comes from a comma split; exceeding maxArguments is accepted only with
                 // a variable argument list.
@@ -1666,7 +1666,7 @@ internal static class ReferenceAnalyzer
                 if (openParen == -1)
                     return false;
 
-                if (_g1807._g1835(expression, openParen, "(Of ", false, true))
+                if (TextScanner.StartsWithTokenAt(expression, openParen, "(Of ", false, true))
                     return false;
 
                 if (Copyright_LorriVik_g261._g267(expression, openParen, expression.Length - 1).Length > 0)
@@ -1714,7 +1714,7 @@ internal static class ReferenceAnalyzer
                 if (openParen == -1)
                     return false;
 
-                if (_g1807._g1835(expression, openParen, "(Of ", false, true))
+                if (TextScanner.StartsWithTokenAt(expression, openParen, "(Of ", false, true))
                     return false;
 
                 if (Copyright_LorriVik_g261._g267(expression, openParen, expression.Length - 1).Length > 0)
@@ -1737,7 +1737,7 @@ internal static class ReferenceAnalyzer
         char nextChar;
 
         if (position + name.Length < line.Length)
-            nextChar = _g1807._g1872(line, position + name.Length);
+            nextChar = TextScanner.CharAhead(line, position + name.Length);
         else
             nextChar = '\0';
 
@@ -1835,7 +1835,7 @@ internal static class ReferenceAnalyzer
 						return false;
 
 					// Arity comes from the type-argument text and is 0 when there is none.
-					int arity = typeArguments.Length > 0 ? _g1204._g1213(typeArguments) : 0;
+					int arity = typeArguments.Length > 0 ? Util.GetTypeArgumentCount(typeArguments) : 0;
 
 					if (_g2670.Copyright_LorriVik_g2621._g1913(qualifierType, arity, fullTypeName, typeParameterCount))
 						return false;
@@ -1902,7 +1902,7 @@ internal static class ReferenceAnalyzer
 
             if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, false, false))
             {
-                int arity = typeArguments.Length > 0 ? _g1204._g1213(typeArguments) : 0;
+                int arity = typeArguments.Length > 0 ? Util.GetTypeArgumentCount(typeArguments) : 0;
 
                 // A pointer qualifier never matches the type.
                 if (pointerPart.Length > 0)

@@ -10,7 +10,7 @@ internal static class TypeConverter
 	{
 		foreach (KeyValuePair<string, string> kvp in JavaClassToCSharpClassDictionary)
 		{
-			input = ConversionHelperClass.ReplaceWholeWord(input, kvp.Key, kvp.Value, true, true);
+			input = TextScanner.ReplaceWord(input, kvp.Key, kvp.Value, true, true);
 		}
 
 		return input;
@@ -28,20 +28,20 @@ internal static class TypeConverter
 		arrayBrackets = "";
 		remainder = "";
 
-		identifier = IdentifierParser.GetDottedIdentifier(input, 0);
+		identifier = Scanner.ReadFullyQualifiedIdentifier(input, 0);
 		if (identifier.Length == 0)
 			return false;
 
 		remainder = input.Substring(identifier.Length);
 
 		bool hasGenerics = false;
-		if (ConversionHelperClass.NextNonSpaceCharIs(remainder, 0, '<', true))
+		if (TextScanner.StartsWithTokenAt(remainder, 0, '<', true))
 		{
-			int openIndex = ConversionHelperClass.IndexOfCharacter(remainder, '<', 0);
+			int openIndex = TextScanner.IndexOfCode(remainder, '<', 0);
 			if (openIndex > -1)
 			{
-				int closeIndex = BracketParser.IndexOfClosingSymbol(remainder, openIndex);
-				generics = "<" + BracketParser.ContentsWithinAngleBrackets(remainder, openIndex) + ">";
+				int closeIndex = Copyright_LorriVik_g261._g269(remainder, openIndex);
+				generics = "<" + Copyright_LorriVik_g261._g267(remainder, openIndex) + ">";
 				hasGenerics = true;
 
 				if (remainder.Length > closeIndex + 1 && remainder[closeIndex + 1] == '.')
@@ -55,10 +55,10 @@ internal static class TypeConverter
 			}
 		}
 
-		if (ConversionHelperClass.NextNonSpaceCharIs(remainder, 0, '[', true))
+		if (TextScanner.StartsWithTokenAt(remainder, 0, '[', true))
 		{
 			int openBracketIndex = remainder.IndexOf('[');
-			int closeBracketIndex = BracketParser.IndexOfClosingSquareBracket(remainder, openBracketIndex);
+			int closeBracketIndex = Copyright_LorriVik_g261._g289(remainder, openBracketIndex);
 			if (closeBracketIndex > -1)
 			{
 				arrayBrackets = remainder.Substring(openBracketIndex, 1 + closeBracketIndex - openBracketIndex);

@@ -38,19 +38,19 @@ static class Util
 		int openBracketPos = -1;
 		// The search restarts one past the last '(' because a converted pair no longer contains
 		// '(' to be found again. Nested parentheses are still reached on later passes.
-		while ((openBracketPos = CodeText.IndexOf(dataTypeName, '(', openBracketPos + 1)) > -1)
+		while ((openBracketPos = TextScanner.IndexOfCode(dataTypeName, '(', openBracketPos + 1)) > -1)
 		{
 			if (AppCore.ShutDownRequested)
 				return;
-			int closeBracketPos = helpers.IndexOfMatchingParenth(dataTypeName, openBracketPos);
+			int closeBracketPos = Copyright_LorriVik_g261._g269(dataTypeName, openBracketPos);
 
 			//If '(' has a matching ')' and no ", " is found between them:
-			if (closeBracketPos > -1 && !CodeText.Contains(helpers.GetTextBetween(dataTypeName, openBracketPos, closeBracketPos), ", "))
+			if (closeBracketPos > -1 && TextScanner.IndexOfCode(Copyright_LorriVik_g261._g267(dataTypeName, openBracketPos, closeBracketPos), ", ", 0, true) < 0)
 			{
 				// ReplaceCharAt keeps the length of the string, so closeBracketPos is still valid
 				// after the first replacement.
-				dataTypeName = Strings.ReplaceCharAt(dataTypeName, openBracketPos, '[');
-				dataTypeName = Strings.ReplaceCharAt(dataTypeName, closeBracketPos, ']');
+				dataTypeName = _g1784._g1787(dataTypeName, openBracketPos, '[');
+				dataTypeName = _g1784._g1787(dataTypeName, closeBracketPos, ']');
 			}
 		}
 	}
@@ -65,7 +65,7 @@ static class Util
 			int openParenPos = text.IndexOf('(', startPos);
 			if (openParenPos > -1)
 			{
-				string arguments = helpers.GetTextBetween(text, openParenPos, endPos - 1);
+				string arguments = Copyright_LorriVik_g261._g267(text, openParenPos, endPos - 1);
 				if (arguments.Length > 0)
 					return InferTypeArgumentList(arguments, parameters);
 			}
@@ -96,7 +96,7 @@ static class Util
 		if (arguments.IndexOf(',') == -1)
 			argumentTypes = new string[] { arguments };
 		else
-			argumentTypes = CodeText.Split(arguments, ',', false);
+			argumentTypes = TextScanner.SplitTopLevel(arguments, ',', false);
 
 		int highestPosition = -1;
 		for (int i = 0; i < parameters.Count; i++)
@@ -222,20 +222,20 @@ static class Util
 						// When the declared element argument ends in subscripts, e.g. "T[]" in
 						// "<T[]>", those subscripts are carried over onto the substituted element
 						// type.
-						if (typeArgs.Length > 0 && Strings.EndsWithChar(elementTypeArg, ']'))
+						if (typeArgs.Length > 0 && _g1784.Copyright_LorriVik_g1791(elementTypeArg, ']'))
 						{
-							int lastSubscriptPos = helpers.GetLastSubscriptPos(elementTypeArg, elementTypeArg.Length - 1);
+							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
-						else if (AppCore.Vb && typeArgs.Length > 0 && Strings.EndsWithChar(elementTypeArg, ')'))
+						else if (AppCore.Vb && typeArgs.Length > 0 && _g1784.Copyright_LorriVik_g1791(elementTypeArg, ')'))
 						{
-							int lastSubscriptPos = helpers.GetLastSubscriptPos(elementTypeArg, elementTypeArg.Length - 1);
+							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							FixArrayBrackets(ref trailingSubscriptPart);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
-						else if (AppCore.CppOutput && Strings.ContainsText(elementTypeArg.Replace("*", ""), "<T>"))
+						else if (AppCore.CppOutput && _g1784.ContainsText(elementTypeArg.Replace("*", ""), "<T>"))
 						{
 							convertedType = typeName + typeArgs.Replace("*", "").Replace("<T>", "<" + elementType + ">");
 						}
@@ -292,20 +292,20 @@ static class Util
 					if (typeArgs.Length > 0)
 					{
 						string elementTypeArg = GetElementTypeArgument(typeArgs);
-						if (Strings.EndsWithChar(elementTypeArg, ']'))
+						if (_g1784.Copyright_LorriVik_g1791(elementTypeArg, ']'))
 						{
-							int lastSubscriptPos = helpers.GetLastSubscriptPos(elementTypeArg, elementTypeArg.Length - 1);
+							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
-						else if (AppCore.Vb && Strings.EndsWithChar(elementTypeArg, ')'))
+						else if (AppCore.Vb && _g1784.Copyright_LorriVik_g1791(elementTypeArg, ')'))
 						{
-							int lastSubscriptPos = helpers.GetLastSubscriptPos(elementTypeArg, elementTypeArg.Length - 1);
+							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							FixArrayBrackets(ref trailingSubscriptPart);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
-						else if (AppCore.CppOutput && Strings.ContainsText(elementTypeArg.Replace("*", ""), "<T>"))
+						else if (AppCore.CppOutput && _g1784.ContainsText(elementTypeArg.Replace("*", ""), "<T>"))
 						{
 							convertedType = typeName + typeArgs.Replace("*", "").Replace("<T>", "<" + elementType + ">");
 						}
@@ -355,37 +355,37 @@ static class Util
 	{
 		// Handles text ending in a call, e.g. "Method<int>(x)" or "Method(Of Integer)(x)". The
 		// open parenthesis must not be at position 0, so that a name can precede it.
-		if (Strings.EndsWithChar(text, ')'))
+		if (_g1784.Copyright_LorriVik_g1791(text, ')'))
 		{
-			int openParenPos = helpers.IndexOfMatchingOpenParenth(text, text.Length - 1);
+			int openParenPos = Copyright_LorriVik_g261._g274(text, text.Length - 1);
 			if (openParenPos > 0)
 			{
 				// In Basic the final parentheses can themselves be the list, e.g. "Method(Of T)"
 				// with no argument list after it.
-				if (AppCore.Vb && CodeText.MatchesAt(text, openParenPos, "(Of )", false, true))
+				if (AppCore.Vb && TextScanner.StartsWithTokenAt(text, openParenPos, "(Of )", false, true))
 					return text.Substring(openParenPos);
 
-				if (CodeText.PreviousNonBlankChar(text, openParenPos - 1) == '>')
+				if (TextScanner.CharBehind(text, openParenPos - 1) == '>')
 				{
 					// Because the previous non-blank char is '>', LastIndexOf finds that same '>'.
 					int closeAnglePos = text.LastIndexOf('>', openParenPos - 1);
-					int openAnglePos = helpers.IndexOfMatchingOpenAngleBracket(text, closeAnglePos);
+					int openAnglePos = Copyright_LorriVik_g261._g292(text, closeAnglePos);
 					if (openAnglePos > -1)
 						return text.Substring(openAnglePos, 1 + closeAnglePos - openAnglePos);
 				}
-				else if (AppCore.Vb && CodeText.PreviousNonBlankChar(text, openParenPos - 1) == ')')
+				else if (AppCore.Vb && TextScanner.CharBehind(text, openParenPos - 1) == ')')
 				{
 					int closeTypeArgsPos = text.LastIndexOf(')', openParenPos - 1);
-					int openTypeArgsPos = helpers.IndexOfMatchingOpenParenth(text, closeTypeArgsPos);
-					if (openTypeArgsPos > -1 && CodeText.MatchesAt(text, openTypeArgsPos, "(Of ", false, true))
+					int openTypeArgsPos = Copyright_LorriVik_g261._g274(text, closeTypeArgsPos);
+					if (openTypeArgsPos > -1 && TextScanner.StartsWithTokenAt(text, openTypeArgsPos, "(Of ", false, true))
 						return text.Substring(openTypeArgsPos, 1 + closeTypeArgsPos - openTypeArgsPos);
 				}
 			}
 		}
-		else if (AppCore.CSharp && Strings.EndsWithChar(text, '>'))
+		else if (AppCore.CSharp && _g1784.Copyright_LorriVik_g1791(text, '>'))
 		{
 			int closeAnglePos = text.Length - 1;
-			int openAnglePos = helpers.IndexOfMatchingOpenAngleBracket(text, closeAnglePos);
+			int openAnglePos = Copyright_LorriVik_g261._g292(text, closeAnglePos);
 			if (openAnglePos > -1)
 				return text.Substring(openAnglePos, 1 + closeAnglePos - openAnglePos);
 		}
@@ -410,7 +410,7 @@ static class Util
 		if (args.IndexOf(',') == -1)
 			typeArg = new string[] { args };
 		else
-			typeArg = CodeText.Split(args, ',', false);
+			typeArg = TextScanner.SplitTopLevel(args, ',', false);
 
 		if (argNumber < typeArg.Length)
 		{
@@ -468,12 +468,12 @@ static class Util
 		if (typeArgList.IndexOf(',') == -1)
 			classMembershipParts = new string[] { typeArgList };
 		else
-			classMembershipParts = CodeText.Split(typeArgList, ',', false);
+			classMembershipParts = TextScanner.SplitTopLevel(typeArgList, ',', false);
 		foreach (var part in classMembershipParts)
 		{
 			var typeName = part.Trim();
 			// A leading "Of " is stripped from each part.
-			if (AppCore.Vb && Strings.StartsWithText(typeName, "Of "))
+			if (AppCore.Vb && _g1784._g1789(typeName, "Of "))
 				typeName = typeName.Substring("Of ".Length);
 			info.Add(typeName);
 		}
@@ -486,7 +486,7 @@ static class Util
 		{
 			if (AppCore.Vb)
 			{
-				if (Strings.ContainsChar(typeArgListText, '<') || Strings.StartsWithText(typeArgListText, "(Of "))
+				if (_g1784.ContainsChar(typeArgListText, '<') || _g1784._g1789(typeArgListText, "(Of "))
 				{
 					// Assumes one bracket character at each end after trimming, and counts
 					// top-level commas only. For example "<A, B<C, D>>" gives 2. For a Basic "(Of
@@ -496,18 +496,18 @@ static class Util
 					if (typeArgs.IndexOf(',') == -1)
 						return 1;
 					else
-						return CodeText.Split(typeArgs, ',', false).Length;
+						return TextScanner.SplitTopLevel(typeArgs, ',', false).Length;
 				}
 			}
 			else
 			{
-				if (Strings.ContainsChar(typeArgListText, '<'))
+				if (_g1784.ContainsChar(typeArgListText, '<'))
 				{
 					string typeArgs = typeArgListText.Substring(1, typeArgListText.Trim().Length - 2).Trim();
 					if (typeArgs.IndexOf(',') == -1)
 						return 1;
 					else
-						return CodeText.Split(typeArgs, ',', false).Length;
+						return TextScanner.SplitTopLevel(typeArgs, ',', false).Length;
 				}
 			}
 		}
@@ -529,20 +529,20 @@ static class Util
 		int currCharacter = -1;
 		while (currCharacter < ident.Length - 1)
 		{
-			currCharacter = CodeText.IndexOf(ident, '<', currCharacter + 1);
+			currCharacter = TextScanner.IndexOfCode(ident, '<', currCharacter + 1);
 			if (currCharacter == -1)
 				break;
 			if (AppCore.ShutDownRequested)
 				return;
 
 			// name_index is the position of the matching '>'.
-			int name_index = helpers.IndexOfMatchingAngleBracket(ident, currCharacter);
+			int name_index = Copyright_LorriVik_g261.Copyright_LorriVik_g291(ident, currCharacter);
 
 			if (name_index > -1)
 			{
 				// For Java, the whole removal stops at "<=>", so any type argument lists after it
 				// stay in the text.
-				if (AppCore.Java && CodeText.MatchesAt(ident, currCharacter, "<=>", false, true)) //don't convert the "<=>" compare operator
+				if (AppCore.Java && TextScanner.StartsWithTokenAt(ident, currCharacter, "<=>", false, true)) //don't convert the "<=>" compare operator
 					return;
 
 				bool notTypeArgumentList = false;
@@ -551,7 +551,7 @@ static class Util
 				if (name_index + 1 < ident.Length)
 				{
 					if (AppCore.Cpp)
-						notTypeArgumentList = ident[name_index + 1] == '.' || CodeText.MatchesAt(ident, name_index + 1, "::", false, true);
+						notTypeArgumentList = ident[name_index + 1] == '.' || TextScanner.StartsWithTokenAt(ident, name_index + 1, "::", false, true);
 					else
 						notTypeArgumentList = ident[name_index + 1] == '.';
 					if (ident[name_index + 1] != ' ' && !notTypeArgumentList)
@@ -561,7 +561,7 @@ static class Util
 				// The removal shortens ident, but the next search starts just past currCharacter,
 				// which now holds the char that followed the list, so nothing is skipped twice.
 				ident = ident.Remove(currCharacter, name_index - currCharacter + 1);
-				CodeText.RemoveIdentifierStringTypeNameEmbeddedWhiteSpaces(ref ident);
+				TextScanner.RemoveIdentifierStringTypeNameEmbeddedWhiteSpaces(ref ident);
 			}
 		}
 	}
@@ -574,13 +574,13 @@ static class Util
 			int currCharacter = -1;
 			while (currCharacter < ident.Length - 1)
 			{
-				currCharacter = CodeText.IndexOf(ident, "(Of ", currCharacter + 1, true);
+				currCharacter = TextScanner.IndexOfCode(ident, "(Of ", currCharacter + 1, true);
 				if (currCharacter == -1)
 					break;
 				if (AppCore.ShutDownRequested)
 					return;
 
-				int name_index = helpers.IndexOfMatchingParenth(ident, currCharacter);
+				int name_index = Copyright_LorriVik_g261._g269(ident, currCharacter);
 
 				if (name_index > -1)
 				{
@@ -592,7 +592,7 @@ static class Util
 					}
 
 					ident = ident.Remove(currCharacter, name_index - currCharacter + 1);
-					CodeText.RemoveIdentifierStringTypeNameEmbeddedWhiteSpaces(ref ident);
+					TextScanner.RemoveIdentifierStringTypeNameEmbeddedWhiteSpaces(ref ident);
 				}
 			}
 		}
@@ -622,17 +622,17 @@ static class Util
 				int openBracketPos = -1;
 				// Each "(Of " becomes a single '<', which shortens the string. The matching ')' is
 				// replaced first, while its index is still valid.
-				while ((openBracketPos = CodeText.IndexOf(fixTypeArgList, "(Of ", openBracketPos + 1, true)) > -1)
+				while ((openBracketPos = TextScanner.IndexOfCode(fixTypeArgList, "(Of ", openBracketPos + 1, true)) > -1)
 				{
 					if (AppCore.ShutDownRequested)
 						return "";
-					int closeBracketPos = helpers.IndexOfMatchingParenth(fixTypeArgList, openBracketPos);
+					int closeBracketPos = Copyright_LorriVik_g261._g269(fixTypeArgList, openBracketPos);
 
 					//If "(Of " has a matching ')':
 					if (closeBracketPos > -1)
 					{
-						fixTypeArgList = Strings.ReplaceCharAt(fixTypeArgList, closeBracketPos, '>');
-						fixTypeArgList = Strings.ReplaceCharsAt(fixTypeArgList, openBracketPos, "(Of ".Length, '<');
+						fixTypeArgList = _g1784._g1787(fixTypeArgList, closeBracketPos, '>');
+						fixTypeArgList = _g1784.ReplaceCharsAt(fixTypeArgList, openBracketPos, "(Of ".Length, '<');
 					}
 					else
 					{
@@ -664,14 +664,14 @@ static class Util
 			if (typeArgList[typeArgList.Length - 1] != '>')
 				return "";
 
-			string args = helpers.GetTextBetween(typeArgList, 0, typeArgList.Length - 1);
+			string args = Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1);
 			if (args.Length > 0)
 			{
 				string[] typeArgs;
 				if (args.IndexOf(',') == -1)
 					typeArgs = new string[] { args };
 				else
-					typeArgs = CodeText.Split(args, ',', false);
+					typeArgs = TextScanner.SplitTopLevel(args, ',', false);
 
 				if (AppCore.Cpp)
 				{
@@ -689,23 +689,23 @@ static class Util
 				}
 			}
 		}
-		else if (AppCore.Vb && Strings.StartsWithText(typeArgList, "(Of "))
+		else if (AppCore.Vb && _g1784._g1789(typeArgList, "(Of "))
 		{
 			if (typeArgList[typeArgList.Length - 1] != ')')
 				return "";
 
-			string args = helpers.GetTextBetween(typeArgList, 0, typeArgList.Length - 1);
+			string args = Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1);
 			if (args.Length > 0)
 			{
 				string[] typeArgs;
 				if (args.IndexOf(',') == -1)
 					typeArgs = new string[] { args };
 				else
-					typeArgs = CodeText.Split(args, ',', false);
+					typeArgs = TextScanner.SplitTopLevel(args, ',', false);
 
 				if (typeArgs.Length == 1)
 				{
-					if (CodeText.MatchesAt(args, 0, "Of ", true, true))
+					if (TextScanner.StartsWithTokenAt(args, 0, "Of ", true, true))
 						return args.Substring("Of ".Length);
 					return args;
 				}
@@ -723,14 +723,14 @@ static class Util
 		{
 			if (typeArgList[typeArgList.Length - 1] != '>')
 				return "";
-			return helpers.GetTextBetween(typeArgList, 0, typeArgList.Length - 1);
+			return Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1);
 		}
-		if (AppCore.Vb && Strings.StartsWithText(typeArgList, "(Of "))
+		if (AppCore.Vb && _g1784._g1789(typeArgList, "(Of "))
 		{
 			if (typeArgList[typeArgList.Length - 1] != ')')
 				return "";
 			// The Basic branch strips the leading "Of " from the inner text.
-			return helpers.GetTextBetween(typeArgList, 0, typeArgList.Length - 1).Substring("Of ".Length);
+			return Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1).Substring("Of ".Length);
 		}
 		return "";
 	}
@@ -743,21 +743,21 @@ static class Util
 		// A Java-style list starts with '<'; a Basic-style one starts with "(Of ". Anything else
 		// returns null, not an empty list.
 		bool java = qualifiedName[0] == '<'; //the typeArgList part of the qualifiedName
-		bool vb = !java && Strings.StartsWithText(qualifiedName, "(Of ");
+		bool vb = !java && _g1784._g1789(qualifiedName, "(Of ");
 
 		if (!java && !vb)
 			return null;
 
 		List<string> typeArgNames = new List<string>();
 
-		string[] typeArgs = CodeText.Split(helpers.GetTextBetween(qualifiedName, 0), ',', false);
+		string[] typeArgs = TextScanner.SplitTopLevel(Copyright_LorriVik_g261._g267(qualifiedName, 0), ',', false);
 		for (int i = 0; i < typeArgs.Length; i++)
 		{
 			string typeArgName;
 			// Only the first Basic argument carries the "Of " prefix.
 			if (vb && i == 0)
 			{
-				if (CodeText.MatchesAt(typeArgs[i], 0, "Of ", true, true))
+				if (TextScanner.StartsWithTokenAt(typeArgs[i], 0, "Of ", true, true))
 					typeArgName = typeArgs[i].Trim().Substring("Of ".Length);
 				else
 					typeArgName = typeArgs[i].Trim();

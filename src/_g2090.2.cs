@@ -263,7 +263,7 @@ internal static partial class _g2090
 		if (AppCore._g192 && expression.IndexOf('.') > -1 && _g1784._g1789(expression, "math.pow("))
 		{
 			int from = expression.IndexOf('(');
-			if (_g261._g269(expression, from) == expression.Length - 1)
+			if (Copyright_LorriVik_g261._g269(expression, from) == expression.Length - 1)
 				return Copyright_LorriVik_g341.Double;
 		}
 
@@ -376,15 +376,15 @@ internal static partial class _g2090
 						if (_g1784._g1789(expression, "Math." + s + "(") || _g1784._g1789(expression, "System.Math." + s + "("))
 						{
 							int from = expression.IndexOf('(');
-							int to = _g261._g269(expression, from);
+							int to = Copyright_LorriVik_g261._g269(expression, from);
 							if (to == expression.Length - 1)
 							{
-								string s2 = _g261._g267(expression, from, to);
+								string s2 = Copyright_LorriVik_g261._g267(expression, from, to);
 								// An empty argument list skips list[0] and moves on to the later
 								// checks.
 								if (s2.Length > 0)
 								{
-									var list = _g1807._g1853(s2, ',', false);
+									var list = TextScanner.SplitTopLevel(s2, ',', false);
 									return Copyright_LorriVik_g2161(list[0]);
 								}
 							}
@@ -431,20 +431,20 @@ internal static partial class _g2090
 				if (_g1784._g1789(expression, "Math.pow("))
 				{
 					int from = expression.IndexOf('(');
-					if (_g261._g269(expression, from) == expression.Length - 1)
+					if (Copyright_LorriVik_g261._g269(expression, from) == expression.Length - 1)
 						return Copyright_LorriVik_g341.Double;
 				}
 				foreach (string s in _g2109)
 					if (_g1784._g1789(expression, "Math." + s + "("))
 					{
 						int from = expression.IndexOf('(');
-						int to = _g261._g269(expression, from);
+						int to = Copyright_LorriVik_g261._g269(expression, from);
 						if (to == expression.Length - 1)
 						{
-							string s2 = _g261._g267(expression, from, to);
+							string s2 = Copyright_LorriVik_g261._g267(expression, from, to);
 							if (s2.Length > 0)
 							{
-								var list = _g1807._g1853(s2, ',', false);
+								var list = TextScanner.SplitTopLevel(s2, ',', false);
 								return Copyright_LorriVik_g2161(list[0]);
 							}
 						}

@@ -212,7 +212,7 @@ internal static partial class _g2090
             isNegatedNumericalConstant = true;
             _g2132(ref expression);
         }
-        else if (AppCore._g193 && _g1807._g1835(expression, 0, "Not", false, true)) //negating, must be a bool
+        else if (AppCore._g193 && TextScanner.StartsWithTokenAt(expression, 0, "Not", false, true)) //negating, must be a bool
         {
             // VB's Not yields a boolean or integer of the operand's type, so the operand is
             // guessed on its own and the negation flag is left unset.
@@ -282,7 +282,7 @@ internal static partial class _g2090
                 string defaultArgText = Copyright_LorriVik_g261._g267(expression, defaultCallIndex);
                 if (defaultArgText.Length > 0)
                 {
-                    _g1975._g2014(defaultArgText, out typeName, out typeArguments, out arraySuffix);
+                    Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(defaultArgText, out typeName, out typeArguments, out arraySuffix);
                     return true;
                 }
             }
@@ -324,10 +324,10 @@ internal static partial class _g2090
         //java function pointers
         if (AppCore._g194)
         {
-            string funcName = _g1222._g1232(expression, 0);
+            string funcName = Scanner.ReadFullyQualifiedIdentifier(expression, 0);
             // The name must be followed directly by '(' whose matching ')' ends the expression,
             // and the name must pass the function pointer check, so "f(x).y" is not matched.
-            if (funcName.Length > 0 && expression.Length > funcName.Length && _g1807._g1872(expression, funcName.Length) == '(')
+            if (funcName.Length > 0 && expression.Length > funcName.Length && TextScanner.CharAhead(expression, funcName.Length) == '(')
             {
                 int openParenIndex = expression.IndexOf('(', funcName.Length);
                 if (Copyright_LorriVik_g261._g269(expression, openParenIndex) == expression.Length - 1 && _g2152(funcName))
@@ -373,7 +373,7 @@ internal static partial class _g2090
                 // name the parser reports for it, the expression is one call such as "Check(a ? b
                 // : c)". The '?' and '=' inside its arguments must then not be read as a top-level
                 // conditional or assignment.
-                if (testStr.Length > 0 && testStr.TrimStart(new[] { '!', ' ' }) == _g1975._g2035(expression, index, _g1973.None))
+                if (testStr.Length > 0 && testStr.TrimStart(new[] { '!', ' ' }) == Code_Conversion_Core.ExpressionScanner.GetLeftOperand(expression, index, _g1973.None))
                 {
                     isCondExpr = true;
                 }
@@ -385,7 +385,7 @@ internal static partial class _g2090
         {
             // In the VB target mode, query expressions may start with either From or Aggregate,
             // matched case-insensitively. The other target mode only accepts a lowercase "from ".
-            isFromExpr = _g1807._g1835(expression, 0, "from ", false, false) || _g1807._g1835(expression, 0, "aggregate ", false, false);
+            isFromExpr = TextScanner.StartsWithTokenAt(expression, 0, "from ", false, false) || TextScanner.StartsWithTokenAt(expression, 0, "aggregate ", false, false);
         }
         else if (AppCore._g187)
         {
@@ -459,7 +459,7 @@ internal static partial class _g2090
         }
 
         //check for an assignment operator
-        isAssignmtExpr = _g1807.Copyright_LorriVik_g1856(expression, '=', 0) == -1;
+        isAssignmtExpr = TextScanner.IndexOfCode(expression, '=', 0) == -1;
         if (!isFromExpr && !isCondExpr && _g2182(expression, storedTypes, ref isAssignmtExpr, out typeName, out typeArguments, out arraySuffix, assignmentFlag))
         {
             // Only the type name is cached. Type arguments or an array suffix set by the
@@ -584,7 +584,7 @@ internal static partial class _g2090
                 {
                     string lhsOperand = expression.Substring(0, indexOfLastArg).Trim();
 
-                    if (_g1222._g1227(lhsOperand) || (_g1975._g2035(expression, indexOfLastArg, _g1973.None).Trim() == lhsOperand))
+                    if (Scanner.IsValidIdentifierName(lhsOperand) || (Code_Conversion_Core.ExpressionScanner.GetLeftOperand(expression, indexOfLastArg, _g1973.None).Trim() == lhsOperand))
                     {
                         // Generic arguments are written in the target language's syntax. For
                         // example, VB gets "(Of Object, Object)" and the others get angle
@@ -732,7 +732,7 @@ internal static partial class _g2090
             {
                 string args = Copyright_LorriVik_g261._g267(expression, indexOfOpenParen, indexOfCloseParen);
                 //only a single argument
-                if (args.Length > 0 && _g1807._g1853(args, ',', false).Length == 1)
+                if (args.Length > 0 && TextScanner.SplitTopLevel(args, ',', false).Length == 1)
                 {
                     typeName = "System.Type";
                     return true;
@@ -846,7 +846,7 @@ internal static partial class _g2090
             {
                 // Only the first element of the innermost row is typed. Later elements are assumed
                 // to match it.
-                string firstElemOfRowAsText = _g1807._g1853(firstElem, ',', false)[0].Trim();
+                string firstElemOfRowAsText = TextScanner.SplitTopLevel(firstElem, ',', false)[0].Trim();
 
                 //ignore elements of the form new With {...}
                 if (!AppCore._g184 || !_g1784._g1789(firstElemOfRowAsText, "new With"))
@@ -881,11 +881,11 @@ internal static partial class _g2090
                         {
                             // The rank becomes commas inside the brackets. For example, rank 3
                             // gives "(,,)" in VB and "[,,]" otherwise.
-                            arraySuffix = arraySuffix + "(" + _g1807._g1878(arrDimCount - 1, ",") + ")";
+                            arraySuffix = arraySuffix + "(" + TextScanner.Repeat(arrDimCount - 1, ",") + ")";
                         }
                         else
                         {
-                            arraySuffix = arraySuffix + "[" + _g1807._g1878(arrDimCount - 1, ",") + "]";
+                            arraySuffix = arraySuffix + "[" + TextScanner.Repeat(arrDimCount - 1, ",") + "]";
                         }
                     }
 
@@ -912,18 +912,18 @@ internal static partial class _g2090
         {
             bool isIfExpr = false;
 
-            if (_g1807._g1835(expression, 0, "If(", false, AppCore._g188))
+            if (TextScanner.StartsWithTokenAt(expression, 0, "If(", false, AppCore._g188))
             {
                 isIfExpr = true;
             }
             else if (AppCore._g184)
             {
-                if (_g1807._g1835(expression, 0, "IIf(", false, false))
+                if (TextScanner.StartsWithTokenAt(expression, 0, "IIf(", false, false))
                 {
                     isIfExpr = true;
                 }
                 else if (expression.IndexOf('.') > -1 && (expression.Length > "Microsoft.VisualBasic.Interaction.IIf(".Length) &&
-                         _g1807._g1835(
+                         TextScanner.StartsWithTokenAt(
                              expression, 0, "Microsoft.VisualBasic.Interaction.IIf(", false, false))
                 {
                     isIfExpr = true;
@@ -936,7 +936,7 @@ internal static partial class _g2090
                 if (Copyright_LorriVik_g261._g269(expression, argOpenParenIndex) ==
                     expression.Length - 1)
                 {
-                    string[] iifArgTxt = _g1807._g1853(
+                    string[] iifArgTxt = TextScanner.SplitTopLevel(
                         Copyright_LorriVik_g261._g267(expression, argOpenParenIndex, expression.Length - 1), ',', false);
                     // The two-argument If(a, b) is VB's coalescing form, so it has b's type.
                     if (iifArgTxt.Length == 2)
@@ -1080,13 +1080,13 @@ internal static partial class _g2090
         arraySuffix = "";
         isFailedConditional = false;
 
-        int indexOfQus = _g1807.Copyright_LorriVik_g1856(expression, '?', 0);
+        int indexOfQus = TextScanner.IndexOfCode(expression, '?', 0);
         if (indexOfQus > -1) //there is atleast one conditional operator
         {
-            int indexOfCol = _g1975._g2004(expression, indexOfQus);
+            int indexOfCol = Code_Conversion_Core.ExpressionScanner.IndexOfColon(expression, indexOfQus);
             if (indexOfCol > -1 && indexOfCol > indexOfQus && (indexOfCol + 1) < expression.Length)
             {
-                _g1975._g2003(expression, indexOfQus, false, out int testCloseIndex);
+                Code_Conversion_Core.ExpressionScanner.FindExpressionStart(expression, indexOfQus, false, out int testCloseIndex);
                 // A nonzero close index means the test part sits inside a bracket that does not
                 // start the expression, so the '?' is not top-level.
                 if (testCloseIndex != 0)
@@ -1094,7 +1094,7 @@ internal static partial class _g2090
                     return false;
                 }
 
-                _g1975._g2005(expression, indexOfCol, out int indexOfCondEndParen);
+                Code_Conversion_Core.ExpressionScanner.FindExpressionEnd(expression, indexOfCol, out int indexOfCondEndParen);
 
                 // The false branch must run to the end of the expression. Otherwise the ternary is
                 // only part of a larger expression.
@@ -1206,7 +1206,7 @@ internal static partial class _g2090
 
         // Only the first top-level "??" is used, so in "a ?? b ?? c" the type comes from "b ?? c".
         // It must be followed by at least one character.
-        int indexOfNullCoalOp = _g1807.Copyright_LorriVik_g1856(expression, "??", 0, true);
+        int indexOfNullCoalOp = TextScanner.IndexOfCode(expression, "??", 0, true);
         if (indexOfNullCoalOp > -1 && (indexOfNullCoalOp + "??".Length < expression.Length))
         {
             string potIfExpr = expression.Substring(indexOfNullCoalOp + "??".Length).Trim();

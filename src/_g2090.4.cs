@@ -15,7 +15,7 @@ internal static partial class _g2090
             textBefore = "";
         // A match ending right before the asterisk stops the check at once, ahead of every
         // language-specific rule.
-        if (index > 0 && _g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, _g1398._g1434 + " ", false, true))
+        if (index > 0 && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, _g1398._g1434 + " ", false, true))
             return false;
 
         if (AppCore._g185)
@@ -28,7 +28,7 @@ internal static partial class _g2090
                 if (structName == token) // e.g. ADDRESS(*this) -> ADDRESSOF(this)
                     return false;
             }
-            else if (structName.Length == 0 && _g1807._g1835(line, endIndex, "::", false, true))
+            else if (structName.Length == 0 && TextScanner.StartsWithTokenAt(line, endIndex, "::", false, true))
                 return false;
         }
 
@@ -38,20 +38,20 @@ internal static partial class _g2090
             {
                 // After "as" or "is" the token names a type, so the asterisk belongs to a pointer
                 // type.
-                if (_g1807.Copyright_LorriVik_g1836(line, index - 1, "as", true, true))
+                if (TextScanner.EndsWithTokenAt(line, index - 1, "as", true, true))
                     return false;
-                if (_g1807.Copyright_LorriVik_g1836(line, index - 1, "is", true, true))
+                if (TextScanner.EndsWithTokenAt(line, index - 1, "is", true, true))
                     return false;
                 // A compound assignment before the token makes the asterisk multiplication, unless
                 // a '.' follows and starts a member access.
-                if ((_g1807.Copyright_LorriVik_g1836(line, index - 1, "+=", true, true)
-                || _g1807.Copyright_LorriVik_g1836(line, index - 1, "-=", true, true))
+                if ((TextScanner.EndsWithTokenAt(line, index - 1, "+=", true, true)
+                || TextScanner.EndsWithTokenAt(line, index - 1, "-=", true, true))
                     && (endIndex >= line.Length || line[endIndex] != '.'))
                     return true;
             }
             if (AppCore._g195)
             {
-                if (_g1807.Copyright_LorriVik_g1836(line, index - 1, "instanceof", true, true))
+                if (TextScanner.EndsWithTokenAt(line, index - 1, "instanceof", true, true))
                     return false;
             }
         }
@@ -61,16 +61,16 @@ internal static partial class _g2090
         char c = (char)0;
         if (endIndex < line.Length)
         {
-            c = _g1807._g1872(line, endIndex);
+            c = TextScanner.CharAhead(line, endIndex);
             // An operator character right after the token means the asterisk joins two operands,
             // as in "a * b - c".
             if (AppCore._g193 && c == '\\')
                 return true;
             else if (c == '-') // e.g. "(A * b) - c"
                 return true;
-            else if (c == '+' || c == '/' || (c == '|' && !_g1807._g1835(line, endIndex, "||", true, true)))
+            else if (c == '+' || c == '/' || (c == '|' && !TextScanner.StartsWithTokenAt(line, endIndex, "||", true, true)))
                 return true;
-            else if (c == '*' || (c == '&' && !_g1807._g1835(line, endIndex, "&&", true, true)))
+            else if (c == '*' || (c == '&' && !TextScanner.StartsWithTokenAt(line, endIndex, "&&", true, true)))
             {
                 // A doubled '*' or a single '&' counts as multiplication only when the _g194
                 // language setting is off.
@@ -85,13 +85,13 @@ internal static partial class _g2090
                 {
                     if (AppCore._g195)
                     {
-                        if (_g1807._g1858(line, _g743._g758, 0, true) > -1 && (_g1807._g1858(line, _g743._g750, 0, true) > -1 || _g1807._g1858(line, _g743._g769, 0, true) > -1))
+                        if (TextScanner.IndexOfWord(line, Keywords.Extends, 0, true) > -1 && (TextScanner.IndexOfWord(line, Keywords.Class, 0, true) > -1 || TextScanner.IndexOfWord(line, Keywords.Interface, 0, true) > -1))
                             return false;
                     }
 
                     if (AppCore.Copyright_LorriVik_g196 && line.IndexOf(':') > -1)
                     {
-                        if (_g1807._g1858(line, _g743._g750, 0, true) > -1 || _g1807._g1858(line, _g743.Copyright_LorriVik_g786, 0, true) > -1 || _g1807._g1858(line, _g743._g769, 0, true) > -1)
+                        if (TextScanner.IndexOfWord(line, Keywords.Class, 0, true) > -1 || TextScanner.IndexOfWord(line, Keywords.Struct, 0, true) > -1 || TextScanner.IndexOfWord(line, Keywords.Interface, 0, true) > -1)
                             return false;
                     }
 
@@ -99,7 +99,7 @@ internal static partial class _g2090
                     {
                         // In an Inherits or Implements list the comma separates type names, not
                         // expressions.
-                        if (_g1807._g1858(line, "Inherits", 0, true) > -1 || _g1807._g1858(line, "Implements", 0, true) > -1)
+                        if (TextScanner.IndexOfWord(line, "Inherits", 0, true) > -1 || TextScanner.IndexOfWord(line, "Implements", 0, true) > -1)
                             return false;
                     }
 
@@ -121,18 +121,18 @@ internal static partial class _g2090
                 {
                     if (AppCore._g194 || AppCore.Copyright_LorriVik_g196)
                     {
-                        if (_g1807.Copyright_LorriVik_g1836(line, openParen - 1, "sizeof", true, true))
+                        if (TextScanner.EndsWithTokenAt(line, openParen - 1, "sizeof", true, true))
                             return false;
                     }
                     if (AppCore.Copyright_LorriVik_g196)
                     {
-                        if (_g1807.Copyright_LorriVik_g1836(line, openParen - 1, "typeof", true, true))
+                        if (TextScanner.EndsWithTokenAt(line, openParen - 1, "typeof", true, true))
                             return false;
-                        if (_g1807.Copyright_LorriVik_g1836(line, openParen - 1, _g743._g753, true, true))
+                        if (TextScanner.EndsWithTokenAt(line, openParen - 1, Keywords.Default, true, true))
                             return false;
                         // A parenthesized group holding nothing but the token after the _g749
                         // keyword is a type operand, not a product.
-                        if ((Copyright_LorriVik_g261.Copyright_LorriVik_g266(line, openParen, closeParen)).Trim() == token && (_g1807.Copyright_LorriVik_g1836(line, openParen - 1, _g743._g749, true, true)))
+                        if ((Copyright_LorriVik_g261.Copyright_LorriVik_g266(line, openParen, closeParen)).Trim() == token && (TextScanner.EndsWithTokenAt(line, openParen - 1, Keywords.Catch, true, true)))
                             return false;
                     }
                 }
@@ -148,13 +148,13 @@ internal static partial class _g2090
                     // A cast after return or throw, or a function pointer assigned with '=', keeps
                     // the pointer reading; any other "(" after the token is a call on the right
                     // operand.
-                    if ((index <= 0 || _g1807._g1874(line, index - 1) != '=') // not e.g. function pointer: "void (*functionPtr)(double)= &FunctionName;"
-                    && (!_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "return ", false, true) // e.g. "return (maxvar*)(v + i);"
-                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "return (", false, true) // e.g. "return (maxvar*)(v + i);"
-                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "return(", false, true) // e.g. "return (maxvar*)(v + i);"
-                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "throw ", false, true) // e.g. "throw (maxvar*)(v + i);"
-                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "throw (", false, true) // e.g. "throw (maxvar*)(v + i);"
-                        && !_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "throw(", false, true))) // e.g. "throw (maxvar*)(v + i);"
+                    if ((index <= 0 || TextScanner.CharBehind(line, index - 1) != '=') // not e.g. function pointer: "void (*functionPtr)(double)= &FunctionName;"
+                    && (!TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "return ", false, true) // e.g. "return (maxvar*)(v + i);"
+                        && !TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "return (", false, true) // e.g. "return (maxvar*)(v + i);"
+                        && !TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "return(", false, true) // e.g. "return (maxvar*)(v + i);"
+                        && !TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "throw ", false, true) // e.g. "throw (maxvar*)(v + i);"
+                        && !TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "throw (", false, true) // e.g. "throw (maxvar*)(v + i);"
+                        && !TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "throw(", false, true))) // e.g. "throw (maxvar*)(v + i);"
                         return true;
                 }
                 else
@@ -166,13 +166,13 @@ internal static partial class _g2090
                 int closeAngle = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, openAngle);
                 // A template call such as "a * f<int>(x)" is recognized by a '(' right after the
                 // matching '>'.
-                if (closeAngle > -1 && (closeAngle + 1) < line.Length && _g1807._g1872(line, closeAngle + 1) == '(')
+                if (closeAngle > -1 && (closeAngle + 1) < line.Length && TextScanner.CharAhead(line, closeAngle + 1) == '(')
                     return true;
             }
             else if (c == '>')
             {
                 // An empty pair such as "*<>" is a type, not an operand.
-                if (_g1807._g1874(line, index - 1) == '<')
+                if (TextScanner.CharBehind(line, index - 1) == '<')
                     return false;
             }
             else if (c == '=')
@@ -188,8 +188,8 @@ internal static partial class _g2090
             {
                 // The character before the asterisk must end an operand; '<', ',', '(', '.', a
                 // letter, digit or '_' point to a declaration such as "int *a[3]".
-                char previous = _g1807._g1874(line, index - 1);
-                if (previous != (char)0 && previous != '<' && previous != ',' && previous != '(' && previous != '.' && !_g1222._g1225(previous) && !Char.IsDigit(previous) && previous != '_')
+                char previous = TextScanner.CharBehind(line, index - 1);
+                if (previous != (char)0 && previous != '<' && previous != ',' && previous != '(' && previous != '.' && !Scanner.IsLetterChar(previous) && !Char.IsDigit(previous) && previous != '_')
                     return true;
             }
         }
@@ -198,7 +198,7 @@ internal static partial class _g2090
         // exists makes it a pointer dereference.
         if (c == '.') // e.g. a * b.c
         {
-            string memberName = _g1222.Copyright_LorriVik_g1231(line, (endIndex + 1));
+            string memberName = Scanner.ReadName(line, (endIndex + 1));
             if (memberName.Length > 0)
             {
                 Copyright_LorriVik_g2741 typeInfo;
@@ -226,11 +226,11 @@ internal static partial class _g2090
                     string textAfter = line.Substring(endIndex).TrimStart();
                     // A token followed by its own name again, or by its _g2719 name, is a
                     // declaration of that type.
-                    if (_g1807._g1835(textAfter, 0, token, false, true) ||
-                       (classInfo._g2719.Length > 0 && _g1807._g1835(textAfter, 0, classInfo._g2719, false, true))
+                    if (TextScanner.StartsWithTokenAt(textAfter, 0, token, false, true) ||
+                       (classInfo._g2719.Length > 0 && TextScanner.StartsWithTokenAt(textAfter, 0, classInfo._g2719, false, true))
                        )
                         return false;
-                    else if (_g1222._g1223(c) && !_g1398._g1427(_g1222._g1232(line, endIndex)))
+                    else if (Scanner.IsFirstNameChar(c) && !_g1398._g1427(Scanner.ReadFullyQualifiedIdentifier(line, endIndex)))
                         return false;
                 }
 
@@ -241,7 +241,7 @@ internal static partial class _g2090
 
         if (index > 0)
         {
-            char charBefore = _g1807._g1872(line, index - 1);
+            char charBefore = TextScanner.CharAhead(line, index - 1);
             if (AppCore._g194)
             {
                 // Two asterisks in a row, as in "(T*)*vft[i]", put multiplication on the second.
@@ -249,7 +249,7 @@ internal static partial class _g2090
                     return true;
                 if (charBefore == '&')
                 {
-                    if (!_g1807.Copyright_LorriVik_g1836(line, index - 1, "&&", true, true))
+                    if (!TextScanner.EndsWithTokenAt(line, index - 1, "&&", true, true))
                         return true;
                 }
             }
@@ -260,20 +260,20 @@ internal static partial class _g2090
                 // '<' is compared with the token.
                 int closeAngleBefore = line.LastIndexOf('>', index - 1);
                 int openAngleBefore = Copyright_LorriVik_g261._g292(line, closeAngleBefore);
-                if (openAngleBefore > -1 && token.Length > 0 && _g1807.Copyright_LorriVik_g1836(line, openAngleBefore - 1, token, true, true))
+                if (openAngleBefore > -1 && token.Length > 0 && TextScanner.EndsWithTokenAt(line, openAngleBefore - 1, token, true, true))
                     return true;
             }
             else if (charBefore == '(')
             {
                 // A cast inside default(...), foreach (...) or for (...) starts with a pointer
                 // type.
-                if (AppCore._g173 && _g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "default(", false, true)) // e.g. "default((int *) 0)"
+                if (AppCore._g173 && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "default(", false, true)) // e.g. "default((int *) 0)"
                     return false;
-                if (AppCore.Copyright_LorriVik_g196 && _g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "foreach (", false, true)) // e.g. "foreach (int *i in test)"
+                if (AppCore.Copyright_LorriVik_g196 && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "foreach (", false, true)) // e.g. "foreach (int *i in test)"
                     return false;
                 if (AppCore._g195 || AppCore._g194)
                 {
-                    if (_g1807.Copyright_LorriVik_g1836(textBefore, textBefore.Length - 1, "for (", false, true))
+                    if (TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "for (", false, true))
                         return false;
                 }
             }
@@ -282,9 +282,9 @@ internal static partial class _g2090
                 // An indexed value such as "a[i] * b" is always an operand.
                 return true;
             }
-            else if (_g1222._g1224(charBefore))
+            else if (Scanner.IsNameChar(charBefore))
             {
-                string wordBefore = _g1222._g1229(line, index - 1);
+                string wordBefore = Scanner.ReadFullyQualifiedIdentifierBackwards(line, index - 1);
                 if (wordBefore.Length == 0)
                     return false;
                 // After a type-declaring keyword the token is a type name.
@@ -374,7 +374,7 @@ internal static partial class _g2090
                 // When _g184 is set, the end test goes through _g1807 rather than _g1784._g1792.
                 if (AppCore._g184)
                 {
-                    if (_g1807.Copyright_LorriVik_g1836(text, text.Length - 1, "." + suffix, false, false))
+                    if (TextScanner.EndsWithTokenAt(text, text.Length - 1, "." + suffix, false, false))
                     {
                         result = kind;
                         return true;
@@ -392,7 +392,7 @@ internal static partial class _g2090
             {
                 if (AppCore._g184)
                 {
-                    if (_g1807.Copyright_LorriVik_g1836(text, text.Length - 1, suffix, false, false))
+                    if (TextScanner.EndsWithTokenAt(text, text.Length - 1, suffix, false, false))
                     {
                         result = kind;
                         return true;

@@ -39,7 +39,7 @@ static partial class _g2090
                         // Under this flag the suffix is compared through the helper that scans
                         // back from the last character with two false options, instead of the
                         // plain ends-with test used for the other flags.
-                        if (_g1807.Copyright_LorriVik_g1836(expression, expression.Length - 1, "." + methodName + "()", false, false))
+                        if (TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + methodName + "()", false, false))
                             return true;
                     }
                     else if (_g1784._g1792(expression, "." + methodName + "()"))
@@ -66,7 +66,7 @@ static partial class _g2090
                     {
                         if (AppCore._g184)
                         {
-                            if (_g1807.Copyright_LorriVik_g1836(callee, callee.Length - 1, "." + formatName, false, false))
+                            if (TextScanner.EndsWithTokenAt(callee, callee.Length - 1, "." + formatName, false, false))
                                 return true;
                         }
                         else if (_g1784._g1792(callee, "." + formatName))
@@ -79,7 +79,7 @@ static partial class _g2090
         {
             foreach (string property in _g2102)
             {
-                if (AppCore._g184 && _g1807.Copyright_LorriVik_g1836(expression, expression.Length - 1, "." + property, false, false) || !AppCore._g184 && _g1784._g1792(expression, "." + property))
+                if (AppCore._g184 && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + property, false, false) || !AppCore._g184 && _g1784._g1792(expression, "." + property))
                 {
                     int dotIndex = expression.LastIndexOf('.');
                     string owner = expression.Substring(0, dotIndex);
@@ -141,7 +141,7 @@ static partial class _g2090
                 shiftRightIndex = -1;
                 // The search restarts one past each hit, so a ">>" inside round or square brackets
                 // does not stop the scan of later operators in the same expression.
-                while ((shiftRightIndex = _g1807.Copyright_LorriVik_g1856(expression, ">>", shiftRightIndex + 1, true)) > -1)
+                while ((shiftRightIndex = TextScanner.IndexOfCode(expression, ">>", shiftRightIndex + 1, true)) > -1)
                 {
                     // Only a shift at the outer level decides the type. A shift inside a call
                     // argument or an index does not type the whole expression.
@@ -164,7 +164,7 @@ static partial class _g2090
             if (expression.IndexOf('<') > -1)
             {
                 shiftLeftIndex = -1;
-                while ((shiftLeftIndex = _g1807.Copyright_LorriVik_g1856(expression, "<<", shiftLeftIndex + 1, true)) > -1)
+                while ((shiftLeftIndex = TextScanner.IndexOfCode(expression, "<<", shiftLeftIndex + 1, true)) > -1)
                 {
                     if (!Copyright_LorriVik_g261._g280(expression, shiftLeftIndex, _g259.Round) && !Copyright_LorriVik_g261._g280(expression, shiftLeftIndex, _g259.Square) && Copyright_LorriVik_g261.Copyright_LorriVik_g291(expression, shiftLeftIndex) == -1)
                     {
@@ -283,7 +283,7 @@ static partial class _g2090
             if (openParenIndex == -1)
                 return false;
             string callee = expression.Substring(0, openParenIndex);
-            if (callee.IndexOf('<') == -1 && callee.IndexOf('>') == -1 && callee.IndexOf('=') == -1 && _g1807.Copyright_LorriVik_g1856(callee, "&&", 0, true) == -1 && _g1807.Copyright_LorriVik_g1856(callee, "||", 0, true) == -1 && (!AppCore._g184 || _g1807._g1858(callee, "AndAlso", 0, true) == -1 && _g1807._g1858(callee, "OrElse", 0, true) == -1))
+            if (callee.IndexOf('<') == -1 && callee.IndexOf('>') == -1 && callee.IndexOf('=') == -1 && TextScanner.IndexOfCode(callee, "&&", 0, true) == -1 && TextScanner.IndexOfCode(callee, "||", 0, true) == -1 && (!AppCore._g184 || TextScanner.IndexOfWord(callee, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(callee, "OrElse", 0, true) == -1))
             {
                 foreach (_g2090._g2120 rule in Copyright_LorriVik_g2101)
                 {
@@ -292,9 +292,9 @@ static partial class _g2090
                 }
             }
         }
-        else if (expression.IndexOf('<') == -1 && expression.IndexOf('>') == -1 && expression.IndexOf('=') == -1 && _g1807.Copyright_LorriVik_g1856(expression, "&&", 0, true) == -1 && _g1807.Copyright_LorriVik_g1856(expression, "||", 0, true) == -1)
+        else if (expression.IndexOf('<') == -1 && expression.IndexOf('>') == -1 && expression.IndexOf('=') == -1 && TextScanner.IndexOfCode(expression, "&&", 0, true) == -1 && TextScanner.IndexOfCode(expression, "||", 0, true) == -1)
         {
-            if (!AppCore._g184 || _g1807._g1858(expression, "AndAlso", 0, true) == -1 && _g1807._g1858(expression, "OrElse", 0, true) == -1)
+            if (!AppCore._g184 || TextScanner.IndexOfWord(expression, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(expression, "OrElse", 0, true) == -1)
             {
                 foreach (string member in _g2100)
                 {

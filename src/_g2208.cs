@@ -217,7 +217,7 @@ public static class _g2208
             foreach (int space in new int[] { 8194, 8195 }) // en space, em space
             {
                 int pos = -1;
-                while ((pos = _g1807.Copyright_LorriVik_g1856(text, (char)space, pos + 1)) > -1)
+                while ((pos = TextScanner.IndexOfCode(text, (char)space, pos + 1)) > -1)
                     text = _g1784._g1787(text, pos, ' ');
             }
 
@@ -234,7 +234,7 @@ public static class _g2208
                 foreach (int quote in doubleQuotes)
                 {
                     int pos = text.Length;
-                    while ((pos = _g1807._g1860(text, (char)quote, pos - 1)) > -1)
+                    while ((pos = TextScanner.LastIndexOfCode(text, (char)quote, pos - 1)) > -1)
                         text = _g1784._g1787(text, pos, "Xlat_temp_double_quote");
                 }
                 text = text.Replace("Xlat_temp_double_quote", "\"");
@@ -246,12 +246,12 @@ public static class _g2208
                 foreach (int quote in new int[] { 8216, 8217 })
                 {
                     int pos = text.Length;
-                    while ((pos = _g1807._g1860(text, (char)quote, pos - 1)) > -1)
+                    while ((pos = TextScanner.LastIndexOfCode(text, (char)quote, pos - 1)) > -1)
                         text = _g1784._g1787(text, pos, "'");
                 }
             }
 
-            text = _g1807._g1850(text, ';'.ToString(), ";", true, true);
+            text = TextScanner.ReplaceCode(text, ';'.ToString(), ";", true, true);
         }
         catch
         {
@@ -342,12 +342,12 @@ public static class _g2208
     public static bool IsValidSerialNumber(string serial)
     {
         // Fifteen characters: digits 0 to 2 strictly decreasing, digits 3-4 and 7-8 prime as
-        // two-digit numbers, positions 5, 6 and 10 to 12 passing _g1222._g1225, digit 9 even,
+        // two-digit numbers, positions 5, 6 and 10 to 12 passing Scanner.IsLetterChar, digit 9 even,
         // digit 13 less than digit 14, and the first and last digits together forming a prime.
         if (serial.Length == SerialNumberLength && Char.IsDigit(serial[0]) && Char.IsDigit(serial[1]) && Char.IsDigit(serial[2])
         && _g1593._g1620(serial[0].ToString()) > _g1593._g1620(serial[1].ToString()) && _g1593._g1620(serial[1].ToString()) > _g1593._g1620(serial[2].ToString())
-        && Char.IsDigit(serial[3]) && Char.IsDigit(serial[4]) && IsPrime(_g1593._g1620(serial.Substring(3, 2))) && _g1222._g1225(serial[5]) && _g1222._g1225(serial[6]) && Char.IsDigit(serial[7]) && Char.IsDigit(serial[8]) && IsPrime(_g1593._g1620(serial.Substring(7, 2)))
-        && _g1593._g1620(serial[9].ToString()) % 2 == 0 && _g1222._g1225(serial[10]) && _g1222._g1225(serial[11]) && _g1222._g1225(serial[12])
+        && Char.IsDigit(serial[3]) && Char.IsDigit(serial[4]) && IsPrime(_g1593._g1620(serial.Substring(3, 2))) && Scanner.IsLetterChar(serial[5]) && Scanner.IsLetterChar(serial[6]) && Char.IsDigit(serial[7]) && Char.IsDigit(serial[8]) && IsPrime(_g1593._g1620(serial.Substring(7, 2)))
+        && _g1593._g1620(serial[9].ToString()) % 2 == 0 && Scanner.IsLetterChar(serial[10]) && Scanner.IsLetterChar(serial[11]) && Scanner.IsLetterChar(serial[12])
         && _g1593._g1620(serial[13].ToString()) < _g1593._g1620(serial[14].ToString()) && IsPrime(_g1593._g1620(serial[0].ToString() + serial[14])))
             return true;
         return false;

@@ -16,7 +16,7 @@ static partial class _g363
         /// </summary>
         public void _g387(ref string text, string operand, ref int start, ref int pos)
         {
-            if (pos < text.Length && _g1807._g1835(text, pos, "." + _g384, false, true) && _g1807._g1872(text, pos + 1 + _g384.Length) == '(')
+            if (pos < text.Length && TextScanner.StartsWithTokenAt(text, pos, "." + _g384, false, true) && TextScanner.CharAhead(text, pos + 1 + _g384.Length) == '(')
             {
                 int leftParen = text.IndexOf('(', pos);
 
@@ -45,7 +45,7 @@ static partial class _g363
                 }
                 else
                 {
-                    string[] argArr = _g1807._g1853(args, ',', false);
+                    string[] argArr = TextScanner.SplitTopLevel(args, ',', false);
                     // A call whose argument count differs from the expected count is not
                     // rewritten.
                     if (argArr.Length == Copyright_LorriVik_g386)
@@ -54,7 +54,7 @@ static partial class _g363
 
                         // When _g2047 holds for the argument it is wrapped in parentheses, so the
                         // emitted operator cannot absorb part of it.
-                        if (_g1975._g2047(rewriteArg))
+                        if (Code_Conversion_Core.ExpressionScanner.IsComplexExpression(rewriteArg))
                             text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, operand + " " + _g385 + " (" + rewriteArg + ")");
                         else
                             text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, operand + " " + _g385 + " " + rewriteArg);
@@ -83,7 +83,7 @@ static partial class _g363
 
         public void _g389(ref string text, int dotPos, string operand, ref int start, ref int pos)
         {
-            if (_g1807._g1835(text, dotPos, "." + methodName, false, true) && _g1807._g1872(text, dotPos + 1 + methodName.Length) == '(')
+            if (TextScanner.StartsWithTokenAt(text, dotPos, "." + methodName, false, true) && TextScanner.CharAhead(text, dotPos + 1 + methodName.Length) == '(')
             {
                 // The left parenthesis is searched from pos, not dotPos, so pos must not lie past
                 // the call's opening parenthesis.
@@ -112,14 +112,14 @@ static partial class _g363
                 }
                 else
                 {
-                    string[] argArr = _g1807._g1853(args, ',', false);
+                    string[] argArr = TextScanner.SplitTopLevel(args, ',', false);
                     // Only calls with exactly argumentCount arguments are rewritten; others are
                     // left as written.
                     if (argArr.Length == argumentCount)
                     {
                         string rewriteArg = argArr[0].Trim();
 
-                        if (_g1975._g2047(rewriteArg))
+                        if (Code_Conversion_Core.ExpressionScanner.IsComplexExpression(rewriteArg))
                             text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, operand + " " + replacement + " (" + rewriteArg + ")");
                         else
                             text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, operand + " " + replacement + " " + rewriteArg);

@@ -24,13 +24,13 @@ static class _g498
          * this function looks at patterns of the form:
          * LIST<VALTYPE> LISTNAME = java.util.LIST.of();
         */
-        expression = _g1807._g1852(expression, "java.util.List.of", "List.of", true, true);
+        expression = TextScanner.ReplaceWord(expression, "java.util.List.of", "List.of", true, true);
         // Shortening the qualified names first lets the prefix checks below match both the
         // qualified and the unqualified spellings.
-        expression = _g1807._g1852(expression, "java.util.Arrays.asList", "Arrays.asList", true, true);
+        expression = TextScanner.ReplaceWord(expression, "java.util.Arrays.asList", "Arrays.asList", true, true);
 
-        if (_g1975._g2045(expression))
-            expression = _g1975.Copyright_LorriVik_g2046(expression);
+        if (Code_Conversion_Core.ExpressionScanner.IsFullyParenthesized(expression))
+            expression = Code_Conversion_Core.ExpressionScanner.RemoveOuterParentheses(expression);
 
         string listStr = "";
         if (_g1784._g1789(expression, "Arrays.asList(") || _g1784._g1789(expression, "asList("))
@@ -45,9 +45,9 @@ static class _g498
             int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             if (parenCounter > -1)
             {
-                if (_g1807._g1835(expression, parenCounter + 1, "Arrays.asList(", true, true) || _g1807._g1835(expression, parenCounter + 1, "asList(", true, true))
+                if (TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "Arrays.asList(", true, true) || TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "asList(", true, true))
                     listStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
-                else if (_g1807._g1835(expression, parenCounter + 1, "List.of(", true, true) || _g1807._g1835(expression, parenCounter + 1, "of(", true, true))
+                else if (TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "List.of(", true, true) || TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "of(", true, true))
                     listStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
             }
         }
@@ -65,7 +65,7 @@ static class _g498
                 string rightJava;
                 // Splits the element type into class name and the surrounding type-argument
                 // brackets, used to recognise an array-creation argument.
-                _g1975._g2014(_g1204._g1220(typeArguments), out newClassName, out leftJava, out rightJava);
+                Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(Util.GetTypeArgumentList(typeArguments), out newClassName, out leftJava, out rightJava);
                 int posNew = -1;
                 string rightCSharp;
                 if (Options.ConverterOptions.Use_primitives_for_generic_type_args)
@@ -106,7 +106,7 @@ static class _g498
                 // output.
                 if (AppCore._g175 && typeName == "System.Collections.Generic.IList")
                     typeName = "System.Collections.Generic.List";
-                if (posNew > -1 && posNew < listArgs.Length && _g1807._g1872(listArgs, posNew) == '[')
+                if (posNew > -1 && posNew < listArgs.Length && TextScanner.CharAhead(listArgs, posNew) == '[')
                 {
                     int leftSquareBracket = listArgs.IndexOf('[', posNew);
                     int rightSquareBracket = Copyright_LorriVik_g261._g289(listArgs, leftSquareBracket);
@@ -143,7 +143,7 @@ static class _g498
                             }
                             return true;
                         }
-                        else if (rightSquareBracket + 1 < listArgs.Length && _g1807._g1872(listArgs, rightSquareBracket + 1) == '{')
+                        else if (rightSquareBracket + 1 < listArgs.Length && TextScanner.CharAhead(listArgs, rightSquareBracket + 1) == '{')
                         {
                             // it has an initializer
                             int leftInitializer = listArgs.IndexOf('{', rightSquareBracket + 1);
@@ -157,7 +157,7 @@ static class _g498
                                 string initializerCombined = "{" + initializer + "}";
                                 int newArrayInitializerEnd = initializerCombined.Length - 1;
                                 _g1270._g1283(ref initializerCombined,
-                                    _g1204._g1219(typeArguments), "", _g337.ListType, 1,
+                                    Util.GetElementTypeArgument(typeArguments), "", _g337.ListType, 1,
                                     0,
                                     ref newArrayInitializerEnd);
                                 // Strips the braces added around the initializer so that _g1283
@@ -191,8 +191,8 @@ static class _g498
                             string leftJavaCollection;
                             string rightJavaCollection;
                             string rightCSharpCollection;
-                            _g1975._g2014(collectionType, out leftJavaCollection, out rightJavaCollection, out rightCSharpCollection);
-                            string[] initializerArr = _g1807._g1853(listArgs, ',', false);
+                            Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(collectionType, out leftJavaCollection, out rightJavaCollection, out rightCSharpCollection);
+                            string[] initializerArr = TextScanner.SplitTopLevel(listArgs, ',', false);
                             string initStr = "";
                             for (int i = 0; i < initializerArr.Length; ++i)
                             {
@@ -211,7 +211,7 @@ static class _g498
                     initializer = "{" + listArgs + "}";
                     int newArrayInit_End = initializer.Length - 1;
                     _g1270._g1283(ref initializer,
-                        _g1204._g1219(typeArguments), "", _g337.ListType, 1,
+                        Util.GetElementTypeArgument(typeArguments), "", _g337.ListType, 1,
                         0,
                         ref newArrayInit_End);
                     listArgs = initializer.Substring(1, initializer.Length - 2);
@@ -242,8 +242,8 @@ static class _g498
          * ...
          * MAP<KEYTYPE,VALTYPE> MAPNAME = java.util.MAP.ofEntries();
         */
-        expression = _g1807._g1852(expression, "java.util.Map.ofEntries", "Map.ofEntries", true, true);
-        expression = _g1807._g1852(expression, "java.util.Map.entry", "Map.entry", true, true);
+        expression = TextScanner.ReplaceWord(expression, "java.util.Map.ofEntries", "Map.ofEntries", true, true);
+        expression = TextScanner.ReplaceWord(expression, "java.util.Map.entry", "Map.entry", true, true);
 
         string mapStr = "";
         if (_g1784._g1789(expression, "Map.ofEntries(") || _g1784._g1789(expression, "ofEntries("))
@@ -253,7 +253,7 @@ static class _g498
             int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             if (parenCounter > -1)
             {
-                if (_g1807._g1835(expression, parenCounter + 1, "Map.ofEntries(", true, true) || _g1807._g1835(expression, parenCounter + 1, "ofEntries(", true, true))
+                if (TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "Map.ofEntries(", true, true) || TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "ofEntries(", true, true))
                     mapStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
             }
         }
@@ -269,8 +269,8 @@ static class _g498
                 {
                     // The second type argument is the value type; values are converted through it
                     // while keys are copied as written.
-                    _g2554 keyValueTypeArg = new _g2554(_g1204._g1212(typeArguments)[1], "", "");
-                    string[] mapArr = _g1807._g1853(mapArgs, ',', false);
+                    _g2554 keyValueTypeArg = new _g2554(Util.BreakUpClassMembershipInfo(typeArguments)[1], "", "");
+                    string[] mapArr = TextScanner.SplitTopLevel(mapArgs, ',', false);
                     string csharpInitVal = "";
                     for (int i = 0; i < mapArr.Length; ++i)
                     {
@@ -282,7 +282,7 @@ static class _g498
                             if (rightParenEntry == -1)
                                 return false;
                             string entryArgs = Copyright_LorriVik_g261._g267(entry, leftParenEntry, rightParenEntry);
-                            string[] entryArr = _g1807._g1853(entryArgs, ',', false);
+                            string[] entryArr = TextScanner.SplitTopLevel(entryArgs, ',', false);
                             // Each entry must have exactly two non-empty arguments, otherwise the
                             // whole conversion is abandoned.
                             if (entryArgs.Length == 0 || entryArr.Length != 2)
@@ -316,7 +316,7 @@ static class _g498
 
         // Only after ofEntries fails is Map.of tried, so "Map.of" does not match the start of
         // "Map.ofEntries".
-        expression = _g1807._g1852(expression, "java.util.Map.of", "Map.of", true, true);
+        expression = TextScanner.ReplaceWord(expression, "java.util.Map.of", "Map.of", true, true);
 
         mapStr = "";
         if (_g1784._g1789(expression, "Map.of(") || _g1784._g1789(expression, "of("))
@@ -326,7 +326,7 @@ static class _g498
             int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             if (parenCounter > -1)
             {
-                if (_g1807._g1835(expression, parenCounter + 1, "Map.of(", true, true) || _g1807._g1835(expression, parenCounter + 1, "of(", true, true))
+                if (TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "Map.of(", true, true) || TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "of(", true, true))
                     mapStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
             }
         }
@@ -340,12 +340,12 @@ static class _g498
                 string mapArgs = Copyright_LorriVik_g261._g267(mapStr, leftParen, rightParen);
                 if (mapArgs.Length > 0)
                 {
-                    string[] mapArr = _g1807._g1853(mapArgs, ',', false);
+                    string[] mapArr = TextScanner.SplitTopLevel(mapArgs, ',', false);
                     // Map.of takes alternating keys and values, so an odd count cannot be paired;
                     // e.g. Map.of(1, "a", 2, "b") gives {1, "a"}, {2, "b"}.
                     if (mapArr.Length % 2 != 0)
                         return false;
-                    _g2554 keyValueTypeArg = new _g2554(_g1204._g1212(typeArguments)[1], "", "");
+                    _g2554 keyValueTypeArg = new _g2554(Util.BreakUpClassMembershipInfo(typeArguments)[1], "", "");
                     string csharpInitVal = "";
                     for (int i = 0; i < mapArr.Length; i += 2)
                     {

@@ -17,6 +17,6 @@ internal sealed class _g625
 
         // An empty fourth string leaves _g630 at its default of 0 without calling _g1213.
         if (fourth.Length > 0)
-            _g630 = _g1204._g1213(fourth);
+            _g630 = Util.GetTypeArgumentCount(fourth);
     }
 }

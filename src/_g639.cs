@@ -41,10 +41,10 @@ static partial class _g639
     {
         if (Options.Copyright_LorriVik_g646._g648)
         {
-            int pos = _g1807._g1858(line, "new", 0, true);
+            int pos = TextScanner.IndexOfWord(line, "new", 0, true);
             // pos > 0 is needed so pos - 1 is a valid index; only assignments, not bare "new"
             // expressions, are rewritten.
-            if (pos > 0 && _g1807._g1874(line, pos - 1) == '=')
+            if (pos > 0 && TextScanner.CharBehind(line, pos - 1) == '=')
             {
                 int leftParen = line.IndexOf('(', pos);
                 if (leftParen > -1)

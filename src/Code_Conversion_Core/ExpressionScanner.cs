@@ -217,7 +217,7 @@ internal static class ExpressionScanner
             if (varStartIndex > 2 && line[varStartIndex - 1] == '(' && line[varEndIndex + 1] == ')')
             {
                 char varCharBefore = TextScanner.CharBehind(line, varStartIndex - 2);
-                if (!IdentifierHelper.IsIdentifierChar(varCharBefore) && varCharBefore != ']' && varCharBefore != '>' && varCharBefore != ')')
+                if (!Scanner.IsNameChar(varCharBefore) && varCharBefore != ']' && varCharBefore != '>' && varCharBefore != ')')
                 {
                     line = line.Remove(varEndIndex + 1, 1).Remove(varStartIndex - 1, 1);
                     varStartIndex--;
@@ -350,7 +350,7 @@ internal static class ExpressionScanner
 
         if (!AppCore.IsSourceVB && expression.IndexOf('.') > -1)
         {
-            if (TextUtil.EndsWithOrdinal(expression, "Missing.Value") || TextUtil.EndsWithOrdinal(expression, "Type.Missing") || TextUtil.EndsWithOrdinal(expression, "IntPtr.Zero"))
+            if (_g1784._g1792(expression, "Missing.Value") || _g1784._g1792(expression, "Type.Missing") || _g1784._g1792(expression, "IntPtr.Zero"))
             {
                 return true;
             }
@@ -476,13 +476,13 @@ internal static class ExpressionScanner
             {
                 if (varC == ')')
                 {
-                    int varStartIndex = Brackets.FindOpening(line, varIndex);
+                    int varStartIndex = Copyright_LorriVik_g261._g274(line, varIndex);
 
                     // A VB lambda header "Function(...)" or "Sub(...)" bounds the expression at
                     // its closing parenthesis.
                     if (AppCore.IsTargetVB)
                     {
-                        string varKeyword = IdentifierHelper.GetWordBefore(line, varStartIndex - 1);
+                        string varKeyword = (varStartIndex > 0 ? Scanner.ReadNameBackwards(line, varStartIndex - 1) : "");
 
                         if (varKeyword == "Function" || varKeyword == "Sub")
                         {
@@ -495,7 +495,7 @@ internal static class ExpressionScanner
                 }
                 else if (varC == ']')
                 {
-                    varIndex = Brackets.FindOpening(line, varIndex);
+                    varIndex = Copyright_LorriVik_g261._g274(line, varIndex);
                 }
                 // An opening bracket at column 0 leaves nothing further left, so the keyword
                 // prefix checks below decide the start.
@@ -599,11 +599,11 @@ internal static class ExpressionScanner
             {
                 if (varC == '(')
                 {
-                    varIndex = Brackets.FindClosing(line, varIndex);
+                    varIndex = Copyright_LorriVik_g261._g269(line, varIndex);
                 }
                 else if (varC == '[')
                 {
-                    varIndex = Brackets.FindClosing(line, varIndex);
+                    varIndex = Copyright_LorriVik_g261._g269(line, varIndex);
                 }
                 else if (varC == '"')
                 {
@@ -611,7 +611,7 @@ internal static class ExpressionScanner
                 }
                 else if (varC == '{')
                 {
-                    varIndex = Brackets.FindClosing(line, varIndex);
+                    varIndex = Copyright_LorriVik_g261._g269(line, varIndex);
                 }
 
                 if (varIndex >= line.Length)
@@ -651,7 +651,7 @@ internal static class ExpressionScanner
     {
         if (AppCore.IsTargetVB)
         {
-            if (TextUtil.IndexOfOrdinal(line, "Nothing") > -1)
+            if (_g1784._g1794(line, "Nothing") > -1)
             {
                 line = TextScanner.ReplaceCode(line, "IsNot Nothing = True", "IsNot Nothing", true, true);
                 line = TextScanner.ReplaceCode(line, "Is Nothing = True", "Is Nothing", true, true);
@@ -661,7 +661,7 @@ internal static class ExpressionScanner
         }
         else
         {
-            if (line.IndexOf('=') > -1 && TextUtil.IndexOfOrdinal(line, "null") > -1)
+            if (line.IndexOf('=') > -1 && _g1784._g1794(line, "null") > -1)
             {
                 line = TextScanner.ReplaceCode(line, "!= null == true", "!= null", true, true);
                 line = TextScanner.ReplaceCode(line, "== null == true", "== null", true, true);
@@ -679,13 +679,13 @@ internal static class ExpressionScanner
     public static int FindBraceAtSameLevel(string line, int startIndex)
     {
         int varIndex = startIndex;
-        int varLevel = Brackets.GetBraceLevel(line, startIndex);
+        int varLevel = Copyright_LorriVik_g261.GetBraceLevel(line, startIndex);
         while ((varIndex = TextScanner.IndexOfCode(line, '{', varIndex + 1)) > -1)
         {
-            if (varLevel == Brackets.GetBraceLevel(line, varIndex))
+            if (varLevel == Copyright_LorriVik_g261.GetBraceLevel(line, varIndex))
             {
                 int varIndex1 = TextScanner.IndexOfWord(line, Keywords.New, startIndex + 1, true);
-                if (varIndex1 > -1 && varIndex1 < varIndex && Brackets.GetBraceLevel(line, varIndex1) == Brackets.GetBraceLevel(line, varIndex))
+                if (varIndex1 > -1 && varIndex1 < varIndex && Copyright_LorriVik_g261.GetBraceLevel(line, varIndex1) == Copyright_LorriVik_g261.GetBraceLevel(line, varIndex))
                 {
                     varIndex = -1;
                     break;
@@ -707,7 +707,7 @@ internal static class ExpressionScanner
         string varOp = GetRightOperand(line, operatorIndex, OperationPrecedence.BitwiseAndLogicalOrHigher);
         if (varOp.Length > 0)
         {
-            int varStartIndex = TextUtil.IndexOfOrdinal(line, varOp, operatorIndex + 1) + varOp.Length;
+            int varStartIndex = _g1784._g1794(line, varOp, operatorIndex + 1) + varOp.Length;
             if (varStartIndex < line.Length && TextScanner.CharAhead(line, varStartIndex) == ':')
             {
                 return true;
@@ -736,7 +736,7 @@ internal static class ExpressionScanner
 
                 if (varCond.Length > 0)
                 {
-                    int varTrueIndex1 = TextUtil.IndexOfOrdinal(line, varCond, varIndex1 + 1);
+                    int varTrueIndex1 = _g1784._g1794(line, varCond, varIndex1 + 1);
 
                     int varStartIndex = varTrueIndex1 + varCond.Length;
 
@@ -750,7 +750,7 @@ internal static class ExpressionScanner
                         {
                             trueIndex = varTrueIndex1;
                             trueExpression = varCond;
-                            falseIndex = TextUtil.IndexOfOrdinal(line, varTrue, varIndex4 + 1);
+                            falseIndex = _g1784._g1794(line, varTrue, varIndex4 + 1);
                             falseExpression = varTrue;
                             return true;
                         }
@@ -782,7 +782,7 @@ internal static class ExpressionScanner
 
             char varCharBefore = TextScanner.CharBehind(line, startIndex - 2);
 
-            if (!IdentifierHelper.IsIdentifierChar(varCharBefore) && varCharBefore != ')' && varCharBefore != '>')
+            if (!Scanner.IsNameChar(varCharBefore) && varCharBefore != ')' && varCharBefore != '>')
             {
                 return true;
             }
@@ -840,7 +840,7 @@ internal static class ExpressionScanner
             {
                 int varStartIndex = line.IndexOf('<', varIndex);
 
-                int varCloseIndex = Brackets.FindClosingAngle(line, varStartIndex);
+                int varCloseIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, varStartIndex);
 
                 if (varCloseIndex == -1)
                 {
@@ -868,7 +868,7 @@ internal static class ExpressionScanner
                 {
                     if (TextScanner.StartsWithTokenAt(line, varOutputArgsStartIndex, "(Of ", false, true))
                     {
-                        int varStartIndex = Brackets.FindClosing(line, varOutputArgsStartIndex);
+                        int varStartIndex = Copyright_LorriVik_g261._g269(line, varOutputArgsStartIndex);
 
                         if (varStartIndex == -1)
                         {
@@ -903,7 +903,7 @@ internal static class ExpressionScanner
             typeName = typeName.TrimEnd('*', ' ');
         }
 
-        if (TextUtil.EndsWithChar(typeName, '>'))
+        if (_g1784.Copyright_LorriVik_g1791(typeName, '>'))
         {
             int varTypeParamsIndex = typeName.IndexOf('<');
 
@@ -917,7 +917,7 @@ internal static class ExpressionScanner
             baseName = typeName.Substring(0, varTypeParamsIndex).TrimEnd();
             typeArguments = typeName.Substring(varTypeParamsIndex);
         }
-        else if (AppCore.IsVBSyntax && TextUtil.EndsWithChar(typeName, ')'))
+        else if (AppCore.IsVBSyntax && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
         {
             int varTypeParamsIndex = typeName.IndexOf('(');
 
@@ -955,7 +955,7 @@ internal static class ExpressionScanner
 
         if (AppCore.IsVBSyntax && declarator[declarator.Length - 1] == ')')
         {
-            int varIndex1 = Brackets.FindOpeningMatch(declarator, declarator.Length - 1);
+            int varIndex1 = Copyright_LorriVik_g261._g279(declarator, declarator.Length - 1);
 
             if (varIndex1 > -1)
             {
@@ -971,7 +971,7 @@ internal static class ExpressionScanner
                 {
                     name = declarator.Substring(0, varIndex1).TrimEnd();
 
-                    int varStartIndex = Brackets.FindClosing(declarator, varIndex1);
+                    int varStartIndex = Copyright_LorriVik_g261._g269(declarator, varIndex1);
 
                     typeArguments = declarator.Substring(varIndex1, 1 + varStartIndex - varIndex1);
 
@@ -985,9 +985,9 @@ internal static class ExpressionScanner
                 {
                     string varNoParens = declarator.Substring(0, varIndex1).TrimEnd();
 
-                    if (TextUtil.EndsWithChar(varNoParens, '>'))
+                    if (_g1784.Copyright_LorriVik_g1791(varNoParens, '>'))
                     {
-                        int varStartIndex = Brackets.FindOpeningAngle(varNoParens, varNoParens.Length - 1);
+                        int varStartIndex = Copyright_LorriVik_g261._g292(varNoParens, varNoParens.Length - 1);
 
                         if (varStartIndex > -1)
                         {
@@ -1020,7 +1020,7 @@ internal static class ExpressionScanner
         string varLocalNameWithoutDimensions;
         if (declarator[declarator.Length - 1] == ']')
         {
-            int varIndex1 = Brackets.FindOpeningMatch(declarator, declarator.Length - 1);
+            int varIndex1 = Copyright_LorriVik_g261._g279(declarator, declarator.Length - 1);
 
             if (varIndex1 > -1)
             {
@@ -1045,7 +1045,7 @@ internal static class ExpressionScanner
         {
             if (AppCore.IsCppSyntax == false || varLocalNameWithoutDimensions[varLastTypeParamsIndex - 1] != '-')
             {
-                int varStartIndex = Brackets.FindOpeningAngle(varLocalNameWithoutDimensions, varLastTypeParamsIndex);
+                int varStartIndex = Copyright_LorriVik_g261._g292(varLocalNameWithoutDimensions, varLastTypeParamsIndex);
 
                 if (varStartIndex > -1)
                 {
@@ -1098,7 +1098,7 @@ internal static class ExpressionScanner
 
                 continue;
             }
-            else if (IdentifierHelper.IsLetter(line[varIndex - 2]) || char.IsDigit(line[varIndex - 2]) || line[varIndex - 2] == '_')
+            else if (Scanner.IsLetterChar(line[varIndex - 2]) || char.IsDigit(line[varIndex - 2]) || line[varIndex - 2] == '_')
             {
                 string varKeyword = line.Substring(0, varIndex).Trim();
 
@@ -1119,14 +1119,14 @@ internal static class ExpressionScanner
                 }
                 else
                 {
-                    if (varKeyword == "if" || varKeyword == "else if" || varKeyword == "while" || varKeyword == "catch" || varKeyword == "throw" || varKeyword == "for" || varKeyword == "switch" || varKeyword == "return" || varKeyword == "case" || TextUtil.EndsWithOrdinal(varKeyword, "while"))
+                    if (varKeyword == "if" || varKeyword == "else if" || varKeyword == "while" || varKeyword == "catch" || varKeyword == "throw" || varKeyword == "for" || varKeyword == "switch" || varKeyword == "return" || varKeyword == "case" || _g1784._g1792(varKeyword, "while"))
                     {
                         continue;
                     }
 
                     if (AppCore.IsSourceCSharp)
                     {
-                        if (varKeyword == "using" || varKeyword == "fixed" || varKeyword == "yield" || varKeyword == "foreach" || varKeyword == "await foreach" || varKeyword == "lock" || varKeyword == "when" || varKeyword == "yield return" || TextUtil.EndsWithOrdinal(varKeyword, "public") || TextUtil.EndsWithOrdinal(varKeyword, "private") || TextUtil.EndsWithOrdinal(varKeyword, "protected") || TextUtil.EndsWithOrdinal(varKeyword, "internal") || TextUtil.EndsWithOrdinal(varKeyword, "static") || TextUtil.EndsWithOrdinal(varKeyword, "readonly") || TextUtil.EndsWithOrdinal(varKeyword, "virtual") || TextUtil.EndsWithOrdinal(varKeyword, "override") || TextUtil.EndsWithOrdinal(varKeyword, "abstract") || TextUtil.EndsWithOrdinal(varKeyword, "sealed") || TextUtil.EndsWithOrdinal(varKeyword, " in") || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " as", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " is", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " where", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " select", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " group", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " by", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " on", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " equals", false, true))
+                        if (varKeyword == "using" || varKeyword == "fixed" || varKeyword == "yield" || varKeyword == "foreach" || varKeyword == "await foreach" || varKeyword == "lock" || varKeyword == "when" || varKeyword == "yield return" || _g1784._g1792(varKeyword, "public") || _g1784._g1792(varKeyword, "private") || _g1784._g1792(varKeyword, "protected") || _g1784._g1792(varKeyword, "internal") || _g1784._g1792(varKeyword, "static") || _g1784._g1792(varKeyword, "readonly") || _g1784._g1792(varKeyword, "virtual") || _g1784._g1792(varKeyword, "override") || _g1784._g1792(varKeyword, "abstract") || _g1784._g1792(varKeyword, "sealed") || _g1784._g1792(varKeyword, " in") || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " as", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " is", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " where", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " select", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " group", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " by", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " on", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " equals", false, true))
                         {
                             continue;
                         }
@@ -1155,9 +1155,9 @@ internal static class ExpressionScanner
     {
         if (TextScanner.StartsWithTokenAt(line, startIndex, op + "=", true, true))
         {
-            int varIndex1 = TextUtil.IndexOfOrdinal(line, op, startIndex);
+            int varIndex1 = _g1784._g1794(line, op, startIndex);
 
-            line = TextUtil.ReplaceAt(line, varIndex1, op.Length + 1, "= " + target + " " + op + " ");
+            line = _g1784.Copyright_LorriVik_g1786(line, varIndex1, op.Length + 1, "= " + target + " " + op + " ");
 
             line = TextScanner.ReplaceCode(line, " " + op + "  ", " " + op + " ", false, true);
 
@@ -1308,7 +1308,7 @@ internal static class ExpressionScanner
                             {
                                 string varAfterString = line.Substring(varIndex1 + 1).TrimStart();
                                 // A member access after "}" stays attached to it.
-                                if (TextUtil.StartsWithChar(varAfterString, '.'))
+                                if (_g1784._g1788(varAfterString, '.'))
                                 {
                                     line = line.Substring(0, varIndex1).TrimEnd() + "\r\n" + varIndentation + varLevelIndentation + "}" + varAfterString;
                                 }
@@ -1338,7 +1338,7 @@ internal static class ExpressionScanner
                             // Any trailing comment goes on the last emitted line.
                             if (trailingComment.Length > 0)
                             {
-                                lines.Insert(lineIndex, varNewLines[varI] + " " + Comments.CommentPrefix + trailingComment);
+                                lines.Insert(lineIndex, varNewLines[varI] + " " + _g322._g324 + trailingComment);
                             }
                             else
                             {
@@ -1385,7 +1385,7 @@ internal static class ExpressionScanner
         int varOpenCurlyIndex = TextScanner.IndexOfCode(line, '{', 0);
         if (varOpenCurlyIndex > -1)
         {
-            int varCloseCurlyIndex = Brackets.FindClosing(line, varOpenCurlyIndex);
+            int varCloseCurlyIndex = Copyright_LorriVik_g261._g269(line, varOpenCurlyIndex);
             if (varCloseCurlyIndex > -1)
             {
                 if (AppCore.IsSourceCSharp)
@@ -1400,7 +1400,7 @@ internal static class ExpressionScanner
                 {
                     string varLineBeforeOpenCurly = line.Substring(0, varOpenCurlyIndex).TrimEnd();
 
-                    if (TextUtil.EndsWithOrdinal(varLineBeforeOpenCurly, "on new") || TextUtil.EndsWithOrdinal(varLineBeforeOpenCurly, "equals new"))
+                    if (_g1784._g1792(varLineBeforeOpenCurly, "on new") || _g1784._g1792(varLineBeforeOpenCurly, "equals new"))
                     {
                         return false;
                     }
@@ -1411,7 +1411,7 @@ internal static class ExpressionScanner
                     }
                 }
 
-                string varInitString = Brackets.GetContentInside(line, varOpenCurlyIndex);
+                string varInitString = Copyright_LorriVik_g261._g267(line, varOpenCurlyIndex);
 
                 if (varInitString.Length > 0)
                 {
@@ -1436,11 +1436,11 @@ internal static class ExpressionScanner
                                 lineIndex++;
                                 if (varI < varParts.Length - 1)
                                 {
-                                    lines.Insert(lineIndex, varIndentation + CodeStyle.Indent + varParts[varI].Trim() + ",");
+                                    lines.Insert(lineIndex, varIndentation + _g2208.Indent + varParts[varI].Trim() + ",");
                                 }
                                 else
                                 {
-                                    lines.Insert(lineIndex, varIndentation + CodeStyle.Indent + varParts[varI].Trim());
+                                    lines.Insert(lineIndex, varIndentation + _g2208.Indent + varParts[varI].Trim());
                                 }
                             }
 
@@ -1476,7 +1476,7 @@ internal static class ExpressionScanner
                 break;
             }
 
-            if (varCurrentLine.Length == 0 || TextUtil.StartsWithOrdinal(varCurrentLine, Comments.CommentStart))
+            if (varCurrentLine.Length == 0 || _g1784._g1789(varCurrentLine, Comments.CommentStart))
             {
                 continue;
             }
@@ -1488,10 +1488,10 @@ internal static class ExpressionScanner
 
             if (AppCore.IsSourceCSharp || AppCore.IsSourceCpp)
             {
-                if ((matchWholeLine || matchLineStart) && TextUtil.StartsWithChar(varCurrentLine, '[') && TextUtil.StartsWithChar(text, '[') == false)
+                if ((matchWholeLine || matchLineStart) && _g1784._g1788(varCurrentLine, '[') && _g1784._g1788(text, '[') == false)
                 {
                     int varIndex2 = varCurrentLine.IndexOf('[');
-                    int varCloseBraceIndex = Brackets.FindClosing(varCurrentLine, varIndex2);
+                    int varCloseBraceIndex = Copyright_LorriVik_g261._g269(varCurrentLine, varIndex2);
                     if (varCloseBraceIndex > -1)
                     {
                         if (varCloseBraceIndex == varCurrentLine.Length - 1)
@@ -1553,7 +1553,7 @@ internal static class ExpressionScanner
     /// </summary>
     public static void NormalizeAssignmentSpacing(ref string line, string target)
     {
-        if (line.IndexOf('=') > -1 && TextUtil.IndexOfOrdinal(line, target) > -1)
+        if (line.IndexOf('=') > -1 && _g1784._g1794(line, target) > -1)
         {
             line = TextScanner.ReplaceCode(line, target + " =", target + " = ", true, true);
 
@@ -1582,17 +1582,17 @@ internal static class ExpressionScanner
             typeName = typeName.Replace("::", ".");
         }
 
-        if (TextUtil.EndsWithChar(typeName, '>'))
+        if (_g1784.Copyright_LorriVik_g1791(typeName, '>'))
         {
-            int varIndex1 = Brackets.FindOpeningAngle(typeName, typeName.Length - 1);
+            int varIndex1 = Copyright_LorriVik_g261._g292(typeName, typeName.Length - 1);
             if (varIndex1 > -1)
             {
                 typeName = typeName.Substring(0, varIndex1).TrimEnd();
             }
         }
-        else if (AppCore.IsVBSyntax && TextUtil.EndsWithChar(typeName, ')'))
+        else if (AppCore.IsVBSyntax && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
         {
-            int varIndex1 = Brackets.FindOpening(typeName, typeName.Length - 1);
+            int varIndex1 = Copyright_LorriVik_g261._g274(typeName, typeName.Length - 1);
             if (varIndex1 > -1)
             {
                 typeName = typeName.Substring(0, varIndex1).TrimEnd();
@@ -1619,10 +1619,10 @@ internal static class ExpressionScanner
             statement = statement.Substring(1).TrimStart();
         }
 
-        string varIdentifier = IdentifierHelper.GetIdentifierAt(statement, 0);
-        if (IdentifierHelper.IsIdentifier(varIdentifier))
+        string varIdentifier = Scanner.ReadFullyQualifiedIdentifier(statement, 0);
+        if (Scanner.IsValidIdentifierName(varIdentifier))
         {
-            int varNext = TextUtil.IndexOfOrdinal(statement, varIdentifier) + varIdentifier.Length;
+            int varNext = _g1784._g1794(statement, varIdentifier) + varIdentifier.Length;
             if (TextScanner.StartsWithTokenAt(statement, varNext, '=', true))
             {
                 int varIndex2 = statement.IndexOf('=', varNext);
@@ -1661,13 +1661,13 @@ internal static class ExpressionScanner
             {
                 string varCurrentStatement = lines[varI].Trim();
 
-                if (TextUtil.StartsWithChar(varCurrentStatement, '#'))
+                if (_g1784._g1788(varCurrentStatement, '#'))
                 {
-                    if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#If") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#if"))
+                    if (_g1784._g1789(varCurrentStatement, "#If") || _g1784._g1789(varCurrentStatement, "#if"))
                     {
                         varTotalNestedPreprocessorIfBlocks++;
                     }
-                    else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#End If") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#endif"))
+                    else if (_g1784._g1789(varCurrentStatement, "#End If") || _g1784._g1789(varCurrentStatement, "#endif"))
                     {
                         if (varTotalNestedPreprocessorIfBlocks == 0)
                         {
@@ -1677,13 +1677,13 @@ internal static class ExpressionScanner
                     }
                     else if (varTotalNestedPreprocessorIfBlocks == 0)
                     {
-                        if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#ElseIf") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#elif"))
+                        if (_g1784._g1789(varCurrentStatement, "#ElseIf") || _g1784._g1789(varCurrentStatement, "#elif"))
                         {
                             elseIfIndex = varI;
                             return true;
                         }
 
-                        if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#Else") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#else"))
+                        if (_g1784._g1789(varCurrentStatement, "#Else") || _g1784._g1789(varCurrentStatement, "#else"))
                         {
                             elseIndex = varI;
                             return true;
@@ -1697,15 +1697,15 @@ internal static class ExpressionScanner
             for (; varI < lines.Count; varI++)
             {
                 // Whitespace is removed entirely so that "# else" and "#else" both match.
-                string varCurrentStatement = TextUtil.RemoveWhitespace(lines[varI]);
+                string varCurrentStatement = _g1784._g1785(lines[varI]);
 
-                if (TextUtil.StartsWithChar(varCurrentStatement, '#'))
+                if (_g1784._g1788(varCurrentStatement, '#'))
                 {
-                    if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#if"))
+                    if (_g1784._g1789(varCurrentStatement, "#if"))
                     {
                         varTotalNestedPreprocessorIfBlocks++;
                     }
-                    else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#endif"))
+                    else if (_g1784._g1789(varCurrentStatement, "#endif"))
                     {
                         if (varTotalNestedPreprocessorIfBlocks == 0)
                         {
@@ -1715,12 +1715,12 @@ internal static class ExpressionScanner
                     }
                     else if (varTotalNestedPreprocessorIfBlocks == 0)
                     {
-                        if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#else"))
+                        if (_g1784._g1789(varCurrentStatement, "#else"))
                         {
                             elseIndex = varI;
                             return true;
                         }
-                        else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#elif"))
+                        else if (_g1784._g1789(varCurrentStatement, "#elif"))
                         {
                             elseIfIndex = varI;
                             return true;
@@ -1762,11 +1762,11 @@ internal static class ExpressionScanner
             }
             else if (AppCore.IsVBToCSharp)
             {
-                if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#If") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#if"))
+                if (_g1784._g1789(varCurrentStatement, "#If") || _g1784._g1789(varCurrentStatement, "#if"))
                 {
                     varTotalNestedPreprocessorIfBlocks++;
                 }
-                else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#End If") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#endif"))
+                else if (_g1784._g1789(varCurrentStatement, "#End If") || _g1784._g1789(varCurrentStatement, "#endif"))
                 {
                     varTotalNestedPreprocessorIfBlocks--;
                     if (varTotalNestedPreprocessorIfBlocks == 0)
@@ -1777,11 +1777,11 @@ internal static class ExpressionScanner
             }
             else
             {
-                if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#if"))
+                if (_g1784._g1789(varCurrentStatement, "#if"))
                 {
                     varTotalNestedPreprocessorIfBlocks++;
                 }
-                else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#endif"))
+                else if (_g1784._g1789(varCurrentStatement, "#endif"))
                 {
                     varTotalNestedPreprocessorIfBlocks--;
                     if (varTotalNestedPreprocessorIfBlocks == 0)
@@ -1833,7 +1833,7 @@ internal static class ExpressionScanner
         {
             string varNextLine = lines[varI].Trim();
 
-            if (varNextLine.Length > 0 && TextUtil.StartsWithOrdinal(varNextLine, Comments.CommentStart) == false && lines[varI] != "ignore")
+            if (varNextLine.Length > 0 && _g1784._g1789(varNextLine, Comments.CommentStart) == false && lines[varI] != "ignore")
             {
                 if (varNextLine[0] != '#')
                 {
@@ -1844,7 +1844,7 @@ internal static class ExpressionScanner
                 {
                     if (AppCore.IsVBSyntax)
                     {
-                        if (TextUtil.StartsWithOrdinal(varNextLine, "#Else") || TextUtil.StartsWithOrdinal(varNextLine, "#else") || TextUtil.StartsWithOrdinal(varNextLine, "#elif"))
+                        if (_g1784._g1789(varNextLine, "#Else") || _g1784._g1789(varNextLine, "#else") || _g1784._g1789(varNextLine, "#elif"))
                         {
                             int varTotalNestedPreprocessorIfBlocks = 0;
                             while (varI + 1 < lines.Count)
@@ -1867,18 +1867,18 @@ internal static class ExpressionScanner
                     }
                     else
                     {
-                        if (TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(varNextLine), "#else") || TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(varNextLine), "#elif"))
+                        if (_g1784._g1789(_g1784._g1785(varNextLine), "#else") || _g1784._g1789(_g1784._g1785(varNextLine), "#elif"))
                         {
                             int varTotalNestedPreprocessorIfBlocks = 0;
                             while (varI + 1 < lines.Count)
                             {
                                 varI++;
 
-                                if (TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(lines[varI]), "#if"))
+                                if (_g1784._g1789(_g1784._g1785(lines[varI]), "#if"))
                                 {
                                     varTotalNestedPreprocessorIfBlocks++;
                                 }
-                                else if (TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(lines[varI]), "#endif"))
+                                else if (_g1784._g1789(_g1784._g1785(lines[varI]), "#endif"))
                                 {
                                     if (varTotalNestedPreprocessorIfBlocks == 0)
                                     {
@@ -1902,14 +1902,14 @@ internal static class ExpressionScanner
         {
             var varPrevLine = lines[varI].Trim();
 
-            if (varPrevLine.Length > 0 && TextUtil.StartsWithOrdinal(varPrevLine, Comments.CommentStart) == false && lines[varI] != "ignore")
+            if (varPrevLine.Length > 0 && _g1784._g1789(varPrevLine, Comments.CommentStart) == false && lines[varI] != "ignore")
             {
                 if (AppCore.IsSourceVB)
                 {
                     return varI;
                 }
 
-                if (TextUtil.EndsWithOrdinal(varPrevLine, "*/"))
+                if (_g1784._g1792(varPrevLine, "*/"))
                 {
                     return -1;
                 }
@@ -1927,7 +1927,7 @@ internal static class ExpressionScanner
         {
             var varPrevLine = lines[varI].Trim();
 
-            if (varPrevLine.Length > 0 && TextUtil.StartsWithOrdinal(varPrevLine, Comments.CommentStart) == false && lines[varI] != "ignore")
+            if (varPrevLine.Length > 0 && _g1784._g1789(varPrevLine, Comments.CommentStart) == false && lines[varI] != "ignore")
             {
                 if (AppCore.IsSourceVB)
                 {
@@ -1938,7 +1938,7 @@ internal static class ExpressionScanner
                 }
                 else
                 {
-                    if (TextUtil.EndsWithOrdinal(varPrevLine, "*/"))
+                    if (_g1784._g1792(varPrevLine, "*/"))
                     {
                         return -1;
                     }
@@ -1965,7 +1965,7 @@ internal static class ExpressionScanner
         wrapStart = -1;
         wrapEnd = -1;
 
-        int varCloseParenIndex = Brackets.FindClosing(line, openParenIndex);
+        int varCloseParenIndex = Copyright_LorriVik_g261._g269(line, openParenIndex);
         if (varCloseParenIndex == -1 || varCloseParenIndex == line.Length - 1)
         {
             return false;
@@ -2022,31 +2022,31 @@ internal static class ExpressionScanner
 
         if (varBackwards.Length > 0)
         {
-            if (TextUtil.EndsWithOrdinal(varBackwards, "=="))
+            if (_g1784._g1792(varBackwards, "=="))
             {
                 return "==";
             }
-            else if (TextUtil.EndsWithOrdinal(varBackwards, "<="))
+            else if (_g1784._g1792(varBackwards, "<="))
             {
                 return "<=";
             }
-            else if (TextUtil.EndsWithChar(varBackwards, '<'))
+            else if (_g1784.Copyright_LorriVik_g1791(varBackwards, '<'))
             {
                 return "<";
             }
-            else if (TextUtil.EndsWithOrdinal(varBackwards, ">="))
+            else if (_g1784._g1792(varBackwards, ">="))
             {
                 return ">=";
             }
-            else if (TextUtil.EndsWithChar(varBackwards, '>'))
+            else if (_g1784.Copyright_LorriVik_g1791(varBackwards, '>'))
             {
                 // A ">" that closes a generic list is not a comparison.
-                if (Brackets.FindOpeningAngle(line, line.LastIndexOf('>', index - 1)) == -1)
+                if (Copyright_LorriVik_g261._g292(line, line.LastIndexOf('>', index - 1)) == -1)
                 {
                     return ">";
                 }
             }
-            else if (TextUtil.EndsWithOrdinal(varBackwards, "!="))
+            else if (_g1784._g1792(varBackwards, "!="))
             {
                 return "!=";
             }
@@ -2082,7 +2082,7 @@ internal static class ExpressionScanner
 
                 return "=";
             }
-            else if (varC == '!' && TextUtil.StartsWithOrdinal(varForward, "!="))
+            else if (varC == '!' && _g1784._g1789(varForward, "!="))
             {
                 isComparison = true;
                 return "!=";
@@ -2119,27 +2119,27 @@ internal static class ExpressionScanner
                     return ">";
                 }
             }
-            else if (varC == '+' && TextUtil.StartsWithOrdinal(varForward, "+="))
+            else if (varC == '+' && _g1784._g1789(varForward, "+="))
             {
                 return "+=";
             }
-            else if (varC == '-' && TextUtil.StartsWithOrdinal(varForward, "-="))
+            else if (varC == '-' && _g1784._g1789(varForward, "-="))
             {
                 return "-=";
             }
-            else if (varC == '*' && TextUtil.StartsWithOrdinal(varForward, "*="))
+            else if (varC == '*' && _g1784._g1789(varForward, "*="))
             {
                 return "*=";
             }
-            else if (varC == '/' && TextUtil.StartsWithOrdinal(varForward, "/="))
+            else if (varC == '/' && _g1784._g1789(varForward, "/="))
             {
                 return "/=";
             }
-            else if (varC == '|' && TextUtil.StartsWithOrdinal(varForward, "|="))
+            else if (varC == '|' && _g1784._g1789(varForward, "|="))
             {
                 return "|=";
             }
-            else if (varC == '&' && TextUtil.StartsWithOrdinal(varForward, "&="))
+            else if (varC == '&' && _g1784._g1789(varForward, "&="))
             {
                 return "&=";
             }
@@ -2320,7 +2320,7 @@ internal static class ExpressionScanner
             case '}':
                 break;
             default:
-                if (char.IsDigit(varChar) || varChar == '"' || varChar == '\'' || IdentifierHelper.IsLetter(varChar) || varChar == '_' || varChar == '>')
+                if (char.IsDigit(varChar) || varChar == '"' || varChar == '\'' || Scanner.IsLetterChar(varChar) || varChar == '_' || varChar == '>')
                 {
                     break;
                 }
@@ -2343,7 +2343,7 @@ internal static class ExpressionScanner
             varIndex2 = line.LastIndexOf(varChar, varIndex2 - 1);
             if (varChar == ')')
             {
-                varIndex2 = Brackets.FindOpening(line, varIndex2);
+                varIndex2 = Copyright_LorriVik_g261._g274(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2372,7 +2372,7 @@ internal static class ExpressionScanner
             }
             else if (varChar == ']')
             {
-                varIndex2 = Brackets.FindOpeningMatch(line, varIndex2);
+                varIndex2 = Copyright_LorriVik_g261._g279(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2382,7 +2382,7 @@ internal static class ExpressionScanner
             }
             else if (varChar == '}')
             {
-                varIndex2 = Brackets.FindOpening(line, varIndex2);
+                varIndex2 = Copyright_LorriVik_g261._g274(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2435,7 +2435,7 @@ internal static class ExpressionScanner
                 {
                     // Any other ">" is taken as the end of a generic argument list when a matching
                     // "<" exists. Otherwise it is a comparison and bounds the operand.
-                    int varGenericTypeListStartIndex = Brackets.FindOpeningAngle(line, varIndex2);
+                    int varGenericTypeListStartIndex = Copyright_LorriVik_g261._g292(line, varIndex2);
                     if (varGenericTypeListStartIndex > -1)
                     {
                         varIndex2 = varGenericTypeListStartIndex;
@@ -2448,9 +2448,9 @@ internal static class ExpressionScanner
                     }
                 }
             }
-            else if ((IdentifierHelper.IsLetter(varChar) || varChar == '_' || char.IsDigit(varChar)))
+            else if ((Scanner.IsLetterChar(varChar) || varChar == '_' || char.IsDigit(varChar)))
             {
-                string varIdentifier = IdentifierHelper.GetIdentifierEndingAt(line, varIndex2);
+                string varIdentifier = Scanner.ReadFullyQualifiedIdentifierBackwards(line, varIndex2);
 
                 // A token ending in a digit that also starts with a digit is a numeric literal. It
                 // is re-read as a number so that forms such as "1.5" are taken whole.
@@ -2587,7 +2587,7 @@ internal static class ExpressionScanner
             // creates.
             if (varAtOperandStart == true)
             {
-                if (IdentifierHelper.IsLetter(varChar) || varChar == '_')
+                if (Scanner.IsLetterChar(varChar) || varChar == '_')
                 {
                     if (varChar == 'w' && TextScanner.EndsWithTokenAt(line, varIndex2 - 1, Keywords.New, true, true))
                     {
@@ -2611,7 +2611,7 @@ internal static class ExpressionScanner
                         int varVBFunctionParenIndex = line.LastIndexOf(')', varIndex2 - 1);
                         if (varVBFunctionParenIndex > -1)
                         {
-                            int varVBFunctionDeclarationKeywordStartIndex = Brackets.FindOpening(line, varVBFunctionParenIndex);
+                            int varVBFunctionDeclarationKeywordStartIndex = Copyright_LorriVik_g261._g274(line, varVBFunctionParenIndex);
                             if (varVBFunctionDeclarationKeywordStartIndex > -1 && (TextScanner.EndsWithTokenAt(line, varVBFunctionDeclarationKeywordStartIndex - 1, "Function", true, true) || TextScanner.EndsWithTokenAt(line, varVBFunctionDeclarationKeywordStartIndex - 1, "Sub", true, true)))
                             {
                                 varOpStartIndex = varIndex2;
@@ -2645,7 +2645,7 @@ internal static class ExpressionScanner
             {
                 string varParenthesizedString = line.Substring(varOpStartIndex, operatorIndex - varOpStartIndex);
 
-                int varCloseParenIndex = Brackets.FindClosing(varParenthesizedString, 0);
+                int varCloseParenIndex = Copyright_LorriVik_g261._g269(varParenthesizedString, 0);
                 if (varCloseParenIndex > -1 && varCloseParenIndex < varParenthesizedString.TrimEnd().Length - 1)
                 {
                     if (varParenthesizedString[varCloseParenIndex + 1] != '.')
@@ -2837,7 +2837,7 @@ internal static class ExpressionScanner
                 if (!char.IsDigit(varChar2) && varChar2 != '.' && varChar2 != '-' && varChar2 != '!' && varChar2 != '~'
                     && !(AppCore.IsVBSyntax && varChar2 == '&') && !(AppCore.IsCppSyntax && varChar2 == '&')
                     && varChar2 != '"' && varChar2 != '\''
-                    && !IdentifierHelper.IsLetter(varChar2) && varChar2 != '@' && varChar2 != '_')
+                    && !Scanner.IsLetterChar(varChar2) && varChar2 != '@' && varChar2 != '_')
                 {
                     return "";
                 }
@@ -2872,7 +2872,7 @@ internal static class ExpressionScanner
                     varKeepVBTypeArgumentList = true;
                 }
 
-                varIndex2 = Brackets.FindClosing(line, varIndex2);
+                varIndex2 = Copyright_LorriVik_g261._g269(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2913,7 +2913,7 @@ internal static class ExpressionScanner
             }
             else if (varChar2 == '[')
             {
-                varIndex2 = Brackets.FindClosingSquare(line, varIndex2);
+                varIndex2 = Copyright_LorriVik_g261._g289(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2933,7 +2933,7 @@ internal static class ExpressionScanner
             }
             else if (varChar2 == '{')
             {
-                varIndex2 = Brackets.FindClosing(line, varIndex2);
+                varIndex2 = Copyright_LorriVik_g261._g269(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2951,7 +2951,7 @@ internal static class ExpressionScanner
                     varLastOutputChar = '}';
                 }
             }
-            else if (varChar2 == '<' && (varTypeParamListEnd = Brackets.FindClosingAngle(line, varIndex2)) > -1)
+            else if (varChar2 == '<' && (varTypeParamListEnd = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, varIndex2)) > -1)
             {
                 varIsAngleBrackets = true;
                 varKeepAngleBrackets = true;
@@ -2970,59 +2970,59 @@ internal static class ExpressionScanner
             {
                 varLastOutputChar = varChar2;
             }
-            else if (IdentifierHelper.IsLetter(varChar2) || varChar2 == '_' || (varChar2 == '@' && (varLastOutputChar == '\0' || varLastOutputChar == '.')))
+            else if (Scanner.IsLetterChar(varChar2) || varChar2 == '_' || (varChar2 == '@' && (varLastOutputChar == '\0' || varLastOutputChar == '.')))
             {
                 string varTrailing = line.Substring(varIndex2);
 
                 // These prefixes (new, await, AddressOf and so on) are stepped over so the
                 // identifier after them becomes part of the same operand.
-                if (TextUtil.StartsWithOrdinal(varTrailing, Keywords.New + " "))
+                if (_g1784._g1789(varTrailing, Keywords.New + " "))
                 {
                     varIndex2 += (Keywords.New + " ").Length;
                 }
-                else if (AppCore.IsSourceVB && TextUtil.StartsWithIgnoreCase(varTrailing, "Await "))
+                else if (AppCore.IsSourceVB && _g1784.StartsWithIgnoreCase(varTrailing, "Await "))
                 {
                     varIndex2 += "Await ".Length;
                 }
-                else if (AppCore.IsVBToCSharp && TextUtil.StartsWithOrdinal(varTrailing, "Await "))
+                else if (AppCore.IsVBToCSharp && _g1784._g1789(varTrailing, "Await "))
                 {
                     varIndex2 += "Await ".Length;
                 }
-                else if ((AppCore.IsCSharpToVB || AppCore.IsSourceCSharp) && TextUtil.StartsWithOrdinal(varTrailing, "await "))
+                else if ((AppCore.IsCSharpToVB || AppCore.IsSourceCSharp) && _g1784._g1789(varTrailing, "await "))
                 {
                     varIndex2 += "await ".Length;
                 }
-                else if (AppCore.IsSourceCSharp && TextUtil.StartsWithOrdinal(varTrailing, "throw " + Keywords.New + " "))
+                else if (AppCore.IsSourceCSharp && _g1784._g1789(varTrailing, "throw " + Keywords.New + " "))
                 {
                     varIndex2 += ("throw " + Keywords.New + " ").Length;
                 }
-                else if (AppCore.IsVBSyntax && (TextUtil.StartsWithOrdinal(varTrailing, "From {") || TextUtil.StartsWithOrdinal(varTrailing, "From{")))
+                else if (AppCore.IsVBSyntax && (_g1784._g1789(varTrailing, "From {") || _g1784._g1789(varTrailing, "From{")))
                 {
                     int varCollectionInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
-                    int varCollectionInitializerEndIndex = Brackets.FindClosing(line, varCollectionInitializerCurlyIndex);
+                    int varCollectionInitializerEndIndex = Copyright_LorriVik_g261._g269(line, varCollectionInitializerCurlyIndex);
                     if (varCollectionInitializerEndIndex > -1)
                     {
                         varOpEndIndex = varCollectionInitializerEndIndex;
                         break;
                     }
                 }
-                else if (AppCore.IsVBSyntax && (TextUtil.StartsWithOrdinal(varTrailing, "With {") || TextUtil.StartsWithOrdinal(varTrailing, "With{")))
+                else if (AppCore.IsVBSyntax && (_g1784._g1789(varTrailing, "With {") || _g1784._g1789(varTrailing, "With{")))
                 {
                     int varObjectInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
-                    int varObjectInitializerEndIndex = Brackets.FindClosing(line, varObjectInitializerCurlyIndex);
+                    int varObjectInitializerEndIndex = Copyright_LorriVik_g261._g269(line, varObjectInitializerCurlyIndex);
                     if (varObjectInitializerEndIndex > -1)
                     {
                         varOpEndIndex = varObjectInitializerEndIndex;
                         break;
                     }
                 }
-                else if (AppCore.IsVBSyntax && TextUtil.StartsWithOrdinal(varTrailing, "AddressOf "))
+                else if (AppCore.IsVBSyntax && _g1784._g1789(varTrailing, "AddressOf "))
                 {
                     varIndex2 += "AddressOf ".Length;
                 }
-                else if (AppCore.IsVBSyntax && TextUtil.StartsWithOrdinal(varTrailing, "TypeOf "))
+                else if (AppCore.IsVBSyntax && _g1784._g1789(varTrailing, "TypeOf "))
                 {
                     varIndex2 += "TypeOf ".Length;
                 }
@@ -3038,7 +3038,7 @@ internal static class ExpressionScanner
                     break;
                 }
 
-                string varIdentifier = IdentifierHelper.GetIdentifierAt(line, varIndex2);
+                string varIdentifier = Scanner.ReadFullyQualifiedIdentifier(line, varIndex2);
 
                 // After ")", a keyword (other than the literal keywords) or, inside a query, a
                 // query clause word starts a new part of the statement.
@@ -3095,7 +3095,7 @@ internal static class ExpressionScanner
                         {
                             if (varOpenAngleBracketIndex + 1 >= line.Length || TextScanner.CharAhead(line, varOpenAngleBracketIndex + 1) != '>')
                             {
-                                int varCloseAngleBracketIndex = Brackets.FindClosingAngle(line, varOpenAngleBracketIndex);
+                                int varCloseAngleBracketIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, varOpenAngleBracketIndex);
                                 if (varCloseAngleBracketIndex > -1)
                                 {
                                     varIndex2 = varCloseAngleBracketIndex;
@@ -3105,7 +3105,7 @@ internal static class ExpressionScanner
                         }
                         else
                         {
-                            int varCloseAngleBracketIndex = Brackets.FindClosingAngle(line, varOpenAngleBracketIndex);
+                            int varCloseAngleBracketIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, varOpenAngleBracketIndex);
                             if (varCloseAngleBracketIndex > -1)
                             {
                                 varIndex2 = varCloseAngleBracketIndex;
@@ -3119,11 +3119,11 @@ internal static class ExpressionScanner
 
                         if (AppCore.IsVBSyntax)
                         {
-                            if (TextUtil.StartsWithOrdinal(varTrailing, "With {") || TextUtil.StartsWithOrdinal(varTrailing, "With{"))
+                            if (_g1784._g1789(varTrailing, "With {") || _g1784._g1789(varTrailing, "With{"))
                             {
                                 int varObjectInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
-                                int varObjectInitializerEndIndex = Brackets.FindClosing(line, varObjectInitializerCurlyIndex);
+                                int varObjectInitializerEndIndex = Copyright_LorriVik_g261._g269(line, varObjectInitializerCurlyIndex);
                                 if (varObjectInitializerEndIndex > -1)
                                 {
                                     varOpEndIndex = varObjectInitializerEndIndex;
@@ -3159,7 +3159,7 @@ internal static class ExpressionScanner
 
                     // Two identifiers separated only by space are separate tokens, such as a type
                     // and a name, so the operand ends at the first.
-                    if (IdentifierHelper.IsIdentifierStartChar(varCharAfter))
+                    if (Scanner.IsFirstNameChar(varCharAfter))
                     {
                         varOpEndIndex = varIndex2;
                         break;
@@ -3267,7 +3267,7 @@ internal static class ExpressionScanner
 
                 if (AppCore.IsCppSyntax && varHasVBPrefix == false)
                 {
-                    string varTokenAfterAmpersand = IdentifierHelper.GetIdentifierAt(line, varIndex2 + 1);
+                    string varTokenAfterAmpersand = Scanner.ReadFullyQualifiedIdentifier(line, varIndex2 + 1);
                     // In C++, "&" directly after the operator, or after a single space, is
                     // address-of and the operand continues with the name. Otherwise "&" is binary
                     // and the operand ends before it.
@@ -3565,96 +3565,96 @@ internal static class ExpressionScanner
                         // Each of these skips stops a compound assignment, an increment or a
                         // longer comparison from being taken as its one-character prefix. Example:
                         // in "x *= 2", the "*" must not extend the operand.
-                        if (varOp == "!" && TextUtil.StartsWithOrdinal(varForward, "!="))
+                        if (varOp == "!" && _g1784._g1789(varForward, "!="))
                         {
                             continue;
                         }
 
-                        if (varOp == "*" && TextUtil.StartsWithOrdinal(varForward, "*="))
+                        if (varOp == "*" && _g1784._g1789(varForward, "*="))
                         {
                             continue;
                         }
 
-                        if (varOp == "/" && TextUtil.StartsWithOrdinal(varForward, "/="))
+                        if (varOp == "/" && _g1784._g1789(varForward, "/="))
                         {
                             continue;
                         }
 
-                        if (varOp == "\\" && AppCore.IsSourceVB && TextUtil.StartsWithOrdinal(varForward, "\\="))
+                        if (varOp == "\\" && AppCore.IsSourceVB && _g1784._g1789(varForward, "\\="))
                         {
                             continue;
                         }
 
-                        if (varOp == "%" && TextUtil.StartsWithOrdinal(varForward, "%="))
+                        if (varOp == "%" && _g1784._g1789(varForward, "%="))
                         {
                             continue;
                         }
 
-                        if (varOp == "+" && (TextUtil.StartsWithOrdinal(varForward, "++") || TextUtil.StartsWithOrdinal(varForward, "+=")))
+                        if (varOp == "+" && (_g1784._g1789(varForward, "++") || _g1784._g1789(varForward, "+=")))
                         {
                             continue;
                         }
 
                         // Where "=>" is a lambda arrow, it separates a lambda's parameters from
                         // its body and is not an assignment.
-                        if (varOp == "=" && UsesFatArrow && TextUtil.StartsWithOrdinal(varForward, "=>"))
+                        if (varOp == "=" && UsesFatArrow && _g1784._g1789(varForward, "=>"))
                         {
                             continue;
                         }
 
-                        if (varOp == "-" && UsesThinArrow && TextUtil.StartsWithOrdinal(varForward, "->"))
+                        if (varOp == "-" && UsesThinArrow && _g1784._g1789(varForward, "->"))
                         {
                             continue;
                         }
 
-                        if (varOp == "-" && (TextUtil.StartsWithOrdinal(varForward, "--") || TextUtil.StartsWithOrdinal(varForward, "-=")))
+                        if (varOp == "-" && (_g1784._g1789(varForward, "--") || _g1784._g1789(varForward, "-=")))
                         {
                             continue;
                         }
 
-                        if (varOp == "<" && (TextUtil.StartsWithOrdinal(varForward, "<<") || TextUtil.StartsWithOrdinal(varForward, "<=")))
+                        if (varOp == "<" && (_g1784._g1789(varForward, "<<") || _g1784._g1789(varForward, "<=")))
                         {
                             continue;
                         }
 
-                        if (varOp == "<" && AppCore.IsSourceVB && TextUtil.StartsWithOrdinal(varForward, "<>"))
+                        if (varOp == "<" && AppCore.IsSourceVB && _g1784._g1789(varForward, "<>"))
                         {
                             continue;
                         }
 
-                        if (varOp == ">" && (TextUtil.StartsWithOrdinal(varForward, ">>") || TextUtil.StartsWithOrdinal(varForward, ">=")))
+                        if (varOp == ">" && (_g1784._g1789(varForward, ">>") || _g1784._g1789(varForward, ">=")))
                         {
                             continue;
                         }
 
-                        if (varOp == "&" && (TextUtil.StartsWithOrdinal(varForward, "&=") || TextUtil.StartsWithOrdinal(varForward, "&&")))
+                        if (varOp == "&" && (_g1784._g1789(varForward, "&=") || _g1784._g1789(varForward, "&&")))
                         {
                             continue;
                         }
 
-                        if (varOp == "|" && (TextUtil.StartsWithOrdinal(varForward, "|=") || TextUtil.StartsWithOrdinal(varForward, "||")))
+                        if (varOp == "|" && (_g1784._g1789(varForward, "|=") || _g1784._g1789(varForward, "||")))
                         {
                             continue;
                         }
 
-                        if (varOp == "^" && TextUtil.StartsWithOrdinal(varForward, "^="))
+                        if (varOp == "^" && _g1784._g1789(varForward, "^="))
                         {
                             continue;
                         }
 
-                        if (varOp == "=" && TextUtil.StartsWithOrdinal(varForward, "=="))
+                        if (varOp == "=" && _g1784._g1789(varForward, "=="))
                         {
                             continue;
                         }
 
                         // For a Python target, "not in" and "is not" are single operators. Their
                         // first word alone must not match.
-                        if (varOp == "not" && AppCore.IsTargetPython && TextUtil.StartsWithOrdinal(varForward, "not in"))
+                        if (varOp == "not" && AppCore.IsTargetPython && _g1784._g1789(varForward, "not in"))
                         {
                             continue;
                         }
 
-                        if (varOp == "is" && AppCore.IsTargetPython && TextUtil.StartsWithOrdinal(varForward, "is not"))
+                        if (varOp == "is" && AppCore.IsTargetPython && _g1784._g1789(varForward, "is not"))
                         {
                             continue;
                         }
@@ -3662,7 +3662,7 @@ internal static class ExpressionScanner
                         // This searches the full line from index + 1 for the operator's text, so
                         // the returned position is the first occurrence after the operand, past
                         // any whitespace that TrimStart skipped.
-                        int varIndex1 = TextUtil.IndexOfOrdinal(line, varOp, index + 1);
+                        int varIndex1 = _g1784._g1794(line, varOp, index + 1);
 
                         index = varIndex1 + varOp.Length - 1;
                         return true;
@@ -3712,7 +3712,7 @@ internal static class ExpressionScanner
                         // "=" are skipped. Otherwise the scan would stop inside them.
                         if (varOp == "=")
                         {
-                            if (TextUtil.EndsWithOrdinal(varBackwards, "!=") || TextUtil.EndsWithOrdinal(varBackwards, "+=") || TextUtil.EndsWithOrdinal(varBackwards, "-=") || TextUtil.EndsWithOrdinal(varBackwards, "*=") || TextUtil.EndsWithOrdinal(varBackwards, "/=") || (AppCore.IsSourceVB && TextUtil.EndsWithOrdinal(varBackwards, "\\=")) || TextUtil.EndsWithOrdinal(varBackwards, "&=") || TextUtil.EndsWithOrdinal(varBackwards, "|=") || TextUtil.EndsWithOrdinal(varBackwards, "^=") || TextUtil.EndsWithOrdinal(varBackwards, "<=") || TextUtil.EndsWithOrdinal(varBackwards, ">=") || TextUtil.EndsWithOrdinal(varBackwards, "%="))
+                            if (_g1784._g1792(varBackwards, "!=") || _g1784._g1792(varBackwards, "+=") || _g1784._g1792(varBackwards, "-=") || _g1784._g1792(varBackwards, "*=") || _g1784._g1792(varBackwards, "/=") || (AppCore.IsSourceVB && _g1784._g1792(varBackwards, "\\=")) || _g1784._g1792(varBackwards, "&=") || _g1784._g1792(varBackwards, "|=") || _g1784._g1792(varBackwards, "^=") || _g1784._g1792(varBackwards, "<=") || _g1784._g1792(varBackwards, ">=") || _g1784._g1792(varBackwards, "%="))
                             {
                                 continue;
                             }
@@ -3723,7 +3723,7 @@ internal static class ExpressionScanner
                             // only the tail of a longer token. Examples are "++", "<<", "=>",
                             // "->", "<>", a closing generic angle bracket, "&&", and Python's "is
                             // not" and "not in".
-                            if ((varOp == "+" && TextUtil.EndsWithOrdinal(varBackwards, "++")) || (varOp == "-" && TextUtil.EndsWithOrdinal(varBackwards, "--")) || (varOp == "<" && TextUtil.EndsWithOrdinal(varBackwards, "<<")) || (varOp == ">" && TextUtil.EndsWithOrdinal(varBackwards, ">>")) || (varOp == ">" && UsesFatArrow && TextUtil.EndsWithOrdinal(varBackwards, "=>")) || (varOp == ">" && UsesThinArrow && TextUtil.EndsWithOrdinal(varBackwards, "->")) || (varOp == ">" && AppCore.IsSourceVB && TextUtil.EndsWithOrdinal(varBackwards, "<>")) || (varOp == ">" && Brackets.FindOpeningAngle(varBackwards, varBackwards.Length - 1) > -1) || (varOp == "&" && TextUtil.EndsWithOrdinal(varBackwards, "&&")) || (varOp == "|" && TextUtil.EndsWithOrdinal(varBackwards, "||")) || (varOp == "not" && AppCore.IsTargetPython && TextUtil.EndsWithOrdinal(varBackwards, "is not")) || (varOp == "in" && AppCore.IsTargetPython && TextUtil.EndsWithOrdinal(varBackwards, "not in")))
+                            if ((varOp == "+" && _g1784._g1792(varBackwards, "++")) || (varOp == "-" && _g1784._g1792(varBackwards, "--")) || (varOp == "<" && _g1784._g1792(varBackwards, "<<")) || (varOp == ">" && _g1784._g1792(varBackwards, ">>")) || (varOp == ">" && UsesFatArrow && _g1784._g1792(varBackwards, "=>")) || (varOp == ">" && UsesThinArrow && _g1784._g1792(varBackwards, "->")) || (varOp == ">" && AppCore.IsSourceVB && _g1784._g1792(varBackwards, "<>")) || (varOp == ">" && Copyright_LorriVik_g261._g292(varBackwards, varBackwards.Length - 1) > -1) || (varOp == "&" && _g1784._g1792(varBackwards, "&&")) || (varOp == "|" && _g1784._g1792(varBackwards, "||")) || (varOp == "not" && AppCore.IsTargetPython && _g1784._g1792(varBackwards, "is not")) || (varOp == "in" && AppCore.IsTargetPython && _g1784._g1792(varBackwards, "not in")))
                             {
                                 continue;
                             }
@@ -3733,45 +3733,45 @@ internal static class ExpressionScanner
                             // out of the operand.
                             if (varOp == "Not" && AppCore.IsVBSyntax)
                             {
-                                if (TextUtil.EndsWithOrdinal(varBackwards, "OrElse Not"))
+                                if (_g1784._g1792(varBackwards, "OrElse Not"))
                                 {
-                                    index = TextUtil.LastIndexOfOrdinal(line, "OrElse Not", index);
+                                    index = _g1784._g1797(line, "OrElse Not", index);
                                     return true;
                                 }
 
-                                if (TextUtil.EndsWithOrdinal(varBackwards, "Or Not"))
+                                if (_g1784._g1792(varBackwards, "Or Not"))
                                 {
-                                    index = TextUtil.LastIndexOfOrdinal(line, "Or Not", index);
+                                    index = _g1784._g1797(line, "Or Not", index);
                                     return true;
                                 }
 
-                                if (TextUtil.EndsWithOrdinal(varBackwards, "AndAlso Not"))
+                                if (_g1784._g1792(varBackwards, "AndAlso Not"))
                                 {
-                                    index = TextUtil.LastIndexOfOrdinal(line, "AndAlso Not", index);
+                                    index = _g1784._g1797(line, "AndAlso Not", index);
                                     return true;
                                 }
 
-                                if (TextUtil.EndsWithOrdinal(varBackwards, "And Not"))
+                                if (_g1784._g1792(varBackwards, "And Not"))
                                 {
-                                    index = TextUtil.LastIndexOfOrdinal(line, "And Not", index);
+                                    index = _g1784._g1797(line, "And Not", index);
                                     return true;
                                 }
                             }
                         }
 
-                        int varOpIndex = TextUtil.LastIndexOfOrdinal(line, varOp, index);
+                        int varOpIndex = _g1784._g1797(line, varOp, index);
 
                         // In C++ output, a "*" right after a generic type such as "Foo<int>*" is a
                         // pointer declarator, not multiplication, so it does not end the operand.
                         if (AppCore.IsTargetCpp && varOp == "*")
                         {
                             string varBackwards2 = line.Substring(0, varOpIndex).TrimEnd();
-                            if (TextUtil.EndsWithChar(varBackwards2, '>'))
+                            if (_g1784.Copyright_LorriVik_g1791(varBackwards2, '>'))
                             {
-                                int varTypeListStartIndex = Brackets.FindOpeningAngle(varBackwards2, varBackwards2.Length - 1);
+                                int varTypeListStartIndex = Copyright_LorriVik_g261._g292(varBackwards2, varBackwards2.Length - 1);
                                 if (varTypeListStartIndex > -1 && varTypeListStartIndex > 0)
                                 {
-                                    if (IdentifierHelper.IsIdentifier(varBackwards2.Substring(0, varTypeListStartIndex).TrimEnd()))
+                                    if (Scanner.IsValidIdentifierName(varBackwards2.Substring(0, varTypeListStartIndex).TrimEnd()))
                                     {
                                         continue;
                                     }
@@ -3835,7 +3835,7 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (TextUtil.StartsWithOrdinal(line, "break ") || TextUtil.StartsWithOrdinal(line, "continue ") || TextUtil.StartsWithOrdinal(line, "case ") || (AppCore.IsTargetCpp && TextScanner.StartsWithTokenAt(line, 0, "delete", true, true)))
+        if (_g1784._g1789(line, "break ") || _g1784._g1789(line, "continue ") || _g1784._g1789(line, "case ") || (AppCore.IsTargetCpp && TextScanner.StartsWithTokenAt(line, 0, "delete", true, true)))
         {
             return false;
         }
@@ -3860,7 +3860,7 @@ internal static class ExpressionScanner
                 return false;
             }
 
-            if (!Brackets.IsInside(line, varEqualsIndex, BracketKind.Round))
+            if (!Copyright_LorriVik_g261._g280(line, varEqualsIndex, BracketKind.Round))
             {
                 line = line.Substring(0, varEqualsIndex).TrimEnd();
             }
@@ -3868,9 +3868,9 @@ internal static class ExpressionScanner
 
         bool varHasDimensions;
         string varDimensions;
-        if (TextUtil.EndsWithChar(line, ']'))
+        if (_g1784.Copyright_LorriVik_g1791(line, ']'))
         {
-            int varOpenIndex = Brackets.FindOpeningMatch(line, line.Length - 1);
+            int varOpenIndex = Copyright_LorriVik_g261._g279(line, line.Length - 1);
             varHasDimensions = true;
             varDimensions = line.Substring(varOpenIndex).Trim();
             line = line.Substring(0, varOpenIndex).TrimEnd();
@@ -3881,7 +3881,7 @@ internal static class ExpressionScanner
             varDimensions = "";
         }
 
-        string varTypeName = IdentifierHelper.GetIdentifierAt(line, 0);
+        string varTypeName = Scanner.ReadFullyQualifiedIdentifier(line, 0);
         if (varTypeName.Length == 0)
         {
             return false;
@@ -3900,7 +3900,7 @@ internal static class ExpressionScanner
         else if (TextScanner.CharAhead(line, varTypeName.Length) == '[')
         {
             int varOpenIndex = line.IndexOf('[');
-            int varCloseIndex = Brackets.FindClosingSquare(line, varOpenIndex);
+            int varCloseIndex = Copyright_LorriVik_g261._g289(line, varOpenIndex);
             if (varCloseIndex > -1)
             {
                 varFullType = line.Substring(0, 1 + varCloseIndex);
@@ -3924,7 +3924,7 @@ internal static class ExpressionScanner
             return false;
         }
 
-        string varName = IdentifierHelper.GetVariableNameAt(line, varSpaceIndex + 1);
+        string varName = Scanner.ReadName(line, varSpaceIndex + 1);
         if (TextScanner.IndexOfCode(line, ' ', varSpaceIndex + 1) == -1)
         {
             if (line == varFullType + " " + varName)
@@ -3932,7 +3932,7 @@ internal static class ExpressionScanner
                 return true;
             }
 
-            if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + ","))
+            if (_g1784._g1789(line, varFullType + " " + varName + ","))
             {
                 return true;
             }
@@ -3940,12 +3940,12 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + " ="))
+        if (_g1784._g1789(line, varFullType + " " + varName + " ="))
         {
             return true;
         }
 
-        if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + ",") || TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + " ,"))
+        if (_g1784._g1789(line, varFullType + " " + varName + ",") || _g1784._g1789(line, varFullType + " " + varName + " ,"))
         {
             return true;
         }
@@ -3964,12 +3964,12 @@ internal static class ExpressionScanner
         isRvalueReference = false;
         line = line.Trim();
 
-        if (!TextUtil.EndsWithChar(line, ';'))
+        if (!_g1784.Copyright_LorriVik_g1791(line, ';'))
         {
-            string varCompactLine = TextUtil.RemoveWhitespace(line);
+            string varCompactLine = _g1784._g1785(line);
             if (TextScanner.IndexOfCode(varCompactLine, "=[", 0, true) > -1)
             {
-                if (TextUtil.EndsWithChar(line, ')') || TextUtil.EndsWithChar(line, ']') || TextUtil.EndsWithOrdinal(varCompactLine, ")mutable") || TextUtil.IndexOfOrdinal(varCompactLine, ")->") > -1)
+                if (_g1784.Copyright_LorriVik_g1791(line, ')') || _g1784.Copyright_LorriVik_g1791(line, ']') || _g1784._g1792(varCompactLine, ")mutable") || _g1784._g1794(varCompactLine, ")->") > -1)
                 {
                     return true;
                 }
@@ -3978,7 +3978,7 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (TextUtil.StartsWithOrdinal(line, "return "))
+        if (_g1784._g1789(line, "return "))
         {
             return false;
         }
@@ -3988,12 +3988,12 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (TextUtil.StartsWithOrdinal(line, "goto ") || TextUtil.StartsWithOrdinal(line, "throw ") || TextUtil.StartsWithOrdinal(line, "else "))
+        if (_g1784._g1789(line, "goto ") || _g1784._g1789(line, "throw ") || _g1784._g1789(line, "else "))
         {
             return false;
         }
 
-        if (AppCore.IsCSharpToPython && TextUtil.StartsWithOrdinal(line, "assert "))
+        if (AppCore.IsCSharpToPython && _g1784._g1789(line, "assert "))
         {
             return false;
         }
@@ -4028,14 +4028,14 @@ internal static class ExpressionScanner
 
         if (TextScanner.StartsWithTokenAt(line, 0, "const", false, true))
         {
-            string varNameAfterConst = IdentifierHelper.GetIdentifierAt(line, "const".Length);
-            if (TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(line), "const" + varNameAfterConst + "="))
+            string varNameAfterConst = Scanner.ReadFullyQualifiedIdentifier(line, "const".Length);
+            if (_g1784._g1789(_g1784._g1785(line), "const" + varNameAfterConst + "="))
             {
                 return true;
             }
         }
 
-        if (TextUtil.StartsWithChar(line, '*') || TextUtil.StartsWithChar(line, '&'))
+        if (_g1784._g1788(line, '*') || _g1784._g1788(line, '&'))
         {
             return false;
         }
@@ -4053,7 +4053,7 @@ internal static class ExpressionScanner
             line = TextScanner.ReplaceWord(line, "static ", "", false, true);
         }
 
-        string varTypeName = IdentifierHelper.GetIdentifierAt(line, 0);
+        string varTypeName = Scanner.ReadFullyQualifiedIdentifier(line, 0);
         if (varTypeName == "decltype" && TextScanner.CharAhead(line, varTypeName.Length) == '(')
         {
             return true;
@@ -4061,13 +4061,13 @@ internal static class ExpressionScanner
 
         int varSpaceIndex;
         string varFullType;
-        if (TextScanner.CharAhead(line, varTypeName.Length) == '[' || TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(line.Substring(varTypeName.Length)), "*["))
+        if (TextScanner.CharAhead(line, varTypeName.Length) == '[' || _g1784._g1789(_g1784._g1785(line.Substring(varTypeName.Length)), "*["))
         {
             int varOpenIndex = line.IndexOf('[');
-            int varCloseIndex = Brackets.FindClosingSquare(line, varOpenIndex);
+            int varCloseIndex = Copyright_LorriVik_g261._g289(line, varOpenIndex);
             if (varCloseIndex > -1)
             {
-                if (!IdentifierHelper.IsIdentifierStartChar(TextScanner.CharAhead(line, varCloseIndex + 1)))
+                if (!Scanner.IsFirstNameChar(TextScanner.CharAhead(line, varCloseIndex + 1)))
                 {
                     return false;
                 }
@@ -4101,20 +4101,20 @@ internal static class ExpressionScanner
         }
 
         string varRest = line.Substring(varSpaceIndex + 1).Trim();
-        if (TextUtil.StartsWithOrdinal(varRest, "&&"))
+        if (_g1784._g1789(varRest, "&&"))
         {
             isRvalueReference = true;
             return true;
         }
 
-        if (TextUtil.IndexOfOrdinal(varRest, "::*") > -1)
+        if (_g1784._g1794(varRest, "::*") > -1)
         {
             isMemberPointer = true;
             return true;
         }
 
         varRest = varRest.TrimStart('*', '&', ' ');
-        string varName = IdentifierHelper.GetVariableNameAt(varRest, 0);
+        string varName = Scanner.ReadName(varRest, 0);
         if (varName.Length == 0)
         {
             return false;
@@ -4146,15 +4146,15 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (TextUtil.StartsWithOrdinal(line, "ref readonly "))
+        if (_g1784._g1789(line, "ref readonly "))
         {
             line = line.Substring("ref readonly ".Length);
         }
-        else if (TextUtil.StartsWithOrdinal(line, "readonly ref "))
+        else if (_g1784._g1789(line, "readonly ref "))
         {
             line = line.Substring("readonly ref ".Length);
         }
-        else if (TextUtil.StartsWithOrdinal(line, "ref "))
+        else if (_g1784._g1789(line, "ref "))
         {
             line = line.Substring("ref ".Length);
         }
@@ -4173,10 +4173,10 @@ internal static class ExpressionScanner
             line = line.Substring("const".Length + 1);
         }
 
-        if (TextUtil.StartsWithChar(line, '('))
+        if (_g1784._g1788(line, '('))
         {
             int varOpenParenIndex = line.IndexOf('(');
-            int varCloseParenIndex = Brackets.FindClosing(line, varOpenParenIndex);
+            int varCloseParenIndex = Copyright_LorriVik_g261._g269(line, varOpenParenIndex);
             if (varCloseParenIndex > -1 && varCloseParenIndex + 1 < line.Length)
             {
                 char varCharAfter = TextScanner.CharAhead(line, varCloseParenIndex + 1);
@@ -4189,7 +4189,7 @@ internal static class ExpressionScanner
                 if (varCharAfter == '[')
                 {
                     int varOpenSquareIndex = line.IndexOf('[', varCloseParenIndex + 1);
-                    int varCloseSquareIndex = Brackets.FindClosingSquare(line, varOpenSquareIndex);
+                    int varCloseSquareIndex = Copyright_LorriVik_g261._g289(line, varOpenSquareIndex);
                     if (varCloseSquareIndex == -1)
                     {
                         return false;
@@ -4202,10 +4202,10 @@ internal static class ExpressionScanner
                     varNameStart = varCloseParenIndex + 1;
                 }
 
-                string varPointerName = IdentifierHelper.GetIdentifierAt(line, varNameStart);
+                string varPointerName = Scanner.ReadFullyQualifiedIdentifier(line, varNameStart);
                 if (varPointerName.Length > 0)
                 {
-                    int varNameEnd = TextUtil.IndexOfOrdinal(line, varPointerName, varNameStart) + varPointerName.Length;
+                    int varNameEnd = _g1784._g1794(line, varPointerName, varNameStart) + varPointerName.Length;
                     if (varNameEnd == line.TrimEnd(';').Length || TextScanner.CharAhead(line, varNameEnd) == '=')
                     {
                         isFunctionPointer = true;
@@ -4217,13 +4217,13 @@ internal static class ExpressionScanner
             }
         }
 
-        string varTypeName = IdentifierHelper.GetIdentifierAt(line, 0);
+        string varTypeName = Scanner.ReadFullyQualifiedIdentifier(line, 0);
         string varFullType;
         int varSpaceIndex;
         if (TextScanner.CharAhead(line, varTypeName.Length) == '[')
         {
             int varOpenIndex = line.IndexOf('[');
-            int varCloseIndex = Brackets.FindClosingSquare(line, varOpenIndex);
+            int varCloseIndex = Copyright_LorriVik_g261._g289(line, varOpenIndex);
             if (varCloseIndex > -1)
             {
                 varFullType = line.Substring(0, 1 + varCloseIndex);
@@ -4252,7 +4252,7 @@ internal static class ExpressionScanner
             line = line.Insert(varEqualsIndex, " ");
         }
 
-        string varName = IdentifierHelper.GetVariableNameAt(line, varSpaceIndex + 1);
+        string varName = Scanner.ReadName(line, varSpaceIndex + 1);
         if (TextScanner.IndexOfCode(line, ' ', varSpaceIndex + 1) == -1)
         {
             if (line.TrimEnd(';') == varFullType + " " + varName)
@@ -4260,7 +4260,7 @@ internal static class ExpressionScanner
                 return true;
             }
 
-            if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + ","))
+            if (_g1784._g1789(line, varFullType + " " + varName + ","))
             {
                 return true;
             }
@@ -4268,12 +4268,12 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + " ="))
+        if (_g1784._g1789(line, varFullType + " " + varName + " ="))
         {
             return true;
         }
 
-        if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + ",") || TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + " ,"))
+        if (_g1784._g1789(line, varFullType + " " + varName + ",") || _g1784._g1789(line, varFullType + " " + varName + " ,"))
         {
             return true;
         }
@@ -4286,7 +4286,7 @@ internal static class ExpressionScanner
     /// </summary>
     public static bool IsFullyParenthesized(string expression)
     {
-        if (expression.Length > 1 && expression[0] == '(' && Brackets.FindClosing(expression, 0) == expression.Length - 1)
+        if (expression.Length > 1 && expression[0] == '(' && Copyright_LorriVik_g261._g269(expression, 0) == expression.Length - 1)
         {
             return true;
         }
@@ -4312,7 +4312,7 @@ internal static class ExpressionScanner
     {
         expression = expression.Trim();
 
-        if (IdentifierHelper.IsIdentifier(expression) || NumberLiterals.IsNumericLiteral(expression) || (AppCore.IsVBSyntax && TextScanner.IsDateLiteral(expression)) || TextScanner.IsBooleanLiteral(expression) || TextScanner.IsNullLiteral(expression))
+        if (Scanner.IsValidIdentifierName(expression) || NumberLiterals.IsNumericLiteral(expression) || (AppCore.IsVBSyntax && TextScanner.IsDateLiteral(expression)) || TextScanner.IsBooleanLiteral(expression) || TextScanner.IsNullLiteral(expression))
         {
             return false;
         }
@@ -4322,30 +4322,30 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (TextUtil.EndsWithChar(expression, ')'))
+        if (_g1784.Copyright_LorriVik_g1791(expression, ')'))
         {
-            int varOpenIndex = Brackets.FindOpeningMatch(expression, expression.Length - 1);
+            int varOpenIndex = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
             if (varOpenIndex > 0)
             {
                 string varBeforeParens = expression.Substring(0, varOpenIndex).Trim();
-                if (TextUtil.EndsWithChar(varBeforeParens, '>'))
+                if (_g1784.Copyright_LorriVik_g1791(varBeforeParens, '>'))
                 {
-                    int varAngleIndex = Brackets.FindOpeningAngle(varBeforeParens, varBeforeParens.Length - 1);
-                    if (varAngleIndex > -1 && IdentifierHelper.IsIdentifier(varBeforeParens.Substring(0, varAngleIndex).TrimEnd()))
+                    int varAngleIndex = Copyright_LorriVik_g261._g292(varBeforeParens, varBeforeParens.Length - 1);
+                    if (varAngleIndex > -1 && Scanner.IsValidIdentifierName(varBeforeParens.Substring(0, varAngleIndex).TrimEnd()))
                     {
                         return false;
                     }
                 }
-                else if (IdentifierHelper.IsIdentifier(varBeforeParens))
+                else if (Scanner.IsValidIdentifierName(varBeforeParens))
                 {
                     return false;
                 }
             }
         }
-        else if (TextUtil.EndsWithChar(expression, ']'))
+        else if (_g1784.Copyright_LorriVik_g1791(expression, ']'))
         {
-            int varOpenIndex = Brackets.FindOpeningMatch(expression, expression.Length - 1);
-            if (varOpenIndex > 0 && IdentifierHelper.IsIdentifier(expression.Substring(0, varOpenIndex).Trim()))
+            int varOpenIndex = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+            if (varOpenIndex > 0 && Scanner.IsValidIdentifierName(expression.Substring(0, varOpenIndex).Trim()))
             {
                 return false;
             }
@@ -4385,7 +4385,7 @@ internal static class ExpressionScanner
         while ((varIndex = TextScanner.IndexOfCode(line, " .", varIndex + 1, true)) > 0)
         {
             char varCharBefore = TextScanner.CharBehind(line, varIndex - 1);
-            if (IdentifierHelper.IsIdentifierChar(varCharBefore) || varCharBefore == ')' || varCharBefore == ']')
+            if (Scanner.IsNameChar(varCharBefore) || varCharBefore == ')' || varCharBefore == ']')
             {
                 int varCharBeforeIndex = line.LastIndexOf(varCharBefore, varIndex - 1);
                 line = line.Substring(0, varCharBeforeIndex + 1) + line.Substring(varIndex + 1);
@@ -4398,7 +4398,7 @@ internal static class ExpressionScanner
             if (varIndex + 2 < line.Length && TextScanner.CharBehind(line, varIndex - 1) != '.')
             {
                 char varCharAfter = TextScanner.CharAhead(line, varIndex + 2);
-                if (IdentifierHelper.IsIdentifierStartChar(varCharAfter))
+                if (Scanner.IsFirstNameChar(varCharAfter))
                 {
                     int varCharAfterIndex = line.IndexOf(varCharAfter, varIndex + 2);
                     line = line.Substring(0, varIndex + 1) + line.Substring(varCharAfterIndex);
@@ -4415,9 +4415,9 @@ internal static class ExpressionScanner
     {
         if (line.Length > 0)
         {
-            if (TextUtil.StartsWithOrdinal(line.TrimStart(), "..") || !TextScanner.ContainsCharsOtherThan(line.Trim(), ". "))
+            if (_g1784._g1789(line.TrimStart(), "..") || !TextScanner.ContainsCharsOtherThan(line.Trim(), ". "))
             {
-                line = TextScanner.GetIndentation(line) + Comments.CommentPrefix + line.TrimStart();
+                line = TextScanner.GetIndentation(line) + _g322._g324 + line.TrimStart();
                 return true;
             }
         }
@@ -4455,9 +4455,9 @@ internal static class ExpressionScanner
 
         for (int varI = index; varI <= varBlockEnd; varI++)
         {
-            if (!TextUtil.StartsWithChar(lines[varI], '#'))
+            if (!_g1784._g1788(lines[varI], '#'))
             {
-                lines[varI] = CodeStyle.Indent + lines[varI];
+                lines[varI] = _g2208.Indent + lines[varI];
             }
         }
 
@@ -4511,9 +4511,9 @@ internal static class ExpressionScanner
 
         for (int varI = index + 1; varI <= varBlockEnd; varI++)
         {
-            if (!TextUtil.StartsWithChar(lines[varI], '#'))
+            if (!_g1784._g1788(lines[varI], '#'))
             {
-                lines[varI] = CodeStyle.Indent + lines[varI];
+                lines[varI] = _g2208.Indent + lines[varI];
             }
         }
 
@@ -4560,7 +4560,7 @@ internal static class ExpressionScanner
             string varCondition = GetLeftOperand(line, varQuestionIndex, OperationPrecedence.None);
             if (varCondition.Length > 0)
             {
-                int varConditionIndex = TextUtil.LastIndexOfOrdinal(line, varCondition, varQuestionIndex - 1);
+                int varConditionIndex = _g1784._g1797(line, varCondition, varQuestionIndex - 1);
                 if (TextScanner.CharBehind(line, varConditionIndex - 1) == '=')
                 {
                     int varEqualsIndex = line.LastIndexOf('=', varConditionIndex - 1);
@@ -4582,14 +4582,14 @@ internal static class ExpressionScanner
             string varTrueValue = GetLeftOperand(line, varColonIndex, OperationPrecedence.None);
             if (varTrueValue.Length > 0)
             {
-                int varTrueValueIndex = TextUtil.LastIndexOfOrdinal(line, varTrueValue, varColonIndex - 1);
+                int varTrueValueIndex = _g1784._g1797(line, varTrueValue, varColonIndex - 1);
                 if (TextScanner.CharBehind(line, varTrueValueIndex - 1) == '?')
                 {
                     int varQuestionIndex = line.LastIndexOf('?', varTrueValueIndex - 1);
                     string varCondition = GetLeftOperand(line, varQuestionIndex, OperationPrecedence.None);
                     if (varCondition.Length > 0)
                     {
-                        int varConditionIndex = TextUtil.LastIndexOfOrdinal(line, varCondition, varQuestionIndex - 1);
+                        int varConditionIndex = _g1784._g1797(line, varCondition, varQuestionIndex - 1);
                         if (TextScanner.CharBehind(line, varConditionIndex - 1) == '=')
                         {
                             int varEqualsIndex = line.LastIndexOf('=', varConditionIndex - 1);
@@ -4649,17 +4649,17 @@ internal static class ExpressionScanner
             return BlockKind.DoWhileBlock;
         }
 
-        if (TextScanner.StartsWithTokenAt(varTrimmed, 0, ControlKeywords.Switch, false, true))
+        if (TextScanner.StartsWithTokenAt(varTrimmed, 0, Keywords.Switch, false, true))
         {
             return BlockKind.SwitchBlock;
         }
 
-        if (TextUtil.EndsWithChar(line, ';'))
+        if (_g1784.Copyright_LorriVik_g1791(line, ';'))
         {
             return BlockKind.NoBlock;
         }
 
-        if (AppCore.IsTargetPython && !TextUtil.EndsWithChar(line, ':'))
+        if (AppCore.IsTargetPython && !_g1784.Copyright_LorriVik_g1791(line, ':'))
         {
             return BlockKind.NoBlock;
         }
@@ -4682,17 +4682,17 @@ internal static class ExpressionScanner
         {
             NestElseBlock(output, lines, index, varIndentation);
 
-            if (AppCore.IsTargetPython && TextUtil.StartsWithOrdinal(line.TrimStart(), "elif"))
+            if (AppCore.IsTargetPython && _g1784._g1789(line.TrimStart(), "elif"))
             {
-                line = varIndentation + CodeStyle.Indent + "if " + line.TrimStart().Substring("elif".Length).TrimStart();
+                line = varIndentation + _g2208.Indent + "if " + line.TrimStart().Substring("elif".Length).TrimStart();
             }
-            else if (AppCore.IsTargetVB && TextUtil.StartsWithOrdinal(line.TrimStart(), "ElseIf"))
+            else if (AppCore.IsTargetVB && _g1784._g1789(line.TrimStart(), "ElseIf"))
             {
-                line = varIndentation + CodeStyle.Indent + "If " + line.TrimStart().Substring("ElseIf".Length).TrimStart();
+                line = varIndentation + _g2208.Indent + "If " + line.TrimStart().Substring("ElseIf".Length).TrimStart();
             }
-            else if (TextUtil.StartsWithOrdinal(line.TrimStart(), "else if"))
+            else if (_g1784._g1789(line.TrimStart(), "else if"))
             {
-                line = varIndentation + CodeStyle.Indent + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
+                line = varIndentation + _g2208.Indent + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
             }
 
             nestedElseIf = true;
@@ -4710,7 +4710,7 @@ internal static class ExpressionScanner
             int varBlockEnd = BlockLocator.FindWhileBlockEnd(lines, index, out bool _);
             if (varBlockEnd > -1)
             {
-                lines.Insert(varBlockEnd, varIndentation + CodeStyle.Indent + loopStatement);
+                lines.Insert(varBlockEnd, varIndentation + _g2208.Indent + loopStatement);
             }
         }
         else if (kind == BlockKind.ForBlock && loopStatement.Length > 0 && lines != null)
@@ -4719,14 +4719,14 @@ internal static class ExpressionScanner
             int varBlockEnd = BlockLocator.FindForBlockEnd(lines, index);
             if (varBlockEnd > -1)
             {
-                lines.Insert(varBlockEnd, varIndentation + CodeStyle.Indent + loopStatement);
+                lines.Insert(varBlockEnd, varIndentation + _g2208.Indent + loopStatement);
             }
         }
 
         string varExtraIndentation;
         if (kind == BlockKind.ElseIfBlock || kind == BlockKind.DoWhileBlock)
         {
-            varExtraIndentation = CodeStyle.Indent;
+            varExtraIndentation = _g2208.Indent;
         }
         else
         {
@@ -4768,7 +4768,7 @@ internal static class ExpressionScanner
 
         // Statements that go inside the block body get one extra indent. Copies placed after a
         // loop remove it again below.
-        statement = varIndentation + (kind == BlockKind.IfBlock || kind == BlockKind.ElseIfBlock || kind == BlockKind.WhileBlock || kind == BlockKind.ForBlock ? CodeStyle.Indent : "") + statement;
+        statement = varIndentation + (kind == BlockKind.IfBlock || kind == BlockKind.ElseIfBlock || kind == BlockKind.WhileBlock || kind == BlockKind.ForBlock ? _g2208.Indent : "") + statement;
 
         int varInsertIndex = index + 1;
         int varNextIndex = NextStatementIndex(lines, varInsertIndex, true);
@@ -4781,7 +4781,7 @@ internal static class ExpressionScanner
 
         if (varIsReturn)
         {
-            string varTempName = CodeStyle.TempVariableName;
+            string varTempName = _g2208.NextTempVarName;
             if (AppCore.IsTargetCSharp)
             {
                 line = TextScanner.GetIndentation(line) + "var " + varTempName + " = " + varTrimmed.Substring("return".Length).TrimStart();
@@ -4816,7 +4816,7 @@ internal static class ExpressionScanner
             int varBlockEnd = BlockLocator.FindWhileBlockEnd(lines, index, out bool _);
             if (varBlockEnd > -1)
             {
-                statement = TextScanner.RemoveIndentation(statement, CodeStyle.Indent.Length);
+                statement = TextScanner.RemoveIndentation(statement, _g2208.Indent.Length);
                 lines.Insert(varBlockEnd + 1, statement);
                 return;
             }
@@ -4827,7 +4827,7 @@ internal static class ExpressionScanner
             int varBlockEnd = BlockLocator.FindForBlockEnd(lines, index);
             if (varBlockEnd > -1)
             {
-                statement = TextScanner.RemoveIndentation(statement, CodeStyle.Indent.Length);
+                statement = TextScanner.RemoveIndentation(statement, _g2208.Indent.Length);
                 lines.Insert(varBlockEnd + 1, statement);
                 return;
             }
@@ -4938,7 +4938,7 @@ internal static class ExpressionScanner
                 return "";
             }
         }
-        while (Brackets.IsInside(expression, varDotIndex, BracketKind.Round) || Brackets.IsInside(expression, varDotIndex, BracketKind.Square));
+        while (Copyright_LorriVik_g261._g280(expression, varDotIndex, BracketKind.Round) || Copyright_LorriVik_g261._g280(expression, varDotIndex, BracketKind.Square));
 
         if (varDotIndex > 0)
         {
@@ -4996,7 +4996,7 @@ internal static class ExpressionScanner
                                 }
                             }
 
-                            if (!IdentifierHelper.IsLetter(varC))
+                            if (!Scanner.IsLetterChar(varC))
                             {
                                 break;
                             }
@@ -5014,7 +5014,7 @@ internal static class ExpressionScanner
                                         else
                                         {
                                             char varPrefixChar = line[varI - 2];
-                                            if (!IdentifierHelper.IsLetter(varPrefixChar) && varPrefixChar != '_' && !char.IsDigit(varPrefixChar))
+                                            if (!Scanner.IsLetterChar(varPrefixChar) && varPrefixChar != '_' && !char.IsDigit(varPrefixChar))
                                             {
                                                 varIsHex = true;
                                             }
@@ -5043,7 +5043,7 @@ internal static class ExpressionScanner
                                     else
                                     {
                                         char varPrefixChar = line[varI - 2];
-                                        if (!IdentifierHelper.IsLetter(varPrefixChar) && varPrefixChar != '_' && !char.IsDigit(varPrefixChar))
+                                        if (!Scanner.IsLetterChar(varPrefixChar) && varPrefixChar != '_' && !char.IsDigit(varPrefixChar))
                                         {
                                             varIsBinary = true;
                                         }
@@ -5074,7 +5074,7 @@ internal static class ExpressionScanner
                         char varC = line[varJ];
                         if (varC != separator)
                         {
-                            if (IdentifierHelper.IsLetter(varC))
+                            if (Scanner.IsLetterChar(varC))
                             {
                                 if ((!varIsHex && (varC == 'f' || varC == 'F' || (AppCore.IsSourceCpp && (varC == 'd' || varC == 'D')))) || varC == 'l' || varC == 'L' || varC == 'u' || varC == 'U' || (AppCore.IsCSharpToCpp && !varIsHex && (varC == 'm' || varC == 'M')))
                                 {
@@ -5112,7 +5112,7 @@ internal static class ExpressionScanner
                         }
                         else
                         {
-                            line = TextUtil.ReplaceAt(line, varIndex, 1, replacement.ToString());
+                            line = _g1784.Copyright_LorriVik_g1786(line, varIndex, 1, replacement.ToString());
                         }
                     }
                 }
@@ -5123,7 +5123,7 @@ internal static class ExpressionScanner
                     {
                         varIndex++;
                     }
-                    while (varIndex != line.Length && (IdentifierHelper.IsLetter(line[varIndex]) || char.IsDigit(line[varIndex]) || line[varIndex] == '.' || line[varIndex] == '_'));
+                    while (varIndex != line.Length && (Scanner.IsLetterChar(line[varIndex]) || char.IsDigit(line[varIndex]) || line[varIndex] == '.' || line[varIndex] == '_'));
                 }
             }
         }

@@ -143,7 +143,7 @@ namespace Options
 			{
 				foreach (string value in Ignore_imports.Split(';'))
 				{
-					if (dorbevo_indexOfText(importStatement, value + '.', 0, true) > -1) //the trailing period differentiates between import.java from import.javafx
+					if (_g1784._g1794(importStatement, value + '.', 0) > -1) //the trailing period differentiates between import.java from import.javafx
 					{
 						return true;
 					}
@@ -163,15 +163,15 @@ namespace Options
 			if (ConverterOptions.Convert_and_uncomment_code_in_comments.Length > 0) //if custom comment check is enabled
 			{
 				string openingCustomCommentWithBrackets = "<" + ConverterOptions.Convert_and_uncomment_code_in_comments + ">";
-				int indexOfCustomCommentStart = dorbevo_indexOf(trimmedCommentText, openingCustomCommentWithBrackets, 0, true);
+				int indexOfCustomCommentStart = _g1784._g1794(trimmedCommentText, openingCustomCommentWithBrackets, 0);
 
 				if (indexOfCustomCommentStart > -1) // if the opening comment tag is found
 				{
-					int indexOfJavaCommentStart = CommentScanner.IndexOfCommentStart(trimmedCommentText, CommentMarkers.CodeCommentMarker);
+					int indexOfJavaCommentStart = TextScanner.IndexOfCode(trimmedCommentText, CommentMarkers.CodeCommentMarker, 0, true);
 
 					// The tag only opens a block when it is the first thing after the comment
 					// marker; a tag elsewhere in the comment text leaves the line unchanged.
-					if (dorbevo_startsWith(trimmedCommentText, indexOfJavaCommentStart + CommentMarkers.CodeCommentMarker.Length, openingCustomCommentWithBrackets, true, true)) //if the opening comment tag directly follows the start of the single-line comment, the upcoming comments are subject to the custom comment tag
+					if (TextScanner.StartsWithTokenAt(trimmedCommentText, indexOfJavaCommentStart + CommentMarkers.CodeCommentMarker.Length, openingCustomCommentWithBrackets, true, true)) //if the opening comment tag directly follows the start of the single-line comment, the upcoming comments are subject to the custom comment tag
 					{
 						inCommentCodeTag = true;
 
@@ -197,11 +197,11 @@ namespace Options
 				if (inCommentCodeTag) //if there is an opening comment tag on a previous line
 				{
 					string endingCustomCommentWithBrackets = "</" + ConverterOptions.Convert_and_uncomment_code_in_comments + ">";
-					int indexOfCustomCommentEnd = dorbevo_indexOf(trimmedCommentText, endingCustomCommentWithBrackets, 0, true);
+					int indexOfCustomCommentEnd = _g1784._g1794(trimmedCommentText, endingCustomCommentWithBrackets, 0);
 					if (indexOfCustomCommentEnd > -1) // if there is also an ending comment tag
 					{
-						int indexOfJavaCommentStart = CommentScanner.IndexOfCommentStart(trimmedCommentText, CommentMarkers.CodeCommentMarker);
-						if (dorbevo_startsWith(trimmedCommentText, indexOfJavaCommentStart + CommentMarkers.CodeCommentMarker.Length, endingCustomCommentWithBrackets, true, true)) //if the closing comment tag is at the start of the comment
+						int indexOfJavaCommentStart = TextScanner.IndexOfCode(trimmedCommentText, CommentMarkers.CodeCommentMarker, 0, true);
+						if (TextScanner.StartsWithTokenAt(trimmedCommentText, indexOfJavaCommentStart + CommentMarkers.CodeCommentMarker.Length, endingCustomCommentWithBrackets, true, true)) //if the closing comment tag is at the start of the comment
 						{
 							inCommentCodeTag = false;
 							commentLines[commentLinesIndex] = "ignore";
@@ -225,7 +225,7 @@ namespace Options
 					}
 					else if (indexOfCustomCommentStart == -1) //if there is no opening comment tag on this line, uncomment the line
 					{
-						int indexOfJavaCommentStart = CommentScanner.IndexOfCommentStart(trimmedCommentText, CommentMarkers.CodeCommentMarker);
+						int indexOfJavaCommentStart = TextScanner.IndexOfCode(trimmedCommentText, CommentMarkers.CodeCommentMarker, 0, true);
 						trimmedCommentText = dorbevo_subCommentStart(trimmedCommentText) + trimmedCommentText.Substring(indexOfJavaCommentStart + CommentMarkers.CodeCommentMarker.Length);
 						commentLines[commentLinesIndex] = trimmedCommentText;
 					}
@@ -244,7 +244,7 @@ namespace Options
 			if (ConverterOptions.Uncomment_code_in_comments_without_conversion.Length > 0) //if custom comment check is enabled
 			{
 				string openingCustomCommentWithBrackets = "<" + ConverterOptions.Uncomment_code_in_comments_without_conversion + ">";
-				int indexOfCustomCommentStart = dorbevo_indexOf(trimmedCommentText, openingCustomCommentWithBrackets, 0, true);
+				int indexOfCustomCommentStart = _g1784._g1794(trimmedCommentText, openingCustomCommentWithBrackets, 0);
 
 				if (indexOfCustomCommentStart > -1) // if the opening comment tag is found
 				{
@@ -252,7 +252,7 @@ namespace Options
 
 					if (indexOfCommentedCodeStart < trimmedCommentText.Length && trimmedCommentText.Substring(indexOfCommentedCodeStart).Trim().Length > 0) //if another like of code follows the opening tag, insert that line after the start of the comment block to treat it as a normal line of code
 					{
-						int indexOfCommentStart = CommentScanner.IndexOfCommentStart(trimmedCommentText, CommentMarkers.TextCommentMarker);
+						int indexOfCommentStart = TextScanner.IndexOfCode(trimmedCommentText, CommentMarkers.TextCommentMarker, 0, true);
 						// Keeps the indentation before the comment marker and drops the marker and
 						// tag, so the code after the tag is emitted as-is.
 						commentedLineSB.Append("\r\n" + trimmedCommentText.Substring(0, indexOfCommentStart) + trimmedCommentText.Substring(indexOfCommentedCodeStart));
@@ -263,19 +263,19 @@ namespace Options
 					for (int commentLinesIndexNext = commentLinesIndex + 1; commentLinesIndexNext < commentLines.Count; commentLinesIndexNext++)
 					{
 						string nextLineCommented = commentLines[commentLinesIndexNext].TrimEnd('\r');
-						if (dorbevo_startsWith(nextLineCommented, 0, CommentMarkers.TextCommentMarker, true, true))
+						if (TextScanner.StartsWithTokenAt(nextLineCommented, 0, CommentMarkers.TextCommentMarker, true, true))
 						{
 							nextLineCommented = dorbevo_getTrimmedCommentText(nextLineCommented);
 
 							string endingCustomCommentWithBrackets = "</" + ConverterOptions.Uncomment_code_in_comments_without_conversion + ">";
-							int indexOfCustomCommentEnd = dorbevo_indexOf(nextLineCommented, endingCustomCommentWithBrackets, 0, true);
+							int indexOfCustomCommentEnd = _g1784._g1794(nextLineCommented, endingCustomCommentWithBrackets, 0);
 
 							if (indexOfCustomCommentEnd > -1) //trim the ending tag and everything after it
 							{
 								nextLineCommented = nextLineCommented.Substring(0, indexOfCustomCommentEnd);
 							}
 
-							int indexOfCodeStart = CommentScanner.IndexOfCommentStart(nextLineCommented, CommentMarkers.TextCommentMarker);
+							int indexOfCodeStart = TextScanner.IndexOfCode(nextLineCommented, CommentMarkers.TextCommentMarker, 0, true);
 							if (indexOfCustomCommentEnd > -1) //if an ending tag was found, only add the text between the comment start and the ending tag, if there is any
 							{
 								if (indexOfCodeStart + CommentMarkers.TextCommentMarker.Length < nextLineCommented.Length && nextLineCommented.Substring(indexOfCodeStart + CommentMarkers.TextCommentMarker.Length).Trim().Length > 0)

@@ -158,7 +158,7 @@ public static partial class ConverterOptions
         set
         {
             string omitUnformatted = value;
-            omitUnformatted = Common.StringHelper.RemoveWhitespace(omitUnformatted);
+            omitUnformatted = _g1784._g1785(omitUnformatted);
 
             if (omitUnformatted.Length > 0)
             {
@@ -196,7 +196,7 @@ public static partial class ConverterOptions
         set
         {
             string omitUnformatted = value;
-            omitUnformatted = Common.StringHelper.RemoveWhitespace(omitUnformatted);
+            omitUnformatted = _g1784._g1785(omitUnformatted);
 
             if (omitUnformatted.Length > 0)
             {
@@ -229,7 +229,7 @@ public static partial class ConverterOptions
         set
         {
             Common.AppSettings.SetInt(TabSizeKey, value);
-            Common.Indentation.SetTabSize(value);
+            _g2208.SetIndent(value);
         }
     }
 
@@ -253,7 +253,7 @@ public static partial class ConverterOptions
     /// </summary>
     public static bool IsValidIdentifierName(string identifier)
     {
-        if (identifier.Length == 0 || !Common.Parsing.IsValidIdentifier(identifier))
+        if (identifier.Length == 0 || !Scanner.IsValidIdentifierName(identifier))
             return false;
         return true;
     }
@@ -830,7 +830,7 @@ public static partial class ConverterOptions
         {
             if (line.Contains("&&") || line.Contains("||"))
             {
-                string compactLine = Common.StringHelper.RemoveWhitespace(line);
+                string compactLine = _g1784._g1785(line);
                 // Whitespace is removed only for this keyword test, so "if (", "if(" and "} while
                 // (" all match. The original line is still used for slicing below.
                 if (compactLine.StartsWith("if(", StringComparison.Ordinal) || compactLine.StartsWith("elseif(", StringComparison.Ordinal) || compactLine.StartsWith("while(", StringComparison.Ordinal) || compactLine.StartsWith("}while(", StringComparison.Ordinal))
@@ -838,7 +838,7 @@ public static partial class ConverterOptions
                     // This is the first '(' in the original line, which opens the condition. A
                     // line whose condition parenthesis never closes is left as it is.
                     int callArgsPosition = line.IndexOf('(');
-                    if (Code.BracketMatcher.FindClosingParenthesis(line, callArgsPosition) == -1)
+                    if (Copyright_LorriVik_g261._g269(line, callArgsPosition) == -1)
                         return;
                     // A do-while tail starts with '}', which is one extra character before the
                     // condition. The depth check below measures such a line with that brace
@@ -850,7 +850,7 @@ public static partial class ConverterOptions
                     // is already one condition. It goes up once for each top-level "&&" or "||".
                     int conditionsCount = 1;
                     string firstCondition = "";
-                    string indentation = Common.TextParser.GetIndentation(line);
+                    string indentation = TextScanner.GetIndentation(line);
                     int position = 0;
                     // The scan starts at index 2 on the first pass (0 + 2). After each match it
                     // skips past the two-character operator. Single '&' or '|' characters are
@@ -868,7 +868,7 @@ public static partial class ConverterOptions
                             // Only operators directly inside the condition parentheses (depth 1)
                             // split the line. Operators nested in calls or sub-expressions stay
                             // inside their condition.
-                            if ((!doWhile && Code.BracketMatcher.GetParenthesisDepth(line, position) == 1) || (doWhile && Code.BracketMatcher.GetParenthesisDepth(line.Trim()[1..], position) == 1))
+                            if ((!doWhile && Copyright_LorriVik_g261.GetParenthesisDepth(line, position) == 1) || (doWhile && Copyright_LorriVik_g261.GetParenthesisDepth(line.Trim()[1..], position) == 1))
                             {
                                 conditionsCount++;
                                 // When the second condition is found, the position of the first
@@ -883,9 +883,9 @@ public static partial class ConverterOptions
                                         // becomes its own indented line.
                                         firstCondition = line[..(callArgsPosition + 1)];
                                         if (BreakControlStructuresLogicalOpsAtStart)
-                                            conditions.Add(indentation + Common.Indentation.IndentUnit + line[(callArgsPosition + 1)..position].TrimEnd());
+                                            conditions.Add(indentation + _g2208.Indent + line[(callArgsPosition + 1)..position].TrimEnd());
                                         else
-                                            conditions.Add(indentation + Common.Indentation.IndentUnit + line[(callArgsPosition + 1)..(position + 2)].TrimStart().TrimEnd());
+                                            conditions.Add(indentation + _g2208.Indent + line[(callArgsPosition + 1)..(position + 2)].TrimStart().TrimEnd());
                                     }
                                     else
                                     {
@@ -898,9 +898,9 @@ public static partial class ConverterOptions
                                 else
                                 {
                                     if (BreakControlStructuresLogicalOpsAtStart)
-                                        conditions.Add(indentation + Common.Indentation.IndentUnit + line[startOfCondition..(position - 1)].TrimEnd());
+                                        conditions.Add(indentation + _g2208.Indent + line[startOfCondition..(position - 1)].TrimEnd());
                                     else
-                                        conditions.Add(indentation + Common.Indentation.IndentUnit + line[(startOfCondition + 2)..(1 + position + 2)].TrimStart().TrimEnd());
+                                        conditions.Add(indentation + _g2208.Indent + line[(startOfCondition + 2)..(1 + position + 2)].TrimStart().TrimEnd());
                                 }
 
                                 // The next condition slice starts from this operator.
@@ -928,9 +928,9 @@ public static partial class ConverterOptions
                         // condition. With operators at end, the operator is cut off because it
                         // already ends the previous line.
                         if (BreakControlStructuresLogicalOpsAtStart)
-                            lastCondition = indentation + Common.Indentation.IndentUnit + line[startOfCondition..];
+                            lastCondition = indentation + _g2208.Indent + line[startOfCondition..];
                         else
-                            lastCondition = indentation + Common.Indentation.IndentUnit + line[(startOfCondition + 2)..].TrimStart().TrimEnd();
+                            lastCondition = indentation + _g2208.Indent + line[(startOfCondition + 2)..].TrimStart().TrimEnd();
 
                         bool colonNeeded = false;
                         bool semicolonNeeded = false;
@@ -940,7 +940,7 @@ public static partial class ConverterOptions
                         // line.
                         if (lastCondition.EndsWith(')'))
                             lastCondition = lastCondition[..^1];
-                        else if (Common.StringHelper.RemoveWhitespace(lastCondition).EndsWith("){", StringComparison.Ordinal))
+                        else if (_g1784._g1785(lastCondition).EndsWith("){", StringComparison.Ordinal))
                         {
                             int lastBraceIndex = lastCondition.LastIndexOf(')');
                             lastCondition = lastCondition[..lastBraceIndex];
@@ -964,7 +964,7 @@ public static partial class ConverterOptions
                             // The closing parenthesis sits at the statement's indentation, or one
                             // unit deeper when indenting is on. Any ';' or " {" removed above is
                             // put back after it.
-                            codeLines.Insert(lines, indentation + (BreakControlStructuresIndentClosingParenthesis ? Common.Indentation.IndentUnit : "") + ")" + (semicolonNeeded ? ";" : "") + (colonNeeded ? " {" : ""));
+                            codeLines.Insert(lines, indentation + (BreakControlStructuresIndentClosingParenthesis ? _g2208.Indent : "") + ")" + (semicolonNeeded ? ";" : "") + (colonNeeded ? " {" : ""));
                         }
                         else
                         {
@@ -986,18 +986,18 @@ public static partial class ConverterOptions
             int position = -1;
             // Every '(' outside string literals is tried. lines is reset for each one, so each
             // match inserts its lines directly after lineIndex.
-            while ((position = Common.TextParser.IndexOfOutsideStrings(line, '(', position + 1)) > -1)
+            while ((position = TextScanner.IndexOfCode(line, '(', position + 1)) > -1)
             {
                 if (Common.AppCore.CancelRequested)
                     return;
                 int lines = lineIndex;
-                int endParamsPosition = Code.BracketMatcher.FindClosingParenthesis(line, position);
+                int endParamsPosition = Copyright_LorriVik_g261._g269(line, position);
                 if (endParamsPosition > -1)
                 {
-                    string parameters = Code.BracketMatcher.GetContents(line, position, endParamsPosition);
+                    string parameters = Copyright_LorriVik_g261._g267(line, position, endParamsPosition);
                     if (parameters.Length > 0)
                     {
-                        string[] parameterArr = Common.TextParser.SplitOutsideBrackets(parameters, ',', false);
+                        string[] parameterArr = TextScanner.SplitTopLevel(parameters, ',', false);
                         // A Python line is a declaration only if it was a "def " line before any
                         // breaking. In other languages the first parameter must look like "Type
                         // name".
@@ -1007,7 +1007,7 @@ public static partial class ConverterOptions
                             // minimum-items setting says.
                             if (parameterArr.Length > 1 && parameterArr.Length >= BreakMethodDeclarationsMinimumItems)
                             {
-                                string indentation = Common.TextParser.GetIndentation(line);
+                                string indentation = TextScanner.GetIndentation(line);
                                 // Everything after the matching ')' is kept, for example a
                                 // trailing ":" or " {", and is added back after the new closing
                                 // parenthesis.
@@ -1036,16 +1036,16 @@ public static partial class ConverterOptions
                                                     // here, which keeps them apart from the indented
                                                     // function body.
                                                     if (Common.AppCore.IsPython)
-                                                        codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + Common.Indentation.IndentUnit + paramLine);
+                                                        codeLines.Insert(lines, indentation + _g2208.Indent + _g2208.Indent + paramLine);
                                                     else
-                                                        codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine);
+                                                        codeLines.Insert(lines, indentation + _g2208.Indent + paramLine);
                                                     lines++;
                                                     if (BreakMethodDeclarationsIndentClosingParenthesis)
                                                     {
                                                         if (Common.AppCore.IsPython)
-                                                            codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + Common.Indentation.IndentUnit + ")" + endCondition);
+                                                            codeLines.Insert(lines, indentation + _g2208.Indent + _g2208.Indent + ")" + endCondition);
                                                         else
-                                                            codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + ")" + endCondition);
+                                                            codeLines.Insert(lines, indentation + _g2208.Indent + ")" + endCondition);
                                                     }
                                                     else
                                                         codeLines.Insert(lines, indentation + ")" + endCondition);
@@ -1053,17 +1053,17 @@ public static partial class ConverterOptions
                                                 else
                                                 {
                                                     if (Common.AppCore.IsPython)
-                                                        codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + Common.Indentation.IndentUnit + paramLine + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + _g2208.Indent + _g2208.Indent + paramLine + ")" + endCondition);
                                                     else
-                                                        codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ")" + endCondition);
                                                 }
                                             }
                                             else
                                             {
                                                 if (Common.AppCore.IsPython)
-                                                    codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + Common.Indentation.IndentUnit + paramLine + ",");
+                                                    codeLines.Insert(lines, indentation + _g2208.Indent + _g2208.Indent + paramLine + ",");
                                                 else
-                                                    codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine + ",");
+                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ",");
                                             }
 
                                             // paramLine is cleared only when more parameters
@@ -1080,7 +1080,7 @@ public static partial class ConverterOptions
                                     // character after '('. For example, "def method(" is 11
                                     // characters, so 11 spaces are used.
                                     if (Common.AppCore.IsPython)
-                                        indentation2 = Common.TextParser.Repeat(line[..(position + 1)].Length, " ");
+                                        indentation2 = TextScanner.Repeat(line[..(position + 1)].Length, " ");
                                     else
                                         indentation2 = "";
                                     // The first parameter stays on the opening line with a
@@ -1103,14 +1103,14 @@ public static partial class ConverterOptions
                                                     if (Common.AppCore.IsPython)
                                                         codeLines.Insert(lines, indentation2 + paramLine);
                                                     else
-                                                        codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine);
+                                                        codeLines.Insert(lines, indentation + _g2208.Indent + paramLine);
                                                     lines++;
                                                     if (BreakMethodDeclarationsIndentClosingParenthesis)
                                                     {
                                                         if (Common.AppCore.IsPython)
                                                             codeLines.Insert(lines, indentation2 + ")" + endCondition);
                                                         else
-                                                            codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + ")" + endCondition);
+                                                            codeLines.Insert(lines, indentation + _g2208.Indent + ")" + endCondition);
                                                     }
                                                     else
                                                         codeLines.Insert(lines, indentation + ")" + endCondition);
@@ -1120,7 +1120,7 @@ public static partial class ConverterOptions
                                                     if (Common.AppCore.IsPython)
                                                         codeLines.Insert(lines, indentation2 + paramLine + ")" + endCondition);
                                                     else
-                                                        codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ")" + endCondition);
                                                 }
                                             }
                                             else
@@ -1128,7 +1128,7 @@ public static partial class ConverterOptions
                                                 if (Common.AppCore.IsPython)
                                                     codeLines.Insert(lines, indentation2 + paramLine + ",");
                                                 else
-                                                    codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine + ",");
+                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ",");
                                             }
 
                                             if (paramIndex + 1 < parameterArr.Length)
@@ -1149,18 +1149,18 @@ public static partial class ConverterOptions
         if (BreakMethodCalls && line.Length > BreakMethodCallsMaximumCharactersPerLine)
         {
             int position = -1;
-            while ((position = Common.TextParser.IndexOfOutsideStrings(line, '(', position + 1)) > -1)
+            while ((position = TextScanner.IndexOfCode(line, '(', position + 1)) > -1)
             {
                 if (Common.AppCore.CancelRequested)
                     return;
                 int lines = lineIndex;
-                int endParamsPosition = Code.BracketMatcher.FindClosingParenthesis(line, position);
+                int endParamsPosition = Copyright_LorriVik_g261._g269(line, position);
                 if (endParamsPosition > -1)
                 {
-                    string parameters = Code.BracketMatcher.GetContents(line, position, endParamsPosition);
+                    string parameters = Copyright_LorriVik_g261._g267(line, position, endParamsPosition);
                     if (parameters.Length > 0)
                     {
-                        string[] parameterArr = Common.TextParser.SplitOutsideBrackets(parameters, ',', false);
+                        string[] parameterArr = TextScanner.SplitTopLevel(parameters, ',', false);
                         // This is the opposite of the declaration test, so a parenthesised list is
                         // broken either as a declaration or as a call, never as both.
                         if ((Common.AppCore.IsPython && !pythonMethodDeclaration) || (!Common.AppCore.IsPython && !IsParameterDeclaration(parameterArr[0])))
@@ -1169,7 +1169,7 @@ public static partial class ConverterOptions
                             // setting says.
                             if (parameterArr.Length > 1 && parameterArr.Length >= BreakMethodCallsMinimumItems)
                             {
-                                string indentation = Common.TextParser.GetIndentation(line);
+                                string indentation = TextScanner.GetIndentation(line);
                                 string endCondition = line[(endParamsPosition + 1)..];
                                 if (BreakMethodCallsFirstItemOnNewLine)
                                 {
@@ -1190,18 +1190,18 @@ public static partial class ConverterOptions
                                             {
                                                 if (BreakMethodCallsClosingParenthesisOnNewLine)
                                                 {
-                                                    codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine);
+                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine);
                                                     lines++;
                                                     if (BreakMethodCallsIndentClosingParenthesis)
-                                                        codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + _g2208.Indent + ")" + endCondition);
                                                     else
                                                         codeLines.Insert(lines, indentation + ")" + endCondition);
                                                 }
                                                 else
-                                                    codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine + ")" + endCondition);
+                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ")" + endCondition);
                                             }
                                             else
-                                                codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine + ",");
+                                                codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ",");
 
                                             if (paramIndex + 1 < parameterArr.Length)
                                                 paramLine = "";
@@ -1226,18 +1226,18 @@ public static partial class ConverterOptions
                                             {
                                                 if (BreakMethodCallsClosingParenthesisOnNewLine)
                                                 {
-                                                    codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine);
+                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine);
                                                     lines++;
                                                     if (BreakMethodCallsIndentClosingParenthesis)
-                                                        codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + _g2208.Indent + ")" + endCondition);
                                                     else
                                                         codeLines.Insert(lines, indentation + ")" + endCondition);
                                                 }
                                                 else
-                                                    codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine + ")" + endCondition);
+                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ")" + endCondition);
                                             }
                                             else
-                                                codeLines.Insert(lines, indentation + Common.Indentation.IndentUnit + paramLine + ",");
+                                                codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ",");
 
                                             if (paramIndex + 1 < parameterArr.Length)
                                                 paramLine = "";
@@ -1261,7 +1261,7 @@ public static partial class ConverterOptions
             int position = 0;
             // The test is "> 0", so a '+' at index 0 never counts. The search starts at 1 on the
             // first pass.
-            while ((position = Common.TextParser.IndexOfOutsideStrings(line, '+', position + 1)) > 0)
+            while ((position = TextScanner.IndexOfCode(line, '+', position + 1)) > 0)
             {
                 if (Common.AppCore.CancelRequested)
                     return;
@@ -1269,7 +1269,7 @@ public static partial class ConverterOptions
                     break;
                 // Only a '+' with a quote on both sides (ignoring whitespace) joins two string
                 // literals. Numeric additions and mixed operands are not split.
-                if (Common.TextParser.NextNonWhitespaceChar(line, position + 1) == '"' && Common.TextParser.PreviousNonWhitespaceChar(line, position - 1) == '"')
+                if (TextScanner.CharAhead(line, position + 1) == '"' && TextScanner.CharBehind(line, position - 1) == '"')
                 {
                     string operatorAndQuotes;
                     if (BreakStringConcatenationOperatorAtStart)
@@ -1290,8 +1290,8 @@ public static partial class ConverterOptions
 
                     // Indentation is taken from the start of the line, which is the original
                     // statement's indentation even after earlier CRLF breaks have been added.
-                    string indentation = Common.TextParser.GetIndentation(line);
-                    line = line + "\r\n" + Common.TextParser.FormatContinuationLine(indentation + Common.Indentation.IndentUnit + operatorAndQuotes);
+                    string indentation = TextScanner.GetIndentation(line);
+                    line = line + "\r\n" + TextScanner.FormatContinuationLine(indentation + _g2208.Indent + operatorAndQuotes);
                     // The text before position is unchanged, so this finds the same '+' again, or
                     // the moved one at the start of the new continuation. The next search then
                     // starts just past it.
@@ -1311,12 +1311,12 @@ public static partial class ConverterOptions
             return parameter.IndexOf(" As ") > -1;
         else
         {
-            string possibleName = Common.Parsing.GetLastWord(parameter, -1);
+            string possibleName = Scanner.ReadNameBackwards(parameter, -1);
             // The last word must be an identifier and must not be the whole parameter. A bare "x"
             // is treated as an argument, not a declaration.
-            if (possibleName.Length > 0 && possibleName.Length < parameter.Length && possibleName == Common.Parsing.GetLastIdentifier(parameter, -1))
+            if (possibleName.Length > 0 && possibleName.Length < parameter.Length && possibleName == Scanner.ReadFullyQualifiedIdentifierBackwards(parameter, -1))
             {
-                int nameStart = Common.StringHelper.IndexOfWord(parameter, possibleName);
+                int nameStart = TextScanner.IndexOfWord(parameter, possibleName, 0, true);
                 string possibleFullType = parameter[..nameStart].TrimEnd();
                 if (Common.AppCore.IsCPlusPlus)
                     possibleFullType = possibleFullType.TrimEnd(new[] { '*', '&', ' ' });
@@ -1325,7 +1325,7 @@ public static partial class ConverterOptions
                 // bracket found at index 0 is left in place.
                 if (possibleFullType.EndsWith(']'))
                 {
-                    int braceStart = Code.BracketMatcher.FindOpeningSquareBracket(possibleFullType, possibleFullType.Length - 1);
+                    int braceStart = Copyright_LorriVik_g261._g274(possibleFullType, possibleFullType.Length - 1);
                     if (braceStart > 0)
                         possibleFullType = possibleFullType[..braceStart].TrimEnd();
                 }
@@ -1334,14 +1334,14 @@ public static partial class ConverterOptions
                 // before the identifier test.
                 if (possibleFullType.EndsWith('>'))
                 {
-                    int bracketStart = Code.BracketMatcher.FindOpeningAngleBracket(possibleFullType, possibleFullType.Length - 1);
+                    int bracketStart = Copyright_LorriVik_g261._g292(possibleFullType, possibleFullType.Length - 1);
                     if (bracketStart > 0)
                         possibleFullType = possibleFullType[..bracketStart].TrimEnd();
                 }
 
                 // Whatever is left must be a single valid identifier. Qualified or complex types
                 // that do not reduce to one identifier are treated as call arguments.
-                return Common.Parsing.IsValidIdentifier(possibleFullType);
+                return Scanner.IsValidIdentifierName(possibleFullType);
             }
 
             return false;

@@ -132,7 +132,7 @@ internal static class ConversionBase
 
 	private static string Indent(List<Line> lines, string newLine)
 	{
-		string unit = Common.AppSettings.GetBool("leading_white_space_tabs", true) ? "\t" : new string(' ', Common.AppSettings.GetInt("tab_size", 4));
+		string unit = Options.ConverterOptions.LeadingWhiteSpaceTabs ? "\t" : _g2208.Indent;
 		List<string> result = new();
 		Stack<Block> blocks = new();
 		Stack<int> parens = new(); // the number of open blocks where each open parenthesis stands
@@ -155,10 +155,10 @@ internal static class ConversionBase
 			int level = blocks.Count == 0 ? 0 : blocks.Peek().Level + 1;
 			if (line.StartsInComment)
 			{
-				result.Add(Repeat(unit, level) + (t.StartsWith('*') ? " " : "") + t);
+				result.Add(TextScanner.Repeat(level, unit) + (t.StartsWith('*') ? " " : "") + t);
 				continue;
 			}
-			t = OneSpaceBeforeComment(t, JavaParser.CodeMask(t));
+			t = OneSpaceBeforeComment(t);
 			bool[] code = JavaParser.CodeMask(t);
 
 			if (t[0] == '}')
@@ -174,7 +174,7 @@ internal static class ConversionBase
 				if (blocks.Count > 0 && blocks.Peek().IsSwitch && IsCaseLabel(t))
 					level--;
 			}
-			result.Add(Repeat(unit, level) + t);
+			result.Add(TextScanner.Repeat(level, unit) + t);
 
 			for (int i = 0; i < t.Length; i++)
 			{
@@ -203,18 +203,10 @@ internal static class ConversionBase
 	private static bool IsCaseLabel(string line) => line.StartsWith("case ") || line.StartsWith("default:") || line.StartsWith("default ->") || line == "default";
 
 	/// <summary>Exactly one space between the code of a line and its trailing // comment.</summary>
-	private static string OneSpaceBeforeComment(string line, bool[] code)
+	private static string OneSpaceBeforeComment(string line)
 	{
-		for (int i = 1; i < line.Length - 1; i++)
-		{
-			if (!code[i] && line[i] == '/' && line[i + 1] == '/' && code[i - 1])
-			{
-				string before = line.Substring(0, i).TrimEnd();
-				return before.Length == 0 ? line : before + " " + line.Substring(i);
-			}
-		}
-		return line;
+		string code = line;
+		Comments.SplitTrailingComment(ref code, out string comment);
+		return code == line || code.Length == 0 ? line : code + " " + _g322._g324 + comment;
 	}
-
-	private static string Repeat(string unit, int count) => string.Concat(Enumerable.Repeat(unit, System.Math.Max(0, count)));
 }

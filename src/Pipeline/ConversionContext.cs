@@ -10,7 +10,13 @@ using System.Linq;
 internal sealed class ConversionContext
 {
 	private static readonly Dictionary<string, JavaUnit> units = new();
+
+	/// <summary>The blocks the expression scanner has open.</summary>
+	public Stack<TrackedBlock> OpenBlocks { get; } = new();
 	private static readonly Dictionary<string, List<JavaType>> typesByName = new();
+
+	/// <summary>The context of the conversion under way.</summary>
+	public static ConversionContext Current { get; private set; } = new();
 
 	/// <summary>True while a snippet is converted: its step errors reach the caller.</summary>
 	public static bool IsSnippet { get; private set; }
@@ -22,6 +28,7 @@ internal sealed class ConversionContext
 	{
 		units.Clear();
 		typesByName.Clear();
+		Current = new ConversionContext();
 		IsSnippet = isSnippet;
 		CaughtException = null;
 		AppCore.CancelForCaughtException = false;
@@ -69,6 +76,34 @@ internal sealed class ConversionContext
 			typesByName[type.Name] = list = new List<JavaType>();
 		if (!list.Contains(type))
 			list.Add(type);
+	}
+
+	/// <summary>Every type declared in the files of the conversion.</summary>
+	public static IEnumerable<JavaType> AllTypes => typesByName.Values.SelectMany(list => list);
+
+	private static readonly HashSet<string> operatorWords = new() { "and", "and_eq", "bitand", "bitor", "compl", "not", "not_eq", "or", "or_eq", "xor", "xor_eq" };
+
+	/// <summary>An alternative spelling of an operator (C++'s "and", "bitor" ...).</summary>
+	public bool IsOperatorWord(string word) => operatorWords.Contains(word);
+
+	/// <summary>
+	/// The expression names a constant of the conversion: an enum constant, or a static final
+	/// field, by its name alone or qualified by its type ("MAX", "Limits.MAX", "Fruit.PEAR").
+	/// </summary>
+	public bool IsConstant(string expression)
+	{
+		string name = expression.Trim();
+		int dot = name.LastIndexOf('.');
+		string owner = dot < 0 ? "" : name.Substring(0, dot);
+		string member = name.Substring(dot + 1);
+		foreach (JavaType type in AllTypes)
+		{
+			if (owner.Length > 0 && type.Name != owner && type.FullName != owner && !owner.EndsWith("." + type.FullName, StringComparison.Ordinal))
+				continue;
+			if (type.EnumConstants.Any(c => c.Name == member) || type.Members.Any(m => m.Kind == StatementKind.FieldDeclaration && m.Name == member && m.Has("static") && m.Has("final")))
+				return true;
+		}
+		return false;
 	}
 
 	/// <summary>The type declared under this name in any file of the conversion, or null.</summary>

@@ -191,7 +191,7 @@ internal static class CommonConversion
 	}
 }
 
-/// <summary>The file helpers of the folder driver.</summary>
+/// <summary>The file helper of the folder driver.</summary>
 internal static class ConversionHelperClass
 {
 	/// <summary>The path with its old extension replaced by the new one, or the new one added when it has not the old one and add is set.</summary>
@@ -200,16 +200,6 @@ internal static class ConversionHelperClass
 		if (path.EndsWith(oldExtension, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase))
 			return path.Substring(0, path.Length - oldExtension.Length) + newExtension;
 		return add ? path + newExtension : path;
-	}
-
-	/// <summary>True when the value ends at index, after the whitespace before index when skipWhitespace is set.</summary>
-	public static bool PrecedingNonSpaceStringIs(string text, int index, string value, bool skipWhitespace, bool caseSensitive)
-	{
-		if (skipWhitespace)
-			while (index >= 0 && char.IsWhiteSpace(text[index]))
-				index--;
-		int start = index - value.Length + 1;
-		return value.Length > 0 && start >= 0 && string.Compare(text, start, value, 0, value.Length, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase) == 0;
 	}
 }
 

@@ -231,32 +231,9 @@ internal static class JavaParser
 		return -1;
 	}
 
-	/// <summary>Splits at the separator where it stands outside brackets and literals; the parts are trimmed.</summary>
-	public static List<string> SplitTopLevel(string text, char separator)
-	{
-		bool[] code = CodeMask(text);
-		List<string> parts = new();
-		int depth = 0, start = 0;
-		for (int i = 0; i < text.Length; i++)
-		{
-			if (!code[i])
-				continue;
-			char c = text[i];
-			if (c == '(' || c == '[' || c == '{' || c == '<')
-				depth++;
-			else if (c == ')' || c == ']' || c == '}' || c == '>')
-				depth--;
-			else if (c == separator && depth == 0)
-			{
-				parts.Add(text.Substring(start, i - start).Trim());
-				start = i + 1;
-			}
-		}
-		string last = text.Substring(start).Trim();
-		if (last.Length > 0 || parts.Count > 0)
-			parts.Add(last);
-		return parts;
-	}
+	/// <summary>Splits at the separator where it stands outside brackets and literals; the parts are trimmed, and blank text has none.</summary>
+	public static List<string> SplitTopLevel(string text, char separator) =>
+		text.Trim().Length == 0 ? new List<string>() : TextScanner.SplitTopLevel(text, separator, false).Select(p => p.Trim()).ToList();
 
 	/// <summary>Splits "Type name" (or "final Type... name") into the type and the name.</summary>
 	public static (string Type, string Name) SplitDeclaration(string declaration)
