@@ -10,6 +10,8 @@ global using TypeNaming = CodeLanguage;
 global using ConverterDiagnostic = ConversionCommentType;
 global using _g632 = ConversionCommentType;
 global using Msg = _g633;
+global using TypeCategory = Copyright_LorriVik_g621;
+global using StringDelimiter = BracketType;
 global using Copyright_LorriVik_g1516 = ScanItemType;
 global using CodeDiagnostic = ScanItemType;
 global using HelperClassType = HelperClassKind;
@@ -26,6 +28,8 @@ global using Phases = ConversionPasses;
 global using IdentifierKind = MemberAccessKind;
 global using TrackedBlockKind = CodeBlockKind;
 global using BlockTracker = ConversionContext;
+global using _g2620 = ConversionContext;
+global using TypeCatalog = _g2670;
 
 /// <summary>Named by `using EvteTo;`; holds nothing the files use.</summary>
 namespace EvteTo { }

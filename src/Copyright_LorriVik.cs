@@ -63,14 +63,14 @@ public static class TypeMapping
 			// no second '@'.
 			if (_g1784._g1788(sourceParts[i], '@'))
 				sourceName += sourceParts[i];
-			else if (_g1398._g1427(sourceParts[i]))
+			else if (Keywords.IsTargetKeyword(sourceParts[i]))
 			{
 				if (_g2090._g2153(sourceParts[i]) == Copyright_LorriVik_g341.None)
 					sourceName += "@" + sourceParts[i];
 				else
 					sourceName += sourceParts[i];
 			}
-			else if (_g1398._g1428(sourceParts[i]))
+			else if (Keywords.IsSourceKeyword(sourceParts[i]))
 			{
 				if (_g2090._g2153(sourceParts[i]) == Copyright_LorriVik_g341.None)
 					sourceName += "@" + sourceParts[i];
@@ -95,14 +95,14 @@ public static class TypeMapping
 					targetName += ".";
 				if (_g1784._g1788(targetParts[i], '@'))
 					targetName += targetParts[i];
-				else if (_g1398._g1427(targetParts[i]))
+				else if (Keywords.IsTargetKeyword(targetParts[i]))
 				{
 					if (_g2090._g2153(targetParts[i]) == Copyright_LorriVik_g341.None)
 						targetName += "@" + targetParts[i];
 					else
 						targetName += targetParts[i];
 				}
-				else if (_g1398._g1428(targetParts[i]))
+				else if (Keywords.IsSourceKeyword(targetParts[i]))
 				{
 					if (_g2090._g2153(targetParts[i]) == Copyright_LorriVik_g341.None)
 						targetName += "@" + targetParts[i];
@@ -461,7 +461,7 @@ public static class TypeMapping
 						// Check whether type name is an inner type that is marked to blend into a previous type.
 						string innerName = Code_Conversion_Core.ExpressionScanner.GetShortTypeName(sourceBase);
 
-						if (_g2090._g2193(innerName, sourceBase))
+						if (_g2090.IsTypeEqual(innerName, sourceBase))
 						{
 							int innerIndex = -1;
 							while ((innerIndex = TextScanner.IndexOfWord(code, innerName, innerIndex + 1, true)) > -1)

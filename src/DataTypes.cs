@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-static partial class DataTypes
+static partial class _g2090
 {
      /// <summary>
      /// Infers the result type of an infix expression by splitting on the first operator that
@@ -47,9 +47,9 @@ static partial class DataTypes
           }
           // A "&H" prefix marks a hexadecimal literal, which is typed as Int before the '&' can be
           // mistaken for an operator. The length check rejects a bare "&H" with no digits.
-          if (AppCore.VbSyntax && expression.Length > 2 && TextUtils.StartsWith(expression, "&H"))
+          if (AppCore.VbSyntax && expression.Length > 2 && _g1784._g1789(expression, "&H"))
           {
-               typeName = GetStyledTypeName(BasicType.Int, naming);
+               typeName = _g2158(BasicType.Int, naming);
                return true;
           }
           // A top-level "&&" or "||" makes the whole expression boolean. An occurrence inside
@@ -58,13 +58,13 @@ static partial class DataTypes
           int andPosition = TextScanner.IndexOfCode(expression, "&&", 0, true);
           if (andPosition > -1 && !Copyright_LorriVik_g261._g280(expression, andPosition, BracketType.Round))
           {
-               typeName = GetStyledTypeName(BasicType.Boolean, naming);
+               typeName = _g2158(BasicType.Boolean, naming);
                return true;
           }
           int orPosition = TextScanner.IndexOfCode(expression, "||", 0, true);
           if (orPosition > -1 && !Copyright_LorriVik_g261._g280(expression, orPosition, BracketType.Round))
           {
-               typeName = GetStyledTypeName(BasicType.Boolean, naming);
+               typeName = _g2158(BasicType.Boolean, naming);
                return true;
           }
           // The order of this array decides which operator splits the expression first. '-' and
@@ -124,7 +124,7 @@ static partial class DataTypes
                               // typed as Int.
                               if (hasEmptyPart && AppCore.VbSyntax && op == '&' && parts.Length == 2)
                               {
-                                   typeName = GetStyledTypeName(BasicType.Int, naming);
+                                   typeName = _g2158(BasicType.Int, naming);
                                    return true;
                               }
                               bool isBitwise = false;
@@ -161,13 +161,13 @@ static partial class DataTypes
                                    // Member resolution is passed through only when implicit arrays
                                    // or case-insensitivity are on. Otherwise operands are typed
                                    // with resolveMembers forced to false.
-                                   if ((AppCore.ImplicitArrays || AppCore.CaseInsensitive) && TryGetExpressionType(parts[partIndex].Trim(), out typeName, out genericPart, out arrayPart, resolveMembers, false) || !AppCore.ImplicitArrays && !AppCore.CaseInsensitive && TryGetExpressionType(parts[partIndex].Trim(), out typeName, out genericPart, out arrayPart, false, false))
+                                   if ((AppCore.ImplicitArrays || AppCore.CaseInsensitive) && Copyright_LorriVik_g1921(parts[partIndex].Trim(), out typeName, out genericPart, out arrayPart, resolveMembers, false) || !AppCore.ImplicitArrays && !AppCore.CaseInsensitive && Copyright_LorriVik_g1921(parts[partIndex].Trim(), out typeName, out genericPart, out arrayPart, false, false))
                                    {
                                         // Generic or array operands are never numeric here, so
                                         // they fall through to unresolved.
                                         if (genericPart.Length == 0 && arrayPart.Length == 0)
                                         {
-                                             BasicType partType = GetBasicType(typeName);
+                                             BasicType partType = _g2153(typeName);
                                              if (partType == BasicType.String)
                                              {
                                                   // A string operand joined with '+' or '&' means
@@ -193,14 +193,14 @@ static partial class DataTypes
                                                   hasDecimal = true;
                                                   continue;
                                              }
-                                             else if (IsIntegralType(partType))
+                                             else if (_g2144(partType))
                                              {
                                                   // Once a double or float has been seen, later
                                                   // integral parts cannot change the result, so they
                                                   // are not widened or flagged.
                                                   if (hasDouble || hasFloat)
                                                        continue;
-                                                  WidenType(partType, ref widestType);
+                                                  _g2140(partType, ref widestType);
                                                   switch (partType)
                                                   {
                                                        case BasicType.Byte:
@@ -210,7 +210,7 @@ static partial class DataTypes
                                                             // An int literal is recorded separately because VB
                                                             // rules widen uint combined with an int literal to
                                                             // Long (see below).
-                                                            if (Literals.IsIntegerLiteral(parts[partIndex]))
+                                                            if (NumberLiterals.IsIntegerLiteral(parts[partIndex]))
                                                                  hasIntLiteral = true;
                                                             break;
                                                        case BasicType.SByte:
@@ -237,7 +237,7 @@ static partial class DataTypes
                                                   // whole expression a string.
                                                   if (AppCore.CaseInsensitive)
                                                   {
-                                                       typeName = GetStyledTypeName(BasicType.String, naming);
+                                                       typeName = _g2158(BasicType.String, naming);
                                                        return true;
                                                   }
                                                   charCount++;
@@ -270,12 +270,12 @@ static partial class DataTypes
                               {
                                    if (hasDouble)
                                    {
-                                        typeName = GetStyledTypeName(BasicType.Double, naming);
+                                        typeName = _g2158(BasicType.Double, naming);
                                         return true;
                                    }
                                    if (isBitwise)
                                    {
-                                        typeName = GetStyledTypeName(BasicType.Int, naming);
+                                        typeName = _g2158(BasicType.Int, naming);
                                         return true;
                                    }
                                    break;
@@ -288,7 +288,7 @@ static partial class DataTypes
                               {
                                    if (hasDouble || hasFloat)
                                    {
-                                        typeName = GetStyledTypeName(BasicType.Long, naming);
+                                        typeName = _g2158(BasicType.Long, naming);
                                         return true;
                                    }
                                    if (widestType != BasicType.None)
@@ -296,45 +296,45 @@ static partial class DataTypes
                                         switch (widestType)
                                         {
                                              case BasicType.UnsignedLong:
-                                                  typeName = GetStyledTypeName((hasSByte || hasShort || hasInt || hasLong) ? BasicType.Long : BasicType.UnsignedLong, naming);
+                                                  typeName = _g2158((hasSByte || hasShort || hasInt || hasLong) ? BasicType.Long : BasicType.UnsignedLong, naming);
                                                   break;
                                              case BasicType.Long:
-                                                  typeName = GetStyledTypeName(BasicType.Long, naming);
+                                                  typeName = _g2158(BasicType.Long, naming);
                                                   break;
                                              case BasicType.UnsignedInt:
-                                                  typeName = GetStyledTypeName((hasSByte || hasShort || hasInt) ? BasicType.Long : BasicType.Int, naming);
+                                                  typeName = _g2158((hasSByte || hasShort || hasInt) ? BasicType.Long : BasicType.Int, naming);
                                                   break;
                                              default:
-                                                  typeName = GetStyledTypeName(BasicType.Int, naming);
+                                                  typeName = _g2158(BasicType.Int, naming);
                                                   break;
                                         }
                                    }
                                    else
-                                        typeName = GetStyledTypeName(BasicType.Int, naming);
+                                        typeName = _g2158(BasicType.Int, naming);
                                    return true;
                               }
                               // Floating and decimal operands take precedence over integral ones
                               // in this order: Double, then Float, then Decimal.
                               if (hasDouble)
                               {
-                                   typeName = GetStyledTypeName(BasicType.Double, naming);
+                                   typeName = _g2158(BasicType.Double, naming);
                                    return true;
                               }
                               if (hasFloat)
                               {
-                                   typeName = GetStyledTypeName(BasicType.Float, naming);
+                                   typeName = _g2158(BasicType.Float, naming);
                                    return true;
                               }
                               if (hasDecimal)
                               {
-                                   typeName = GetStyledTypeName(BasicType.Decimal, naming);
+                                   typeName = _g2158(BasicType.Decimal, naming);
                                    return true;
                               }
                               // VB '/' always performs floating division, so integer operands
                               // still produce Double.
                               if (AppCore.VbRules && op == '/' && widestType != BasicType.None)
                               {
-                                   typeName = GetStyledTypeName(BasicType.Double, naming);
+                                   typeName = _g2158(BasicType.Double, naming);
                                    return true;
                               }
                               // Under VB rules, ulong combined with any signed type has no common
@@ -342,12 +342,12 @@ static partial class DataTypes
                               // Decimal.
                               if (AppCore.VbRules && hasUnsignedLong && (hasSByte || hasShort || hasInt || hasLong))
                               {
-                                   typeName = GetStyledTypeName(BasicType.Decimal, naming);
+                                   typeName = _g2158(BasicType.Decimal, naming);
                                    return true;
                               }
                               if (AppCore.VbRules && hasUnsignedInt && hasIntLiteral)
                               {
-                                   typeName = GetStyledTypeName(BasicType.Long, naming);
+                                   typeName = _g2158(BasicType.Long, naming);
                                    return true;
                               }
                               if (widestType != BasicType.None)
@@ -369,25 +369,25 @@ static partial class DataTypes
                                                   case '&':
                                                   case '^':
                                                   case '|':
-                                                       typeName = GetStyledTypeName(BasicType.Int, naming);
+                                                       typeName = _g2158(BasicType.Int, naming);
                                                        break;
                                                   default:
-                                                       typeName = GetStyledTypeName(widestType, naming);
+                                                       typeName = _g2158(widestType, naming);
                                                        break;
                                              }
                                         }
                                         else
-                                             typeName = GetStyledTypeName(widestType, naming);
+                                             typeName = _g2158(widestType, naming);
                                    }
                                    else
-                                        typeName = GetStyledTypeName(widestType, naming);
+                                        typeName = _g2158(widestType, naming);
                                    return true;
                               }
                               // Only chars, such as 'a' - 'b', promote to Int when
                               // case-insensitive mode is off.
                               if (!AppCore.CaseInsensitive && charCount == parts.Length)
                               {
-                                   typeName = GetStyledTypeName(BasicType.Int, naming);
+                                   typeName = _g2158(BasicType.Int, naming);
                                    return true;
                               }
                          }
@@ -409,7 +409,7 @@ static partial class DataTypes
           int groupPosition = AppCore.CaseInsensitive ? TextScanner.IndexOfWord(expression, "group", 0, false) : TextScanner.IndexOfWord(expression, "group", 0, true);
           // groupPosition + 5 is the character just after the word "group". A '.' there means
           // member access rather than the query keyword.
-          if (TextUtils.EndsWith(expression, '}') || (groupPosition > -1 && groupPosition + 5 < expression.Length && expression[groupPosition + 5] != '.'))
+          if (_g1784.Copyright_LorriVik_g1791(expression, '}') || (groupPosition > -1 && groupPosition + 5 < expression.Length && expression[groupPosition + 5] != '.'))
           {
                if (AppCore.VbSyntax)
                {
@@ -428,7 +428,7 @@ static partial class DataTypes
           bool startsWithFrom = TextScanner.StartsWithTokenAt(expression, 0, "from", false, !AppCore.CaseInsensitive);
           // A query wrapped as "(from ...)" is recognised only when the expression also ends in
           // ')'. The operator called after the closing bracket then decides the result shape.
-          bool isWrappedQuery = !startsWithFrom && TextScanner.StartsWithTokenAt(expression, 0, "(from", false, !AppCore.CaseInsensitive) && TextUtils.EndsWith(expression, ')');
+          bool isWrappedQuery = !startsWithFrom && TextScanner.StartsWithTokenAt(expression, 0, "(from", false, !AppCore.CaseInsensitive) && _g1784.Copyright_LorriVik_g1791(expression, ')');
           bool isParallel = false;
           bool isQueryable = false;
           bool isSingleElement = false;
@@ -439,26 +439,26 @@ static partial class DataTypes
                bool hasQuery = false;
                // The matching bracket is searched from the final ')', which is the argument list
                // of the trailing operator call. The word before it is that operator's name.
-               int openPosition = BracketMatcher.FindMatchingBracket(expression, expression.Length - 1);
+               int openPosition = Copyright_LorriVik_g261.FindMatchingBracket(expression, expression.Length - 1);
                if (openPosition > -1)
                {
-                    string methodName = WordParser.WordBefore(expression, openPosition - 1);
+                    string methodName = Scanner.ReadNameBackwards(expression, openPosition - 1);
                     if (methodName.Length > 0)
                     {
                          switch (methodName)
                          {
                               case "Count":
-                                   typeName = GetTypeName(BasicType.Int);
+                                   typeName = _g2157(BasicType.Int);
                                    return true;
                               case "LongCount":
-                                   typeName = GetTypeName(BasicType.Long);
+                                   typeName = _g2157(BasicType.Long);
                                    return true;
                               case "All":
                               case "Any":
                               case "Contains":
                               case "Equals":
                               case "SequenceEqual":
-                                   typeName = GetTypeName(BasicType.Boolean);
+                                   typeName = _g2157(BasicType.Boolean);
                                    return true;
                               case "AsParallel":
                                    isParallel = true;
@@ -519,17 +519,17 @@ static partial class DataTypes
                // The range variable is read at offset 4, which is the length of "from". This
                // assumes there is no leading '(' once the query has been unwrapped.
                int fromLength = "From".Length;
-               string rangeVariable = WordParser.WordAt(expression, fromLength);
+               string rangeVariable = Scanner.ReadFullyQualifiedIdentifier(expression, fromLength);
                if (rangeVariable.Length > 0)
                {
-                    int rangeEnd = TextUtils.IndexOf(expression, rangeVariable, fromLength) + rangeVariable.Length;
+                    int rangeEnd = _g1784._g1794(expression, rangeVariable, fromLength) + rangeVariable.Length;
                     int inPosition = AppCore.CaseInsensitive ? TextScanner.IndexOfWord(expression, "In", rangeEnd, true) : TextScanner.IndexOfWord(expression, "in", rangeEnd, true);
                     if (inPosition > -1)
                     {
                          // sourceStart skips the two characters of "in" to reach the source
                          // expression.
                          int sourceStart = inPosition + 2;
-                         if (TryGetExpressionType(ExpressionParser.ReadExpression(expression, sourceStart, ReadOptions.None), out string sourceType, out string sourceGeneric, out string sourceArray, false, false))
+                         if (Copyright_LorriVik_g1921(Code_Conversion_Core.ExpressionScanner.GetRightOperand(expression, sourceStart, OperatorPrecedence.None), out string sourceType, out string sourceGeneric, out string sourceArray, false, false))
                          {
                               // An array source always yields IEnumerable of its element type,
                               // whatever operator wraps the query.
@@ -549,11 +549,11 @@ static partial class DataTypes
                                         // Single-element operators such as First or Max yield the
                                         // source's type argument itself. For example, List<int>
                                         // gives int.
-                                        typeName = GenericTypes.GetTypeArgument(sourceGeneric);
+                                        typeName = Util.GetElementTypeArgument(sourceGeneric);
                                    }
                                    else if (isArray)
                                    {
-                                        typeName = GenericTypes.GetTypeArgument(sourceGeneric);
+                                        typeName = Util.GetElementTypeArgument(sourceGeneric);
                                         if (AppCore.VbSyntax)
                                              arrayPart = "()";
                                         else
@@ -664,7 +664,7 @@ static partial class DataTypes
                {
                     // A target that itself ends in ')' means two indexers are chained. The inner
                     // one selects the row and the outer one selects a cell.
-                    if (TextUtils.EndsWith(target, ')') || TextUtils.EndsWith(target, ").Item"))
+                    if (_g1784.Copyright_LorriVik_g1791(target, ')') || _g1784._g1792(target, ").Item"))
                     {
                          int rowEnd = target.LastIndexOf(')');
                          int rowStart = Copyright_LorriVik_g261._g274(target, rowEnd);
@@ -674,22 +674,22 @@ static partial class DataTypes
                          string tableExpression;
                          // The ".Rows" or ".AsEnumerable().ElementAtOrDefault" row accessor is
                          // stripped so that only the table expression remains to be typed.
-                         if (TextUtils.EndsWith(rowsExpression, ".Rows"))
+                         if (_g1784._g1792(rowsExpression, ".Rows"))
                               tableExpression = rowsExpression.Substring(0, rowsExpression.Length - ".Rows".Length);
-                         else if (TextUtils.EndsWith(rowsExpression, ".AsEnumerable().ElementAtOrDefault"))
+                         else if (_g1784._g1792(rowsExpression, ".AsEnumerable().ElementAtOrDefault"))
                               tableExpression = rowsExpression.Substring(0, rowsExpression.Length - ".AsEnumerable().ElementAtOrDefault".Length);
                          else
                               tableExpression = rowsExpression;
-                         string tableType = GetExpressionTypeName(tableExpression, true);
+                         string tableType = _g1919(tableExpression, true);
                          if (tableType == "DataTable" || tableType == "System.Data.DataTable")
                          {
-                              typeName = GetStyledTypeName(BasicType.Object, naming);
+                              typeName = _g2158(BasicType.Object, naming);
                               return true;
                          }
                     }
                     else
                     {
-                         string targetType = GetExpressionTypeName(target, true);
+                         string targetType = _g1919(target, true);
                          if (targetType == "DataTable" || targetType == "System.Data.DataTable")
                          {
                               typeName = "System.Data.DataRow";
@@ -710,12 +710,12 @@ static partial class DataTypes
           genericPart = "";
           arrayPart = "";
           int spacePosition = expression.IndexOf(' ');
-          typeName = WordParser.WordAt(expression, spacePosition + 1);
+          typeName = Scanner.ReadFullyQualifiedIdentifier(expression, spacePosition + 1);
           // An empty type name is allowed only with implicit arrays, as in "new[] {...}". In that
           // case the element type is taken from the first initializer item.
           if (typeName.Length == 0 && !AppCore.ImplicitArrays)
                return false;
-          int nameEnd = TextUtils.IndexOf(expression, typeName, spacePosition) + typeName.Length;
+          int nameEnd = _g1784._g1794(expression, typeName, spacePosition) + typeName.Length;
           int position = nameEnd;
           if (nameEnd < expression.Length)
           {
@@ -737,7 +737,7 @@ static partial class DataTypes
                else if (AppCore.VbOperators && next == '(' && TextScanner.StartsWithTokenAt(expression, nameEnd, "(Of ", true, true))
                {
                     int genericStart = expression.IndexOf('(', nameEnd);
-                    int genericEnd = BracketMatcher.FindMatchingBracket(expression, genericStart);
+                    int genericEnd = Copyright_LorriVik_g261.FindMatchingBracket(expression, genericStart);
                     if (genericEnd == -1)
                          return false;
                     genericPart = expression.Substring(genericStart, 1 + genericEnd - genericStart);
@@ -755,7 +755,7 @@ static partial class DataTypes
                          if (rankEnd + 1 < expression.Length && TextScanner.CharAhead(expression, rankEnd + 1) == '{')
                          {
                               int initializerStart = expression.IndexOf('{', rankEnd + 1);
-                              int initializerEnd = BracketMatcher.FindMatchingBracket(expression, initializerStart);
+                              int initializerEnd = Copyright_LorriVik_g261.FindMatchingBracket(expression, initializerStart);
                               if (initializerEnd == -1)
                                    return false;
                               // An indexer applied after the initializer means the expression
@@ -766,7 +766,7 @@ static partial class DataTypes
                          string rank = expression.Substring(rankStart, 1 + rankEnd - rankStart);
                          // Only brackets and commas are kept, so "[3, 4]" becomes "[,]". The rank
                          // is preserved and the sizes are dropped.
-                         arrayPart = ParseUtils.KeepOnly(rank, "[],");
+                         arrayPart = _g1784.KeepOnly(rank, "[],");
                          if (AppCore.ImplicitArrays && typeName.Length == 0)
                          {
                               if (rankEnd + 1 < expression.Length && TextScanner.CharAhead(expression, rankEnd + 1) == '{')
@@ -775,7 +775,7 @@ static partial class DataTypes
                                    string initializer = Copyright_LorriVik_g261._g267(expression, initializerStart);
                                    if (initializer.Length > 0)
                                    {
-                                        TryGetExpressionType(TextScanner.SplitTopLevel(initializer, ',', false)[0].Trim(), out typeName, out _, out _, false, false);
+                                        Copyright_LorriVik_g1921(TextScanner.SplitTopLevel(initializer, ',', false)[0].Trim(), out typeName, out _, out _, false, false);
                                         return true;
                                    }
                                    return false;
@@ -798,7 +798,7 @@ static partial class DataTypes
                               return false;
                          // In VB, "New T(n) {...}" is an array when the braces hold plain values.
                          // Braces whose contents contain '=' are an object initializer instead.
-                         if (AppCore.VbOperators && TextUtils.EndsWith(expression, '}') && argumentsEnd + 1 < expression.Length && TextScanner.CharAhead(expression, argumentsEnd + 1) == '{')
+                         if (AppCore.VbOperators && _g1784.Copyright_LorriVik_g1791(expression, '}') && argumentsEnd + 1 < expression.Length && TextScanner.CharAhead(expression, argumentsEnd + 1) == '{')
                          {
                               int initializerStart = expression.IndexOf('{', argumentsEnd + 1);
                               int initializerEnd = expression.Length - 1;
@@ -806,7 +806,7 @@ static partial class DataTypes
                               if (initializer.Length == 0 || TextScanner.SplitTopLevel(initializer, '=', false).Length == 1)
                               {
                                    string rank = expression.Substring(argumentsStart, 1 + argumentsEnd - argumentsStart);
-                                   arrayPart = ParseUtils.KeepOnly(rank, "(),");
+                                   arrayPart = _g1784.KeepOnly(rank, "(),");
                               }
                          }
                     }

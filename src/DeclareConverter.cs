@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal static partial class DeclareConverter {
+internal static partial class _g2090 {
 	private static void InitializeTypeLists() {
 		if (Copyright_LorriVik_g2091) {
 			_g2102.Add("Name");
@@ -32,36 +32,36 @@ internal static partial class DeclareConverter {
 		}
 
 		if (AppCore._g192) {
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("int", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("len", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("find", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("rfind", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("int", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("len", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("find", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("rfind", BasicType.Int, true));
 		}
 
 		if (Copyright_LorriVik_g2091) {
 			// The third argument differs per entry here. These are true while the bare-name
 			// entries like Asc or std.stoi are false.
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Count", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToInt16", VariableTypes.Short, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToInt32", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToInt64", VariableTypes.Long, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToUInt16", VariableTypes.UnsignedShort, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToUInt32", VariableTypes.UnsignedInt, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("ToUInt64", VariableTypes.UnsignedLong, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("IndexOf", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("IndexOfAny", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("LastIndexOf", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("LastIndexOfAny", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Count", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToInt16", BasicType.Short, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToInt32", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToInt64", BasicType.Long, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToUInt16", BasicType.UnsignedShort, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToUInt32", BasicType.UnsignedInt, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToUInt64", BasicType.UnsignedLong, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("IndexOf", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("IndexOfAny", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("LastIndexOf", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("LastIndexOfAny", BasicType.Int, true));
 		}
 
 		if (AppCore._g184) {
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Asc", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("AscW", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Len", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("InStr", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("InStrRev", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("LBound", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("UBound", VariableTypes.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Asc", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("AscW", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Len", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("InStr", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("InStrRev", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("LBound", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("UBound", BasicType.Int, false));
 		}
 
 		if (AppCore._g192) {
@@ -102,44 +102,44 @@ internal static partial class DeclareConverter {
 		}
 
 		if (AppCore._g189) {
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("std.stoi", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("std.stoll", VariableTypes.Long, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("std.stoul", VariableTypes.UnsignedInt, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("std.stoull", VariableTypes.UnsignedLong, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoi", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoll", BasicType.Long, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoul", BasicType.UnsignedInt, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoull", BasicType.UnsignedLong, false));
 		}
 
 		if (AppCore._g175) {
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("DateTimeHelperClass.CurrentUnixTimeMillis", VariableTypes.Long, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("DateTimeHelperClass.CurrentUnixTimeMillis", BasicType.Long, false));
 		}
 
 		if (AppCore.Copyright_LorriVik_g181 || AppCore._g178) {
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("length", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("size", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("length", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("size", BasicType.Int, true));
 		}
 
 		if (AppCore._g195) {
 			// For _g195, "length" is both a string property in _g2100 and an int conversion below,
 			// since it appears with and without a call.
 			_g2100.Add("length");
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("length", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("size", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("getLength", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Integer.valueOf", VariableTypes.Int, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Short.valueOf", VariableTypes.Short, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("Long.valueOf", VariableTypes.Long, false));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseInt", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseShort", VariableTypes.Short, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseLong", VariableTypes.Long, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("length", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("size", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("getLength", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Integer.valueOf", BasicType.Int, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Short.valueOf", BasicType.Short, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Long.valueOf", BasicType.Long, false));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseInt", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseShort", BasicType.Short, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseLong", BasicType.Long, true));
 
 			// These three parse entries are added only when _g190 is also set, on top of _g195.
 			if (AppCore._g190) {
-				Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseUInt", VariableTypes.UnsignedInt, true));
-				Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseUShort", VariableTypes.UnsignedShort, true));
-				Copyright_LorriVik_g2101.Add(new CustomTypeConversion("parseULong", VariableTypes.UnsignedLong, true));
+				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseUInt", BasicType.UnsignedInt, true));
+				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseUShort", BasicType.UnsignedShort, true));
+				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseULong", BasicType.UnsignedLong, true));
 			}
 
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("indexOf", VariableTypes.Int, true));
-			Copyright_LorriVik_g2101.Add(new CustomTypeConversion("lastIndexOf", VariableTypes.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("indexOf", BasicType.Int, true));
+			Copyright_LorriVik_g2101.Add(new SuffixMatcher("lastIndexOf", BasicType.Int, true));
 			_g2103.Add("trim");
 			_g2103.Add("toLowerCase");
 			_g2103.Add("toUpperCase");
@@ -180,7 +180,7 @@ internal static partial class DeclareConverter {
 	public static bool IsCharLiteral(string expression) {
 		// Only a lone literal counts: anything before or after the literal (for example 'a' + x)
 		// makes this false even when the literal itself is a single character.
-		if (Copyright_LorriVik_g1921(expression, out var stringValue, out var before, out var after, false, false) && IsStringField(stringValue) == VariableTypes.Char && before.Length == 0 && after.Length == 0) {
+		if (Copyright_LorriVik_g1921(expression, out var stringValue, out var before, out var after, false, false) && _g2153(stringValue) == BasicType.Char && before.Length == 0 && after.Length == 0) {
 			return true;
 		}
 
@@ -193,7 +193,7 @@ internal static partial class DeclareConverter {
 		}
 
 		if (AppCore._g193) {
-			if (SyntaxMatcher._g1838(expression)) {
+			if (TextScanner.IsVBCharLiteral(expression)) {
 				return true;
 			}
 			// Each length check runs before the fully qualified prefix test, so a text shorter
@@ -585,7 +585,7 @@ internal static partial class DeclareConverter {
 					var objectReference = expression.Substring(0, lastIndex);
 					// When the part before the last dot is known to TypeCatalog, the member is
 					// treated as a static field on that type and not reported as boolean.
-					if (!TypeCatalog.Copyright_LorriVik_g2621._g1918(objectReference)) {
+					if (!_g2670.Copyright_LorriVik_g2621._g1918(objectReference)) {
 						return true;
 					}
 				}
@@ -598,7 +598,7 @@ internal static partial class DeclareConverter {
 	public static bool IsStringLiteral(string expression) {
 		// This is the string counterpart of IsCharLiteral. The whole text must be one literal with
 		// nothing before or after it.
-		if (Copyright_LorriVik_g1921(expression, out var stringValue, out var before, out var after, false, false) && IsStringField(stringValue) == VariableTypes.String && before.Length == 0 && after.Length == 0) {
+		if (Copyright_LorriVik_g1921(expression, out var stringValue, out var before, out var after, false, false) && _g2153(stringValue) == BasicType.String && before.Length == 0 && after.Length == 0) {
 			return true;
 		}
 		return false;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal static partial class ExprTree
+internal static partial class _g2090
 {
 	private static bool TypeNameMatches( string typeName, string candidateName, string namespaceName )
 	{
@@ -27,7 +27,7 @@ internal static partial class ExprTree
 						return true;
 					}
 
-					if ( namespaceName.IndexOf( '.' ) > -1 && StringHelper.StartsWith( namespaceName, 0, candidateName + ".", /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+					if ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789(namespaceName, candidateName + ".") )
 					{
 						return true;
 					}
@@ -39,7 +39,7 @@ internal static partial class ExprTree
 						return true;
 					}
 
-					if ( namespaceName.IndexOf( '.' ) > -1 && StrCharCheck.StartsWith( namespaceName, candidateName + "." ) )
+					if ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789( namespaceName, candidateName + "." ) )
 					{
 						return true;
 					}
@@ -49,14 +49,14 @@ internal static partial class ExprTree
 			{
 				if ( AppCore.ProjectIsCaseInsensitive )
 				{
-					if ( typeName.IndexOf( '.' ) > -1 && StringHelper.EndsWith( typeName, typeName.Length - 1, "." + candidateName, /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+					if ( typeName.IndexOf( '.' ) > -1 && _g1784._g1792(typeName, "." + candidateName) )
 					{
 						return true;
 					}
 				}
 				else
 				{
-					if ( typeName.IndexOf( '.' ) > -1 && StrCharCheck.EndsWith( typeName, "." + candidateName ) )
+					if ( typeName.IndexOf( '.' ) > -1 && _g1784._g1792( typeName, "." + candidateName ) )
 					{
 						return true;
 					}
@@ -110,8 +110,8 @@ internal static partial class ExprTree
 				{
 					if
 					(
-						( AppCore.ProjectIsCaseInsensitive && ( string.Equals( typeName, splitTargetTypeName[ i ], StringComparison.OrdinalIgnoreCase ) || ( typeName.IndexOf( '.' ) > -1 && StringHelper.StartsWith( typeName, 0, splitTargetTypeName[ i ] + ".", /* ignoreCase = */ false, /* preventStringIntering = */ false ) ) ) )
-						|| ( !AppCore.ProjectIsCaseInsensitive && ( typeName == splitTargetTypeName[ i ] || ( typeName.IndexOf( '.' ) > -1 && StrCharCheck.StartsWith( typeName, splitTargetTypeName[ i ] + "." ) ) ) )
+						( AppCore.ProjectIsCaseInsensitive && ( string.Equals( typeName, splitTargetTypeName[ i ], StringComparison.OrdinalIgnoreCase ) || ( typeName.IndexOf( '.' ) > -1 && _g1784._g1789(typeName, splitTargetTypeName[ i ] + ".") ) ) )
+						|| ( !AppCore.ProjectIsCaseInsensitive && ( typeName == splitTargetTypeName[ i ] || ( typeName.IndexOf( '.' ) > -1 && _g1784._g1789( typeName, splitTargetTypeName[ i ] + "." ) ) ) )
 					)
 					{
 						if ( AppCore.ProjectIsCaseInsensitive )
@@ -122,7 +122,7 @@ internal static partial class ExprTree
 								return true;
 							}
 
-							if ( StringHelper.EndsWith( qualifiedName, qualifiedName.Length - 1, "." + candidateName, /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+							if ( _g1784._g1792(qualifiedName, "." + candidateName) )
 							{
 								return true;
 							}
@@ -137,7 +137,7 @@ internal static partial class ExprTree
 
 							// Under Java package resolution, a suffix match that lies inside the
 							// current package is not accepted; only an exact match is.
-							if ( !StrCharCheck.StartsWith( qualifiedName, projectNamespace + "." ) && StrCharCheck.EndsWith( qualifiedName, "." + candidateName ) )
+							if ( !_g1784._g1789( qualifiedName, projectNamespace + "." ) && _g1784._g1792( qualifiedName, "." + candidateName ) )
 							{
 								return true;
 							}
@@ -150,7 +150,7 @@ internal static partial class ExprTree
 								return true;
 							}
 
-							if ( StrCharCheck.EndsWith( qualifiedName, "." + candidateName ) )
+							if ( _g1784._g1792( qualifiedName, "." + candidateName ) )
 							{
 								return true;
 							}
@@ -171,7 +171,7 @@ internal static partial class ExprTree
 									return true;
 								}
 
-								if ( StringHelper.EndsWith( extendedName, extendedName.Length - 1, "." + candidateName, /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+								if ( _g1784._g1792(extendedName, "." + candidateName) )
 								{
 									return true;
 								}
@@ -183,7 +183,7 @@ internal static partial class ExprTree
 									return true;
 								}
 
-								if ( !StrCharCheck.StartsWith( extendedName, projectNamespace + "." ) && StrCharCheck.EndsWith( extendedName, "." + candidateName ) )
+								if ( !_g1784._g1789( extendedName, projectNamespace + "." ) && _g1784._g1792( extendedName, "." + candidateName ) )
 								{
 									return true;
 								}
@@ -195,7 +195,7 @@ internal static partial class ExprTree
 									return true;
 								}
 
-								if ( StrCharCheck.EndsWith( extendedName, "." + candidateName ) )
+								if ( _g1784._g1792( extendedName, "." + candidateName ) )
 								{
 									return true;
 								}
@@ -212,7 +212,7 @@ internal static partial class ExprTree
 							return true;
 						}
 
-						if ( !StrCharCheck.StartsWith( qualifiedName, projectNamespace + "." ) && StrCharCheck.EndsWith( qualifiedName, "." + candidateName ) )
+						if ( !_g1784._g1789( qualifiedName, projectNamespace + "." ) && _g1784._g1792( qualifiedName, "." + candidateName ) )
 						{
 							return true;
 						}
@@ -226,13 +226,13 @@ internal static partial class ExprTree
 				// well.
 				if
 				(
-					AppCore.ProjectIsCaseInsensitive && StringHelper.StartsWith( typeName, 0, namespaceName + ".", /* ignoreCase = */ false, /* preventStringIntering = */ false ) && StringHelper.EndsWith( typeName, typeName.Length - 1, "." + candidateName, /* ignoreCase = */ false, /* preventStringIntering = */ false )
+					AppCore.ProjectIsCaseInsensitive && _g1784._g1789(typeName, namespaceName + ".") && _g1784._g1792(typeName, "." + candidateName)
 				)
 				{
 					return true;
 				}
 
-				if ( !AppCore.ProjectIsCaseInsensitive && StrCharCheck.StartsWith( typeName, namespaceName + "." ) && StrCharCheck.EndsWith( typeName, "." + candidateName ) )
+				if ( !AppCore.ProjectIsCaseInsensitive && _g1784._g1789( typeName, namespaceName + "." ) && _g1784._g1792( typeName, "." + candidateName ) )
 				{
 					return true;
 				}
@@ -245,7 +245,7 @@ internal static partial class ExprTree
 						return true;
 					}
 
-					if ( StringHelper.EndsWith( fullNamespaceName, fullNamespaceName.Length - 1, "." + candidateName, /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+					if ( _g1784._g1792(fullNamespaceName, "." + candidateName) )
 					{
 						return true;
 					}
@@ -257,7 +257,7 @@ internal static partial class ExprTree
 						return true;
 					}
 
-					if ( StrCharCheck.EndsWith( fullNamespaceName, "." + candidateName ) )
+					if ( _g1784._g1792( fullNamespaceName, "." + candidateName ) )
 					{
 						return true;
 					}
@@ -270,13 +270,13 @@ internal static partial class ExprTree
 		if
 		(
 			typeName.Length > 0
-			&& !StrCharCheck.EndsWith( typeName, ']' )
-			&& !StrCharCheck.EndsWith( candidateName, ']' )
-			&& !StrCharCheck.EndsWith( typeName, '>' )
-			&& !StrCharCheck.EndsWith( candidateName, '>' )
+			&& !_g1784.Copyright_LorriVik_g1791( typeName, ']' )
+			&& !_g1784.Copyright_LorriVik_g1791( candidateName, ']' )
+			&& !_g1784.Copyright_LorriVik_g1791( typeName, '>' )
+			&& !_g1784.Copyright_LorriVik_g1791( candidateName, '>' )
 		)
 		{
-			if ( !AppCore.ProjectIsCaseInsensitive || ( !StrCharCheck.EndsWith( typeName, ')' ) && !StrCharCheck.EndsWith( candidateName, ')' ) ) )
+			if ( !AppCore.ProjectIsCaseInsensitive || ( !_g1784.Copyright_LorriVik_g1791( typeName, ')' ) && !_g1784.Copyright_LorriVik_g1791( candidateName, ')' ) ) )
 			{
 				if ( Recursively_IsAssignableFrom( typeName, candidateName ) )
 				{
@@ -327,34 +327,34 @@ internal static partial class ExprTree
 
 				// A candidate whose shortened name is non-empty is not tested as a prefix of this
 				// namespace.
-				if ( ParseHelper.GetShortenedName( candidateName ).Length != 0 )
+				if ( Code_Conversion_Core.ExpressionScanner.GetQualifier( candidateName ).Length != 0 )
 				{
 					continue;
 				}
 
 				if ( AppCore.ProjectIsCaseInsensitive )
 				{
-					if ( namespaceName.IndexOf( '.' ) > -1 && StringHelper.StartsWith( namespaceName, 0, candidateName + ".", /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+					if ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789(namespaceName, candidateName + ".") )
 					{
 						return true;
 					}
 				}
-				else if ( namespaceName.IndexOf( '.' ) > -1 && StrCharCheck.StartsWith( namespaceName, candidateName + "." ) )
+				else if ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789( namespaceName, candidateName + "." ) )
 				{
 					return true;
 				}
 			}
 			else if ( AppCore.ProjectIsCaseInsensitive )
 			{
-				if ( candidateName.IndexOf( '.' ) > -1 && StringHelper.EndsWith( candidateName, candidateName.Length - 1, "." + typeName, /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+				if ( candidateName.IndexOf( '.' ) > -1 && _g1784._g1792(candidateName, "." + typeName) )
 				{
-					string shortenedName = ParseHelper.GetShortenedName( candidateName );
+					string shortenedName = Code_Conversion_Core.ExpressionScanner.GetQualifier( candidateName );
 					if ( shortenedName.Length == 0 )
 					{
 						if
 						(
 							string.Equals( namespaceName, candidateName, StringComparison.OrdinalIgnoreCase )
-							|| ( namespaceName.IndexOf( '.' ) > -1 && StringHelper.StartsWith( namespaceName, 0, candidateName + ".", /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+							|| ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789(namespaceName, candidateName + ".") )
 						)
 						{
 							return true;
@@ -363,7 +363,7 @@ internal static partial class ExprTree
 					else if
 					(
 						string.Equals( namespaceName, shortenedName, StringComparison.OrdinalIgnoreCase )
-						|| ( namespaceName.IndexOf( '.' ) > -1 && StringHelper.StartsWith( namespaceName, 0, shortenedName + ".", /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+						|| ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789(namespaceName, shortenedName + ".") )
 					)
 					{
 						return true;
@@ -373,7 +373,7 @@ internal static partial class ExprTree
 					// and the type name, e.g. "A.B" + "." + "C" is 5 long and "A.B.C" is 5.
 					if
 					(
-						StringHelper.StartsWith( candidateName, 0, namespaceName + ".", /* ignoreCase = */ false, /* preventStringIntering = */ false )
+						_g1784._g1789(candidateName, namespaceName + ".")
 						&& namespaceName.Length + typeName.Length + 1 >= candidateName.Length
 					)
 					{
@@ -381,24 +381,24 @@ internal static partial class ExprTree
 					}
 				}
 			}
-			else if ( candidateName.IndexOf( '.' ) > -1 && StrCharCheck.EndsWith( candidateName, "." + typeName ) )
+			else if ( candidateName.IndexOf( '.' ) > -1 && _g1784._g1792( candidateName, "." + typeName ) )
 			{
-				string shortenedName = ParseHelper.GetShortenedName( candidateName );
+				string shortenedName = Code_Conversion_Core.ExpressionScanner.GetQualifier( candidateName );
 				if ( shortenedName.Length == 0 )
 				{
-					if ( namespaceName == candidateName || StrCharCheck.StartsWith( namespaceName, candidateName + "." ) )
+					if ( namespaceName == candidateName || _g1784._g1789( namespaceName, candidateName + "." ) )
 					{
 						return true;
 					}
 				}
-				else if ( namespaceName == shortenedName || StrCharCheck.StartsWith( namespaceName, shortenedName + "." ) )
+				else if ( namespaceName == shortenedName || _g1784._g1789( namespaceName, shortenedName + "." ) )
 				{
 					return true;
 				}
 
 				if
 				(
-					StrCharCheck.StartsWith( candidateName, namespaceName + "." )
+					_g1784._g1789( candidateName, namespaceName + "." )
 					&& namespaceName.Length + typeName.Length + 1 >= candidateName.Length
 				)
 				{
@@ -440,12 +440,12 @@ internal static partial class ExprTree
 				{
 					if ( AppCore.ProjectIsCaseInsensitive )
 					{
-						if ( StringHelper.StartsWith( candidateName, 0, namespaceName + ".", /* ignoreCase = */ false, /* preventStringIntering = */ false ) )
+						if ( _g1784._g1789(candidateName, namespaceName + ".") )
 						{
 							return true;
 						}
 					}
-					else if ( StrCharCheck.StartsWith( candidateName, namespaceName + "." ) )
+					else if ( _g1784._g1789( candidateName, namespaceName + "." ) )
 					{
 						return true;
 					}
@@ -506,38 +506,38 @@ internal static partial class ExprTree
 		bool convertIntoMultiplication = false;
 		bool convertIntoLESSTHAN = false;
 
-		if ( StrCharCheck.EndsWith( preText, '&' ) && !StrCharCheck.EndsWith( preText, "&&" ) )
+		if ( _g1784.Copyright_LorriVik_g1791( preText, '&' ) && !_g1784._g1792( preText, "&&" ) )
 		{
 			convertIntoConditionalAND = true;
 		}
-		else if ( StrCharCheck.EndsWith( preText, '|' ) && !StrCharCheck.EndsWith( preText, "||" ) )
+		else if ( _g1784.Copyright_LorriVik_g1791( preText, '|' ) && !_g1784._g1792( preText, "||" ) )
 		{
 			convertIntoConditionalAND = true;
 		}
-		else if ( StrCharCheck.EndsWith( preText, '^' ) )
+		else if ( _g1784.Copyright_LorriVik_g1791( preText, '^' ) )
 		{
 			convertIntoConditionalAND = true;
 		}
-		else if ( StrCharCheck.EndsWith( preText, '+' ) || StrCharCheck.EndsWith( preText, '-' ) || StrCharCheck.EndsWith( preText, '/' ) || StrCharCheck.EndsWith( preText, '*' ) )
+		else if ( _g1784.Copyright_LorriVik_g1791( preText, '+' ) || _g1784.Copyright_LorriVik_g1791( preText, '-' ) || _g1784.Copyright_LorriVik_g1791( preText, '/' ) || _g1784.Copyright_LorriVik_g1791( preText, '*' ) )
 		{
 			convertIntoMultiplication = true;
 		}
-		else if ( StrCharCheck.EndsWith( preText, ">=" ) || StrCharCheck.EndsWith( preText, "<=" ) || ( StrCharCheck.EndsWith( preText, '<' ) && !StrCharCheck.EndsWith( preText, "<<" ) ) )
+		else if ( _g1784._g1792( preText, ">=" ) || _g1784._g1792( preText, "<=" ) || ( _g1784.Copyright_LorriVik_g1791( preText, '<' ) && !_g1784._g1792( preText, "<<" ) ) )
 		{
 			convertIntoLESSTHAN = true;
 		}
-		else if ( StrCharCheck.EndsWith( preText, '>' ) )
+		else if ( _g1784.Copyright_LorriVik_g1791( preText, '>' ) )
 		{
 			// A preceding '>' may close a generic argument list rather than compare; the matching
 			// '<' is located so "Nullable<...>" and "optional<...>" wrappers are not treated as a
 			// less-than context.
-			int posAngled = StrCharCheck.LastIndexOf( code, ">", tokenStart );
+			int posAngled = _g1784._g1797( code, ">", tokenStart );
 			int posA = Copyright_LorriVik_g261._g292( code, posAngled );
 			bool optional = false;
 			if ( posA > -1 )
 			{
 				string optionalPre = code.Substring( 0, posA ).TrimEnd();
-				if ( StrCharCheck.EndsWith( optionalPre, "Nullable" ) || StrCharCheck.EndsWith( optionalPre, "optional" ) ) { optional = true; }
+				if ( _g1784._g1792( optionalPre, "Nullable" ) || _g1784._g1792( optionalPre, "optional" ) ) { optional = true; }
 			}
 
 			if ( !optional ) { convertIntoLESSTHAN = true; }
@@ -570,38 +570,38 @@ internal static partial class ExprTree
 				{
 					string postText = code.Substring( tokenEnd ).TrimStart();
 
-					if ( StrCharCheck.StartsWith( postText, '&' ) && !StrCharCheck.StartsWith( postText, "&&" ) )
+					if ( _g1784._g1788( postText, '&' ) && !_g1784._g1789( postText, "&&" ) )
 					{
 						convertIntoConditionalAND = true;
 					}
-					else if ( StrCharCheck.StartsWith( postText, '|' ) && !StrCharCheck.StartsWith( postText, "||" ) )
+					else if ( _g1784._g1788( postText, '|' ) && !_g1784._g1789( postText, "||" ) )
 					{
 						convertIntoConditionalAND = true;
 					}
-					else if ( StrCharCheck.StartsWith( postText, '^' ) )
+					else if ( _g1784._g1788( postText, '^' ) )
 					{
 						convertIntoConditionalAND = true;
 					}
-					else if ( StrCharCheck.StartsWith( postText, '+' ) || StrCharCheck.StartsWith( postText, '-' ) || StrCharCheck.StartsWith( postText, '/' ) || StrCharCheck.StartsWith( postText, '*' ) )
+					else if ( _g1784._g1788( postText, '+' ) || _g1784._g1788( postText, '-' ) || _g1784._g1788( postText, '/' ) || _g1784._g1788( postText, '*' ) )
 					{
 						convertIntoMultiplication = true;
 					}
 					else
 					{
 						string comparisonInnerToken = "";
-						if ( StrCharCheck.StartsWith( postText, ">=" ) )
+						if ( _g1784._g1789( postText, ">=" ) )
 						{
 							comparisonInnerToken = ">=";
 						}
-						else if ( StrCharCheck.StartsWith( postText, '>' ) )
+						else if ( _g1784._g1788( postText, '>' ) )
 						{
 							comparisonInnerToken = ">";
 						}
-						else if ( StrCharCheck.StartsWith( postText, "<=" ) )
+						else if ( _g1784._g1789( postText, "<=" ) )
 						{
 							comparisonInnerToken = "<=";
 						}
-						else if ( StrCharCheck.StartsWith( postText, '<' ) && !StrCharCheck.StartsWith( postText, "<<" ) )
+						else if ( _g1784._g1788( postText, '<' ) && !_g1784._g1789( postText, "<<" ) )
 						{
 							comparisonInnerToken = "<";
 						}
@@ -615,12 +615,12 @@ internal static partial class ExprTree
 							// The comparison operator is searched for from the token end, so it is
 							// the first one after the token, which postText showed follows only
 							// whitespace.
-							int comparisonInnerPreLength = StrCharCheck.IndexOf( code, comparisonInnerToken, tokenEnd );
+							int comparisonInnerPreLength = _g1784._g1794( code, comparisonInnerToken, tokenEnd );
 
 							// The bracket group is read from the last character of the operator;
 							// an empty group or the marker token means no operand follows, so the
 							// comparison flag stays false.
-							string rightArrayOrParenthesisGroup = ParseHelper.GetBracketGroup( code, comparisonInnerPreLength + comparisonInnerToken.Length - 1, BracketDirection.None ).Trim();
+							string rightArrayOrParenthesisGroup = Code_Conversion_Core.ExpressionScanner.GetRightOperand( code, comparisonInnerPreLength + comparisonInnerToken.Length - 1, OperatorPrecedence.None ).Trim();
 							if ( rightArrayOrParenthesisGroup.Length > 0 && rightArrayOrParenthesisGroup != KnownTokens.Marker )
 							{
 								convertIntoLESSTHAN = true;
@@ -665,7 +665,7 @@ internal static partial class ExprTree
 		string paramsPortion;
 		string genericsPortion;
 
-		if ( IsComplexGenericType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) )
+		if ( Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) )
 		{
 			return true;
 		}
@@ -683,9 +683,9 @@ internal static partial class ExprTree
 
 		// The out value is set only when the wrapper has type arguments; otherwise it stays empty
 		// and false is returned.
-		if ( IsComplexGenericType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && paramsPortion.Length > 0 )
+		if ( Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && paramsPortion.Length > 0 )
 		{
-			underlyingTypeName = GenericsHelper.GetArgument( paramsPortion, 0 );
+			underlyingTypeName = Util.GetTypeArgument( paramsPortion, 0 );
 			return true;
 		}
 
@@ -699,7 +699,7 @@ internal static partial class ExprTree
 		string paramsPortion;
 		string genericsPortion;
 
-		return IsComplexGenericType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && !IsNullableTypeName( targetName );
+		return Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && !IsNullableTypeName( targetName );
 	}
 
 
@@ -710,7 +710,7 @@ internal static partial class ExprTree
 		string genericsPortion;
 
 		// The first type argument decides, so "Nullable<int>" counts as a nullable value type.
-		return IsComplexGenericType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && IsValueTypeName( GenericsHelper.GetArgument( paramsPortion, 0 ) );
+		return Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && _g2152( Util.GetTypeArgument( paramsPortion, 0 ) );
 	}
 
 
@@ -719,7 +719,7 @@ internal static partial class ExprTree
 		string paramsPortion
 	)
 	{
-		return IsNullableTypeName( targetName ) && IsValueTypeName( GenericsHelper.GetArgument( paramsPortion, 0 ) );
+		return IsNullableTypeName( targetName ) && _g2152( Util.GetTypeArgument( paramsPortion, 0 ) );
 	}
 
 
@@ -729,7 +729,7 @@ internal static partial class ExprTree
 		string paramsPortion;
 		string genericsPortion;
 
-		return IsComplexGenericType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsPrimitiveOrNullablePrimitive( targetName, paramsPortion );
+		return Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsPrimitiveOrNullablePrimitive( targetName, paramsPortion );
 	}
 
 
@@ -749,7 +749,7 @@ internal static partial class ExprTree
 		{
 			if ( IsNullableTypeName( targetName ) )
 			{
-				firstGeneric = GenericsHelper.GetArgument( paramsPortion, 0 );
+				firstGeneric = Util.GetTypeArgument( paramsPortion, 0 );
 			}
 			else
 			{
@@ -762,7 +762,7 @@ internal static partial class ExprTree
 			firstGeneric = targetName;
 		}
 
-		return TryGetPrimitiveType( firstGeneric, out primitiveDataType );
+		return _g2144( firstGeneric, out primitiveDataType );
 	}
 
 
@@ -777,7 +777,7 @@ internal static partial class ExprTree
 		{
 			if ( IsNullableTypeName( targetName ) )
 			{
-				firstGeneric = GenericsHelper.GetArgument( paramsPortion, 0 );
+				firstGeneric = Util.GetTypeArgument( paramsPortion, 0 );
 			}
 			else
 			{
@@ -789,7 +789,7 @@ internal static partial class ExprTree
 			firstGeneric = targetName;
 		}
 
-		return GetPrimitiveType( firstGeneric ) == PrimitiveType.Boolean;
+		return _g2153( firstGeneric ) == PrimitiveType.Boolean;
 	}
 
 
@@ -804,7 +804,7 @@ internal static partial class ExprTree
 		{
 			if ( IsNullableTypeName( targetName ) )
 			{
-				firstGeneric = GenericsHelper.GetArgument( paramsPortion, 0 );
+				firstGeneric = Util.GetTypeArgument( paramsPortion, 0 );
 			}
 			else
 			{
@@ -816,6 +816,6 @@ internal static partial class ExprTree
 			firstGeneric = targetName;
 		}
 
-		return GetPrimitiveType( firstGeneric ) == PrimitiveType.Char;
+		return _g2153( firstGeneric ) == PrimitiveType.Char;
 	}
 }

@@ -75,7 +75,7 @@ internal sealed class Expression
 		int openParenthesisIndex = line.IndexOf('(');
 		if (openParenthesisIndex > -1 && VariableTypes.TryGetExpressionType(Copyright_LorriVik_g261._g267(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
 		{
-			if (Options.CSharp_Preferences_Settings.ConvertEnumsToNullable && typeName == "System.Nullable" && generics.Length > 0)
+			if (Options.ConversionOptions.EnumTypesToNullableTypes && typeName == "System.Nullable" && generics.Length > 0)
 			{
 				string innerTypeName = Copyright_LorriVik_g261._g267(generics, 0);
 				if (TypeRegistry.Enums.Contains(innerTypeName))
@@ -86,7 +86,7 @@ internal sealed class Expression
 				SwitchEnumTypeName = typeName;
 			}
 
-			if (SwitchEnumTypeName.Length > 0 && Options.CSharp_Preferences_Settings.ConvertComplexEnumsToClasses && TypeRegistry.Enums.IsComplexEnum(SwitchEnumTypeName))
+			if (SwitchEnumTypeName.Length > 0 && Options.ConversionOptions.ConvertComplexEnumsToClasses && TypeRegistry.Enums.IsComplexEnum(SwitchEnumTypeName))
 			{
 				SwitchOnEnumClass = true;
 				// Assumes the line ends with the closing parenthesis of the switch header. For
@@ -112,7 +112,7 @@ internal sealed class Expression
 		}
 		else if (lineIndex < lines.Count - 1)
 		{
-			int nextLineIndex = FileParsingMethods.IndexOfNextCodeLine(lines, lineIndex + 1);
+			int nextLineIndex = Code_Conversion_Core.ExpressionScanner.NextCodeLineIndex(lines, lineIndex + 1);
 			if (nextLineIndex == -1)
 				addSemicolon = true;
 			else if (TextScanner.StartsWithTokenAt(lines[nextLineIndex], 0, '}', true))

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal static partial class TypeResolver
+internal static partial class _g2090
 {
         // this method parses a cast expression or some other expressions that looks like a cast expression
         private static bool TryParseCastExpression(string str, out string type, out string exprPart, out string endChar)
@@ -14,12 +14,12 @@ internal static partial class TypeResolver
             endChar = "";
             if (AppCore.VB2CS)
             {
-                int index = TokenParser.IndexOfToken(str, " as ", 0, true);
+                int index = TextScanner.IndexOfCode(str, " as ", 0, true);
                 // A " as " inside round brackets belongs to an inner expression and is ignored.
                 // Otherwise everything after " as " is taken as the type.
                 if (index > -1 && !Copyright_LorriVik_g261._g280(str, index, StringDelimiter.Round))
                 {
-                    ParsingHelper.ParseTypeNameWithNullableSymbols(str.Substring(index + " as ".Length).Trim(), out type, out exprPart, out endChar);
+                    Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(str.Substring(index + " as ".Length).Trim(), out type, out exprPart, out endChar);
                     return true;
                 }
             }
@@ -34,52 +34,52 @@ internal static partial class TypeResolver
                     // This reads the word that starts just after the dot, so "Convert.ToInt32(x)"
                     // yields "ToInt32". An unknown method name leaves type empty and falls through
                     // to the later checks.
-                    switch (ExpressionHelper.GetWordAt(str, index + 1))
+                    switch (Scanner.ReadName(str, index + 1))
                     {
                         case "ToString":
-                            type = GetNetType(TypeInfo.String);
+                            type = Copyright_LorriVik_g2156(TypeInfo.String);
                             break;
                         case "ToBoolean":
-                            type = GetNetType(TypeInfo.Boolean);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
                             break;
                         case "ToDouble":
-                            type = GetNetType(TypeInfo.Double);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Double);
                             break;
                         case "ToSingle":
-                            type = GetNetType(TypeInfo.Float);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Float);
                             break;
                         case "ToChar":
-                            type = GetNetType(TypeInfo.Char);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Char);
                             break;
                         case "ToDateTime":
-                            type = GetNetType(TypeInfo.Date);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Date);
                             break;
                         case "ToDecimal":
-                            type = GetNetType(TypeInfo.Decimal);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Decimal);
                             break;
                         case "ToInt32":
-                            type = GetNetType(TypeInfo.Int);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Int);
                             break;
                         case "ToInt16":
-                            type = GetNetType(TypeInfo.Short);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Short);
                             break;
                         case "ToInt64":
-                            type = GetNetType(TypeInfo.Long);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Long);
                             break;
                         case "ToByte":
-                            type = GetNetType(TypeInfo.Byte);
+                            type = Copyright_LorriVik_g2156(TypeInfo.Byte);
                             break;
                         case "ToSByte":
-                            type = GetNetType(TypeInfo.SByte);
+                            type = Copyright_LorriVik_g2156(TypeInfo.SByte);
                             break;
                         case "ToUInt32":
-                            type = GetNetType(TypeInfo.UnsignedInt);
+                            type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
                             break;
                         case "ToUInt16":
-                            type = GetNetType(TypeInfo.UnsignedShort);
+                            type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
                             break;
                         case "ToUInt64":
-                            type = GetNetType(TypeInfo.UnsignedLong);
+                            type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
                             break;
                     }
                     // The conversion call must span the whole string. "Convert.ToInt32(a) + 1"
@@ -100,27 +100,27 @@ internal static partial class TypeResolver
             if (AppCore.JAVATOCSHARPCONVERT && str.IndexOf('.') > -1 && _g1784._g1794(str, ".parse") > -1)
             {
                 if (_g1784._g1789(str, "Boolean.parseBoolean("))
-                    type = GetNetType(TypeInfo.Boolean);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
                 else if (_g1784._g1789(str, "Double.parseDouble("))
-                    type = GetNetType(TypeInfo.Double);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Double);
                 else if (_g1784._g1789(str, "Float.parseFloat("))
-                    type = GetNetType(TypeInfo.Float);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Float);
                 else if (_g1784._g1789(str, "Integer.parseInt("))
-                    type = GetNetType(TypeInfo.Int);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Int);
                 else if (_g1784._g1789(str, "Short.parseShort("))
-                    type = GetNetType(TypeInfo.Short);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Short);
                 else if (_g1784._g1789(str, "Long.parseLong("))
-                    type = GetNetType(TypeInfo.Long);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Long);
                 else if (_g1784._g1789(str, "UInteger.parseUInt("))
-                    type = GetNetType(TypeInfo.UnsignedInt);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
                 else if (_g1784._g1789(str, "UShort.parseUShort("))
-                    type = GetNetType(TypeInfo.UnsignedShort);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
                 else if (_g1784._g1789(str, "ULong.parseULong("))
-                    type = GetNetType(TypeInfo.UnsignedLong);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
                 else if (_g1784._g1789(str, "Byte.parseByte("))
-                    type = GetNetType(TypeInfo.Byte);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Byte);
                 else if (_g1784._g1789(str, "SByte.parseSByte("))
-                    type = GetNetType(TypeInfo.SByte);
+                    type = Copyright_LorriVik_g2156(TypeInfo.SByte);
                 if (type.Length > 0)
                 {
                     int index = str.IndexOf('(');
@@ -136,51 +136,51 @@ internal static partial class TypeResolver
             if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && _g1784._g1794(str, ".Parse") > -1)
             {
                 if (_g1784._g1789(str, "bool.Parse(") || _g1784._g1789(str, "Boolean.Parse("))
-                    type = GetNetType(TypeInfo.Boolean);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
                 else if (_g1784._g1789(str, "double.Parse(") || _g1784._g1789(str, "Double.Parse("))
-                    type = GetNetType(TypeInfo.Double);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Double);
                 else if (_g1784._g1789(str, "float.Parse(") || _g1784._g1789(str, "Single.Parse("))
-                    type = GetNetType(TypeInfo.Float);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Float);
                 else if (_g1784._g1789(str, "char.Parse(") || _g1784._g1789(str, "Char.Parse("))
-                    type = GetNetType(TypeInfo.Char);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Char);
                 else if (_g1784._g1789(str, "Date.Parse(") || _g1784._g1789(str, "DateTime.Parse("))
-                    type = GetNetType(TypeInfo.Date);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Date);
                 else if (_g1784._g1789(str, "decimal.Parse(") || _g1784._g1789(str, "Decimal.Parse("))
-                    type = GetNetType(TypeInfo.Decimal);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Decimal);
                 else if (_g1784._g1789(str, "int.Parse(") || _g1784._g1789(str, "Integer.Parse(") || _g1784._g1789(str, "Int32.Parse("))
-                    type = GetNetType(TypeInfo.Int);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Int);
                 else if (_g1784._g1789(str, "short.Parse(") || _g1784._g1789(str, "Short.Parse(") || _g1784._g1789(str, "Int16.Parse("))
-                    type = GetNetType(TypeInfo.Short);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Short);
                 else if (_g1784._g1789(str, "long.Parse(") || _g1784._g1789(str, "Long.Parse(") || _g1784._g1789(str, "Int64.Parse("))
-                    type = GetNetType(TypeInfo.Long);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Long);
                 else if (_g1784._g1789(str, "byte.Parse(") || _g1784._g1789(str, "Byte.Parse("))
-                    type = GetNetType(TypeInfo.Byte);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Byte);
                 else if (_g1784._g1789(str, "sbyte.Parse(") || _g1784._g1789(str, "SByte.Parse("))
-                    type = GetNetType(TypeInfo.SByte);
+                    type = Copyright_LorriVik_g2156(TypeInfo.SByte);
                 else if (_g1784._g1789(str, "uint.Parse(") || _g1784._g1789(str, "UInteger.Parse(") || _g1784._g1789(str, "UInt32.Parse("))
-                    type = GetNetType(TypeInfo.UnsignedInt);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
                 else if (_g1784._g1789(str, "ushort.Parse(") || _g1784._g1789(str, "UShort.Parse(") || _g1784._g1789(str, "UInt16.Parse("))
-                    type = GetNetType(TypeInfo.UnsignedShort);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
                 else if (_g1784._g1789(str, "ulong.Parse(") || _g1784._g1789(str, "ULong.Parse(") || _g1784._g1789(str, "UInt64.Parse("))
-                    type = GetNetType(TypeInfo.UnsignedLong);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
                 else if (AppCore.ConvertHelpMethods)
                 {
                     if (_g1784._g1789(str, "int.Parse("))
-                        type = GetNetType(TypeInfo.Int);
+                        type = Copyright_LorriVik_g2156(TypeInfo.Int);
                     else if (_g1784._g1789(str, "short.Parse("))
-                        type = GetNetType(TypeInfo.Short);
+                        type = Copyright_LorriVik_g2156(TypeInfo.Short);
                     else if (_g1784._g1789(str, "DorbevoCoreTempLong.Parse("))
-                        type = GetNetType(TypeInfo.Long);
+                        type = Copyright_LorriVik_g2156(TypeInfo.Long);
                     else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedChar.Parse("))
-                        type = GetNetType(TypeInfo.Byte);
+                        type = Copyright_LorriVik_g2156(TypeInfo.Byte);
                     else if (_g1784._g1789(str, "DorbevoCoreTempSignedChar.Parse("))
-                        type = GetNetType(TypeInfo.SByte);
+                        type = Copyright_LorriVik_g2156(TypeInfo.SByte);
                     else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedInt.Parse("))
-                        type = GetNetType(TypeInfo.UnsignedInt);
+                        type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
                     else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedShort.Parse("))
-                        type = GetNetType(TypeInfo.UnsignedShort);
+                        type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
                     else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedLong.Parse("))
-                        type = GetNetType(TypeInfo.UnsignedLong);
+                        type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
                 }
                 // As with the other call forms, a parse call followed by more text, such as
                 // "int.Parse(s).ToString()", returns false.
@@ -235,16 +235,16 @@ internal static partial class TypeResolver
                         {
                             genTypeArgs = castTypeStr2;
                         }
-                        if (ExpressionHelper.IsValidTypeName(genTypeArgs))
+                        if (Scanner.IsValidIdentifierName(genTypeArgs))
                         {
                             string exprPart2 = str.Substring(closingBracketIndex + 1).Trim();
                             // Any operand whose outer brackets can be removed is rejected, so text
                             // such as "(a)(b)" is not reported as a cast of "(b)" to "a".
-                            if (exprPart2 != ParsingHelper.RemoveOuterBrackets(exprPart2, -1, BracketOptions.None).Trim())
+                            if (exprPart2 != Code_Conversion_Core.ExpressionScanner.GetRightOperand(exprPart2, -1, OperatorPrecedence.None).Trim())
                                 return false;
                             // The type comes from castTypeStr, not the stripped name, so array and
                             // generic parts survive into the outputs.
-                            ParsingHelper.ParseTypeNameWithNullableSymbols(castTypeStr, out type, out exprPart, out endChar);
+                            Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(castTypeStr, out type, out exprPart, out endChar);
                             return true;
                         }
                     }
@@ -268,7 +268,7 @@ internal static partial class TypeResolver
                         return false;
                     // Only trailing '*' and spaces are trimmed here, unlike the C-style branch,
                     // which also trims '&'.
-                    ParsingHelper.ParseTypeNameWithNullableSymbols(Copyright_LorriVik_g261._g267(str, greaterThanIndex, closingIndex).TrimEnd(new char[] { '*', ' ' }), out type, out exprPart, out endChar);
+                    Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(Copyright_LorriVik_g261._g267(str, greaterThanIndex, closingIndex).TrimEnd(new char[] { '*', ' ' }), out type, out exprPart, out endChar);
                     return true;
                 }
             if (AppCore.VBCONVERT4)
@@ -290,7 +290,7 @@ internal static partial class TypeResolver
                         string[] args = TextScanner.SplitTopLevel(argsStr, ',', false);
                         if (args.Length == 2)
                         {
-                            ParsingHelper.ParseTypeNameWithNullableSymbols(args[1].Trim(), out type, out exprPart, out endChar);
+                            Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(args[1].Trim(), out type, out exprPart, out endChar);
                             return true;
                         }
                     }
@@ -298,37 +298,37 @@ internal static partial class TypeResolver
                 // The single-argument VB conversion functions have a fixed target type. They only
                 // count when the call is the whole expression.
                 if (_g1784._g1789(str, "CStr("))
-                    type = GetNetType(TypeInfo.String);
+                    type = Copyright_LorriVik_g2156(TypeInfo.String);
                 else if (_g1784._g1789(str, "CObj("))
-                    type = GetNetType(TypeInfo.Object);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Object);
                 else if (_g1784._g1789(str, "CBool("))
-                    type = GetNetType(TypeInfo.Boolean);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
                 else if (_g1784._g1789(str, "CDbl("))
-                    type = GetNetType(TypeInfo.Double);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Double);
                 else if (_g1784._g1789(str, "CSng("))
-                    type = GetNetType(TypeInfo.Float);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Float);
                 else if (_g1784._g1789(str, "CChar("))
-                    type = GetNetType(TypeInfo.Char);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Char);
                 else if (_g1784._g1789(str, "CDate("))
-                    type = GetNetType(TypeInfo.Date);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Date);
                 else if (_g1784._g1789(str, "CDec("))
-                    type = GetNetType(TypeInfo.Decimal);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Decimal);
                 else if (_g1784._g1789(str, "CInt("))
-                    type = GetNetType(TypeInfo.Int);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Int);
                 else if (_g1784._g1789(str, "CShort("))
-                    type = GetNetType(TypeInfo.Short);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Short);
                 else if (_g1784._g1789(str, "CLng("))
-                    type = GetNetType(TypeInfo.Long);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Long);
                 else if (_g1784._g1789(str, "CByte("))
-                    type = GetNetType(TypeInfo.Byte);
+                    type = Copyright_LorriVik_g2156(TypeInfo.Byte);
                 else if (_g1784._g1789(str, "CSByte("))
-                    type = GetNetType(TypeInfo.SByte);
+                    type = Copyright_LorriVik_g2156(TypeInfo.SByte);
                 else if (_g1784._g1789(str, "CUInt("))
-                    type = GetNetType(TypeInfo.UnsignedInt);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
                 else if (_g1784._g1789(str, "CUShort("))
-                    type = GetNetType(TypeInfo.UnsignedShort);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
                 else if (_g1784._g1789(str, "CULng("))
-                    type = GetNetType(TypeInfo.UnsignedLong);
+                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
                 if (type.Length > 0)
                 {
                     int index = str.IndexOf('(');
@@ -511,15 +511,15 @@ internal static partial class TypeResolver
             // This is checked before any trimming. A short name equals a direct member of an
             // enabled Java package, e.g. "ArrayList" equals "java.util.ArrayList", but
             // "concurrent.Foo" does not match through the first test.
-            if (GeneralOptions.ConvertJavaCollections && _g1784._g1789(replacement, "java.util."))
+            if (Options.General.ConvertJavaCollections && _g1784._g1789(replacement, "java.util."))
             {
-                if (Options.CollectionsOption.ConvertJavaUtilClasses && "java.util." + noteName == replacement)
+                if (Options.ConverterOptions.Assume_java_util_import_for_snippets && "java.util." + noteName == replacement)
                     return true;
-                if (Options.CollectionsOption.ConvertJavaUtilConcurrentClasses && "java.util.concurrent." + noteName == replacement)
+                if (Options.ConverterOptions.Assume_javautilconcurrent_import_for_snippets && "java.util.concurrent." + noteName == replacement)
                     return true;
-                if (Options.CollectionsOption.ConvertJavaUtilFunctionClasses && "java.util.function." + noteName == replacement)
+                if (Options.ConverterOptions.Assume_java_util_function_import_for_snippets && "java.util.function." + noteName == replacement)
                     return true;
-                if (Options.CollectionsOption.ConvertJavaUtilStreamClasses && "java.util.stream." + noteName == replacement)
+                if (Options.ConverterOptions.Assume_java_util_stream_import_for_snippets && "java.util.stream." + noteName == replacement)
                     return true;
             }
             // From here on, the same pass order as GetBestMatch decides equality, with an exact
@@ -542,10 +542,10 @@ internal static partial class TypeResolver
 
         private static bool IsTypeConversionConsistentForMatch(string noteName, string replacement)
         {
-            TypeInfo type1 = GetTypeFromExpression(noteName);
-            if (type1 != TypeInfo.NULL)
+            TypeInfo type1 = _g2160(noteName);
+            if (type1 != TypeInfo.None)
             {
-                if (GetTypeFromExpression(replacement) == type1)
+                if (_g2160(replacement) == type1)
                     return true;
             }
             return false;

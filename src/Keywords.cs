@@ -69,19 +69,24 @@ internal static class Keywords
     public static string Void { get; } = "void";
     public static string While { get; } = "while";
 
-    private static readonly HashSet<string> reservedWords = new()
+    private static readonly HashSet<string> javaWords = new()
     {
-        // Java
         "abstract", "assert", "boolean", "break", "byte", "case", "catch", "char", "class", "const", "continue",
         "default", "do", "double", "else", "enum", "extends", "final", "finally", "float", "for", "goto", "if",
         "implements", "import", "instanceof", "int", "interface", "long", "native", "new", "package", "private",
         "protected", "public", "return", "short", "static", "strictfp", "super", "switch", "synchronized", "this",
-        "throw", "throws", "transient", "try", "void", "volatile", "while", "true", "false", "null",
-        // C#
-        "as", "base", "bool", "checked", "decimal", "delegate", "event", "explicit", "extern", "fixed", "foreach",
+        "throw", "throws", "transient", "try", "void", "volatile", "while", "true", "false", "null"
+    };
+
+    private static readonly HashSet<string> csharpWords = new()
+    {
+        "abstract", "as", "base", "bool", "checked", "decimal", "delegate", "event", "explicit", "extern", "fixed", "foreach",
         "implicit", "in", "internal", "is", "lock", "namespace", "object", "operator", "out", "override", "params",
         "readonly", "ref", "sbyte", "sealed", "sizeof", "stackalloc", "string", "struct", "typeof", "uint", "ulong",
-        "unchecked", "unsafe", "ushort", "using", "virtual"
+        "unchecked", "unsafe", "ushort", "using", "virtual", "break", "byte", "case", "catch", "char", "class",
+        "const", "continue", "default", "do", "double", "else", "enum", "false", "finally", "float", "for", "goto",
+        "if", "int", "interface", "long", "new", "null", "private", "protected", "public", "return", "short",
+        "static", "switch", "this", "throw", "true", "try", "void", "volatile", "while"
     };
 
     private static readonly HashSet<string> primitiveTypes = new()
@@ -101,7 +106,13 @@ internal static class Keywords
     };
 
     /// <summary>A reserved word of the code scanned (Java) or written (C#).</summary>
-    public static bool IsKeyword(string word) => reservedWords.Contains(word);
+    public static bool IsKeyword(string word) => IsSourceKeyword(word) || IsTargetKeyword(word);
+
+    /// <summary>A reserved word of the source language, Java.</summary>
+    public static bool IsSourceKeyword(string word) => javaWords.Contains(word);
+
+    /// <summary>A reserved word of the target language, C#.</summary>
+    public static bool IsTargetKeyword(string word) => csharpWords.Contains(word);
 
     /// <summary>A primitive type keyword of either language.</summary>
     public static bool IsPrimitiveType(string word) => primitiveTypes.Contains(word);

@@ -378,8 +378,8 @@ internal static class ReferenceAnalyzer
                 return afterCast;
             }
         }
-        else if (_g1784._g1789(qualifier, _g1398._g1434 + " "))
-            qualifier = qualifier.Substring(_g1398._g1434.Length + 1);
+        else if (_g1784._g1789(qualifier, Keywords.New + " "))
+            qualifier = qualifier.Substring(Keywords.New.Length + 1);
 
         QualifierCache.Add(line + position.ToString(), qualifier);
 
@@ -510,11 +510,11 @@ internal static class ReferenceAnalyzer
     /// </summary>
     private static bool IsPrecededByKeyword(string line, string precedingWord, _g607 method, string name, int position)
     {
-        if (_g1398._g1427(precedingWord))
+        if (Keywords.IsTargetKeyword(precedingWord))
         {
             if (method == null || method._g610 == false)
             {
-                if (precedingWord == _g1398._g1434)
+                if (precedingWord == Keywords.New)
                     return true;
             }
 
@@ -652,7 +652,7 @@ internal static class ReferenceAnalyzer
             {
                 // A keyword directly before the start of the name means an object is being created
                 // rather than a method called, except for constructor-like members.
-                if (TextScanner.EndsWithTokenAt(line, start - 1, _g1398._g1434, true, true) == true)
+                if (TextScanner.EndsWithTokenAt(line, start - 1, Keywords.New, true, true) == true)
                     return true;
             }
         }
@@ -996,17 +996,17 @@ internal static class ReferenceAnalyzer
 
                     if (AppCore._g173 || AppCore.Copyright_LorriVik_g181 || AppCore._g182 || AppCore._g183)
                     {
-                        if (_g1398._g1427(nextWord) == false && _g1398.Copyright_LorriVik_g1421(nextWord) == false)
+                        if (Keywords.IsTargetKeyword(nextWord) == false && Keywords.IsQueryKeyword(nextWord) == false)
                             return true;
                     }
                     else if (AppCore._g174)
                     {
-                        if (_g1398._g1427(nextWord) == false && _g1398._g1418(nextWord) == false)
+                        if (Keywords.IsTargetKeyword(nextWord) == false && Keywords.IsVBQueryKeyword(nextWord) == false)
                             return true;
                     }
                     else
                     {
-                        if (_g1398._g1427(nextWord) == false)
+                        if (Keywords.IsTargetKeyword(nextWord) == false)
                             return true;
                     }
                 }
@@ -1101,7 +1101,7 @@ internal static class ReferenceAnalyzer
 				    return true;
 				}
             }
-			else if (name == _g1398.Copyright_LorriVik_g1436 || name == _g1398._g1437)
+			else if (name == Keywords.This || name == Keywords.Base)
 			{
                 if (TextScanner.StartsWithTokenAt(line, 0, name, true, true) == false)
 				{
@@ -1113,7 +1113,7 @@ internal static class ReferenceAnalyzer
 				return true;
 			}
 		}
-		else if (precedingWord != _g1398._g1434)
+		else if (precedingWord != Keywords.New)
 		{
 			return true;
 		}
@@ -1770,7 +1770,7 @@ internal static class ReferenceAnalyzer
         // form checked below, where the whole qualifier is one group.
         if (isStatic && _g1784.Copyright_LorriVik_g1791(qualifier, ')'))
         {
-            if (AppCore._g185 && _g1784._g1789(qualifier, "(" + _g1398._g1434 + " " + typeName + "("))
+            if (AppCore._g185 && _g1784._g1789(qualifier, "(" + Keywords.New + " " + typeName + "("))
             {
                 int openParen = qualifier.IndexOf('(');
 
@@ -1789,19 +1789,19 @@ internal static class ReferenceAnalyzer
         {
             if (isStatic)
 			{
-				if (_g2090._g2193(qualifier, typeName))
+				if (_g2090.IsTypeEqual(qualifier, typeName))
 				{
 					return false;
 				}
                 else if (allowsQualifiedAccess)
                 {
-                    if (qualifier == _g1398.Copyright_LorriVik_g1436 || qualifier == _g1398._g1437)
+                    if (qualifier == Keywords.This || qualifier == Keywords.Base)
                         return false;
 
                     string qualifierType, typeArguments, pointerPart;
 
                     if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore._g187 || AppCore._g184, false))
-                        if (_g2090._g2193(qualifierType, typeName))
+                        if (_g2090.IsTypeEqual(qualifierType, typeName))
                             return false;
                 }
 
@@ -1809,7 +1809,7 @@ internal static class ReferenceAnalyzer
 				{
 					for (int index = typeParameters.Count - 1; index >= 0; index--)
 					{
-						if (_g2090._g2193(qualifier, typeParameters[index]))
+						if (_g2090.IsTypeEqual(qualifier, typeParameters[index]))
 						{
                             return false;
 						}
@@ -1820,18 +1820,18 @@ internal static class ReferenceAnalyzer
             }
             else
             {
-                if (qualifier == _g1398.Copyright_LorriVik_g1436)
+                if (qualifier == Keywords.This)
                     return false;
 
                 // Assumes typeParameters is non-null for non-static class-level members.
-                if (qualifier == _g1398._g1437 && typeParameters.Count > 0)
+                if (qualifier == Keywords.Base && typeParameters.Count > 0)
                     return false;
 
 				string qualifierType, typeArguments, pointerPart;
 				
 				if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore._g187 || AppCore._g184, false))
 				{
-					if (_g2090._g2193(qualifierType, _g2620.Copyright_LorriVik_g2621._g1727))
+					if (_g2090.IsTypeEqual(qualifierType, _g2620.Copyright_LorriVik_g2621._g1727))
 						return false;
 
 					// Arity comes from the type-argument text and is 0 when there is none.
@@ -1871,7 +1871,7 @@ internal static class ReferenceAnalyzer
                 baseName = qualifier;
             }
 
-            if (_g2090._g2193(baseName, typeName))
+            if (_g2090.IsTypeEqual(baseName, typeName))
             {
                 return false;
             }
@@ -1887,7 +1887,7 @@ internal static class ReferenceAnalyzer
         {
             if (AppCore._g185)
             {
-                if (_g1784._g1789(qualifier, "(" + _g1398._g1434 + " " + typeName + "("))
+                if (_g1784._g1789(qualifier, "(" + Keywords.New + " " + typeName + "("))
                 {
                     int openParen = qualifier.IndexOf('(');
 
@@ -1913,7 +1913,7 @@ internal static class ReferenceAnalyzer
                 else if (typeParameterCount > 0 && typeArguments.Length == 0)
                     return true;
 
-                if (_g2090._g2193(qualifierType, typeName))
+                if (_g2090.IsTypeEqual(qualifierType, typeName))
                     return false;
 
                 if (_g2670.Copyright_LorriVik_g2621._g1913(qualifierType, arity, typeName, typeParameterCount))

@@ -46,7 +46,7 @@ internal static class TypeConverter
 
 				if (remainder.Length > closeIndex + 1 && remainder[closeIndex + 1] == '.')
 				{
-					string nestedName = FileParsingMethods.GetIdentifier(remainder, closeIndex + 1, IdentifierParts.UnaryOps);
+					string nestedName = Code_Conversion_Core.ExpressionScanner.GetRightOperand(remainder, closeIndex + 1, OperatorPrecedence.UnaryOps).Trim();
 					generics = generics + "." + nestedName;
 					remainder = remainder.Remove(closeIndex + 1, nestedName.Length + 1);
 				}
@@ -65,7 +65,7 @@ internal static class TypeConverter
 				remainder = remainder.Substring(closeBracketIndex + 1);
 			}
 		}
-		else if (!StringHelper.ContainsOnly(remainder, ' '))
+		else if (TextScanner.ContainsCharsOtherThan(remainder, " "))
 		{
 			return false;
 		}
@@ -75,9 +75,9 @@ internal static class TypeConverter
 		// A simple enum, or a complex enum when complex enums are not converted to classes,
 		// becomes System.Nullable<Enum>. This happens only when the type has no generics of its
 		// own.
-		if (Options.CSharp_Preferences_Settings.ConvertEnumsToNullable && !hasGenerics)
+		if (Options.ConversionOptions.EnumTypesToNullableTypes && !hasGenerics)
 		{
-			if (TypeRegistry.Enums.IsSimpleEnum(identifier) || !Options.CSharp_Preferences_Settings.ConvertComplexEnumsToClasses && TypeRegistry.Enums.IsComplexEnum(identifier))
+			if (TypeRegistry.Enums.IsSimpleEnum(identifier) || !Options.ConversionOptions.ConvertComplexEnumsToClasses && TypeRegistry.Enums.IsComplexEnum(identifier))
 			{
 				generics = "<" + identifier + ">";
 				identifier = "System.Nullable";
@@ -101,7 +101,7 @@ internal static class TypeConverter
 		}
 		else
 		{
-			string mappedName = JavaTypeMappings.GetDotNetTypeName(identifier);
+			string mappedName = ConversionTables.GetDotNetTypeName(identifier);
 			if (mappedName.Length > 0)
 				result = mappedName;
 			else
@@ -118,22 +118,22 @@ internal static class TypeConverter
 	{
 		// Only the first matching target is returned, so a list holding several element types maps
 		// to a single target. TYPE is checked first.
-		if (StringHelper.ContainsWord(elementType, "ElementType.ANNOTATION_TYPE") || StringHelper.ContainsWord(elementType, "ElementType.TYPE"))
+		if (TextScanner.IndexOfWord(elementType, "ElementType.ANNOTATION_TYPE", 0, true) > -1 || TextScanner.IndexOfWord(elementType, "ElementType.TYPE", 0, true) > -1)
 			return "AttributeTargets.Class";
 
-		if (StringHelper.ContainsWord(elementType, "ElementType.PACKAGE"))
+		if (TextScanner.IndexOfWord(elementType, "ElementType.PACKAGE", 0, true) > -1)
 			return "AttributeTargets.Assembly";
 
-		if (StringHelper.ContainsWord(elementType, "ElementType.METHOD"))
+		if (TextScanner.IndexOfWord(elementType, "ElementType.METHOD", 0, true) > -1)
 			return "AttributeTargets.Method";
 
-		if (StringHelper.ContainsWord(elementType, "ElementType.CONSTRUCTOR"))
+		if (TextScanner.IndexOfWord(elementType, "ElementType.CONSTRUCTOR", 0, true) > -1)
 			return "AttributeTargets.Constructor";
 
-		if (StringHelper.ContainsWord(elementType, "ElementType.FIELD"))
+		if (TextScanner.IndexOfWord(elementType, "ElementType.FIELD", 0, true) > -1)
 			return "AttributeTargets.Field";
 
-		if (StringHelper.ContainsWord(elementType, "ElementType.PARAMETER"))
+		if (TextScanner.IndexOfWord(elementType, "ElementType.PARAMETER", 0, true) > -1)
 			return "AttributeTargets.Parameter";
 
 		ConversionNotes.AddNote(CodeDiagnostic.Task, "There is no attribute target in .NET corresponding to " + elementType + ":");

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal static partial class TypeMaps
+internal static partial class _g2090
 {
 	/// <summary>
 	/// Runs once, on first use of TypeMaps, and reads the AppCore source flags only at that moment.
@@ -8,43 +8,43 @@ internal static partial class TypeMaps
 	/// the maps as they were built. An exception thrown here comes back as
 	/// TypeInitializationException on every later access.
 	/// </summary>
-	static TypeMaps()
+	static _g2090()
 	{
 		// Every collection is created before Initialize() and before the language blocks, so none
 		// is null. A map whose language flag is off stays empty, and lookups in it simply miss.
-		CppTypesMap = new Dictionary<string, Types>();
-		PythonTypesMap = new Dictionary<string, Types>();
-		CSharpTypesMap = new Dictionary<string, Types>();
-		CSharpTypesMap2 = new Dictionary<string, Types>();
-		JavaTypesMap = new Dictionary<string, Types>();
-		JavaTypesMap2 = new Dictionary<string, Types>();
-		VBTypesMap = new Dictionary<string, Types>();
-		VBTypesMap2 = new Dictionary<string, Types>();
-		Names1 = new List<string>();
-		MappedMembers = new List<MappedMember>();
-		Names2 = new List<string>();
-		Names3 = new List<string>();
-		Names4 = new List<string>();
-		VisualBasicConstants = new List<string>() { "vbTab", "vbVerticalTab", "vbFormFeed", "vbBack", "vbNullChar", "vbCr", "vbLf", "vbNewLine", "vbCrLf" };
-		Names5 = new List<string>();
-		Names6 = new List<string>();
+		_g2092 = new Dictionary<string, Types>();
+		_g2093 = new Dictionary<string, Types>();
+		_g2094 = new Dictionary<string, Types>();
+		_g2095 = new Dictionary<string, Types>();
+		Copyright_LorriVik_g2096 = new Dictionary<string, Types>();
+		_g2097 = new Dictionary<string, Types>();
+		_g2098 = new Dictionary<string, Types>();
+		_g2099 = new Dictionary<string, Types>();
+		_g2100 = new List<string>();
+		Copyright_LorriVik_g2101 = new List<SuffixMatcher>();
+		_g2102 = new List<string>();
+		_g2103 = new List<string>();
+		_g2104 = new List<string>();
+		_g2105 = new List<string>() { "vbTab", "vbVerticalTab", "vbFormFeed", "vbBack", "vbNullChar", "vbCr", "vbLf", "vbNewLine", "vbCrLf" };
+		Copyright_LorriVik_g2106 = new List<string>();
+		_g2107 = new List<string>();
 		// Lookups in these sets are case-sensitive: "Abs" is found in this set and in
-		// StaticSystemMathMethods, while the lowercase set below holds "abs".
-		StaticMethodsInMath = new HashSet<string>() { "Abs", "Ceiling", "DivRem", "Floor", "Max", "Min", "Round", "Truncate" };
-		StaticMathMethods = new HashSet<string>() { "abs", "max", "min", "round" };
-		StaticSystemMathMethods = new HashSet<string>() { "Abs", "Acos", "Asin", "Atan", "Atan2", "Cbrt", "Ceiling", "CopySign", "Cos", "Cosh", "Exp", "ExpM1", "Floor", "Log", "Log2", "Log10", "Pow", "ScaleB", "Sin", "Sinh", "Sqrt", "Tan", "Tanh" };
-		FloatCompliantMethods = new HashSet<string>() { "Abs", "CopySign", "Floor", "Max", "Min", "Round", "Truncate" };
-		// "Log2" is in the integer and unsigned sets but not in FloatCompliantMethods, and
+		// _g2110, while the lowercase set below holds "abs".
+		_g2108 = new HashSet<string>() { "Abs", "Ceiling", "DivRem", "Floor", "Max", "Min", "Round", "Truncate" };
+		_g2109 = new HashSet<string>() { "abs", "max", "min", "round" };
+		_g2110 = new HashSet<string>() { "Abs", "Acos", "Asin", "Atan", "Atan2", "Cbrt", "Ceiling", "CopySign", "Cos", "Cosh", "Exp", "ExpM1", "Floor", "Log", "Log2", "Log10", "Pow", "ScaleB", "Sin", "Sinh", "Sqrt", "Tan", "Tanh" };
+		Copyright_LorriVik_g2111 = new HashSet<string>() { "Abs", "CopySign", "Floor", "Max", "Min", "Round", "Truncate" };
+		// "Log2" is in the integer and unsigned sets but not in Copyright_LorriVik_g2111, and
 		// "CopySign" is absent from the unsigned set. Membership is by exact name only.
-		IntegerCompliantMethods = new HashSet<string>() { "Abs", "CopySign", "Log2", "Max", "Min" };
-		UnsignedIntegerCompliantMethods = new HashSet<string>() { "Log2", "Max", "Min" };
-		TypesMap = new Dictionary<string, Types>();
-		TypeCategoryMap1 = new Dictionary<string, TypeCategory>();
-		TypeCategoryMap2 = new Dictionary<string, TypeCategory>();
-		TypeCategoryMap3 = new Dictionary<string, TypeCategory>();
-		TypeCategoryMap4 = new Dictionary<string, TypeCategory>();
+		_g2112 = new HashSet<string>() { "Abs", "CopySign", "Log2", "Max", "Min" };
+		_g2113 = new HashSet<string>() { "Log2", "Max", "Min" };
+		_g2114 = new Dictionary<string, Types>();
+		_g2115 = new Dictionary<string, TypeCategory>();
+		Copyright_LorriVik_g2116 = new Dictionary<string, TypeCategory>();
+		_g2117 = new Dictionary<string, TypeCategory>();
+		_g2118 = new Dictionary<string, TypeCategory>();
 		// Keys are fully qualified only: "System.Int32" matches, but "Int32" does not.
-		FullTypeNamesMap = new Dictionary<string, Types>()
+		_g2119 = new Dictionary<string, Types>()
 		{
 			{ "System.Int32", Types.Int },
 			{ "System.Int64", Types.Long },
@@ -67,66 +67,66 @@ internal static partial class TypeMaps
 		};
 		// Each list holds the C# keyword, the qualified name and the bare type name for one
 		// numeric kind.
-		DoubleNames = new List<string>() { "double", "System.Double", "Double" };
-		FloatNames = new List<string>() { "float", "System.Single", "Single" };
-		DecimalNames = new List<string>() { "decimal", "System.Decimal", "Decimal" };
-		SByteNames = new List<string>() { "sbyte", "System.SByte", "SByte" };
-		ShortNames = new List<string>() { "short", "System.Int16", "Int16" };
-		IntNames = new List<string>() { "int", "System.Int32", "Int32" };
-		LongNames = new List<string>() { "long", "System.Int64", "Int64" };
-		ByteNames = new List<string>() { "byte", "System.Byte", "Byte" };
-		UShortNames = new List<string>() { "ushort", "System.UInt16", "UInt16" };
-		UIntNames = new List<string>() { "uint", "System.UInt32", "UInt32" };
-		ULongNames = new List<string>() { "ulong", "System.UInt64", "UInt64" };
-		SignChars = new List<char>() { '+', '-' };
+		_g2163 = new List<string>() { "double", "System.Double", "Double" };
+		_g2164 = new List<string>() { "float", "System.Single", "Single" };
+		_g2165 = new List<string>() { "decimal", "System.Decimal", "Decimal" };
+		Copyright_LorriVik_g2166 = new List<string>() { "sbyte", "System.SByte", "SByte" };
+		_g2167 = new List<string>() { "short", "System.Int16", "Int16" };
+		_g2168 = new List<string>() { "int", "System.Int32", "Int32" };
+		_g2169 = new List<string>() { "long", "System.Int64", "Int64" };
+		_g2170 = new List<string>() { "byte", "System.Byte", "Byte" };
+		Copyright_LorriVik_g2171 = new List<string>() { "ushort", "System.UInt16", "UInt16" };
+		_g2172 = new List<string>() { "uint", "System.UInt32", "UInt32" };
+		_g2173 = new List<string>() { "ulong", "System.UInt64", "UInt64" };
+		Copyright_LorriVik_g2181 = new List<char>() { '+', '-' };
 		// Set before Initialize() runs, so that call already sees the final value.
-		IsDotNetSource = AppCore.CSharpSourcePrimary || AppCore.VBSourcePrimary || AppCore.CSharpSourceSecondary || AppCore.VBSourceSecondary;
-		Initialize();
+		Copyright_LorriVik_g2091 = AppCore.CSharpSourcePrimary || AppCore.VBSourcePrimary || AppCore.CSharpSourceSecondary || AppCore.VBSourceSecondary;
+		InitializeTypeLists();
 
-		// Python is tested before C++, so at most one of PythonTypesMap and CppTypesMap is filled;
+		// Python is tested before C++, so at most one of _g2093 and _g2092 is filled;
 		// the other stays empty.
 		if (AppCore.PythonSource)
 		{
 			// Add throws on a repeated key, unlike the TryAdd loops below. Every spelling in this
 			// block and in the C++ block must therefore be distinct and not already in the map.
-			PythonTypesMap.Add("int", Types.Int);
-			PythonTypesMap.Add("long", Types.Long);
-			PythonTypesMap.Add("short", Types.Short);
-			PythonTypesMap.Add("str", Types.String);
-			PythonTypesMap.Add("String", Types.String);
-			PythonTypesMap.Add("char", Types.Char);
-			PythonTypesMap.Add("bool", Types.Boolean);
-			PythonTypesMap.Add("double", Types.Double);
-			PythonTypesMap.Add("float", Types.Float);
-			PythonTypesMap.Add("byte", Types.Byte);
-			PythonTypesMap.Add("sbyte", Types.SByte);
-			PythonTypesMap.Add("uint", Types.UnsignedInt);
-			PythonTypesMap.Add("ulong", Types.UnsignedLong);
-			PythonTypesMap.Add("ushort", Types.UnsignedShort);
-			PythonTypesMap.Add("object", Types.Object);
+			_g2093.Add("int", Types.Int);
+			_g2093.Add("long", Types.Long);
+			_g2093.Add("short", Types.Short);
+			_g2093.Add("str", Types.String);
+			_g2093.Add("String", Types.String);
+			_g2093.Add("char", Types.Char);
+			_g2093.Add("bool", Types.Boolean);
+			_g2093.Add("double", Types.Double);
+			_g2093.Add("float", Types.Float);
+			_g2093.Add("byte", Types.Byte);
+			_g2093.Add("sbyte", Types.SByte);
+			_g2093.Add("uint", Types.UnsignedInt);
+			_g2093.Add("ulong", Types.UnsignedLong);
+			_g2093.Add("ushort", Types.UnsignedShort);
+			_g2093.Add("object", Types.Object);
 		}
 		else if (AppCore.CppSource)
 		{
-			CppTypesMap.Add("int", Types.Int);
-			CppTypesMap.Add("long", Types.Long);
-			CppTypesMap.Add("TangibleCoreTempLong", Types.Long);
-			CppTypesMap.Add("short", Types.Short);
-			CppTypesMap.Add("char", Types.Char);
-			CppTypesMap.Add("wchar_t", Types.Char);
-			CppTypesMap.Add("string", Types.String);
+			_g2092.Add("int", Types.Int);
+			_g2092.Add("long", Types.Long);
+			_g2092.Add("TangibleCoreTempLong", Types.Long);
+			_g2092.Add("short", Types.Short);
+			_g2092.Add("char", Types.Char);
+			_g2092.Add("wchar_t", Types.Char);
+			_g2092.Add("string", Types.String);
 			// Keys use '.' as the scope separator, so a lookup must pass "std.string" rather than
 			// the "::" form.
-			CppTypesMap.Add("std.string", Types.String);
-			CppTypesMap.Add("std.wstring", Types.String);
-			CppTypesMap.Add("bool", Types.Boolean);
-			CppTypesMap.Add("std.any", Types.Object);
-			CppTypesMap.Add("float", Types.Float);
-			CppTypesMap.Add("double", Types.Double);
-			CppTypesMap.Add("TangibleCoreTempUnsignedChar", Types.Byte);
-			CppTypesMap.Add("TangibleCoreTempSignedChar", Types.SByte);
-			CppTypesMap.Add("TangibleCoreTempUnsignedInt", Types.UnsignedInt);
-			CppTypesMap.Add("TangibleCoreTempUnsignedLong", Types.UnsignedLong);
-			CppTypesMap.Add("TangibleCoreTempUnsignedShort", Types.UnsignedShort);
+			_g2092.Add("std.string", Types.String);
+			_g2092.Add("std.wstring", Types.String);
+			_g2092.Add("bool", Types.Boolean);
+			_g2092.Add("std.any", Types.Object);
+			_g2092.Add("float", Types.Float);
+			_g2092.Add("double", Types.Double);
+			_g2092.Add("TangibleCoreTempUnsignedChar", Types.Byte);
+			_g2092.Add("TangibleCoreTempSignedChar", Types.SByte);
+			_g2092.Add("TangibleCoreTempUnsignedInt", Types.UnsignedInt);
+			_g2092.Add("TangibleCoreTempUnsignedLong", Types.UnsignedLong);
+			_g2092.Add("TangibleCoreTempUnsignedShort", Types.UnsignedShort);
 		}
 
 		// The unsuffixed lists feed the Java maps, the "2" lists the C# maps and the "3" lists the
@@ -194,66 +194,66 @@ internal static partial class TypeMaps
 		if (AppCore.JavaSourcePrimary)
 		{
 			foreach (string s in intStrings)
-				JavaTypesMap.TryAdd(s, Types.Int);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Int);
 			foreach (string s in shortStrings)
-				JavaTypesMap.TryAdd(s, Types.Short);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Short);
 			foreach (string s in longStrings)
-				JavaTypesMap.TryAdd(s, Types.Long);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Long);
 			foreach (string s in charStrings)
-				JavaTypesMap.TryAdd(s, Types.Char);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings)
-				JavaTypesMap.TryAdd(s, Types.Decimal);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings)
-				JavaTypesMap.TryAdd(s, Types.String);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings)
-				JavaTypesMap.TryAdd(s, Types.Boolean);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings)
-				JavaTypesMap.TryAdd(s, Types.Object);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings)
-				JavaTypesMap.TryAdd(s, Types.Float);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings)
-				JavaTypesMap.TryAdd(s, Types.Double);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings)
-				JavaTypesMap.TryAdd(s, Types.Byte);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Byte);
 			foreach (string s in dateStrings)
-				JavaTypesMap.TryAdd(s, Types.Date);
+				Copyright_LorriVik_g2096.TryAdd(s, Types.Date);
 		}
 		else if (AppCore.JavaSourceSecondary)
 		{
 			foreach (string s in intStrings)
-				JavaTypesMap2.TryAdd(s, Types.Int);
+				_g2097.TryAdd(s, Types.Int);
 			foreach (string s in shortStrings)
-				JavaTypesMap2.TryAdd(s, Types.Short);
+				_g2097.TryAdd(s, Types.Short);
 			foreach (string s in longStrings)
-				JavaTypesMap2.TryAdd(s, Types.Long);
+				_g2097.TryAdd(s, Types.Long);
 			foreach (string s in charStrings)
-				JavaTypesMap2.TryAdd(s, Types.Char);
+				_g2097.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings)
-				JavaTypesMap2.TryAdd(s, Types.Decimal);
+				_g2097.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings)
-				JavaTypesMap2.TryAdd(s, Types.String);
+				_g2097.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings)
-				JavaTypesMap2.TryAdd(s, Types.Boolean);
+				_g2097.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings)
-				JavaTypesMap2.TryAdd(s, Types.Object);
+				_g2097.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings)
-				JavaTypesMap2.TryAdd(s, Types.Float);
+				_g2097.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings)
-				JavaTypesMap2.TryAdd(s, Types.Double);
+				_g2097.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings)
-				JavaTypesMap2.TryAdd(s, Types.Byte);
+				_g2097.TryAdd(s, Types.Byte);
 			// Only the secondary Java map receives these sbyte and unsigned spellings, so looking
-			// up "uint" in JavaTypesMap finds nothing.
+			// up "uint" in Copyright_LorriVik_g2096 finds nothing.
 			foreach (string s in sbyteStrings)
-				JavaTypesMap2.TryAdd(s, Types.SByte);
+				_g2097.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings)
-				JavaTypesMap2.TryAdd(s, Types.UnsignedInt);
+				_g2097.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings)
-				JavaTypesMap2.TryAdd(s, Types.UnsignedLong);
+				_g2097.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings)
-				JavaTypesMap2.TryAdd(s, Types.UnsignedShort);
+				_g2097.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings)
-				JavaTypesMap2.TryAdd(s, Types.Date);
+				_g2097.TryAdd(s, Types.Date);
 		}
 
 		// These dictionaries use the default case-sensitive comparer. For VB this means only the
@@ -262,161 +262,161 @@ internal static partial class TypeMaps
 		if (AppCore.CSharpSourcePrimary)
 		{
 			foreach (string s in intStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Int);
+				_g2094.TryAdd(s, Types.Int);
 			foreach (string s in longStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Long);
+				_g2094.TryAdd(s, Types.Long);
 			foreach (string s in shortStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Short);
+				_g2094.TryAdd(s, Types.Short);
 			foreach (string s in charStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Char);
+				_g2094.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Decimal);
+				_g2094.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings2)
-				CSharpTypesMap.TryAdd(s, Types.String);
+				_g2094.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Boolean);
+				_g2094.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Object);
+				_g2094.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Float);
+				_g2094.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Double);
+				_g2094.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Byte);
+				_g2094.TryAdd(s, Types.Byte);
 			foreach (string s in sbyteStrings2)
-				CSharpTypesMap.TryAdd(s, Types.SByte);
+				_g2094.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings2)
-				CSharpTypesMap.TryAdd(s, Types.UnsignedInt);
+				_g2094.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings2)
-				CSharpTypesMap.TryAdd(s, Types.UnsignedLong);
+				_g2094.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings2)
-				CSharpTypesMap.TryAdd(s, Types.UnsignedShort);
+				_g2094.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings2)
-				CSharpTypesMap.TryAdd(s, Types.Date);
+				_g2094.TryAdd(s, Types.Date);
 			// The C# maps take the "nint" and "nuint" spellings. The VB maps use intPtrStrings2
 			// and uintPtrStrings2, which have "intptr" and "uintptr" instead.
 			foreach (string s in intPtrStrings)
-				CSharpTypesMap.TryAdd(s, Types.IntPtr);
+				_g2094.TryAdd(s, Types.IntPtr);
 			foreach (string s in uintPtrStrings)
-				CSharpTypesMap.TryAdd(s, Types.UIntPtr);
+				_g2094.TryAdd(s, Types.UIntPtr);
 		}
 		else if (AppCore.CSharpSourceSecondary)
 		{
 			foreach (string s in intStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Int);
+				_g2095.TryAdd(s, Types.Int);
 			foreach (string s in longStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Long);
+				_g2095.TryAdd(s, Types.Long);
 			foreach (string s in shortStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Short);
+				_g2095.TryAdd(s, Types.Short);
 			foreach (string s in charStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Char);
+				_g2095.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Decimal);
+				_g2095.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.String);
+				_g2095.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Boolean);
+				_g2095.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Object);
+				_g2095.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Float);
+				_g2095.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Double);
+				_g2095.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Byte);
+				_g2095.TryAdd(s, Types.Byte);
 			foreach (string s in sbyteStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.SByte);
+				_g2095.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.UnsignedInt);
+				_g2095.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.UnsignedLong);
+				_g2095.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.UnsignedShort);
+				_g2095.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings2)
-				CSharpTypesMap2.TryAdd(s, Types.Date);
+				_g2095.TryAdd(s, Types.Date);
 			foreach (string s in intPtrStrings)
-				CSharpTypesMap2.TryAdd(s, Types.IntPtr);
+				_g2095.TryAdd(s, Types.IntPtr);
 			foreach (string s in uintPtrStrings)
-				CSharpTypesMap2.TryAdd(s, Types.UIntPtr);
+				_g2095.TryAdd(s, Types.UIntPtr);
 		}
 
 		if (AppCore.VBSourcePrimary)
 		{
 			foreach (string s in intStrings3)
-				VBTypesMap.TryAdd(s, Types.Int);
+				_g2098.TryAdd(s, Types.Int);
 			foreach (string s in longStrings3)
-				VBTypesMap.TryAdd(s, Types.Long);
+				_g2098.TryAdd(s, Types.Long);
 			foreach (string s in shortStrings3)
-				VBTypesMap.TryAdd(s, Types.Short);
+				_g2098.TryAdd(s, Types.Short);
 			foreach (string s in charStrings3)
-				VBTypesMap.TryAdd(s, Types.Char);
+				_g2098.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings3)
-				VBTypesMap.TryAdd(s, Types.Decimal);
+				_g2098.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings3)
-				VBTypesMap.TryAdd(s, Types.String);
+				_g2098.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings3)
-				VBTypesMap.TryAdd(s, Types.Boolean);
+				_g2098.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings3)
-				VBTypesMap.TryAdd(s, Types.Object);
+				_g2098.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings3)
-				VBTypesMap.TryAdd(s, Types.Float);
+				_g2098.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings3)
-				VBTypesMap.TryAdd(s, Types.Double);
+				_g2098.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings3)
-				VBTypesMap.TryAdd(s, Types.Byte);
+				_g2098.TryAdd(s, Types.Byte);
 			foreach (string s in sbyteStrings3)
-				VBTypesMap.TryAdd(s, Types.SByte);
+				_g2098.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings3)
-				VBTypesMap.TryAdd(s, Types.UnsignedInt);
+				_g2098.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings3)
-				VBTypesMap.TryAdd(s, Types.UnsignedLong);
+				_g2098.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings3)
-				VBTypesMap.TryAdd(s, Types.UnsignedShort);
+				_g2098.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings3)
-				VBTypesMap.TryAdd(s, Types.Date);
+				_g2098.TryAdd(s, Types.Date);
 			foreach (string s in intPtrStrings2)
-				VBTypesMap.TryAdd(s, Types.IntPtr);
+				_g2098.TryAdd(s, Types.IntPtr);
 			foreach (string s in uintPtrStrings2)
-				VBTypesMap.TryAdd(s, Types.UIntPtr);
+				_g2098.TryAdd(s, Types.UIntPtr);
 		}
 		else if (AppCore.VBSourceSecondary)
 		{
 			foreach (string s in intStrings3)
-				VBTypesMap2.TryAdd(s, Types.Int);
+				_g2099.TryAdd(s, Types.Int);
 			foreach (string s in longStrings3)
-				VBTypesMap2.TryAdd(s, Types.Long);
+				_g2099.TryAdd(s, Types.Long);
 			foreach (string s in shortStrings3)
-				VBTypesMap2.TryAdd(s, Types.Short);
+				_g2099.TryAdd(s, Types.Short);
 			foreach (string s in charStrings3)
-				VBTypesMap2.TryAdd(s, Types.Char);
+				_g2099.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings3)
-				VBTypesMap2.TryAdd(s, Types.Decimal);
+				_g2099.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings3)
-				VBTypesMap2.TryAdd(s, Types.String);
+				_g2099.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings3)
-				VBTypesMap2.TryAdd(s, Types.Boolean);
+				_g2099.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings3)
-				VBTypesMap2.TryAdd(s, Types.Object);
+				_g2099.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings3)
-				VBTypesMap2.TryAdd(s, Types.Float);
+				_g2099.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings3)
-				VBTypesMap2.TryAdd(s, Types.Double);
+				_g2099.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings3)
-				VBTypesMap2.TryAdd(s, Types.Byte);
+				_g2099.TryAdd(s, Types.Byte);
 			foreach (string s in sbyteStrings3)
-				VBTypesMap2.TryAdd(s, Types.SByte);
+				_g2099.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings3)
-				VBTypesMap2.TryAdd(s, Types.UnsignedInt);
+				_g2099.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings3)
-				VBTypesMap2.TryAdd(s, Types.UnsignedLong);
+				_g2099.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings3)
-				VBTypesMap2.TryAdd(s, Types.UnsignedShort);
+				_g2099.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings3)
-				VBTypesMap2.TryAdd(s, Types.Date);
+				_g2099.TryAdd(s, Types.Date);
 			foreach (string s in intPtrStrings2)
-				VBTypesMap2.TryAdd(s, Types.IntPtr);
+				_g2099.TryAdd(s, Types.IntPtr);
 			foreach (string s in uintPtrStrings2)
-				VBTypesMap2.TryAdd(s, Types.UIntPtr);
+				_g2099.TryAdd(s, Types.UIntPtr);
 		}
 	}
 }

@@ -105,12 +105,12 @@ static class Util
 			if (typeUsage.PositionInTypeArguments > -1 || typeUsage.ElementPositionInTypeArguments > -1)
 			{
 				string typeName, typeArgs, arrayDims;
-				if (i < argumentTypes.Length && DataTypes.TryParseDataType(argumentTypes[i].Trim(), out typeName, out typeArgs, out arrayDims, false, false))
+				if (i < argumentTypes.Length && _g2090.Copyright_LorriVik_g1921(argumentTypes[i].Trim(), out typeName, out typeArgs, out arrayDims, false, false))
 				{
 					// Basic array dimensions are normalized first, so that the appended dims use
 					// bracket form.
 					if (AppCore.Vb && arrayDims.Length > 0)
-						arrayDims = TypeFormatting.ConvertVbArrayDims(arrayDims);
+						arrayDims = Code_Conversion_Core.ExpressionScanner.RoundToSquareBrackets(arrayDims);
 
 					string elementType;
 					if (typeArgs.Length > 0)
@@ -344,7 +344,7 @@ static class Util
 		if (convertedType.Length > 0)
 		{
 			// The combined type is split again so the caller receives its three parts separately.
-			TypeFormatting.SplitDataType(convertedType, out typeName, out typeArgs, out arrayDims);
+			Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(convertedType, out typeName, out typeArgs, out arrayDims);
 			return true;
 		}
 		return false;

@@ -213,7 +213,7 @@ internal static partial class _g2090
 		if (literal.Length == 0)
 			return Copyright_LorriVik_g341.None;
 
-		if (_g2134(literal))
+		if (IsBooleanMethodCall(literal))
 			return Copyright_LorriVik_g341.Boolean;
 		if (_g2137(literal))
 			return Copyright_LorriVik_g341.String;
@@ -229,11 +229,11 @@ internal static partial class _g2090
 	/// </summary>
 	private static Copyright_LorriVik_g341 _g2174(string expression, bool option)
 	{
-		if (_g2133(expression, option))
+		if (IsBooleanExpression(expression, option))
 			return Copyright_LorriVik_g341.Boolean;
-		if (Copyright_LorriVik_g2136(expression))
+		if (IsStringCode(expression))
 			return Copyright_LorriVik_g341.String;
-		if (Copyright_LorriVik_g2131(expression))
+		if (IsCharExpression(expression))
 			return Copyright_LorriVik_g341.Char;
 		Copyright_LorriVik_g341 kind = Copyright_LorriVik_g341.None;
 		if (_g2139(expression, option, ref kind, out Copyright_LorriVik_g341 _))

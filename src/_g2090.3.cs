@@ -108,13 +108,13 @@ internal static partial class _g2090
         }
 
         //run a few last checks to trim expression
-        _g2132(ref expression);
+        RemoveOuterParentheses(ref expression);
         if (expression.Length == 0)
         {
             return false;
         }
 
-        if (expression == _g1398._g1440)
+        if (expression == Keywords.Null)
         {
             // This value is cached as a failure, so every later call with the same text fails at
             // the cache lookup.
@@ -179,7 +179,7 @@ internal static partial class _g2090
                 isNegatedNumericalConstant = true;
                 // Trimming again removes parentheses exposed by dropping the operator. For
                 // example, "-(5)" becomes "5".
-                _g2132(ref expression);
+                RemoveOuterParentheses(ref expression);
             }
         }
         else if (expression[0] == '-')
@@ -198,7 +198,7 @@ internal static partial class _g2090
                 }
 
                 isNegatedNumericalConstant = true;
-                _g2132(ref expression);
+                RemoveOuterParentheses(ref expression);
             }
         }
         else if (expression[0] == '~')
@@ -210,14 +210,14 @@ internal static partial class _g2090
             }
 
             isNegatedNumericalConstant = true;
-            _g2132(ref expression);
+            RemoveOuterParentheses(ref expression);
         }
         else if (AppCore._g193 && TextScanner.StartsWithTokenAt(expression, 0, "Not", false, true)) //negating, must be a bool
         {
             // VB's Not yields a boolean or integer of the operand's type, so the operand is
             // guessed on its own and the negation flag is left unset.
             expression = expression.Substring("Not".Length).TrimStart();
-            _g2132(ref expression);
+            RemoveOuterParentheses(ref expression);
             if (expression.Length == 0)
             {
                 return false;
@@ -230,7 +230,7 @@ internal static partial class _g2090
             if (expression[0] == '*' || expression[0] == '&')
             {
                 expression = expression.Substring(1).TrimStart();
-                _g2132(ref expression);
+                RemoveOuterParentheses(ref expression);
                 if (expression.Length == 0)
                 {
                     return false;
@@ -314,7 +314,7 @@ internal static partial class _g2090
         if (_g1784._g1789(expression, "new ") && !_g1784._g1789(expression, "new {") ||
            AppCore._g188 && _g1784._g1789(expression, "New ") && !_g1784._g1789(expression, "New {"))
         {
-            if (Copyright_LorriVik_g2186(expression, out typeName, out typeArguments, out arraySuffix))
+            if (TryGetNewExpressionType(expression, out typeName, out typeArguments, out arraySuffix))
             {
                 expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
                 return true;
@@ -460,7 +460,7 @@ internal static partial class _g2090
 
         //check for an assignment operator
         isAssignmtExpr = TextScanner.IndexOfCode(expression, '=', 0) == -1;
-        if (!isFromExpr && !isCondExpr && _g2182(expression, storedTypes, ref isAssignmtExpr, out typeName, out typeArguments, out arraySuffix, assignmentFlag))
+        if (!isFromExpr && !isCondExpr && TryGetBinaryExpressionType(expression, storedTypes, ref isAssignmtExpr, out typeName, out typeArguments, out arraySuffix, assignmentFlag))
         {
             // Only the type name is cached. Type arguments or an array suffix set by the
             // assignment guess are dropped from the cache entry, so a cache hit returns them
@@ -471,7 +471,7 @@ internal static partial class _g2090
 
         if (AppCore._g187 || AppCore._g184)
         {
-            if (isFromExpr && _g2183(expression, out typeName, out typeArguments, out arraySuffix))
+            if (isFromExpr && TryGetQueryExpressionType(expression, out typeName, out typeArguments, out arraySuffix))
             {
                 expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
                 return true;
@@ -504,7 +504,7 @@ internal static partial class _g2090
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
             return true;
         }
-        else if (AppCore._g184 && _g2185(expression, storedTypes, out string foundTypeName))
+        else if (AppCore._g184 && TryGetDataTableItemType(expression, storedTypes, out string foundTypeName))
         {
             typeName = foundTypeName;
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
@@ -784,7 +784,7 @@ internal static partial class _g2090
         arraySuffix = "";
 
         if ((expression[0] == '{') ||
-            (AppCore._g187 && expression.IndexOf('[') > -1 && _g1784._g1789(_g1784._g1785(expression), _g1398._g1434 + "[")))
+            (AppCore._g187 && expression.IndexOf('[') > -1 && _g1784._g1789(_g1784._g1785(expression), Keywords.New + "[")))
         {
             string str;
             bool isJaggedArray = false;

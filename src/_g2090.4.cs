@@ -15,7 +15,7 @@ internal static partial class _g2090
             textBefore = "";
         // A match ending right before the asterisk stops the check at once, ahead of every
         // language-specific rule.
-        if (index > 0 && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, _g1398._g1434 + " ", false, true))
+        if (index > 0 && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, Keywords.New + " ", false, true))
             return false;
 
         if (AppCore._g185)
@@ -230,7 +230,7 @@ internal static partial class _g2090
                        (classInfo._g2719.Length > 0 && TextScanner.StartsWithTokenAt(textAfter, 0, classInfo._g2719, false, true))
                        )
                         return false;
-                    else if (Scanner.IsFirstNameChar(c) && !_g1398._g1427(Scanner.ReadFullyQualifiedIdentifier(line, endIndex)))
+                    else if (Scanner.IsFirstNameChar(c) && !Keywords.IsTargetKeyword(Scanner.ReadFullyQualifiedIdentifier(line, endIndex)))
                         return false;
                 }
 
@@ -313,7 +313,7 @@ internal static partial class _g2090
                 }
                 // After a keyword of either language group the asterisk is multiplication only for
                 // the listed keywords; "In" and "in" count only when no member access follows.
-                if (_g1398._g1428(wordBefore))
+                if (Keywords.IsSourceKeyword(wordBefore))
                 {
                     if (Copyright_LorriVik_g2151(wordBefore))
                         return true;
@@ -327,7 +327,7 @@ internal static partial class _g2090
                         return true;
                     return false;
                 }
-                if (_g1398._g1427(wordBefore))
+                if (Keywords.IsTargetKeyword(wordBefore))
                 {
                     if (Copyright_LorriVik_g2151(wordBefore))
                         return true;

@@ -112,7 +112,7 @@ static partial class _g2090
         {
             if (Copyright_LorriVik_g2091)
             {
-                if (_g2204(typeName, typeSuffix) && remainder.Length == 0)
+                if (IsPrimitiveOrNullablePrimitive(typeName, typeSuffix) && remainder.Length == 0)
                     return true;
             }
             else if (_g2144(typeName) && typeSuffix.Length == 0 && remainder.Length == 0)
@@ -285,9 +285,9 @@ static partial class _g2090
             string callee = expression.Substring(0, openParenIndex);
             if (callee.IndexOf('<') == -1 && callee.IndexOf('>') == -1 && callee.IndexOf('=') == -1 && TextScanner.IndexOfCode(callee, "&&", 0, true) == -1 && TextScanner.IndexOfCode(callee, "||", 0, true) == -1 && (!AppCore._g184 || TextScanner.IndexOfWord(callee, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(callee, "OrElse", 0, true) == -1))
             {
-                foreach (_g2090._g2120 rule in Copyright_LorriVik_g2101)
+                foreach (_g2090.SuffixMatcher rule in Copyright_LorriVik_g2101)
                 {
-                    if (rule._g2123(callee, out type))
+                    if (rule.TryMatch(callee, out type))
                         return true;
                 }
             }

@@ -37,7 +37,7 @@ static class _g498
             listStr = expression;
         else if (_g1784._g1789(expression, "List.of(") || _g1784._g1789(expression, "of("))
             listStr = expression;
-        else if (_g1784._g1789(expression, _g1398._g1434 + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        else if (_g1784._g1789(expression, Keywords.New + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
         {
             // For an expression starting with the "new" token and ending in ')', this finds the
             // parenthesis that matches the final ')', so the factory call is looked for right
@@ -70,37 +70,37 @@ static class _g498
                 string rightCSharp;
                 if (Options.ConverterOptions.Use_primitives_for_generic_type_args)
                 {
-                    rightCSharp = _g2287.Copyright_LorriVik_g2291(newClassName) + leftJava + rightJava;
+                    rightCSharp = TypeConverter.ConvertAnySpecifiedSymbol(newClassName) + leftJava + rightJava;
                 }
                 else
                     rightCSharp = newClassName + leftJava + rightJava;
                 // posNew marks where '[' would follow a "new T" array creation passed as the
                 // single argument; -1 means none was recognised.
-                if (_g1784._g1789(listArgs, _g1398._g1434 + " " + rightCSharp))
-                    posNew = (_g1398._g1434 + " " + rightCSharp).Length;
-                else if (_g1784._g1789(listArgs, _g1398._g1434 + " ArrayList" + leftJava + rightJava))
-                    posNew = (_g1398._g1434 + " ArrayList" + leftJava + rightJava).Length;
-                else if (_g1784._g1789(listArgs, _g1398._g1434 + " java.util.ArrayList" + leftJava + rightJava))
-                    posNew = (_g1398._g1434 + " java.util.ArrayList" + leftJava + rightJava).Length;
+                if (_g1784._g1789(listArgs, Keywords.New + " " + rightCSharp))
+                    posNew = (Keywords.New + " " + rightCSharp).Length;
+                else if (_g1784._g1789(listArgs, Keywords.New + " ArrayList" + leftJava + rightJava))
+                    posNew = (Keywords.New + " ArrayList" + leftJava + rightJava).Length;
+                else if (_g1784._g1789(listArgs, Keywords.New + " java.util.ArrayList" + leftJava + rightJava))
+                    posNew = (Keywords.New + " java.util.ArrayList" + leftJava + rightJava).Length;
                 else if (AppCore._g175)
                 {
-                    if (_g1784._g1789(listArgs, _g1398._g1434 + " System.Nullable<" + rightCSharp + ">"))
-                        posNew = (_g1398._g1434 + " System.Nullable<" + rightCSharp + ">").Length;
-                    else if (_g1784._g1789(listArgs, _g1398._g1434 + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">"))
-                        posNew = (_g1398._g1434 + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">").Length;
-                    else if (_g1784._g1789(listArgs, _g1398._g1434 + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
-                        posNew = (_g1398._g1434 + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
+                    if (_g1784._g1789(listArgs, Keywords.New + " System.Nullable<" + rightCSharp + ">"))
+                        posNew = (Keywords.New + " System.Nullable<" + rightCSharp + ">").Length;
+                    else if (_g1784._g1789(listArgs, Keywords.New + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">"))
+                        posNew = (Keywords.New + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">").Length;
+                    else if (_g1784._g1789(listArgs, Keywords.New + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
+                        posNew = (Keywords.New + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
                 }
                 else if (AppCore.Copyright_LorriVik_g176)
                 {
                     // The prefix tested here starts with a literal "new", while posNew is measured
-                    // with _g1398._g1434; the two lengths agree only when that token is "new".
+                    // with Keywords.New; the two lengths agree only when that token is "new".
                     if (_g1784._g1789(listArgs, "new std::optional<" + rightCSharp + ">"))
-                        posNew = (_g1398._g1434 + " std::optional<" + rightCSharp + ">").Length;
+                        posNew = (Keywords.New + " std::optional<" + rightCSharp + ">").Length;
                     else if (_g1784._g1789(listArgs, "new std::optional<" + "ArrayList" + leftJava + rightJava + ">"))
-                        posNew = (_g1398._g1434 + " std::optional<" + "ArrayList" + leftJava + rightJava + ">").Length;
+                        posNew = (Keywords.New + " std::optional<" + "ArrayList" + leftJava + rightJava + ">").Length;
                     else if (_g1784._g1789(listArgs, "new std::optional<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
-                        posNew = (_g1398._g1434 + " std::optional<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
+                        posNew = (Keywords.New + " std::optional<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
                 }
                 // An IList target cannot be instantiated, so the concrete List is used in the C#
                 // output.
@@ -118,11 +118,11 @@ static class _g498
                         if (rightSquareBracket + 1 == listArgs.Length)
                         {
                             if (AppCore._g175)
-                                expression = _g1398._g1434 + " " + typeName + typeArguments + "(" + listArgs + ")";
+                                expression = Keywords.New + " " + typeName + typeArguments + "(" + listArgs + ")";
                             else if (AppCore.Copyright_LorriVik_g176)
                             {
                                 string typeArgsStr = listArgs.Substring(leftSquareBracket + 1, rightSquareBracket - leftSquareBracket - 1);
-                                expression = _g1398._g1434 + " " + typeName + typeArguments + "(" + typeArgsStr + ")";
+                                expression = Keywords.New + " " + typeName + typeArguments + "(" + typeArgsStr + ")";
                             }
                             else if (AppCore._g177)
                             {
@@ -165,9 +165,9 @@ static class _g498
                                 initializer = initializerCombined.Substring(1, initializerCombined.Length - 2);
 
                                 if (AppCore._g175)
-                                    expression = _g1398._g1434 + " " + typeName + typeArguments + " {" + initializer + "}";
+                                    expression = Keywords.New + " " + typeName + typeArguments + " {" + initializer + "}";
                                 else if (AppCore.Copyright_LorriVik_g176)
-                                    expression = _g1398._g1434 + " " + typeName + typeArguments + " {" + initializer + "}";
+                                    expression = Keywords.New + " " + typeName + typeArguments + " {" + initializer + "}";
                                 else if (AppCore._g177)
                                     expression = "[" + initializer + "]";
                                 return true;
@@ -217,9 +217,9 @@ static class _g498
                     listArgs = initializer.Substring(1, initializer.Length - 2);
 
                     if (AppCore._g175)
-                        expression = _g1398._g1434 + " " + typeName + typeArguments + " {" + listArgs + "}";
+                        expression = Keywords.New + " " + typeName + typeArguments + " {" + listArgs + "}";
                     else if (AppCore.Copyright_LorriVik_g176)
-                        expression = _g1398._g1434 + " " + typeName + typeArguments + " {" + listArgs + "}";
+                        expression = Keywords.New + " " + typeName + typeArguments + " {" + listArgs + "}";
                     else if (AppCore._g177)
                         expression = "[" + listArgs + "]";
                     // An empty argument list also reaches here and gives an empty initializer,
@@ -248,7 +248,7 @@ static class _g498
         string mapStr = "";
         if (_g1784._g1789(expression, "Map.ofEntries(") || _g1784._g1789(expression, "ofEntries("))
             mapStr = expression;
-        else if (_g1784._g1789(expression, _g1398._g1434 + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        else if (_g1784._g1789(expression, Keywords.New + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
         {
             int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             if (parenCounter > -1)
@@ -303,10 +303,10 @@ static class _g498
                         // If the member is declared as an interface, change it to the corresponding initializer type:
                         if (typeName == "System.Collections.Generic.IDictionary")
                             typeName = "System.Collections.Generic.Dictionary";
-                        expression = _g1398._g1434 + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
+                        expression = Keywords.New + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
                     }
                     else if (AppCore.Copyright_LorriVik_g176)
-                        expression = _g1398._g1434 + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
+                        expression = Keywords.New + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
                     else if (AppCore._g177)
                         expression = "{ " + csharpInitVal + " }";
                     return true;
@@ -321,7 +321,7 @@ static class _g498
         mapStr = "";
         if (_g1784._g1789(expression, "Map.of(") || _g1784._g1789(expression, "of("))
             mapStr = expression;
-        else if (_g1784._g1789(expression, _g1398._g1434 + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        else if (_g1784._g1789(expression, Keywords.New + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
         {
             int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             if (parenCounter > -1)
@@ -362,10 +362,10 @@ static class _g498
                         // If the member is declared as an interface, change it to the corresponding initializer type:
                         if (typeName == "System.Collections.Generic.IDictionary")
                             typeName = "System.Collections.Generic.Dictionary";
-                        expression = _g1398._g1434 + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
+                        expression = Keywords.New + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
                     }
                     else if (AppCore.Copyright_LorriVik_g176)
-                        expression = _g1398._g1434 + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
+                        expression = Keywords.New + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
                     else if (AppCore._g177)
                         expression = "{ " + csharpInitVal + " }";
                     return true;

@@ -36,6 +36,9 @@ internal static class NumberLiterals
 		return m.Success ? m.Value : "";
 	}
 
+	/// <summary>An integer literal, decimal or hex, without '.', exponent or type suffix.</summary>
+	public static bool IsIntegerLiteral(string text) => Regex.IsMatch(text.Trim(), @"^([+-]?\d[\d_]*|0[xX][\da-fA-F_]+|&[hH][\da-fA-F]+)$");
+
 	/// <summary>The length of the "0x..." literal (with its suffix) at the start of the text.</summary>
 	public static int GetHexNumberLength(string text) => Regex.Match(text, @"^0[xX][\da-fA-F_]*[lLuU]*").Length;
 
@@ -51,6 +54,61 @@ internal static class _g1593
 {
 	/// <summary>The integer the text stands for, or 0 when it is not one or does not fit.</summary>
 	public static int _g1620(string text) => int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) ? value : 0;
+
+	public static long _g1622(string text) => long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long value) ? value : 0;
+
+	public static ulong _g1623(string text) => ulong.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out ulong value) ? value : 0;
+
+	public static double _g1624(string text) => double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double value) ? value : 0;
+
+	/// <summary>
+	/// A numeric literal, with the kind its suffix gives (L long, F float, D double, M decimal, U
+	/// unsigned), or None when it has no suffix.
+	/// </summary>
+	public static bool Copyright_LorriVik_g1596(string text, out BasicType kind)
+	{
+		kind = BasicType.None;
+		string t = text.Trim();
+		if (!NumberLiterals.IsNumericLiteral(t) && !NumberLiterals.IsHexLiteral(t) && !NumberLiterals.IsOctalLiteral(t) && !NumberLiterals.IsBinaryLiteral(t))
+			return false;
+		string suffix = t.Substring(t.TrimEnd('l', 'L', 'u', 'U', 'f', 'F', 'd', 'D', 'm', 'M').Length).ToLowerInvariant();
+		if (t.StartsWith("0x", StringComparison.OrdinalIgnoreCase) && (suffix.Contains('d') || suffix.Contains('f')))
+			suffix = suffix.Replace("d", "").Replace("f", "");
+		kind = suffix switch
+		{
+			"l" => BasicType.Long,
+			"u" => BasicType.UnsignedInt,
+			"ul" or "lu" => BasicType.UnsignedLong,
+			"f" => BasicType.Float,
+			"d" => BasicType.Double,
+			"m" => BasicType.Decimal,
+			_ => BasicType.None
+		};
+		return true;
+	}
+
+	/// <summary>A floating-point literal by its form: with an exponent.</summary>
+	public static bool _g1597(string literal) => System.Text.RegularExpressions.Regex.IsMatch(literal.Trim(), @"^[+-]?(\d+\.?\d*|\.\d+)[eE][+-]?\d+[fFdD]?$");
+
+	/// <summary>The kind of a numeric expression: a literal, or literals joined by arithmetic operators, of the widest kind among them.</summary>
+	public static bool _g1598(string expression, out BasicType type)
+	{
+		type = BasicType.None;
+		string[] parts = System.Text.RegularExpressions.Regex.Split(expression.Trim(), @"\s*[-+*/%]\s*").Where(p => p.Length > 0).ToArray();
+		if (parts.Length == 0)
+			return false;
+		BasicType[] order = { BasicType.Int, BasicType.UnsignedInt, BasicType.Long, BasicType.UnsignedLong, BasicType.Float, BasicType.Double, BasicType.Decimal };
+		foreach (string part in parts)
+		{
+			if (!Copyright_LorriVik_g1596(part.Trim('(', ')'), out BasicType kind))
+				return false;
+			if (kind == BasicType.None)
+				kind = part.IndexOf('.') >= 0 || _g1597(part) ? BasicType.Double : _g1622(part) > int.MaxValue ? BasicType.Long : BasicType.Int;
+			if (Array.IndexOf(order, kind) > Array.IndexOf(order, type))
+				type = kind;
+		}
+		return true;
+	}
 }
 
 /// <summary>The single-line comment of the target language.</summary>

@@ -170,6 +170,20 @@ internal static class Copyright_LorriVik_g261
 		return -1;
 	}
 
+	/// <summary>The partner of the bracket at index, whichever of ( [ { &lt; or ) ] } &gt; it is.</summary>
+	public static int FindMatchingBracket(string text, int index)
+	{
+		if (index < 0 || index >= text.Length)
+			return -1;
+		return text[index] switch
+		{
+			'<' => Copyright_LorriVik_g291(text, index),
+			'>' => _g292(text, index),
+			')' or ']' or '}' => _g274(text, index),
+			_ => _g269(text, index)
+		};
+	}
+
 	/// <summary>The number of '{' less the number of '}' before index, outside literals.</summary>
 	public static int GetBraceLevel(string text, int index)
 	{

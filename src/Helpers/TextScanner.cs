@@ -241,6 +241,9 @@ internal static class TextScanner
 	/// <summary>The whole text is one string literal.</summary>
 	public static bool IsStringLiteral(string text) => text.Length >= 2 && text[0] == '"' && FindStringLiteralEnd(text, 0) == text.Length - 1;
 
+	/// <summary>A VB char literal: "x"c.</summary>
+	public static bool IsVBCharLiteral(string text) => text.Length == 4 && text[0] == '"' && text[2] == '"' && (text[3] == 'c' || text[3] == 'C');
+
 	/// <summary>A VB date literal: #...#.</summary>
 	public static bool IsDateLiteral(string text) => text.Length >= 2 && text[0] == '#' && text[^1] == '#';
 

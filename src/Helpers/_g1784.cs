@@ -35,6 +35,9 @@ internal static class _g1784
 	/// <summary>Ends with the value.</summary>
 	public static bool _g1792(string text, string value) => text.EndsWith(value, StringComparison.Ordinal);
 
+	/// <summary>The text with only the listed characters kept: "[3, 4]" with "[]," gives "[,]".</summary>
+	public static string KeepOnly(string text, string keep) => new string(text.Where(c => keep.IndexOf(c) >= 0).ToArray());
+
 	public static bool ContainsChar(string text, char c) => text.IndexOf(c) >= 0;
 
 	public static bool ContainsText(string text, string value) => text.Contains(value, StringComparison.Ordinal);

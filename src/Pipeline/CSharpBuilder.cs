@@ -20,6 +20,7 @@ internal static class CSharpBuilder
 
 	public static string Build(JavaUnit unit)
 	{
+		ConversionContext.Current.PackageName = unit.Package;
 		List<Edit> edits = new();
 		foreach (JavaType type in unit.AllTypes)
 		{
@@ -261,34 +262,52 @@ internal static class CSharpBuilder
 		return string.Join(", ", result);
 	}
 
-	private static readonly Dictionary<string, string> typeSpellings = new()
-	{
-		["String"] = "string", ["Object"] = "object", ["boolean"] = "bool", ["Boolean"] = "bool",
-		["Integer"] = "int", ["Long"] = "long", ["Short"] = "short", ["Double"] = "double", ["Float"] = "float",
-		["Character"] = "char", ["Byte"] = "sbyte", ["byte"] = "sbyte"
-	};
-
-	/// <summary>Spells the Java primitive and wrapper type names as the C# keywords, in code only.</summary>
+	/// <summary>
+	/// Spells the Java type names of the code (not of comments and literals) in C#: the Java API
+	/// types through the mapping tables (TypeConverter), the primitive and wrapper types through the
+	/// type inference's tables (_g2090). A wrapper type that is a generic type argument becomes the
+	/// primitive, or its nullable form when the option to use primitives there is off. Names the
+	/// conversion declares itself stay as they are.
+	/// </summary>
 	private static string SpellTypes(string text)
 	{
 		bool[] code = JavaParser.CodeMask(text);
 		StringBuilder result = new();
+		Stack<int> genericEnds = new();
 		int i = 0;
 		while (i < text.Length)
 		{
-			if (code[i] && Scanner.IsNameChar(text[i]) && (i == 0 || !Scanner.IsNameChar(text[i - 1]) && text[i - 1] != '.'))
+			while (genericEnds.Count > 0 && i > genericEnds.Peek())
+				genericEnds.Pop();
+			if (code[i] && text[i] == '<' && Copyright_LorriVik_g261.Copyright_LorriVik_g291(text, i) is int close && close > i)
+				genericEnds.Push(close);
+			if (code[i] && Scanner.IsNameChar(text[i]) && !char.IsDigit(text[i]) && (i == 0 || !Scanner.IsNameChar(text[i - 1]) && text[i - 1] != '.'))
 			{
-				int end = i;
-				while (end < text.Length && Scanner.IsNameChar(text[end]))
-					end++;
-				string word = text.Substring(i, end - i);
-				result.Append(typeSpellings.TryGetValue(word, out string spelling) ? spelling : word);
-				i = end;
+				string name = Scanner.ReadFullyQualifiedIdentifier(text, i);
+				if (name.Length == 0)
+					name = text.Substring(i, 1);
+				result.Append(SpellType(name, genericEnds.Count > 0));
+				i += name.Length;
 				continue;
 			}
 			result.Append(text[i]);
 			i++;
 		}
 		return result.ToString();
+	}
+
+	private static string SpellType(string name, bool isTypeArgument)
+	{
+		if (ConversionContext.FindType(name) != null)
+			return name;
+		string converted = TypeConverter.ConvertAnySpecifiedSymbol(name);
+		if (converted != name)
+			return converted;
+		BasicType kind = _g2090._g2153(name);
+		if (kind == BasicType.None)
+			return name;
+		string spelled = _g2090._g2157(kind);
+		bool wrapper = char.IsUpper(name[name.LastIndexOf('.') + 1]) && kind != BasicType.String && kind != BasicType.Object && kind != BasicType.Date && kind != BasicType.Decimal;
+		return wrapper && isTypeArgument && !Options.ConverterOptions.Use_primitives_for_generic_type_args ? spelled + "?" : spelled;
 	}
 }

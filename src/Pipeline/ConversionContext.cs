@@ -11,6 +11,50 @@ internal sealed class ConversionContext
 {
 	private static readonly Dictionary<string, JavaUnit> units = new();
 
+	/// <summary>The context of the conversion under way, under its other names.</summary>
+	public static ConversionContext Copyright_LorriVik_g2621 => Current;
+	public static ConversionContext ElvaLin_g2621 => Current;
+
+	/// <summary>The package of the file, and the type and method, that the build step is in.</summary>
+	public string PackageName { get; set; } = "";
+	public JavaType CurrentType { get; set; }
+	public JavaMember CurrentMethod { get; set; }
+	public string ClassName => CurrentType?.Name ?? "";
+
+	/// <summary>The name of the struct or class the build step is in.</summary>
+	public string _g1718() => ClassName;
+
+	/// <summary>The candidate names the member of the current type: "x", "this.x" or "Foo.x".</summary>
+	public bool MatchesMember(string memberName, string candidateName) =>
+		candidateName == memberName || candidateName == "this." + memberName || ClassName.Length > 0 && candidateName == ClassName + "." + memberName;
+
+	/// <summary>
+	/// The declared Java type of a name or member access, as the recording phases found it: a
+	/// parameter or local of the current method, a field of the current type (or its outer and base
+	/// types), and for "a.b" the field b of a's type. "" when it is not known.
+	/// </summary>
+	public string TypeOf(string expression)
+	{
+		string e = expression.Trim();
+		int dot = e.LastIndexOf('.');
+		if (dot < 0)
+		{
+			if (CurrentMethod != null && CurrentMethod.Locals.TryGetValue(e, out string local))
+				return local;
+			for (JavaType t = CurrentType; t != null; t = t.Outer)
+				for (JavaType b = t; b != null; b = b.BaseClass)
+					if (b.FieldTypes.TryGetValue(e, out string field))
+						return field;
+			return "";
+		}
+		string qualifier = e.Substring(0, dot);
+		JavaType owner = qualifier == "this" ? CurrentType : FindType(TypeOf(qualifier)) ?? FindType(qualifier);
+		for (JavaType b = owner; b != null; b = b.BaseClass)
+			if (b.FieldTypes.TryGetValue(e.Substring(dot + 1), out string field))
+				return field;
+		return "";
+	}
+
 	/// <summary>The blocks the expression scanner has open.</summary>
 	public Stack<TrackedBlock> OpenBlocks { get; } = new();
 	private static readonly Dictionary<string, List<JavaType>> typesByName = new();

@@ -207,6 +207,9 @@ internal static class ConversionHelperClass
 internal static class ConversionProgress_BackgroundWorker
 {
 	public static bool CancellationPending => AppCore.Cancelled;
+
+	/// <summary>When set, the converted type names are gathered in UsedTypes.</summary>
+	public static bool TrackUsedTypes { get; set; }
 }
 
 // the snippet driver's names for the steps
@@ -234,6 +237,15 @@ namespace Options
 	public static class General
 	{
 		private const string NoWrapperClassKey = "no_wrapper_class";
+
+		private const string ConvertJavaCollectionsKey = "convert_java_collections";
+
+		/// <summary>When set, a short name of a java.util class counts as that class where its package is assumed imported.</summary>
+		public static bool ConvertJavaCollections
+		{
+			get { return Common.AppSettings.GetBool(ConvertJavaCollectionsKey, true); }
+			set { Common.AppSettings.SetBool(ConvertJavaCollectionsKey, value); }
+		}
 
 		/// <summary>When set, a snippet that is not a whole file is converted without a wrapper class.</summary>
 		public static bool NoWrapperClass

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>A Java API name and the .NET name it becomes (qualified, so that the usings can be found).</summary>
+internal sealed class Mapping
+{
+	public string Target { get; }
+
+	public Mapping(string target) => Target = target;
+}
+
+/// <summary>The filling part of the Java API mapping tables, and what reads them.</summary>
+internal static partial class ConversionTables
+{
+	static ConversionTables()
+	{
+		typeMappings = new Dictionary<string, Mapping>();
+		packageMappings = new Dictionary<string, Mapping>
+		{
+			["java.util"] = new("System.Collections.Generic"),
+			["java.io"] = new("System.IO"),
+			["java.lang"] = new("System"),
+			["java.util.concurrent"] = new("System.Collections.Concurrent")
+		};
+		(string Package, string Java, string Net)[] types =
+		{
+			("java.util", "ArrayList", "System.Collections.Generic.List"),
+			("java.util", "List", "System.Collections.Generic.List"),
+			("java.util", "LinkedList", "System.Collections.Generic.LinkedList"),
+			("java.util", "Vector", "System.Collections.Generic.List"),
+			("java.util", "HashMap", "System.Collections.Generic.Dictionary"),
+			("java.util", "Map", "System.Collections.Generic.Dictionary"),
+			("java.util", "Hashtable", "System.Collections.Generic.Dictionary"),
+			("java.util", "TreeMap", "System.Collections.Generic.SortedDictionary"),
+			("java.util", "HashSet", "System.Collections.Generic.HashSet"),
+			("java.util", "Set", "System.Collections.Generic.HashSet"),
+			("java.util", "TreeSet", "System.Collections.Generic.SortedSet"),
+			("java.util", "Stack", "System.Collections.Generic.Stack"),
+			("java.util", "Queue", "System.Collections.Generic.Queue"),
+			("java.util", "Collection", "System.Collections.Generic.ICollection"),
+			("java.util", "Iterator", "System.Collections.Generic.IEnumerator"),
+			("java.util", "Random", "System.Random"),
+			("java.util", "Date", "System.DateTime"),
+			("java.util.concurrent", "ConcurrentHashMap", "System.Collections.Concurrent.ConcurrentDictionary"),
+			("java.lang", "Iterable", "System.Collections.Generic.IEnumerable"),
+			("java.lang", "Comparable", "System.IComparable"),
+			("java.lang", "Cloneable", "System.ICloneable"),
+			("java.lang", "Exception", "System.Exception"),
+			("java.lang", "RuntimeException", "System.Exception"),
+			("java.lang", "IllegalArgumentException", "System.ArgumentException"),
+			("java.lang", "IllegalStateException", "System.InvalidOperationException"),
+			("java.lang", "NullPointerException", "System.NullReferenceException"),
+			("java.lang", "IndexOutOfBoundsException", "System.IndexOutOfRangeException"),
+			("java.lang", "UnsupportedOperationException", "System.NotSupportedException"),
+			("java.lang", "ArithmeticException", "System.ArithmeticException"),
+			("java.lang", "StringBuilder", "System.Text.StringBuilder"),
+			("java.lang", "StringBuffer", "System.Text.StringBuilder"),
+			("java.lang", "Thread", "System.Threading.Thread"),
+			("java.io", "IOException", "System.IO.IOException"),
+			("java.io", "InputStream", "System.IO.Stream"),
+			("java.io", "OutputStream", "System.IO.Stream"),
+			("java.io", "FileInputStream", "System.IO.FileStream"),
+			("java.io", "FileOutputStream", "System.IO.FileStream"),
+			("java.io", "BufferedReader", "System.IO.StreamReader"),
+			("java.io", "BufferedWriter", "System.IO.StreamWriter")
+		};
+		foreach ((string package, string java, string net) in types)
+		{
+			typeMappings[package + "." + java] = new Mapping(net);
+			// the short name stands for the class where its package is imported (java.lang always)
+			typeMappings.TryAdd(java, new Mapping(net));
+		}
+		KnownNames = typeMappings.Keys.ToList();
+		initialized = true;
+	}
+
+	/// <summary>The qualified .NET name of a Java API type, "" when it has none: "java.util.ArrayList" gives "System.Collections.Generic.List".</summary>
+	public static string GetDotNetTypeName(string javaType) =>
+		initialized && typeMappings.TryGetValue(javaType, out Mapping mapping) ? mapping.Target : "";
+}
+
+/// <summary>The value types of the tables that hold no entries yet.</summary>
+internal sealed class PatternEntry
+{
+}
+
+internal sealed class MemberMapping
+{
+}
