@@ -71,8 +71,47 @@ internal static partial class ConversionTables
 			typeMappings.TryAdd(java, new Mapping(net));
 		}
 		KnownNames = typeMappings.Keys.ToList();
+
+		methodMappings = new Dictionary<string, MemberMapping>();
+		(string Member, int Arity, string Template)[] listMembers =
+		{
+			("add", 1, ".Add($1)"), ("add", 2, ".Insert($1, $2)"), ("set", 2, "[$1] = $2"), ("get", 1, "[$1]"),
+			("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0"), ("clear", 0, ".Clear()"), ("contains", 1, ".Contains($1)"),
+			("indexOf", 1, ".IndexOf($1)")
+		};
+		(string Member, int Arity, string Template)[] mapMembers =
+		{
+			("put", 2, "[$1] = $2"), ("get", 1, "[$1]"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0"),
+			("remove", 1, ".Remove($1)"), ("containsKey", 1, ".ContainsKey($1)"), ("containsValue", 1, ".ContainsValue($1)"),
+			("clear", 0, ".Clear()"), ("keySet", 0, ".Keys"), ("values", 0, ".Values")
+		};
+		(string Member, int Arity, string Template)[] setMembers =
+		{
+			("add", 1, ".Add($1)"), ("contains", 1, ".Contains($1)"), ("remove", 1, ".Remove($1)"),
+			("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0"), ("clear", 0, ".Clear()")
+		};
+		foreach (string list in new[] { "ArrayList", "List", "LinkedList", "Vector" })
+			AddMembers("java.util." + list, listMembers);
+		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable" })
+			AddMembers("java.util." + map, mapMembers);
+		foreach (string set in new[] { "HashSet", "Set", "TreeSet" })
+			AddMembers("java.util." + set, setMembers);
 		initialized = true;
 	}
+
+	private static void AddMembers(string javaType, (string Member, int Arity, string Template)[] members)
+	{
+		foreach ((string member, int arity, string template) in members)
+			methodMappings[javaType + "." + member + "/" + arity] = new MemberMapping(member, arity, template);
+	}
+
+	/// <summary>The qualified name of a Java API type given by its short name ("ArrayList" gives "java.util.ArrayList"), or the name itself.</summary>
+	public static string QualifiedJavaName(string typeName) =>
+		typeMappings.Keys.FirstOrDefault(k => k.EndsWith("." + typeName, System.StringComparison.Ordinal) && k.IndexOf('.') > 0) ?? typeName;
+
+	/// <summary>The member mappings of the qualified Java type.</summary>
+	public static IEnumerable<MemberMapping> GetMemberMappings(string javaType) =>
+		methodMappings.Where(p => p.Key.StartsWith(javaType + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', javaType.Length + 1) < 0).Select(p => p.Value);
 
 	/// <summary>The qualified .NET name of a Java API type, "" when it has none: "java.util.ArrayList" gives "System.Collections.Generic.List".</summary>
 	public static string GetDotNetTypeName(string javaType) =>
@@ -84,6 +123,17 @@ internal sealed class PatternEntry
 {
 }
 
+/// <summary>A member of a Java API type with its argument count, and the C# that replaces a call of it (see _g1473).</summary>
 internal sealed class MemberMapping
 {
+	public string Member { get; }
+	public int Arity { get; }
+	public string Template { get; }
+
+	public MemberMapping(string member, int arity, string template)
+	{
+		Member = member;
+		Arity = arity;
+		Template = template;
+	}
 }

@@ -356,7 +356,7 @@ public static class TypeMapping
 						}
 
 						// Check whether there's an 'Of ' clause to blend into the previous type change.
-						if (!_g2090._g2207(code, index, sourceBase, false))
+						if (!_g2090.IsMultiplication(code, index, sourceBase, false))
 						{
 							// A match only counts when the text after the name is an argument
 							// clause that agrees with the source arguments, or when neither side
@@ -411,7 +411,7 @@ public static class TypeMapping
 								return;
 
 							// Check whether there's an 'Of ' clause to blend into the previous type change.
-							if (!_g2090._g2207(code, index, scopedSourceBase, false))
+							if (!_g2090.IsMultiplication(code, index, scopedSourceBase, false))
 							{
 								if (MatchTypeArguments(code, index + scopedSourceBase.Length, sourceArguments, targetArguments, out int clauseStart, out int clauseEnd, out string newArguments, out bool isEmptyClause))
 								{
@@ -490,7 +490,7 @@ public static class TypeMapping
 										code = code.Remove(clauseStart, 1 + clauseEnd - clauseStart);
 
 									// Verify that it is a standalone type name.
-									if (!_g2090._g2207(code, innerIndex, innerName, false))
+									if (!_g2090.IsMultiplication(code, innerIndex, innerName, false))
 									{
 										// Whether the code declares a class, struct or interface
 										// decides if the inner name is replaced by the inner part

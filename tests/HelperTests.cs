@@ -30,6 +30,6 @@ public class HelperTests
 	public void SeparatorsAndCommentMarkersInsideLiteralsOrBracketsAreNotMatches()
 	{
 		string java = "void f(java.util.Map<String, Integer> m, String s) {\n    String t = \"a // b, c\";    // note\n}";
-		Assert.Equal("internal virtual void f(System.Collections.Generic.Dictionary<string, int> m, string s)\n{\n\tstring t = \"a // b, c\"; // note\n}", Convert(java));
+		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f(Dictionary<string, int> m, string s)\n{\n\tstring t = \"a // b, c\"; // note\n}", Convert(java));
 	}
 }

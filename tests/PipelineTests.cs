@@ -39,7 +39,7 @@ public class PipelineTests
 		Assert.NotEqual(0xEF, aBytes[0]);
 		Assert.Equal(new byte[] { 0xFF, 0xFE }, bBytes[..2]);
 		Assert.Equal("namespace p\n{\n\tusing static p.Util;\n\tpublic class A : B\n\t{\n\t\tpublic override void run()\n\t\t{\n\t\t}\n\t}\n}\n", Encoding.UTF8.GetString(aBytes));
-		Assert.Equal("namespace p\n{\n\tpublic class B\n\t{\n\t\tpublic virtual void run()\n\t\t{\n\t\t}\n\t\tinternal virtual void take<T>(System.Collections.Generic.List<T> numbers) where T : Number\n\t\t{\n\t\t}\n\t}\n}\n",
+		Assert.Equal("using System.Collections.Generic;\n\nnamespace p\n{\n\tpublic class B\n\t{\n\t\tpublic virtual void run()\n\t\t{\n\t\t}\n\t\tinternal virtual void take<T>(List<T> numbers) where T : Number\n\t\t{\n\t\t}\n\t}\n}\n",
 			Encoding.Unicode.GetString(bBytes, 2, bBytes.Length - 2));
 		Directory.Delete(folder, true);
 	}
@@ -61,7 +61,7 @@ public class PipelineTests
 			"    public final void sealedOne() { }\n    private void hidden() { }\n" +
 			"    protected abstract void later();\n    static <E> void generic(E e) { }\n    void inPackage() { }\n}\n" +
 			"interface I { void inPackage(); }\n";
-		Assert.Equal("internal sealed class A<T> : I where T : System.IComparable<T>, System.ICloneable\n{\n" +
+		Assert.Equal("using System;\n\ninternal sealed class A<T> : I where T : IComparable<T>, ICloneable\n{\n" +
 			"\tinternal const int MAX = 10;\n\tprivate readonly string name;\n" +
 			"\tinternal A(in string name, params object[] rest)\n\t{\n\t}\n" +
 			"\tpublic void sealedOne()\n\t{\n\t}\n\tprivate void hidden()\n\t{\n\t}\n" +

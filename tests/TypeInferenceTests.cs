@@ -31,12 +31,12 @@ public class TypeInferenceTests
 	public void TypeNamesAreSpelledInCSharpAndAWrapperTypeArgumentFollowsTheOption()
 	{
 		string java = "void f() {\n    Integer x = 1; String s = \"a\"; Object o = s; boolean b = true; byte y = 1;\n    java.util.ArrayList<Integer> l;\n}";
-		Assert.Equal("internal virtual void f()\n{\n\tint x = 1;\n\tstring s = \"a\";\n\tobject o = s;\n\tbool b = true;\n\tsbyte y = 1;\n\tSystem.Collections.Generic.List<int> l;\n}", Convert(java));
+		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f()\n{\n\tint x = 1;\n\tstring s = \"a\";\n\tobject o = s;\n\tbool b = true;\n\tsbyte y = 1;\n\tList<int> l;\n}", Convert(java));
 
 		Options.ConverterOptions.Use_primitives_for_generic_type_args = false;
 		try
 		{
-			Assert.Contains("System.Collections.Generic.List<int?> l;", Convert(java));
+			Assert.Contains("\tList<int?> l;", Convert(java));
 			Assert.Contains("\tint x = 1;", Convert(java));
 		}
 		finally

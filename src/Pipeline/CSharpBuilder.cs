@@ -44,6 +44,8 @@ internal static class CSharpBuilder
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.TypeStart, Text = FieldModifiers(member) });
 				else if (member.Kind != StatementKind.Other)
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = MethodHeader(member) + (member.Kind == StatementKind.MethodHeader ? " " : "") });
+				if (member.Kind == StatementKind.MethodHeader && member.BodyEnd > member.HeaderEnd)
+					edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Body(unit, type, member) });
 			}
 		}
 
@@ -75,13 +77,47 @@ internal static class CSharpBuilder
 			result.Remove(edit.Start, edit.End - edit.Start).Insert(edit.Start, edit.Text);
 			applied = edit.Start;
 		}
-		string text = SpellTypes(result.ToString());
+		string text = result.ToString();
+		TypeMapping.ReplaceTypeNames(ref text);
+		text = SpellTypes(text);
 		if (end.Length > 0)
 			text = text.TrimEnd() + end + (text.Length > text.TrimEnd().Length ? newLine : "");
 
-		if (usings.Count > 0)
-			text = string.Concat(usings.Select(u => "using " + u + ";" + newLine)) + newLine + text.TrimStart('\r', '\n');
+		// qualified System names are shortened, and their usings go first
+		CsUsings csUsings = new();
+		string[] lines = text.Split('\n');
+		for (int i = 0; i < lines.Length; i++)
+		{
+			string trimmed = lines[i].TrimStart();
+			if (!trimmed.StartsWith("//") && !trimmed.StartsWith("*") && !trimmed.StartsWith("/*"))
+				csUsings.RemoveQualifiers(ref lines[i]);
+		}
+		text = string.Join("\n", lines);
+		string declarations = csUsings.GetMissingDeclarations(new StringBuilder(text)).Replace("\r\n", newLine);
+		string userUsings = string.Concat(usings.Select(u => "using " + u + ";" + newLine));
+		if (declarations.Length > 0 || userUsings.Length > 0)
+			text = (declarations.Length > 0 ? declarations + newLine : "") + userUsings + newLine + text.TrimStart('\r', '\n');
 		return text;
+	}
+
+	/// <summary>
+	/// A method body: the calls on receivers of mapped Java API types are rewritten by the member
+	/// rules of those types (list.add(x) gives list.Add(x), map.get(k) gives map[k]).
+	/// </summary>
+	private static string Body(JavaUnit unit, JavaType type, JavaMember method)
+	{
+		string body = unit.Text.Substring(method.HeaderEnd + 1, method.BodyEnd - method.HeaderEnd - 1);
+		ConversionContext.Current.CurrentType = type;
+		ConversionContext.Current.CurrentMethod = method;
+		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Distinct().ToList());
+		for (int dot = body.IndexOf('.'); dot >= 0 && dot + 1 < body.Length; dot = body.IndexOf('.', dot + 1))
+		{
+			string name = Scanner.ReadName(body, dot + 1);
+			if (name.Length > 0 && !TextScanner.IsInsideLiteral(body, dot))
+				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
+		}
+		ConversionContext.Current.CurrentMethod = null;
+		return body;
 	}
 
 	/// <summary>An edit that removes the range together with its line when nothing else stands on that line.</summary>

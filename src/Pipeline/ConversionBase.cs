@@ -12,7 +12,12 @@ internal static class ConversionBase
 {
 	public static string ProcessText(string text, string file, bool addTabForMultiLineStrings)
 	{
-		return ConversionContext.Guard(() => Indent(SplitLines(text), JavaParser.NewLineOf(text)), text);
+		return ConversionContext.Guard(() =>
+		{
+			string formatted = Indent(SplitLines(text), JavaParser.NewLineOf(text));
+			ConversionBypass.RemoveMarkers(ref formatted);
+			return formatted;
+		}, text);
 	}
 
 	private sealed class Line

@@ -21,6 +21,35 @@ internal sealed class ConversionContext
 	public JavaMember CurrentMethod { get; set; }
 	public string ClassName => CurrentType?.Name ?? "";
 
+	public string _g1727 => ClassName;
+
+	/// <summary>The member rules that apply to the code (TypeMapping.AddRulesForType adds them); null when none.</summary>
+	public IReadOnlyList<_g1473> _g2637 => rules.Count == 0 ? null : rules;
+	private readonly List<_g1473> rules = new();
+
+	public void _g2638(IReadOnlyList<_g1473> typeRules)
+	{
+		foreach (_g1473 rule in typeRules)
+			if (!rules.Contains(rule))
+				rules.Add(rule);
+	}
+
+	/// <summary>Where the name stands in the code as a whole word, outside literals.</summary>
+	public bool ElvaLin_g1706(string code, string text, out int start, out int end)
+	{
+		start = TextScanner.IndexOfWord(code, text, 0, true);
+		end = start < 0 ? -1 : start + text.Length - 1;
+		return start >= 0;
+	}
+
+	/// <summary>Where the text stands in the code, outside literals.</summary>
+	public bool _g1704(string code, string text, out int start, out int end)
+	{
+		start = TextScanner.IndexOfCode(code, text, 0, true);
+		end = start < 0 ? -1 : start + text.Length - 1;
+		return start >= 0;
+	}
+
 	/// <summary>The name of the struct or class the build step is in.</summary>
 	public string _g1718() => ClassName;
 
@@ -121,6 +150,9 @@ internal sealed class ConversionContext
 		if (!list.Contains(type))
 			list.Add(type);
 	}
+
+	/// <summary>The packages of the files of the conversion.</summary>
+	public static IEnumerable<string> Packages => units.Values.Select(u => u.Package).Where(p => p.Length > 0);
 
 	/// <summary>Every type declared in the files of the conversion.</summary>
 	public static IEnumerable<JavaType> AllTypes => typesByName.Values.SelectMany(list => list);

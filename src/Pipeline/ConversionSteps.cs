@@ -18,7 +18,12 @@ internal static class FirstPassConversion
 		if (isSnippet || ConversionContext.IsSnippet || AppCore.CancelForCaughtException)
 			ConversionContext.Reset(isSnippet);
 		warnings = 0;
-		return ConversionContext.Guard(() => TranslateUnicodeEscapes(text), text);
+		return ConversionContext.Guard(() =>
+		{
+			string translated = TranslateUnicodeEscapes(text);
+			ConversionBypass.InsertMarkers(ref translated);
+			return translated;
+		}, text);
 	}
 
 	private static string TranslateUnicodeEscapes(string text)

@@ -9,6 +9,58 @@ internal sealed class _g2670
 {
 	/// <summary>The table of the conversion under way.</summary>
 	public static _g2670 Copyright_LorriVik_g2621 { get; } = new();
+	public static _g2670 ElvaLin_g2621 => Copyright_LorriVik_g2621;
+
+	/// <summary>The name is a type of the conversion with that many type parameters.</summary>
+	public bool ElvaLin_g1906(string name, int typeParameterCount)
+	{
+		JavaType type = ConversionContext.FindType(name);
+		if (type == null || type.Name != name.Split('<')[0].Split('.')[^1])
+			return false;
+		int count = type.TypeParameters.Length < 2 ? 0 : JavaParser.SplitTopLevel(type.TypeParameters[1..^1], ',').Count;
+		return count == typeParameterCount;
+	}
+
+	/// <summary>The name is a type (of any kind) of the conversion.</summary>
+	public bool ElvaLin_g1931(string name) => ConversionContext.FindType(name) is JavaType t && t.Name == name;
+
+	/// <summary>The name is a method of a type of the conversion.</summary>
+	public bool _g1943(string name) => ConversionContext.AllTypes.Any(t => t.Methods.Any(m => m.Name == name));
+
+	/// <summary>The name is an enum constant of the conversion.</summary>
+	public bool ElvaLin_g1946(string name) => ConversionContext.AllTypes.Any(t => t.EnumConstants.Any(c => c.Name == name));
+
+	/// <summary>The name is a package of the conversion, or its first part.</summary>
+	public bool _g1935(string name) => ConversionContext.Packages.Any(p => p == name || p.StartsWith(name + ".", System.StringComparison.Ordinal));
+
+	/// <summary>The qualifier's type is the type, or derives from it, within the conversion (the arity is the qualifier's type argument count).</summary>
+	public bool _g1910(string qualifierType, int arity, string typeName)
+	{
+		for (JavaType t = ConversionContext.FindType(qualifierType); t != null; t = t.BaseClass)
+			if (t.Name == typeName.Split('<')[0].Split('.')[^1])
+				return true;
+		return false;
+	}
+
+	/// <summary>The same, where the type also has that many type parameters.</summary>
+	public bool _g1913(string qualifierType, int arity, string typeName, int typeParameterCount) =>
+		_g1910(qualifierType, arity, typeName) && ElvaLin_g1906(typeName, typeParameterCount);
+
+	/// <summary>The whole dotted reference names a type of the conversion, or a field of one.</summary>
+	public bool _g1950(string qualifiedReference)
+	{
+		if (ConversionContext.FindType(qualifiedReference) is JavaType t && qualifiedReference.EndsWith(t.FullName, System.StringComparison.Ordinal))
+			return true;
+		int dot = qualifiedReference.LastIndexOf('.');
+		return dot > 0 && ConversionContext.FindType(qualifiedReference.Substring(0, dot)) is JavaType owner && owner.FieldTypes.ContainsKey(qualifiedReference.Substring(dot + 1));
+	}
+
+	/// <summary>A parameter or local of the current method has the name of a field of the current type.</summary>
+	public bool Copyright_LorriVik_g1926(string name)
+	{
+		ConversionContext context = ConversionContext.Current;
+		return context.CurrentMethod != null && context.CurrentMethod.Locals.ContainsKey(name) && context.CurrentType != null && context.CurrentType.FieldTypes.ContainsKey(name);
+	}
 
 	/// <summary>The name is an enum of the conversion.</summary>
 	public bool _g1918(string name) => ConversionContext.FindType(name)?.Kind == TypeDeclarationKind.EnumType;
@@ -122,4 +174,107 @@ internal static class UsedTypes
 	public static readonly HashSet<string> Names = new();
 
 	public static void Add(string typeName) => Names.Add(typeName);
+}
+
+/// <summary>The declared type of one parameter of a method, against which call arguments are checked.</summary>
+internal sealed class _g2615
+{
+	public string TypeName { get; }
+
+	public _g2615(string typeName) => TypeName = typeName;
+}
+
+/// <summary>Calls checked against the methods they may call.</summary>
+internal static class _g1664
+{
+	/// <summary>
+	/// True when the arguments cannot be those of the method: their count differs from its
+	/// parameters', or an argument whose type is known is of another basic type than its parameter.
+	/// </summary>
+	public static bool Copyright_LorriVik_g1671(string[] arguments, _g607 method, IReadOnlyList<_g2615> argumentTypes)
+	{
+		if (argumentTypes == null)
+			return false;
+		int count = arguments.Length == 1 && arguments[0].Trim().Length == 0 ? 0 : arguments.Length;
+		if (count != argumentTypes.Count)
+			return true;
+		for (int i = 0; i < count; i++)
+		{
+			BasicType parameter = _g2090._g2153(argumentTypes[i].TypeName);
+			if (parameter == BasicType.None || !_g2090.Copyright_LorriVik_g1921(arguments[i].Trim(), out string typeName, out string typeArguments, out string arraySuffix, false, false))
+				continue;
+			BasicType argument = _g2090._g2153(typeName);
+			if (argument != BasicType.None && argument != parameter && (argument == BasicType.String || parameter == BasicType.String || argument == BasicType.Boolean || parameter == BasicType.Boolean))
+				return true;
+		}
+		return false;
+	}
+}
+
+/// <summary>
+/// A rule for one member of a mapped Java type: a call with that many arguments on a receiver of
+/// the type becomes the template, in which $1, $2 ... stand for the arguments. The template
+/// replaces the call from its '.': ".Add($1)", "[$1] = $2", ".Count".
+/// </summary>
+internal sealed class _g1473
+{
+	private readonly string javaType;
+	private readonly string member;
+	private readonly int arity;
+	private readonly string template;
+
+	public _g1473(string javaType, string member, int arity, string template)
+	{
+		this.javaType = javaType;
+		this.member = member;
+		this.arity = arity;
+		this.template = template;
+	}
+
+	/// <summary>Applies the rule to the call whose member name starts at position, when the receiver is of the rule's type.</summary>
+	public bool _g1488(ref string code, int position, ref string name)
+	{
+		if (name != member || position < 1 || code[position - 1] != '.' || !TextScanner.StartsWithTokenAt(code, position, member, false, true))
+			return false;
+		int open = position + member.Length;
+		while (open < code.Length && code[open] == ' ')
+			open++;
+		if (open >= code.Length || code[open] != '(')
+			return false;
+		int close = Copyright_LorriVik_g261._g269(code, open);
+		if (close < 0)
+			return false;
+		string inside = code.Substring(open + 1, close - open - 1);
+		string[] arguments = inside.Trim().Length == 0 ? new string[0] : TextScanner.SplitTopLevel(inside, ',', false);
+		if (arguments.Length != arity)
+			return false;
+		string receiver = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).Trim();
+		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
+		if (receiverType.Length == 0 || receiverType != javaType && !javaType.EndsWith("." + receiverType, System.StringComparison.Ordinal))
+			return false;
+		string replacement = template;
+		for (int i = arguments.Length; i >= 1; i--)
+			replacement = replacement.Replace("$" + i, arguments[i - 1].Trim());
+		code = code.Substring(0, position - 1) + replacement + code.Substring(close + 1);
+		name = replacement;
+		return true;
+	}
+}
+
+/// <summary>The member rules of the Java API types, made from the mapping tables.</summary>
+internal static class Copyright_LorriVik_g1501
+{
+	private static readonly Dictionary<string, IReadOnlyList<_g1473>> cache = new();
+
+	/// <summary>The rules for the members of the Java type, or null when it has none.</summary>
+	public static IReadOnlyList<_g1473> _g1507(string typeName, string typeArguments)
+	{
+		string javaType = ConversionTables.QualifiedJavaName(typeName);
+		if (!cache.TryGetValue(javaType, out IReadOnlyList<_g1473> rules))
+		{
+			rules = ConversionTables.GetMemberMappings(javaType).Select(m => new _g1473(javaType, m.Member, m.Arity, m.Template)).ToList();
+			cache[javaType] = rules.Count == 0 ? null : rules;
+		}
+		return cache[javaType];
+	}
 }
