@@ -27,6 +27,7 @@ global using AppCore = Common.AppCore;
 global using Phases = ConversionPasses;
 global using IdentifierKind = MemberAccessKind;
 global using TrackedBlockKind = CodeBlockKind;
+global using BlockTypes = CodeBlockKind;
 global using BlockTracker = ConversionContext;
 global using _g2620 = ConversionContext;
 global using TypeCatalog = _g2670;

@@ -93,7 +93,14 @@ internal static partial class ConversionTables
 		foreach (string list in new[] { "ArrayList", "List", "LinkedList", "Vector" })
 			AddMembers("java.util." + list, listMembers);
 		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable" })
+		{
+			// the strict get (null for a missing key) comes before the indexer, when its option is on
+			methodMappings["java.util." + map + ".get/1/strict"] = new MemberMapping("get", 1, "." + HelperClasses.HashMapGetHelperMethodName + "($1)", HelperClassKind.HashMapHelper, () => Options.ConversionOptions.ConvertHashMapGetToStrictEquivalent);
 			AddMembers("java.util." + map, mapMembers);
+			methodMappings["java.util." + map + ".getOrDefault/2"] = new MemberMapping("getOrDefault", 2, "." + HelperClasses.HashMapGetOrDefaultHelperMethodName + "($1, $2)", HelperClassKind.HashMapHelper);
+			methodMappings["java.util." + map + ".entrySet/0"] = new MemberMapping("entrySet", 0, "." + HelperClasses.HashMapEntrySetHelperMethodName + "()", HelperClassKind.HashMapHelper);
+			methodMappings["java.util." + map + ".putAll/1"] = new MemberMapping("putAll", 1, "." + HelperClasses.HashMapPutAllHelperMethodName + "($1)", HelperClassKind.HashMapHelper);
+		}
 		foreach (string set in new[] { "HashSet", "Set", "TreeSet" })
 			AddMembers("java.util." + set, setMembers);
 		initialized = true;
@@ -111,7 +118,8 @@ internal static partial class ConversionTables
 
 	/// <summary>The member mappings of the qualified Java type.</summary>
 	public static IEnumerable<MemberMapping> GetMemberMappings(string javaType) =>
-		methodMappings.Where(p => p.Key.StartsWith(javaType + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', javaType.Length + 1) < 0).Select(p => p.Value);
+		methodMappings.Where(p => p.Key.StartsWith(javaType + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', javaType.Length + 1) < 0)
+			.OrderBy(p => p.Key.EndsWith("/strict", System.StringComparison.Ordinal) ? 0 : 1).Select(p => p.Value);
 
 	/// <summary>The qualified .NET name of a Java API type, "" when it has none: "java.util.ArrayList" gives "System.Collections.Generic.List".</summary>
 	public static string GetDotNetTypeName(string javaType) =>
@@ -129,11 +137,17 @@ internal sealed class MemberMapping
 	public string Member { get; }
 	public int Arity { get; }
 	public string Template { get; }
+	/// <summary>The helper class the template calls, None when it calls none.</summary>
+	public HelperClassKind Helper { get; }
+	/// <summary>When the mapping applies; null: always.</summary>
+	public System.Func<bool> When { get; }
 
-	public MemberMapping(string member, int arity, string template)
+	public MemberMapping(string member, int arity, string template, HelperClassKind helper = HelperClassKind.None, System.Func<bool> when = null)
 	{
 		Member = member;
 		Arity = arity;
 		Template = template;
+		Helper = helper;
+		When = when;
 	}
 }

@@ -41,7 +41,7 @@ internal static class Copyright
 
             // ThreadHelper gets its name from ConverterHelper, so an empty name only suppresses
             // the status message and still marks insertion.
-            if (Options.ShowHelperClassNotifications && name.Length > 0)
+            if (Options.General.ShowHelperClassNotifications && name.Length > 0)
             {
                 StatusBar.Display(name);
             }
@@ -156,7 +156,7 @@ internal static class Copyright
                 {
                     text += "\r\n";
                 }
-                FileHelper.WriteAllText(FilePath, text, new UTF8Encoding(FileHelper.EmitUtf8Identifier));
+                _g982.ElvaLin_g996(FilePath, text, new UTF8Encoding(Options.General.EmitUtf8Identifier));
             }
         }
     }

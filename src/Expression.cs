@@ -73,7 +73,7 @@ internal sealed class Expression
 	public void CheckSwitchOnEnum(ref string line)
 	{
 		int openParenthesisIndex = line.IndexOf('(');
-		if (openParenthesisIndex > -1 && VariableTypes.TryGetExpressionType(Copyright_LorriVik_g261._g267(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
+		if (openParenthesisIndex > -1 && _g2090.Copyright_LorriVik_g1921(Copyright_LorriVik_g261._g267(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
 		{
 			if (Options.ConversionOptions.EnumTypesToNullableTypes && typeName == "System.Nullable" && generics.Length > 0)
 			{
@@ -97,7 +97,7 @@ internal sealed class Expression
 	}
 
 	private static bool IsLoop(BlockTypes blockType) =>
-		blockType == BlockTypes.ForLoop || blockType == BlockTypes.DoWhileLoop || blockType == BlockTypes.WhileLoop;
+		blockType == BlockTypes.ForBlock || blockType == BlockTypes.DoWhileBlock || blockType == BlockTypes.WhileBlock;
 
 	/// <summary>
 	/// A label must be followed by a statement. A semicolon is added when the next code line is a

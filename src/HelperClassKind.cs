@@ -12,5 +12,7 @@ enum HelperClassKind
 	ListHelper,
 	StringHelper,
 	MathHelper,
-	OtherHelper
+	OtherHelper,
+	ThreadHelper,
+	RectangularArrays
 }

@@ -10,7 +10,7 @@ internal static class InitializeMessageDictionaries
 	public static void PopulateJavaConversionNotesDictionary(Dictionary<ConverterDiagnostic, Msg> conversionNoteMessages)
 	{
 		ConversionNotes.PopulateGeneralNotesDictionary(conversionNoteMessages);
-		GenericsIdentifier.PopulateJavaGenericsNotesDictionary(conversionNoteMessages);
+		ConversionMessageDefinitions.AddJavaMessages(conversionNoteMessages);
 
 		// The bool argument differs between entries: Task and Note messages mostly pass false,
 		// while most Warnings and some Tasks pass true.
@@ -38,7 +38,7 @@ internal static class InitializeMessageDictionaries
 		conversionNoteMessages.Add(ConverterDiagnostic.MethodReferenceArbitraryObjectSyntax, new Msg("Method reference arbitrary object instance method syntax is not converted by " + AppCore.ProductName + ":", CodeDiagnostic.Task, false));
 		// The helper class name is read at population time, so a later change to it does not reach
 		// this text.
-		conversionNoteMessages.Add(ConverterDiagnostic.RectangularArrayInitialization, new Msg("The following call to the '" + RectangularArraysHelperMethods.RectangularArraysClassName + "' helper class reproduces the rectangular array initialization that is automatic in Java:", CodeDiagnostic.Note, true));
+		conversionNoteMessages.Add(ConverterDiagnostic.RectangularArrayInitialization, new Msg("The following call to the '" + RectangularArrayHelper.ClassName + "' helper class reproduces the rectangular array initialization that is automatic in Java:", CodeDiagnostic.Note, true));
 		conversionNoteMessages.Add(ConverterDiagnostic.WildcardGenericsInConstructorParameters, new Msg("Wildcard generics in constructor parameters are not converted. Move the generic type parameter and constraint to the class header:", CodeDiagnostic.Task, true));
 		conversionNoteMessages.Add(ConverterDiagnostic.WildcardGenericsInConstructorParametersSimplified, new Msg("Wildcard generics in method parameters are not converted:", CodeDiagnostic.Task, true));
 		conversionNoteMessages.Add(ConverterDiagnostic.EnumField, new Msg("Enum fields are not converted by " + AppCore.ProductName + " unless you choose the option to convert complex enums to classes:", CodeDiagnostic.Task, false));

@@ -9,7 +9,7 @@ internal static class RectangularArrayHelper
 	public static void AddArrayType(string typeName, string genericConstraint, IReadOnlyList<string> sizes)
 	{
 		// Registration runs on every call, even when the array type is already recorded below.
-		Copyright_LorriVik_g2341._g2349(_g2340._g1365);
+		Copyright.NotifyItemAdded(HelperClassType.RectangularArrays);
 
 		// The key separates generic from non-generic types and the dimension counts. "int" with no
 		// constraint and two sizes gives "int2", and with a constraint gives "intGeneric2".

@@ -247,28 +247,6 @@ internal static class _g1270
 	}
 }
 
-/// <summary>
-/// The notes the conversion writes where it meets Java it cannot convert. AddNote starts one of its
-/// kind (its prefix from the options), FinishNote ends it; the notes wait in Pending.
-/// </summary>
-internal static class ConversionNotes
-{
-	public static readonly List<string> Pending = new();
-	private static string current;
-
-	public static void AddNote(ScanItemType kind, string text)
-	{
-		current = new _g633(text, kind, false).Copyright_LorriVik_g636;
-	}
-
-	public static void FinishNote()
-	{
-		if (current != null)
-			Pending.Add(current);
-		current = null;
-	}
-}
-
 namespace Options
 {
 	/// <summary>Options of how objects are created.</summary>

@@ -4697,11 +4697,11 @@ internal static class ExpressionScanner
 
             nestedElseIf = true;
 
-            if (tracker.OpenBlocks.Peek().Kind == TrackedBlockKind.ElseIfBlock)
+            if (tracker.OpenBlocks.Peek().BlockType == TrackedBlockKind.ElseIfBlock)
             {
-                tracker.OpenBlocks.Peek().MarkEnded();
-                tracker.OpenBlocks.Peek().Finish();
-                tracker.OpenBlocks.Push(new TrackedBlock(TrackedBlockKind.IfBlock, tracker));
+                tracker.OpenBlocks.Peek().WaitForClosingBrace();
+                tracker.OpenBlocks.Peek().ChangeElseIfToElse();
+                tracker.OpenBlocks.Push(new Expression(TrackedBlockKind.IfBlock, tracker));
             }
         }
         else if (kind == BlockKind.WhileBlock && loopStatement.Length > 0 && lines != null)

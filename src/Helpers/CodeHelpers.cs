@@ -252,28 +252,6 @@ internal static class BlockFormatter
 	}
 }
 
-/// <summary>One block that the scanner has open: if, else-if and loops.</summary>
-internal sealed class TrackedBlock
-{
-	public TrackedBlockKind Kind { get; private set; }
-	public bool HeaderEnded { get; private set; }
-
-	public TrackedBlock(TrackedBlockKind kind, BlockTracker tracker)
-	{
-		Kind = kind;
-	}
-
-	/// <summary>The header is done: the block waits for its closing brace.</summary>
-	public void MarkEnded() => HeaderEnded = true;
-
-	/// <summary>An else-if that was split into an else and a nested if is an else.</summary>
-	public void Finish()
-	{
-		if (Kind == TrackedBlockKind.ElseIfBlock)
-			Kind = TrackedBlockKind.ElseBlock;
-	}
-}
-
 /// <summary>The single-line comment markers of the comments whose code the options convert.</summary>
 internal static class CommentMarkers
 {

@@ -97,7 +97,8 @@ internal static class CSharpBuilder
 		string userUsings = string.Concat(usings.Select(u => "using " + u + ";" + newLine));
 		if (declarations.Length > 0 || userUsings.Length > 0)
 			text = (declarations.Length > 0 ? declarations + newLine : "") + userUsings + newLine + text.TrimStart('\r', '\n');
-		return text;
+		// the parts written here break lines as the input does
+		return Regex.Replace(text, "\r\n|\r|\n", newLine);
 	}
 
 	/// <summary>
@@ -116,6 +117,7 @@ internal static class CSharpBuilder
 			if (name.Length > 0 && !TextScanner.IsInsideLiteral(body, dot))
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
 		}
+		body = StatementConverter.Convert(body) + "\r\n";
 		ConversionContext.Current.CurrentMethod = null;
 		return body;
 	}

@@ -28,6 +28,15 @@ internal static class ConversionBase
 		public bool StartsInComment;
 	}
 
+	/// <summary>The text as lines with block braces and statements on lines of their own, their indentation dropped, without blank lines at either end.</summary>
+	internal static List<string> SplitIntoLines(string text)
+	{
+		List<string> lines = SplitLines(text).Select(l => l.Text.ToString().Trim()).SkipWhile(l => l.Length == 0).ToList();
+		while (lines.Count > 0 && lines[^1].Length == 0)
+			lines.RemoveAt(lines.Count - 1);
+		return lines;
+	}
+
 	/// <summary>Splits the text into lines, moving block braces and second statements onto lines of their own.</summary>
 	private static List<Line> SplitLines(string text)
 	{

@@ -23,6 +23,16 @@ internal sealed class ConversionContext
 
 	public string _g1727 => ClassName;
 
+	/// <summary>The Java label standing before the next block the statement converter opens.</summary>
+	public string PendingLabel { get; set; } = "";
+
+	/// <summary>The label of the block being opened (a loop, a switch or a labelled block), "" when it has none; it is used once.</summary>
+	public void GetLabel(BlockTypes blockType, out string label)
+	{
+		label = PendingLabel;
+		PendingLabel = "";
+	}
+
 	/// <summary>The member rules that apply to the code (TypeMapping.AddRulesForType adds them); null when none.</summary>
 	public IReadOnlyList<_g1473> _g2637 => rules.Count == 0 ? null : rules;
 	private readonly List<_g1473> rules = new();
@@ -85,7 +95,7 @@ internal sealed class ConversionContext
 	}
 
 	/// <summary>The blocks the expression scanner has open.</summary>
-	public Stack<TrackedBlock> OpenBlocks { get; } = new();
+	public Stack<Expression> OpenBlocks { get; } = new();
 	private static readonly Dictionary<string, List<JavaType>> typesByName = new();
 
 	/// <summary>The context of the conversion under way.</summary>
@@ -102,6 +112,11 @@ internal sealed class ConversionContext
 		units.Clear();
 		typesByName.Clear();
 		Current = new ConversionContext();
+		Copyright.ResetChanges();
+		CsharpConverter.Reset();
+		RectangularArrayHelper.Clear();
+		_g2208.ResetTempVarCounter();
+		ConversionNotes.Pending.Clear();
 		IsSnippet = isSnippet;
 		CaughtException = null;
 		AppCore.CancelForCaughtException = false;

@@ -7,8 +7,9 @@ using System.Text.RegularExpressions;
 
 /// <summary>
 /// The first pass: starts a snippet conversion afresh, and reads the Java into the form the later
-/// steps use (Java's unicode escapes outside literals are the characters they stand for). The
-/// warnings are the notes it writes.
+/// steps use (Java's unicode escapes outside literals are the characters they stand for, the notes
+/// on what cannot be converted are written, the bypass words are marked). The warnings are the
+/// notes it writes.
 /// </summary>
 internal static class FirstPassConversion
 {
@@ -17,13 +18,15 @@ internal static class FirstPassConversion
 		// a folder conversion after a snippet, or after one that an error ended, starts afresh too
 		if (isSnippet || ConversionContext.IsSnippet || AppCore.CancelForCaughtException)
 			ConversionContext.Reset(isSnippet);
-		warnings = 0;
-		return ConversionContext.Guard(() =>
+		int notes = 0;
+		string result = ConversionContext.Guard(() =>
 		{
-			string translated = TranslateUnicodeEscapes(text);
+			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(text), out notes);
 			ConversionBypass.InsertMarkers(ref translated);
 			return translated;
 		}, text);
+		warnings = notes;
+		return result;
 	}
 
 	private static string TranslateUnicodeEscapes(string text)
@@ -45,12 +48,18 @@ internal static class TypeWrapper
 	}
 }
 
-/// <summary>The end of a snippet conversion: its static imports, then the state is let go.</summary>
+/// <summary>The end of a snippet conversion: its static imports, the helper classes its code uses, then the state is let go.</summary>
 internal static class OutputCleanup
 {
 	public static void Apply(ref string text)
 	{
 		text = JavaImportsConverter.ConvertImportStatic(text);
+		string newLine = JavaParser.NewLineOf(text);
+		string helpers = "";
+		Copyright.InsertHelperClassCopyrights(ref helpers);
+		if (RectangularArrayHelper.SupportClass.Length > 0)
+			helpers += "\r\n\r\n" + RectangularArrayHelper.SupportClass;
+		text += System.Text.RegularExpressions.Regex.Replace(helpers, "\r\n|\r|\n", newLine);
 		ConversionContext.Reset(true);
 	}
 }
@@ -188,11 +197,15 @@ internal static class CommonConversion
 		}
 	}
 
-	/// <summary>Writes the text in the encoding, with its byte order mark when the encoding has one.</summary>
+	/// <summary>Writes the text in the encoding, with its byte order mark when the encoding has one, and beside it the helper classes the conversion uses.</summary>
 	public static void WriteFileWithEncoding(string path, string text, Encoding encoding)
 	{
 		File.WriteAllText(path, text, encoding);
 		WrittenFiles.Add((path, encoding));
+		string folder = Path.GetDirectoryName(Path.GetFullPath(path));
+		Copyright.CreateHelperClassFiles(folder);
+		if (RectangularArrayHelper.SupportClass.Length > 0)
+			_g982.ElvaLin_g996(Path.Combine(folder, RectangularArrayHelper.FileName), RectangularArrayHelper.SupportClass + "\r\n", new UTF8Encoding(Options.General.EmitUtf8Identifier));
 	}
 }
 
@@ -242,6 +255,23 @@ namespace Options
 	public static class General
 	{
 		private const string NoWrapperClassKey = "no_wrapper_class";
+
+		private const string ShowHelperClassNotificationsKey = "show_helper_class_notifications";
+		private const string EmitUtf8IdentifierKey = "emit_utf8_identifier";
+
+		/// <summary>When set, the status line tells when a helper class is added to the output.</summary>
+		public static bool ShowHelperClassNotifications
+		{
+			get { return Common.AppSettings.GetBool(ShowHelperClassNotificationsKey, true); }
+			set { Common.AppSettings.SetBool(ShowHelperClassNotificationsKey, value); }
+		}
+
+		/// <summary>When set, the helper class files are written with a UTF-8 byte order mark.</summary>
+		public static bool EmitUtf8Identifier
+		{
+			get { return Common.AppSettings.GetBool(EmitUtf8IdentifierKey, false); }
+			set { Common.AppSettings.SetBool(EmitUtf8IdentifierKey, value); }
+		}
 
 		private const string ConvertJavaCollectionsKey = "convert_java_collections";
 

@@ -23,6 +23,10 @@ internal enum ConversionPasses
 /// </summary>
 internal static class PassConverter
 {
+	/// <summary>The suffixes of the labels that a labelled continue and break jump to.</summary>
+	public const string ContinueLabelSuffix = "_continue";
+	public const string BreakLabelSuffix = "_break";
+
 	public static void PerformConversionPass(string text, ConversionPasses pass, bool isPartialNamespace, string file, string unused)
 	{
 		ConversionContext.Guard(() =>

@@ -222,18 +222,22 @@ internal sealed class _g1473
 	private readonly string member;
 	private readonly int arity;
 	private readonly string template;
+	private readonly MemberMapping mapping;
 
-	public _g1473(string javaType, string member, int arity, string template)
+	public _g1473(string javaType, MemberMapping mapping)
 	{
 		this.javaType = javaType;
-		this.member = member;
-		this.arity = arity;
-		this.template = template;
+		this.mapping = mapping;
+		member = mapping.Member;
+		arity = mapping.Arity;
+		template = mapping.Template;
 	}
 
 	/// <summary>Applies the rule to the call whose member name starts at position, when the receiver is of the rule's type.</summary>
 	public bool _g1488(ref string code, int position, ref string name)
 	{
+		if (mapping.When != null && !mapping.When())
+			return false;
 		if (name != member || position < 1 || code[position - 1] != '.' || !TextScanner.StartsWithTokenAt(code, position, member, false, true))
 			return false;
 		int open = position + member.Length;
@@ -257,6 +261,8 @@ internal sealed class _g1473
 			replacement = replacement.Replace("$" + i, arguments[i - 1].Trim());
 		code = code.Substring(0, position - 1) + replacement + code.Substring(close + 1);
 		name = replacement;
+		if (mapping.Helper != HelperClassKind.None)
+			Copyright.NotifyItemAdded(mapping.Helper);
 		return true;
 	}
 }
@@ -272,7 +278,7 @@ internal static class Copyright_LorriVik_g1501
 		string javaType = ConversionTables.QualifiedJavaName(typeName);
 		if (!cache.TryGetValue(javaType, out IReadOnlyList<_g1473> rules))
 		{
-			rules = ConversionTables.GetMemberMappings(javaType).Select(m => new _g1473(javaType, m.Member, m.Arity, m.Template)).ToList();
+			rules = ConversionTables.GetMemberMappings(javaType).Select(m => new _g1473(javaType, m)).ToList();
 			cache[javaType] = rules.Count == 0 ? null : rules;
 		}
 		return cache[javaType];
