@@ -1,12 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 /// <summary>A Java API name and the .NET name it becomes (qualified, so that the usings can be found).</summary>
 internal sealed class Mapping
 {
 	public string Target { get; }
+	/// <summary>The helper class the target is a member of, None when it is no helper's.</summary>
+	public HelperClassKind Helper { get; }
 
-	public Mapping(string target) => Target = target;
+	public Mapping(string target, HelperClassKind helper = HelperClassKind.None)
+	{
+		Target = target;
+		Helper = helper;
+	}
 }
 
 /// <summary>The filling part of the Java API mapping tables, and what reads them.</summary>
@@ -72,6 +79,25 @@ internal static partial class ConversionTables
 		}
 		KnownNames = typeMappings.Keys.ToList();
 
+		staticMemberMappings = new Dictionary<string, Mapping>
+		{
+			["System.out.println"] = new("System.Console.WriteLine"),
+			["System.out.print"] = new("System.Console.Write"),
+			["System.err.println"] = new("System.Console.Error.WriteLine"),
+			["System.err.print"] = new("System.Console.Error.Write"),
+			["Math.abs"] = new("System.Math.Abs"),
+			["Math.max"] = new("System.Math.Max"),
+			["Math.min"] = new("System.Math.Min"),
+			["Math.sqrt"] = new("System.Math.Sqrt"),
+			["Math.pow"] = new("System.Math.Pow"),
+			["Math.floor"] = new("System.Math.Floor"),
+			["Math.ceil"] = new("System.Math.Ceiling"),
+			["Integer.parseInt"] = new("int.Parse"),
+			["Long.parseLong"] = new("long.Parse"),
+			["Double.parseDouble"] = new("double.Parse"),
+			["Thread.sleep"] = new(ConverterHelper.ThreadHelperClassName + ".Sleep", HelperClassKind.ThreadHelper)
+		};
+
 		methodMappings = new Dictionary<string, MemberMapping>();
 		(string Member, int Arity, string Template)[] listMembers =
 		{
@@ -89,6 +115,44 @@ internal static partial class ConversionTables
 		{
 			("add", 1, ".Add($1)"), ("contains", 1, ".Contains($1)"), ("remove", 1, ".Remove($1)"),
 			("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0"), ("clear", 0, ".Clear()")
+		};
+		AddMembers("java.lang.String", new (string, int, string)[]
+		{
+			("toLowerCase", 0, ".ToLower()"), ("toUpperCase", 0, ".ToUpper()"), ("trim", 0, ".Trim()"), ("length", 0, ".Length"),
+			("isEmpty", 0, ".Length == 0"), ("charAt", 1, "[$1]"), ("equals", 1, ".Equals($1)"), ("contains", 1, ".Contains($1)"),
+			("startsWith", 1, ".StartsWith($1)"), ("endsWith", 1, ".EndsWith($1)"), ("indexOf", 1, ".IndexOf($1)"),
+			("substring", 1, ".Substring($1)"), ("replace", 2, ".Replace($1, $2)")
+		});
+		AddMembers("java.io.BufferedWriter", new (string, int, string)[]
+		{
+			("write", 1, ".BaseStream.WriteByte($1)"), ("write", 3, ".Write($1, $2, $3)"), ("close", 0, ".Close()"),
+			("flush", 0, ".Flush()"), ("newLine", 0, ".WriteLine()")
+		});
+		methodMappings["java.io.BufferedWriter.write/3/String"] = new MemberMapping("write", 3, ".Write($1.Substring($2, $3))", firstArgumentType: "String");
+		AddMembers("java.io.BufferedReader", new (string, int, string)[]
+		{
+			("read", 0, ".Read()"), ("read", 3, ".Read($1, $2, $3)"), ("readLine", 0, ".ReadLine()"), ("close", 0, ".Close()")
+		});
+		foreach (string stream in new[] { "InputStream", "OutputStream", "FileInputStream", "FileOutputStream" })
+			AddMembers("java.io." + stream, new (string, int, string)[]
+			{
+				("read", 0, ".ReadByte()"), ("write", 1, ".WriteByte($1)"), ("close", 0, ".Close()"), ("flush", 0, ".Flush()")
+			});
+
+		(string Java, string Net)[] charsets =
+		{
+			("UTF8", "UTF8"), ("UTF-8", "UTF8"), ("unicode", "Unicode"), ("UTF-16", "Unicode"), ("UTF-16LE", "Unicode"),
+			("UTF-16BE", "BigEndianUnicode"), ("UTF-32", "UTF32"), ("ASCII", "ASCII"), ("US-ASCII", "ASCII"), ("ISO-8859-1", "Latin1")
+		};
+		constantMappings = charsets.ToDictionary(c => c.Java, c => new Mapping("System.Text.Encoding." + c.Net), System.StringComparer.OrdinalIgnoreCase);
+		patternEntries = new List<PatternEntry>
+		{
+			new(@"\bnew\s+FileOutputStream\s*\(\s*(?:new\s+File\s*\(([^()]*)\)|([^()]*))\s*\)", m => "new System.IO.FileStream(" + Argument(m) + ", System.IO.FileMode.Create, System.IO.FileAccess.Write)"),
+			new(@"\bnew\s+FileInputStream\s*\(\s*(?:new\s+File\s*\(([^()]*)\)|([^()]*))\s*\)", m => "new System.IO.FileStream(" + Argument(m) + ", System.IO.FileMode.Open, System.IO.FileAccess.Read)"),
+			new(@"\bnew\s+BufferedWriter\s*\(\s*new\s+OutputStreamWriter\s*\(([^(),]*),\s*""([^""]*)""\s*\)\s*\)", m => "new System.IO.StreamWriter(" + m.Groups[1].Value.Trim() + ", " + Charset(m.Groups[2].Value) + ")"),
+			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*),\s*""([^""]*)""\s*\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ", " + Charset(m.Groups[2].Value) + ")"),
+			new(@"\bnew\s+BufferedWriter\s*\(\s*new\s+OutputStreamWriter\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamWriter(" + m.Groups[1].Value.Trim() + ")"),
+			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ")")
 		};
 		foreach (string list in new[] { "ArrayList", "List", "LinkedList", "Vector" })
 			AddMembers("java.util." + list, listMembers);
@@ -112,23 +176,59 @@ internal static partial class ConversionTables
 			methodMappings[javaType + "." + member + "/" + arity] = new MemberMapping(member, arity, template);
 	}
 
+	private static string Argument(Match m) => (m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).Trim();
+
+	/// <summary>The .NET encoding of a Java charset name ("UTF8" gives "System.Text.Encoding.UTF8").</summary>
+	private static string Charset(string name) =>
+		constantMappings.TryGetValue(name, out Mapping mapping) ? mapping.Target : "System.Text.Encoding.GetEncoding(\"" + name + "\")";
+
+	/// <summary>The Java constructs of several calls (new FileOutputStream(new File(path)) ...) written in C#, in code.</summary>
+	public static string ReplacePatterns(string code)
+	{
+		foreach (PatternEntry entry in patternEntries)
+		{
+			bool[] mask = JavaParser.CodeMask(code);
+			code = entry.Pattern.Replace(code, m => mask[m.Index] ? entry.Replacement(m) : m.Value);
+		}
+		return code;
+	}
+
+	/// <summary>The C# name of a Java API static member ("System.out.println" gives "System.Console.WriteLine"), "" when it has none; a helper class it belongs to is added.</summary>
+	public static string GetStaticMemberName(string javaName)
+	{
+		if (!staticMemberMappings.TryGetValue(javaName, out Mapping mapping))
+			return "";
+		if (mapping.Helper != HelperClassKind.None)
+			Copyright.NotifyItemAdded(mapping.Helper);
+		return mapping.Target;
+	}
+
 	/// <summary>The qualified name of a Java API type given by its short name ("ArrayList" gives "java.util.ArrayList"), or the name itself.</summary>
 	public static string QualifiedJavaName(string typeName) =>
-		typeMappings.Keys.FirstOrDefault(k => k.EndsWith("." + typeName, System.StringComparison.Ordinal) && k.IndexOf('.') > 0) ?? typeName;
+		typeMappings.Keys.Concat(methodMappings.Keys.Select(k => k.Substring(0, k.LastIndexOf('.', k.IndexOf('/')))))
+			.FirstOrDefault(k => k.EndsWith("." + typeName, System.StringComparison.Ordinal)) ?? typeName;
 
 	/// <summary>The member mappings of the qualified Java type.</summary>
 	public static IEnumerable<MemberMapping> GetMemberMappings(string javaType) =>
 		methodMappings.Where(p => p.Key.StartsWith(javaType + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', javaType.Length + 1) < 0)
-			.OrderBy(p => p.Key.EndsWith("/strict", System.StringComparison.Ordinal) ? 0 : 1).Select(p => p.Value);
+			.OrderBy(p => p.Value.When != null || p.Value.FirstArgumentType.Length > 0 ? 0 : 1).Select(p => p.Value);
 
 	/// <summary>The qualified .NET name of a Java API type, "" when it has none: "java.util.ArrayList" gives "System.Collections.Generic.List".</summary>
 	public static string GetDotNetTypeName(string javaType) =>
 		initialized && typeMappings.TryGetValue(javaType, out Mapping mapping) ? mapping.Target : "";
 }
 
-/// <summary>The value types of the tables that hold no entries yet.</summary>
+/// <summary>A Java construct of several calls, found by its pattern, and the C# that replaces it.</summary>
 internal sealed class PatternEntry
 {
+	public Regex Pattern { get; }
+	public System.Func<Match, string> Replacement { get; }
+
+	public PatternEntry(string pattern, System.Func<Match, string> replacement)
+	{
+		Pattern = new Regex(pattern);
+		Replacement = replacement;
+	}
 }
 
 /// <summary>A member of a Java API type with its argument count, and the C# that replaces a call of it (see _g1473).</summary>
@@ -141,13 +241,16 @@ internal sealed class MemberMapping
 	public HelperClassKind Helper { get; }
 	/// <summary>When the mapping applies; null: always.</summary>
 	public System.Func<bool> When { get; }
+	/// <summary>The declared Java type the first argument must have, "" for any.</summary>
+	public string FirstArgumentType { get; }
 
-	public MemberMapping(string member, int arity, string template, HelperClassKind helper = HelperClassKind.None, System.Func<bool> when = null)
+	public MemberMapping(string member, int arity, string template, HelperClassKind helper = HelperClassKind.None, System.Func<bool> when = null, string firstArgumentType = "")
 	{
 		Member = member;
 		Arity = arity;
 		Template = template;
 		Helper = helper;
 		When = when;
+		FirstArgumentType = firstArgumentType;
 	}
 }

@@ -26,6 +26,11 @@ internal static class CSharpBuilder
 		{
 			if (AppCore.Cancelled)
 				return unit.Text;
+			if (type.IsDelegate)
+			{
+				edits.Add(new Edit { Start = type.Start, End = type.BodyEnd + 1, Text = Delegate(type) });
+				continue;
+			}
 			if (type.Outer == null && type.Name == TypeWrapper.ClassName)
 			{
 				// the wrapper class of a snippet: only its body is written
@@ -110,6 +115,8 @@ internal static class CSharpBuilder
 		string body = unit.Text.Substring(method.HeaderEnd + 1, method.BodyEnd - method.HeaderEnd - 1);
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
+		_g2090._g297();
+		body = ConversionTables.ReplacePatterns(CallForms(body, type));
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Distinct().ToList());
 		for (int dot = body.IndexOf('.'); dot >= 0 && dot + 1 < body.Length; dot = body.IndexOf('.', dot + 1))
 		{
@@ -120,6 +127,36 @@ internal static class CSharpBuilder
 		body = StatementConverter.Convert(body) + "\r\n";
 		ConversionContext.Current.CurrentMethod = null;
 		return body;
+	}
+
+	/// <summary>
+	/// Calls whose C# form differs by what is called: Java API static members by their table
+	/// ("System.out.println" gives "System.Console.WriteLine"), a record's component accessors
+	/// ("brand()" gives "brand"), and the single method of an interface that became a delegate
+	/// ("action.run()" gives "action()").
+	/// </summary>
+	private static string CallForms(string body, JavaType type)
+	{
+		bool[] code = JavaParser.CodeMask(body);
+		body = Regex.Replace(body, @"(?<![\w.])([A-Za-z_$][\w$]*(?:\.[A-Za-z_$][\w$]*)*)\s*\(", match =>
+		{
+			if (!code[match.Index])
+				return match.Value;
+			string name = match.Groups[1].Value;
+			string mapped = ConversionTables.GetStaticMemberName(name);
+			if (mapped.Length > 0)
+				return mapped + "(";
+			int dot = name.LastIndexOf('.');
+			string receiver = dot < 0 ? "" : name.Substring(0, dot);
+			string member = name.Substring(dot + 1);
+			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
+			if (owner != null && owner.Kind == TypeDeclarationKind.RecordType && owner.RecordFields.Contains(member) && body.IndexOf(')', match.Index + match.Length) is int close && close >= 0 && body.Substring(match.Index + match.Length, close - match.Index - match.Length).Trim().Length == 0)
+				return name + "\u0001";
+			if (owner != null && owner.IsDelegate && receiver.Length > 0 && owner.Methods.Any(m => m.Name == member))
+				return receiver + "(";
+			return match.Value;
+		});
+		return Regex.Replace(body, "\u0001\\s*\\)", "");
 	}
 
 	/// <summary>An edit that removes the range together with its line when nothing else stands on that line.</summary>
@@ -179,6 +216,15 @@ internal static class CSharpBuilder
 		if (bases.Count > 0)
 			header += " : " + string.Join(", ", bases);
 		return header + where;
+	}
+
+	/// <summary>A functional interface as the delegate of its one method: "public delegate void Action();".</summary>
+	private static string Delegate(JavaType type)
+	{
+		JavaMember method = type.Methods.First(m => m.Kind == StatementKind.AbstractMethodHeader && !m.Has("static") && !m.Has("default"));
+		(string parameters, string where) = TypeParameters(type.TypeParameters.Length > 0 ? type.TypeParameters : method.TypeParameters);
+		string access = Access(type.Modifiers) ?? (Options.ConversionOptions.PromoteTypesToPublic ? "public" : "internal");
+		return access + " delegate " + method.Type + " " + type.Name + parameters + "(" + Parameters(method.Parameters) + ")" + where + ";";
 	}
 
 	/// <summary>"&lt;T extends A &amp; B, U&gt;" gives "&lt;T, U&gt;" and " where T : A, B".</summary>

@@ -63,6 +63,9 @@ internal sealed class JavaType
 
 	// what the recording phases add
 	public bool IsComplexEnum;
+	/// <summary>A functional interface that becomes a delegate.</summary>
+	public bool IsDelegate;
+	public readonly List<string> RecordFields = new();
 	public JavaType BaseClass;
 	public readonly List<JavaType> Interfaces = new();
 	public readonly HashSet<JavaMember> ImplementedInterfaceMembers = new();
@@ -407,6 +410,7 @@ internal static class JavaParser
 			{
 				int close = Close(i, end);
 				type.RecordComponents = Slice(i + 1, close);
+				type.RecordFields.AddRange(SplitTopLevel(type.RecordComponents, ',').Select(c => SplitDeclaration(c).Name));
 				i = close + 1;
 			}
 			int brace = FindTopLevel(i, end, "{;");

@@ -46,6 +46,8 @@ internal static class PassConverter
 			{
 				case ConversionPasses.TypesAndStaticMembers:
 					ConversionContext.RegisterType(type);
+					type.IsDelegate = type.Kind == TypeDeclarationKind.InterfaceType && !type.IsAnnotationType && type.Annotations.Any(a => a.Name == "FunctionalInterface")
+						&& type.Methods.Count(m => m.Kind == StatementKind.AbstractMethodHeader && !m.Has("static") && !m.Has("default")) == 1 && Options.ConversionOptions.FunctionalInterfacesToDelegates;
 					type.IsComplexEnum = type.Kind == TypeDeclarationKind.EnumType && (type.Members.Count > 0 || type.NestedTypes.Count > 0 || type.EnumConstants.Any(c => c.Arguments != null || c.HasBody));
 					break;
 				case ConversionPasses.BaseClasses:
@@ -57,6 +59,9 @@ internal static class PassConverter
 					type.FieldTypes.Clear();
 					foreach (JavaMember field in type.Members.Where(m => m.Kind == StatementKind.FieldDeclaration))
 						type.FieldTypes[field.Name] = field.Type;
+					if (type.RecordComponents != null)
+						foreach (string component in JavaParser.SplitTopLevel(type.RecordComponents, ','))
+							type.FieldTypes[JavaParser.SplitDeclaration(component).Name] = JavaParser.SplitDeclaration(component).Type;
 					break;
 				case ConversionPasses.BaseInterfaceMembers:
 					type.ImplementedInterfaceMembers.Clear();

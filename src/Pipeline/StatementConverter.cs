@@ -18,7 +18,7 @@ internal static class StatementConverter
 
 	public static string Convert(string body)
 	{
-		List<string> lines = ConversionBase.SplitIntoLines(body);
+		List<string> lines = ConvertSwitches(ConversionBase.SplitIntoLines(body));
 		StringBuilder output = new();
 		Stack<Expression> blocks = new();
 		BlockTypes? header = null;
@@ -38,6 +38,8 @@ internal static class StatementConverter
 			t = Regex.Replace(t, @"(?<![\w.])break\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.BreakLabelSuffix + ";");
 			t = Regex.Replace(t, @"(?<![\w.])continue\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.ContinueLabelSuffix + ";");
 			t = rectangularArray.Replace(t, RectangularArrayCall);
+			t = CodeReplace(t, @"\binstanceof\b", "is");
+			t = CodeReplace(t, @"->", "=>");
 
 			if (Regex.IsMatch(t, @"^(for|foreach)\s*\("))
 				header = BlockTypes.ForBlock;
@@ -84,6 +86,115 @@ internal static class StatementConverter
 		}
 		return output.ToString();
 	}
+
+	/// <summary>The pattern replaced where it stands in code, not in a literal or comment.</summary>
+	private static string CodeReplace(string line, string pattern, string replacement)
+	{
+		bool[] code = JavaParser.CodeMask(line);
+		return Regex.Replace(line, pattern, m => code[m.Index] ? replacement : m.Value);
+	}
+
+	private static readonly Regex switchHeader = new(@"^(?<prefix>.*?[=(,]\s*|return\s+|)switch\s*\((?<subject>.*)\)$");
+	private static readonly Regex arrowArm = new(@"^(?:case\s+(?<labels>.+?)|(?<default>default))\s*->\s*(?<body>.*)$");
+
+	/// <summary>
+	/// Java's switch forms that C# writes otherwise: a switch expression becomes "subject switch"
+	/// with one arm a line ("A or B => value,", "_ => value"), a switch statement with arrow cases
+	/// gets colon labels each followed by its statement and a break, and the constants of an enum
+	/// subject are qualified by the enum's name.
+	/// </summary>
+	private static List<string> ConvertSwitches(List<string> lines)
+	{
+		List<string> result = new();
+		for (int i = 0; i < lines.Count; i++)
+		{
+			Match header = switchHeader.Match(lines[i]);
+			if (!header.Success || i + 1 >= lines.Count || lines[i + 1] != "{")
+			{
+				result.Add(lines[i]);
+				continue;
+			}
+			int end = BlockEnd(lines, i + 1);
+			string subject = header.Groups["subject"].Value.Trim();
+			string enumLine = "switch (" + subject + ")";
+			Expression block = new(BlockTypes.SwitchBlock, null);
+			block.CheckSwitchOnEnum(ref enumLine);
+			string enumName = block.SwitchEnumTypeName;
+			if (block.SwitchOnEnumClass)
+				subject = Copyright_LorriVik_g261._g267(enumLine, enumLine.IndexOf('('));
+			List<string> inner = lines.GetRange(i + 2, end - i - 2);
+			bool isExpression = header.Groups["prefix"].Value.Length > 0 || end + 1 < lines.Count && lines[end] == "};";
+			if (isExpression)
+			{
+				List<string> arms = new();
+				foreach (string arm in inner)
+				{
+					Match m = arrowArm.Match(arm);
+					if (!m.Success)
+					{
+						arms.Add(arm);
+						continue;
+					}
+					string labels = m.Groups["default"].Success ? "_" : string.Join(" or ", TextScanner.SplitTopLevel(m.Groups["labels"].Value, ',', false).Select(l => Qualify(l.Trim(), enumName)));
+					arms.Add(labels + " => " + m.Groups["body"].Value.TrimEnd().TrimEnd(';'));
+				}
+				result.Add(header.Groups["prefix"].Value + subject + " switch");
+				result.Add("{");
+				for (int a = 0; a < arms.Count; a++)
+					result.Add(arms[a] + (a < arms.Count - 1 ? "," : ""));
+				result.Add(lines[end]);
+			}
+			else
+			{
+				result.Add(header.Groups["prefix"].Value + "switch (" + subject + ")");
+				result.Add("{");
+				for (int a = 0; a < inner.Count; a++)
+				{
+					Match m = arrowArm.Match(inner[a]);
+					Match colon = Regex.Match(inner[a], @"^case\s+(.+?)\s*:$");
+					if (colon.Success)
+						result.Add("case " + string.Join(": case ", TextScanner.SplitTopLevel(colon.Groups[1].Value, ',', false).Select(l => Qualify(l.Trim(), enumName))) + ":");
+					else if (m.Success)
+					{
+						result.Add(m.Groups["default"].Success ? "default:" : string.Join(" ", TextScanner.SplitTopLevel(m.Groups["labels"].Value, ',', false).Select(l => "case " + Qualify(l.Trim(), enumName) + ":")));
+						if (m.Groups["body"].Value.Length > 0)
+							result.Add(m.Groups["body"].Value);
+						else if (a + 1 < inner.Count && inner[a + 1] == "{")
+						{
+							int blockEnd = BlockEnd(inner, a + 1);
+							result.AddRange(inner.GetRange(a + 1, blockEnd - a));
+							a = blockEnd;
+						}
+						if (!Regex.IsMatch(result[^1], @"^(break|return|throw|continue|goto)\b"))
+							result.Add("break;");
+					}
+					else
+						result.Add(inner[a]);
+				}
+				result.Add(lines[end]);
+			}
+			i = end;
+		}
+		return result;
+	}
+
+	/// <summary>The index of the line that closes the block opening at the line at open.</summary>
+	private static int BlockEnd(List<string> lines, int open)
+	{
+		int depth = 0;
+		for (int i = open; i < lines.Count; i++)
+		{
+			if (lines[i] == "{")
+				depth++;
+			else if (lines[i].StartsWith("}") && --depth == 0)
+				return i;
+		}
+		return lines.Count - 1;
+	}
+
+	/// <summary>An enum constant of the switch subject, qualified by its enum's name.</summary>
+	private static string Qualify(string label, string enumName) =>
+		enumName.Length > 0 && Scanner.IsValidIdentifierName(label) && label.IndexOf('.') < 0 ? enumName + "." + label : label;
 
 	/// <summary>"new int[2][3]" gives "RectangularArrays.RectangularIntArray(2, 3)", and the helper gets the method.</summary>
 	private static string RectangularArrayCall(Match match)

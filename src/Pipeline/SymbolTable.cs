@@ -252,6 +252,8 @@ internal sealed class _g1473
 		string[] arguments = inside.Trim().Length == 0 ? new string[0] : TextScanner.SplitTopLevel(inside, ',', false);
 		if (arguments.Length != arity)
 			return false;
+		if (mapping.FirstArgumentType.Length > 0 && ConversionContext.Current.TypeOf(arguments[0].Trim()) != mapping.FirstArgumentType)
+			return false;
 		string receiver = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).Trim();
 		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
 		if (receiverType.Length == 0 || receiverType != javaType && !javaType.EndsWith("." + receiverType, System.StringComparison.Ordinal))
