@@ -98,6 +98,13 @@ internal static partial class ConversionTables
 			["Thread.sleep"] = new(ConverterHelper.ThreadHelperClassName + ".Sleep", HelperClassKind.ThreadHelper)
 		};
 
+		attributeMappings = new Dictionary<string, Mapping>
+		{
+			["Deprecated"] = new("System.Obsolete"),
+			["Serializable"] = new("System.Serializable"),
+			["java.io.Serializable"] = new("System.Serializable")
+		};
+
 		methodMappings = new Dictionary<string, MemberMapping>();
 		(string Member, int Arity, string Template)[] listMembers =
 		{
@@ -192,6 +199,10 @@ internal static partial class ConversionTables
 		}
 		return code;
 	}
+
+	/// <summary>The .NET attribute of a Java annotation or marker interface ("Deprecated" gives "System.Obsolete"), "" when it has none.</summary>
+	public static string GetAttributeName(string javaName) =>
+		attributeMappings.TryGetValue(javaName, out Mapping mapping) ? mapping.Target : "";
 
 	/// <summary>The C# name of a Java API static member ("System.out.println" gives "System.Console.WriteLine"), "" when it has none; a helper class it belongs to is added.</summary>
 	public static string GetStaticMemberName(string javaName)

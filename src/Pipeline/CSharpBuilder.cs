@@ -20,8 +20,15 @@ internal static class CSharpBuilder
 
 	public static string Build(JavaUnit unit)
 	{
+		string withoutAnonymousClasses = AnonymousClasses(unit);
+		if (withoutAnonymousClasses != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(withoutAnonymousClasses, unit.File);
+			PassConverter.RecordAll(unit);
+		}
 		ConversionContext.Current.PackageName = unit.Package;
 		List<Edit> edits = new();
+		List<string> late = new();
 		foreach (JavaType type in unit.AllTypes)
 		{
 			if (AppCore.Cancelled)
@@ -39,13 +46,22 @@ internal static class CSharpBuilder
 			}
 			else
 			{
-				RemoveAnnotations(unit, type.Annotations, edits);
+				ConvertAnnotations(unit, type.Annotations, edits, type);
 				edits.Add(new Edit { Start = type.ModifiersStart, End = type.HeaderEnd, Text = TypeHeader(type) + " " });
+				if (type.IsAnnotationType)
+					edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = Late(late, AttributeConstructor(type, unit)) });
+				if (IsEnumClass(type))
+				{
+					edits.Add(new Edit { Start = type.HeaderEnd + 1, End = Math.Min(type.ConstantsEnd + 1, type.BodyEnd), Text = EnumClassStart(type, unit.NewLine) });
+					edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = EnumClassEnd(type, unit.NewLine) });
+				}
 			}
 			foreach (JavaMember member in type.Members)
 			{
-				RemoveAnnotations(unit, member.Annotations, edits);
-				if (member.Kind == StatementKind.FieldDeclaration)
+				ConvertAnnotations(unit, member.Annotations, edits, null);
+				if (type.IsAnnotationType && member.Kind == StatementKind.AbstractMethodHeader)
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd + 1, Text = "internal " + member.Type + " " + member.Name + ";" });
+				else if (member.Kind == StatementKind.FieldDeclaration)
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.TypeStart, Text = FieldModifiers(member) });
 				else if (member.Kind != StatementKind.Other)
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = MethodHeader(member) + (member.Kind == StatementKind.MethodHeader ? " " : "") });
@@ -72,17 +88,7 @@ internal static class CSharpBuilder
 			end = newLine + "}";
 		}
 
-		// an incomplete input can give ranges that overlap or run past its end: the later one is left out
-		StringBuilder result = new(unit.Text);
-		int applied = unit.Text.Length;
-		foreach (Edit edit in edits.OrderByDescending(e => e.Start))
-		{
-			if (edit.End > applied || edit.End < edit.Start)
-				continue;
-			result.Remove(edit.Start, edit.End - edit.Start).Insert(edit.Start, edit.Text);
-			applied = edit.Start;
-		}
-		string text = result.ToString();
+		string text = Apply(unit.Text, edits);
 		TypeMapping.ReplaceTypeNames(ref text);
 		text = SpellTypes(text);
 		if (end.Length > 0)
@@ -102,6 +108,9 @@ internal static class CSharpBuilder
 		string userUsings = string.Concat(usings.Select(u => "using " + u + ";" + newLine));
 		if (declarations.Length > 0 || userUsings.Length > 0)
 			text = (declarations.Length > 0 ? declarations + newLine : "") + userUsings + newLine + text.TrimStart('\r', '\n');
+		// text written as it stands, its Java type names too
+		for (int i = 0; i < late.Count; i++)
+			text = text.Replace(LateMarker(i), late[i]);
 		// the parts written here break lines as the input does
 		return Regex.Replace(text, "\r\n|\r|\n", newLine);
 	}
@@ -125,6 +134,8 @@ internal static class CSharpBuilder
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
 		}
 		body = StatementConverter.Convert(body) + "\r\n";
+		if (method.IsConstructor && IsEnumClass(type))
+			body += "\r\n" + EnumConstructorEnd("\r\n");
 		ConversionContext.Current.CurrentMethod = null;
 		return body;
 	}
@@ -159,6 +170,21 @@ internal static class CSharpBuilder
 		return Regex.Replace(body, "\u0001\\s*\\)", "");
 	}
 
+	/// <summary>The edits made to the text, the last first; an incomplete input can give ranges that overlap or run past its end: the later one is left out.</summary>
+	private static string Apply(string text, List<Edit> edits)
+	{
+		StringBuilder result = new(text);
+		int applied = text.Length;
+		foreach (Edit edit in edits.OrderByDescending(e => e.Start).ThenByDescending(e => e.End))
+		{
+			if (edit.End > applied || edit.End < edit.Start)
+				continue;
+			result.Remove(edit.Start, edit.End - edit.Start).Insert(edit.Start, edit.Text);
+			applied = edit.Start;
+		}
+		return result.ToString();
+	}
+
 	/// <summary>An edit that removes the range together with its line when nothing else stands on that line.</summary>
 	private static Edit WholeLines(JavaUnit unit, int start, int end)
 	{
@@ -180,11 +206,64 @@ internal static class CSharpBuilder
 		return new Edit { Start = lineStart, End = lineEnd, Text = "" };
 	}
 
-	/// <summary>Annotations whose meaning the modifiers carry are dropped.</summary>
-	private static void RemoveAnnotations(JavaUnit unit, List<JavaAnnotation> annotations, List<Edit> edits)
+	private static string LateMarker(int index) => "/*\u0002" + index + "*/";
+
+	/// <summary>A comment that stands for the text until the build's end, so that no later rewriting touches it.</summary>
+	private static string Late(List<string> late, string text)
 	{
-		foreach (JavaAnnotation annotation in annotations.Where(a => a.Name == "Override"))
-			edits.Add(WholeLines(unit, annotation.Start, annotation.End));
+		late.Add(text);
+		return LateMarker(late.Count - 1);
+	}
+
+	private static readonly HashSet<string> annotationTypeAnnotations = new() { "Retention", "Target", "Inherited", "Documented" };
+
+	/// <summary>
+	/// Annotations as attributes: the ones whose meaning the modifiers carry (@Override) or that
+	/// made the type a delegate (@FunctionalInterface) are dropped; @Retention, @Target and
+	/// @Inherited of an annotation type become one [AttributeUsage]; the mapped ones take their .NET
+	/// name (@Deprecated gives [Obsolete]); the others keep theirs, named arguments written name : value.
+	/// </summary>
+	private static void ConvertAnnotations(JavaUnit unit, List<JavaAnnotation> annotations, List<Edit> edits, JavaType annotationType)
+	{
+		bool usageWritten = false;
+		foreach (JavaAnnotation annotation in annotations)
+		{
+			string name = annotation.Name.Substring(annotation.Name.LastIndexOf('.') + 1);
+			if (name == "Override" || name == "FunctionalInterface")
+				edits.Add(WholeLines(unit, annotation.Start, annotation.End));
+			else if (annotationType != null && annotationType.IsAnnotationType && annotationTypeAnnotations.Contains(name))
+			{
+				if (usageWritten)
+					edits.Add(WholeLines(unit, annotation.Start, annotation.End));
+				else
+					edits.Add(new Edit { Start = annotation.Start, End = annotation.End, Text = AttributeUsage(annotationType) });
+				usageWritten = true;
+			}
+			else
+			{
+				string attribute = ConversionTables.GetAttributeName(name);
+				string arguments = Regex.Replace(annotation.Arguments, @"(?<![=!<>])=(?!=)", " :").Replace("  :", " :");
+				edits.Add(new Edit { Start = annotation.Start, End = annotation.End, Text = "[" + (attribute.Length > 0 ? attribute : annotation.Name) + (arguments.Trim().Length > 0 ? "(" + arguments + ")" : "") + "]" });
+			}
+		}
+	}
+
+	/// <summary>The [AttributeUsage] of an annotation type: its @Target kinds (all without one), and whether it is @Inherited.</summary>
+	private static string AttributeUsage(JavaType type)
+	{
+		JavaAnnotation target = type.Annotations.FirstOrDefault(a => a.Name.EndsWith("Target"));
+		string targets = target == null ? "AttributeTargets.All" :
+			string.Join(" | ", JavaParser.SplitTopLevel(target.Arguments.Trim().TrimStart('{').TrimEnd('}'), ',').Select(TypeConverter.ConvertElementTypeToAttributeTarget));
+		return "[AttributeUsage(" + targets + ", AllowMultiple = false, Inherited = " + (type.Annotations.Any(a => a.Name.EndsWith("Inherited")) ? "true" : "false") + ")]";
+	}
+
+	/// <summary>The constructor of an annotation type's class: a parameter for each element, optional where the element has a default.</summary>
+	private static string AttributeConstructor(JavaType type, JavaUnit unit)
+	{
+		string nl = unit.NewLine;
+		List<JavaMember> elements = type.Members.Where(m => m.Kind == StatementKind.AbstractMethodHeader).ToList();
+		string parameters = string.Join(", ", elements.Select(e => e.Type + " " + e.Name + (e.DefaultValue.Length > 0 ? " = " + e.DefaultValue : "")));
+		return nl + "public " + type.Name + "(" + parameters + ")" + nl + "{" + nl + string.Concat(elements.Select(e => "this." + e.Name + " = " + e.Name + ";" + nl)) + "}" + nl;
 	}
 
 	private static string Access(List<string> modifiers)
@@ -201,6 +280,8 @@ internal static class CSharpBuilder
 			words.Add("abstract");
 		if (type.Has("final") && type.Kind == TypeDeclarationKind.ClassType)
 			words.Add("sealed");
+		if (IsEnumClass(type))
+			return words[0] + " sealed class " + type.Name;
 		words.Add(type.IsAnnotationType ? "class" : type.Kind switch
 		{
 			TypeDeclarationKind.InterfaceType => "interface",
@@ -213,9 +294,106 @@ internal static class CSharpBuilder
 		if (type.RecordComponents != null)
 			header += "(" + Parameters(type.RecordComponents) + ")";
 		List<string> bases = type.Kind == TypeDeclarationKind.EnumType ? new List<string>() : type.Extends.Concat(type.Implements).ToList();
+		if (type.IsAnnotationType)
+			bases.Add("System.Attribute");
+		// marker interfaces are attributes in .NET
+		string attributes = string.Concat(bases.Where(b => ConversionTables.GetAttributeName(b).Length > 0).Select(b => "[" + ConversionTables.GetAttributeName(b) + "]\n"));
+		bases.RemoveAll(b => ConversionTables.GetAttributeName(b).Length > 0);
 		if (bases.Count > 0)
 			header += " : " + string.Join(", ", bases);
-		return header + where;
+		return attributes + header + where;
+	}
+
+	private static readonly Regex anonymousClass = new(@"\bnew\s+([A-Za-z_$][\w$.]*(?:<[^<>]*>)?)\s*\(([^()]*)\)\s*\{");
+
+	/// <summary>
+	/// Java's anonymous classes, rewritten in Java before the build: one of a functional interface
+	/// that became a delegate is the lambda of its method; another is an instance of a private
+	/// nested class made of it ("new T() {...}" gives "new TAnonymousInnerClass(this)"), written
+	/// after the method it stands in, with the instance of the outer class.
+	/// </summary>
+	private static string AnonymousClasses(JavaUnit unit)
+	{
+		List<Edit> edits = new();
+		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType))
+		{
+			foreach (JavaMember method in type.Methods.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd))
+			{
+				StringBuilder classes = new();
+				foreach (Match match in anonymousClass.Matches(unit.Text.Substring(0, method.BodyEnd), method.HeaderEnd))
+				{
+					int open = match.Index + match.Length - 1;
+					if (!unit.Code[match.Index] || edits.Any(e => e.Start <= match.Index && match.Index < e.End))
+						continue;
+					int close = JavaParser.MatchingBracket(unit.Text, unit.Code, open);
+					if (close < 0 || close > method.BodyEnd)
+						continue;
+					string typeName = match.Groups[1].Value;
+					string simpleName = typeName.Split('<')[0].Split('.')[^1];
+					string body = unit.Text.Substring(open + 1, close - open - 1);
+					JavaType target = ConversionContext.FindType(typeName);
+					string prefix = "class " + simpleName + " {";
+					JavaMember single = JavaParser.Parse(prefix + body + "}", "").Types.FirstOrDefault()?.Methods.FirstOrDefault(m => m.Kind == StatementKind.MethodHeader);
+					if (target != null && target.IsDelegate && single != null)
+					{
+						string singleBody = body.Substring(single.HeaderEnd - prefix.Length, single.BodyEnd - single.HeaderEnd + 1);
+						edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "(" + single.Parameters + ") -> " + singleBody });
+						continue;
+					}
+					string className = simpleName + "AnonymousInnerClass";
+					for (int n = 2; unit.AllTypes.Any(t => t.Name == className) || classes.ToString().Contains(" " + className + " "); n++)
+						className = simpleName + "AnonymousInnerClass" + n;
+					ConversionContext.GeneratedClasses.Add(className);
+					string nl = unit.NewLine;
+					string outer = type.Name;
+					classes.Append(nl + nl + "private class " + className + (target?.Kind == TypeDeclarationKind.ClassType ? " extends " : " implements ") + typeName + nl + "{" + nl +
+						"private final " + outer + " outerInstance;" + nl + nl +
+						"public " + className + "(" + outer + " outerInstance)" + nl + "{" + nl + "this.outerInstance = outerInstance;" + nl + "}" + nl + nl +
+						body.Trim('\r', '\n') + nl + "}");
+					edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "new " + className + "(this)" });
+				}
+				if (classes.Length > 0)
+					edits.Add(new Edit { Start = method.BodyEnd + 1, End = method.BodyEnd + 1, Text = classes.ToString() });
+			}
+		}
+		return Apply(unit.Text, edits);
+	}
+
+	/// <summary>A complex enum (constants with arguments or bodies, fields, methods) becomes a sealed class, by the option.</summary>
+	private static bool IsEnumClass(JavaType type) => type.IsComplexEnum && Options.ConversionOptions.ConvertComplexEnumsToClasses;
+
+	/// <summary>
+	/// What a complex enum's class holds in place of its constants: a static instance for each,
+	/// the list of them, the inner enum of their names, and the name and ordinal of an instance.
+	/// </summary>
+	private static string EnumClassStart(JavaType type, string nl)
+	{
+		string name = type.Name;
+		StringBuilder text = new(nl);
+		foreach (JavaEnumConstant constant in type.EnumConstants)
+			text.Append("public static readonly " + name + " " + constant.Name + " = new " + name + "(\"" + constant.Name + "\", InnerEnum." + constant.Name + (string.IsNullOrWhiteSpace(constant.Arguments) ? "" : ", " + constant.Arguments.Trim()) + ");" + nl);
+		text.Append(nl + "private static readonly System.Collections.Generic.List<" + name + "> valueList = new System.Collections.Generic.List<" + name + ">();" + nl);
+		text.Append(nl + "static " + name + "()" + nl + "{" + nl);
+		foreach (JavaEnumConstant constant in type.EnumConstants)
+			text.Append("valueList.Add(" + constant.Name + ");" + nl);
+		text.Append("}" + nl + nl + "public enum InnerEnum" + nl + "{" + nl + string.Join("," + nl, type.EnumConstants.Select(c => c.Name)) + nl + "}" + nl);
+		text.Append(nl + "public readonly InnerEnum innerEnumValue;" + nl + "private readonly string nameValue;" + nl + "private readonly int ordinalValue;" + nl + "private static int nextOrdinal = 0;" + nl);
+		if (!type.Members.Any(m => m.IsConstructor))
+			text.Append(nl + "private " + name + "(string name, InnerEnum innerEnum)" + nl + "{" + nl + EnumConstructorEnd(nl) + "}" + nl);
+		return text.ToString();
+	}
+
+	private static string EnumConstructorEnd(string nl) => "nameValue = name;" + nl + "ordinalValue = nextOrdinal++;" + nl + "innerEnumValue = innerEnum;" + nl;
+
+	/// <summary>The members a complex enum's class adds after its own: values(), ordinal(), ToString() and valueOf().</summary>
+	private static string EnumClassEnd(JavaType type, string nl)
+	{
+		string name = type.Name;
+		return nl + "public static " + name + "[] values()" + nl + "{" + nl + "return valueList.ToArray();" + nl + "}" + nl +
+			nl + "public int ordinal()" + nl + "{" + nl + "return ordinalValue;" + nl + "}" + nl +
+			nl + "public override string ToString()" + nl + "{" + nl + "return nameValue;" + nl + "}" + nl +
+			nl + "public static " + name + " valueOf(string name)" + nl + "{" + nl + "foreach (" + name + " enumInstance in " + name + ".valueList)" + nl + "{" + nl +
+			"if (enumInstance.nameValue == name)" + nl + "{" + nl + "return enumInstance;" + nl + "}" + nl + "}" + nl + "throw new System.ArgumentException(name);" + nl + "}" + nl;
 	}
 
 	/// <summary>A functional interface as the delegate of its one method: "public delegate void Action();".</summary>
@@ -307,7 +485,10 @@ internal static class CSharpBuilder
 		}
 		(string parameters, string where) = TypeParameters(method.TypeParameters);
 		string header = string.Join(" ", words.Append(method.Type).Where(w => w.Length > 0));
-		return (header.Length > 0 ? header + " " : "") + method.Name + parameters + "(" + Parameters(method.Parameters) + ")" + where;
+		string methodParameters = Parameters(method.Parameters);
+		if (method.IsConstructor && IsEnumClass(owner))
+			methodParameters = "string name, InnerEnum innerEnum" + (methodParameters.Length > 0 ? ", " + methodParameters : "");
+		return (header.Length > 0 ? header + " " : "") + method.Name + parameters + "(" + methodParameters + ")" + where;
 	}
 
 	/// <summary>
@@ -326,7 +507,7 @@ internal static class CSharpBuilder
 
 	private static bool CanBeDerived(JavaType type)
 	{
-		return type.Kind == TypeDeclarationKind.ClassType && !type.Has("final") && !type.IsAnnotationType;
+		return type.Kind == TypeDeclarationKind.ClassType && !type.Has("final") && !type.IsAnnotationType && !ConversionContext.GeneratedClasses.Contains(type.Name);
 	}
 
 	/// <summary>Java parameters in C#: final ones are 'in' parameters (or plain, by the option), varargs are params arrays.</summary>

@@ -101,6 +101,9 @@ internal sealed class ConversionContext
 	/// <summary>The context of the conversion under way.</summary>
 	public static ConversionContext Current { get; private set; } = new();
 
+	/// <summary>The classes the build step made of anonymous classes.</summary>
+	public static readonly HashSet<string> GeneratedClasses = new();
+
 	/// <summary>True while a snippet is converted: its step errors reach the caller.</summary>
 	public static bool IsSnippet { get; private set; }
 	/// <summary>The error that set AppCore.CancelForCaughtException.</summary>
@@ -111,6 +114,7 @@ internal sealed class ConversionContext
 	{
 		units.Clear();
 		typesByName.Clear();
+		GeneratedClasses.Clear();
 		Current = new ConversionContext();
 		Copyright.ResetChanges();
 		CsharpConverter.Reset();

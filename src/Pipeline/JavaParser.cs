@@ -56,6 +56,8 @@ internal sealed class JavaType
 	public readonly List<JavaMember> Members = new();
 	public readonly List<JavaType> NestedTypes = new();
 	public readonly List<JavaEnumConstant> EnumConstants = new();
+	/// <summary>The end of an enum's constants: its ';', or where the body ends when it has none.</summary>
+	public int ConstantsEnd = -1;
 	public int Start;
 	public int ModifiersStart;
 	public int HeaderEnd;
@@ -482,10 +484,16 @@ internal static class JavaParser
 						i = SkipTrivia(Close(i, end) + 1, end);
 				}
 				if (i >= end || At(i) == ';')
+				{
+					owner.ConstantsEnd = i;
 					return i < end ? i + 1 : i;
+				}
 				string name = WordAt(i, end);
 				if (name.Length == 0)
+				{
+					owner.ConstantsEnd = i;
 					return i;
+				}
 				JavaEnumConstant constant = new() { Name = name };
 				i = SkipTrivia(i + name.Length, end);
 				if (i < end && At(i) == '(')

@@ -36,6 +36,13 @@ internal static class PassConverter
 		}, false);
 	}
 
+	/// <summary>Runs every recording phase over one file, as the drivers do.</summary>
+	public static void RecordAll(JavaUnit unit)
+	{
+		foreach (ConversionPasses pass in new[] { ConversionPasses.TypesAndStaticMembers, ConversionPasses.BaseClasses, ConversionPasses.Members, ConversionPasses.BaseInterfaceMembers, ConversionPasses.BodyReplacements, ConversionPasses.FieldInitializers })
+			Record(unit, pass);
+	}
+
 	private static void Record(JavaUnit unit, ConversionPasses pass)
 	{
 		foreach (JavaType type in unit.AllTypes)

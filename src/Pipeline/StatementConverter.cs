@@ -194,6 +194,7 @@ internal static class StatementConverter
 
 	/// <summary>An enum constant of the switch subject, qualified by its enum's name.</summary>
 	private static string Qualify(string label, string enumName) =>
+		enumName.Length > 0 && Options.ConversionOptions.ConvertComplexEnumsToClasses && TypeRegistry.Enums.IsComplexEnum(enumName) ? enumName + ".InnerEnum." + label :
 		enumName.Length > 0 && Scanner.IsValidIdentifierName(label) && label.IndexOf('.') < 0 ? enumName + "." + label : label;
 
 	/// <summary>"new int[2][3]" gives "RectangularArrays.RectangularIntArray(2, 3)", and the helper gets the method.</summary>
