@@ -59,6 +59,15 @@ internal static class ConversionNotes
 		List<(int Position, ConversionCommentType Kind)> found = new();
 		foreach (JavaType type in unit.AllTypes)
 		{
+			if (type.Kind == TypeDeclarationKind.EnumType && !Options.ConversionOptions.ConvertComplexEnumsToClasses)
+			{
+				// without the option a complex enum stays an enum, which has no fields, methods or constructor arguments in C#
+				foreach (JavaMember member in type.Members.Where(m => m.Kind != StatementKind.Other && !m.IsConstructor))
+					found.Add((member.Start, member.Kind == StatementKind.FieldDeclaration ? ConversionCommentType.EnumField : ConversionCommentType.EnumMethod));
+				int constants = TextScanner.IndexOfCode(text, type.EnumConstants.FirstOrDefault()?.Name ?? "\0", type.HeaderEnd, true);
+				if (type.EnumConstants.Any(c => c.Arguments != null) && constants > 0)
+					found.Add((constants, ConversionCommentType.NonOrdinalEnumValueConstruction));
+			}
 			if (type.Has("strictfp"))
 				found.Add((type.ModifiersStart, ConversionCommentType.Strictfp));
 			if (type.Has("sealed") && type.Kind == TypeDeclarationKind.InterfaceType)

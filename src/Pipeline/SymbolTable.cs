@@ -256,7 +256,11 @@ internal sealed class _g1473
 			return false;
 		string receiver = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).Trim();
 		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
-		if (receiverType.Length == 0 || receiverType != javaType && !javaType.EndsWith("." + receiverType, System.StringComparison.Ordinal))
+		string simpleType = javaType.Substring(javaType.LastIndexOf('.') + 1);
+		// a receiver that is no declared name (a literal, a call) is typed by the type inference, which spells its types in C#
+		if (receiverType.Length == 0 && _g2090.Copyright_LorriVik_g1921(receiver, out string inferred, out _, out _, false, false) && inferred == _g2090._g2157(_g2090._g2153(simpleType)))
+			receiverType = simpleType;
+		if (receiverType.Length == 0 || receiverType != javaType && receiverType != simpleType && !javaType.EndsWith("." + receiverType, System.StringComparison.Ordinal))
 			return false;
 		string replacement = template;
 		for (int i = arguments.Length; i >= 1; i--)
