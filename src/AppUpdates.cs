@@ -64,7 +64,7 @@ public static class AppUpdates
 
     public static void RetrieveLatestBuildDate()
     {
-        Log.WriteLine("+ RetrieveLatestBuildDate");
+        ConversionHistory.AddTreeLine("+ RetrieveLatestBuildDate");
         try
         {
             String page = GetWebPage(SupportUrl);
@@ -89,10 +89,10 @@ public static class AppUpdates
                             // The ticks comment is searched for only after the date marker. A
                             // ticks comment earlier in the page is ignored. The ticks value is
                             // only updated when both the date and the number parse.
-                            int ticksStartIndex = StringHelper.IndexOf(page, "<!-- ticks:", index);
+                            int ticksStartIndex = _g1784._g1794(page, "<!-- ticks:", index);
                             if (ticksStartIndex > -1)
                             {
-                                int ticksEndIndex = StringHelper.IndexOf(page, "-->", ticksStartIndex);
+                                int ticksEndIndex = _g1784._g1794(page, "-->", ticksStartIndex);
                                 if (ticksEndIndex > -1)
                                 {
                                     int startTicksValueIndex = ticksStartIndex + "<!-- ticks:".Length;
@@ -122,7 +122,7 @@ public static class AppUpdates
                     _appNotFoundOnWebsite = true;
                 }
             }
-            Log.WriteLine("- RetrieveLatestBuildDate");
+            ConversionHistory.AddTreeLine("- RetrieveLatestBuildDate");
         }
         catch
         { }
@@ -145,7 +145,7 @@ public static class AppUpdates
     {
         get
         {
-            return "https://www.converter-vendor.example";
+            return Common.AppSettings.GetString("website_address", "https://www.converter-vendor.example");
         }
     }
 
@@ -335,7 +335,7 @@ public static class AppUpdates
 
     public static int GetCopyrightIndex(String page, String productName)
     {
-        return StringHelper.IndexOf(page, GetCurrentVersionText(productName));
+        return _g1784._g1794(page, GetCurrentVersionText(productName));
     }
 
     public static int GetLatestBuildIndex(String page, String productName, int copyrightIndex)
@@ -343,7 +343,7 @@ public static class AppUpdates
         if (copyrightIndex > -1)
         {
             String latestBuildText = LatestBuildDateText;
-            int count = StringHelper.IndexOf(page, latestBuildText, copyrightIndex);
+            int count = _g1784._g1794(page, latestBuildText, copyrightIndex);
             if (count > -1)
             {
                 return count + latestBuildText.Length;
@@ -352,7 +352,7 @@ public static class AppUpdates
         else // down level page
         {
             String beforeBuildDateText = "The latest build date for <b>" + productName + "</b> is ";
-            int count = StringHelper.IndexOf(page, beforeBuildDateText, 0);
+            int count = _g1784._g1794(page, beforeBuildDateText, 0);
             if (count > -1)
             {
                 return count + beforeBuildDateText.Length;
@@ -379,7 +379,7 @@ public static class AppUpdates
             // Only the first seven characters of the key are matched, followed by a dash. The page
             // is expected to hold one entry per line that starts with that prefix. The key must be
             // at least seven characters long, or Substring throws.
-            int keyIndex = StringHelper.IndexOf(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
+            int keyIndex = _g1784._g1794(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
             if (keyIndex == -1)
             {
                 keyNotFound = true;
@@ -391,10 +391,10 @@ public static class AppUpdates
                 {
                     // CRLF is tried before LF, so pages served with either line ending work. A key
                     // on a final line with no line break is treated as not found.
-                    int lineEndIndex = StringHelper.IndexOf(_csharpConverterPage, "\r\n", dashIndex);
+                    int lineEndIndex = _g1784._g1794(_csharpConverterPage, "\r\n", dashIndex);
                     if (lineEndIndex == -1)
                     {
-                        lineEndIndex = StringHelper.IndexOf(_csharpConverterPage, "\n", dashIndex);
+                        lineEndIndex = _g1784._g1794(_csharpConverterPage, "\n", dashIndex);
                     }
                     if (lineEndIndex > -1)
                     {
@@ -404,7 +404,7 @@ public static class AppUpdates
                         String entry = _csharpConverterPage.Substring(dashIndex + 1, lineEndIndex - dashIndex).Trim();
                         // A leading "0-" marks a disabled key. It is reported through keyDisabled,
                         // so the caller can tell it apart from an unparsable entry; both return 0.
-                        if (StringHelper.StartsWith(entry, "0-"))
+                        if (_g1784._g1789(entry, "0-"))
                         {
                             keyDisabled = true;
                             return 0;
@@ -445,16 +445,16 @@ public static class AppUpdates
 
         if (_csharpConverterPage.Length > 0)
         {
-            int keyIndex = StringHelper.IndexOf(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
+            int keyIndex = _g1784._g1794(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
             if (keyIndex > -1)
             {
                 int dashIndex = _csharpConverterPage.IndexOf('-', keyIndex);
                 if (dashIndex > -1)
                 {
-                    int lineEndIndex = StringHelper.IndexOf(_csharpConverterPage, "\r\n", dashIndex);
+                    int lineEndIndex = _g1784._g1794(_csharpConverterPage, "\r\n", dashIndex);
                     if (lineEndIndex == -1)
                     {
-                        lineEndIndex = StringHelper.IndexOf(_csharpConverterPage, "\n", dashIndex);
+                        lineEndIndex = _g1784._g1794(_csharpConverterPage, "\n", dashIndex);
                     }
                     if (lineEndIndex > -1)
                     {
@@ -505,13 +505,13 @@ public static class AppUpdates
 
             if (_csharpConverterPage.Length > 0)
             {
-                int keyIndex = StringHelper.IndexOf(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
+                int keyIndex = _g1784._g1794(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
                 if (keyIndex > -1)
                 {
-                    int lineEndIndex = StringHelper.IndexOf(_csharpConverterPage, "\r\n", keyIndex);
+                    int lineEndIndex = _g1784._g1794(_csharpConverterPage, "\r\n", keyIndex);
                     if (lineEndIndex == -1)
                     {
-                        lineEndIndex = StringHelper.IndexOf(_csharpConverterPage, "\n", keyIndex);
+                        lineEndIndex = _g1784._g1794(_csharpConverterPage, "\n", keyIndex);
                     }
                     if (lineEndIndex > -1)
                     {

@@ -290,3 +290,10 @@ namespace Options
 		}
 	}
 }
+
+/// <summary>The product's pages on the vendor's website.</summary>
+internal static class AppConversion
+{
+	/// <summary>The page that lists the product's licences, one a line.</summary>
+	public static string GetAppInformationPageName() => "java-to-csharp-converter-information.html";
+}
