@@ -12,7 +12,7 @@ internal static class ConversionBase
 {
 	public static string ProcessText(string text, string file, bool addTabForMultiLineStrings)
 	{
-		return ConversionContext.Guard(() =>
+		return ConversionContext.Guard("format", file, () =>
 		{
 			string formatted = Indent(SplitLines(text), JavaParser.NewLineOf(text));
 			ConversionBypass.RemoveMarkers(ref formatted);

@@ -101,6 +101,9 @@ internal sealed class ConversionContext
 	/// <summary>The context of the conversion under way.</summary>
 	public static ConversionContext Current { get; private set; } = new();
 
+	/// <summary>The file each first pass output came from, for the steps that are given only the text.</summary>
+	public static readonly Dictionary<string, string> FirstPassFiles = new();
+
 	/// <summary>The classes the build step made of anonymous classes.</summary>
 	public static readonly HashSet<string> GeneratedClasses = new();
 
@@ -115,6 +118,7 @@ internal sealed class ConversionContext
 		units.Clear();
 		typesByName.Clear();
 		GeneratedClasses.Clear();
+		FirstPassFiles.Clear();
 		Current = new ConversionContext();
 		Copyright.ResetChanges();
 		CsharpConverter.Reset();
@@ -127,22 +131,33 @@ internal sealed class ConversionContext
 	}
 
 	/// <summary>
-	/// Runs one step of a folder conversion; an error ends the conversion through
-	/// AppCore.CancelForCaughtException instead of leaving the loop of passes.
+	/// Runs one step of a conversion and records it with its time in the conversion history. In a
+	/// folder conversion an error ends the conversion through AppCore.CancelForCaughtException
+	/// instead of leaving the loop of passes; a snippet's error reaches the caller. Either way the
+	/// last lines parsed are written.
 	/// </summary>
-	public static T Guard<T>(Func<T> step, T whenCaught)
+	public static T Guard<T>(string stepName, string file, Func<T> step, T whenCaught)
 	{
-		if (IsSnippet)
-			return step();
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 		try
 		{
 			return step();
 		}
-		catch (Exception exception)
+		catch (Exception exception) when (!IsSnippet)
 		{
 			CaughtException = exception;
 			AppCore.CancelForCaughtException = true;
+			ConversionHistory.WriteLastLines();
 			return whenCaught;
+		}
+		catch
+		{
+			ConversionHistory.WriteLastLines();
+			throw;
+		}
+		finally
+		{
+			ConversionHistory.RecordConversionStep(file ?? "", (int)watch.ElapsedMilliseconds, stepName);
 		}
 	}
 
@@ -232,6 +247,6 @@ internal sealed class ConversionContext
 	/// <summary>The build step: writes the C# for the Java, from what the recording phases found.</summary>
 	public static string ProcessText(string text, bool unused1, bool unused2, bool isPartialNamespace, string file)
 	{
-		return Guard(() => CSharpBuilder.Build(UnitFor(text, file)), text);
+		return Guard("build", file, () => CSharpBuilder.Build(UnitFor(text, file)), text);
 	}
 }

@@ -19,14 +19,33 @@ internal static class FirstPassConversion
 		if (isSnippet || ConversionContext.IsSnippet || AppCore.CancelForCaughtException)
 			ConversionContext.Reset(isSnippet);
 		int notes = 0;
-		string result = ConversionContext.Guard(() =>
+		string result = ConversionContext.Guard("first pass", file, () =>
 		{
+			RecordParsedLines(text, file);
 			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(text), out notes);
 			ConversionBypass.InsertMarkers(ref translated);
 			return translated;
 		}, text);
 		warnings = notes;
+		ConversionContext.FirstPassFiles[result] = file ?? "";
 		return result;
+	}
+
+	/// <summary>The lines read, for the conversion history, each with the type it stands in.</summary>
+	private static void RecordParsedLines(string text, string file)
+	{
+		if (!ConversionHistory.RecordLastLinesParsed)
+			return;
+		JavaUnit unit = JavaParser.Parse(text, file);
+		int start = 0;
+		string[] lines = text.Split('\n');
+		// the text after its last line break is a line only when it holds something
+		foreach (string line in lines.Take(lines[^1].Length == 0 ? lines.Length - 1 : lines.Length))
+		{
+			JavaType type = unit.AllTypes.LastOrDefault(t => t.Start <= start && start <= t.BodyEnd);
+			ConversionHistory.RecordParsedLine(line.TrimEnd('\r'), type?.Name ?? "", file ?? "", false);
+			start += line.Length + 1;
+		}
 	}
 
 	private static string TranslateUnicodeEscapes(string text)
@@ -48,7 +67,7 @@ internal static class TypeWrapper
 	}
 }
 
-/// <summary>The end of a snippet conversion: its static imports, the helper classes its code uses, then the state is let go.</summary>
+/// <summary>The end of a snippet conversion: its static imports, the helper classes its code uses, the last lines parsed written, then the state is let go.</summary>
 internal static class OutputCleanup
 {
 	public static void Apply(ref string text)
@@ -60,6 +79,7 @@ internal static class OutputCleanup
 		if (RectangularArrayHelper.SupportClass.Length > 0)
 			helpers += "\r\n\r\n" + RectangularArrayHelper.SupportClass;
 		text += System.Text.RegularExpressions.Regex.Replace(helpers, "\r\n|\r|\n", newLine);
+		ConversionHistory.WriteLastLines();
 		ConversionContext.Reset(true);
 	}
 }
@@ -75,7 +95,8 @@ internal static class ConstraintCorrection
 	public static void CorrectAllConstraintVarianceErrors_IncludeNullable(ref string text)
 	{
 		string input = text;
-		text = ConversionContext.Guard(() => Correct(input), input);
+		ConversionContext.FirstPassFiles.TryGetValue(input, out string file);
+		text = ConversionContext.Guard("variance correction", file, () => Correct(input), input);
 	}
 
 	private static string Correct(string text)
@@ -132,6 +153,7 @@ internal static class JavaImportsConverter
 				File.WriteAllText(path, converted, encoding);
 		}
 		CommonConversion.WrittenFiles.Clear();
+		ConversionHistory.WriteLastLines();
 		ConversionContext.Reset(false);
 	}
 

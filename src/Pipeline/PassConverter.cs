@@ -29,7 +29,7 @@ internal static class PassConverter
 
 	public static void PerformConversionPass(string text, ConversionPasses pass, bool isPartialNamespace, string file, string unused)
 	{
-		ConversionContext.Guard(() =>
+		ConversionContext.Guard(pass.ToString(), file, () =>
 		{
 			Record(ConversionContext.UnitFor(text, file), pass);
 			return true;
