@@ -13,21 +13,14 @@ public class ConversionHistoryTests
 		ConversionHistory.RecordLastLinesParsed = true;
 		try
 		{
-			ConversionProcess process = new("class Foo {\n    int x;\n}\n", false, "");
-			process.Convert();
+			Run.Snippet("class Foo {\n    int x;\n}\n");
 			string[] snippetSteps = File.ReadAllLines(ConversionHistory.ConversionProcessPath);
 			Assert.Equal(new[] { "first pass", "TypesAndStaticMembers", "BaseClasses", "Members", "BaseInterfaceMembers", "BodyReplacements", "FieldInitializers", "build", "format" },
 				snippetSteps.Select(l => l.Split(" - ")[1]));
 			Assert.All(snippetSteps, l => Assert.StartsWith("snippet - ", l));
 			Assert.Equal("\r\nclass Foo {\r\n    int x;\r\n}\r\n//snippet - Foo", File.ReadAllText(ConversionHistory.LastLinesConvertedPath));
 
-			string folder = Path.Combine(Path.GetTempPath(), "converter-history-" + Path.GetRandomFileName());
-			Directory.CreateDirectory(folder);
-			string file = Path.Combine(folder, "A.java");
-			File.WriteAllText(file, "class A {\n}\n");
-			Conversion conversion = new(new[] { file }, ".java", ".cs");
-			conversion.SetupProgress(new Progress<string>(), new Progress<string>(), new Progress<int>(), new Progress<int>());
-			conversion.Convert();
+			string folder = Run.Folder(out _, ("A.java", "class A {\n}\n", null));
 			string[] folderSteps = File.ReadAllLines(ConversionHistory.ConversionProcessPath).Skip(snippetSteps.Length).ToArray();
 			Assert.Equal(10, folderSteps.Length);
 			Assert.All(folderSteps, l => Assert.Contains("A.java - ", l));
@@ -44,8 +37,7 @@ public class ConversionHistoryTests
 	public void WithTheSettingOffNoProcessFileIsWritten()
 	{
 		ConversionHistory.DeleteConversionProcessFile();
-		ConversionProcess process = new("class Foo { }\n", false, "");
-		process.Convert();
+		Run.Snippet("class Foo { }\n");
 		Assert.False(File.Exists(ConversionHistory.ConversionProcessPath));
 	}
 }

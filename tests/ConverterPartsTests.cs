@@ -4,24 +4,10 @@ using Xunit;
 
 public class ConverterPartsTests
 {
-	private static string Convert(string java)
-	{
-		ConversionProcess process = new(java, false, "");
-		process.Convert();
-		return process.Result;
-	}
-
 	[Fact]
 	public void AConstructThatCannotBeConvertedGetsANoteThatTheFolderConversionCounts()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "converter-notes-" + Path.GetRandomFileName());
-		Directory.CreateDirectory(folder);
-		string file = Path.Combine(folder, "A.java");
-		File.WriteAllText(file, "class A {\n    strictfp void f() { }\n}\n");
-
-		Conversion conversion = new(new[] { file }, ".java", ".cs");
-		conversion.SetupProgress(new Progress<string>(), new Progress<string>(), new Progress<int>(), new Progress<int>());
-		conversion.Convert();
+		string folder = Run.Folder(out Conversion conversion, ("A.java", "class A {\n    strictfp void f() { }\n}\n", null));
 
 		Assert.Equal(1, conversion.WarningCount);
 		Assert.Contains("\t//JAVA TO C# CONVERTER TASK: There is no equivalent to 'strictfp' in C#:\n\tinternal virtual void f()", File.ReadAllText(Path.Combine(folder, "A.cs")));
@@ -32,17 +18,11 @@ public class ConverterPartsTests
 	public void ACallThatNeedsAHelperClassGetsItAfterTheSnippetAndBesideTheFolderFiles()
 	{
 		string java = "void f(java.util.HashMap<String, Integer> m) {\n    int v = m.getOrDefault(\"a\", 0);\n}\n";
-		string snippet = Convert(java);
+		string snippet = Run.Snippet(java);
 		Assert.Contains("\tint v = m.GetOrDefault(\"a\", 0);\n}\n\n// Helper class added by Java to C# Converter:\n", snippet);
 		Assert.Contains("internal static class HashMapHelper", snippet);
 
-		string folder = Path.Combine(Path.GetTempPath(), "converter-helpers-" + Path.GetRandomFileName());
-		Directory.CreateDirectory(folder);
-		string file = Path.Combine(folder, "A.java");
-		File.WriteAllText(file, "class A {\n" + java + "}\n");
-		Conversion conversion = new(new[] { file }, ".java", ".cs");
-		conversion.SetupProgress(new Progress<string>(), new Progress<string>(), new Progress<int>(), new Progress<int>());
-		conversion.Convert();
+		string folder = Run.Folder(out _, ("A.java", "class A {\n" + java + "}\n", null));
 		Assert.DoesNotContain("HashMapHelper", File.ReadAllText(Path.Combine(folder, "A.cs")));
 		Assert.Contains("internal static class HashMapHelper", File.ReadAllText(Path.Combine(folder, "CorvelHashMapHelper.cs")));
 		Directory.Delete(folder, true);
@@ -52,20 +32,20 @@ public class ConverterPartsTests
 	public void ASwitchSectionThatFallsIntoDefaultGoesToDefault()
 	{
 		string java = "void f(int x) {\n    switch (x) {\n    case 1:\n        g();\n    default:\n        h();\n    }\n}\n";
-		Assert.Equal("internal virtual void f(int x)\n{\n\tswitch (x)\n\t{\n\tcase 1:\n\t\tg();\n\t\tgoto default;\n\tdefault:\n\t\th();\n\t}\n}", Convert(java));
+		Assert.Equal("internal virtual void f(int x)\n{\n\tswitch (x)\n\t{\n\tcase 1:\n\t\tg();\n\t\tgoto default;\n\tdefault:\n\t\th();\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]
 	public void ALabelledBreakAndContinueJumpToLabelsAfterAndAtTheEndOfTheLoop()
 	{
 		string java = "void f() {\n    outer:\n    for (int i = 0; i < 3; i++) {\n        if (i == 1) continue outer;\n        break outer;\n    }\n}\n";
-		Assert.Equal("internal virtual void f()\n{\n\tfor (int i = 0; i < 3; i++)\n\t{\n\t\tif (i == 1) goto outer_continue;\n\t\tgoto outer_break;\n\t\touter_continue:;\n\t}\n\touter_break:;\n}", Convert(java));
+		Assert.Equal("internal virtual void f()\n{\n\tfor (int i = 0; i < 3; i++)\n\t{\n\t\tif (i == 1) goto outer_continue;\n\t\tgoto outer_break;\n\t\touter_continue:;\n\t}\n\touter_break:;\n}", Run.Snippet(java));
 	}
 
 	[Fact]
 	public void ARectangularArrayCreationCallsTheRectangularArraysHelper()
 	{
-		string result = Convert("void f() {\n    int[][] grid = new int[2][3];\n}\n");
+		string result = Run.Snippet("void f() {\n    int[][] grid = new int[2][3];\n}\n");
 		Assert.Contains("\t//JAVA TO C# CONVERTER NOTE: The following call to the 'RectangularArrays' helper class reproduces the rectangular array initialization that is automatic in Java:\n\tint[][] grid = RectangularArrays.RectangularIntArray(2, 3);\n}", result);
 		Assert.Contains("internal static class RectangularArrays\n{\n    public static int[][] RectangularIntArray(int size1, int size2)", result);
 	}

@@ -3,13 +3,6 @@ using Xunit;
 
 public class HelperTests
 {
-	private static string Convert(string java)
-	{
-		ConversionProcess process = new(java, false, "");
-		process.Convert();
-		return process.Result;
-	}
-
 	[Fact]
 	public void AnOperandEndsWhereItsPrecedenceSaysAndKeepsItsLiteralsAndNestedBrackets()
 	{
@@ -30,6 +23,6 @@ public class HelperTests
 	public void SeparatorsAndCommentMarkersInsideLiteralsOrBracketsAreNotMatches()
 	{
 		string java = "void f(java.util.Map<String, Integer> m, String s) {\n    String t = \"a // b, c\";    // note\n}";
-		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f(Dictionary<string, int> m, string s)\n{\n\tstring t = \"a // b, c\"; // note\n}", Convert(java));
+		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f(Dictionary<string, int> m, string s)\n{\n\tstring t = \"a // b, c\"; // note\n}", Run.Snippet(java));
 	}
 }

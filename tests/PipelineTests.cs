@@ -5,33 +5,19 @@ using Xunit;
 
 public class PipelineTests
 {
-	private static string Convert(string java)
-	{
-		ConversionProcess process = new(java, false, "");
-		process.Convert();
-		return process.Result;
-	}
-
 	[Fact]
 	public void ASnippetConvertsToCSharp()
 	{
 		Assert.Equal("internal class Foo\n{\n\tpublic virtual void run(string s, bool b)\n\t{\n\t}\n}",
-			Convert("class Foo { public void run(String s, boolean b) { } }\n"));
+			Run.Snippet("class Foo { public void run(String s, boolean b) { } }\n"));
 	}
 
 	[Fact]
 	public void AFolderConvertsEachFileBesideItInItsOwnEncodingSeeingTheTypesOfTheOthers()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "converter-folder-" + Path.GetRandomFileName());
-		Directory.CreateDirectory(Path.Combine(folder, "sub"));
-		string a = Path.Combine(folder, "A.java");
-		string b = Path.Combine(folder, "sub", "B.java");
-		File.WriteAllText(a, "package p;\nimport static p.Util.max;\npublic class A extends B {\n    public void run() { }\n}\n", new UTF8Encoding(false));
-		File.WriteAllText(b, "package p;\npublic class B {\n    public void run() { }\n    void take(java.util.List<? extends Number> numbers) { }\n}\n", Encoding.Unicode);
-
-		Conversion conversion = new(new[] { a, b }, ".java", ".cs");
-		conversion.SetupProgress(new Progress<string>(), new Progress<string>(), new Progress<int>(), new Progress<int>());
-		conversion.Convert();
+		string folder = Run.Folder(out _,
+			("A.java", "package p;\nimport static p.Util.max;\npublic class A extends B {\n    public void run() { }\n}\n", null),
+			("sub/B.java", "package p;\npublic class B {\n    public void run() { }\n    void take(java.util.List<? extends Number> numbers) { }\n}\n", Encoding.Unicode));
 
 		Assert.False(AppCore.CancelForCaughtException);
 		byte[] aBytes = File.ReadAllBytes(Path.Combine(folder, "A.cs"));
@@ -49,7 +35,7 @@ public class PipelineTests
 	{
 		string java = "void f(int x) {\r  switch (x) {\r  case 1: x = 2; break;\r  default:\r    break;\r  }\r  int[] a = {1, 2};    // kept\r  if (x > 1) { x--; } else { x++; }\r}";
 		Assert.Equal("internal virtual void f(int x)\r{\r\tswitch (x)\r\t{\r\tcase 1:\r\t\tx = 2;\r\t\tbreak;\r\tdefault:\r\t\tbreak;\r\t}\r\tint[] a = {1, 2}; // kept\r\tif (x > 1)\r\t{\r\t\tx--;\r\t}\r\telse\r\t{\r\t\tx++;\r\t}\r}",
-			Convert(java));
+			Run.Snippet(java));
 	}
 
 	[Fact]
@@ -67,7 +53,7 @@ public class PipelineTests
 			"\tpublic void sealedOne()\n\t{\n\t}\n\tprivate void hidden()\n\t{\n\t}\n" +
 			"\tprotected abstract void later();\n\tinternal static void generic<E>(E e)\n\t{\n\t}\n\tinternal void inPackage()\n\t{\n\t}\n}\n" +
 			"internal interface I\n{\n\tvoid inPackage();\n}",
-			Convert(java));
+			Run.Snippet(java));
 	}
 
 	[Fact]
@@ -76,7 +62,7 @@ public class PipelineTests
 		AppCore.Copyright_LorriVik_g216 = true;
 		try
 		{
-			Assert.Equal("", Convert("class Foo { }"));
+			Assert.Equal("", Run.Snippet("class Foo { }"));
 		}
 		finally
 		{

@@ -5,26 +5,10 @@ using Xunit;
 
 public class SymbolTableTests
 {
-	private static string Convert(string java)
-	{
-		ConversionProcess process = new(java, false, "");
-		process.Convert();
-		return process.Result;
-	}
-
 	[Fact]
 	public void ATypeDeclaredInAnotherFileOfTheFolderIsKnownWhileThisOneIsConverted()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "converter-types-" + Path.GetRandomFileName());
-		Directory.CreateDirectory(folder);
-		string a = Path.Combine(folder, "A.java");
-		string b = Path.Combine(folder, "Random.java");
-		File.WriteAllText(a, "class A {\n    Random mine;\n    java.util.Date when;\n}\n");
-		File.WriteAllText(b, "class Random {\n}\n");
-
-		Conversion conversion = new(new[] { a, b }, ".java", ".cs");
-		conversion.SetupProgress(new Progress<string>(), new Progress<string>(), new Progress<int>(), new Progress<int>());
-		conversion.Convert();
+		string folder = Run.Folder(out _, ("A.java", "class A {\n    Random mine;\n    java.util.Date when;\n}\n", null), ("Random.java", "class Random {\n}\n", null));
 
 		Assert.Equal("using System;\n\ninternal class A\n{\n\tinternal Random mine;\n\tinternal DateTime when;\n}\n", File.ReadAllText(Path.Combine(folder, "A.cs")));
 		Directory.Delete(folder, true);
@@ -34,7 +18,7 @@ public class SymbolTableTests
 	public void QualifiedSystemNamesAreShortenedUnderOneUsingLineAndMappedMembersFollowTheirType()
 	{
 		string java = "void f() {\n    java.util.ArrayList<String> l = new java.util.ArrayList<String>();\n    java.util.HashMap<String, Integer> m = new java.util.HashMap<String, Integer>();\n    l.add(\"x\");\n    m.put(\"a\", l.size());\n}";
-		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f()\n{\n\tList<string> l = new List<string>();\n\tDictionary<string, int> m = new Dictionary<string, int>();\n\tl.Add(\"x\");\n\tm[\"a\"] = l.Count;\n}", Convert(java));
+		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f()\n{\n\tList<string> l = new List<string>();\n\tDictionary<string, int> m = new Dictionary<string, int>();\n\tl.Add(\"x\");\n\tm[\"a\"] = l.Count;\n}", Run.Snippet(java));
 	}
 
 	[Fact]
@@ -45,7 +29,7 @@ public class SymbolTableTests
 		try
 		{
 			Assert.Equal("internal virtual void f(decimal amount, java.util.ArrayList<string> items)\n{\n}",
-				Convert("void f(Money amount, java.util.ArrayList<String> items) { }\n"));
+				Run.Snippet("void f(Money amount, java.util.ArrayList<String> items) { }\n"));
 		}
 		finally
 		{

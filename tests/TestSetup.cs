@@ -1,5 +1,6 @@
 global using AppCore = Common.AppCore;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 
@@ -16,5 +17,35 @@ internal static class TestSetup
 	internal static void UseFreshDataFolder()
 	{
 		AppCore._g252 = Path.Combine(Path.GetTempPath(), "converter-tests-" + Guid.NewGuid().ToString("N"));
+	}
+}
+
+/// <summary>Conversions as the started program runs them.</summary>
+internal static class Run
+{
+	/// <summary>A snippet through ConversionProcess.</summary>
+	public static string Snippet(string java)
+	{
+		ConversionProcess process = new(java, false, "");
+		process.Convert();
+		return process.Result;
+	}
+
+	/// <summary>Java files written to a fresh folder (name, text, encoding) and converted there with Conversion; gives the folder.</summary>
+	public static string Folder(out Conversion conversion, params (string Name, string Text, System.Text.Encoding Encoding)[] files)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "converter-folder-" + Path.GetRandomFileName());
+		List<string> paths = new();
+		foreach ((string name, string text, System.Text.Encoding encoding) in files)
+		{
+			string path = Path.Combine(folder, name);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, text, encoding ?? new System.Text.UTF8Encoding(false));
+			paths.Add(path);
+		}
+		conversion = new(paths, ".java", ".cs");
+		conversion.SetupProgress(new Progress<string>(), new Progress<string>(), new Progress<int>(), new Progress<int>());
+		conversion.Convert();
+		return folder;
 	}
 }

@@ -8,13 +8,6 @@ public class TypeInferenceTests
 		return typeName + typeArguments + arraySuffix;
 	}
 
-	private static string Convert(string java)
-	{
-		ConversionProcess process = new(java, false, "");
-		process.Convert();
-		return process.Result;
-	}
-
 	[Fact]
 	public void TheTypesOfLiteralsCastsBinaryExpressionsAndCallsOnKnownTypes()
 	{
@@ -31,13 +24,13 @@ public class TypeInferenceTests
 	public void TypeNamesAreSpelledInCSharpAndAWrapperTypeArgumentFollowsTheOption()
 	{
 		string java = "void f() {\n    Integer x = 1; String s = \"a\"; Object o = s; boolean b = true; byte y = 1;\n    java.util.ArrayList<Integer> l;\n}";
-		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f()\n{\n\tint x = 1;\n\tstring s = \"a\";\n\tobject o = s;\n\tbool b = true;\n\tsbyte y = 1;\n\tList<int> l;\n}", Convert(java));
+		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f()\n{\n\tint x = 1;\n\tstring s = \"a\";\n\tobject o = s;\n\tbool b = true;\n\tsbyte y = 1;\n\tList<int> l;\n}", Run.Snippet(java));
 
 		Options.ConverterOptions.Use_primitives_for_generic_type_args = false;
 		try
 		{
-			Assert.Contains("\tList<int?> l;", Convert(java));
-			Assert.Contains("\tint x = 1;", Convert(java));
+			Assert.Contains("\tList<int?> l;", Run.Snippet(java));
+			Assert.Contains("\tint x = 1;", Run.Snippet(java));
 		}
 		finally
 		{

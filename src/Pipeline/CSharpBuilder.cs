@@ -236,7 +236,13 @@ internal static class CSharpBuilder
 				if (usageWritten)
 					edits.Add(WholeLines(unit, annotation.Start, annotation.End));
 				else
-					edits.Add(new Edit { Start = annotation.Start, End = annotation.End, Text = AttributeUsage(annotationType) });
+				{
+					// the notes met on the way (an element type without a .NET target) stand above it
+					string usage = AttributeUsage(annotationType);
+					string notes = string.Concat(ConversionNotes.Pending.Select(n => _g322._g324 + n + "\n"));
+					ConversionNotes.Pending.Clear();
+					edits.Add(new Edit { Start = annotation.Start, End = annotation.End, Text = notes + usage });
+				}
 				usageWritten = true;
 			}
 			else

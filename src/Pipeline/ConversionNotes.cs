@@ -48,7 +48,6 @@ internal static class ConversionNotes
 		current = null;
 	}
 
-	private static readonly Regex rectangularArray = new(@"\bnew\s+[\w.]+(?:<[^<>]*>)?\s*(?:\[[^\[\]]+\]\s*){2,}(?!\s*\{)");
 	private static readonly Regex multiCatch = new(@"\bcatch\s*\([^()]*\|");
 	private static readonly Regex constructorReference = new(@"::\s*new\b");
 
@@ -89,7 +88,7 @@ internal static class ConversionNotes
 				}
 			}
 		}
-		foreach ((Regex pattern, ConversionCommentType kind) in new[] { (rectangularArray, ConversionCommentType.RectangularArrayInitialization), (multiCatch, ConversionCommentType.MultiCatch), (constructorReference, ConversionCommentType.MethodReferenceConstructorSyntax) })
+		foreach ((Regex pattern, ConversionCommentType kind) in new[] { (StatementConverter.RectangularArray, ConversionCommentType.RectangularArrayInitialization), (multiCatch, ConversionCommentType.MultiCatch), (constructorReference, ConversionCommentType.MethodReferenceConstructorSyntax) })
 			foreach (Match match in pattern.Matches(text))
 				if (unit.Code[match.Index])
 					found.Add((match.Index, kind));

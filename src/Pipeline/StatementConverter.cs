@@ -14,7 +14,8 @@ internal static class StatementConverter
 	public const string SwitchCaseGotoHelperMethod = "SwitchCaseGotoHelper";
 
 	private static readonly Regex label = new(@"^(\w+)\s*:(?!:)\s*(.*)$");
-	private static readonly Regex rectangularArray = new(@"\bnew\s+([\w.]+(?:<[^<>]*>)?)\s*((?:\[[^\[\]]+\]\s*){2,})(?!\s*\{)");
+	/// <summary>"new T[a][b]": an array of two or more sized dimensions and no initializer.</summary>
+	internal static readonly Regex RectangularArray = new(@"\bnew\s+([\w.]+(?:<[^<>]*>)?)\s*((?:\[[^\[\]]+\]\s*){2,})(?!\s*\{)");
 
 	public static string Convert(string body)
 	{
@@ -37,7 +38,7 @@ internal static class StatementConverter
 			}
 			t = Regex.Replace(t, @"(?<![\w.])break\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.BreakLabelSuffix + ";");
 			t = Regex.Replace(t, @"(?<![\w.])continue\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.ContinueLabelSuffix + ";");
-			t = rectangularArray.Replace(t, RectangularArrayCall);
+			t = RectangularArray.Replace(t, RectangularArrayCall);
 			t = CodeReplace(t, @"\binstanceof\b", "is");
 			t = CodeReplace(t, @"->", "=>");
 
