@@ -69,4 +69,13 @@ public class PipelineTests
 			AppCore.Copyright_LorriVik_g216 = false;
 		}
 	}
+
+	[Fact]
+	public void ConstructorCallsBecomeInitializersAndFieldInitializersUsingMembersMoveIntoInitializeInstanceFields()
+	{
+		string java = "class Foo extends Base {\n    int a = 1;\n    int b = a + 1;\n    Foo() { this(2); }\n    Foo(int n) { super(n); }\n}\n";
+		Assert.Equal("internal class Foo : Base\n{\n\tinternal int a = 1;\n\tinternal int b;\n\tinternal Foo() : this(2)\n\t{\n\t}\n\tinternal Foo(int n) : base(n)\n\t{\n" +
+			"\t\tif (!instanceFieldsInitialized)\n\t\t{\n\t\t\tInitializeInstanceFields();\n\t\t\tinstanceFieldsInitialized = true;\n\t\t}\n\t}\n\n" +
+			"\tprivate bool instanceFieldsInitialized = false;\n\n\tprivate void InitializeInstanceFields()\n\t{\n\t\tb = a + 1;\n\t}\n}", Run.Snippet(java));
+	}
 }

@@ -56,15 +56,22 @@ internal static class CSharpBuilder
 					edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = EnumClassEnd(type, unit.NewLine) });
 				}
 			}
+			List<JavaMember> deferred = DeferredInitializers(type);
+			if (deferred.Count > 0)
+				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = InstanceFieldInitialization(type, deferred, unit.NewLine) });
 			foreach (JavaMember member in type.Members)
 			{
 				ConvertAnnotations(unit, member.Annotations, edits, null);
 				if (type.IsAnnotationType && member.Kind == StatementKind.AbstractMethodHeader)
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd + 1, Text = "internal " + member.Type + " " + member.Name + ";" });
 				else if (member.Kind == StatementKind.FieldDeclaration)
+				{
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.TypeStart, Text = FieldModifiers(member) });
+					if (deferred.Contains(member))
+						edits.Add(new Edit { Start = member.TypeStart, End = member.HeaderEnd, Text = member.Type + " " + member.Name });
+				}
 				else if (member.Kind != StatementKind.Other)
-					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = MethodHeader(member) + (member.Kind == StatementKind.MethodHeader ? " " : "") });
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = MethodHeader(member) + ConstructorCall(unit, member).Initializer + (member.Kind == StatementKind.MethodHeader ? " " : "") });
 				if (member.Kind == StatementKind.MethodHeader && member.BodyEnd > member.HeaderEnd)
 					edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Body(unit, type, member) });
 			}
@@ -121,7 +128,11 @@ internal static class CSharpBuilder
 	/// </summary>
 	private static string Body(JavaUnit unit, JavaType type, JavaMember method)
 	{
-		string body = unit.Text.Substring(method.HeaderEnd + 1, method.BodyEnd - method.HeaderEnd - 1);
+		(int callStart, int callEnd, string initializer) = ConstructorCall(unit, method);
+		string body = callStart < 0 ? unit.Text.Substring(method.HeaderEnd + 1, method.BodyEnd - method.HeaderEnd - 1) :
+			unit.Text.Substring(method.HeaderEnd + 1, callStart - method.HeaderEnd - 1) + unit.Text.Substring(callEnd, method.BodyEnd - callEnd);
+		if (method.IsConstructor && !initializer.StartsWith(" : this") && DeferredInitializers(type).Count > 0)
+			body = "\r\n" + InitializeCall("\r\n") + body;
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
@@ -363,6 +374,52 @@ internal static class CSharpBuilder
 			}
 		}
 		return Apply(unit.Text, edits);
+	}
+
+	/// <summary>
+	/// The instance fields whose initializers use other instance members of the type, which a C#
+	/// field initializer cannot: they are assigned in InitializeInstanceFields instead, which the
+	/// constructors call.
+	/// </summary>
+	private static List<JavaMember> DeferredInitializers(JavaType type)
+	{
+		if (type.Kind != TypeDeclarationKind.ClassType)
+			return new List<JavaMember>();
+		HashSet<string> instanceMembers = type.Members.Where(m => !m.Has("static") && !m.IsConstructor && m.Name.Length > 0).Select(m => m.Name).ToHashSet();
+		return type.Members.Where(m => m.Kind == StatementKind.FieldDeclaration && !m.Has("static") && type.FieldInitializers.TryGetValue(m.Name, out string initializer)
+			&& Regex.Matches(initializer, @"(?<![\w.]|\bthis\.)(?:this\.)?([A-Za-z_$][\w$]*)").Any(w => instanceMembers.Contains(w.Groups[1].Value) && JavaParser.CodeMask(initializer)[w.Index])).ToList();
+	}
+
+	/// <summary>InitializeInstanceFields with the deferred assignments, the flag that it ran, and a constructor that calls it when the type has none.</summary>
+	private static string InstanceFieldInitialization(JavaType type, List<JavaMember> deferred, string nl)
+	{
+		string text = nl + "private bool " + CsharpConverter.InstanceFieldsInitialized + " = false;" + nl;
+		if (!type.Members.Any(m => m.IsConstructor))
+			text += nl + "public " + type.Name + "()" + nl + "{" + nl + InitializeCall(nl) + "}" + nl;
+		text += nl + "private void " + _g2208.InitializeInstanceFieldsName + "()" + nl + "{" + nl;
+		foreach (JavaMember field in deferred)
+			text += field.Name + " = " + type.FieldInitializers[field.Name] + ";" + nl;
+		return text + "}" + nl;
+	}
+
+	private static string InitializeCall(string nl) =>
+		"if (!" + CsharpConverter.InstanceFieldsInitialized + ")" + nl + "{" + nl + _g2208.InitializeInstanceFieldsName + "();" + nl + CsharpConverter.InstanceFieldsInitialized + " = true;" + nl + "}" + nl;
+
+	/// <summary>The constructor call a constructor's body starts with ("this(...)" or "super(...)"), its range, and the C# initializer it becomes (": this(...)", ": base(...)").</summary>
+	private static (int Start, int End, string Initializer) ConstructorCall(JavaUnit unit, JavaMember constructor)
+	{
+		if (!constructor.IsConstructor || constructor.BodyEnd <= constructor.HeaderEnd)
+			return (-1, -1, "");
+		Match call = Regex.Match(unit.Text.Substring(constructor.HeaderEnd + 1, constructor.BodyEnd - constructor.HeaderEnd - 1), @"^\s*(this|super)\s*\(");
+		if (!call.Success)
+			return (-1, -1, "");
+		int open = constructor.HeaderEnd + call.Index + call.Length;
+		int close = JavaParser.MatchingBracket(unit.Text, unit.Code, open);
+		int semicolon = close < 0 ? -1 : unit.Text.IndexOf(';', close);
+		if (semicolon < 0 || semicolon > constructor.BodyEnd)
+			return (-1, -1, "");
+		string target = call.Groups[1].Value == "this" ? "this" : "base";
+		return (constructor.HeaderEnd + 1 + call.Index, semicolon + 1, " : " + target + "(" + unit.Text.Substring(open + 1, close - open - 1) + ")");
 	}
 
 	/// <summary>A complex enum (constants with arguments or bodies, fields, methods) becomes a sealed class, by the option.</summary>
