@@ -53,12 +53,12 @@ public sealed class AppUpdatesTests : IDisposable
 	[Fact]
 	public void TheLatestBuildIsReadFromTheSupportPageInEitherLayout()
 	{
-		File.WriteAllText(Path.Combine(pages, AppUpdates.SupportPage), "<p>The current version of <b>Java to C# Converter</b> is 24.3.</p><p>The latest build is March 3, 2025. <!-- ticks: 638765280000000000 --></p>");
+		File.WriteAllText(Path.Combine(pages, AppUpdates.SupportPage), "<p>The current version of <b>" + AppCore.ProductName + "</b> is 24.3.</p><p>The latest build is March 3, 2025. <!-- ticks: 638765280000000000 --></p>");
 		AppUpdates.RetrieveLatestBuildDate();
 		Assert.Equal(new DateTime(2025, 3, 3), AppUpdates.LatestBuildDateValue);
 		Assert.Equal(638765280000000000, AppUpdates.LatestBuildTicksValue);
 
-		File.WriteAllText(Path.Combine(pages, AppUpdates.SupportPage), "<p>The latest build date for <b>Java to C# Converter</b> is January 9, 2024.</p>");
+		File.WriteAllText(Path.Combine(pages, AppUpdates.SupportPage), "<p>The latest build date for <b>" + AppCore.ProductName + "</b> is January 9, 2024.</p>");
 		AppUpdates.RetrieveLatestBuildDate();
 		Assert.Equal(new DateTime(2024, 1, 9), AppUpdates.LatestBuildDateValue);
 	}

@@ -10,7 +10,7 @@ public class ConverterPartsTests
 		string folder = Run.Folder(out Conversion conversion, ("A.java", "class A {\n    strictfp void f() { }\n}\n", null));
 
 		Assert.Equal(1, conversion.WarningCount);
-		Assert.Contains("\t//JAVA TO C# CONVERTER TASK: There is no equivalent to 'strictfp' in C#:\n\tinternal virtual void f()", File.ReadAllText(Path.Combine(folder, "A.cs")));
+		Assert.Contains("\t//" + Options.ConverterOptions.TaskMessage + "There is no equivalent to 'strictfp' in C#:\n\tinternal virtual void f()", File.ReadAllText(Path.Combine(folder, "A.cs")));
 		Directory.Delete(folder, true);
 	}
 
@@ -19,7 +19,7 @@ public class ConverterPartsTests
 	{
 		string java = "void f(java.util.HashMap<String, Integer> m) {\n    int v = m.getOrDefault(\"a\", 0);\n}\n";
 		string snippet = Run.Snippet(java);
-		Assert.Contains("\tint v = m.GetOrDefault(\"a\", 0);\n}\n\n// Helper class added by Java to C# Converter:\n", snippet);
+		Assert.Contains("\tint v = m.GetOrDefault(\"a\", 0);\n}\n\n// Helper class added by " + AppCore.ProductName + ":\n", snippet);
 		Assert.Contains("internal static class HashMapHelper", snippet);
 
 		string folder = Run.Folder(out _, ("A.java", "class A {\n" + java + "}\n", null));
@@ -46,7 +46,7 @@ public class ConverterPartsTests
 	public void ARectangularArrayCreationCallsTheRectangularArraysHelper()
 	{
 		string result = Run.Snippet("void f() {\n    int[][] grid = new int[2][3];\n}\n");
-		Assert.Contains("\t//JAVA TO C# CONVERTER NOTE: The following call to the 'RectangularArrays' helper class reproduces the rectangular array initialization that is automatic in Java:\n\tint[][] grid = RectangularArrays.RectangularIntArray(2, 3);\n}", result);
+		Assert.Contains("\t//" + Options.ConverterOptions.NoteMessage + "The following call to the 'RectangularArrays' helper class reproduces the rectangular array initialization that is automatic in Java:\n\tint[][] grid = RectangularArrays.RectangularIntArray(2, 3);\n}", result);
 		Assert.Contains("internal static class RectangularArrays\n{\n    public static int[][] RectangularIntArray(int size1, int size2)", result);
 	}
 }

@@ -45,8 +45,8 @@ public class SampleTests
 		WithOption(v => Options.ConversionOptions.ConvertComplexEnumsToClasses = v, false, () =>
 		{
 			string result = Run.Snippet(java);
-			Assert.StartsWith("internal enum Coin\n{\n\t//JAVA TO C# CONVERTER TASK: Non-ordinal enum value constructions are not converted", result);
-			Assert.Contains("\t//JAVA TO C# CONVERTER TASK: Enum fields are not converted by Java to C# Converter unless you choose the option to convert complex enums to classes:\n\tprivate readonly int cents;", result);
+			Assert.StartsWith("internal enum Coin\n{\n\t//" + Options.ConverterOptions.TaskMessage + "Non-ordinal enum value constructions are not converted", result);
+			Assert.Contains("\t//" + Options.ConverterOptions.TaskMessage + "Enum fields are not converted by " + AppCore.ProductName + " unless you choose the option to convert complex enums to classes:\n\tprivate readonly int cents;", result);
 		});
 	}
 
