@@ -130,6 +130,11 @@ internal static partial class ConversionTables
 			("startsWith", 1, ".StartsWith($1)"), ("endsWith", 1, ".EndsWith($1)"), ("indexOf", 1, ".IndexOf($1)"),
 			("substring", 1, ".Substring($1)"), ("replace", 2, ".Replace($1, $2)")
 		});
+		AddMembers("java.lang.StringBuilder", new (string, int, string)[]
+		{
+			("append", 1, ".Append($1)"), ("insert", 2, ".Insert($1, $2)"), ("length", 0, ".Length"), ("charAt", 1, "[$1]"),
+			("setLength", 1, ".Length = $1"), ("deleteCharAt", 1, ".Remove($1, 1)")
+		});
 		AddMembers("java.io.BufferedWriter", new (string, int, string)[]
 		{
 			("write", 1, ".BaseStream.WriteByte($1)"), ("write", 3, ".Write($1, $2, $3)"), ("close", 0, ".Close()"),

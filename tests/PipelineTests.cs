@@ -78,4 +78,12 @@ public class PipelineTests
 			"\t\tif (!instanceFieldsInitialized)\n\t\t{\n\t\t\tInitializeInstanceFields();\n\t\t\tinstanceFieldsInitialized = true;\n\t\t}\n\t}\n\n" +
 			"\tprivate bool instanceFieldsInitialized = false;\n\n\tprivate void InitializeInstanceFields()\n\t{\n\t\tb = a + 1;\n\t}\n}", Run.Snippet(java));
 	}
+
+	[Fact]
+	public void EnhancedForDiamondsAndTheObjectMethodsTakeTheirCSharpForms()
+	{
+		string java = "class P {\n    public String toString() { return \"p\"; }\n    void f(java.util.List<String> names) {\n        java.util.List<String> copy = new java.util.ArrayList<>();\n        for (final String n : names) { copy.add(n.toString()); }\n    }\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal class P\n{\n\tpublic override string ToString()\n\t{\n\t\treturn \"p\";\n\t}\n\tinternal virtual void f(List<string> names)\n\t{\n" +
+			"\t\tList<string> copy = new List<string>();\n\t\tforeach (string n in names)\n\t\t{\n\t\t\tcopy.Add(n.ToString());\n\t\t}\n\t}\n}", Run.Snippet(java));
+	}
 }

@@ -95,7 +95,7 @@ internal static class CSharpBuilder
 			end = newLine + "}";
 		}
 
-		string text = Apply(unit.Text, edits);
+		string text = Diamonds(Apply(unit.Text, edits));
 		TypeMapping.ReplaceTypeNames(ref text);
 		text = SpellTypes(text);
 		if (end.Length > 0)
@@ -171,8 +171,13 @@ internal static class CSharpBuilder
 			int dot = name.LastIndexOf('.');
 			string receiver = dot < 0 ? "" : name.Substring(0, dot);
 			string member = name.Substring(dot + 1);
+			// the methods every object has
+			int close = Copyright_LorriVik_g261._g269(body, match.Index + match.Length - 1);
+			int count = close < 0 ? -1 : body.Substring(match.Index + match.Length, close - match.Index - match.Length).Trim().Length == 0 ? 0 : TextScanner.SplitTopLevel(body.Substring(match.Index + match.Length, close - match.Index - match.Length), ',', false).Length;
+			if (receiver.Length > 0 && objectMethods.TryGetValue(member + "/" + count, out string netName))
+				return receiver + "." + netName + "(";
 			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
-			if (owner != null && owner.Kind == TypeDeclarationKind.RecordType && owner.RecordFields.Contains(member) && body.IndexOf(')', match.Index + match.Length) is int close && close >= 0 && body.Substring(match.Index + match.Length, close - match.Index - match.Length).Trim().Length == 0)
+			if (owner != null && owner.Kind == TypeDeclarationKind.RecordType && owner.RecordFields.Contains(member) && count == 0)
 				return name + "\u0001";
 			if (owner != null && owner.IsDelegate && receiver.Length > 0 && owner.Methods.Any(m => m.Name == member))
 				return receiver + "(";
@@ -422,6 +427,15 @@ internal static class CSharpBuilder
 		return (constructor.HeaderEnd + 1 + call.Index, semicolon + 1, " : " + target + "(" + unit.Text.Substring(open + 1, close - open - 1) + ")");
 	}
 
+	private static readonly Regex diamond = new(@"(?<declared>[\w.]+\s*<(?<arguments>[^<>;=]*(?:<[^<>;=]*>[^<>;=]*)*)>)\s+\w+\s*=\s*new\s+[\w.]+\s*(?<diamond><>)");
+
+	/// <summary>A diamond ("List&lt;Item&gt; items = new ArrayList&lt;&gt;()") gets the type arguments of the declaration, which C# needs written.</summary>
+	private static string Diamonds(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		return diamond.Replace(text, m => code[m.Index] ? m.Value.Substring(0, m.Groups["diamond"].Index - m.Index) + "<" + m.Groups["arguments"].Value + ">" : m.Value);
+	}
+
 	/// <summary>A complex enum (constants with arguments or bodies, fields, methods) becomes a sealed class, by the option.</summary>
 	private static bool IsEnumClass(JavaType type) => type.IsComplexEnum && Options.ConversionOptions.ConvertComplexEnumsToClasses;
 
@@ -547,11 +561,22 @@ internal static class CSharpBuilder
 			}
 		}
 		(string parameters, string where) = TypeParameters(method.TypeParameters);
+		string name = method.Name;
+		// the methods of Java's Object and Comparable have their .NET names; Object's are overrides
+		if (owner.Kind != TypeDeclarationKind.InterfaceType && objectMethods.TryGetValue(name + "/" + method.ParameterList.Count, out string netName))
+		{
+			name = netName;
+			int virtualWord = words.FindIndex(w => w == "virtual" || w.EndsWith("override"));
+			if (virtualWord >= 0)
+				words[virtualWord] = name == "CompareTo" ? "virtual" : "override";
+			if (name == "CompareTo" && virtualWord >= 0 && !CanBeDerived(owner))
+				words.RemoveAt(virtualWord);
+		}
 		string header = string.Join(" ", words.Append(method.Type).Where(w => w.Length > 0));
 		string methodParameters = Parameters(method.Parameters);
 		if (method.IsConstructor && IsEnumClass(owner))
 			methodParameters = "string name, InnerEnum innerEnum" + (methodParameters.Length > 0 ? ", " + methodParameters : "");
-		return (header.Length > 0 ? header + " " : "") + method.Name + parameters + "(" + methodParameters + ")" + where;
+		return (header.Length > 0 ? header + " " : "") + name + parameters + "(" + methodParameters + ")" + where;
 	}
 
 	/// <summary>
@@ -567,6 +592,8 @@ internal static class CSharpBuilder
 		}
 		return method.HasAnnotation("Override") && !(method.Owner.Extends.Count == 0 && method.Owner.ImplementedInterfaceMembers.Contains(method));
 	}
+
+	private static readonly Dictionary<string, string> objectMethods = new() { ["toString/0"] = "ToString", ["equals/1"] = "Equals", ["hashCode/0"] = "GetHashCode", ["compareTo/1"] = "CompareTo" };
 
 	private static bool CanBeDerived(JavaType type)
 	{

@@ -4,9 +4,10 @@ using System.Text;
 using System.Text.RegularExpressions;
 
 /// <summary>
-/// Converts the statements of a method body that C# has no form for: labelled break and continue
+/// Converts the statements of a method body that C# writes otherwise: labelled break and continue
 /// (gotos to labels after and at the end of the loop), switch sections that fall into default (a
-/// goto default), and rectangular array creation (a call of the RectangularArrays helper).
+/// goto default), rectangular array creation (a call of the RectangularArrays helper), enhanced for
+/// loops (foreach ... in), the switch forms, instanceof and lambda arrows.
 /// </summary>
 internal static class StatementConverter
 {
@@ -39,6 +40,7 @@ internal static class StatementConverter
 			t = Regex.Replace(t, @"(?<![\w.])break\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.BreakLabelSuffix + ";");
 			t = Regex.Replace(t, @"(?<![\w.])continue\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.ContinueLabelSuffix + ";");
 			t = RectangularArray.Replace(t, RectangularArrayCall);
+			t = Regex.Replace(t, @"^for\s*\(\s*(?:final\s+)?([^;()]+?)\s+(\w+)\s*:\s*([^;]+)\)$", m => Keywords.Foreach + " (" + m.Groups[1].Value + " " + m.Groups[2].Value + " in " + m.Groups[3].Value.Trim() + ")");
 			t = CodeReplace(t, @"\binstanceof\b", "is");
 			t = CodeReplace(t, @"->", "=>");
 
