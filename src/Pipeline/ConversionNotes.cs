@@ -48,6 +48,7 @@ internal static class ConversionNotes
 		current = null;
 	}
 
+	private static readonly Regex localType = new(@"(?<![\w.])(class|record)\s+[A-Za-z_$][\w$]*\s*[({<]|(?<![\w.])(class)\s+[A-Za-z_$][\w$]*\s+(?:extends|implements)\b");
 	private static readonly Regex multiCatch = new(@"\bcatch\s*\([^()]*\|");
 	private static readonly Regex constructorReference = new(@"::\s*new\b");
 
@@ -75,6 +76,11 @@ internal static class ConversionNotes
 				found.Add((type.ModifiersStart, ConversionCommentType.NonSealedClass));
 			foreach (JavaMember member in type.Members)
 			{
+				// a class or record declared in a method body is not converted
+				if (member.Kind == StatementKind.MethodHeader && member.BodyEnd > member.HeaderEnd)
+					foreach (Match local in localType.Matches(text.Substring(0, member.BodyEnd), member.HeaderEnd))
+						if (unit.Code[local.Index])
+							found.Add((local.Index, local.Groups[1].Value == "record" ? ConversionCommentType.LocalRecord : ConversionCommentType.LocalClass));
 				if (member.Has("strictfp"))
 					found.Add((member.ModifiersStart, ConversionCommentType.Strictfp));
 				if (type.Kind == TypeDeclarationKind.InterfaceType && member.Kind == StatementKind.MethodHeader && !Options.ConversionOptions.AllowExtendedInterfaces)
