@@ -313,7 +313,11 @@ internal static class TextScanner
 	/// <summary>The text with its first character upper-cased: "int" gives "Int".</summary>
 	public static string UpperCaseFirst(string text) => text.Length == 0 ? text : char.ToUpperInvariant(text[0]) + text.Substring(1);
 
-	/// <summary>Removes the whitespace inside the type names of an identifier, outside literals: "Map&lt;String, Integer&gt;" gives "Map&lt;String,Integer&gt;".</summary>
+	/// <summary>
+	/// Collapses the whitespace that the removal of a type argument list leaves in an identifier,
+	/// outside literals: none stays beside . , &lt; &gt; [ ] ( ), and a run elsewhere becomes one space
+	/// ("List  x" gives "List x", "a .b" gives "a.b").
+	/// </summary>
 	public static void RemoveIdentifierStringTypeNameEmbeddedWhiteSpaces(ref string identifier)
 	{
 		bool[] inside = LiteralMask(identifier);
@@ -321,7 +325,18 @@ internal static class TextScanner
 		for (int i = 0; i < identifier.Length; i++)
 		{
 			if (inside[i] || !char.IsWhiteSpace(identifier[i]))
+			{
 				result.Append(identifier[i]);
+				continue;
+			}
+			int next = i;
+			while (next < identifier.Length && char.IsWhiteSpace(identifier[next]) && !inside[next])
+				next++;
+			char before = result.Length > 0 ? result[^1] : '\0';
+			char after = next < identifier.Length ? identifier[next] : '\0';
+			if (before != '\0' && after != '\0' && ".,<>[]()".IndexOf(before) < 0 && ".,<>[]()".IndexOf(after) < 0)
+				result.Append(' ');
+			i = next - 1;
 		}
 		identifier = result.ToString();
 	}
