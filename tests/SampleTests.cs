@@ -92,4 +92,13 @@ public class SampleTests
 			Options.ConverterOptions.TabSize = 4;
 		}
 	}
+
+	[Fact]
+	public void EnumTypesToNullableTypesMakesADeclaredSimpleEnumNullable()
+	{
+		string java = "enum Color { RED }\nclass Paint {\n    Color color;\n}\n";
+		Assert.EndsWith("internal class Paint\n{\n\tinternal Color color;\n}", Run.Snippet(java));
+		WithOption(v => Options.ConversionOptions.EnumTypesToNullableTypes = v, true,
+			() => Assert.Equal("internal enum Color\n{\n\tRED\n}\ninternal class Paint\n{\n\tinternal System.Nullable<Color> color;\n}", Run.Snippet(java)));
+	}
 }

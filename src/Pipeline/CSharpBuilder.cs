@@ -641,7 +641,7 @@ internal static class CSharpBuilder
 				string name = Scanner.ReadFullyQualifiedIdentifier(text, i);
 				if (name.Length == 0)
 					name = text.Substring(i, 1);
-				result.Append(SpellType(name, genericEnds.Count > 0));
+				result.Append(SpellType(name, genericEnds.Count > 0, IsDeclaredType(text, i + name.Length)));
 				i += name.Length;
 				continue;
 			}
@@ -651,8 +651,30 @@ internal static class CSharpBuilder
 		return result.ToString();
 	}
 
-	private static string SpellType(string name, bool isTypeArgument)
+	/// <summary>A name is the type of a declaration when a name follows it, after its type arguments and array brackets.</summary>
+	private static bool IsDeclaredType(string text, int end)
 	{
+		int j = end;
+		if (j < text.Length && text[j] == '<')
+		{
+			int close = Copyright_LorriVik_g261.Copyright_LorriVik_g291(text, j);
+			if (close < 0)
+				return false;
+			j = close + 1;
+		}
+		while (j + 1 < text.Length && text[j] == '[' && text[j + 1] == ']')
+			j += 2;
+		int nameStart = j;
+		while (j < text.Length && text[j] == ' ')
+			j++;
+		return j > nameStart && j < text.Length && Scanner.IsFirstNameChar(text[j]) && !Keywords.IsKeyword(Scanner.ReadName(text, j));
+	}
+
+	private static string SpellType(string name, bool isTypeArgument, bool isDeclaredType)
+	{
+		// the type of a declaration is parsed as a type: a simple enum may become nullable, by the option
+		if (isDeclaredType && TypeConverter.ParseTypeName(name, out _, out string parsed, out string generics, out _, out _) && parsed == "System.Nullable")
+			return parsed + generics;
 		if (ConversionContext.FindType(name) != null)
 			return name;
 		string converted = TypeConverter.ConvertAnySpecifiedSymbol(name);
