@@ -95,7 +95,14 @@ internal static partial class ConversionTables
 			["Integer.parseInt"] = new("int.Parse"),
 			["Long.parseLong"] = new("long.Parse"),
 			["Double.parseDouble"] = new("double.Parse"),
-			["Thread.sleep"] = new(ConverterHelper.ThreadHelperClassName + ".Sleep", HelperClassKind.ThreadHelper)
+			["Thread.sleep"] = new(ConverterHelper.ThreadHelperClassName + ".Sleep", HelperClassKind.ThreadHelper),
+			["System.currentTimeMillis"] = new(HelperClasses.DateTimeHelperClassName + "." + HelperClasses.CurrentUnixTimeMillisMethodName, HelperClassKind.DateTimeHelper),
+			["Arrays.fill"] = new(HelperClasses.ArrayHelperClassName + ".Fill", HelperClassKind.ArrayHelper),
+			["Arrays.copyOf"] = new(HelperClasses.ArrayHelperClassName + ".CopyOf", HelperClassKind.ArrayHelper),
+			["Arrays.copyOfRange"] = new(HelperClasses.ArrayHelperClassName + ".CopyOfRange", HelperClassKind.ArrayHelper),
+			["Math.random"] = new(HelperClasses.MathHelperClassName + "." + HelperClasses.MathRandomNextDoubleMethodName, HelperClassKind.MathHelper),
+			["Math.expm1"] = new(HelperClasses.MathHelperClassName + "." + HelperClasses.MathExpm1MethodName, HelperClassKind.MathHelper),
+			["Math.log1p"] = new(HelperClasses.MathHelperClassName + "." + HelperClasses.MathLog1pMethodName, HelperClassKind.MathHelper)
 		};
 
 		attributeMappings = new Dictionary<string, Mapping>
@@ -130,6 +137,8 @@ internal static partial class ConversionTables
 			("startsWith", 1, ".StartsWith($1)"), ("endsWith", 1, ".EndsWith($1)"), ("indexOf", 1, ".IndexOf($1)"),
 			("substring", 1, ".Substring($1)"), ("replace", 2, ".Replace($1, $2)")
 		});
+		methodMappings["java.lang.String.split/1"] = new MemberMapping("split", 1, ".Split($1, true)", HelperClassKind.StringHelper);
+		methodMappings["java.lang.String.getBytes/0"] = new MemberMapping("getBytes", 0, ".GetBytes()", HelperClassKind.StringHelper);
 		AddMembers("java.lang.StringBuilder", new (string, int, string)[]
 		{
 			("append", 1, ".Append($1)"), ("insert", 2, ".Insert($1, $2)"), ("length", 0, ".Length"), ("charAt", 1, "[$1]"),
@@ -179,6 +188,12 @@ internal static partial class ConversionTables
 		}
 		foreach (string set in new[] { "HashSet", "Set", "TreeSet" })
 			AddMembers("java.util." + set, setMembers);
+		foreach (string collection in new[] { "ArrayList", "List", "LinkedList", "Vector", "HashSet", "Set", "TreeSet" })
+		{
+			methodMappings["java.util." + collection + ".containsAll/1"] = new MemberMapping("containsAll", 1, "." + HelperClasses.CollectionContainsAllHelperMethodName + "($1)", HelperClassKind.CollectionHelper);
+			methodMappings["java.util." + collection + ".removeAll/1"] = new MemberMapping("removeAll", 1, "." + HelperClasses.CollectionRemoveAllHelperMethodName + "($1)", HelperClassKind.CollectionHelper);
+			methodMappings["java.util." + collection + ".retainAll/1"] = new MemberMapping("retainAll", 1, "." + HelperClasses.CollectionRetainAllHelperMethodName + "($1)", HelperClassKind.CollectionHelper);
+		}
 		initialized = true;
 	}
 
