@@ -243,7 +243,7 @@ public static class _g2208
             // Curly single quotes are replaced only when _g184 is not set.
             if (!AppCore._g184)
             {
-                foreach (int quote in new int[] { 8216, 8217 })
+                foreach (int quote in new int[] { 8217, 8216 }) // the closing one first, while the opening one does not yet start a literal
                 {
                     int pos = text.Length;
                     while ((pos = TextScanner.LastIndexOfCode(text, (char)quote, pos - 1)) > -1)

@@ -53,7 +53,8 @@ static partial class _g639
                     string typeProx = line.Substring(posStart, leftParen - posStart).Trim();
                     // The type is removed only when the same text also appears before "new", i.e.
                     // it is already named in the declaration.
-                    if (_g1784._g1794(line, typeProx) < pos)
+                    int typePos = _g1784._g1794(line, typeProx);
+                    if (typePos > -1 && typePos < pos)
                         line = line.Remove(posStart, leftParen - posStart);
                 }
             }

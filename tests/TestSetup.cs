@@ -23,6 +23,22 @@ internal static class TestSetup
 /// <summary>Conversions as the started program runs them.</summary>
 internal static class Run
 {
+	/// <summary>Runs the test with the settings that set makes, in a fresh data folder of its own, so that no other test sees them.</summary>
+	public static void WithSettings(Action set, Action test)
+	{
+		string folder = AppCore._g252;
+		AppCore._g252 = Path.Combine(Path.GetTempPath(), "converter-tests-" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			set();
+			test();
+		}
+		finally
+		{
+			AppCore._g252 = folder;
+		}
+	}
+
 	/// <summary>A snippet through ConversionProcess.</summary>
 	public static string Snippet(string java)
 	{

@@ -20,7 +20,7 @@ internal static class CSharpBuilder
 
 	public static string Build(JavaUnit unit)
 	{
-		string withoutAnonymousClasses = AnonymousClasses(unit);
+		string withoutAnonymousClasses = CollectionInitializers(AnonymousClasses(unit));
 		if (withoutAnonymousClasses != unit.Text)
 		{
 			unit = ConversionContext.UnitFor(withoutAnonymousClasses, unit.File);
@@ -80,9 +80,9 @@ internal static class CSharpBuilder
 		List<string> usings = new();
 		foreach (JavaImport import in unit.Imports.Where(i => !i.IsStatic))
 		{
-			// imports of the Java library are not namespaces of the target; a user package is
+			// the imports of the packages the Ignore_imports option names give no using; a user package does
 			string package = import.Name.EndsWith(".*", StringComparison.Ordinal) ? import.Name.Substring(0, import.Name.Length - 2) : import.Name.Substring(0, Math.Max(0, import.Name.LastIndexOf('.')));
-			if (package.Length > 0 && !package.StartsWith("java.", StringComparison.Ordinal) && !package.StartsWith("javax.", StringComparison.Ordinal) && !usings.Contains(package))
+			if (package.Length > 0 && !Options.ConverterOptions.IgnoreImportStatement("import " + import.Name + ";") && !usings.Contains(package))
 				usings.Add(package);
 			edits.Add(WholeLines(unit, import.Start, import.End));
 		}
@@ -108,7 +108,10 @@ internal static class CSharpBuilder
 		{
 			string trimmed = lines[i].TrimStart();
 			if (!trimmed.StartsWith("//") && !trimmed.StartsWith("*") && !trimmed.StartsWith("/*"))
+			{
 				csUsings.RemoveQualifiers(ref lines[i]);
+				_g639.Copyright_LorriVik_g641(ref lines[i]);
+			}
 		}
 		text = string.Join("\n", lines);
 		string declarations = csUsings.GetMissingDeclarations(new StringBuilder(text)).Replace("\r\n", newLine);
@@ -379,6 +382,30 @@ internal static class CSharpBuilder
 			}
 		}
 		return Apply(unit.Text, edits);
+	}
+
+	private static readonly Regex collectionFactory = new(@"(?<type>[\w.]+)\s*(?<arguments><(?:[^<>;=]|<(?:[^<>;=]|<[^<>;=]*>)*>)*>)\s+[\w$]+\s*=\s*(?<factory>(?:java\.util\.)?(?:List\.of|Arrays\.asList|Map\.ofEntries|Map\.of)\s*\()");
+
+	/// <summary>
+	/// The List.of, Arrays.asList, Map.of and Map.ofEntries calls that initialize a declared field
+	/// or local become collection initializers of the declared type (_g498).
+	/// </summary>
+	private static string CollectionInitializers(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		List<Edit> edits = new();
+		foreach (Match match in collectionFactory.Matches(text))
+		{
+			Group factory = match.Groups["factory"];
+			int close = JavaParser.MatchingBracket(text, code, factory.Index + factory.Length - 1);
+			if (!code[match.Index] || close < 0)
+				continue;
+			string expression = text.Substring(factory.Index, close + 1 - factory.Index);
+			string type = match.Groups["type"].Value, arguments = match.Groups["arguments"].Value;
+			if (factory.Value.Contains("Map.") ? _g498._g500(ref expression, type, arguments) : _g498._g499(ref expression, type, arguments))
+				edits.Add(new Edit { Start = factory.Index, End = close + 1, Text = expression });
+		}
+		return Apply(text, edits);
 	}
 
 	/// <summary>

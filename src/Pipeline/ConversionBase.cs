@@ -14,8 +14,12 @@ internal static class ConversionBase
 	{
 		return ConversionContext.Guard("format", file, () =>
 		{
-			string formatted = Indent(SplitLines(text), JavaParser.NewLineOf(text));
+			string newLine = JavaParser.NewLineOf(text);
+			string formatted = Indent(SplitLines(text), newLine);
 			ConversionBypass.RemoveMarkers(ref formatted);
+			for (int i = 0; i < ConversionContext.UnconvertedCode.Count; i++)
+				formatted = System.Text.RegularExpressions.Regex.Replace(formatted, @"[ \t]*" + System.Text.RegularExpressions.Regex.Escape(ConversionContext.UnconvertedCodeMarker(i)),
+					_ => System.Text.RegularExpressions.Regex.Replace(ConversionContext.UnconvertedCode[i], "\r\n|\r|\n", newLine).TrimStart('\r', '\n'));
 			return formatted;
 		}, text);
 	}
@@ -36,6 +40,9 @@ internal static class ConversionBase
 			lines.RemoveAt(lines.Count - 1);
 		return lines;
 	}
+
+	/// <summary>A creation that a collection initializer's brace follows: "new List&lt;int&gt; {".</summary>
+	private static readonly System.Text.RegularExpressions.Regex collectionCreation = new(@"\bnew\s+[\w.]+\s*<.*>\s*$");
 
 	/// <summary>Splits the text into lines, moving block braces and second statements onto lines of their own.</summary>
 	private static List<Line> SplitLines(string text)
@@ -97,7 +104,7 @@ internal static class ConversionBase
 			breakBeforeCode = false;
 			if (c == '{')
 			{
-				bool block = !(previous == '=' || previous == ',' || previous == '(' || previous == '[' || previous == '{' || previous == ']');
+				bool block = !(previous == '=' || previous == ',' || previous == '(' || previous == '[' || previous == '{' || previous == ']' || collectionCreation.IsMatch(lines[^1].Text.ToString()));
 				braces.Push(block);
 				if (block)
 				{
@@ -188,7 +195,7 @@ internal static class ConversionBase
 				if (blocks.Count > 0 && blocks.Peek().IsSwitch && IsCaseLabel(t))
 					level--;
 			}
-			result.Add(TextScanner.Repeat(level, unit) + t);
+			AddFormattedLine(result, TextScanner.Repeat(level, unit) + t, unit);
 
 			for (int i = 0; i < t.Length; i++)
 			{
@@ -212,6 +219,21 @@ internal static class ConversionBase
 		while (result.Count > 0 && result[^1].Length == 0)
 			result.RemoveAt(result.Count - 1);
 		return string.Join(newLine, result) + (lines.Count > 1 && lines[^1].Text.Length == 0 ? newLine : "");
+	}
+
+	/// <summary>The code line, broken by the Break* options (ConverterOptions.FormatLine), its continuation lines indented in the output's own unit.</summary>
+	private static void AddFormattedLine(List<string> result, string line, string unit)
+	{
+		result.Add(line);
+		int at = result.Count - 1;
+		Options.ConverterOptions.FormatLine(ref line, result, at);
+		List<string> broken = line.Split("\r\n").Concat(result.Skip(at + 1)).Select(l =>
+		{
+			string indentation = TextScanner.GetIndentation(l);
+			return indentation.Replace(_g2208.Indent, unit) + l.Substring(indentation.Length);
+		}).ToList();
+		result.RemoveRange(at, result.Count - at);
+		result.AddRange(broken);
 	}
 
 	private static bool IsCaseLabel(string line) => line.StartsWith("case ") || line.StartsWith("default:") || line.StartsWith("default ->") || line == "default";

@@ -104,6 +104,10 @@ internal sealed class ConversionContext
 	/// <summary>The file each first pass output came from, for the steps that are given only the text.</summary>
 	public static readonly Dictionary<string, string> FirstPassFiles = new();
 
+	/// <summary>The code that the first pass uncommented without conversion, each standing as the comment UnconvertedCodeMarker gives until the formatter writes it.</summary>
+	public static readonly List<string> UnconvertedCode = new();
+	public static string UnconvertedCodeMarker(int index) => "/*\u0003" + index + "*/";
+
 	/// <summary>The classes the build step made of anonymous classes.</summary>
 	public static readonly HashSet<string> GeneratedClasses = new();
 
@@ -118,6 +122,7 @@ internal sealed class ConversionContext
 		units.Clear();
 		typesByName.Clear();
 		GeneratedClasses.Clear();
+		UnconvertedCode.Clear();
 		FirstPassFiles.Clear();
 		Current = new ConversionContext();
 		Copyright.ResetChanges();

@@ -22,7 +22,9 @@ internal static class FirstPassConversion
 		string result = ConversionContext.Guard("first pass", file, () =>
 		{
 			RecordParsedLines(text, file);
-			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(text), out notes);
+			string java = text;
+			_g2208.ReplaceTypographicCharacters(ref java);
+			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(UncommentTaggedCode(java)), out notes);
 			ConversionBypass.InsertMarkers(ref translated);
 			return translated;
 		}, text);
@@ -46,6 +48,35 @@ internal static class FirstPassConversion
 			ConversionHistory.RecordParsedLine(line.TrimEnd('\r'), type?.Name ?? "", file ?? "", false);
 			start += line.Length + 1;
 		}
+	}
+
+	/// <summary>
+	/// The commented-out code between the tags of the options comes back as code: converted with
+	/// the rest (Convert_and_uncomment_code_in_comments), or as it is written
+	/// (Uncomment_code_in_comments_without_conversion), through a comment that stands for it until the formatter.
+	/// </summary>
+	private static string UncommentTaggedCode(string text)
+	{
+		if (Options.ConverterOptions.Convert_and_uncomment_code_in_comments.Length == 0 && Options.ConverterOptions.Uncomment_code_in_comments_without_conversion.Length == 0)
+			return text;
+		string newLine = JavaParser.NewLineOf(text);
+		List<string> lines = Regex.Split(text, "\r\n|\r|\n").ToList();
+		bool inCommentCodeTag = false;
+		for (int i = 0; i < lines.Count; i++)
+		{
+			if (!lines[i].TrimStart().StartsWith(CommentMarkers.CodeCommentMarker, StringComparison.Ordinal))
+				continue;
+			int insertion = i;
+			Options.ConverterOptions.ProcessCodeTags(lines[i], lines, i, ref insertion, ref inCommentCodeTag);
+			StringBuilder unconverted = new();
+			Options.ConverterOptions.ConvertAndUncommentCodeInComments(lines[i], unconverted, lines, i, out bool tagged);
+			if (tagged)
+			{
+				ConversionContext.UnconvertedCode.Add(unconverted.ToString());
+				lines[i] = ConversionContext.UnconvertedCodeMarker(ConversionContext.UnconvertedCode.Count - 1);
+			}
+		}
+		return string.Join(newLine, lines.Where(l => l != "ignore"));
 	}
 
 	private static string TranslateUnicodeEscapes(string text)

@@ -1,0 +1,67 @@
+using Options;
+using Xunit;
+
+/// <summary>The first-commit parts that the conversion calls at their steps, each with its option turned from its default.</summary>
+public class JoinedPartsTests
+{
+	[Fact]
+	public void TheBreakOptionsBreakLongCodeLinesWithContinuationsInTheOutputsIndentation()
+	{
+		string java = "class A {\n    void f(int alpha, int beta) {\n        if (alpha > 1 && beta > 2) { g(alpha, beta); }\n        String s = \"one\" + \"two\";\n    }\n}\n";
+		Run.WithSettings(() =>
+		{
+			ConverterOptions.BreakControlStructures = true;
+			ConverterOptions.BreakControlStructuresMinimumConditions = 2;
+			ConverterOptions.BreakMethodDeclarations = true;
+			ConverterOptions.BreakMethodDeclarationsMaximumCharactersPerLine = 20;
+			ConverterOptions.BreakMethodCalls = true;
+			ConverterOptions.BreakMethodCallsMaximumCharactersPerLine = 10;
+			ConverterOptions.BreakStringConcatenation = true;
+			ConverterOptions.BreakStringConcatenationMinimumLineLength = 10;
+		}, () => Assert.Equal("internal class A\n{\n\tinternal virtual void f(int alpha,\n\t\tint beta)\n\t{\n\t\tif (alpha > 1\n\t\t\t&& beta > 2)\n\t\t{\n\t\t\tg(alpha,\n\t\t\t\tbeta);\n\t\t}\n" +
+			"\t\tstring s = \"one\"\n\t\t\t+ \"two\";\n\t}\n}", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void TheIgnoreImportsOptionDecidesWhichImportsGiveAUsing()
+	{
+		string java = "package p;\nimport java.util.List;\nimport org.lib.Thing;\nclass A { }\n";
+		Assert.StartsWith("using org.lib;\n\nnamespace p", Run.Snippet(java));
+		Run.WithSettings(() => ConverterOptions.Ignore_imports = "org", () => Assert.StartsWith("using java.util;\n\nnamespace p", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void TaggedCommentedOutCodeComesBackConvertedOrAsWritten()
+	{
+		string java = "void f() {\n    //<conv>\n    //java.util.ArrayList<String> a = new java.util.ArrayList<String>();\n    //</conv>\n    //<raw>\n    //String keep = \"x\";\n    //</raw>\n}\n";
+		Assert.Contains("//java.util.ArrayList<String>", Run.Snippet(java));
+		Run.WithSettings(() =>
+		{
+			ConverterOptions.Convert_and_uncomment_code_in_comments = "conv";
+			ConverterOptions.Uncomment_code_in_comments_without_conversion = "raw";
+		}, () => Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f()\n{\n\tList<string> a = new List<string>();\nString keep = \"x\";\n}", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void TargetTypedNewDropsTheTypeThatTheDeclarationNames()
+	{
+		string java = "class A {\n    StringBuilder b = new StringBuilder();\n    void f() {\n        StringBuilder c = new StringBuilder();\n        Object o = new StringBuilder();\n    }\n}\n";
+		Run.WithSettings(() => Copyright_LorriVik_g646._g648 = true, () => Assert.Equal("using System.Text;\n\ninternal class A\n{\n\tinternal StringBuilder b = new();\n\tinternal virtual void f()\n\t{\n" +
+			"\t\tStringBuilder c = new();\n\t\tobject o = new StringBuilder();\n\t}\n}", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void CollectionFactoriesBecomeInitializersThatTheFormatterKeepsOnTheirLine()
+	{
+		string java = "class A {\n    java.util.List<Integer> xs = java.util.List.of(1, 2);\n    void f() {\n        java.util.List<String> n = java.util.Arrays.asList(\"x\");\n" +
+			"        java.util.Map<String, Integer> m = java.util.Map.of(\"a\", 1);\n        java.util.Map<String, Integer> e = java.util.Map.ofEntries(java.util.Map.entry(\"k\", 2));\n    }\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal class A\n{\n\tinternal List<int> xs = new List<int> {1, 2};\n\tinternal virtual void f()\n\t{\n\t\tList<string> n = new List<string> {\"x\"};\n" +
+			"\t\tDictionary<string, int> m = new Dictionary<string, int> { {\"a\", 1} };\n\t\tDictionary<string, int> e = new Dictionary<string, int> { {\"k\", 2} };\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void TypographicQuotesInCodeBecomePlainOnes()
+	{
+		Assert.Equal("internal string s = \"a’b\";\ninternal char c = 'x';", Run.Snippet("String s = \u201ca’b\u201d;\nchar c = \u2018x\u2019;\n"));
+	}
+}
