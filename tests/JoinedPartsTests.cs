@@ -65,3 +65,24 @@ public class JoinedPartsTests
 		Assert.Equal("internal string s = \"a’b\";\ninternal char c = 'x';", Run.Snippet("String s = \u201ca’b\u201d;\nchar c = \u2018x\u2019;\n"));
 	}
 }
+
+public class NameConflictTests
+{
+	[Fact]
+	public void ConflictingNamesAreRenamedWithTheirUsesInEveryFileUnderANote()
+	{
+		string folder = Run.Folder(out Conversion conversion,
+			("A.java", "class A {\n    int size;\n    int size() { return size; }\n    void A() { }\n    String ToString() { return \"a\"; }\n    public String toString() { return ToString(); }\n}\n", null),
+			("B.java", "class B {\n    void f(A a) { a.size = a.size(); a.A(); new A(); }\n}\n", null));
+		string a = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "A.cs"));
+		string note = "\t//" + ConverterOptions.NoteMessage;
+		Assert.Equal(3, conversion.WarningCount);
+		Assert.Contains(note + "Field name conflicts with a method name of the current type:\n\tinternal int size_Conflict;", a);
+		Assert.Contains("\t\treturn size_Conflict;", a);
+		Assert.Contains(note + "Members cannot have the same name as their enclosing type:\n\tinternal virtual void A_Conflict()", a);
+		Assert.Contains(note + "Method name conflics with another method's changed name:\n\tinternal virtual string ToString_Conflict()", a);
+		Assert.Contains("\t\treturn ToString_Conflict();", a);
+		Assert.Contains("\t\ta.size_Conflict = a.size();\n\t\ta.A_Conflict();\n\t\tnew A();", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "B.cs")));
+		System.IO.Directory.Delete(folder, true);
+	}
+}

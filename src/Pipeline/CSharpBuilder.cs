@@ -20,6 +20,12 @@ internal static class CSharpBuilder
 
 	public static string Build(JavaUnit unit)
 	{
+		string renamed = NameConflicts.Rename(unit);
+		if (renamed != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(renamed, unit.File);
+			PassConverter.RecordAll(unit);
+		}
 		string withoutAnonymousClasses = CollectionInitializers(AnonymousClasses(unit));
 		if (withoutAnonymousClasses != unit.Text)
 		{
@@ -177,7 +183,7 @@ internal static class CSharpBuilder
 			// the methods every object has
 			int close = Copyright_LorriVik_g261._g269(body, match.Index + match.Length - 1);
 			int count = close < 0 ? -1 : body.Substring(match.Index + match.Length, close - match.Index - match.Length).Trim().Length == 0 ? 0 : TextScanner.SplitTopLevel(body.Substring(match.Index + match.Length, close - match.Index - match.Length), ',', false).Length;
-			if (receiver.Length > 0 && objectMethods.TryGetValue(member + "/" + count, out string netName))
+			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName))
 				return receiver + "." + netName + "(";
 			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
 			if (owner != null && owner.Kind == TypeDeclarationKind.RecordType && owner.RecordFields.Contains(member) && count == 0)
@@ -590,7 +596,7 @@ internal static class CSharpBuilder
 		(string parameters, string where) = TypeParameters(method.TypeParameters);
 		string name = method.Name;
 		// the methods of Java's Object and Comparable have their .NET names; Object's are overrides
-		if (owner.Kind != TypeDeclarationKind.InterfaceType && objectMethods.TryGetValue(name + "/" + method.ParameterList.Count, out string netName))
+		if (owner.Kind != TypeDeclarationKind.InterfaceType && ObjectMethods.TryGetValue(name + "/" + method.ParameterList.Count, out string netName))
 		{
 			name = netName;
 			int virtualWord = words.FindIndex(w => w == "virtual" || w.EndsWith("override"));
@@ -620,7 +626,7 @@ internal static class CSharpBuilder
 		return method.HasAnnotation("Override") && !(method.Owner.Extends.Count == 0 && method.Owner.ImplementedInterfaceMembers.Contains(method));
 	}
 
-	private static readonly Dictionary<string, string> objectMethods = new() { ["toString/0"] = "ToString", ["equals/1"] = "Equals", ["hashCode/0"] = "GetHashCode", ["compareTo/1"] = "CompareTo" };
+	internal static readonly Dictionary<string, string> ObjectMethods = new() { ["toString/0"] = "ToString", ["equals/1"] = "Equals", ["hashCode/0"] = "GetHashCode", ["compareTo/1"] = "CompareTo" };
 
 	private static bool CanBeDerived(JavaType type)
 	{

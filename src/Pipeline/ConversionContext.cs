@@ -123,6 +123,7 @@ internal sealed class ConversionContext
 		typesByName.Clear();
 		GeneratedClasses.Clear();
 		UnconvertedCode.Clear();
+		NameConflicts.Reset();
 		FirstPassFiles.Clear();
 		Current = new ConversionContext();
 		Copyright.ResetChanges();

@@ -74,6 +74,8 @@ internal static class ConversionNotes
 				found.Add((type.ModifiersStart, ConversionCommentType.SealedInterface));
 			if (type.Has("non-sealed"))
 				found.Add((type.ModifiersStart, ConversionCommentType.NonSealedClass));
+			foreach ((JavaMember member, ConversionCommentType kind) in NameConflicts.Find(type))
+				found.Add((member.Start, kind));
 			foreach (JavaMember member in type.Members)
 			{
 				// a class or record declared in a method body is not converted

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+/// <summary>
+/// The names that C# forbids where Java allows them: a member named like its class, a field named
+/// like a method of its class, and a method named like the .NET name that another method of its
+/// class takes. The first pass writes their notes; the build step renames the declaration and its
+/// uses, in every file of the conversion, by the renaming options (RenamingToken, UseRenamingSuffix).
+/// </summary>
+internal static class NameConflicts
+{
+	/// <summary>The conflicting members of the type, with the note of each.</summary>
+	public static IEnumerable<(JavaMember Member, ConversionCommentType Kind)> Find(JavaType type)
+	{
+		if (type.IsAnnotationType || type.IsDelegate)
+			yield break;
+		List<JavaMember> methods = type.Methods.Where(m => !m.IsConstructor).ToList();
+		foreach (JavaMember member in type.Members.Where(m => m.Name.Length > 0 && !m.IsConstructor && m.Kind != StatementKind.Other))
+		{
+			if (member.Name == type.Name)
+				yield return (member, ConversionCommentType.MembersCannotBeNamedSameAsEnclosingType);
+			else if (member.Kind == StatementKind.FieldDeclaration && methods.Any(m => m.Name == member.Name))
+				yield return (member, ConversionCommentType.FieldNameConflictsWithMethodName);
+			else if (member.Kind != StatementKind.FieldDeclaration && type.Kind != TypeDeclarationKind.InterfaceType
+				&& methods.Any(m => m != member && m.ParameterList.Count == member.ParameterList.Count && CSharpBuilder.ObjectMethods.TryGetValue(m.Name + "/" + m.ParameterList.Count, out string netName) && netName == member.Name))
+				yield return (member, ConversionCommentType.MethodNameConflictsWithOtherMethodName);
+		}
+	}
+
+	/// <summary>The renames of the conversion (the type's full name, the name, whether it is a field, the new name), found once, before any file is rewritten.</summary>
+	private static List<(string Type, string Name, bool IsField, string NewName)> renames;
+
+	public static void Reset() => renames = null;
+
+	/// <summary>The Java text with the conflicting declarations of the conversion and their uses renamed.</summary>
+	public static string Rename(JavaUnit unit)
+	{
+		renames ??= ConversionContext.AllTypes.SelectMany(t => Find(t).Select(c => (t.FullName, c.Member.Name, c.Member.Kind == StatementKind.FieldDeclaration,
+			c.Member.Kind == StatementKind.FieldDeclaration ? Options.ConverterOptions.GetFieldName(c.Member.Name, "", true, true) : Options.ConverterOptions.GetMethodName(c.Member.Name, "", true, true)))).Distinct().ToList();
+		string text = unit.Text;
+		SortedDictionary<int, (int Length, string Name)> edits = new();
+		foreach ((string typeName, string name, bool isField, string newName) in renames)
+		{
+			foreach (Match use in Regex.Matches(text, @"(?<![\w$])" + Regex.Escape(name) + @"(?![\w$])"))
+			{
+				if (unit.Code[use.Index] && RefersTo(unit, use.Index, name, typeName, isField))
+					edits[use.Index] = (name.Length, newName);
+			}
+		}
+		foreach (KeyValuePair<int, (int Length, string Name)> edit in edits.Reverse())
+			text = text.Remove(edit.Key, edit.Value.Length).Insert(edit.Key, edit.Value.Name);
+		return text;
+	}
+
+	/// <summary>
+	/// The name at the position is the member of the type: a call for a method, not for a field;
+	/// unqualified (or on this) in the type, a type nested in it or one derived from it; qualified by
+	/// the type's name or by an expression of its type. A constructor, a creation and a local of the same name are not.
+	/// </summary>
+	private static bool RefersTo(JavaUnit unit, int position, string name, string typeName, bool isField)
+	{
+		string text = unit.Text;
+		int after = position + name.Length;
+		while (after < text.Length && char.IsWhiteSpace(text[after]))
+			after++;
+		bool call = after < text.Length && text[after] == '(';
+		if (call == isField || Regex.IsMatch(text.Substring(0, position), @"\bnew\s+$"))
+			return false;
+		JavaType enclosing = unit.AllTypes.Where(t => t.Start <= position && position <= t.BodyEnd).LastOrDefault();
+		JavaMember member = enclosing?.Members.FirstOrDefault(m => m.Start <= position && position <= System.Math.Max(m.HeaderEnd, m.BodyEnd));
+		if (enclosing == null || unit.AllTypes.Any(t => t.Start <= position && position < t.HeaderEnd) || member != null && member.IsConstructor && position < member.HeaderEnd && text.IndexOf('(', member.TypeStart) > position)
+			return false;
+		int lineStart = text.LastIndexOf('\n', System.Math.Max(0, position - 1)) + 1;
+		ReferenceAnalyzer.GetReferenceBounds(text.Substring(lineStart, after - lineStart), name, position - lineStart, out string qualifier, out _, out _);
+		if (qualifier.Length == 0 || qualifier == "this")
+		{
+			// a field named like its class is not the class where a name or a member access follows
+			if (isField && qualifier.Length == 0 && after < text.Length && (Scanner.IsFirstNameChar(text[after]) || text[after] == '.') && name == typeName.Split('.')[^1])
+				return false;
+			if (isField && qualifier.Length == 0 && member != null && member.Locals.ContainsKey(name))
+				return false;
+			for (JavaType t = enclosing; t != null; t = t.Outer)
+				for (JavaType b = t; b != null; b = b.BaseClass)
+					if (b.FullName == typeName)
+						return true;
+			return false;
+		}
+		if (qualifier == typeName || typeName.EndsWith("." + qualifier, System.StringComparison.Ordinal))
+			return true;
+		ConversionContext context = ConversionContext.Current;
+		(JavaType type, JavaMember method) = (context.CurrentType, context.CurrentMethod);
+		(context.CurrentType, context.CurrentMethod) = (enclosing, member);
+		JavaType owner = ConversionContext.FindType(context.TypeOf(qualifier));
+		(context.CurrentType, context.CurrentMethod) = (type, method);
+		for (JavaType b = owner; b != null; b = b.BaseClass)
+			if (b.FullName == typeName)
+				return true;
+		return false;
+	}
+}
