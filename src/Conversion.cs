@@ -325,6 +325,7 @@ public sealed class Conversion
 			// Write the resulting file:
 			CommonConversion.WriteFileWithEncoding(ConversionDictionary[key].DestinationPath, ConversionDictionary[key].ConvertedCode.TrimStart(new char[] {'\n', '\r'}), ConversionDictionary[key].InputEncoding);
 		}
+		CommonConversion.WriteHelperClassFiles();
 		// Runs after every C# file has been written and takes only the C# extension, so it depends
 		// on the files already being on disk.
 		JavaImportsConverter.ConvertAllJavaImportStaticStatements(this.CSharpFileExtensionWithSharp);

@@ -102,7 +102,11 @@ internal static partial class ConversionTables
 			["Arrays.copyOfRange"] = new(HelperClasses.ArrayHelperClassName + ".CopyOfRange", HelperClassKind.ArrayHelper),
 			["Math.random"] = new(HelperClasses.MathHelperClassName + "." + HelperClasses.MathRandomNextDoubleMethodName, HelperClassKind.MathHelper),
 			["Math.expm1"] = new(HelperClasses.MathHelperClassName + "." + HelperClasses.MathExpm1MethodName, HelperClassKind.MathHelper),
-			["Math.log1p"] = new(HelperClasses.MathHelperClassName + "." + HelperClasses.MathLog1pMethodName, HelperClassKind.MathHelper)
+			["Math.log1p"] = new(HelperClasses.MathHelperClassName + "." + HelperClasses.MathLog1pMethodName, HelperClassKind.MathHelper),
+			["java.nio.ByteBuffer.allocate"] = new(HelperClasses.ByteBufferSimulationClassName + ".allocate", HelperClassKind.ByteBufferSimulation),
+			["ByteBuffer.allocate"] = new(HelperClasses.ByteBufferSimulationClassName + ".allocate", HelperClassKind.ByteBufferSimulation),
+			["java.nio.ByteBuffer.allocateDirect"] = new(HelperClasses.ByteBufferSimulationClassName + ".allocateDirect", HelperClassKind.ByteBufferSimulation),
+			["ByteBuffer.allocateDirect"] = new(HelperClasses.ByteBufferSimulationClassName + ".allocateDirect", HelperClassKind.ByteBufferSimulation)
 		};
 
 		attributeMappings = new Dictionary<string, Mapping>
@@ -139,6 +143,10 @@ internal static partial class ConversionTables
 		});
 		methodMappings["java.lang.String.split/1"] = new MemberMapping("split", 1, ".Split($1, true)", HelperClassKind.StringHelper);
 		methodMappings["java.lang.String.getBytes/0"] = new MemberMapping("getBytes", 0, ".GetBytes()", HelperClassKind.StringHelper);
+		methodMappings["java.lang.String.getBytes/1"] = new MemberMapping("getBytes", 1, ".GetBytes($1)", HelperClassKind.StringHelper);
+		methodMappings["java.lang.String.startsWith/2"] = new MemberMapping("startsWith", 2, ".StartsWith($1, $2)", HelperClassKind.StringHelper);
+		typeMappings["java.nio.ByteBuffer"] = new Mapping(HelperClasses.ByteBufferSimulationClassName, HelperClassKind.ByteBufferSimulation);
+		typeMappings["ByteBuffer"] = typeMappings["java.nio.ByteBuffer"];
 		AddMembers("java.lang.StringBuilder", new (string, int, string)[]
 		{
 			("append", 1, ".Append($1)"), ("insert", 2, ".Insert($1, $2)"), ("length", 0, ".Length"), ("charAt", 1, "[$1]"),
@@ -173,10 +181,17 @@ internal static partial class ConversionTables
 			new(@"\bnew\s+BufferedWriter\s*\(\s*new\s+OutputStreamWriter\s*\(([^(),]*),\s*""([^""]*)""\s*\)\s*\)", m => "new System.IO.StreamWriter(" + m.Groups[1].Value.Trim() + ", " + Charset(m.Groups[2].Value) + ")"),
 			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*),\s*""([^""]*)""\s*\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ", " + Charset(m.Groups[2].Value) + ")"),
 			new(@"\bnew\s+BufferedWriter\s*\(\s*new\s+OutputStreamWriter\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamWriter(" + m.Groups[1].Value.Trim() + ")"),
-			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ")")
+			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ")"),
+			// a string of bytes: the StringHelper decodes them; of chars, the string constructor stays
+			new(@"\bnew\s+String\s*\(([^()]*)\)", m => ConversionContext.Current.TypeOf(m.Groups[1].Value.Split(',')[0]).Replace(" ", "") != "byte[]" ? m.Value :
+				HelperClasses.StringHelperClassName + ".NewString(" + m.Groups[1].Value + ")", HelperClassKind.StringHelper)
 		};
 		foreach (string list in new[] { "ArrayList", "List", "LinkedList", "Vector" })
+		{
 			AddMembers("java.util." + list, listMembers);
+			// remove(int) returns the element it removes, which List.RemoveAt does not
+			methodMappings["java.util." + list + ".remove/1/used"] = new MemberMapping("remove", 1, "." + HelperClasses.ListRemoveAndReturnHelperMethodName + "($1)", HelperClassKind.ListHelper, firstArgumentType: "int", resultUsed: true);
+		}
 		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable" })
 		{
 			// the strict get (null for a missing key) comes before the indexer, when its option is on
@@ -215,7 +230,13 @@ internal static partial class ConversionTables
 		foreach (PatternEntry entry in patternEntries)
 		{
 			bool[] mask = JavaParser.CodeMask(code);
-			code = entry.Pattern.Replace(code, m => mask[m.Index] ? entry.Replacement(m) : m.Value);
+			code = entry.Pattern.Replace(code, m =>
+			{
+				string replacement = mask[m.Index] ? entry.Replacement(m) : m.Value;
+				if (replacement != m.Value && entry.Helper != HelperClassKind.None)
+					Copyright.NotifyItemAdded(entry.Helper);
+				return replacement;
+			});
 		}
 		return code;
 	}
@@ -242,11 +263,17 @@ internal static partial class ConversionTables
 	/// <summary>The member mappings of the qualified Java type.</summary>
 	public static IEnumerable<MemberMapping> GetMemberMappings(string javaType) =>
 		methodMappings.Where(p => p.Key.StartsWith(javaType + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', javaType.Length + 1) < 0)
-			.OrderBy(p => p.Value.When != null || p.Value.FirstArgumentType.Length > 0 ? 0 : 1).Select(p => p.Value);
+			.OrderBy(p => p.Value.ResultUsed ? 0 : p.Value.When != null || p.Value.FirstArgumentType.Length > 0 ? 1 : 2).Select(p => p.Value);
 
 	/// <summary>The qualified .NET name of a Java API type, "" when it has none: "java.util.ArrayList" gives "System.Collections.Generic.List".</summary>
-	public static string GetDotNetTypeName(string javaType) =>
-		initialized && typeMappings.TryGetValue(javaType, out Mapping mapping) ? mapping.Target : "";
+	public static string GetDotNetTypeName(string javaType)
+	{
+		if (!initialized || !typeMappings.TryGetValue(javaType, out Mapping mapping))
+			return "";
+		if (mapping.Helper != HelperClassKind.None)
+			Copyright.NotifyItemAdded(mapping.Helper);
+		return mapping.Target;
+	}
 }
 
 /// <summary>A Java construct of several calls, found by its pattern, and the C# that replaces it.</summary>
@@ -254,11 +281,14 @@ internal sealed class PatternEntry
 {
 	public Regex Pattern { get; }
 	public System.Func<Match, string> Replacement { get; }
+	/// <summary>The helper class a replacement calls, None when it calls none.</summary>
+	public HelperClassKind Helper { get; }
 
-	public PatternEntry(string pattern, System.Func<Match, string> replacement)
+	public PatternEntry(string pattern, System.Func<Match, string> replacement, HelperClassKind helper = HelperClassKind.None)
 	{
 		Pattern = new Regex(pattern);
 		Replacement = replacement;
+		Helper = helper;
 	}
 }
 
@@ -275,8 +305,12 @@ internal sealed class MemberMapping
 	/// <summary>The declared Java type the first argument must have, "" for any.</summary>
 	public string FirstArgumentType { get; }
 
-	public MemberMapping(string member, int arity, string template, HelperClassKind helper = HelperClassKind.None, System.Func<bool> when = null, string firstArgumentType = "")
+	/// <summary>The mapping applies only where the call's result is used, not to a call that is a statement of its own.</summary>
+	public bool ResultUsed { get; }
+
+	public MemberMapping(string member, int arity, string template, HelperClassKind helper = HelperClassKind.None, System.Func<bool> when = null, string firstArgumentType = "", bool resultUsed = false)
 	{
+		ResultUsed = resultUsed;
 		Member = member;
 		Arity = arity;
 		Template = template;

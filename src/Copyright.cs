@@ -32,19 +32,19 @@ internal static class Copyright
         }
 
         /// <summary>
-        /// Marks the class as needed for the current output; repeated calls keep the flag set and
-        /// may show the notification again.
+        /// Marks the class as needed for the current output; the notification shows when it is
+        /// first marked, not again on repeated calls.
         /// </summary>
         public void ItemAdded()
         {
-            NeedsInsertion = true;
-
             // ThreadHelper gets its name from ConverterHelper, so an empty name only suppresses
             // the status message and still marks insertion.
-            if (Options.General.ShowHelperClassNotifications && name.Length > 0)
+            if (!NeedsInsertion && Options.General.ShowHelperClassNotifications && name.Length > 0)
             {
                 StatusBar.Display(name);
             }
+
+            NeedsInsertion = true;
         }
     }
 

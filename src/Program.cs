@@ -31,7 +31,11 @@ internal static class Program
 		foreach (string arg in args)
 		{
 			if (Directory.Exists(arg))
+			{
+				if (CommonConversion.HelperFolder.Length == 0)
+					CommonConversion.HelperFolder = arg;
 				files.AddRange(Directory.GetFiles(arg, "*.java", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal));
+			}
 			else if (File.Exists(arg))
 				files.Add(arg);
 			else

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 internal static partial class _g2090
 {
 	/// <summary>
-	/// Runs once, on first use of TypeMaps, and reads the AppCore source flags only at that moment.
+	/// Runs once, on first use of _g2090, and reads the AppCore source flags only at that moment.
 	/// Those flags must be final before anything touches this class, because a later change leaves
 	/// the maps as they were built. An exception thrown here comes back as
 	/// TypeInitializationException on every later access.
 	/// </summary>
 	static _g2090()
 	{
-		// Every collection is created before Initialize() and before the language blocks, so none
+		// Every collection is created before InitializeTypeLists() and before the language blocks, so none
 		// is null. A map whose language flag is off stays empty, and lookups in it simply miss.
 		_g2092 = new Dictionary<string, Types>();
 		_g2093 = new Dictionary<string, Types>();
@@ -79,7 +79,7 @@ internal static partial class _g2090
 		_g2172 = new List<string>() { "uint", "System.UInt32", "UInt32" };
 		_g2173 = new List<string>() { "ulong", "System.UInt64", "UInt64" };
 		Copyright_LorriVik_g2181 = new List<char>() { '+', '-' };
-		// Set before Initialize() runs, so that call already sees the final value.
+		// Set before InitializeTypeLists() runs, so that call already sees the final value.
 		Copyright_LorriVik_g2091 = AppCore.CSharpSourcePrimary || AppCore.VBSourcePrimary || AppCore.CSharpSourceSecondary || AppCore.VBSourceSecondary;
 		InitializeTypeLists();
 

@@ -86,3 +86,38 @@ public class NameConflictTests
 		System.IO.Directory.Delete(folder, true);
 	}
 }
+
+public class HelperClassTests
+{
+	[Fact]
+	public void TheStringListAndByteBufferHelpersAreReachedByTheirCalls()
+	{
+		string java = "void f(java.util.List<String> names, byte[] data, String s) {\n    String first = names.remove(0);\n    boolean b = s.startsWith(\"x\", 2);\n" +
+			"    String t = new String(data, \"UTF-8\");\n    String u = new String(new char[] {'a'});\n    byte[] raw = s.getBytes(\"UTF-8\");\n    java.nio.ByteBuffer buffer = java.nio.ByteBuffer.allocate(8);\n}\n";
+		string result = Run.Snippet(java);
+		Assert.StartsWith("using System.Collections.Generic;\n\ninternal virtual void f(List<string> names, sbyte[] data, string s)\n{\n\tstring first = names.RemoveAndReturn(0);\n\tbool b = s.StartsWith(\"x\", 2);\n" +
+			"\tstring t = StringHelper.NewString(data, \"UTF-8\");\n\tstring u = new string(new char[] {'a'});\n\tsbyte[] raw = s.GetBytes(\"UTF-8\");\n\tByteBuffer buffer = ByteBuffer.allocate(8);\n}", result);
+		Assert.Contains("internal static class ListHelper", result);
+		Assert.Contains("internal static class StringHelper", result);
+		Assert.Contains("internal class ByteBuffer", result);
+		Assert.DoesNotContain("ListHelper", Run.Snippet("void f(java.util.List<String> names) {\n    names.remove(0);\n}\n"));
+	}
+
+	[Fact]
+	public void AFolderConversionWritesEachHelperOnceInItsTopFolder()
+	{
+		string java = "class NAME {\n    void f(java.util.HashMap<String, Integer> m) { int v = m.getOrDefault(\"a\", 0); }\n}\n";
+		string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "converter-top-" + System.IO.Path.GetRandomFileName());
+		CommonConversion.HelperFolder = folder;
+		try
+		{
+			Run.Folder(folder, out _, ("a/A.java", java.Replace("NAME", "A"), null), ("b/B.java", java.Replace("NAME", "B"), null));
+		}
+		finally
+		{
+			CommonConversion.HelperFolder = "";
+		}
+		Assert.Equal(new[] { System.IO.Path.Combine(folder, "CorvelHashMapHelper.cs") }, System.IO.Directory.GetFiles(folder, "Corvel*", System.IO.SearchOption.AllDirectories));
+		System.IO.Directory.Delete(folder, true);
+	}
+}

@@ -48,9 +48,12 @@ internal static class Run
 	}
 
 	/// <summary>Java files written to a fresh folder (name, text, encoding) and converted there with Conversion; gives the folder.</summary>
-	public static string Folder(out Conversion conversion, params (string Name, string Text, System.Text.Encoding Encoding)[] files)
+	public static string Folder(out Conversion conversion, params (string Name, string Text, System.Text.Encoding Encoding)[] files) =>
+		Folder(Path.Combine(Path.GetTempPath(), "converter-folder-" + Path.GetRandomFileName()), out conversion, files);
+
+	/// <summary>Java files written to the folder and converted there with Conversion; gives the folder.</summary>
+	public static string Folder(string folder, out Conversion conversion, params (string Name, string Text, System.Text.Encoding Encoding)[] files)
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "converter-folder-" + Path.GetRandomFileName());
 		List<string> paths = new();
 		foreach ((string name, string text, System.Text.Encoding encoding) in files)
 		{

@@ -250,12 +250,22 @@ internal static class CommonConversion
 		}
 	}
 
-	/// <summary>Writes the text in the encoding, with its byte order mark when the encoding has one, and beside it the helper classes the conversion uses.</summary>
+	/// <summary>The top folder of a conversion of files and folders, where its helper class files go: the first folder named; "" where only files are named.</summary>
+	public static string HelperFolder { get; set; } = "";
+
+	/// <summary>Writes the text in the encoding, with its byte order mark when the encoding has one.</summary>
 	public static void WriteFileWithEncoding(string path, string text, Encoding encoding)
 	{
 		File.WriteAllText(path, text, encoding);
 		WrittenFiles.Add((path, encoding));
-		string folder = Path.GetDirectoryName(Path.GetFullPath(path));
+	}
+
+	/// <summary>Writes each helper class that the conversion's files use once, in its top folder, or beside its first file where only files are named.</summary>
+	public static void WriteHelperClassFiles()
+	{
+		if (WrittenFiles.Count == 0)
+			return;
+		string folder = HelperFolder.Length > 0 ? Path.GetFullPath(HelperFolder) : Path.GetDirectoryName(Path.GetFullPath(WrittenFiles[0].Path));
 		Copyright.CreateHelperClassFiles(folder);
 		if (RectangularArrayHelper.SupportClass.Length > 0)
 			_g982.ElvaLin_g996(Path.Combine(folder, RectangularArrayHelper.FileName), RectangularArrayHelper.SupportClass + "\r\n", new UTF8Encoding(Options.General.EmitUtf8Identifier));

@@ -252,7 +252,11 @@ internal sealed class _g1473
 		string[] arguments = inside.Trim().Length == 0 ? new string[0] : TextScanner.SplitTopLevel(inside, ',', false);
 		if (arguments.Length != arity)
 			return false;
-		if (mapping.FirstArgumentType.Length > 0 && ConversionContext.Current.TypeOf(arguments[0].Trim()) != mapping.FirstArgumentType)
+		// the first argument's declared type, or for a literal or call the type inference's
+		if (mapping.FirstArgumentType.Length > 0 && ConversionContext.Current.TypeOf(arguments[0].Trim()) != mapping.FirstArgumentType
+			&& !(_g2090.Copyright_LorriVik_g1921(arguments[0].Trim(), out string argumentType, out _, out _, false, false) && argumentType == _g2090._g2157(_g2090._g2153(mapping.FirstArgumentType))))
+			return false;
+		if (mapping.ResultUsed && !IsResultUsed(code, position, close))
 			return false;
 		string receiver = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).Trim();
 		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
@@ -270,6 +274,20 @@ internal sealed class _g1473
 		if (mapping.Helper != HelperClassKind.None)
 			Copyright.NotifyItemAdded(mapping.Helper);
 		return true;
+	}
+
+	/// <summary>The call's result is used: the call is not a statement of its own, which ends in ';' and starts a statement.</summary>
+	private static bool IsResultUsed(string code, int position, int close)
+	{
+		int after = close + 1;
+		while (after < code.Length && char.IsWhiteSpace(code[after]))
+			after++;
+		if (after >= code.Length || code[after] != ';')
+			return true;
+		string receiver = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps);
+		string before = code.Substring(0, position - 1 - receiver.Length).TrimEnd();
+		return !(before.Length == 0 || before.EndsWith(';') || before.EndsWith('{') || before.EndsWith('}') || before.EndsWith(')') || before.EndsWith(':')
+			|| System.Text.RegularExpressions.Regex.IsMatch(before, @"(?<![\w$])(else|do)$"));
 	}
 }
 
