@@ -26,6 +26,12 @@ internal static class CSharpBuilder
 			unit = ConversionContext.UnitFor(renamed, unit.File);
 			PassConverter.RecordAll(unit);
 		}
+		renamed = PropertyConversion.Rewrite(unit);
+		if (renamed != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(renamed, unit.File);
+			PassConverter.RecordAll(unit);
+		}
 		string withoutAnonymousClasses = CollectionInitializers(AnonymousClasses(unit));
 		if (withoutAnonymousClasses != unit.Text)
 		{
@@ -67,7 +73,18 @@ internal static class CSharpBuilder
 				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = InstanceFieldInitialization(type, deferred, unit.NewLine) });
 			foreach (JavaMember member in type.Members)
 			{
+				(PropertyConversion.Property property, string role) = PropertyConversion.RoleOf(member);
+				if (role == "set" || role == "field")
+				{
+					edits.Add(WholeLines(unit, member.Start, (member.BodyEnd > member.HeaderEnd ? member.BodyEnd : member.HeaderEnd) + 1));
+					continue;
+				}
 				ConvertAnnotations(unit, member.Annotations, edits, null);
+				if (role == "get")
+				{
+					edits.Add(new Edit { Start = member.ModifiersStart, End = (member.BodyEnd > member.HeaderEnd ? member.BodyEnd : member.HeaderEnd) + 1, Text = PropertyDeclaration(unit, type, member, property) });
+					continue;
+				}
 				if (type.IsAnnotationType && member.Kind == StatementKind.AbstractMethodHeader)
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd + 1, Text = "internal " + member.Type + " " + member.Name + ";" });
 				else if (member.Kind == StatementKind.FieldDeclaration)
@@ -129,6 +146,29 @@ internal static class CSharpBuilder
 			text = text.Replace(LateMarker(i), late[i]);
 		// the parts written here break lines as the input does
 		return Regex.Replace(text, "\r\n|\r|\n", newLine);
+	}
+
+	/// <summary>
+	/// The property of a getter, with the set accessor of its setter: accessors with the bodies of
+	/// the methods, or without bodies for an abstract or interface getter and for an auto-property,
+	/// which takes its field's initializer. A setter less accessible than its getter keeps its access.
+	/// </summary>
+	private static string PropertyDeclaration(JavaUnit unit, JavaType type, JavaMember getter, PropertyConversion.Property property)
+	{
+		string nl = unit.NewLine;
+		string header = Regex.Replace(MethodHeader(getter), @"\b" + Regex.Escape(getter.Name) + @"\s*\(\s*\)$", property.Name);
+		JavaMember setter = property.Setter == null ? null : type.Methods.FirstOrDefault(m => m.Name == property.Setter && m.ParameterList.Count == 1);
+		JavaMember field = property.Field == null ? null : type.Members.FirstOrDefault(m => m.Kind == StatementKind.FieldDeclaration && m.Name == property.Field);
+		int Rank(JavaMember m) => Access(m.Modifiers) switch { "private" => 0, "public" => 2, _ => 1 };
+		string setAccess = setter != null && Rank(setter) < Rank(getter) ? (Access(setter.Modifiers) ?? "internal") + " " : "";
+		if (field != null)
+			return header + " { get; " + (setter != null ? setAccess + "set; }" : field.Has("final") ? "}" : "private set; }") + (field.Initializer.Length > 0 ? " = " + field.Initializer + ";" : "");
+		if (getter.BodyEnd <= getter.HeaderEnd)
+			return header + " { get; " + (setter != null ? setAccess + "set; " : "") + "}";
+		string text = header + nl + "{" + nl + "get" + nl + "{" + Body(unit, type, getter) + "}" + nl;
+		if (setter != null)
+			text += setAccess + "set" + nl + "{" + (setter.BodyEnd > setter.HeaderEnd ? Body(unit, type, setter) : "") + "}" + nl;
+		return text + "}";
 	}
 
 	/// <summary>

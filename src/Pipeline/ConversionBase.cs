@@ -96,7 +96,7 @@ internal static class ConversionBase
 				lines[^1].Text.Append(c);
 				continue;
 			}
-			if (breakBeforeCode && !(previous == '}' && (c == ';' || c == ')' || c == ',' || c == '.')))
+			if (breakBeforeCode && !(previous == '}' && (c == ';' || c == ')' || c == ',' || c == '.' || c == '=')))
 			{
 				if (LineHasCode())
 					NewLine(i);

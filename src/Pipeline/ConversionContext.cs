@@ -124,6 +124,7 @@ internal sealed class ConversionContext
 		GeneratedClasses.Clear();
 		UnconvertedCode.Clear();
 		NameConflicts.Reset();
+		PropertyConversion.Reset();
 		FirstPassFiles.Clear();
 		Current = new ConversionContext();
 		Copyright.ResetChanges();
@@ -182,6 +183,9 @@ internal sealed class ConversionContext
 		units[file] = unit;
 		return unit;
 	}
+
+	/// <summary>The Java of the file as it was last read, or null.</summary>
+	public static JavaUnit UnitOf(string file) => units.TryGetValue(file ?? "", out JavaUnit unit) ? unit : null;
 
 	public static void RegisterType(JavaType type)
 	{

@@ -58,7 +58,7 @@ internal static class NameConflicts
 	/// unqualified (or on this) in the type, a type nested in it or one derived from it; qualified by
 	/// the type's name or by an expression of its type. A constructor, a creation and a local of the same name are not.
 	/// </summary>
-	private static bool RefersTo(JavaUnit unit, int position, string name, string typeName, bool isField)
+	internal static bool RefersTo(JavaUnit unit, int position, string name, string typeName, bool isField)
 	{
 		string text = unit.Text;
 		int after = position + name.Length;

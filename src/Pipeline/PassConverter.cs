@@ -69,6 +69,8 @@ internal static class PassConverter
 					if (type.RecordComponents != null)
 						foreach (string component in JavaParser.SplitTopLevel(type.RecordComponents, ','))
 							type.FieldTypes[JavaParser.SplitDeclaration(component).Name] = JavaParser.SplitDeclaration(component).Type;
+					foreach (PropertyConversion.Property property in PropertyConversion.Of(type))
+						type.FieldTypes[property.Name] = property.Type;
 					break;
 				case ConversionPasses.BaseInterfaceMembers:
 					type.ImplementedInterfaceMembers.Clear();
