@@ -48,6 +48,8 @@ internal static partial class ConversionTables
 			("java.util", "Iterator", "System.Collections.Generic.IEnumerator"),
 			("java.util", "Random", "System.Random"),
 			("java.util", "Date", "System.DateTime"),
+			("java.util", "UUID", "System.Guid"),
+			("java.math", "BigInteger", "System.Numerics.BigInteger"),
 			("java.util.concurrent", "ConcurrentHashMap", "System.Collections.Concurrent.ConcurrentDictionary"),
 			("java.lang", "Iterable", "System.Collections.Generic.IEnumerable"),
 			("java.lang", "Comparable", "System.IComparable"),
@@ -141,6 +143,15 @@ internal static partial class ConversionTables
 			("startsWith", 1, ".StartsWith($1)"), ("endsWith", 1, ".EndsWith($1)"), ("indexOf", 1, ".IndexOf($1)"),
 			("substring", 1, ".Substring($1)"), ("replace", 2, ".Replace($1, $2)")
 		});
+		// .NET compares these by culture; Java compares ordinally, as they do with the option
+		System.Func<bool> ordinal = () => Options.ConversionOptions.UseStringComparisonForStringMethods;
+		foreach (string member in new[] { "startsWith", "endsWith" })
+			methodMappings["java.lang.String." + member + "/1/ordinal"] = new MemberMapping(member, 1, "." + char.ToUpperInvariant(member[0]) + member.Substring(1) + "($1, System.StringComparison.Ordinal)", when: ordinal);
+		foreach (string member in new[] { "indexOf", "lastIndexOf" })
+			methodMappings["java.lang.String." + member + "/1/ordinal"] = new MemberMapping(member, 1, "." + char.ToUpperInvariant(member[0]) + member.Substring(1) + "($1, System.StringComparison.Ordinal)", when: ordinal, firstArgumentType: "String");
+		methodMappings["java.lang.String.lastIndexOf/1"] = new MemberMapping("lastIndexOf", 1, ".LastIndexOf($1)");
+		methodMappings["java.lang.String.compareTo/1/ordinal"] = new MemberMapping("compareTo", 1, "string.CompareOrdinal($0, $1)", when: ordinal);
+		methodMappings["java.lang.String.compareTo/1"] = new MemberMapping("compareTo", 1, ".CompareTo($1)");
 		methodMappings["java.lang.String.split/1"] = new MemberMapping("split", 1, ".Split($1, true)", HelperClassKind.StringHelper);
 		methodMappings["java.lang.String.getBytes/0"] = new MemberMapping("getBytes", 0, ".GetBytes()", HelperClassKind.StringHelper);
 		methodMappings["java.lang.String.getBytes/1"] = new MemberMapping("getBytes", 1, ".GetBytes($1)", HelperClassKind.StringHelper);

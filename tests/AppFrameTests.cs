@@ -30,7 +30,9 @@ public class AppFrameTests
 	[Fact]
 	public void ASettingSurvivesAReloadOfTheStoreAndAnUnsetKeyGivesItsDefault()
 	{
-		string folder = AppCore._g252;
+		// a store of its own, so that no other test sees what it sets
+		string original = AppCore._g252;
+		string folder = AppCore._g252 = original + "-store";
 		try
 		{
 			Options.ConversionOptions.UseCShaprUnsignedShift = true;
@@ -52,7 +54,7 @@ public class AppFrameTests
 		}
 		finally
 		{
-			AppCore._g252 = folder;
+			AppCore._g252 = original;
 		}
 	}
 }

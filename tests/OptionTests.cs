@@ -31,4 +31,89 @@ public class OptionTests
 			Assert.Contains("\tprivate string name;\n", result);
 		});
 	}
+
+	[Fact]
+	public void StringMethodsCompareOrdinallyUnlessTheOptionIsOff()
+	{
+		string java = "int f(String s, String t) {\n    if (s.startsWith(\"a\") && s.endsWith(t)) return s.indexOf(\"x\") + s.indexOf('c') + s.lastIndexOf(t);\n    return s.compareTo(t);\n}\n";
+		Assert.Equal("using System;\n\ninternal virtual int f(string s, string t)\n{\n\tif (s.StartsWith(\"a\", StringComparison.Ordinal) && s.EndsWith(t, StringComparison.Ordinal)) return s.IndexOf(\"x\", StringComparison.Ordinal) + s.IndexOf('c') + s.LastIndexOf(t, StringComparison.Ordinal);\n" +
+			"\treturn string.CompareOrdinal(s, t);\n}", Run.Snippet(java));
+		Run.WithSettings(() => ConversionOptions.UseStringComparisonForStringMethods = false, () => Assert.Equal("internal virtual int f(string s, string t)\n{\n" +
+			"\tif (s.StartsWith(\"a\") && s.EndsWith(t)) return s.IndexOf(\"x\") + s.IndexOf('c') + s.LastIndexOf(t);\n\treturn s.CompareTo(t);\n}", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void ANestedClassesPrivateMembersAreInternalUnlessTheOptionIsOff()
+	{
+		string java = "class Outer {\n    static class Inner {\n        private int count;\n        private void tick() { }\n    }\n    private int own;\n}\n";
+		string result = Run.Snippet(java);
+		Assert.Contains("\t\tinternal int count;\n\t\tinternal void tick()", result);
+		Assert.Contains("\tprivate int own;", result);
+		Run.WithSettings(() => ConversionOptions.PromoteNestedClassPrivateMembersToInternal = false, () => Assert.Contains("\t\tprivate int count;\n\t\tprivate void tick()", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void UnsignedShiftsShiftTheUnsignedTypeUnlessCSharpsOwnIsChosen()
+	{
+		string java = "void f(int a, long b) {\n    int x = a >>> 2;\n    long y = b >>> 3 + 1;\n    a >>>= 1;\n}\n";
+		Assert.Equal("internal virtual void f(int a, long b)\n{\n\tint x = (int)((uint)a >> 2);\n\tlong y = (long)((ulong)b >> 3 + 1);\n\ta = (int)((uint)a >> 1);\n}", Run.Snippet(java));
+		Run.WithSettings(() => ConversionOptions.UseCShaprUnsignedShift = true, () => Assert.Contains("\tint x = a >>> 2;\n", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void TheNullableOptionsMakeDecimalDateTimeBigIntegerAndGuidNullable()
+	{
+		string java = "class A {\n    java.math.BigDecimal a;\n    java.util.Date d;\n    java.math.BigInteger b;\n    java.util.UUID u;\n}\n";
+		Assert.Contains("\tinternal decimal a;\n\tinternal DateTime d;\n\tinternal BigInteger b;\n\tinternal System.Guid u;\n", Run.Snippet(java));
+		Run.WithSettings(() =>
+		{
+			ConversionOptions.UseNullableDecimal = true;
+			ConversionOptions.UseNullableDateTime = true;
+			ConversionOptions.UseNullableBigInteger = true;
+			ConversionOptions.UseNullableGuid = true;
+		}, () => Assert.Contains("\tinternal decimal? a;\n\tinternal DateTime? d;\n\tinternal BigInteger? b;\n\tinternal System.Guid? u;\n", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void LiteralsEscapingOnlyBackslashesAndQuotesBecomeVerbatim()
+	{
+		string java = "String p = \"C:\\\\dir\";\nString q = \"say \\\"hi\\\"\";\nString n = \"line\\n\";\n";
+		Run.WithSettings(() => ConversionOptions.UseVerbatimStringsInsteadOfEscapedChars = true,
+			() => Assert.Equal("internal string p = @\"C:\\dir\";\ninternal string q = @\"say \"\"hi\"\"\";\ninternal string n = \"line\\n\";", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void AFileWithoutAPackageGoesIntoTheDefaultNamespace()
+	{
+		Run.WithSettings(() => ConversionOptions.DefaultNamespaceIfPackageMissing = "My.Space",
+			() => Assert.Equal("namespace My.Space\n{\n\tinternal class A\n\t{\n\t}\n}", Run.Snippet("class A {\n}\n")));
+	}
+
+	[Fact]
+	public void TheFilesPrefixStandsAtTheTopOfEachConvertedFile()
+	{
+		Run.WithSettings(() => ConverterOptions.FilesPrefix = "// generated", () =>
+		{
+			string folder = Run.Folder(out _, ("A.java", "class A {\n}\n", null));
+			Assert.Equal("// generated\ninternal class A\n{\n}\n", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "A.cs")));
+			System.IO.Directory.Delete(folder, true);
+		});
+	}
+
+	[Fact]
+	public void SlashNLineEndingsWritesTheOutputWithLineFeedsAlone()
+	{
+		Run.WithSettings(() => ConverterOptions.SlashNLineEndings = true, () => Assert.Equal("internal class A\n{\n}", Run.Snippet("class A {\r\n}\r\n")));
+	}
+
+	[Fact]
+	public void CodeBetweenTheDeleteTagsGoesAndBetweenTheCommentTagsIsCommentedOut()
+	{
+		string java = "void f() {\n    //<del>\n    javaOnly();\n    //</del>\n    //<com>\n    int y = 2;\n    //</com>\n    int x = 1;\n}\n";
+		Run.WithSettings(() =>
+		{
+			ConverterOptions.Delete_code_tag = "del";
+			ConverterOptions.Comment_code_tag = "com";
+		}, () => Assert.Equal("internal virtual void f()\n{\n\t//int y = 2;\n\tint x = 1;\n}", Run.Snippet(java)));
+	}
 }

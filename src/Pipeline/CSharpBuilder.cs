@@ -117,6 +117,11 @@ internal static class CSharpBuilder
 			edits.Add(new Edit { Start = unit.PackageStart, End = unit.PackageEnd, Text = "namespace " + unit.Package + newLine + "{" });
 			end = newLine + "}";
 		}
+		else if (Options.ConversionOptions.DefaultNamespaceIfPackageMissing.Length > 0 && unit.Types.Count > 0 && unit.Types.All(t => t.Name != TypeWrapper.ClassName))
+		{
+			edits.Add(new Edit { Start = unit.Types[0].Start, End = unit.Types[0].Start, Text = "namespace " + Options.ConversionOptions.DefaultNamespaceIfPackageMissing + newLine + "{" + newLine });
+			end = newLine + "}";
+		}
 
 		string text = Diamonds(Apply(unit.Text, edits));
 		TypeMapping.ReplaceTypeNames(ref text);
@@ -141,6 +146,8 @@ internal static class CSharpBuilder
 		string userUsings = string.Concat(usings.Select(u => "using " + u + ";" + newLine));
 		if (declarations.Length > 0 || userUsings.Length > 0)
 			text = (declarations.Length > 0 ? declarations + newLine : "") + userUsings + newLine + text.TrimStart('\r', '\n');
+		if (Options.ConversionOptions.UseVerbatimStringsInsteadOfEscapedChars)
+			text = VerbatimStrings(text);
 		// text written as it stands, its Java type names too
 		for (int i = 0; i < late.Count; i++)
 			text = text.Replace(LateMarker(i), late[i]);
@@ -223,7 +230,8 @@ internal static class CSharpBuilder
 			// the methods every object has
 			int close = Copyright_LorriVik_g261._g269(body, match.Index + match.Length - 1);
 			int count = close < 0 ? -1 : body.Substring(match.Index + match.Length, close - match.Index - match.Length).Trim().Length == 0 ? 0 : TextScanner.SplitTopLevel(body.Substring(match.Index + match.Length, close - match.Index - match.Length), ',', false).Length;
-			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName))
+			// a string's compareTo has its own mapping
+			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName) && !(member == "compareTo" && ConversionContext.Current.TypeOf(receiver) == "String"))
 				return receiver + "." + netName + "(";
 			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
 			if (owner != null && owner.Kind == TypeDeclarationKind.RecordType && owner.RecordFields.Contains(member) && count == 0)
@@ -233,6 +241,15 @@ internal static class CSharpBuilder
 			return match.Value;
 		});
 		return Regex.Replace(body, "\u0001\\s*\\)", "");
+	}
+
+	/// <summary>The string literals whose escapes are all of backslashes and quotes, written verbatim: "a\\b" gives @"a\b".</summary>
+	private static string VerbatimStrings(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		return Regex.Replace(text, @"(?<![""@$\w])""((?:[^""\\\r\n]|\\.)*)""", m =>
+			m.Index > 0 && !code[m.Index - 1] || !m.Groups[1].Value.Contains('\\') || Regex.Matches(m.Groups[1].Value, @"\\(.)").Any(e => e.Groups[1].Value != "\\" && e.Groups[1].Value != "\"") ? m.Value :
+			"@\"" + Regex.Replace(m.Groups[1].Value, @"\\(.)", e => e.Groups[1].Value == "\"" ? "\"\"" : e.Groups[1].Value) + "\"");
 	}
 
 	/// <summary>The edits made to the text, the last first; an incomplete input can give ranges that overlap or run past its end: the later one is left out.</summary>
@@ -341,6 +358,10 @@ internal static class CSharpBuilder
 	{
 		return modifiers.FirstOrDefault(m => m == "public" || m == "protected" || m == "private");
 	}
+
+	/// <summary>A private member that a nested class declares in the Java (not one the conversion made) is internal by the option, since Java lets the enclosing class use it and C# does not.</summary>
+	private static string PromotedAccess(JavaMember member, string access) =>
+		access == "private" && member.Owner.Outer != null && !ConversionContext.GeneratedClasses.Contains(member.Owner.Name) && Options.ConversionOptions.PromoteNestedClassPrivateMembersToInternal ? "internal" : access;
 
 	private static string TypeHeader(JavaType type)
 	{
@@ -581,7 +602,7 @@ internal static class CSharpBuilder
 		// the fields of an interface are its constants
 		if (field.Owner.Kind == TypeDeclarationKind.InterfaceType)
 			return IsLiteral(field.Initializer) ? "const " : "static readonly ";
-		List<string> words = new() { Access(field.Modifiers) ?? "internal" };
+		List<string> words = new() { PromotedAccess(field, Access(field.Modifiers)) ?? "internal" };
 		bool constant = field.Has("static") && field.Has("final") && IsLiteral(field.Initializer);
 		if (constant)
 			words.Add("const");
@@ -645,6 +666,8 @@ internal static class CSharpBuilder
 			if (name == "CompareTo" && virtualWord >= 0 && !CanBeDerived(owner))
 				words.RemoveAt(virtualWord);
 		}
+		if (words.Count > 0 && owner.Kind != TypeDeclarationKind.InterfaceType)
+			words[0] = PromotedAccess(method, words[0]);
 		string header = string.Join(" ", words.Append(method.Type).Where(w => w.Length > 0));
 		string methodParameters = Parameters(method.Parameters);
 		if (method.IsConstructor && IsEnumClass(owner))
@@ -743,7 +766,22 @@ internal static class CSharpBuilder
 		return j > nameStart && j < text.Length && Scanner.IsFirstNameChar(text[j]) && !Keywords.IsKeyword(Scanner.ReadName(text, j));
 	}
 
+	/// <summary>The .NET value types that a declaration writes nullable by their options, as EnumTypesToNullableTypes does for enums.</summary>
+	private static readonly Dictionary<string, Func<bool>> nullableTypes = new()
+	{
+		["decimal"] = () => Options.ConversionOptions.UseNullableDecimal,
+		["System.DateTime"] = () => Options.ConversionOptions.UseNullableDateTime,
+		["System.Numerics.BigInteger"] = () => Options.ConversionOptions.UseNullableBigInteger,
+		["System.Guid"] = () => Options.ConversionOptions.UseNullableGuid
+	};
+
 	private static string SpellType(string name, bool isTypeArgument, bool isDeclaredType)
+	{
+		string spelled = SpellTypeName(name, isTypeArgument, isDeclaredType);
+		return isDeclaredType && nullableTypes.TryGetValue(spelled, out Func<bool> nullable) && nullable() ? spelled + "?" : spelled;
+	}
+
+	private static string SpellTypeName(string name, bool isTypeArgument, bool isDeclaredType)
 	{
 		// the type of a declaration is parsed as a type: a simple enum may become nullable, by the option
 		if (isDeclaredType && TypeConverter.ParseTypeName(name, out _, out string parsed, out string generics, out _, out _) && parsed == "System.Nullable")

@@ -53,17 +53,37 @@ internal static class FirstPassConversion
 	/// <summary>
 	/// The commented-out code between the tags of the options comes back as code: converted with
 	/// the rest (Convert_and_uncomment_code_in_comments), or as it is written
-	/// (Uncomment_code_in_comments_without_conversion), through a comment that stands for it until the formatter.
+	/// (Uncomment_code_in_comments_without_conversion), through a comment that stands for it until
+	/// the formatter. The code between the tags of Delete_code_tag goes, and of Comment_code_tag is
+	/// commented out.
 	/// </summary>
 	private static string UncommentTaggedCode(string text)
 	{
-		if (Options.ConverterOptions.Convert_and_uncomment_code_in_comments.Length == 0 && Options.ConverterOptions.Uncomment_code_in_comments_without_conversion.Length == 0)
+		if (Options.ConverterOptions.Convert_and_uncomment_code_in_comments.Length == 0 && Options.ConverterOptions.Uncomment_code_in_comments_without_conversion.Length == 0
+			&& Options.ConverterOptions.Delete_code_tag.Length == 0 && Options.ConverterOptions.Comment_code_tag.Length == 0)
 			return text;
 		string newLine = JavaParser.NewLineOf(text);
 		List<string> lines = Regex.Split(text, "\r\n|\r|\n").ToList();
 		bool inCommentCodeTag = false;
+		string openTag = "";
 		for (int i = 0; i < lines.Count; i++)
 		{
+			// the code between the tag lines of Delete_code_tag goes, of Comment_code_tag is commented out
+			string trimmed = lines[i].Trim();
+			if (openTag.Length == 0 && new[] { Options.ConverterOptions.Delete_code_tag, Options.ConverterOptions.Comment_code_tag }.FirstOrDefault(t => t.Length > 0 && trimmed == "//<" + t + ">") is string tag)
+			{
+				openTag = tag;
+				lines[i] = "ignore";
+				continue;
+			}
+			if (openTag.Length > 0)
+			{
+				bool closing = trimmed == "//</" + openTag + ">";
+				lines[i] = closing || openTag == Options.ConverterOptions.Delete_code_tag ? "ignore" : TextScanner.GetIndentation(lines[i]) + "//" + lines[i].TrimStart();
+				if (closing)
+					openTag = "";
+				continue;
+			}
 			if (!lines[i].TrimStart().StartsWith(CommentMarkers.CodeCommentMarker, StringComparison.Ordinal))
 				continue;
 			int insertion = i;
@@ -101,6 +121,9 @@ internal static class TypeWrapper
 /// <summary>The end of a snippet conversion: its static imports, the helper classes its code uses, the last lines parsed written, then the state is let go.</summary>
 internal static class OutputCleanup
 {
+	/// <summary>The output's line breaks, \n alone by the option SlashNLineEndings.</summary>
+	public static string OutputLineBreaks(string text) => Options.ConverterOptions.SlashNLineEndings ? System.Text.RegularExpressions.Regex.Replace(text, "\r\n|\r", "\n") : text;
+
 	public static void Apply(ref string text)
 	{
 		text = JavaImportsConverter.ConvertImportStatic(text);
@@ -109,7 +132,7 @@ internal static class OutputCleanup
 		Copyright.InsertHelperClassCopyrights(ref helpers);
 		if (RectangularArrayHelper.SupportClass.Length > 0)
 			helpers += "\r\n\r\n" + RectangularArrayHelper.SupportClass;
-		text += System.Text.RegularExpressions.Regex.Replace(helpers, "\r\n|\r|\n", newLine);
+		text = OutputLineBreaks(text + System.Text.RegularExpressions.Regex.Replace(helpers, "\r\n|\r|\n", newLine));
 		ConversionHistory.WriteLastLines();
 		ConversionContext.Reset(true);
 	}
@@ -256,6 +279,10 @@ internal static class CommonConversion
 	/// <summary>Writes the text in the encoding, with its byte order mark when the encoding has one.</summary>
 	public static void WriteFileWithEncoding(string path, string text, Encoding encoding)
 	{
+		// the option's text stands at the top of the file, in its line breaks
+		if (Options.ConverterOptions.FilesPrefix.Length > 0)
+			text = Regex.Replace(Options.ConverterOptions.FilesPrefix, "\r\n|\r|\n", JavaParser.NewLineOf(text)) + text;
+		text = OutputCleanup.OutputLineBreaks(text);
 		File.WriteAllText(path, text, encoding);
 		WrittenFiles.Add((path, encoding));
 	}

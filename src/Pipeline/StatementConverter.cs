@@ -41,6 +41,7 @@ internal static class StatementConverter
 			t = Regex.Replace(t, @"(?<![\w.])continue\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.ContinueLabelSuffix + ";");
 			t = RectangularArray.Replace(t, RectangularArrayCall);
 			t = Regex.Replace(t, @"^for\s*\(\s*(?:final\s+)?([^;()]+?)\s+(\w+)\s*:\s*([^;]+)\)$", m => Keywords.Foreach + " (" + m.Groups[1].Value + " " + m.Groups[2].Value + " in " + m.Groups[3].Value.Trim() + ")");
+			t = UnsignedShifts(t);
 			t = CodeReplace(t, @"\binstanceof\b", "is");
 			t = CodeReplace(t, @"->", "=>");
 
@@ -88,6 +89,35 @@ internal static class StatementConverter
 			output.Append("\r\n" + t);
 		}
 		return output.ToString();
+	}
+
+	/// <summary>
+	/// Java's unsigned shifts: kept as C#'s own &gt;&gt;&gt; with the option UseCShaprUnsignedShift, else the
+	/// shift of the unsigned type cast back ("(int)((uint)a &gt;&gt; n)", through ulong for a long).
+	/// </summary>
+	private static string UnsignedShifts(string line)
+	{
+		if (Options.ConversionOptions.UseCShaprUnsignedShift)
+			return line;
+		for (int i = line.IndexOf(">>>"); i >= 0; i = line.IndexOf(">>>", i + 1))
+		{
+			if (!JavaParser.CodeMask(line)[i])
+				continue;
+			bool assignment = i + 3 < line.Length && line[i + 3] == '=';
+			string left = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, i, assignment ? OperationPrecedence.UnaryOps : OperationPrecedence.BitShiftsOrHigher).Trim();
+			// the end of the right operand (exclusive): the statement's end for an assignment
+			int end = assignment ? line.LastIndexOf(';') : i + 3 + Code_Conversion_Core.ExpressionScanner.GetRightOperand(line, i + 2, OperationPrecedence.BitShiftsOrHigher).Length;
+			int rightStart = i + (assignment ? 4 : 3);
+			if (left.Length == 0 || end <= rightStart || line.Substring(rightStart, end - rightStart).Trim().Length == 0)
+				continue;
+			string right = line.Substring(rightStart, end - rightStart).Trim();
+			bool isLong = ConversionContext.Current.TypeOf(left) is "long" or "Long" || _g2090.Copyright_LorriVik_g1921(left, out string inferred, out _, out _, false, false) && inferred == "long";
+			string operand = Scanner.IsValidIdentifierName(left.Replace(".", "")) ? left : "(" + left + ")";
+			string shift = "(" + (isLong ? "long" : "int") + ")((" + (isLong ? "ulong" : "uint") + ")" + operand + " >> " + right + ")";
+			int start = line.LastIndexOf(left, i, System.StringComparison.Ordinal);
+			line = line.Substring(0, start) + (assignment ? left + " = " + shift : shift) + line.Substring(end);
+		}
+		return line;
 	}
 
 	/// <summary>The pattern replaced where it stands in code, not in a literal or comment.</summary>

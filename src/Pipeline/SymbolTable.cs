@@ -269,7 +269,10 @@ internal sealed class _g1473
 		string replacement = template;
 		for (int i = arguments.Length; i >= 1; i--)
 			replacement = replacement.Replace("$" + i, arguments[i - 1].Trim());
-		code = code.Substring(0, position - 1) + replacement + code.Substring(close + 1);
+		// a template with $0 replaces the receiver too
+		int start = replacement.Contains("$0") ? position - 1 - Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).TrimStart().Length : position - 1;
+		replacement = replacement.Replace("$0", receiver);
+		code = code.Substring(0, start) + replacement + code.Substring(close + 1);
 		name = replacement;
 		if (mapping.Helper != HelperClassKind.None)
 			Copyright.NotifyItemAdded(mapping.Helper);
