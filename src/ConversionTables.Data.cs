@@ -220,7 +220,39 @@ internal static partial class ConversionTables
 			methodMappings["java.util." + collection + ".removeAll/1"] = new MemberMapping("removeAll", 1, "." + HelperClasses.CollectionRemoveAllHelperMethodName + "($1)", HelperClassKind.CollectionHelper);
 			methodMappings["java.util." + collection + ".retainAll/1"] = new MemberMapping("retainAll", 1, "." + HelperClasses.CollectionRetainAllHelperMethodName + "($1)", HelperClassKind.CollectionHelper);
 		}
+		// the Java types that members of the Java API return, for the calls of a chain and the elements of a collection
+		foreach ((string[] javaTypes, string members) in new (string[], string)[]
+		{
+			(new[] { "ArrayList", "List", "LinkedList", "Vector" }, "get/1=$1 subList/2=$0 iterator/0=Iterator<$1> listIterator/0=ListIterator<$1> size/0=int isEmpty/0=boolean contains/1=boolean indexOf/1=int getFirst/0=$1 getLast/0=$1 removeFirst/0=$1 removeLast/0=$1 peek/0=$1 poll/0=$1 pop/0=$1 stream/0=Stream<$1>"),
+			(new[] { "HashSet", "Set", "TreeSet", "Collection" }, "size/0=int isEmpty/0=boolean contains/1=boolean iterator/0=Iterator<$1> first/0=$1 last/0=$1 stream/0=Stream<$1>"),
+			(new[] { "HashMap", "Map", "TreeMap", "Hashtable" }, "get/1=$2 getOrDefault/2=$2 put/2=$2 remove/1=$2 keySet/0=Set<$1> values/0=Collection<$2> entrySet/0=Set<Map.Entry<$1,$2>> containsKey/1=boolean containsValue/1=boolean size/0=int isEmpty/0=boolean"),
+			(new[] { "Map.Entry", "Entry" }, "getKey/0=$1 getValue/0=$2"),
+			(new[] { "Iterator", "ListIterator" }, "next/0=$1 hasNext/0=boolean previous/0=$1 hasPrevious/0=boolean"),
+			(new[] { "Stack", "Queue", "Deque", "ArrayDeque", "PriorityQueue" }, "peek/0=$1 pop/0=$1 poll/0=$1 push/1=$1 size/0=int isEmpty/0=boolean"),
+			(new[] { "String" }, "toUpperCase/0=String toLowerCase/0=String trim/0=String strip/0=String substring/1=String substring/2=String replace/2=String concat/1=String repeat/1=String intern/0=String length/0=int charAt/1=char indexOf/1=int indexOf/2=int lastIndexOf/1=int compareTo/1=int split/1=String[] split/2=String[] toCharArray/0=char[] getBytes/0=byte[] equals/1=boolean isEmpty/0=boolean contains/1=boolean startsWith/1=boolean endsWith/1=boolean"),
+			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")
+		})
+			foreach (string type in javaTypes)
+				foreach (string member in members.Split(' '))
+					returnTypes[QualifiedJavaName(type) + "." + member.Substring(0, member.IndexOf('='))] = member.Substring(member.IndexOf('=') + 1);
 		initialized = true;
+	}
+
+	/// <summary>The Java types that the members of the Java API types return, by "type.member/arity"; "$0" is the receiver's type, "$1" and "$2" its type arguments.</summary>
+	private static readonly Dictionary<string, string> returnTypes = new();
+
+	/// <summary>The Java type that a member of a Java API type returns on a receiver of the type (with its type arguments), "" when it is not known.</summary>
+	public static string GetReturnType(string receiverType, string member, int arity)
+	{
+		int generic = receiverType.IndexOf('<');
+		string name = generic < 0 ? receiverType : receiverType.Substring(0, generic);
+		if (!returnTypes.TryGetValue(QualifiedJavaName(name.Trim()) + "." + member + "/" + arity, out string returned))
+			return "";
+		string[] arguments = generic < 0 || !receiverType.EndsWith(">") ? new string[0] : JavaParser.SplitTopLevel(receiverType.Substring(generic + 1, receiverType.Length - generic - 2), ',').ToArray();
+		returned = returned.Replace("$0", receiverType);
+		for (int i = 0; i < 2; i++)
+			returned = returned.Replace("$" + (i + 1), i < arguments.Length ? arguments[i].Trim() : "Object");
+		return returned;
 	}
 
 	private static void AddMembers(string javaType, (string Member, int Arity, string Template)[] members)

@@ -193,11 +193,20 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
 		body = ConversionTables.ReplacePatterns(CallForms(body, type));
-		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Distinct().ToList());
-		for (int dot = body.IndexOf('.'); dot >= 0 && dot + 1 < body.Length; dot = body.IndexOf('.', dot + 1))
+		// the types of the locals and fields, and those the calls and elements of an expression may have
+		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
+		// from the last call to the first, so that a call's receiver is still Java when the call is mapped
+		for (int dot = body.LastIndexOf('.'); dot >= 0; dot = dot == 0 ? -1 : body.LastIndexOf('.', dot - 1))
 		{
+			if (dot + 1 >= body.Length)
+				continue;
 			string name = Scanner.ReadName(body, dot + 1);
-			if (name.Length > 0 && !TextScanner.IsInsideLiteral(body, dot))
+			if (name.Length == 0 || TextScanner.IsInsideLiteral(body, dot))
+				continue;
+			// an array's length
+			if (name == "length" && !Regex.IsMatch(body.Substring(dot + 7), @"^\s*\(") && ConversionContext.Current.TypeOf(_g1473.Receiver(body, dot + 1)).EndsWith("[]", StringComparison.Ordinal))
+				body = body.Substring(0, dot + 1) + "Length" + body.Substring(dot + 7);
+			else
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
 		}
 		body = StatementConverter.Convert(body) + "\r\n";

@@ -74,7 +74,11 @@ internal sealed class ConversionContext
 	/// </summary>
 	public string TypeOf(string expression)
 	{
-		string e = expression.Trim();
+		string e = System.Text.RegularExpressions.Regex.Replace(expression.Trim(), @"^[!~]+\s*", "");
+		if (e.Length == 0)
+			return "";
+		if (e[^1] == ')' || e[^1] == ']' || e[0] == '"' || e.StartsWith("new ", StringComparison.Ordinal))
+			return ExpressionType(e);
 		int dot = e.LastIndexOf('.');
 		if (dot < 0)
 		{
@@ -92,6 +96,50 @@ internal sealed class ConversionContext
 			if (b.FieldTypes.TryGetValue(e.Substring(dot + 1), out string field))
 				return field;
 		return "";
+	}
+
+	/// <summary>
+	/// The Java type of an expression that is not a name: a literal string, a creation, an element
+	/// of an array, a parenthesized expression or cast, and a call, by the return type of the method
+	/// (of the conversion's types, or of the Java API by its table) on the receiver's type.
+	/// </summary>
+	private string ExpressionType(string e)
+	{
+		if (e[0] == '"')
+			return "String";
+		System.Text.RegularExpressions.Match creation = System.Text.RegularExpressions.Regex.Match(e, @"^new\s+([\w.]+\s*(?:<.*>)?)\s*(\(|\[)");
+		if (creation.Success)
+			return creation.Groups[2].Value == "(" ? creation.Groups[1].Value : creation.Groups[1].Value + "[]";
+		bool[] code = JavaParser.CodeMask(e);
+		int open = Copyright_LorriVik_g261._g274(e, e.Length - 1);
+		if (e[^1] == ']')
+		{
+			int bracket = e.LastIndexOf('[');
+			string array = bracket > 0 ? TypeOf(e.Substring(0, bracket)) : "";
+			return array.EndsWith("[]", StringComparison.Ordinal) ? array.Substring(0, array.Length - 2) : "";
+		}
+		if (open < 0)
+			return "";
+		if (open == 0)
+			return TypeOf(e.Substring(1, e.Length - 2));
+		string callee = e.Substring(0, open).Trim();
+		if (callee.StartsWith("(", StringComparison.Ordinal))
+		{
+			// a cast: the type it names
+			int close = Copyright_LorriVik_g261._g269(callee, 0);
+			if (close > 0 && close < callee.Length - 1 && callee[close + 1] != '.')
+				return callee.Substring(1, close - 1).Trim();
+		}
+		string arguments = e.Substring(open + 1, e.Length - open - 2);
+		int count = arguments.Trim().Length == 0 ? 0 : JavaParser.SplitTopLevel(arguments, ',').Count;
+		int dot = callee.LastIndexOf('.');
+		string member = callee.Substring(dot + 1);
+		string receiverType = dot < 0 ? "" : TypeOf(callee.Substring(0, dot));
+		JavaType owner = dot < 0 ? CurrentType : FindType(receiverType) ?? (dot > 0 ? FindType(callee.Substring(0, dot)) : null);
+		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
+			if (t.Methods.FirstOrDefault(m => m.Name == member && m.ParameterList.Count == count) is JavaMember method)
+				return method.Type;
+		return receiverType.Length == 0 ? "" : ConversionTables.GetReturnType(receiverType, member, count);
 	}
 
 	/// <summary>The blocks the expression scanner has open.</summary>

@@ -537,7 +537,11 @@ internal static class JavaParser
 				int close = Close(stop, end);
 				member.Parameters = Slice(stop + 1, close);
 				foreach (string parameter in SplitTopLevel(member.Parameters, ','))
-					member.ParameterList.Add(SplitDeclaration(parameter));
+				{
+					// the declared type alone: no annotations or final, and a varargs parameter is an array
+					(string type, string name) = SplitDeclaration(System.Text.RegularExpressions.Regex.Replace(parameter, @"@[\w.]+(\([^)]*\))?\s*|\bfinal\s+", ""));
+					member.ParameterList.Add((type.Replace("...", "[]"), name));
+				}
 				int bodyStart = FindTopLevel(close + 1, end, "{;");
 				string tail = Slice(close + 1, bodyStart);
 				if (tail.StartsWith("default", StringComparison.Ordinal))

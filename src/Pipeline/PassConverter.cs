@@ -137,10 +137,17 @@ internal static class PassConverter
 			if (declaration.StartsWith("final ", System.StringComparison.Ordinal))
 				declaration = declaration.Substring(6).Trim();
 			(string type, string name) = JavaParser.SplitDeclaration(declaration);
+			// a var local takes the type of what creates it
+			if (type == "var" && equals >= 0)
+				type = Regex.Match(statement.Substring(equals + 1).Trim(), @"^new\s+(.+)$") is { Success: true } creation ? creation.Groups[1].Value.Trim() : ConversionContext.Current.TypeOf(statement.Substring(equals + 1));
 			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type) && !statementWords.Contains(name))
 				method.Locals[name] = type;
 			statementStart = i + 1;
 		}
+		// the variables of instanceof patterns
+		foreach (Match pattern in Regex.Matches(body, @"\binstanceof\s+(?:final\s+)?([\w.]+(?:<[^<>]*>)?(?:\[\])*)\s+([A-Za-z_$][\w$]*)"))
+			if (code[pattern.Index])
+				method.Locals[pattern.Groups[2].Value] = pattern.Groups[1].Value;
 	}
 
 	private static readonly HashSet<string> statementWords = new() { "return", "new", "throw", "else", "case", "goto", "assert", "yield", "instanceof", "do", "try", "finally", "break", "continue" };

@@ -40,7 +40,10 @@ internal static class StatementConverter
 			t = Regex.Replace(t, @"(?<![\w.])break\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.BreakLabelSuffix + ";");
 			t = Regex.Replace(t, @"(?<![\w.])continue\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.ContinueLabelSuffix + ";");
 			t = RectangularArray.Replace(t, RectangularArrayCall);
-			t = Regex.Replace(t, @"^for\s*\(\s*(?:final\s+)?([^;()]+?)\s+(\w+)\s*:\s*([^;]+)\)$", m => Keywords.Foreach + " (" + m.Groups[1].Value + " " + m.Groups[2].Value + " in " + m.Groups[3].Value.Trim() + ")");
+			t = EnhancedFor(t);
+			// a final local is a plain one; super's members are base's
+			t = Regex.Replace(t, @"^final\s+(?=[\w.<>\[\], ?]+\s+\w+\s*(=|;))", "");
+			t = CodeReplace(t, @"\bsuper\s*\.", "base.");
 			t = UnsignedShifts(t);
 			t = CodeReplace(t, @"\binstanceof\b", "is");
 			t = CodeReplace(t, @"->", "=>");
@@ -118,6 +121,17 @@ internal static class StatementConverter
 			line = line.Substring(0, start) + (assignment ? left + " = " + shift : shift) + line.Substring(end);
 		}
 		return line;
+	}
+
+	/// <summary>An enhanced for loop, with its body on the line or not, as foreach: "for (int x : xs) t += x;" gives "foreach (int x in xs) t += x;".</summary>
+	private static string EnhancedFor(string line)
+	{
+		Match header = Regex.Match(line, @"^for\s*\(");
+		int close = header.Success ? Copyright_LorriVik_g261._g269(line, header.Length - 1) : -1;
+		if (close < 0)
+			return line;
+		Match loop = Regex.Match(line.Substring(header.Length, close - header.Length), @"^\s*(?:final\s+)?([^;()]+?)\s+(\w+)\s*:(?!:)\s*([^;]+)$");
+		return !loop.Success ? line : Keywords.Foreach + " (" + loop.Groups[1].Value + " " + loop.Groups[2].Value + " in " + loop.Groups[3].Value.Trim() + ")" + line.Substring(close + 1);
 	}
 
 	/// <summary>The pattern replaced where it stands in code, not in a literal or comment.</summary>

@@ -258,7 +258,7 @@ internal sealed class _g1473
 			return false;
 		if (mapping.ResultUsed && !IsResultUsed(code, position, close))
 			return false;
-		string receiver = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).Trim();
+		string receiver = Receiver(code, position);
 		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
 		string simpleType = javaType.Substring(javaType.LastIndexOf('.') + 1);
 		// a receiver that is no declared name (a literal, a call) is typed by the type inference, which spells its types in C#
@@ -269,14 +269,40 @@ internal sealed class _g1473
 		string replacement = template;
 		for (int i = arguments.Length; i >= 1; i--)
 			replacement = replacement.Replace("$" + i, arguments[i - 1].Trim());
-		// a template with $0 replaces the receiver too
-		int start = replacement.Contains("$0") ? position - 1 - Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).TrimStart().Length : position - 1;
+		// a template with $0 replaces the receiver too; one of several operands takes parentheses where the call stands in a larger expression
+		int receiverStart = position - 1 - receiver.Length;
+		int start = replacement.Contains("$0") ? receiverStart : position - 1;
 		replacement = replacement.Replace("$0", receiver);
-		code = code.Substring(0, start) + replacement + code.Substring(close + 1);
+		bool parentheses = System.Text.RegularExpressions.Regex.IsMatch(template, @"^\.[^(]*\s(==|!=|[<>+-])\s") && !StandsAlone(code, receiverStart, close);
+		if (parentheses)
+			replacement = receiver + replacement + ")";
+		code = code.Substring(0, parentheses ? receiverStart : start) + (parentheses ? "(" : "") + replacement + code.Substring(close + 1);
 		name = replacement;
 		if (mapping.Helper != HelperClassKind.None)
 			Copyright.NotifyItemAdded(mapping.Helper);
 		return true;
+	}
+
+	/// <summary>The receiver of the member at position: the operand before its '.', without a unary operator or a cast before it.</summary>
+	internal static string Receiver(string code, int position)
+	{
+		string receiver = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).Trim();
+		receiver = System.Text.RegularExpressions.Regex.Replace(receiver, @"^[!~+-]+\s*", "");
+		if (receiver.StartsWith('('))
+		{
+			int close = Copyright_LorriVik_g261._g269(receiver, 0);
+			if (close > 0 && close < receiver.Length - 1 && receiver[close + 1] != '.')
+				receiver = receiver.Substring(close + 1).Trim();
+		}
+		return receiver;
+	}
+
+	/// <summary>The expression from start to close is an operand of no operator: an argument, a condition, an assigned value or a statement.</summary>
+	private static bool StandsAlone(string code, int start, int close)
+	{
+		string before = code.Substring(0, start).TrimEnd();
+		string after = code.Substring(close + 1).TrimStart();
+		return System.Text.RegularExpressions.Regex.IsMatch(before, @"(^|[(,;{}]|[^=!<>]=|&&|\|\||\breturn)$") && System.Text.RegularExpressions.Regex.IsMatch(after, @"^($|[),;]|&&|\|\|)");
 	}
 
 	/// <summary>The call's result is used: the call is not a statement of its own, which ends in ';' and starts a statement.</summary>
