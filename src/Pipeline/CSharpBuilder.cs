@@ -70,13 +70,27 @@ internal static class CSharpBuilder
 			}
 			List<JavaMember> deferred = DeferredInitializers(type);
 			if (deferred.Count > 0)
-				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = InstanceFieldInitialization(type, deferred, unit.NewLine) });
+				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = InstanceFieldInitialization(type, deferred, unit.NewLine, InstanceInitializers(unit, type)) });
+			else if (InstanceInitializers(unit, type).Length > 0 && !type.Members.Any(m => m.IsConstructor))
+				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = unit.NewLine + "public " + type.Name + "()" + unit.NewLine + "{" + InstanceInitializers(unit, type) + "}" + unit.NewLine });
 			foreach (JavaMember member in type.Members)
 			{
 				(PropertyConversion.Property property, string role) = PropertyConversion.RoleOf(member);
 				if (role == "set" || role == "field")
 				{
 					edits.Add(WholeLines(unit, member.Start, (member.BodyEnd > member.HeaderEnd ? member.BodyEnd : member.HeaderEnd) + 1));
+					continue;
+				}
+				// a static initializer is the static constructor; an instance initializer runs in the constructors
+				if (member.Kind == StatementKind.Other && member.BodyEnd > member.HeaderEnd && type.Kind == TypeDeclarationKind.ClassType)
+				{
+					if (member.Has("static"))
+					{
+						edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "static " + type.Name + "()" + unit.NewLine });
+						edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Body(unit, type, member) });
+					}
+					else
+						edits.Add(WholeLines(unit, member.Start, member.BodyEnd + 1));
 					continue;
 				}
 				ConvertAnnotations(unit, member.Annotations, edits, null);
@@ -188,7 +202,9 @@ internal static class CSharpBuilder
 		string body = callStart < 0 ? unit.Text.Substring(method.HeaderEnd + 1, method.BodyEnd - method.HeaderEnd - 1) :
 			unit.Text.Substring(method.HeaderEnd + 1, callStart - method.HeaderEnd - 1) + unit.Text.Substring(callEnd, method.BodyEnd - callEnd);
 		if (method.IsConstructor && !initializer.StartsWith(" : this") && DeferredInitializers(type).Count > 0)
-			body = "\r\n" + InitializeCall("\r\n") + body;
+			body = "\r\n" + InitializeCall("\r\n") + InstanceInitializerCode(unit, type) + body;
+		else if (method.IsConstructor && !initializer.StartsWith(" : this"))
+			body = InstanceInitializerCode(unit, type) + body;
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
@@ -498,12 +514,23 @@ internal static class CSharpBuilder
 			&& Regex.Matches(initializer, @"(?<![\w.]|\bthis\.)(?:this\.)?([A-Za-z_$][\w$]*)").Any(w => instanceMembers.Contains(w.Groups[1].Value) && JavaParser.CodeMask(initializer)[w.Index])).ToList();
 	}
 
+	private static List<JavaMember> InstanceInitializerBlocks(JavaType type) =>
+		type.Kind != TypeDeclarationKind.ClassType ? new List<JavaMember>() : type.Members.Where(m => m.Kind == StatementKind.Other && !m.Has("static") && m.BodyEnd > m.HeaderEnd).ToList();
+
+	/// <summary>The Java of the type's instance initializer blocks, in their order, for a constructor body that starts with it.</summary>
+	private static string InstanceInitializerCode(JavaUnit unit, JavaType type) =>
+		string.Concat(InstanceInitializerBlocks(type).Select(b => "\r\n" + unit.Text.Substring(b.HeaderEnd + 1, b.BodyEnd - b.HeaderEnd - 1).Trim()));
+
+	/// <summary>The type's instance initializer blocks converted, for a constructor the conversion writes.</summary>
+	private static string InstanceInitializers(JavaUnit unit, JavaType type) =>
+		string.Concat(InstanceInitializerBlocks(type).Select(b => Body(unit, type, b)));
+
 	/// <summary>InitializeInstanceFields with the deferred assignments, the flag that it ran, and a constructor that calls it when the type has none.</summary>
-	private static string InstanceFieldInitialization(JavaType type, List<JavaMember> deferred, string nl)
+	private static string InstanceFieldInitialization(JavaType type, List<JavaMember> deferred, string nl, string instanceInitializers)
 	{
 		string text = nl + "private bool " + CsharpConverter.InstanceFieldsInitialized + " = false;" + nl;
 		if (!type.Members.Any(m => m.IsConstructor))
-			text += nl + "public " + type.Name + "()" + nl + "{" + nl + InitializeCall(nl) + "}" + nl;
+			text += nl + "public " + type.Name + "()" + nl + "{" + nl + InitializeCall(nl) + instanceInitializers + "}" + nl;
 		text += nl + "private void " + _g2208.InitializeInstanceFieldsName + "()" + nl + "{" + nl;
 		foreach (JavaMember field in deferred)
 			text += field.Name + " = " + type.FieldInitializers[field.Name] + ";" + nl;
@@ -677,6 +704,9 @@ internal static class CSharpBuilder
 		}
 		if (words.Count > 0 && owner.Kind != TypeDeclarationKind.InterfaceType)
 			words[0] = PromotedAccess(method, words[0]);
+		// Java's entry point is C#'s
+		if (name == "main" && method.Has("static") && method.Type == "void" && method.ParameterList.Count == 1 && method.ParameterList[0].Type == "String[]")
+			name = "Main";
 		string header = string.Join(" ", words.Append(method.Type).Where(w => w.Length > 0));
 		string methodParameters = Parameters(method.Parameters);
 		if (method.IsConstructor && IsEnumClass(owner))

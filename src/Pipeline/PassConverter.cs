@@ -81,7 +81,7 @@ internal static class PassConverter
 					}
 					break;
 				case ConversionPasses.BodyReplacements:
-					foreach (JavaMember method in type.Methods)
+					foreach (JavaMember method in type.Methods.Concat(type.Members.Where(m => m.Kind == StatementKind.Other)))
 					{
 						method.Locals.Clear();
 						foreach ((string parameterType, string name) in method.ParameterList)
