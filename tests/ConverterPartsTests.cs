@@ -32,7 +32,7 @@ public class ConverterPartsTests
 	public void ASwitchSectionThatFallsIntoDefaultGoesToDefault()
 	{
 		string java = "void f(int x) {\n    switch (x) {\n    case 1:\n        g();\n    default:\n        h();\n    }\n}\n";
-		Assert.Equal("internal virtual void f(int x)\n{\n\tswitch (x)\n\t{\n\tcase 1:\n\t\tg();\n\t\tgoto default;\n\tdefault:\n\t\th();\n\t}\n}", Run.Snippet(java));
+		Assert.Equal("internal virtual void f(int x)\n{\n\tswitch (x)\n\t{\n\tcase 1:\n\t\tg();\n\t\tgoto default;\n\tdefault:\n\t\th();\n\t\tbreak;\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]

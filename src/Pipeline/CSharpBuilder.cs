@@ -208,7 +208,8 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(body, type));
+		body = ConversionTables.ReplacePatterns(CallForms(TryWithResources(body), type));
+		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
 		// from the last call to the first, so that a call's receiver is still Java when the call is mapped
@@ -229,6 +230,33 @@ internal static class CSharpBuilder
 		if (method.IsConstructor && IsEnumClass(type))
 			body += "\r\n" + EnumConstructorEnd("\r\n");
 		ConversionContext.Current.CurrentMethod = null;
+		return body;
+	}
+
+	/// <summary>
+	/// try-with-resources as using blocks, one a resource, nested in their order; inside a try where
+	/// catch or finally clauses follow.
+	/// </summary>
+	private static string TryWithResources(string body)
+	{
+		for (int at = body.Length; at > 0;)
+		{
+			bool[] code = JavaParser.CodeMask(body);
+			Match match = Regex.Matches(body.Substring(0, at), @"\btry\s*\(").LastOrDefault(m => code[m.Index]);
+			if (match == null)
+				break;
+			at = match.Index;
+			int close = JavaParser.MatchingBracket(body, code, match.Index + match.Length - 1);
+			int open = close < 0 ? -1 : body.IndexOf('{', close);
+			int end = open < 0 || body.Substring(close + 1, open - close - 1).Trim().Length > 0 ? -1 : JavaParser.MatchingBracket(body, code, open);
+			if (end < 0)
+				continue;
+			string block = body.Substring(open + 1, end - open - 1);
+			foreach (string resource in JavaParser.SplitTopLevel(body.Substring(match.Index + match.Length, close - match.Index - match.Length), ';').Select(r => r.Trim()).Where(r => r.Length > 0).Reverse())
+				block = "\r\nusing (" + resource + ")\r\n{" + block + "}\r\n";
+			bool clauses = Regex.IsMatch(body.Substring(end + 1), @"^\s*(catch|finally)\b");
+			body = body.Substring(0, match.Index) + (clauses ? "try\r\n{" + block + "}" : block.Trim('\r', '\n')) + body.Substring(end + 1);
+		}
 		return body;
 	}
 
@@ -704,6 +732,8 @@ internal static class CSharpBuilder
 		}
 		if (words.Count > 0 && owner.Kind != TypeDeclarationKind.InterfaceType)
 			words[0] = PromotedAccess(method, words[0]);
+		// a synchronized method keeps its meaning
+		string attributes = method.Has("synchronized") ? "[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]\n" : "";
 		// Java's entry point is C#'s
 		if (name == "main" && method.Has("static") && method.Type == "void" && method.ParameterList.Count == 1 && method.ParameterList[0].Type == "String[]")
 			name = "Main";
@@ -711,7 +741,7 @@ internal static class CSharpBuilder
 		string methodParameters = Parameters(method.Parameters);
 		if (method.IsConstructor && IsEnumClass(owner))
 			methodParameters = "string name, InnerEnum innerEnum" + (methodParameters.Length > 0 ? ", " + methodParameters : "");
-		return (header.Length > 0 ? header + " " : "") + name + parameters + "(" + methodParameters + ")" + where;
+		return attributes + (header.Length > 0 ? header + " " : "") + name + parameters + "(" + methodParameters + ")" + where;
 	}
 
 	/// <summary>

@@ -20,7 +20,7 @@ internal static class StatementConverter
 
 	public static string Convert(string body)
 	{
-		List<string> lines = ConvertSwitches(ConversionBase.SplitIntoLines(body));
+		List<string> lines = FallThroughs(ConvertSwitches(ConversionBase.SplitIntoLines(body)));
 		StringBuilder output = new();
 		Stack<Expression> blocks = new();
 		BlockTypes? header = null;
@@ -223,6 +223,50 @@ internal static class StatementConverter
 			i = end;
 		}
 		return result;
+	}
+
+	/// <summary>
+	/// The switch sections that C# does not let fall through: a section that runs into the next
+	/// label jumps to it ("goto case 2;"; into default, the goto default is written where the
+	/// sections are converted), and a last section that ends without a jump gets its break.
+	/// </summary>
+	private static List<string> FallThroughs(List<string> lines)
+	{
+		for (int i = lines.Count - 1; i >= 0; i--)
+		{
+			if (!Regex.IsMatch(lines[i], @"^switch\s*\(") || i + 1 >= lines.Count || lines[i + 1] != "{")
+				continue;
+			int end = BlockEnd(lines, i + 1);
+			List<int> labels = new();
+			for (int j = i + 2, depth = 0; j < end; j++)
+			{
+				if (depth == 0 && Regex.IsMatch(lines[j], @"^(case\s.*|default\s*):$"))
+					labels.Add(j);
+				depth += lines[j] == "{" ? 1 : lines[j].StartsWith("}") ? -1 : 0;
+			}
+			for (int k = labels.Count - 1; k >= 0; k--)
+			{
+				int sectionEnd = k + 1 < labels.Count ? labels[k + 1] : end;
+				List<string> statements = new();
+				for (int j = labels[k] + 1, depth = 0; j < sectionEnd; j++)
+				{
+					if (depth == 0 && lines[j].Length > 0 && !lines[j].StartsWith("//"))
+						statements.Add(lines[j]);
+					depth += lines[j] == "{" ? 1 : lines[j].StartsWith("}") ? -1 : 0;
+				}
+				if (statements.Count == 0)
+					continue;
+				string last = statements[^1];
+				// a section that is one block ends as its block does
+				if (statements.Count == 2 && statements[0] == "{" && last == "}")
+					last = lines.GetRange(labels[k] + 1, sectionEnd - labels[k] - 1).LastOrDefault(l => l.Length > 0 && l != "}" && !l.StartsWith("//")) ?? "";
+				if (Regex.IsMatch(last, @"^(break|return|throw|continue|goto)\b") || k + 1 < labels.Count && lines[labels[k + 1]].StartsWith("default"))
+					continue;
+				Match next = k + 1 < labels.Count ? Regex.Match(lines[labels[k + 1]], @"^case\s+(.+?)\s*:(?!:)") : null;
+				lines.Insert(sectionEnd, next == null ? "break;" : "goto case " + next.Groups[1].Value + ";");
+			}
+		}
+		return lines;
 	}
 
 	/// <summary>The index of the line that closes the block opening at the line at open.</summary>
