@@ -32,7 +32,7 @@ internal static class CSharpBuilder
 			unit = ConversionContext.UnitFor(renamed, unit.File);
 			PassConverter.RecordAll(unit);
 		}
-		string withoutAnonymousClasses = CollectionInitializers(AnonymousClasses(unit));
+		string withoutAnonymousClasses = ArrayDeclarations(CollectionInitializers(AnonymousClasses(unit)));
 		if (withoutAnonymousClasses != unit.Text)
 		{
 			unit = ConversionContext.UnitFor(withoutAnonymousClasses, unit.File);
@@ -208,7 +208,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(TryWithResources(body), type));
+		body = ConversionTables.ReplacePatterns(CallForms(TryWithResources(DiamondArguments(body, method)), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -231,6 +231,59 @@ internal static class CSharpBuilder
 			body += "\r\n" + EnumConstructorEnd("\r\n");
 		ConversionContext.Current.CurrentMethod = null;
 		return body;
+	}
+
+	/// <summary>
+	/// A diamond whose type arguments the declaration does not give takes those of what receives
+	/// it: the variable assigned, the method's return type, the value or element type of the map or
+	/// collection it is put or added to ("m.put(k, new ArrayList&lt;&gt;())" for a Map&lt;K, List&lt;V&gt;&gt; gives
+	/// "new ArrayList&lt;V&gt;()"), or the parameter of the conversion's method it is passed to.
+	/// </summary>
+	private static string DiamondArguments(string body, JavaMember method)
+	{
+		ConversionContext context = ConversionContext.Current;
+		bool[] code = JavaParser.CodeMask(body);
+		return Regex.Replace(body, @"\bnew\s+[\w.]+\s*<>", m =>
+		{
+			if (!code[m.Index])
+				return m.Value;
+			string before = body.Substring(0, m.Index).TrimEnd();
+			string target = "";
+			if (Regex.IsMatch(before, @"\breturn$"))
+				target = method.Type;
+			else if (Regex.IsMatch(before, @"[^=!<>]=$"))
+				target = context.TypeOf(Code_Conversion_Core.ExpressionScanner.GetLeftOperand(before, before.Length - 1, OperationPrecedence.UnaryOps));
+			else
+			{
+				// an argument: the call it is passed to, and its position
+				int open = before.Length - 1, depth = 0, index = 0;
+				for (; open >= 0; open--)
+				{
+					char c = before[open];
+					if (!code[open])
+						continue;
+					if (c == ')' || c == ']' || c == '}')
+						depth++;
+					else if ((c == '(' || c == '[' || c == '{') && depth-- == 0)
+						break;
+					else if (c == ',' && depth == 0)
+						index++;
+				}
+				Match call = open < 0 || before[open] != '(' ? Match.Empty : Regex.Match(before.Substring(0, open), @"(?:([\w$.\[\]()]+)\.)?([\w$]+)\s*$");
+				string receiverType = call.Success && call.Groups[1].Success ? context.TypeOf(call.Groups[1].Value) : "";
+				List<string> typeArguments = receiverType.Contains('<') ? JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',').Select(a => a.Trim()).ToList() : new List<string>();
+				string member = call.Success ? call.Groups[2].Value : "";
+				if (typeArguments.Count == 2 && (member == "put" || member == "putIfAbsent" || member == "computeIfAbsent" || member == "getOrDefault"))
+					target = typeArguments[1];
+				else if (typeArguments.Count == 1 && (member == "add" || member == "push" || member == "offer" || member == "addLast" || member == "addFirst"))
+					target = typeArguments[0];
+				else if (call.Success && (call.Groups[1].Success ? ConversionContext.FindType(receiverType) : context.CurrentType) is JavaType owner
+					&& owner.Methods.FirstOrDefault(x => x.Name == member && x.ParameterList.Count > index) is JavaMember called)
+					target = called.ParameterList[index].Type;
+			}
+			int generic = target.IndexOf('<');
+			return generic < 0 || !target.EndsWith(">") ? m.Value : m.Value.Substring(0, m.Value.Length - 2) + target.Substring(generic);
+		});
 	}
 
 	/// <summary>
@@ -502,6 +555,55 @@ internal static class CSharpBuilder
 			}
 		}
 		return Apply(unit.Text, edits);
+	}
+
+	private static readonly Regex cStyleArray = new(@"(?<![\w$.])(?!(?:return|new|throw|else|case)\b)([A-Za-z_$][\w$.]*(?:<[^<>;=]*(?:<[^<>;=]*>)?[^<>;=]*>)?)(\s+)([A-Za-z_$][\w$]*)\s*((?:\[\s*\])+)(?=\s*[=;,)])");
+	private static readonly Regex jaggedInitializer = new(@"(?:\b([\w.]+(?:<[^<>;=]*>)?)((?:\[\])+)\s+[\w$]+\s*=|\bnew\s+([\w.]+(?:<[^<>;=]*>)?)((?:\[\])+))\s*\{");
+
+	/// <summary>
+	/// Java's array declarations in C# form: the brackets of a C-style declarator go to the type
+	/// ("int b[]" gives "int[] b"), and the inner initializers of a jagged array's initializer create
+	/// their arrays ("int[][] j = {{1}, {2}}" gives "int[][] j = {new int[] {1}, new int[] {2}}").
+	/// </summary>
+	private static string ArrayDeclarations(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		text = cStyleArray.Replace(text, m => code[m.Index] ? m.Groups[1].Value + Regex.Replace(m.Groups[4].Value, @"\s", "") + m.Groups[2].Value + m.Groups[3].Value : m.Value);
+		// a level at a time, until the innermost
+		for (string before = ""; before != text;)
+		{
+			before = text;
+			text = JaggedInitializers(text);
+		}
+		return text;
+	}
+
+	private static string JaggedInitializers(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		List<Edit> edits = new();
+		foreach (Match match in jaggedInitializer.Matches(text))
+		{
+			string dimensions = match.Groups[2].Success && match.Groups[2].Length > 0 ? match.Groups[2].Value : match.Groups[4].Value;
+			if (!code[match.Index] || dimensions.Length < 4)
+				continue;
+			string element = (match.Groups[1].Length > 0 ? match.Groups[1].Value : match.Groups[3].Value) + dimensions.Substring(2);
+			int open = match.Index + match.Length - 1;
+			int close = JavaParser.MatchingBracket(text, code, open);
+			for (int i = open + 1; close > 0 && i < close; i++)
+			{
+				// an element of the initializer that is an initializer itself
+				if (code[i] && text[i] == '{')
+				{
+					if (Regex.IsMatch(text.Substring(0, i), @"[{,]\s*$"))
+						edits.Add(new Edit { Start = i, End = i, Text = "new " + element + " " });
+					i = JavaParser.MatchingBracket(text, code, i);
+					if (i < 0)
+						break;
+				}
+			}
+		}
+		return Apply(text, edits);
 	}
 
 	private static readonly Regex collectionFactory = new(@"(?<type>[\w.]+)\s*(?<arguments><(?:[^<>;=]|<(?:[^<>;=]|<[^<>;=]*>)*>)*>)\s+[\w$]+\s*=\s*(?<factory>(?:java\.util\.)?(?:List\.of|Arrays\.asList|Map\.ofEntries|Map\.of)\s*\()");

@@ -130,7 +130,8 @@ internal static class PassConverter
 		{
 			if (i < body.Length && !(code[i] && (body[i] == ';' || body[i] == '{' || body[i] == '}' || body[i] == '(')))
 				continue;
-			string statement = body.Substring(statementStart, i - statementStart);
+			// the comments before a statement (a note the first pass wrote) are not its declaration
+			string statement = Regex.Replace(body.Substring(statementStart, i - statementStart), @"^\s*(//[^\n]*\n|/\*.*?\*/)*", "", RegexOptions.Singleline);
 			int equals = statement.IndexOf('=');
 			int colon = statement.IndexOf(':');
 			string declaration = (equals >= 0 ? statement.Substring(0, equals) : colon >= 0 ? statement.Substring(0, colon) : statement).Trim();
