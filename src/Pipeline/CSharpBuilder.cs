@@ -32,6 +32,11 @@ internal static class CSharpBuilder
 			unit = ConversionContext.UnitFor(renamed, unit.File);
 			PassConverter.RecordAll(unit);
 		}
+		if (InnerClasses(unit) is string withOuterInstances && withOuterInstances != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(withOuterInstances, unit.File);
+			PassConverter.RecordAll(unit);
+		}
 		string withoutAnonymousClasses = ArrayDeclarations(CollectionInitializers(AnonymousClasses(unit)));
 		if (withoutAnonymousClasses != unit.Text)
 		{
@@ -543,12 +548,17 @@ internal static class CSharpBuilder
 						className = simpleName + "AnonymousInnerClass" + n;
 					ConversionContext.GeneratedClasses.Add(className);
 					string nl = unit.NewLine;
-					string outer = type.Name;
+					// the locals and parameters it uses are handed to it; in a static method there is no outer instance
+					bool isStatic = method.Has("static");
+					List<(string Type, string Name)> captured = method.ParameterList.Concat(method.Locals.Select(l => (l.Value, l.Key))).Distinct()
+						.Where(v => Regex.IsMatch(body, @"(?<![\w$.])" + Regex.Escape(v.Item2) + @"(?![\w$])") && !Declares(body, v.Item2)).ToList();
+					if (!isStatic)
+						captured.Insert(0, (type.Name, "outerInstance"));
 					classes.Append(nl + nl + "private class " + className + (target?.Kind == TypeDeclarationKind.ClassType ? " extends " : " implements ") + typeName + nl + "{" + nl +
-						"private final " + outer + " outerInstance;" + nl + nl +
-						"public " + className + "(" + outer + " outerInstance)" + nl + "{" + nl + "this.outerInstance = outerInstance;" + nl + "}" + nl + nl +
-						body.Trim('\r', '\n') + nl + "}");
-					edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "new " + className + "(this)" });
+						string.Concat(captured.Select(c => "private final " + c.Type + " " + c.Name + ";" + nl)) + nl +
+						"public " + className + "(" + string.Join(", ", captured.Select(c => c.Type + " " + c.Name)) + ")" + nl + "{" + nl + string.Concat(captured.Select(c => "this." + c.Name + " = " + c.Name + ";" + nl)) + "}" + nl + nl +
+						(isStatic ? body : OuterMembers(body, type)).Trim('\r', '\n') + nl + "}");
+					edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "new " + className + "(" + string.Join(", ", captured.Select(c => c.Name == "outerInstance" ? "this" : c.Name)) + ")" });
 				}
 				if (classes.Length > 0)
 					edits.Add(new Edit { Start = method.BodyEnd + 1, End = method.BodyEnd + 1, Text = classes.ToString() });
@@ -628,6 +638,84 @@ internal static class CSharpBuilder
 				edits.Add(new Edit { Start = factory.Index, End = close + 1, Text = expression });
 		}
 		return Apply(text, edits);
+	}
+
+	/// <summary>
+	/// Inner (non-static) classes that use the outer instance's members get it as C# needs: a field
+	/// outerInstance set by each constructor (a constructor is added where there is none), the
+	/// members reached through it, and their creations hand it on ("new Inner()" gives
+	/// "new Inner(this)", "o.new Inner()" gives "new Inner(o)").
+	/// </summary>
+	private static string InnerClasses(JavaUnit unit)
+	{
+		string text = unit.Text;
+		List<Edit> edits = new();
+		foreach (JavaType inner in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType && t.Outer?.Kind == TypeDeclarationKind.ClassType && !t.Has("static")))
+		{
+			JavaType outer = inner.Outer;
+			List<JavaMember> members = inner.Members.Where(m => m.Kind != StatementKind.Other).ToList();
+			List<Edit> uses = new();
+			foreach (JavaMember member in members)
+			{
+				int start = member.Kind == StatementKind.FieldDeclaration ? member.TypeStart : member.HeaderEnd;
+				int end = member.Kind == StatementKind.FieldDeclaration ? member.HeaderEnd : member.BodyEnd;
+				if (end <= start)
+					continue;
+				string part = text.Substring(start, end - start);
+				string reached = OuterMembers(part, outer);
+				// the edits of the part, word by word
+				for (int i = 0, j = 0; i < part.Length && reached != part; i++, j++)
+				{
+					if (string.CompareOrdinal(reached, j, "outerInstance.", 0, 14) == 0 && string.CompareOrdinal(part, i, "outerInstance.", 0, 14) != 0)
+					{
+						uses.Add(new Edit { Start = start + i, End = start + i, Text = "outerInstance." });
+						j += 14;
+					}
+				}
+			}
+			if (uses.Count == 0)
+				continue;
+			edits.AddRange(uses);
+			string nl = unit.NewLine;
+			List<JavaMember> constructors = members.Where(m => m.IsConstructor && m.BodyEnd > m.HeaderEnd).ToList();
+			edits.Add(new Edit { Start = inner.HeaderEnd + 1, End = inner.HeaderEnd + 1, Text = nl + "private final " + outer.Name + " outerInstance;" + nl +
+				(constructors.Count == 0 ? inner.Name + "(" + outer.Name + " outerInstance)" + nl + "{" + nl + "this.outerInstance = outerInstance;" + nl + "}" + nl : "") });
+			foreach (JavaMember constructor in constructors)
+			{
+				int open = text.IndexOf('(', constructor.TypeStart);
+				edits.Add(new Edit { Start = open + 1, End = open + 1, Text = outer.Name + " outerInstance" + (constructor.ParameterList.Count > 0 ? ", " : "") });
+				Match call = Regex.Match(text.Substring(constructor.HeaderEnd + 1, constructor.BodyEnd - constructor.HeaderEnd - 1), @"^\s*(this|super)\s*\(");
+				int callEnd = !call.Success ? -1 : text.IndexOf(';', JavaParser.MatchingBracket(text, unit.Code, constructor.HeaderEnd + call.Length));
+				if (call.Success && call.Groups[1].Value == "this")
+					edits.Add(new Edit { Start = constructor.HeaderEnd + 1 + call.Length, End = constructor.HeaderEnd + 1 + call.Length, Text = "outerInstance" + (Regex.IsMatch(text.Substring(constructor.HeaderEnd + 1 + call.Length), @"^\s*\)") ? "" : ", ") });
+				else
+					edits.Add(new Edit { Start = callEnd > 0 ? callEnd + 1 : constructor.HeaderEnd + 1, End = callEnd > 0 ? callEnd + 1 : constructor.HeaderEnd + 1, Text = nl + "this.outerInstance = outerInstance;" });
+			}
+			foreach (Match creation in Regex.Matches(text, @"(?:([\w$.]+)\s*\.\s*)?\bnew\s+(?:[\w$]+\.)*" + Regex.Escape(inner.Name) + @"\s*\("))
+			{
+				if (!unit.Code[creation.Index])
+					continue;
+				bool withinInner = inner.Start <= creation.Index && creation.Index <= inner.BodyEnd;
+				string instance = creation.Groups[1].Success ? creation.Groups[1].Value : withinInner ? "outerInstance" : "this";
+				bool noArguments = Regex.IsMatch(text.Substring(creation.Index + creation.Length), @"^\s*\)");
+				edits.Add(new Edit { Start = creation.Index, End = creation.Index + creation.Length, Text = creation.Value.Substring(creation.Groups[1].Success ? creation.Value.IndexOf("new", creation.Groups[1].Length) : 0) + instance + (noArguments ? "" : ", ") });
+			}
+		}
+		return Apply(text, edits);
+	}
+
+	/// <summary>The class body declares the name itself: as a field, a parameter or a local.</summary>
+	private static bool Declares(string body, string name) => Regex.IsMatch(body, @"[\w$>\]]\s+" + Regex.Escape(name) + @"\s*[=;,):]");
+
+	/// <summary>The outer class's instance members that a nested class's body uses unqualified, reached through outerInstance.</summary>
+	private static string OuterMembers(string body, JavaType outer)
+	{
+		HashSet<string> members = new();
+		for (JavaType t = outer; t != null; t = t.BaseClass)
+			members.UnionWith(t.Members.Where(m => !m.Has("static") && !m.IsConstructor && m.Name.Length > 0 && m.Kind != StatementKind.Other).Select(m => m.Name));
+		members.RemoveWhere(m => Declares(body, m) || Regex.IsMatch(body, @"\b" + Regex.Escape(m) + @"\s*\([^()]*\)\s*\{"));
+		bool[] code = JavaParser.CodeMask(body);
+		return members.Count == 0 ? body : Regex.Replace(body, @"(?<![\w$.])(" + string.Join("|", members.Select(Regex.Escape)) + @")(?![\w$])", m => code[m.Index] ? "outerInstance." + m.Value : m.Value);
 	}
 
 	/// <summary>
