@@ -37,7 +37,7 @@ internal static class CSharpBuilder
 			unit = ConversionContext.UnitFor(withOuterInstances, unit.File);
 			PassConverter.RecordAll(unit);
 		}
-		string withoutAnonymousClasses = ArrayDeclarations(CollectionInitializers(AnonymousClasses(unit)));
+		string withoutAnonymousClasses = JavaLiterals(ArrayDeclarations(CollectionInitializers(AnonymousClasses(unit))));
 		if (withoutAnonymousClasses != unit.Text)
 		{
 			unit = ConversionContext.UnitFor(withoutAnonymousClasses, unit.File);
@@ -213,7 +213,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(TryWithResources(DiamondArguments(body, method)), type));
+		body = ConversionTables.ReplacePatterns(CallForms(TryWithResources(DiamondArguments(InterfaceConstants(body, type, method), method)), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -411,8 +411,9 @@ internal static class CSharpBuilder
 	private static readonly HashSet<string> annotationTypeAnnotations = new() { "Retention", "Target", "Inherited", "Documented" };
 
 	/// <summary>
-	/// Annotations as attributes: the ones whose meaning the modifiers carry (@Override) or that
-	/// made the type a delegate (@FunctionalInterface) are dropped; @Retention, @Target and
+	/// Annotations as attributes: the ones whose meaning the modifiers carry (@Override), that
+	/// made the type a delegate (@FunctionalInterface) or that speak only to the Java compiler
+	/// (@SuppressWarnings, @SafeVarargs) are dropped; @Retention, @Target and
 	/// @Inherited of an annotation type become one [AttributeUsage]; the mapped ones take their .NET
 	/// name (@Deprecated gives [Obsolete]); the others keep theirs, named arguments written name : value.
 	/// </summary>
@@ -422,7 +423,7 @@ internal static class CSharpBuilder
 		foreach (JavaAnnotation annotation in annotations)
 		{
 			string name = annotation.Name.Substring(annotation.Name.LastIndexOf('.') + 1);
-			if (name == "Override" || name == "FunctionalInterface")
+			if (name == "Override" || name == "FunctionalInterface" || name == "SuppressWarnings" || name == "SafeVarargs")
 				edits.Add(WholeLines(unit, annotation.Start, annotation.End));
 			else if (annotationType != null && annotationType.IsAnnotationType && annotationTypeAnnotations.Contains(name))
 			{
@@ -704,6 +705,34 @@ internal static class CSharpBuilder
 		return Apply(text, edits);
 	}
 
+	/// <summary>
+	/// Java forms that C# reads otherwise: an octal literal is written in decimal ("017" gives "15"),
+	/// and a wrapper type declared with null is nullable ("Integer n = null" gives "int? n = null").
+	/// </summary>
+	private static string JavaLiterals(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		text = Regex.Replace(text, @"(?<![\w.$])0([0-7]+)(?![\w.])|(?<![\w.$])0([0-7]+)([lL])(?![\w.])", m =>
+			!code[m.Index] ? m.Value : System.Convert.ToInt64(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, 8) + m.Groups[3].Value);
+		code = JavaParser.CodeMask(text);
+		return Regex.Replace(text, @"(?<![\w.$<,])(Integer|Long|Double|Float|Short|Byte|Character|Boolean)(?=\s+[\w$]+\s*=\s*null\s*[;,)])", m =>
+			code[m.Index] ? _g2090._g2157(_g2090._g2153(m.Value)) + "?" : m.Value);
+	}
+
+	/// <summary>The constants of the interfaces the type implements, which its body uses without their interface's name, qualified by it.</summary>
+	private static string InterfaceConstants(string body, JavaType type, JavaMember method)
+	{
+		foreach (JavaType implemented in PassConverter.AllInterfaces(type).ToList())
+		{
+			foreach (JavaMember constant in implemented.Members.Where(m => m.Kind == StatementKind.FieldDeclaration && !method.Locals.ContainsKey(m.Name) && ConversionContext.Current.TypeOf(m.Name).Length == 0))
+			{
+				bool[] code = JavaParser.CodeMask(body);
+				body = Regex.Replace(body, @"(?<![\w$.])" + Regex.Escape(constant.Name) + @"(?![\w$(])", m => code[m.Index] ? implemented.Name + "." + m.Value : m.Value);
+			}
+		}
+		return body;
+	}
+
 	/// <summary>The class body declares the name itself: as a field, a parameter or a local.</summary>
 	private static bool Declares(string body, string name) => Regex.IsMatch(body, @"[\w$>\]]\s+" + Regex.Escape(name) + @"\s*[=;,):]");
 
@@ -936,16 +965,21 @@ internal static class CSharpBuilder
 
 	/// <summary>
 	/// A method overrides when a base class of the conversion declares it, or when it is marked
-	/// @Override and is not only the member of an interface that its type implements.
+	/// @Override, is no member of an interface that its type implements, and a base class outside
+	/// the conversion may declare it (or the class is a snippet's, whose base is not known); an
+	/// @Override that implements an interface's member is no override in C#.
 	/// </summary>
 	private static bool Overrides(JavaMember method)
 	{
+		JavaType last = method.Owner;
 		for (JavaType b = method.Owner.BaseClass; b != null; b = b.BaseClass)
 		{
 			if (b.Methods.Any(m => PassConverter.SameSignature(m, method) && !m.Has("private") && !m.Has("static")))
 				return true;
+			last = b;
 		}
-		return method.HasAnnotation("Override") && !(method.Owner.Extends.Count == 0 && method.Owner.ImplementedInterfaceMembers.Contains(method));
+		bool externalBase = last.Extends.Count > 0 || method.Owner.Outer == null && method.Owner.Name == TypeWrapper.ClassName;
+		return method.HasAnnotation("Override") && externalBase && !method.Owner.ImplementedInterfaceMembers.Contains(method);
 	}
 
 	internal static readonly Dictionary<string, string> ObjectMethods = new() { ["toString/0"] = "ToString", ["equals/1"] = "Equals", ["hashCode/0"] = "GetHashCode", ["compareTo/1"] = "CompareTo" };

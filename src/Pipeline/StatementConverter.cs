@@ -44,7 +44,7 @@ internal static class StatementConverter
 			// a final local is a plain one; super's members are base's
 			t = Regex.Replace(t, @"^final\s+(?=[\w.<>\[\], ?]+\s+\w+\s*(=|;))", "");
 			t = CodeReplace(t, @"\bsuper\s*\.", "base.");
-			t = UnsignedShifts(t);
+			t = UnsignedShifts(CharArithmetic(t));
 			t = CodeReplace(t, @"\binstanceof\b", "is");
 			t = CodeReplace(t, @"->", "=>");
 
@@ -121,6 +121,24 @@ internal static class StatementConverter
 			line = line.Substring(0, start) + (assignment ? left + " = " + shift : shift) + line.Substring(end);
 		}
 		return line;
+	}
+
+	/// <summary>
+	/// Arithmetic assigned to a char, which C# does not narrow by itself, is cast: "c += 2" gives
+	/// "c = (char)(c + 2)", "char n = 'a' + 1" gives "char n = (char)('a' + 1)".
+	/// </summary>
+	private static string CharArithmetic(string line)
+	{
+		Match assignment = Regex.Match(line, @"^(char\s+)?([\w$.\[\]]+)\s*([+\-*/%]?)=\s*([^=;][^;]*);$");
+		if (!assignment.Success || !(assignment.Groups[1].Success || ConversionContext.Current.TypeOf(assignment.Groups[2].Value) == "char"))
+			return line;
+		string value = assignment.Groups[4].Value.Trim();
+		bool[] code = JavaParser.CodeMask(value);
+		if (assignment.Groups[3].Length == 0 && !value.Where((c, i) => code[i] && "+-*/%".Contains(c) && i > 0).Any())
+			return line;
+		string target = assignment.Groups[2].Value;
+		string operation = assignment.Groups[3].Length > 0 ? target + " " + assignment.Groups[3].Value + " " + value : value;
+		return assignment.Groups[1].Value + target + " = (char)(" + operation + ");";
 	}
 
 	/// <summary>An enhanced for loop, with its body on the line or not, as foreach: "for (int x : xs) t += x;" gives "foreach (int x in xs) t += x;".</summary>
