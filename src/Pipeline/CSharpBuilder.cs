@@ -98,6 +98,14 @@ internal static class CSharpBuilder
 						edits.Add(WholeLines(unit, member.Start, member.BodyEnd + 1));
 					continue;
 				}
+				if (member.Name == TypeWrapper.MethodName && type.Outer == null && type.Name == TypeWrapper.ClassName)
+				{
+					// the method of a snippet's statements: only its body is written
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd + 1, Text = "" });
+					edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Body(unit, type, member) });
+					edits.Add(new Edit { Start = member.BodyEnd, End = member.BodyEnd + 1, Text = "" });
+					continue;
+				}
 				ConvertAnnotations(unit, member.Annotations, edits, null);
 				if (role == "get")
 				{

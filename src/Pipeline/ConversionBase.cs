@@ -17,6 +17,7 @@ internal static class ConversionBase
 			string newLine = JavaParser.NewLineOf(text);
 			string formatted = Indent(SplitLines(text), newLine);
 			ConversionBypass.RemoveMarkers(ref formatted);
+			formatted = KeywordIdentifiers.Unmark(formatted);
 			for (int i = 0; i < ConversionContext.UnconvertedCode.Count; i++)
 				formatted = System.Text.RegularExpressions.Regex.Replace(formatted, @"[ \t]*" + System.Text.RegularExpressions.Regex.Escape(ConversionContext.UnconvertedCodeMarker(i)),
 					_ => System.Text.RegularExpressions.Regex.Replace(ConversionContext.UnconvertedCode[i], "\r\n|\r|\n", newLine).TrimStart('\r', '\n'));

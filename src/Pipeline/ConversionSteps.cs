@@ -26,7 +26,7 @@ internal static class FirstPassConversion
 			_g2208.ReplaceTypographicCharacters(ref java);
 			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(UncommentTaggedCode(java)), out notes);
 			ConversionBypass.InsertMarkers(ref translated);
-			return translated;
+			return KeywordIdentifiers.Mark(translated);
 		}, text);
 		warnings = notes;
 		ConversionContext.FirstPassFiles[result] = file ?? "";
@@ -106,15 +106,51 @@ internal static class FirstPassConversion
 	}
 }
 
+/// <summary>
+/// C# keywords that the Java uses as identifiers ("in", "out", "object", "lock", ...) are written
+/// with '@': the first pass marks them with a name the steps read as any other, and the formatter
+/// writes the marks as '@'.
+/// </summary>
+internal static class KeywordIdentifiers
+{
+	private const string MarkerText = "_marker_keyword_identifier_";
+
+	public static string Mark(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		// a member of a class named by its own name (System.out) is the Java API's, which is mapped
+		return Regex.Replace(text, @"(?<![\w$@]|\b[A-Z][\w$]*\s*\.\s*)[a-z]+(?![\w$])", m =>
+			code[m.Index] && m.Value != "sealed" && Keywords.IsTargetKeyword(m.Value) && !Keywords.IsSourceKeyword(m.Value) ? MarkerText + m.Value : m.Value);
+	}
+
+	public static string Unmark(string text) => text.Replace(MarkerText, "@");
+}
+
 /// <summary>A snippet that is not a whole file goes into a class for the conversion; the build step writes only its body.</summary>
 internal static class TypeWrapper
 {
 	public const string ClassName = CoreTempTypeNames.Temp;
 
+	/// <summary>The method that statements without a method go into; the build step writes only its body.</summary>
+	public const string MethodName = CoreTempTypeNames.Temp + "Statements";
+
 	public static void WrapInClass(ref string text)
 	{
 		string newLine = JavaParser.NewLineOf(text);
+		if (AreStatements(text))
+			text = "void " + MethodName + "()" + newLine + "{" + newLine + text + newLine + "}";
 		text = "class " + ClassName + newLine + "{" + newLine + text + newLine + "}";
+	}
+
+	/// <summary>
+	/// The snippet holds statements, not members: read as a class body, a piece of it is no member
+	/// (a keyword for a name, a call for a type, a call with no type, a method without a body).
+	/// </summary>
+	private static bool AreStatements(string text)
+	{
+		JavaType wrapper = JavaParser.Parse("class " + ClassName + "\n{\n" + text + "\n}", "").Types.FirstOrDefault();
+		return wrapper != null && wrapper.Members.Any(m => m.Kind != StatementKind.Other && (Keywords.IsSourceKeyword(m.Name) || m.Type.EndsWith(".") || m.Type.Length == 0 && m.Kind != StatementKind.FieldDeclaration && m.Name != ClassName
+			|| m.Kind == StatementKind.AbstractMethodHeader && !m.Has("abstract") && !m.Has("native") || m.Kind == StatementKind.FieldDeclaration && m.Type.Length == 0));
 	}
 }
 

@@ -1,0 +1,82 @@
+using Xunit;
+
+/// <summary>Ordinary Java that converts to C# that builds: each rule of the statement and declaration steps on a short input.</summary>
+public class StatementTests
+{
+	[Fact]
+	public void MappingsApplyInBracelessBodiesChainsElementsNegationsAndLargerExpressions()
+	{
+		string java = "void f(java.util.List<String> items, java.util.Map<String, java.util.List<Integer>> m, final java.util.List<String> fin, Object o) {\n    for (String s : items) fin.add(s);\n    if (!fin.isEmpty()) fin.add(\"\" + items.isEmpty());\n    StringBuilder sb = new StringBuilder();\n    sb.append(\"a\").append(items.get(0).toUpperCase());\n    m.get(\"k\").add(3);\n    var v = new java.util.ArrayList<String>();\n    v.add(\"q\");\n    if (o instanceof String t) v.add(t.trim());\n}\n";
+		Assert.Equal("using System.Collections.Generic;\nusing System.Text;\n\ninternal virtual void f(List<string> items, Dictionary<string, List<int>> m, in List<string> fin, object o)\n{\n\tforeach (string s in items) fin.Add(s);\n\tif (!(fin.Count == 0)) fin.Add(\"\" + (items.Count == 0));\n\tStringBuilder sb = new StringBuilder();\n\tsb.Append(\"a\").Append(items[0].ToUpper());\n\tm[\"k\"].Add(3);\n\tvar v = new List<string>();\n\tv.Add(\"q\");\n\tif (o is string t) v.Add(t.Trim());\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ArrayLengthSuperFinalLocalsAndBracelessEnhancedForTakeTheirCSharpForms()
+	{
+		string java = "class B extends A {\n    void f(int[][] grid) {\n        final int k = grid[0].length;\n        for (int[] row : grid) super.g(row.length);\n    }\n}\n";
+		Assert.Equal("internal class B : A\n{\n\tinternal virtual void f(int[][] grid)\n\t{\n\t\tint k = grid[0].Length;\n\t\tforeach (int[] row in grid) base.g(row.Length);\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void AStaticInitializerIsTheStaticConstructorAndAnInstanceInitializerRunsInTheConstructors()
+	{
+		string java = "class C {\n    static final int[] TABLE;\n    static { TABLE = new int[] {1}; }\n    int n;\n    { n = 5; }\n    C() { this(1); }\n    C(int m) { n += m; }\n}\n";
+		Assert.Equal("internal class C\n{\n\tinternal static readonly int[] TABLE;\n\tstatic C()\n\t{\n\t\tTABLE = new int[] {1};\n\t}\n\tinternal int n;\n\tinternal C() : this(1)\n\t{\n\t}\n\tinternal C(int m)\n\t{\n\t\tn = 5;\n\t\tn += m;\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ASectionThatFallsThroughGoesToTheNextCaseAndTheLastOneBreaks()
+	{
+		string java = "void f(int k) {\n    switch (k) {\n    case 1:\n        a();\n    case 2:\n        b();\n        break;\n    default:\n        c();\n    }\n}\n";
+		Assert.Equal("internal virtual void f(int k)\n{\n\tswitch (k)\n\t{\n\tcase 1:\n\t\ta();\n\t\tgoto case 2;\n\tcase 2:\n\t\tb();\n\t\tbreak;\n\tdefault:\n\t\tc();\n\t\tbreak;\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void TryWithResourcesBecomesUsingBlocksAndSynchronizedLocks()
+	{
+		string java = "synchronized void f(String p) throws Exception {\n    try (java.io.BufferedReader r = new java.io.BufferedReader(new java.io.FileReader(p)); java.io.BufferedReader q = r) {\n        r.readLine();\n    } finally {\n        synchronized (this) { g(); }\n    }\n}\n";
+		Assert.Equal("using System.IO;\n\n[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]\ninternal virtual void f(string p)\n{\n\ttry\n\t{\n\t\tusing (StreamReader r = new StreamReader(new java.io.FileReader(p)))\n\t\t{\n\t\t\tusing (StreamReader q = r)\n\t\t\t{\n\t\t\t\tr.ReadLine();\n\t\t\t}\n\t\t}\n\t}\n\tfinally\n\t{\n\t\tlock (this)\n\t\t{\n\t\t\tg();\n\t\t}\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void CStyleArraysJaggedInitializersAndDiamondsInArgumentsTakeTheirCSharpForms()
+	{
+		string java = "java.util.Map<String, java.util.List<Integer>> m = new java.util.HashMap<>();\nvoid f(int a[]) {\n    int[][] j = {{1}, {2, 3}};\n    m.put(\"k\", new java.util.ArrayList<>());\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal Dictionary<string, List<int>> m = new Dictionary<string, List<int>>();\ninternal virtual void f(int[] a)\n{\n\tint[][] j = {new int[] {1}, new int[] {2, 3}};\n\tm[\"k\"] = new List<int>();\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void AnonymousAndInnerClassesGetTheOuterInstanceAndTheCapturedVariables()
+	{
+		string java = "class Outer {\n    int count;\n    interface Task { void run(int x); void stop(); }\n    class Inner { int next() { return ++count; } }\n    Task make(final String name) {\n        int local = 1;\n        return new Task() {\n            public void run(int x) { count += x + local; }\n            public void stop() { count = name.length(); }\n        };\n    }\n    Inner inner() { return new Inner(); }\n}\n";
+		Assert.Equal("internal class Outer\n{\n\tinternal int count;\n\tinternal interface Task\n\t{\n\t\tvoid run(int x);\n\t\tvoid stop();\n\t}\n\tinternal class Inner\n\t{\n\t\tinternal readonly Outer outerInstance;\n\t\tinternal Inner(Outer outerInstance)\n\t\t{\n\t\t\tthis.outerInstance = outerInstance;\n\t\t}\n\t\tinternal virtual int next()\n\t\t{\n\t\t\treturn ++outerInstance.count;\n\t\t}\n\t}\n\tinternal virtual Task make(in string name)\n\t{\n\t\tint local = 1;\n\t\treturn new TaskAnonymousInnerClass(this, name, local);\n\t}\n\n\tprivate class TaskAnonymousInnerClass : Task\n\t{\n\t\tprivate readonly Outer outerInstance;\n\t\tprivate readonly string name;\n\t\tprivate readonly int local;\n\n\t\tpublic TaskAnonymousInnerClass(Outer outerInstance, string name, int local)\n\t\t{\n\t\t\tthis.outerInstance = outerInstance;\n\t\t\tthis.name = name;\n\t\t\tthis.local = local;\n\t\t}\n\n\t\tpublic void run(int x)\n\t\t{\n\t\t\touterInstance.count += x + local;\n\t\t}\n\t\tpublic void stop()\n\t\t{\n\t\t\touterInstance.count = name.Length;\n\t\t}\n\t}\n\tinternal virtual Inner inner()\n\t{\n\t\treturn new Inner(this);\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void InterfaceConstantsAreQualifiedAndAnOverrideOfAnInterfaceMemberIsNone()
+	{
+		string java = "interface Limits { int MAX = 3; void check(); }\nclass Checker implements Limits {\n    @Override\n    public void check() { int m = MAX; }\n}\n";
+		Assert.Equal("internal interface Limits\n{\n\tconst int MAX = 3;\n\tvoid check();\n}\ninternal class Checker : Limits\n{\n\tpublic virtual void check()\n\t{\n\t\tint m = Limits.MAX;\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void CharArithmeticNullWrappersOctalLiteralsAndJavaOnlyAnnotations()
+	{
+		string java = "@SuppressWarnings(\"unchecked\")\nvoid f() {\n    char c = 'a';\n    c += 2;\n    char n = 'a' + 1;\n    Integer k = null;\n    int o = 017;\n}\n";
+		Assert.Equal("internal virtual void f()\n{\n\tchar c = 'a';\n\tc = (char)(c + 2);\n\tchar n = (char)('a' + 1);\n\tint? k = null;\n\tint o = 15;\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void CSharpKeywordsUsedAsIdentifiersAreEscaped()
+	{
+		string java = "void f(String in, Object object) {\n    int out = in.length();\n    System.out.println(out);\n}\n";
+		Assert.Equal("using System;\n\ninternal virtual void f(string @in, object @object)\n{\n\tint @out = @in.Length;\n\tConsole.WriteLine(@out);\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ASnippetOfStatementsConvertsAsStatements()
+	{
+		string java = "int x = 2;\nSystem.out.println(\"x\" + x);\n";
+		Assert.Equal("using System;\n\nint x = 2;\nConsole.WriteLine(\"x\" + x);", Run.Snippet(java));
+	}
+}
