@@ -296,6 +296,9 @@ public sealed class Conversion
 				return;
 		}
 
+		// the notes the build step wrote count too
+		WarningCount += ConversionNotes.BuildNotes;
+
 		// Tenth pass:
 		this.ProgressOfCurrentFilePath.Report("Tenth pass");
 		int ConversionIndex10 = -1;

@@ -298,6 +298,14 @@ internal static partial class ConversionTables
 		return mapping.Target;
 	}
 
+	/// <summary>The qualified .NET class that the static members of the Java API class map to ("java.lang.Math" gives "System.Math"), "" when there is none.</summary>
+	public static string GetStaticClassName(string javaClass)
+	{
+		string simple = javaClass.Substring(javaClass.LastIndexOf('.') + 1);
+		return staticMemberMappings.Where(p => p.Key.StartsWith(simple + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', simple.Length + 1) < 0)
+			.Select(p => p.Value.Target.Substring(0, System.Math.Max(0, p.Value.Target.LastIndexOf('.')))).FirstOrDefault(t => t.Contains('.')) ?? "";
+	}
+
 	/// <summary>The qualified name of a Java API type given by its short name ("ArrayList" gives "java.util.ArrayList"), or the name itself.</summary>
 	public static string QualifiedJavaName(string typeName) =>
 		typeMappings.Keys.Concat(methodMappings.Keys.Select(k => k.Substring(0, k.LastIndexOf('.', k.IndexOf('/')))))

@@ -49,6 +49,7 @@ public class PipelineTests
 			"interface I { void inPackage(); }\n";
 		Assert.Equal("using System;\n\ninternal sealed class A<T> : I where T : IComparable<T>, ICloneable\n{\n" +
 			"\tinternal const int MAX = 10;\n\tprivate readonly string name;\n" +
+			"\t//" + Options.ConverterOptions.WarningMessage + "Method 'throws' clauses are not available in C#:\n" +
 			"\tinternal A(in string name, params object[] rest)\n\t{\n\t}\n" +
 			"\tpublic void sealedOne()\n\t{\n\t}\n\tprivate void hidden()\n\t{\n\t}\n" +
 			"\tprotected abstract void later();\n\tinternal static void generic<E>(E e)\n\t{\n\t}\n\tinternal void inPackage()\n\t{\n\t}\n}\n" +

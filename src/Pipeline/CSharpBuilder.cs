@@ -98,6 +98,14 @@ internal static class CSharpBuilder
 						edits.Add(WholeLines(unit, member.Start, member.BodyEnd + 1));
 					continue;
 				}
+				// Java's finalize is the C# finalizer, which calls the base class's itself
+				if (member.Name == "finalize" && member.ParameterList.Count == 0 && member.Kind == StatementKind.MethodHeader && member.BodyEnd > member.HeaderEnd && type.Kind == TypeDeclarationKind.ClassType)
+				{
+					ConvertAnnotations(unit, member.Annotations, edits, null);
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "~" + type.Name + "()" + unit.NewLine });
+					edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Regex.Replace(Body(unit, type, member), @"[ \t]*\bbase\s*\.\s*finalize\s*\(\s*\)\s*;", "") });
+					continue;
+				}
 				if (member.Name == TypeWrapper.MethodName && type.Outer == null && type.Name == TypeWrapper.ClassName)
 				{
 					// the method of a snippet's statements: only its body is written
@@ -442,6 +450,7 @@ internal static class CSharpBuilder
 					// the notes met on the way (an element type without a .NET target) stand above it
 					string usage = AttributeUsage(annotationType);
 					string notes = string.Concat(ConversionNotes.Pending.Select(n => _g322._g324 + n + "\n"));
+					ConversionNotes.BuildNotes += ConversionNotes.Pending.Count;
 					ConversionNotes.Pending.Clear();
 					edits.Add(new Edit { Start = annotation.Start, End = annotation.End, Text = notes + usage });
 				}
@@ -451,7 +460,9 @@ internal static class CSharpBuilder
 			{
 				string attribute = ConversionTables.GetAttributeName(name);
 				string arguments = Regex.Replace(annotation.Arguments, @"(?<![=!<>])=(?!=)", " :").Replace("  :", " :");
-				edits.Add(new Edit { Start = annotation.Start, End = annotation.End, Text = "[" + (attribute.Length > 0 ? attribute : annotation.Name) + (arguments.Trim().Length > 0 ? "(" + arguments + ")" : "") + "]" });
+				// one that neither maps to a .NET attribute nor is declared in the conversion gets its note
+				string note = attribute.Length == 0 && ConversionContext.FindType(annotation.Name) is not { IsAnnotationType: true } ? ConversionNotes.BuildNote(ConversionCommentType.MostJavaAnnotationsWillNotHaveDirectEquivalents) : "";
+				edits.Add(new Edit { Start = annotation.Start, End = annotation.End, Text = note + "[" + (attribute.Length > 0 ? attribute : annotation.Name) + (arguments.Trim().Length > 0 ? "(" + arguments + ")" : "") + "]" });
 			}
 		}
 	}
@@ -833,7 +844,14 @@ internal static class CSharpBuilder
 		string name = type.Name;
 		StringBuilder text = new(nl);
 		foreach (JavaEnumConstant constant in type.EnumConstants)
+		{
+			// the notes the first pass wrote among the constants stand before their instances
+			if (constant.HasBody)
+				text.Append(_g322._g324 + ConversionNotes.Messages[ConversionCommentType.EnumMemberValueSpecificClassBody].Copyright_LorriVik_g636 + nl);
+			else if (constant.Arguments != null && constant.Arguments.Contains("->"))
+				text.Append(_g322._g324 + ConversionNotes.Messages[ConversionCommentType.EnumMemberLambdaInConstructorCall].Copyright_LorriVik_g636 + nl);
 			text.Append("public static readonly " + name + " " + constant.Name + " = new " + name + "(\"" + constant.Name + "\", InnerEnum." + constant.Name + (string.IsNullOrWhiteSpace(constant.Arguments) ? "" : ", " + constant.Arguments.Trim()) + ");" + nl);
+		}
 		text.Append(nl + "private static readonly System.Collections.Generic.List<" + name + "> valueList = new System.Collections.Generic.List<" + name + ">();" + nl);
 		text.Append(nl + "static " + name + "()" + nl + "{" + nl);
 		foreach (JavaEnumConstant constant in type.EnumConstants)
@@ -935,9 +953,10 @@ internal static class CSharpBuilder
 				words.Add("static");
 			if (method.Has("abstract"))
 				words.Add("abstract");
+			// a native method is a static extern one of a library that the DllImport attribute names
 			if (method.Has("native"))
-				words.Add("extern");
-			if (!method.IsConstructor && !method.Has("static") && access != "private" && !method.Has("abstract"))
+				words.AddRange(method.Has("static") ? new[] { "extern" } : new[] { "static", "extern" });
+			if (!method.IsConstructor && !method.Has("static") && !method.Has("native") && access != "private" && !method.Has("abstract"))
 			{
 				if (Overrides(method))
 					words.Add(method.Has("final") ? "sealed override" : "override");
@@ -960,7 +979,8 @@ internal static class CSharpBuilder
 		if (words.Count > 0 && owner.Kind != TypeDeclarationKind.InterfaceType)
 			words[0] = PromotedAccess(method, words[0]);
 		// a synchronized method keeps its meaning
-		string attributes = method.Has("synchronized") ? "[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]\n" : "";
+		string attributes = (method.Has("synchronized") ? "[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]\n" : "")
+			+ (method.Has("native") ? "[System.Runtime.InteropServices.DllImport(\"unknown\")]\n" : "");
 		// Java's entry point is C#'s
 		if (name == "main" && method.Has("static") && method.Type == "void" && method.ParameterList.Count == 1 && method.ParameterList[0].Type == "String[]")
 			name = "Main";

@@ -180,6 +180,7 @@ internal sealed class ConversionContext
 		RectangularArrayHelper.Clear();
 		_g2208.ResetTempVarCounter();
 		ConversionNotes.Pending.Clear();
+		ConversionNotes.BuildNotes = 0;
 		IsSnippet = isSnippet;
 		CaughtException = null;
 		AppCore.CancelForCaughtException = false;

@@ -32,6 +32,16 @@ internal static class ConversionNotes
 		notes.Add(ConversionCommentType.InvalidSyntax, new _g633("The following code has unbalanced braces and may be converted incorrectly:", ScanItemType.Warning, true));
 	}
 
+	/// <summary>The number of notes the build step wrote in the conversion under way.</summary>
+	public static int BuildNotes;
+
+	/// <summary>A note line that the build step writes, counted.</summary>
+	public static string BuildNote(ConversionCommentType kind)
+	{
+		BuildNotes++;
+		return _g322._g324 + Messages[kind].Copyright_LorriVik_g636 + "\n";
+	}
+
 	/// <summary>The notes that the build step met, waiting to be written.</summary>
 	public static readonly List<string> Pending = new();
 	private static string current;
@@ -52,11 +62,101 @@ internal static class ConversionNotes
 	private static readonly Regex multiCatch = new(@"\bcatch\s*\([^()]*\|");
 	private static readonly Regex constructorReference = new(@"::\s*new\b");
 
+	private static readonly Regex wildcard = new(@"[<,]\s*\?(?=\s*(?:extends\b|super\b|[,>]))");
+	private static readonly Regex methodReference = new(@"(?<![\w$.])([A-Za-z_$][\w$]*(?:\.[A-Za-z_$][\w$]*)*)\s*::\s*([A-Za-z_$][\w$]*)");
+	private static readonly Regex superFinalize = new(@"\bsuper\s*\.\s*finalize\s*\(\s*\)\s*;");
+	private static readonly Regex switchExpression = new(@"(?:[=(,]|\breturn)\s*switch\s*\(");
+
+	/// <summary>
+	/// The notes on declarations: a snippet's static initializer or constructor without its class,
+	/// a record's compact constructor, a finalizer's base call, final parameters, throws clauses,
+	/// wildcards, enum constants with bodies or lambdas, native methods.
+	/// </summary>
+	private static void DeclarationNotes(JavaUnit unit, List<(int Position, ConversionCommentType Kind)> found, bool isSnippet)
+	{
+		string text = unit.Text;
+		foreach (JavaMember member in unit.TopLevelMembers)
+		{
+			if (member.Kind == StatementKind.Other && member.Has("static"))
+				found.Add((member.Start, ConversionCommentType.StaticInitializerButNoClass));
+			else if (member.IsConstructor && member.Kind == StatementKind.MethodHeader && !Keywords.IsSourceKeyword(member.Name))
+				found.Add((member.Start, ConversionCommentType.ConstructorOutsideOfClass));
+		}
+		foreach (JavaMember member in unit.AllTypes.SelectMany(t => t.Members).Concat(unit.TopLevelMembers))
+		{
+			JavaType type = member.Owner;
+			if (type?.Kind == TypeDeclarationKind.RecordType && member.Kind == StatementKind.Other && member.Name == type.Name)
+				found.Add((member.Start, ConversionCommentType.RecordCompactConstructor));
+			if (member.Kind == StatementKind.FieldDeclaration && member.Type.Contains('?'))
+				found.Add((member.Start, ConversionCommentType.WildcardGenerics));
+			if (member.Kind != StatementKind.MethodHeader && member.Kind != StatementKind.AbstractMethodHeader)
+				continue;
+			if (member.Name == "finalize" && member.ParameterList.Count == 0 && member.BodyEnd > member.HeaderEnd && superFinalize.Match(text.Substring(0, member.BodyEnd), member.HeaderEnd) is { Success: true } call)
+				found.Add((call.Index, ConversionCommentType.BaseClassFinalizer));
+			if (!Options.ConversionOptions.ConvertFinalParamsToCSharpInParams && Regex.IsMatch(member.Parameters, @"(^|,)\s*(@[\w.]+\s*)*final\s"))
+				found.Add((member.Start, ConversionCommentType.FinalParameter));
+			int close = JavaParser.MatchingBracket(text, unit.Code, text.IndexOf('(', member.TypeStart));
+			if (close > 0 && close < member.HeaderEnd && Regex.IsMatch(text.Substring(close + 1, member.HeaderEnd - close - 1), @"^\s*throws\b"))
+				found.Add((member.Start, ConversionCommentType.MethodThrowsClause));
+			if (member.Parameters.Contains('?') && (member.IsConstructor || isSnippet))
+				found.Add((member.Start, member.IsConstructor ? ConversionCommentType.WildcardGenericsInConstructorParameters : ConversionCommentType.WildcardGenericsInConstructorParametersSimplified));
+			else if (member.Type.Contains('?'))
+				found.Add((member.Start, ConversionCommentType.WildcardGenerics));
+			if (member.Has("native"))
+			{
+				// written in reverse, each above the one before
+				found.Add((member.Start, ConversionCommentType.ReplaceUnknownWithAppropriateDLLName));
+				found.Add((member.Start, ConversionCommentType.LibraryIsSpecifiedInDllImportAttribute));
+			}
+			if (member.BodyEnd <= member.HeaderEnd)
+				continue;
+			// in the body: wildcards of local types, switch expressions with block arms, method references on an arbitrary object
+			string body = text.Substring(0, member.BodyEnd);
+			foreach (Match local in wildcard.Matches(body, member.HeaderEnd))
+				if (unit.Code[local.Index])
+					found.Add((local.Index, ConversionCommentType.WildcardGenerics));
+			foreach (Match expression in switchExpression.Matches(body, member.HeaderEnd))
+			{
+				int open = body.IndexOf('{', expression.Index);
+				int end = open < 0 ? -1 : JavaParser.MatchingBracket(text, unit.Code, open);
+				if (unit.Code[expression.Index] && end > 0 && Regex.IsMatch(text.Substring(open, end - open), @"->\s*\{|\byield\b"))
+					found.Add((expression.Index, ConversionCommentType.SwitchExpressionNotConverted));
+			}
+			foreach (Match reference in methodReference.Matches(body, member.HeaderEnd))
+				if (unit.Code[reference.Index] && reference.Groups[2].Value != "new" && IsArbitraryObjectReference(unit, reference.Groups[1].Value, reference.Groups[2].Value))
+					found.Add((reference.Index, ConversionCommentType.MethodReferenceArbitraryObjectSyntax));
+		}
+		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.EnumType))
+		{
+			foreach (JavaEnumConstant constant in type.EnumConstants)
+			{
+				int position = TextScanner.IndexOfWord(text, constant.Name, type.HeaderEnd, true);
+				if (position > 0 && constant.HasBody)
+					found.Add((position, ConversionCommentType.EnumMemberValueSpecificClassBody));
+				else if (position > 0 && constant.Arguments != null && constant.Arguments.Contains("->"))
+					found.Add((position, ConversionCommentType.EnumMemberLambdaInConstructorCall));
+			}
+		}
+		foreach (JavaImport import in unit.Imports.Where(i => i.IsStatic && JavaImportsConverter.StaticImportTarget(i.Name).Length == 0))
+			found.Add((import.Start, ConversionCommentType.JavaImportStaticCouldNotBeConverted));
+	}
+
+	/// <summary>"Type::method" names an instance method of the type, called on the object a caller passes: not a static method, nor one of an object ("out::println", "this::f").</summary>
+	internal static bool IsArbitraryObjectReference(JavaUnit unit, string qualifier, string method)
+	{
+		string simple = qualifier.Substring(qualifier.LastIndexOf('.') + 1);
+		if (simple.Length == 0 || !char.IsUpper(simple[0]) || ConversionTables.GetStaticMemberName(qualifier + "." + method).Length > 0 || ConversionTables.GetStaticMemberName(simple + "." + method).Length > 0)
+			return false;
+		JavaType declared = unit?.AllTypes.FirstOrDefault(t => t.Name == simple) ?? ConversionContext.FindType(qualifier);
+		return declared == null ? _g2090._g2153(simple) != BasicType.None || ConversionTables.QualifiedJavaName(simple) != simple : declared.Methods.Any(m => m.Name == method && !m.Has("static"));
+	}
+
 	/// <summary>Writes a note before each construct of the Java that the conversion cannot convert; gives their number.</summary>
-	public static string InsertNotes(string text, out int count)
+	public static string InsertNotes(string text, out int count, bool isSnippet = false)
 	{
 		JavaUnit unit = JavaParser.Parse(text, "");
 		List<(int Position, ConversionCommentType Kind)> found = new();
+		DeclarationNotes(unit, found, isSnippet);
 		foreach (JavaType type in unit.AllTypes)
 		{
 			if (type.Kind == TypeDeclarationKind.EnumType && !Options.ConversionOptions.ConvertComplexEnumsToClasses)

@@ -24,7 +24,7 @@ internal static class FirstPassConversion
 			RecordParsedLines(text, file);
 			string java = text;
 			_g2208.ReplaceTypographicCharacters(ref java);
-			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(UncommentTaggedCode(java)), out notes);
+			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(UncommentTaggedCode(java)), out notes, isSnippet);
 			ConversionBypass.InsertMarkers(ref translated);
 			return KeywordIdentifiers.Mark(translated);
 		}, text);
@@ -252,7 +252,20 @@ internal static class JavaImportsConverter
 		HashSet<string> seen = new();
 		string newLine = JavaParser.NewLineOf(text);
 		return Regex.Replace(text, @"^([ \t]*)import\s+static\s+([\w.]+)\.(\w+|\*)\s*;[ \t]*(\r\n|\r|\n)?", m =>
-			seen.Add(m.Groups[2].Value) ? m.Groups[1].Value + "using static " + m.Groups[2].Value + ";" + m.Groups[4].Value : "", RegexOptions.Multiline);
+		{
+			// one of the Java API without a .NET class stays, commented out, under its note
+			string target = StaticImportTarget(m.Groups[2].Value + "." + m.Groups[3].Value);
+			if (target.Length == 0)
+				return m.Groups[1].Value + "//" + m.Value.TrimStart();
+			return seen.Add(target) ? m.Groups[1].Value + "using static " + target + ";" + m.Groups[4].Value : "";
+		}, RegexOptions.Multiline);
+	}
+
+	/// <summary>The class a static import of the member (or of all members, ".*") gives a using static of: a class of the Java API by its mapping ("" where it has none), another as it is named.</summary>
+	public static string StaticImportTarget(string name)
+	{
+		string javaClass = name.Substring(0, Math.Max(0, name.LastIndexOf('.')));
+		return javaClass.StartsWith("java.", StringComparison.Ordinal) || javaClass.StartsWith("javax.", StringComparison.Ordinal) ? ConversionTables.GetStaticClassName(javaClass) : javaClass;
 	}
 }
 

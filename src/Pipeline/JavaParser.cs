@@ -530,6 +530,15 @@ internal static class JavaParser
 				i = SkipTrivia(close + 1, end);
 			}
 			int stop = FindTopLevel(i, end, "(=;{");
+			// a record's compact constructor: its name and a block
+			if (stop < end && At(stop) == '{' && owner?.Kind == TypeDeclarationKind.RecordType && Slice(i, stop) == owner.Name)
+			{
+				member.Kind = StatementKind.Other;
+				member.Name = owner.Name;
+				member.HeaderEnd = stop;
+				member.BodyEnd = Close(stop, end);
+				return member.BodyEnd + 1;
+			}
 			if (stop < end && At(stop) == '(')
 			{
 				(member.Type, member.Name) = SplitDeclaration(Slice(i, stop));

@@ -189,6 +189,13 @@ internal static class StatementConverter
 				subject = Copyright_LorriVik_g261._g267(enumLine, enumLine.IndexOf('('));
 			List<string> inner = lines.GetRange(i + 2, end - i - 2);
 			bool isExpression = header.Groups["prefix"].Value.Length > 0 || end + 1 < lines.Count && lines[end] == "};";
+			// a switch expression with block arms stays as it is, under its note
+			if (isExpression && inner.Any(l => l.StartsWith("yield ") || l.EndsWith("->")))
+			{
+				result.AddRange(lines.GetRange(i, end - i + 1));
+				i = end;
+				continue;
+			}
 			if (isExpression)
 			{
 				List<string> arms = new();
