@@ -32,6 +32,11 @@ internal static class CSharpBuilder
 			unit = ConversionContext.UnitFor(renamed, unit.File);
 			PassConverter.RecordAll(unit);
 		}
+		if (Wildcards(unit) is string withoutWildcards && withoutWildcards != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(withoutWildcards, unit.File);
+			PassConverter.RecordAll(unit);
+		}
 		if (InnerClasses(unit) is string withOuterInstances && withOuterInstances != unit.Text)
 		{
 			unit = ConversionContext.UnitFor(withOuterInstances, unit.File);
@@ -91,7 +96,9 @@ internal static class CSharpBuilder
 				{
 					if (member.Has("static"))
 					{
-						edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "static " + type.Name + "()" + unit.NewLine });
+						// a snippet's has no class: the class of its constructors, if it has one
+						string className = type.Outer != null || type.Name != TypeWrapper.ClassName ? type.Name : type.Members.FirstOrDefault(m => m.IsConstructor)?.Name ?? "ClassName";
+						edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "static " + className + "()" + unit.NewLine });
 						edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Body(unit, type, member) });
 					}
 					else
@@ -229,7 +236,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(TryWithResources(DiamondArguments(InterfaceConstants(body, type, method), method)), type));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(TryWithResources(DiamondArguments(InterfaceConstants(body, type, method), method))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -304,6 +311,24 @@ internal static class CSharpBuilder
 			}
 			int generic = target.IndexOf('<');
 			return generic < 0 || !target.EndsWith(">") ? m.Value : m.Value.Substring(0, m.Value.Length - 2) + target.Substring(generic);
+		});
+	}
+
+	/// <summary>
+	/// Method references as C# method groups: a static one by its mapping or its class
+	/// ("Integer::parseInt" gives "int.Parse"), a bound one on its object ("System.out::println"
+	/// gives "Console.WriteLine", "this::f" gives "f"). One on an arbitrary object of a type stays, under its note.
+	/// </summary>
+	private static string MethodReferences(string body)
+	{
+		bool[] code = JavaParser.CodeMask(body);
+		return Regex.Replace(body, @"(?<![\w$.])([A-Za-z_$][\w$]*(?:\.[A-Za-z_$][\w$]*)*)\s*::\s*([A-Za-z_$][\w$]*)", m =>
+		{
+			string qualifier = m.Groups[1].Value, member = m.Groups[2].Value;
+			if (!code[m.Index] || member == "new" || ConversionNotes.IsArbitraryObjectReference(null, qualifier, member))
+				return m.Value;
+			string mapped = ConversionTables.GetStaticMemberName(qualifier + "." + member);
+			return mapped.Length > 0 ? mapped : qualifier == "this" ? member : qualifier == "super" ? "base." + member : qualifier + "." + member;
 		});
 	}
 
@@ -658,6 +683,19 @@ internal static class CSharpBuilder
 				edits.Add(new Edit { Start = factory.Index, End = close + 1, Text = expression });
 		}
 		return Apply(text, edits);
+	}
+
+	/// <summary>
+	/// Java's wildcards, which C# has no form for, outside parameter lists (whose notes say they are
+	/// not converted, or which the variance correction made type parameters): "? extends T" and
+	/// "? super T" give T, a lone "?" gives Object.
+	/// </summary>
+	private static string Wildcards(JavaUnit unit)
+	{
+		List<(int Start, int End)> parameterLists = unit.AllTypes.SelectMany(t => t.Members).Where(m => m.Kind == StatementKind.MethodHeader || m.Kind == StatementKind.AbstractMethodHeader)
+			.Select(m => (unit.Text.IndexOf('(', m.TypeStart), m.HeaderEnd)).ToList();
+		return Regex.Replace(unit.Text, @"(?<=[<,]\s*)\?(?:\s+(?:extends|super)\s+(?=[\w$]))?(?=[\w$.<>\[\]\s,]*>)", m =>
+			!unit.Code[m.Index] || parameterLists.Any(p => p.Start <= m.Index && m.Index < p.End) ? m.Value : m.Value.Trim() == "?" ? "Object" : "");
 	}
 
 	/// <summary>

@@ -144,12 +144,12 @@ internal static class TypeWrapper
 
 	/// <summary>
 	/// The snippet holds statements, not members: read as a class body, a piece of it is no member
-	/// (a keyword for a name, a call for a type, a call with no type, a method without a body).
+	/// (a keyword for a name, a call for a type, a method without a body, an assignment without a type).
 	/// </summary>
 	private static bool AreStatements(string text)
 	{
 		JavaType wrapper = JavaParser.Parse("class " + ClassName + "\n{\n" + text + "\n}", "").Types.FirstOrDefault();
-		return wrapper != null && wrapper.Members.Any(m => m.Kind != StatementKind.Other && (Keywords.IsSourceKeyword(m.Name) || m.Type.EndsWith(".") || m.Type.Length == 0 && m.Kind != StatementKind.FieldDeclaration && m.Name != ClassName
+		return wrapper != null && wrapper.Members.Any(m => m.Kind != StatementKind.Other && (Keywords.IsSourceKeyword(m.Name) || m.Type.EndsWith(".")
 			|| m.Kind == StatementKind.AbstractMethodHeader && !m.Has("abstract") && !m.Has("native") || m.Kind == StatementKind.FieldDeclaration && m.Type.Length == 0));
 	}
 }
