@@ -1,0 +1,96 @@
+using Options;
+using Xunit;
+
+/// <summary>The notes the first commit defines, each written where its construct is met, with the conversion its text describes.</summary>
+public class NoteTests
+{
+	[Fact]
+	public void ASnippetsStaticInitializerAndConstructorWithoutTheirClassGetTheirNotes()
+	{
+		string java = "static { x = 1; }\nFoo(int a) { }\n";
+		Assert.Equal("//" + ConverterOptions.NoteMessage + "This static initializer block is converted to a static constructor, but there is no current class:\nstatic Foo()\n{\n\tx = 1;\n}\n//" + ConverterOptions.WarningMessage + "The following constructor is declared outside of its associated class:\ninternal Foo(int a)\n{\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ARecordsCompactConstructorStaysUnderItsNote()
+	{
+		string java = "record P(int x) {\n    P {\n        if (x < 0) throw new IllegalArgumentException();\n    }\n}\n";
+		Assert.Equal("internal record class P(int x)\n{\n\t//" + ConverterOptions.TaskMessage + "The following record 'compact constructor' is not converted by " + AppCore.ProductName + ":\n\tP\n\t{\n\t\tif (x < 0) throw new System.ArgumentException();\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void FinalizeIsTheFinalizerAndItsBaseCallGivesWayToTheNote()
+	{
+		string java = "class R {\n    protected void finalize() {\n        close();\n        super.finalize();\n    }\n}\n";
+		Assert.Equal("internal class R\n{\n\t~R()\n\t{\n\t\tclose();\n\t\t//" + ConverterOptions.NoteMessage + "The base class finalizer method is automatically called in C#:\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void FinalParametersGetTheirNoteWhereTheyAreNotInParameters()
+	{
+		string java = "void f(final int a) { }\n";
+		Assert.Equal("internal virtual void f(in int a)\n{\n}", Run.Snippet(java));
+		Run.WithSettings(() => ConversionOptions.ConvertFinalParamsToCSharpInParams = false,
+			() => Assert.Equal("//" + ConverterOptions.WarningMessage + "'final' parameters are ignored unless the option to convert to C# 7.2 'in' parameters is selected:\ninternal virtual void f(int a)\n{\n}", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void ADroppedThrowsClauseGetsItsNote()
+	{
+		string java = "void f() throws java.io.IOException { }\n";
+		Assert.Equal("//" + ConverterOptions.WarningMessage + "Method 'throws' clauses are not available in C#:\ninternal virtual void f()\n{\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ASwitchExpressionWithBlockArmsStaysUnderItsNote()
+	{
+		string java = "int f(int k) {\n    int r = switch (k) {\n        case 1 -> 10;\n        default -> {\n            yield k;\n        }\n    };\n    return r;\n}\n";
+		Assert.Equal("internal virtual int f(int k)\n{\n\t//" + ConverterOptions.TaskMessage + "The following 'switch expression' cannot be converted by " + AppCore.ProductName + ":\n\tint r = switch (k)\n\t{\n\tcase 1 => 10;\n\t\tdefault =>\n\t\t{\n\t\t\tyield k;\n\t\t}\n\t};\n\treturn r;\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void WildcardsGetTheirNotesByWhereTheyStand()
+	{
+		string java = "class W {\n    java.util.List<? extends Number> nums;\n    W(java.util.List<? super Integer> sink) { }\n    void take(java.util.List<?> any) { }\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal class W\n{\n\t//" + ConverterOptions.WarningMessage + "Java wildcard generics have no direct equivalent in C#:\n\tinternal List<Number> nums;\n\t//" + ConverterOptions.TaskMessage + "Wildcard generics in constructor parameters are not converted. Move the generic type parameter and constraint to the class header:\n\tinternal W(List<? super int> sink)\n\t{\n\t}\n\t//" + ConverterOptions.TaskMessage + "Wildcard generics in method parameters are not converted:\n\tinternal virtual void take(List<?> any)\n\t{\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void EnumConstantsWithBodiesOrLambdasGetTheirNotes()
+	{
+		string java = "enum Op {\n    PLUS { int apply(int a) { return a; } },\n    MINUS(a -> a);\n    Op() { }\n    Op(java.util.function.IntUnaryOperator f) { }\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal sealed class Op\n{\n\t//" + ConverterOptions.TaskMessage + "Enum value-specific class bodies are not converted by " + AppCore.ProductName + ":\n\tpublic static readonly Op PLUS = new Op(\"PLUS\", InnerEnum.PLUS);\n\t//" + ConverterOptions.TaskMessage + "Enum value constructions containing lambdas are not converted by " + AppCore.ProductName + ":\n\tpublic static readonly Op MINUS = new Op(\"MINUS\", InnerEnum.MINUS, a -> a);\n\n\tprivate static readonly List<Op> valueList = new List<Op>();\n\n\tstatic Op()\n\t{\n\t\tvalueList.Add(PLUS);\n\t\tvalueList.Add(MINUS);\n\t}\n\n\tpublic enum InnerEnum\n\t{\n\t\tPLUS,\n\t\tMINUS\n\t}\n\n\tpublic readonly InnerEnum innerEnumValue;\n\tprivate readonly string nameValue;\n\tprivate readonly int ordinalValue;\n\tprivate static int nextOrdinal = 0;\n\n\tinternal Op(string name, InnerEnum innerEnum)\n\t{\n\t\tnameValue = name;\n\t\tordinalValue = nextOrdinal++;\n\t\tinnerEnumValue = innerEnum;\n\t}\n\tinternal Op(string name, InnerEnum innerEnum, java.util.function.IntUnaryOperator f)\n\t{\n\t\tnameValue = name;\n\t\tordinalValue = nextOrdinal++;\n\t\tinnerEnumValue = innerEnum;\n\t}\n\n\tpublic static Op[] values()\n\t{\n\t\treturn valueList.ToArray();\n\t}\n\n\tpublic int ordinal()\n\t{\n\t\treturn ordinalValue;\n\t}\n\n\tpublic override string ToString()\n\t{\n\t\treturn nameValue;\n\t}\n\n\tpublic static Op valueOf(string name)\n\t{\n\t\tforeach (Op enumInstance in Op.valueList)\n\t\t{\n\t\t\tif (enumInstance.nameValue == name)\n\t\t\t{\n\t\t\t\treturn enumInstance;\n\t\t\t}\n\t\t}\n\t\tthrow new System.ArgumentException(name);\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void MethodReferencesBecomeMethodGroupsOrGetTheirNote()
+	{
+		string java = "void f(java.util.List<String> l) {\n    l.forEach(System.out::println);\n    l.stream().map(String::length);\n    Runnable r = this::f;\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal virtual void f(List<string> l)\n{\n\tl.forEach(Console.WriteLine);\n\t//" + ConverterOptions.TaskMessage + "Method reference arbitrary object instance method syntax is not converted by " + AppCore.ProductName + ":\n\tl.stream().map(string::length);\n\tRunnable r = f;\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void StaticImportsBecomeUsingStaticOfTheMappedClassOrGetTheirNote()
+	{
+		string java = "import static java.lang.Math.max;\nimport static java.util.Arrays.asList;\nclass I { }\n";
+		Assert.Equal("using static System.Math;\n//" + ConverterOptions.TaskMessage + "This Java 'import static' statement cannot be converted to C#:\n//import static java.util.Arrays.asList;\ninternal class I\n{\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ANativeMethodIsADllImportExternWithItsNotes()
+	{
+		string java = "class N {\n    native int g(int x);\n}\n";
+		Assert.Equal("using System.Runtime.InteropServices;\n\ninternal class N\n{\n\t//" + ConverterOptions.TaskMessage + "The library is specified in the 'DllImport' attribute for C#:\n\t//" + ConverterOptions.TaskMessage + "Replace 'unknown' with the appropriate dll name:\n\t[DllImport(\"unknown\")]\n\tinternal static extern int g(int x);\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void AnAnnotationWithoutADotNetAttributeGetsItsNote()
+	{
+		string java = "@Entity\nclass E { }\n";
+		Assert.Equal("//" + ConverterOptions.TaskMessage + "Most Java annotations will not have direct .NET equivalent attributes:\n[Entity]\ninternal class E\n{\n}", Run.Snippet(java));
+		// written by the build step, counted with the others
+		string folder = Run.Folder(out Conversion conversion, ("E.java", java, null));
+		Assert.Equal(1, conversion.WarningCount);
+		System.IO.Directory.Delete(folder, true);
+	}
+}
