@@ -197,6 +197,42 @@ internal static partial class ConversionTables
 			new(@"\bnew\s+String\s*\(([^()]*)\)", m => ConversionContext.Current.TypeOf(m.Groups[1].Value.Split(',')[0]).Replace(" ", "") != "byte[]" ? m.Value :
 				HelperClasses.StringHelperClassName + ".NewString(" + m.Groups[1].Value + ")", HelperClassKind.StringHelper)
 		};
+		// java.util.function's interfaces (FunctionalInterfaceType, one for one) and Runnable are .NET delegates; $1, $2, $3 are their type arguments
+		(FunctionalInterfaceType Type, string Delegate, string Method, int Arity)[] functional =
+		{
+			(FunctionalInterfaceType.Consumer, "Action<$1>", "accept", 1), (FunctionalInterfaceType.BiConsumer, "Action<$1, $2>", "accept", 2),
+			(FunctionalInterfaceType.IntConsumer, "Action<int>", "accept", 1), (FunctionalInterfaceType.DoubleConsumer, "Action<double>", "accept", 1),
+			(FunctionalInterfaceType.LongConsumer, "Action<long>", "accept", 1), (FunctionalInterfaceType.ObjIntConsumer, "Action<$1, int>", "accept", 2),
+			(FunctionalInterfaceType.ObjDoubleConsumer, "Action<$1, double>", "accept", 2), (FunctionalInterfaceType.ObjLongConsumer, "Action<$1, long>", "accept", 2),
+			(FunctionalInterfaceType.Predicate, "Predicate<$1>", "test", 1), (FunctionalInterfaceType.BiPredicate, "Func<$1, $2, bool>", "test", 2),
+			(FunctionalInterfaceType.IntPredicate, "Predicate<int>", "test", 1), (FunctionalInterfaceType.DoublePredicate, "Predicate<double>", "test", 1),
+			(FunctionalInterfaceType.LongPredicate, "Predicate<long>", "test", 1), (FunctionalInterfaceType.Supplier, "Func<$1>", "get", 0),
+			(FunctionalInterfaceType.LongSupplier, "Func<long>", "getAsLong", 0), (FunctionalInterfaceType.DoubleSupplier, "Func<double>", "getAsDouble", 0),
+			(FunctionalInterfaceType.BooleanSupplier, "Func<bool>", "getAsBoolean", 0), (FunctionalInterfaceType.IntSupplier, "Func<int>", "getAsInt", 0),
+			(FunctionalInterfaceType.BinaryOperator, "Func<$1, $1, $1>", "apply", 2), (FunctionalInterfaceType.UnaryOperator, "Func<$1, $1>", "apply", 1),
+			(FunctionalInterfaceType.DoubleBinaryOperator, "Func<double, double, double>", "applyAsDouble", 2), (FunctionalInterfaceType.DoubleUnaryOperator, "Func<double, double>", "applyAsDouble", 1),
+			(FunctionalInterfaceType.IntBinaryOperator, "Func<int, int, int>", "applyAsInt", 2), (FunctionalInterfaceType.IntUnaryOperator, "Func<int, int>", "applyAsInt", 1),
+			(FunctionalInterfaceType.LongBinaryOperator, "Func<long, long, long>", "applyAsLong", 2), (FunctionalInterfaceType.LongUnaryOperator, "Func<long, long>", "applyAsLong", 1),
+			(FunctionalInterfaceType.Function, "Func<$1, $2>", "apply", 1), (FunctionalInterfaceType.BiFunction, "Func<$1, $2, $3>", "apply", 2),
+			(FunctionalInterfaceType.IntFunction, "Func<int, $1>", "apply", 1), (FunctionalInterfaceType.DoubleFunction, "Func<double, $1>", "apply", 1),
+			(FunctionalInterfaceType.LongFunction, "Func<long, $1>", "apply", 1), (FunctionalInterfaceType.DoubleToIntFunction, "Func<double, int>", "applyAsInt", 1),
+			(FunctionalInterfaceType.DoubleToLongFunction, "Func<double, long>", "applyAsLong", 1), (FunctionalInterfaceType.IntToDoubleFunction, "Func<int, double>", "applyAsDouble", 1),
+			(FunctionalInterfaceType.IntToLongFunction, "Func<int, long>", "applyAsLong", 1), (FunctionalInterfaceType.LongToDoubleFunction, "Func<long, double>", "applyAsDouble", 1),
+			(FunctionalInterfaceType.LongToIntFunction, "Func<long, int>", "applyAsInt", 1), (FunctionalInterfaceType.ToDoubleBiFunction, "Func<$1, $2, double>", "applyAsDouble", 2),
+			(FunctionalInterfaceType.ToDoubleFunction, "Func<$1, double>", "applyAsDouble", 1), (FunctionalInterfaceType.ToIntBiFunction, "Func<$1, $2, int>", "applyAsInt", 2),
+			(FunctionalInterfaceType.ToIntFunction, "Func<$1, int>", "applyAsInt", 1), (FunctionalInterfaceType.ToLongBiFunction, "Func<$1, $2, long>", "applyAsLong", 2),
+			(FunctionalInterfaceType.ToLongFunction, "Func<$1, long>", "applyAsLong", 1)
+		};
+		genericTypeMappings = new Dictionary<string, Mapping>();
+		functionalTypeNames = new HashSet<string>();
+		foreach ((FunctionalInterfaceType type, string target, string method, int arity) in functional.Append((FunctionalInterfaceType.None, "Action", "run", 0)))
+		{
+			string javaType = type == FunctionalInterfaceType.None ? "java.lang.Runnable" : "java.util.function." + type;
+			genericTypeMappings[javaType] = genericTypeMappings[javaType.Substring(javaType.LastIndexOf('.') + 1)] = new Mapping("System." + target);
+			functionalTypeNames.Add(javaType);
+			// a call of the interface's method is an invocation of the delegate
+			methodMappings[javaType + "." + method + "/" + arity] = new MemberMapping(method, arity, "(" + string.Join(", ", Enumerable.Range(1, arity).Select(i => "$" + i)) + ")");
+		}
 		foreach (string list in new[] { "ArrayList", "List", "LinkedList", "Vector" })
 		{
 			AddMembers("java.util." + list, listMembers);
@@ -296,6 +332,31 @@ internal static partial class ConversionTables
 		if (mapping.Helper != HelperClassKind.None)
 			Copyright.NotifyItemAdded(mapping.Helper);
 		return mapping.Target;
+	}
+
+	/// <summary>
+	/// The .NET type of a generic Java API type with its type arguments ("BiFunction" with "Integer",
+	/// "String", "Boolean" gives "System.Func&lt;Integer, String, Boolean&gt;"), "" when it has no such mapping.
+	/// </summary>
+	public static string GetGenericTypeName(string javaType, IReadOnlyList<string> typeArguments)
+	{
+		if (!genericTypeMappings.TryGetValue(javaType, out Mapping mapping))
+			return "";
+		string target = mapping.Target;
+		for (int i = 3; i >= 1; i--)
+			target = target.Replace("$" + i, i <= typeArguments.Count ? typeArguments[i - 1].Trim() : "Object");
+		return target;
+	}
+
+	/// <summary>The Java types of the parameters of a lambda that a functional interface type (with its type arguments) takes, null when it is not one.</summary>
+	public static List<string> GetFunctionalParameterTypes(string javaType, IReadOnlyList<string> typeArguments)
+	{
+		string target = GetGenericTypeName(javaType, typeArguments);
+		if (target.Length == 0 || !target.Contains('<'))
+			return target.Length == 0 ? null : new List<string>();
+		List<string> arguments = JavaParser.SplitTopLevel(target.Substring(target.IndexOf('<') + 1, target.Length - target.IndexOf('<') - 2), ',').Select(a => a.Trim()).ToList();
+		// a Func's last type argument is what it returns
+		return target.StartsWith("System.Func", System.StringComparison.Ordinal) ? arguments.Take(arguments.Count - 1).ToList() : arguments;
 	}
 
 	/// <summary>The qualified .NET class that the static members of the Java API class map to ("java.lang.Math" gives "System.Math"), "" when there is none.</summary>

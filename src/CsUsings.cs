@@ -46,20 +46,23 @@ internal sealed class CsUsings
             namespaces.Add(new Util("System", new List<string>(new[] {
                 "Array", "Console", "Convert", "DateTime", "DayOfWeek", "Enum", "Environment", "Exception",
                 "ICloneable", "IComparable", "Math", "MidpointRounding", "NonSerialized", "Obsolete", "Random", "Serializable",
-                "StringComparer", "StringComparison", "TimeSpan", "Type" })));
+                "StringComparer", "StringComparison", "TimeSpan", "Type",
+                "Action", "Func", "Predicate", "Comparison", "Guid", "IDisposable", "ArgumentOutOfRangeException", "ArithmeticException", "FormatException",
+                "IndexOutOfRangeException", "InvalidCastException", "InvalidOperationException", "NotSupportedException", "NullReferenceException" })));
             namespaces.Add(new Util("System.Collections", new List<string>(new[] { "ArrayList", "BitArray", "DictionaryEntry", "Hashtable" })));
             namespaces.Add(new Util("System.Collections.Concurrent", new List<string>(new[] { "ConcurrentDictionary" })));
             namespaces.Add(new Util("System.Collections.Generic", new List<string>(new[] {
                 "Comparer", "Dictionary", "HashSet", "ICollection", "IComparer", "IDictionary", "IEnumerable", "IEnumerator", "IList",
-                "ISet", "KeyValuePair", "LinkedList", "List", "SortedDictionary", "SortedSet", "Stack" })));
+                "ISet", "KeyValuePair", "LinkedList", "List", "SortedDictionary", "SortedSet", "Stack", "Queue", "KeyNotFoundException" })));
             namespaces.Add(new Util("System.Diagnostics", new List<string>(new[] { "Debug" })));
             namespaces.Add(new Util("System.Globalization", new List<string>(new[] { "UnicodeCategory" })));
-            namespaces.Add(new Util("System.IO", new List<string>(new[] { "Directory", "File", "FileAccess", "FileMode", "FileStream", "MemoryStream", "Path", "Stream", "StreamReader", "StreamWriter",
+            namespaces.Add(new Util("System.IO", new List<string>(new[] { "IOException", "Directory", "File", "FileAccess", "FileMode", "FileStream", "MemoryStream", "Path", "Stream", "StreamReader", "StreamWriter",
                 "FileStream_Output", "FileStream_Input", "MemoryStream_Output", "MemoryStream_Input", "Stream_Output", "Stream_Input", "StreamWriter_BufferedWriter", "StreamWriter_OutputStreamWriter",
                 "StreamWriter_FileWriter", "StreamReader_BufferedReader", "StreamReader_OutputStreamReader", "StreamReader_FileReader" })));
             namespaces.Add(new Util("System.Linq", new List<string>(new[] { "Enumerable" })));
             namespaces.Add(new Util("System.Numerics", new List<string>(new[] { "BigInteger" })));
             namespaces.Add(new Util("System.Reflection", new List<string>(new[] { "BindingFlags" })));
+            namespaces.Add(new Util("System.Runtime.CompilerServices", new List<string>(new[] { "MethodImpl", "MethodImplOptions" })));
             namespaces.Add(new Util("System.Runtime.InteropServices", new List<string>()));
             namespaces.Add(new Util("System.Text", new List<string>(new[] { "Encoding", "StringBuilder" })));
             namespaces.Add(new Util("System.Threading", new List<string>(new[] { "Monitor", "Thread", "ThreadStart" })));

@@ -64,14 +64,14 @@ public class OptionTests
 	public void TheNullableOptionsMakeDecimalDateTimeBigIntegerAndGuidNullable()
 	{
 		string java = "class A {\n    java.math.BigDecimal a;\n    java.util.Date d;\n    java.math.BigInteger b;\n    java.util.UUID u;\n}\n";
-		Assert.Contains("\tinternal decimal a;\n\tinternal DateTime d;\n\tinternal BigInteger b;\n\tinternal System.Guid u;\n", Run.Snippet(java));
+		Assert.Contains("\tinternal decimal a;\n\tinternal DateTime d;\n\tinternal BigInteger b;\n\tinternal Guid u;\n", Run.Snippet(java));
 		Run.WithSettings(() =>
 		{
 			ConversionOptions.UseNullableDecimal = true;
 			ConversionOptions.UseNullableDateTime = true;
 			ConversionOptions.UseNullableBigInteger = true;
 			ConversionOptions.UseNullableGuid = true;
-		}, () => Assert.Contains("\tinternal decimal? a;\n\tinternal DateTime? d;\n\tinternal BigInteger? b;\n\tinternal System.Guid? u;\n", Run.Snippet(java)));
+		}, () => Assert.Contains("\tinternal decimal? a;\n\tinternal DateTime? d;\n\tinternal BigInteger? b;\n\tinternal Guid? u;\n", Run.Snippet(java)));
 	}
 
 	[Fact]

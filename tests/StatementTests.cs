@@ -35,7 +35,7 @@ public class StatementTests
 	public void TryWithResourcesBecomesUsingBlocksAndSynchronizedLocks()
 	{
 		string java = "synchronized void f(String p) {\n    try (java.io.BufferedReader r = new java.io.BufferedReader(new java.io.FileReader(p)); java.io.BufferedReader q = r) {\n        r.readLine();\n    } finally {\n        synchronized (this) { g(); }\n    }\n}\n";
-		Assert.Equal("using System.IO;\n\n[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]\ninternal virtual void f(string p)\n{\n\ttry\n\t{\n\t\tusing (StreamReader r = new StreamReader(new java.io.FileReader(p)))\n\t\t{\n\t\t\tusing (StreamReader q = r)\n\t\t\t{\n\t\t\t\tr.ReadLine();\n\t\t\t}\n\t\t}\n\t}\n\tfinally\n\t{\n\t\tlock (this)\n\t\t{\n\t\t\tg();\n\t\t}\n\t}\n}", Run.Snippet(java));
+		Assert.Equal("using System.IO;\nusing System.Runtime.CompilerServices;\n\n[MethodImpl(MethodImplOptions.Synchronized)]\ninternal virtual void f(string p)\n{\n\ttry\n\t{\n\t\tusing (StreamReader r = new StreamReader(new java.io.FileReader(p)))\n\t\t{\n\t\t\tusing (StreamReader q = r)\n\t\t\t{\n\t\t\t\tr.ReadLine();\n\t\t\t}\n\t\t}\n\t}\n\tfinally\n\t{\n\t\tlock (this)\n\t\t{\n\t\t\tg();\n\t\t}\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]

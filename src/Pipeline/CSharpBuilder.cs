@@ -167,7 +167,7 @@ internal static class CSharpBuilder
 
 		string text = Diamonds(Apply(unit.Text, edits));
 		TypeMapping.ReplaceTypeNames(ref text);
-		text = SpellTypes(text);
+		text = SpellTypes(GenericTypes(text));
 		if (end.Length > 0)
 			text = text.TrimEnd() + end + (text.Length > text.TrimEnd().Length ? newLine : "");
 
@@ -582,7 +582,9 @@ internal static class CSharpBuilder
 					JavaType target = ConversionContext.FindType(typeName);
 					string prefix = "class " + simpleName + " {";
 					JavaMember single = JavaParser.Parse(prefix + body + "}", "").Types.FirstOrDefault()?.Methods.FirstOrDefault(m => m.Kind == StatementKind.MethodHeader);
-					if (target != null && target.IsDelegate && single != null)
+					// one of a functional interface that became a delegate, the conversion's or the Java API's, is a lambda
+					if ((target != null && target.IsDelegate || target == null && ConversionTables.GetGenericTypeName(typeName.Split('<')[0], new List<string>()).Length > 0) && single != null
+						&& JavaParser.Parse(prefix + body + "}", "").Types[0].Members.Count == 1)
 					{
 						string singleBody = body.Substring(single.HeaderEnd - prefix.Length, single.BodyEnd - single.HeaderEnd + 1);
 						edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "(" + single.Parameters + ") -> " + singleBody });
@@ -788,6 +790,31 @@ internal static class CSharpBuilder
 			}
 		}
 		return body;
+	}
+
+	/// <summary>The generic Java API types that .NET writes with other type arguments (the functional interfaces as delegates), in code that is not the conversion's own types.</summary>
+	private static string GenericTypes(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		StringBuilder result = new();
+		int done = 0;
+		foreach (Match name in Regex.Matches(text, @"(?<![\w$.])(?:java\.(?:util\.function|lang)\.)?[A-Z][\w$]*"))
+		{
+			if (name.Index < done || !code[name.Index] || ConversionContext.FindType(name.Value) != null)
+				continue;
+			int end = name.Index + name.Length;
+			int open = end;
+			while (open < text.Length && text[open] == ' ')
+				open++;
+			int close = open < text.Length && text[open] == '<' ? Copyright_LorriVik_g261.Copyright_LorriVik_g291(text, open) : -1;
+			List<string> arguments = close > open ? JavaParser.SplitTopLevel(GenericTypes(text.Substring(open + 1, close - open - 1)), ',') : new List<string>();
+			string target = ConversionTables.GetGenericTypeName(name.Value, arguments);
+			if (target.Length == 0)
+				continue;
+			result.Append(text, done, name.Index - done).Append(target);
+			done = close > open ? close + 1 : end;
+		}
+		return result.Append(text, done, text.Length - done).ToString();
 	}
 
 	/// <summary>The class body declares the name itself: as a field, a parameter or a local.</summary>
