@@ -279,6 +279,13 @@ internal static class CSharpBuilder
 			string target = "";
 			if (Regex.IsMatch(before, @"\breturn$"))
 				target = method.Type;
+			else if (Regex.Match(before, @"([\w$.]+\s*<.*>)\s+[\w$]+\s*=\s*(?:\([^()]*\)|[\w$]+)\s*->$") is { Success: true } lambda)
+			{
+				// what a lambda of a declared functional type returns
+				string functional = lambda.Groups[1].Value;
+				string delegateType = ConversionTables.GetGenericTypeName(functional.Substring(0, functional.IndexOf('<')).Trim(), JavaParser.SplitTopLevel(functional.Substring(functional.IndexOf('<') + 1, functional.Length - functional.IndexOf('<') - 2), ','));
+				target = delegateType.StartsWith("System.Func<", StringComparison.Ordinal) ? JavaParser.SplitTopLevel(delegateType.Substring(12, delegateType.Length - 13), ',')[^1].Trim() : "";
+			}
 			else if (Regex.IsMatch(before, @"[^=!<>]=$"))
 				target = context.TypeOf(Code_Conversion_Core.ExpressionScanner.GetLeftOperand(before, before.Length - 1, OperationPrecedence.UnaryOps));
 			else

@@ -145,10 +145,82 @@ internal static class PassConverter
 				method.Locals[name] = type;
 			statementStart = i + 1;
 		}
+		RecordLambdaParameters(body, code, method);
 		// the variables of instanceof patterns
 		foreach (Match pattern in Regex.Matches(body, @"\binstanceof\s+(?:final\s+)?([\w.]+(?:<[^<>]*>)?(?:\[\])*)\s+([A-Za-z_$][\w$]*)"))
 			if (code[pattern.Index])
 				method.Locals[pattern.Groups[2].Value] = pattern.Groups[1].Value;
+	}
+
+	/// <summary>
+	/// The parameters of the lambdas of a body, typed by what the lambda is given to: the functional
+	/// type of the variable it initializes or is assigned to, the elements (or keys and values) of
+	/// the collection whose method takes it, or the parameter of the conversion's method.
+	/// </summary>
+	private static void RecordLambdaParameters(string body, bool[] code, JavaMember method)
+	{
+		ConversionContext context = ConversionContext.Current;
+		(JavaType currentType, JavaMember currentMethod) = (context.CurrentType, context.CurrentMethod);
+		(context.CurrentType, context.CurrentMethod) = (method.Owner, method);
+		foreach (Match lambda in Regex.Matches(body, @"(?:\(([^()]*)\)|(?<![\w$.])([A-Za-z_$][\w$]*))\s*->"))
+		{
+			if (!code[lambda.Index])
+				continue;
+			List<(string Type, string Name)> parameters = (lambda.Groups[1].Success ? JavaParser.SplitTopLevel(lambda.Groups[1].Value, ',') : new List<string> { lambda.Groups[2].Value })
+				.Where(p => p.Trim().Length > 0).Select(p => JavaParser.SplitDeclaration(p.Trim())).ToList();
+			List<string> types = LambdaParameterTypes(body.Substring(0, lambda.Index).TrimEnd(), parameters.Count);
+			for (int i = 0; i < parameters.Count; i++)
+			{
+				string type = parameters[i].Type.Length > 0 ? parameters[i].Type : types != null && i < types.Count ? types[i] : "";
+				if (type.Length > 0 && type != "var" && !method.Locals.ContainsKey(parameters[i].Name))
+					method.Locals[parameters[i].Name] = type;
+			}
+		}
+		(context.CurrentType, context.CurrentMethod) = (currentType, currentMethod);
+	}
+
+	private static List<string> LambdaParameterTypes(string before, int count)
+	{
+		ConversionContext context = ConversionContext.Current;
+		Match declared = Regex.Match(before, @"([\w$.]+(?:\s*<.*>)?)\s+[\w$]+\s*=$");
+		string functional = declared.Success ? declared.Groups[1].Value : Regex.Match(before, @"([\w$.]+)\s*=$") is { Success: true } assigned ? context.TypeOf(assigned.Groups[1].Value) : "";
+		if (functional.Length > 0)
+			return FunctionalParameters(functional);
+		// an argument: the call it is passed to
+		int depth = 0, open = before.Length;
+		while (--open >= 0 && !(before[open] == '(' && depth-- == 0))
+			depth += before[open] == ')' ? 1 : 0;
+		Match call = open < 0 ? Match.Empty : Regex.Match(before.Substring(0, open), @"(?:([\w$.\[\]()]+)\.)?([\w$]+)\s*$");
+		if (!call.Success)
+			return null;
+		string member = call.Groups[2].Value;
+		string receiver = call.Groups[1].Value;
+		if (receiver == "Collections" && (member == "sort" || member == "max" || member == "min"))
+			receiver = JavaParser.SplitTopLevel(before.Substring(open + 1), ',').FirstOrDefault() ?? "";
+		string receiverType = receiver.Length > 0 ? context.TypeOf(receiver) : "";
+		List<string> arguments = receiverType.Contains('<') ? JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',').Select(a => a.Trim()).ToList() : new List<string>();
+		if (arguments.Count == 2 && count == 2 && (member == "forEach" || member == "replaceAll" || member == "computeIfPresent" || member == "compute" || member == "merge"))
+			return arguments;
+		if (arguments.Count >= 1)
+			return Enumerable.Repeat(arguments[0], count).ToList();
+		JavaType owner = receiver.Length == 0 ? context.CurrentType : ConversionContext.FindType(receiverType);
+		JavaMember called = owner?.Methods.FirstOrDefault(m => m.Name == member);
+		int index = JavaParser.SplitTopLevel(before.Substring(open + 1), ',').Count - (before.EndsWith(",") || before.EndsWith("(") ? 0 : 1);
+		return called != null && index >= 0 && index < called.ParameterList.Count ? FunctionalParameters(called.ParameterList[index].Type) : null;
+	}
+
+	/// <summary>The types of the parameters of a functional type's lambda: a Java API functional interface's, a Comparator's, or the conversion's delegate's.</summary>
+	private static List<string> FunctionalParameters(string type)
+	{
+		int generic = type.IndexOf('<');
+		string name = (generic < 0 ? type : type.Substring(0, generic)).Trim();
+		List<string> arguments = generic < 0 ? new List<string>() : JavaParser.SplitTopLevel(type.Substring(generic + 1, type.Length - generic - 2), ',').Select(a => a.Trim()).ToList();
+		if (name.EndsWith("Comparator") && arguments.Count == 1)
+			return new List<string> { arguments[0], arguments[0] };
+		JavaType declared = ConversionContext.FindType(name);
+		if (declared != null && declared.Kind == TypeDeclarationKind.InterfaceType)
+			return declared.Methods.FirstOrDefault(m => !m.Has("default") && !m.Has("static"))?.ParameterList.Select(p => p.Type).ToList();
+		return ConversionTables.GetFunctionalParameterTypes(name, arguments);
 	}
 
 	private static readonly HashSet<string> statementWords = new() { "return", "new", "throw", "else", "case", "goto", "assert", "yield", "instanceof", "do", "try", "finally", "break", "continue" };
