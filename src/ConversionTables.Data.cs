@@ -62,6 +62,18 @@ internal static partial class ConversionTables
 			("java.lang", "IndexOutOfBoundsException", "System.IndexOutOfRangeException"),
 			("java.lang", "UnsupportedOperationException", "System.NotSupportedException"),
 			("java.lang", "ArithmeticException", "System.ArithmeticException"),
+			("java.lang", "Throwable", "System.Exception"),
+			("java.lang", "NumberFormatException", "System.FormatException"),
+			("java.lang", "ArrayIndexOutOfBoundsException", "System.IndexOutOfRangeException"),
+			("java.lang", "StringIndexOutOfBoundsException", "System.ArgumentOutOfRangeException"),
+			("java.lang", "ClassCastException", "System.InvalidCastException"),
+			("java.lang", "InterruptedException", "System.Threading.ThreadInterruptedException"),
+			("java.util", "NoSuchElementException", "System.InvalidOperationException"),
+			("java.util", "Map.Entry", "System.Collections.Generic.KeyValuePair"),
+			("java.util", "LinkedHashMap", "System.Collections.Generic.Dictionary"),
+			("java.util", "Deque", "System.Collections.Generic.Queue"),
+			("java.util", "ArrayDeque", "System.Collections.Generic.Queue"),
+			("java.util", "ListIterator", "System.Collections.Generic.IEnumerator"),
 			("java.lang", "StringBuilder", "System.Text.StringBuilder"),
 			("java.lang", "StringBuffer", "System.Text.StringBuilder"),
 			("java.lang", "Thread", "System.Threading.Thread"),
@@ -80,6 +92,7 @@ internal static partial class ConversionTables
 			typeMappings.TryAdd(java, new Mapping(net));
 		}
 		KnownNames = typeMappings.Keys.ToList();
+		exceptionNames = types.Where(t => t.Java.EndsWith("Exception") || t.Java == "Throwable").Select(t => t.Package + "." + t.Java).ToList();
 
 		staticMemberMappings = new Dictionary<string, Mapping>
 		{
@@ -111,6 +124,30 @@ internal static partial class ConversionTables
 			["ByteBuffer.allocateDirect"] = new(HelperClasses.ByteBufferSimulationClassName + ".allocateDirect", HelperClassKind.ByteBufferSimulation)
 		};
 
+		foreach ((string java, string net) in new[]
+		{
+			("String.valueOf", "System.Convert.ToString"), ("String.join", "string.Join"), ("String.format", "string.Format"),
+			("Integer.toString", "System.Convert.ToString"), ("Long.toString", "System.Convert.ToString"), ("Double.toString", "System.Convert.ToString"),
+			("Integer.valueOf", "System.Convert.ToInt32"), ("Long.valueOf", "System.Convert.ToInt64"), ("Double.valueOf", "System.Convert.ToDouble"), ("Boolean.parseBoolean", "bool.Parse"),
+			("Integer.compare", "System.Math.Sign"), ("Character.isDigit", "char.IsDigit"), ("Character.isLetter", "char.IsLetter"), ("Character.isLetterOrDigit", "char.IsLetterOrDigit"),
+			("Character.isWhitespace", "char.IsWhiteSpace"), ("Character.isUpperCase", "char.IsUpper"), ("Character.isLowerCase", "char.IsLower"),
+			("Character.toUpperCase", "char.ToUpper"), ("Character.toLowerCase", "char.ToLower"), ("System.exit", "System.Environment.Exit"), ("System.arraycopy", "System.Array.Copy"),
+			("System.nanoTime", "System.Diagnostics.Stopwatch.GetTimestamp"), ("Math.round", "System.Math.Round"), ("Math.log", "System.Math.Log"), ("Math.exp", "System.Math.Exp"), ("Math.signum", "System.Math.Sign")
+		})
+			staticMemberMappings[java] = new Mapping(net);
+		staticMemberMappings.Remove("Integer.compare");
+		// static calls whose C# form moves or regroups their arguments; $1, $2 are the arguments, $* all of them
+		staticMethodMappings = new Dictionary<string, MemberMapping>();
+		foreach ((string java, int arity, string template) in new[]
+		{
+			("Collections.sort", 1, "$1.Sort()"), ("Collections.sort", 2, "$1.Sort($2)"), ("Collections.reverse", 1, "$1.Reverse()"), ("Collections.shuffle", 1, "$1.Shuffle()"),
+			("Collections.max", 1, "System.Linq.Enumerable.Max($1)"), ("Collections.min", 1, "System.Linq.Enumerable.Min($1)"), ("Collections.unmodifiableList", 1, "$1.AsReadOnly()"),
+			("Collections.emptyList", 0, "new System.Collections.Generic.List<object>()"), ("Arrays.sort", 1, "System.Array.Sort($1)"), ("Arrays.sort", 2, "System.Array.Sort($1, $2)"),
+			("Arrays.asList", -1, "new[] { $* }"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "new[] { $* }"),
+			("Integer.compare", 2, "$1.CompareTo($2)"), ("Double.compare", 2, "$1.CompareTo($2)"), ("Long.compare", 2, "$1.CompareTo($2)"), ("Objects.equals", 2, "object.Equals($1, $2)"),
+			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("Math.floorMod", 2, "(($1 % $2) + $2) % $2")
+		})
+			staticMethodMappings[java + "/" + (arity < 0 ? "*" : arity.ToString())] = new MemberMapping(java.Substring(java.IndexOf('.') + 1), arity, template);
 		attributeMappings = new Dictionary<string, Mapping>
 		{
 			["Deprecated"] = new("System.Obsolete"),
@@ -185,6 +222,14 @@ internal static partial class ConversionTables
 			("UTF-16BE", "BigEndianUnicode"), ("UTF-32", "UTF32"), ("ASCII", "ASCII"), ("US-ASCII", "ASCII"), ("ISO-8859-1", "Latin1")
 		};
 		constantMappings = charsets.ToDictionary(c => c.Java, c => new Mapping("System.Text.Encoding." + c.Net), System.StringComparer.OrdinalIgnoreCase);
+		constantMappings["Integer.MAX_VALUE"] = new Mapping("int.MaxValue");
+		constantMappings["Integer.MIN_VALUE"] = new Mapping("int.MinValue");
+		constantMappings["Long.MAX_VALUE"] = new Mapping("long.MaxValue");
+		constantMappings["Long.MIN_VALUE"] = new Mapping("long.MinValue");
+		constantMappings["Double.MAX_VALUE"] = new Mapping("double.MaxValue");
+		constantMappings["Double.MIN_VALUE"] = new Mapping("double.Epsilon");
+		constantMappings["Math.PI"] = new Mapping("System.Math.PI");
+		constantMappings["Math.E"] = new Mapping("System.Math.E");
 		patternEntries = new List<PatternEntry>
 		{
 			new(@"\bnew\s+FileOutputStream\s*\(\s*(?:new\s+File\s*\(([^()]*)\)|([^()]*))\s*\)", m => "new System.IO.FileStream(" + Argument(m) + ", System.IO.FileMode.Create, System.IO.FileAccess.Write)"),
@@ -233,6 +278,51 @@ internal static partial class ConversionTables
 			// a call of the interface's method is an invocation of the delegate
 			methodMappings[javaType + "." + method + "/" + arity] = new MemberMapping(method, arity, "(" + string.Join(", ", Enumerable.Range(1, arity).Select(i => "$" + i)) + ")");
 		}
+		// the Java API members whose C# forms differ by the type they are called on (ordinary programs' String, collections, iterators, exceptions, threads)
+		AddMembers("java.lang.String", new (string, int, string)[]
+		{
+			("substring", 2, ".Substring($1, $2 - $1)"), ("indexOf", 2, ".IndexOf($1, $2)"), ("lastIndexOf", 2, ".LastIndexOf($1, $2)"),
+			("equalsIgnoreCase", 1, ".Equals($1, System.StringComparison.OrdinalIgnoreCase)"), ("compareToIgnoreCase", 1, "string.Compare($0, $1, System.StringComparison.OrdinalIgnoreCase)"),
+			("toCharArray", 0, ".ToCharArray()"), ("strip", 0, ".Trim()"), ("isBlank", 0, ".Trim().Length == 0"), ("repeat", 1, "string.Concat(System.Linq.Enumerable.Repeat($0, $1))")
+		});
+		AddMembers("java.lang.StringBuilder", new (string, int, string)[] { ("indexOf", 1, ".ToString().IndexOf($1)"), ("delete", 2, ".Remove($1, $2 - $1)"), ("replace", 3, ".Remove($1, $2 - $1).Insert($1, $3)"), ("setCharAt", 2, "[$1] = $2") });
+		methodMappings["java.lang.StringBuilder.reverse/0"] = new MemberMapping("reverse", 0, null, note: ConversionCommentType.NoDoNetStringBuilderReverse);
+		foreach (string list in new[] { "ArrayList", "List", "LinkedList", "Vector", "Stack" })
+		{
+			AddMembers("java.util." + list, new (string, int, string)[]
+			{
+				("sort", 1, ".Sort($1)"), ("forEach", 1, ".ForEach($1)"), ("lastIndexOf", 1, ".LastIndexOf($1)"), ("addAll", 1, ".AddRange($1)"), ("removeIf", 1, ".RemoveAll($1)"),
+				("iterator", 0, ".GetEnumerator()"), ("listIterator", 0, ".GetEnumerator()"), ("toArray", 0, ".ToArray()"), ("toArray", 1, ".ToArray()")
+			});
+			methodMappings["java.util." + list + ".remove/1/int"] = new MemberMapping("remove", 1, ".RemoveAt($1)", firstArgumentType: "int");
+			methodMappings["java.util." + list + ".remove/1/object"] = new MemberMapping("remove", 1, ".Remove($1)", firstArgumentType: "Object");
+			methodMappings["java.util." + list + ".remove/1"] = new MemberMapping("remove", 1, ".Remove($1)", note: ConversionCommentType.CannotDetermineWhichOverloadOfRemoveMethodIsUsed);
+			methodMappings["java.util." + list + ".equals/1"] = new MemberMapping("equals", 1, ".SequenceEqual($1)", note: ConversionCommentType.ListEqualsNotIdenticalToSequenceEqual, linq: true);
+		}
+		methodMappings["java.util.LinkedList.remove/0"] = new MemberMapping("remove", 0, null, note: ConversionCommentType.NoDoNetLinkedListRemoveMethod);
+		methodMappings["java.util.LinkedList.add/2"] = new MemberMapping("add", 2, null, note: ConversionCommentType.NoDoNetLinkedListTwoParameterAddMethod);
+		AddMembers("java.util.LinkedList", new (string, int, string)[] { ("addFirst", 1, ".AddFirst($1)"), ("addLast", 1, ".AddLast($1)"), ("getFirst", 0, ".First.Value"), ("getLast", 0, ".Last.Value"), ("removeFirst", 0, ".RemoveFirst()"), ("removeLast", 0, ".RemoveLast()") });
+		AddMembers("java.util.Stack", new (string, int, string)[] { ("push", 1, ".Push($1)"), ("pop", 0, ".Pop()"), ("peek", 0, ".Peek()"), ("empty", 0, ".Count == 0") });
+		foreach (string indexed in new[] { "get/1", "set/2", "elementAt/1", "remove/1", "insertElementAt/2" })
+			methodMappings["java.util.Stack." + indexed + "/index"] = new MemberMapping(indexed.Split('/')[0], int.Parse(indexed.Split('/')[1]), null, note: ConversionCommentType.StackIndexing);
+		foreach (string queue in new[] { "Queue", "Deque", "ArrayDeque" })
+			AddMembers("java.util." + queue, new (string, int, string)[] { ("add", 1, ".Enqueue($1)"), ("offer", 1, ".Enqueue($1)"), ("poll", 0, ".Dequeue()"), ("remove", 0, ".Dequeue()"), ("peek", 0, ".Peek()"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0") });
+		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable", "LinkedHashMap" })
+			AddMembers("java.util." + map, new (string, int, string)[] { ("putIfAbsent", 2, ".TryAdd($1, $2)"), ("forEach", 1, ".ToList().ForEach(e => $1(e.Key, e.Value))") });
+		methodMappings["java.util.concurrent.ConcurrentHashMap.containsValue/1"] = new MemberMapping("containsValue", 1, null, note: ConversionCommentType.NoDoNetDictionaryContainsValueMethod);
+		foreach (string entry in new[] { "java.util.Map.Entry" })
+			AddMembers(entry, new (string, int, string)[] { ("getKey", 0, ".Key"), ("getValue", 0, ".Value") });
+		foreach (string iterator in new[] { "java.util.Iterator", "java.util.ListIterator" })
+		{
+			AddMembers(iterator, new (string, int, string)[] { ("next", 0, ".Current") });
+			methodMappings[iterator + ".hasNext/0"] = new MemberMapping("hasNext", 0, ".MoveNext()", note: ConversionCommentType.IteratorContext, noteUnlessLoop: true);
+			methodMappings[iterator + ".remove/0"] = new MemberMapping("remove", 0, null, note: ConversionCommentType.IteratorRemove);
+		}
+		foreach (string listIteratorMember in new[] { "set/1", "add/1", "previous/0", "hasPrevious/0" })
+			methodMappings["java.util.ListIterator." + listIteratorMember] = new MemberMapping(listIteratorMember.Split('/')[0], int.Parse(listIteratorMember.Split('/')[1]), null, note: ConversionCommentType.EnumeratorsInDotNetDontAllowAlteringCollection);
+		foreach (string exception in exceptionNames)
+			AddMembers(exception, new (string, int, string)[] { ("getMessage", 0, ".Message"), ("getCause", 0, ".InnerException"), ("printStackTrace", 0, "System.Console.Error.WriteLine($0)"), ("getStackTrace", 0, ".StackTrace") });
+		AddMembers("java.lang.Thread", new (string, int, string)[] { ("start", 0, ".Start()"), ("join", 0, ".Join()"), ("interrupt", 0, ".Interrupt()"), ("isAlive", 0, ".IsAlive"), ("getName", 0, ".Name"), ("setDaemon", 1, ".IsBackground = $1") });
 		foreach (string list in new[] { "ArrayList", "List", "LinkedList", "Vector" })
 		{
 			AddMembers("java.util." + list, listMembers);
@@ -298,6 +388,14 @@ internal static partial class ConversionTables
 	}
 
 	private static string Argument(Match m) => (m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).Trim();
+
+	/// <summary>The C# form of a Java API constant ("Integer.MAX_VALUE" gives "int.MaxValue"), "" when it has none.</summary>
+	public static string GetConstantName(string javaName) =>
+		javaName.Contains('.') && constantMappings.TryGetValue(javaName, out Mapping mapping) ? mapping.Target : "";
+
+	/// <summary>The mapping of a static call of the Java API whose C# form regroups its arguments ("Collections.sort" with one argument), or null.</summary>
+	public static MemberMapping GetStaticMethodMapping(string javaName, int arity) =>
+		staticMethodMappings.TryGetValue(javaName + "/" + arity, out MemberMapping mapping) || staticMethodMappings.TryGetValue(javaName + "/*", out mapping) ? mapping : null;
 
 	/// <summary>The .NET encoding of a Java charset name ("UTF8" gives "System.Text.Encoding.UTF8").</summary>
 	private static string Charset(string name) =>
@@ -420,9 +518,20 @@ internal sealed class MemberMapping
 	/// <summary>The mapping applies only where the call's result is used, not to a call that is a statement of its own.</summary>
 	public bool ResultUsed { get; }
 
-	public MemberMapping(string member, int arity, string template, HelperClassKind helper = HelperClassKind.None, System.Func<bool> when = null, string firstArgumentType = "", bool resultUsed = false)
+	/// <summary>The note written before the statement where the mapping applies (None: none); a mapping without a template leaves the call as it is, under its note.</summary>
+	public ConversionCommentType? Note { get; }
+	/// <summary>The note is written only where the call is not a loop's condition.</summary>
+	public bool NoteUnlessLoop { get; }
+	/// <summary>The template calls LINQ, whose using the file needs.</summary>
+	public bool Linq { get; }
+
+	public MemberMapping(string member, int arity, string template, HelperClassKind helper = HelperClassKind.None, System.Func<bool> when = null, string firstArgumentType = "", bool resultUsed = false,
+		ConversionCommentType? note = null, bool noteUnlessLoop = false, bool linq = false)
 	{
 		ResultUsed = resultUsed;
+		Note = note;
+		NoteUnlessLoop = noteUnlessLoop;
+		Linq = linq;
 		Member = member;
 		Arity = arity;
 		Template = template;

@@ -49,6 +49,7 @@ internal static class CSharpBuilder
 			PassConverter.RecordAll(unit);
 		}
 		ConversionContext.Current.PackageName = unit.Package;
+		ConversionContext.Current.UsesLinq = false;
 		List<Edit> edits = new();
 		List<string> late = new();
 		foreach (JavaType type in unit.AllTypes)
@@ -173,6 +174,8 @@ internal static class CSharpBuilder
 
 		// qualified System names are shortened, and their usings go first
 		CsUsings csUsings = new();
+		if (ConversionContext.Current.UsesLinq)
+			CsUsings.EnableLinq();
 		string[] lines = text.Split('\n');
 		for (int i = 0; i < lines.Length; i++)
 		{
@@ -236,7 +239,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(TryWithResources(DiamondArguments(InterfaceConstants(body, type, method), method))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(StaticCalls(MethodReferences(TryWithResources(DiamondArguments(InterfaceConstants(body, type, method), method)))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -254,7 +257,7 @@ internal static class CSharpBuilder
 			else
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
 		}
-		body = StatementConverter.Convert(body) + "\r\n";
+		body = StatementConverter.Convert(ConversionNotes.WriteLineNotes(body)) + "\r\n";
 		if (method.IsConstructor && IsEnumClass(type))
 			body += "\r\n" + EnumConstructorEnd("\r\n");
 		ConversionContext.Current.CurrentMethod = null;
@@ -337,6 +340,30 @@ internal static class CSharpBuilder
 			string mapped = ConversionTables.GetStaticMemberName(qualifier + "." + member);
 			return mapped.Length > 0 ? mapped : qualifier == "this" ? member : qualifier == "super" ? "base." + member : qualifier + "." + member;
 		});
+	}
+
+	/// <summary>The static calls of the Java API whose C# form regroups their arguments ("Collections.sort(list)" gives "list.Sort()"), the last first.</summary>
+	private static string StaticCalls(string body)
+	{
+		bool[] code = JavaParser.CodeMask(body);
+		foreach (Match call in Regex.Matches(body, @"(?<![\w$.])(?:java\.util\.)?([A-Z][\w$]*\.[a-z][\w$]*)\s*\(").Reverse())
+		{
+			int open = call.Index + call.Length - 1;
+			int close = code[call.Index] ? Copyright_LorriVik_g261._g269(body, open) : -1;
+			if (close < 0)
+				continue;
+			string inside = body.Substring(open + 1, close - open - 1);
+			List<string> arguments = inside.Trim().Length == 0 ? new List<string>() : JavaParser.SplitTopLevel(inside, ',').Select(a => a.Trim()).ToList();
+			MemberMapping mapping = ConversionTables.GetStaticMethodMapping(call.Groups[1].Value, arguments.Count);
+			if (mapping == null)
+				continue;
+			string replacement = mapping.Template.Replace("$*", string.Join(", ", arguments));
+			for (int i = arguments.Count; i >= 1; i--)
+				replacement = replacement.Replace("$" + i, arguments[i - 1]);
+			body = body.Substring(0, call.Index) + replacement + body.Substring(close + 1);
+			code = JavaParser.CodeMask(body);
+		}
+		return body;
 	}
 
 	/// <summary>
@@ -1176,6 +1203,8 @@ internal static class CSharpBuilder
 
 	private static string SpellTypeName(string name, bool isTypeArgument, bool isDeclaredType)
 	{
+		if (ConversionTables.GetConstantName(name) is { Length: > 0 } constant)
+			return constant;
 		// the type of a declaration is parsed as a type: a simple enum may become nullable, by the option
 		if (isDeclaredType && TypeConverter.ParseTypeName(name, out _, out string parsed, out string generics, out _, out _) && parsed == "System.Nullable")
 			return parsed + generics;

@@ -23,6 +23,9 @@ internal sealed class ConversionContext
 
 	public string _g1727 => ClassName;
 
+	/// <summary>The code the build step wrote calls LINQ, whose using the file needs.</summary>
+	public bool UsesLinq { get; set; }
+
 	/// <summary>The Java label standing before the next block the statement converter opens.</summary>
 	public string PendingLabel { get; set; } = "";
 

@@ -42,6 +42,27 @@ internal static class ConversionNotes
 		return _g322._g324 + Messages[kind].Copyright_LorriVik_g636 + "\n";
 	}
 
+	/// <summary>The notes the build step met in a method body, each with the index of the line it goes before.</summary>
+	private static readonly List<(int Line, ConversionCommentType Kind)> lineNotes = new();
+
+	public static void AddLineNote(string code, int position, ConversionCommentType kind)
+	{
+		int line = code.Take(position).Count(c => c == '\n');
+		if (!lineNotes.Contains((line, kind)))
+			lineNotes.Add((line, kind));
+	}
+
+	/// <summary>The body with the notes its mappings met, each before its line, counted; the list is emptied.</summary>
+	public static string WriteLineNotes(string body)
+	{
+		List<string> lines = body.Split('\n').ToList();
+		foreach ((int line, ConversionCommentType kind) in lineNotes.OrderByDescending(n => n.Line))
+			if (line < lines.Count)
+				lines.Insert(line, TextScanner.GetIndentation(lines[line]) + BuildNote(kind).TrimEnd('\n'));
+		lineNotes.Clear();
+		return string.Join("\n", lines);
+	}
+
 	/// <summary>The notes that the build step met, waiting to be written.</summary>
 	public static readonly List<string> Pending = new();
 	private static string current;

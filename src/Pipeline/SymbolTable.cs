@@ -252,9 +252,12 @@ internal sealed class _g1473
 		string[] arguments = inside.Trim().Length == 0 ? new string[0] : TextScanner.SplitTopLevel(inside, ',', false);
 		if (arguments.Length != arity)
 			return false;
-		// the first argument's declared type, or for a literal or call the type inference's
-		if (mapping.FirstArgumentType.Length > 0 && ConversionContext.Current.TypeOf(arguments[0].Trim()) != mapping.FirstArgumentType
-			&& !(_g2090.Copyright_LorriVik_g1921(arguments[0].Trim(), out string argumentType, out _, out _, false, false) && argumentType == _g2090._g2157(_g2090._g2153(mapping.FirstArgumentType))))
+		// the first argument's declared type, or for a literal or call the type inference's; "Object": a known type that is no int
+		string declaredType = ConversionContext.Current.TypeOf(arguments.Length > 0 ? arguments[0].Trim() : "");
+		string argumentType = "";
+		bool known = arguments.Length > 0 && _g2090.Copyright_LorriVik_g1921(arguments[0].Trim(), out argumentType, out _, out _, false, false);
+		if (mapping.FirstArgumentType == "Object" ? declaredType.Length == 0 && !known || declaredType is "int" or "Integer" || declaredType.Length == 0 && argumentType == "int" :
+			mapping.FirstArgumentType.Length > 0 && declaredType != mapping.FirstArgumentType && !(known && argumentType == _g2090._g2157(_g2090._g2153(mapping.FirstArgumentType))))
 			return false;
 		if (mapping.ResultUsed && !IsResultUsed(code, position, close))
 			return false;
@@ -266,6 +269,12 @@ internal sealed class _g1473
 			receiverType = simpleType;
 		if (receiverType.Length == 0 || receiverType != javaType && receiverType != simpleType && !javaType.EndsWith("." + receiverType, System.StringComparison.Ordinal))
 			return false;
+		if (mapping.Note is ConversionCommentType note && !(mapping.NoteUnlessLoop && System.Text.RegularExpressions.Regex.IsMatch(code.Substring(0, position), @"\b(while|for)\s*\([^;{}]*$")))
+			ConversionNotes.AddLineNote(code, position, note);
+		if (template == null)
+			return true;
+		if (mapping.Linq)
+			ConversionContext.Current.UsesLinq = true;
 		string replacement = template;
 		for (int i = arguments.Length; i >= 1; i--)
 			replacement = replacement.Replace("$" + i, arguments[i - 1].Trim());
