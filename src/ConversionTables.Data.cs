@@ -126,6 +126,7 @@ internal static partial class ConversionTables
 
 		foreach ((string java, string net) in new[]
 		{
+			("System.out.printf", "System.Console.Write"), ("System.out.format", "System.Console.Write"), ("System.err.printf", "System.Console.Error.Write"), ("System.err.format", "System.Console.Error.Write"),
 			("String.valueOf", "System.Convert.ToString"), ("String.join", "string.Join"), ("String.format", "string.Format"),
 			("Integer.toString", "System.Convert.ToString"), ("Long.toString", "System.Convert.ToString"), ("Double.toString", "System.Convert.ToString"),
 			("Integer.valueOf", "System.Convert.ToInt32"), ("Long.valueOf", "System.Convert.ToInt64"), ("Double.valueOf", "System.Convert.ToDouble"), ("Boolean.parseBoolean", "bool.Parse"),
@@ -238,6 +239,16 @@ internal static partial class ConversionTables
 			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*),\s*""([^""]*)""\s*\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ", " + Charset(m.Groups[2].Value) + ")"),
 			new(@"\bnew\s+BufferedWriter\s*\(\s*new\s+OutputStreamWriter\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamWriter(" + m.Groups[1].Value.Trim() + ")"),
 			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ")"),
+			// the members every object has, wherever they are called, and the class of an object or a type
+			new(@"\.toString\(\s*\)", m => ".ToString()"),
+			new(@"\.hashCode\(\s*\)", m => ".GetHashCode()"),
+			new(@"(?<![\w$])getClass\(\)\.getName\(\)", m => "GetType().FullName", note: ConversionCommentType.TypeFullNameNotEquivalentToJavaClassName),
+			new(@"(?<![\w$])getClass\(\)\.getCanonicalName\(\)", m => "GetType().FullName", note: ConversionCommentType.TypeFullNameNotEquivalentToJavaClassCanonicalName),
+			new(@"(?<![\w$])getClass\(\)\.getSimpleName\(\)", m => "GetType().Name"),
+			new(@"(?<![\w$])getClass\(\)", m => "GetType()"),
+			new(@"(?<![\w$.])([A-Z][\w$.]*)\.class\.getName\(\)", m => "typeof(" + m.Groups[1].Value + ").FullName", note: ConversionCommentType.TypeFullNameNotEquivalentToJavaClassName),
+			new(@"(?<![\w$.])([A-Z][\w$.]*)\.class\.getSimpleName\(\)", m => "typeof(" + m.Groups[1].Value + ").Name"),
+			new(@"(?<![\w$.])([A-Z][\w$.]*)\.class\b", m => "typeof(" + m.Groups[1].Value + ")"),
 			// a string of bytes: the StringHelper decodes them; of chars, the string constructor stays
 			new(@"\bnew\s+String\s*\(([^()]*)\)", m => ConversionContext.Current.TypeOf(m.Groups[1].Value.Split(',')[0]).Replace(" ", "") != "byte[]" ? m.Value :
 				HelperClasses.StringHelperClassName + ".NewString(" + m.Groups[1].Value + ")", HelperClassKind.StringHelper)
@@ -270,6 +281,18 @@ internal static partial class ConversionTables
 		};
 		genericTypeMappings = new Dictionary<string, Mapping>();
 		functionalTypeNames = new HashSet<string>();
+		// a Comparator variable is a Comparison delegate; a class implementing Comparator implements IComparer (interfaceMappings)
+		genericTypeMappings["java.util.Comparator"] = genericTypeMappings["Comparator"] = new Mapping("System.Comparison<$1>");
+		methodMappings["java.util.Comparator.compare/2"] = new MemberMapping("compare", 2, "($1, $2)");
+		interfaceMappings = new Dictionary<string, Mapping>();
+		foreach ((KnownJavaInterface known, string java, string net) in new[]
+		{
+			(KnownJavaInterface.Iterable, "java.lang.Iterable", "System.Collections.Generic.IEnumerable"), (KnownJavaInterface.Comparator, "java.util.Comparator", "System.Collections.Generic.IComparer"),
+			(KnownJavaInterface.Comparable, "java.lang.Comparable", "System.IComparable"), (KnownJavaInterface.Map, "java.util.Map", "System.Collections.Generic.IDictionary"),
+			(KnownJavaInterface.List, "java.util.List", "System.Collections.Generic.IList"), (KnownJavaInterface.Collection, "java.util.Collection", "System.Collections.Generic.ICollection"),
+			(KnownJavaInterface.Closeable, "java.io.Closeable", "System.IDisposable"), (KnownJavaInterface.Closeable, "java.lang.AutoCloseable", "System.IDisposable")
+		})
+			interfaceMappings[java] = interfaceMappings[java.Substring(java.LastIndexOf('.') + 1)] = new Mapping(net);
 		foreach ((FunctionalInterfaceType type, string target, string method, int arity) in functional.Append((FunctionalInterfaceType.None, "Action", "run", 0)))
 		{
 			string javaType = type == FunctionalInterfaceType.None ? "java.lang.Runnable" : "java.util.function." + type;
@@ -389,6 +412,32 @@ internal static partial class ConversionTables
 
 	private static string Argument(Match m) => (m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).Trim();
 
+	/// <summary>The .NET interface that a class implementing the Java interface implements ("Comparator&lt;T&gt;" gives "System.Collections.Generic.IComparer&lt;T&gt;"), the name itself when it has none.</summary>
+	public static string GetInterfaceName(string javaInterface)
+	{
+		int generic = javaInterface.IndexOf('<');
+		string name = generic < 0 ? javaInterface.Trim() : javaInterface.Substring(0, generic).Trim();
+		if (!interfaceMappings.TryGetValue(name, out Mapping mapping))
+			return javaInterface;
+		return mapping.Target + (generic < 0 || mapping.Target == "System.IDisposable" ? "" : javaInterface.Substring(generic));
+	}
+
+	/// <summary>The .NET name of the member that implements a known Java interface's ("compare" of a Comparator gives "Compare"), "" when the type implements none that renames it.</summary>
+	public static string GetInterfaceMemberName(IEnumerable<string> implemented, string member, int arity)
+	{
+		foreach (string javaInterface in implemented)
+		{
+			string net = GetInterfaceName(javaInterface);
+			if (net.StartsWith("System.Collections.Generic.IComparer") && member == "compare" && arity == 2)
+				return "Compare";
+			if (net.StartsWith("System.Collections.Generic.IEnumerable") && member == "iterator" && arity == 0)
+				return "GetEnumerator";
+			if (net == "System.IDisposable" && member == "close" && arity == 0)
+				return "Dispose";
+		}
+		return "";
+	}
+
 	/// <summary>The C# form of a Java API constant ("Integer.MAX_VALUE" gives "int.MaxValue"), "" when it has none.</summary>
 	public static string GetConstantName(string javaName) =>
 		javaName.Contains('.') && constantMappings.TryGetValue(javaName, out Mapping mapping) ? mapping.Target : "";
@@ -412,6 +461,8 @@ internal static partial class ConversionTables
 				string replacement = mask[m.Index] ? entry.Replacement(m) : m.Value;
 				if (replacement != m.Value && entry.Helper != HelperClassKind.None)
 					Copyright.NotifyItemAdded(entry.Helper);
+				if (replacement != m.Value && entry.Note is ConversionCommentType note)
+					ConversionNotes.AddLineNote(code, m.Index, note);
 				return replacement;
 			});
 		}
@@ -494,8 +545,12 @@ internal sealed class PatternEntry
 	/// <summary>The helper class a replacement calls, None when it calls none.</summary>
 	public HelperClassKind Helper { get; }
 
-	public PatternEntry(string pattern, System.Func<Match, string> replacement, HelperClassKind helper = HelperClassKind.None)
+	/// <summary>The note written before the statement where the pattern is replaced, null for none.</summary>
+	public ConversionCommentType? Note { get; }
+
+	public PatternEntry(string pattern, System.Func<Match, string> replacement, HelperClassKind helper = HelperClassKind.None, ConversionCommentType? note = null)
 	{
+		Note = note;
 		Pattern = new Regex(pattern);
 		Replacement = replacement;
 		Helper = helper;

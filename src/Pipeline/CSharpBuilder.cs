@@ -239,7 +239,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(StaticCalls(MethodReferences(TryWithResources(DiamondArguments(InterfaceConstants(body, type, method), method)))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(StaticCalls(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(InterfaceConstants(body, type, method), method)))))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -342,6 +342,82 @@ internal static class CSharpBuilder
 		});
 	}
 
+	/// <summary>A multi-catch is the catch of System.Exception with the filter of its types: "catch (A | B e)" gives "catch (Exception e) when (e is A || e is B)".</summary>
+	private static string MultiCatch(string body) =>
+		Regex.Replace(body, @"\bcatch\s*\(\s*(?:final\s+)?([\w$.]+(?:\s*\|\s*[\w$.]+)+)\s+([\w$]+)\s*\)", m =>
+			"catch (Exception " + m.Groups[2].Value + ") when (" + string.Join(" || ", m.Groups[1].Value.Split('|').Select(t => m.Groups[2].Value + " is " + t.Trim())) + ")");
+
+	private static readonly Regex formatCall = new(@"(?<![\w$.])(?:String\.format|System\.(?:out|err)\.(?:printf|format))\s*\(");
+	private static readonly Regex formatSpecifier = new(@"%(?:(\d+)\$)?([-#+ 0,(]*)(\d+)?(?:\.(\d+))?([a-zA-Z%])");
+
+	/// <summary>
+	/// The format strings of String.format and printf in .NET's composite form ("%5.2f" gives
+	/// "{0,5:F2}", "%n" a line break); a specifier that .NET has no form for stays, under its note,
+	/// as does a format that is no literal.
+	/// </summary>
+	private static string FormatStrings(string body)
+	{
+		bool[] code = JavaParser.CodeMask(body);
+		foreach (Match call in formatCall.Matches(body).Reverse())
+		{
+			int start = call.Index + call.Length;
+			Match literal = Regex.Match(body.Substring(start), @"^\s*""((?:[^""\\]|\\.)*)""\s*[,)]");
+			if (!code[call.Index])
+				continue;
+			if (!literal.Success)
+			{
+				ConversionNotes.AddLineNote(body, call.Index, ConversionCommentType.JavaFormatSpecifierCannotBeConverted);
+				continue;
+			}
+			int index = 0;
+			ConversionCommentType? note = null;
+			string format = formatSpecifier.Replace(literal.Groups[1].Value.Replace("{", "{{").Replace("}", "}}"), m =>
+			{
+				string flags = m.Groups[2].Value, width = m.Groups[3].Value, precision = m.Groups[4].Value;
+				char conversion = m.Groups[5].Value[0];
+				if (conversion == '%')
+					return "%";
+				if (conversion == 'n')
+					return "\\n";
+				int argument = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : index++;
+				string alignment = width.Length > 0 && !flags.Contains('0') ? "," + (flags.Contains('-') ? "-" : "") + width : "";
+				string netFormat;
+				switch (char.ToLowerInvariant(conversion))
+				{
+					case 'd':
+						netFormat = flags.Contains(',') ? "N0" : flags.Contains('0') && width.Length > 0 ? "D" + width : "";
+						break;
+					case 'f':
+						netFormat = (flags.Contains(',') ? "N" : "F") + (precision.Length > 0 ? precision : "6");
+						break;
+					case 'e':
+						netFormat = (conversion == 'E' ? "E" : "e") + (precision.Length > 0 ? precision : "6");
+						break;
+					case 'x':
+						netFormat = (conversion == 'X' ? "X" : "x") + (flags.Contains('0') ? width : "");
+						break;
+					case 's':
+					case 'c':
+					case 'b':
+						if (precision.Length > 0)
+							note = ConversionCommentType.DotNetDoesNotAllowSettingFormatSpecifierMaximumStringWidth;
+						netFormat = "";
+						break;
+					default:
+						note = ConversionCommentType.JavaFormatSpecifierCannotBeConverted;
+						return m.Value;
+				}
+				return "{" + argument + alignment + (netFormat.Length > 0 ? ":" + netFormat : "") + "}";
+			});
+			if (note is ConversionCommentType kind)
+				ConversionNotes.AddLineNote(body, call.Index, kind);
+			int quote = start + literal.Groups[1].Index - 1;
+			body = body.Substring(0, quote + 1) + format + body.Substring(quote + 1 + literal.Groups[1].Length);
+			code = JavaParser.CodeMask(body);
+		}
+		return body;
+	}
+
 	/// <summary>The static calls of the Java API whose C# form regroups their arguments ("Collections.sort(list)" gives "list.Sort()"), the last first.</summary>
 	private static string StaticCalls(string body)
 	{
@@ -420,6 +496,9 @@ internal static class CSharpBuilder
 			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName) && !(member == "compareTo" && ConversionContext.Current.TypeOf(receiver) == "String"))
 				return receiver + "." + netName + "(";
 			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
+			string interfaceMember = owner == null ? "" : ConversionTables.GetInterfaceMemberName(owner.Implements, member, count);
+			if (interfaceMember.Length > 0)
+				return (receiver.Length > 0 ? receiver + "." : "") + interfaceMember + "(";
 			if (owner != null && owner.Kind == TypeDeclarationKind.RecordType && owner.RecordFields.Contains(member) && count == 0)
 				return name + "\u0001";
 			if (owner != null && owner.IsDelegate && receiver.Length > 0 && owner.Methods.Any(m => m.Name == member))
@@ -581,6 +660,8 @@ internal static class CSharpBuilder
 		// marker interfaces are attributes in .NET
 		string attributes = string.Concat(bases.Where(b => ConversionTables.GetAttributeName(b).Length > 0).Select(b => "[" + ConversionTables.GetAttributeName(b) + "]\n"));
 		bases.RemoveAll(b => ConversionTables.GetAttributeName(b).Length > 0);
+		// the Java interfaces whose implementations change form implement their .NET ones
+		bases = bases.Select(b => ConversionContext.FindType(b) != null ? b : ConversionTables.GetInterfaceName(b)).ToList();
 		if (bases.Count > 0)
 			header += " : " + string.Join(", ", bases);
 		return attributes + header + where;
@@ -1080,6 +1161,16 @@ internal static class CSharpBuilder
 		// a synchronized method keeps its meaning
 		string attributes = (method.Has("synchronized") ? "[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]\n" : "")
 			+ (method.Has("native") ? "[System.Runtime.InteropServices.DllImport(\"unknown\")]\n" : "");
+		// the members that implement a known Java interface take their .NET names (Compare, GetEnumerator, Dispose)
+		string interfaceMember = owner.Kind == TypeDeclarationKind.ClassType ? ConversionTables.GetInterfaceMemberName(owner.Implements, name, method.ParameterList.Count) : "";
+		if (interfaceMember.Length > 0)
+		{
+			name = interfaceMember;
+			words[0] = "public";
+			words.RemoveAll(w => w == "override");
+			if (name == "GetEnumerator")
+				attributes += "System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();\n";
+		}
 		// Java's entry point is C#'s
 		if (name == "main" && method.Has("static") && method.Type == "void" && method.ParameterList.Count == 1 && method.ParameterList[0].Type == "String[]")
 			name = "Main";

@@ -80,7 +80,6 @@ internal static class ConversionNotes
 	}
 
 	private static readonly Regex localType = new(@"(?<![\w.])(class|record)\s+[A-Za-z_$][\w$]*\s*[({<]|(?<![\w.])(class)\s+[A-Za-z_$][\w$]*\s+(?:extends|implements)\b");
-	private static readonly Regex multiCatch = new(@"\bcatch\s*\([^()]*\|");
 	private static readonly Regex constructorReference = new(@"::\s*new\b");
 
 	private static readonly Regex wildcard = new(@"[<,]\s*\?(?=\s*(?:extends\b|super\b|[,>]))");
@@ -217,7 +216,7 @@ internal static class ConversionNotes
 				}
 			}
 		}
-		foreach ((Regex pattern, ConversionCommentType kind) in new[] { (StatementConverter.RectangularArray, ConversionCommentType.RectangularArrayInitialization), (multiCatch, ConversionCommentType.MultiCatch), (constructorReference, ConversionCommentType.MethodReferenceConstructorSyntax) })
+		foreach ((Regex pattern, ConversionCommentType kind) in new[] { (StatementConverter.RectangularArray, ConversionCommentType.RectangularArrayInitialization), (constructorReference, ConversionCommentType.MethodReferenceConstructorSyntax) })
 			foreach (Match match in pattern.Matches(text))
 				if (unit.Code[match.Index])
 					found.Add((match.Index, kind));

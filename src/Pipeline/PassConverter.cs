@@ -146,6 +146,10 @@ internal static class PassConverter
 			statementStart = i + 1;
 		}
 		RecordLambdaParameters(body, code, method);
+		// the parameters of catch clauses; one of several types is an Exception
+		foreach (Match clause in Regex.Matches(body, @"\bcatch\s*\(\s*(?:final\s+)?([\w$.]+)(\s*\|[^)]*)?\s+([\w$]+)\s*\)"))
+			if (code[clause.Index])
+				method.Locals.TryAdd(clause.Groups[3].Value, clause.Groups[2].Success ? "Exception" : clause.Groups[1].Value);
 		// the variables of instanceof patterns
 		foreach (Match pattern in Regex.Matches(body, @"\binstanceof\s+(?:final\s+)?([\w.]+(?:<[^<>]*>)?(?:\[\])*)\s+([A-Za-z_$][\w$]*)"))
 			if (code[pattern.Index])

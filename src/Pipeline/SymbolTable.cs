@@ -263,6 +263,15 @@ internal sealed class _g1473
 			return false;
 		string receiver = Receiver(code, position);
 		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
+		// a type of the conversion that does not declare the member has it from its base class outside the conversion
+		if (ConversionContext.FindType(receiverType) is JavaType declared)
+		{
+			JavaType last = declared;
+			for (JavaType b = declared; b != null; last = b, b = b.BaseClass)
+				if (b.Members.Any(m => m.Name == member))
+					return false;
+			receiverType = last.Extends.FirstOrDefault()?.Split('<')[0].Trim() ?? "";
+		}
 		string simpleType = javaType.Substring(javaType.LastIndexOf('.') + 1);
 		// a receiver that is no declared name (a literal, a call) is typed by the type inference, which spells its types in C#
 		if (receiverType.Length == 0 && _g2090.Copyright_LorriVik_g1921(receiver, out string inferred, out _, out _, false, false) && inferred == _g2090._g2157(_g2090._g2153(simpleType)))
