@@ -74,6 +74,7 @@ internal static partial class ConversionTables
 			("java.util", "Deque", "System.Collections.Generic.Queue"),
 			("java.util", "ArrayDeque", "System.Collections.Generic.Queue"),
 			("java.util", "ListIterator", "System.Collections.Generic.IEnumerator"),
+			("java.util.stream", "Stream", "System.Collections.Generic.IEnumerable"),
 			("java.lang", "StringBuilder", "System.Text.StringBuilder"),
 			("java.lang", "StringBuffer", "System.Text.StringBuilder"),
 			("java.lang", "Thread", "System.Threading.Thread"),
@@ -239,6 +240,9 @@ internal static partial class ConversionTables
 			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*),\s*""([^""]*)""\s*\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ", " + Charset(m.Groups[2].Value) + ")"),
 			new(@"\bnew\s+BufferedWriter\s*\(\s*new\s+OutputStreamWriter\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamWriter(" + m.Groups[1].Value.Trim() + ")"),
 			new(@"\bnew\s+BufferedReader\s*\(\s*new\s+InputStreamReader\s*\(([^(),]*)\)\s*\)", m => "new System.IO.StreamReader(" + m.Groups[1].Value.Trim() + ")"),
+			// the collectors LINQ has
+			new(@"\.collect\(\s*(?:java\.util\.stream\.)?Collectors\.toList\(\s*\)\s*\)", m => { ConversionContext.Current.UsesLinq = true; return ".ToList()"; }),
+			new(@"\.collect\(\s*(?:java\.util\.stream\.)?Collectors\.toSet\(\s*\)\s*\)", m => { ConversionContext.Current.UsesLinq = true; return ".ToHashSet()"; }),
 			// the members every object has, wherever they are called, and the class of an object or a type
 			new(@"\.toString\(\s*\)", m => ".ToString()"),
 			new(@"\.hashCode\(\s*\)", m => ".GetHashCode()"),
@@ -332,6 +336,17 @@ internal static partial class ConversionTables
 			AddMembers("java.util." + queue, new (string, int, string)[] { ("add", 1, ".Enqueue($1)"), ("offer", 1, ".Enqueue($1)"), ("poll", 0, ".Dequeue()"), ("remove", 0, ".Dequeue()"), ("peek", 0, ".Peek()"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0") });
 		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable", "LinkedHashMap" })
 			AddMembers("java.util." + map, new (string, int, string)[] { ("putIfAbsent", 2, ".TryAdd($1, $2)"), ("forEach", 1, ".ToList().ForEach(e => $1(e.Key, e.Value))") });
+		// streams as LINQ: a collection's stream is the collection itself
+		foreach (string collection in new[] { "ArrayList", "List", "LinkedList", "Vector", "HashSet", "Set", "TreeSet", "Collection" })
+			methodMappings["java.util." + collection + ".stream/0"] = new MemberMapping("stream", 0, "");
+		foreach ((string member, int arity, string template) in new[]
+		{
+			("filter", 1, ".Where($1)"), ("map", 1, ".Select($1)"), ("mapToInt", 1, ".Select($1)"), ("mapToDouble", 1, ".Select($1)"), ("forEach", 1, ".ToList().ForEach($1)"),
+			("count", 0, ".LongCount()"), ("sorted", 0, ".OrderBy(x => x)"), ("distinct", 0, ".Distinct()"), ("limit", 1, ".Take((int)$1)"), ("skip", 1, ".Skip((int)$1)"),
+			("anyMatch", 1, ".Any($1)"), ("allMatch", 1, ".All($1)"), ("sum", 0, ".Sum()"), ("toList", 0, ".ToList()")
+		})
+			methodMappings["java.util.stream.Stream." + member + "/" + arity] = new MemberMapping(member, arity, template, linq: true);
+		methodMappings["java.util.stream.Stream.collect/1"] = new MemberMapping("collect", 1, null, note: ConversionCommentType.JavaStreamCollectors);
 		methodMappings["java.util.concurrent.ConcurrentHashMap.containsValue/1"] = new MemberMapping("containsValue", 1, null, note: ConversionCommentType.NoDoNetDictionaryContainsValueMethod);
 		foreach (string entry in new[] { "java.util.Map.Entry" })
 			AddMembers(entry, new (string, int, string)[] { ("getKey", 0, ".Key"), ("getValue", 0, ".Value") });
@@ -379,6 +394,7 @@ internal static partial class ConversionTables
 			(new[] { "Iterator", "ListIterator" }, "next/0=$1 hasNext/0=boolean previous/0=$1 hasPrevious/0=boolean"),
 			(new[] { "Stack", "Queue", "Deque", "ArrayDeque", "PriorityQueue" }, "peek/0=$1 pop/0=$1 poll/0=$1 push/1=$1 size/0=int isEmpty/0=boolean"),
 			(new[] { "String" }, "toUpperCase/0=String toLowerCase/0=String trim/0=String strip/0=String substring/1=String substring/2=String replace/2=String concat/1=String repeat/1=String intern/0=String length/0=int charAt/1=char indexOf/1=int indexOf/2=int lastIndexOf/1=int compareTo/1=int split/1=String[] split/2=String[] toCharArray/0=char[] getBytes/0=byte[] equals/1=boolean isEmpty/0=boolean contains/1=boolean startsWith/1=boolean endsWith/1=boolean"),
+			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 map/1=Stream<Object> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
 			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")
 		})
 			foreach (string type in javaTypes)

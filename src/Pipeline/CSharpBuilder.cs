@@ -501,11 +501,16 @@ internal static class CSharpBuilder
 				return (receiver.Length > 0 ? receiver + "." : "") + interfaceMember + "(";
 			if (owner != null && owner.Kind == TypeDeclarationKind.RecordType && owner.RecordFields.Contains(member) && count == 0)
 				return name + "\u0001";
+			// a simple enum's members in .NET's forms: Enum.GetValues and Enum.Parse of the type, the value's number and name
+			if (TypeRegistry.Enums.IsSimpleEnum(receiver) && (member == "values" && count == 0 || member == "valueOf" && count == 1))
+				return "System.Enum." + (member == "values" ? "GetValues" : "Parse") + "<" + receiver + ">(";
+			if (receiver.Length > 0 && count == 0 && (member == "ordinal" || member == "name") && TypeRegistry.Enums.IsSimpleEnum(ConversionContext.Current.TypeOf(receiver)))
+				return member == "ordinal" ? "((int)" + receiver + "\u0002" : receiver + ".ToString(";
 			if (owner != null && owner.IsDelegate && receiver.Length > 0 && owner.Methods.Any(m => m.Name == member))
 				return receiver + "(";
 			return match.Value;
 		});
-		return Regex.Replace(body, "\u0001\\s*\\)", "");
+		return Regex.Replace(Regex.Replace(body, "\u0001\\s*\\)", ""), "\u0002\\s*\\)", ")");
 	}
 
 	/// <summary>The string literals whose escapes are all of backslashes and quotes, written verbatim: "a\\b" gives @"a\b".</summary>
