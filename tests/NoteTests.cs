@@ -66,7 +66,7 @@ public class NoteTests
 	public void MethodReferencesBecomeMethodGroupsOrGetTheirNote()
 	{
 		string java = "void f(java.util.List<String> l) {\n    l.forEach(System.out::println);\n    l.stream().map(String::length);\n    Runnable r = this::f;\n}\n";
-		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal virtual void f(List<string> l)\n{\n\tl.ForEach(Console.WriteLine);\n\t//" + ConverterOptions.TaskMessage + "Method reference arbitrary object instance method syntax is not converted by " + AppCore.ProductName + ":\n\tl.stream().map(string::length);\n\tAction r = f;\n}", Run.Snippet(java));
+		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(List<string> l)\n{\n\tl.ForEach(Console.WriteLine);\n\t//" + ConverterOptions.TaskMessage + "Method reference arbitrary object instance method syntax is not converted by " + AppCore.ProductName + ":\n\tl.Select(string::length);\n\tAction r = f;\n}", Run.Snippet(java));
 	}
 
 	[Fact]

@@ -133,12 +133,17 @@ internal sealed class ConversionContext
 			if (close > 0 && close < callee.Length - 1 && callee[close + 1] != '.')
 				return callee.Substring(1, close - 1).Trim();
 		}
+		// a simple enum's values, in the form the call step gave them
+		if (System.Text.RegularExpressions.Regex.Match(callee, @"^System\.Enum\.GetValues<(.+)>$") is { Success: true } values)
+			return values.Groups[1].Value + "[]";
 		string arguments = e.Substring(open + 1, e.Length - open - 2);
 		int count = arguments.Trim().Length == 0 ? 0 : JavaParser.SplitTopLevel(arguments, ',').Count;
 		int dot = callee.LastIndexOf('.');
 		string member = callee.Substring(dot + 1);
 		string receiverType = dot < 0 ? "" : TypeOf(callee.Substring(0, dot));
 		JavaType owner = dot < 0 ? CurrentType : FindType(receiverType) ?? (dot > 0 ? FindType(callee.Substring(0, dot)) : null);
+		if (owner != null && owner.Kind == TypeDeclarationKind.EnumType && member == "values" && count == 0)
+			return owner.Name + "[]";
 		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
 			if (t.Methods.FirstOrDefault(m => m.Name == member && m.ParameterList.Count == count) is JavaMember method)
 				return method.Type;
