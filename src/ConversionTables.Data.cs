@@ -326,8 +326,8 @@ internal static partial class ConversionTables
 			methodMappings["java.util." + list + ".remove/1"] = new MemberMapping("remove", 1, ".Remove($1)", note: ConversionCommentType.CannotDetermineWhichOverloadOfRemoveMethodIsUsed);
 			methodMappings["java.util." + list + ".equals/1"] = new MemberMapping("equals", 1, ".SequenceEqual($1)", note: ConversionCommentType.ListEqualsNotIdenticalToSequenceEqual, linq: true);
 		}
-		methodMappings["java.util.LinkedList.remove/0"] = new MemberMapping("remove", 0, null, note: ConversionCommentType.NoDoNetLinkedListRemoveMethod);
-		methodMappings["java.util.LinkedList.add/2"] = new MemberMapping("add", 2, null, note: ConversionCommentType.NoDoNetLinkedListTwoParameterAddMethod);
+		methodMappings["java.util.LinkedList.remove/0/note"] = new MemberMapping("remove", 0, null, note: ConversionCommentType.NoDoNetLinkedListRemoveMethod);
+		methodMappings["java.util.LinkedList.add/2/note"] = new MemberMapping("add", 2, null, note: ConversionCommentType.NoDoNetLinkedListTwoParameterAddMethod);
 		AddMembers("java.util.LinkedList", new (string, int, string)[] { ("addFirst", 1, ".AddFirst($1)"), ("addLast", 1, ".AddLast($1)"), ("getFirst", 0, ".First.Value"), ("getLast", 0, ".Last.Value"), ("removeFirst", 0, ".RemoveFirst()"), ("removeLast", 0, ".RemoveLast()") });
 		AddMembers("java.util.Stack", new (string, int, string)[] { ("push", 1, ".Push($1)"), ("pop", 0, ".Pop()"), ("peek", 0, ".Peek()"), ("empty", 0, ".Count == 0") });
 		foreach (string indexed in new[] { "get/1", "set/2", "elementAt/1", "remove/1", "insertElementAt/2" })
@@ -540,7 +540,7 @@ internal static partial class ConversionTables
 	/// <summary>The member mappings of the qualified Java type.</summary>
 	public static IEnumerable<MemberMapping> GetMemberMappings(string javaType) =>
 		methodMappings.Where(p => p.Key.StartsWith(javaType + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', javaType.Length + 1) < 0)
-			.OrderBy(p => p.Value.ResultUsed ? 0 : p.Value.When != null || p.Value.FirstArgumentType.Length > 0 ? 1 : 2).Select(p => p.Value);
+			.OrderBy(p => p.Value.ResultUsed ? 0 : p.Value.When != null || p.Value.FirstArgumentType.Length > 0 || p.Value.Note != null ? 1 : 2).Select(p => p.Value);
 
 	/// <summary>The qualified .NET name of a Java API type, "" when it has none: "java.util.ArrayList" gives "System.Collections.Generic.List".</summary>
 	public static string GetDotNetTypeName(string javaType)

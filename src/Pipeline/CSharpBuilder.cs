@@ -492,8 +492,9 @@ internal static class CSharpBuilder
 			// the methods every object has
 			int close = Copyright_LorriVik_g261._g269(body, match.Index + match.Length - 1);
 			int count = close < 0 ? -1 : body.Substring(match.Index + match.Length, close - match.Index - match.Length).Trim().Length == 0 ? 0 : TextScanner.SplitTopLevel(body.Substring(match.Index + match.Length, close - match.Index - match.Length), ',', false).Length;
-			// a string's compareTo has its own mapping
-			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName) && !(member == "compareTo" && ConversionContext.Current.TypeOf(receiver) == "String"))
+			// a Java API type's own mapping of the member comes first (a string's compareTo, a list's equals)
+			string receiverType = receiver.Length == 0 ? "" : ConversionTables.QualifiedJavaName(ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim());
+			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName) && !ConversionTables.GetMemberMappings(receiverType).Any(m => m.Member == member && m.Arity == count))
 				return receiver + "." + netName + "(";
 			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
 			string interfaceMember = owner == null ? "" : ConversionTables.GetInterfaceMemberName(owner.Implements, member, count);

@@ -1,0 +1,76 @@
+using Options;
+using Xunit;
+
+/// <summary>The Java API that ordinary programs use, mapped to .NET by the tables and the mapping step.</summary>
+public class ApiTests
+{
+	[Fact]
+	public void FunctionalInterfacesAreDelegatesAndTheirCallsInvocations()
+	{
+		string java = "void f(java.util.function.Function<String, Integer> len, java.util.function.BiPredicate<String, String> same, java.util.function.IntBinaryOperator add, Runnable r, java.util.function.Supplier<String> s) {\n    int n = len.apply(\"ab\") + add.applyAsInt(1, 2);\n    boolean b = same.test(\"a\", \"b\");\n    r.run();\n    java.util.function.Consumer<String> print = x -> System.out.println(x + s.get());\n    print.accept(\"c\");\n}\n";
+		Assert.Equal("using System;\n\ninternal virtual void f(Func<string, int> len, Func<string, string, bool> same, Func<int, int, int> add, Action r, Func<string> s)\n{\n\tint n = len(\"ab\") + add(1, 2);\n\tbool b = same(\"a\", \"b\");\n\tr();\n\tAction<string> print = x => Console.WriteLine(x + s());\n\tprint(\"c\");\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ClassesImplementingKnownInterfacesImplementTheirDotNetOnes()
+	{
+		string java = "class ByLen implements java.util.Comparator<String> {\n    public int compare(String a, String b) { return a.length() - b.length(); }\n}\nclass Res implements AutoCloseable {\n    public void close() { }\n}\nclass Bag implements Iterable<Integer> {\n    java.util.List<Integer> items;\n    public java.util.Iterator<Integer> iterator() { return items.iterator(); }\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal class ByLen : IComparer<string>\n{\n\tpublic virtual int Compare(string a, string b)\n\t{\n\t\treturn a.Length - b.Length;\n\t}\n}\ninternal class Res : IDisposable\n{\n\tpublic virtual void Dispose()\n\t{\n\t}\n}\ninternal class Bag : IEnumerable<int>\n{\n\tinternal List<int> items;\n\tSystem.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();\n\tpublic virtual IEnumerator<int> GetEnumerator()\n\t{\n\t\treturn items.GetEnumerator();\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void StringMembersAndFormatStringsTakeTheirDotNetForms()
+	{
+		string java = "void f(String s, String t) {\n    String a = s.substring(1, s.length() - 1) + s.indexOf(\"x\", 2) + s.lastIndexOf('y');\n    boolean e = s.equalsIgnoreCase(t) && s.compareToIgnoreCase(t) < 0;\n    char[] cs = s.toCharArray();\n    String j = String.join(\",\", \"a\", \"b\") + String.valueOf(3);\n    String f = String.format(\"%d-%s-%.2f%n\", 42, \"x\", 3.14159);\n    System.out.printf(\"%-5s|%o%n\", s, 8);\n}\n";
+		Assert.Equal("using System;\n\ninternal virtual void f(string s, string t)\n{\n\tstring a = s.Substring(1, s.Length - 1 - 1) + s.IndexOf(\"x\", 2) + s.LastIndexOf('y');\n\tbool e = s.Equals(t, StringComparison.OrdinalIgnoreCase) && string.Compare(s, t, StringComparison.OrdinalIgnoreCase) < 0;\n\tchar[] cs = s.ToCharArray();\n\tstring j = string.Join(\",\", \"a\", \"b\") + Convert.ToString(3);\n\tstring f = string.Format(\"{0}-{1}-{2:F2}\\n\", 42, \"x\", 3.14159);\n\t//" + ConverterOptions.TaskMessage + "The following line has a Java format specifier which cannot be directly translated to .NET:\n\tConsole.Write(\"{0,-5}|%o\\n\", s, 8);\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void NumberAndCharacterMembersTakeTheirDotNetForms()
+	{
+		string java = "void f(String s, char c) {\n    int big = Integer.MAX_VALUE - Integer.MIN_VALUE;\n    long l = Long.MAX_VALUE;\n    String t = Integer.toString(5) + Double.valueOf(\"1.5\");\n    boolean b = Character.isDigit(c) || Character.isLetter(c) || Character.isLetterOrDigit(c) || Character.isWhitespace(c) || Character.isUpperCase(c) || Character.isLowerCase(c);\n    char u = Character.toUpperCase(c);\n}\n";
+		Assert.Equal("using System;\n\ninternal virtual void f(string s, char c)\n{\n\tint big = int.MaxValue - int.MinValue;\n\tlong l = long.MaxValue;\n\tstring t = Convert.ToString(5) + Convert.ToDouble(\"1.5\");\n\tbool b = char.IsDigit(c) || char.IsLetter(c) || char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsUpper(c) || char.IsLower(c);\n\tchar u = char.ToUpper(c);\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ObjectClassThrowableSystemAndThreadMembersAndExceptionsTakeTheirDotNetForms()
+	{
+		string java = "void f(Object o, int[] src, int[] dst) throws InterruptedException {\n    String n = o.getClass().getName() + o.getClass().getSimpleName();\n    try {\n        System.arraycopy(src, 0, dst, 0, 2);\n    } catch (ArrayIndexOutOfBoundsException | NumberFormatException e) {\n        System.out.println(e.getMessage() + e.getCause());\n        e.printStackTrace();\n        System.exit(1);\n    }\n    Thread t = new Thread(() -> System.out.println(\"t\"));\n    t.start();\n    t.join();\n}\n";
+		Assert.Equal("using System;\nusing System.Threading;\n\n//" + ConverterOptions.WarningMessage + "Method 'throws' clauses are not available in C#:\ninternal virtual void f(object o, int[] src, int[] dst)\n{\n\t//" + ConverterOptions.WarningMessage + "The .NET Type.FullName property will not always yield results identical to the Java Class.getName method:\n\tstring n = o.GetType().FullName + o.GetType().Name;\n\ttry\n\t{\n\t\tArray.Copy(src, 0, dst, 0, 2);\n\t}\n\tcatch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)\n\t{\n\t\tConsole.WriteLine(e.Message + e.InnerException);\n\t\tConsole.Error.WriteLine(e);\n\t\tEnvironment.Exit(1);\n\t}\n\tThread t = new Thread(() => Console.WriteLine(\"t\"));\n\tt.Start();\n\tt.Join();\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void StringBuilderReverseGetsItsNote()
+	{
+		string java = "void f(StringBuilder sb) {\n    String r = sb.reverse().toString();\n}\n";
+		Assert.Equal("using System.Text;\n\ninternal virtual void f(StringBuilder sb)\n{\n\t//" + ConverterOptions.TaskMessage + "There is no .NET StringBuilder equivalent to the Java 'reverse' method:\n\tstring r = sb.reverse().ToString();\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void CollectionCallsTakeTheirDotNetFormsOrTheirNotes()
+	{
+		string java = "void f(java.util.List<String> l, java.util.List<String> m, java.util.Map<String, Integer> counts, java.util.LinkedList<Integer> ll, java.util.Stack<Integer> st, int[] a, Object o) {\n    java.util.Collections.sort(l);\n    java.util.Collections.sort(l, (x, y) -> y.compareTo(x));\n    l.sort((x, y) -> x.compareTo(y));\n    l.forEach(x -> System.out.println(x));\n    l.remove(\"a\");\n    l.remove(0);\n    l.remove(o);\n    boolean same = l.equals(m);\n    java.util.Arrays.sort(a);\n    for (java.util.Map.Entry<String, Integer> e : counts.entrySet()) System.out.println(e.getKey() + e.getValue());\n    ll.add(0, 1);\n    int top = st.get(0);\n}\n";
+		Assert.StartsWith("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(List<string> l, List<string> m, Dictionary<string, int> counts, LinkedList<int> ll, Stack<int> st, int[] a, object o)\n{\n\tl.Sort();\n\tl.Sort((x, y) => string.CompareOrdinal(y, x));\n\tl.Sort((x, y) => string.CompareOrdinal(x, y));\n\tl.ForEach(x => Console.WriteLine(x));\n\tl.Remove(\"a\");\n\tl.RemoveAt(0);\n\tl.Remove(o);\n\t//" + ConverterOptions.WarningMessage + "LINQ 'SequenceEqual' is not always identical to Java AbstractList 'equals':\n\tbool same = l.SequenceEqual(m);\n\tArray.Sort(a);\n\tforeach (KeyValuePair<string, int> e in counts.SetOfKeyValuePairs()) Console.WriteLine(e.Key + e.Value);\n\t//" + ConverterOptions.TaskMessage + "There is no .NET LinkedList equivalent to the 2-parameter Java 'add' method:\n\tll.add(0, 1);\n\t//" + ConverterOptions.TaskMessage + "There is no direct .NET Stack equivalent to Java Stack methods based on internal indexing:\n\tint top = st.get(0);\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void IteratorLoopsAreEnumeratorLoopsAndOtherIteratorUsesGetTheirNotes()
+	{
+		string java = "void f(java.util.List<String> names) {\n    java.util.Iterator<String> it = names.iterator();\n    while (it.hasNext()) {\n        String n = it.next();\n        if (n.isEmpty()) it.remove();\n    }\n    boolean more = it.hasNext();\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual void f(List<string> names)\n{\n\tIEnumerator<string> it = names.GetEnumerator();\n\twhile (it.MoveNext())\n\t{\n\t\tstring n = it.Current;\n\t\t//" + ConverterOptions.TaskMessage + ".NET enumerators are read-only:\n\t\tif (n.Length == 0) it.remove();\n\t}\n\t//" + ConverterOptions.TaskMessage + "Java iterators are only converted within the context of 'while' and 'for' loops:\n\tbool more = it.MoveNext();\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void SimpleEnumMembersTakeTheirDotNetForms()
+	{
+		string java = "class S {\n    enum Color { RED, GREEN }\n    void f(Color c) {\n        for (Color col : Color.values()) System.out.println(col.ordinal() + col.name());\n        Color r = Color.valueOf(\"RED\");\n        int k = c.compareTo(r) + Color.values().length;\n    }\n}\n";
+		Assert.Equal("using System;\n\ninternal class S\n{\n\tinternal enum Color\n\t{\n\t\tRED, GREEN\n\t}\n\tinternal virtual void f(Color c)\n\t{\n\t\tforeach (Color col in Enum.GetValues<Color>()) Console.WriteLine(((int)col) + col.ToString());\n\t\tColor r = Enum.Parse<Color>(\"RED\");\n\t\tint k = c.CompareTo(r) + Enum.GetValues<Color>().Length;\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void StreamsAreLinqAndOtherCollectorsGetTheirNote()
+	{
+		string java = "void f(java.util.List<String> names) {\n    java.util.List<String> longNames = names.stream().filter(n -> n.length() > 3).map(n -> n.toUpperCase()).collect(java.util.stream.Collectors.toList());\n    long c = names.stream().filter(n -> n.isEmpty()).count();\n    names.stream().forEach(n -> System.out.println(n));\n    Object g = names.stream().collect(java.util.stream.Collectors.joining(\",\"));\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(List<string> names)\n{\n\tList<string> longNames = names.Where(n => n.Length > 3).Select(n => n.ToUpper()).ToList();\n\tlong c = names.Where(n => n.Length == 0).LongCount();\n\tnames.ToList().ForEach(n => Console.WriteLine(n));\n\t//" + ConverterOptions.TaskMessage + "Most Java stream collectors are not converted by " + AppCore.ProductName + ":\n\tobject g = names.collect(java.util.stream.Collectors.joining(\",\"));\n}", Run.Snippet(java));
+	}
+}
