@@ -302,8 +302,9 @@ internal static partial class ConversionTables
 			string javaType = type == FunctionalInterfaceType.None ? "java.lang.Runnable" : "java.util.function." + type;
 			genericTypeMappings[javaType] = genericTypeMappings[javaType.Substring(javaType.LastIndexOf('.') + 1)] = new Mapping("System." + target);
 			functionalTypeNames.Add(javaType);
-			// a call of the interface's method is an invocation of the delegate
+			// a call of the interface's method is an invocation of the delegate, which returns what the delegate does
 			methodMappings[javaType + "." + method + "/" + arity] = new MemberMapping(method, arity, "(" + string.Join(", ", Enumerable.Range(1, arity).Select(i => "$" + i)) + ")");
+			returnTypes[javaType + "." + method + "/" + arity] = target.StartsWith("Predicate") ? "boolean" : target.StartsWith("Func<") ? JavaParser.SplitTopLevel(target.Substring(5, target.Length - 6), ',')[^1].Trim() : "void";
 		}
 		// the Java API members whose C# forms differ by the type they are called on (ordinary programs' String, collections, iterators, exceptions, threads)
 		AddMembers("java.lang.String", new (string, int, string)[]
@@ -393,7 +394,10 @@ internal static partial class ConversionTables
 			(new[] { "Map.Entry", "Entry" }, "getKey/0=$1 getValue/0=$2"),
 			(new[] { "Iterator", "ListIterator" }, "next/0=$1 hasNext/0=boolean previous/0=$1 hasPrevious/0=boolean"),
 			(new[] { "Stack", "Queue", "Deque", "ArrayDeque", "PriorityQueue" }, "peek/0=$1 pop/0=$1 poll/0=$1 push/1=$1 size/0=int isEmpty/0=boolean"),
-			(new[] { "String" }, "toUpperCase/0=String toLowerCase/0=String trim/0=String strip/0=String substring/1=String substring/2=String replace/2=String concat/1=String repeat/1=String intern/0=String length/0=int charAt/1=char indexOf/1=int indexOf/2=int lastIndexOf/1=int compareTo/1=int split/1=String[] split/2=String[] toCharArray/0=char[] getBytes/0=byte[] equals/1=boolean isEmpty/0=boolean contains/1=boolean startsWith/1=boolean endsWith/1=boolean"),
+			(new[] { "String" }, "valueOf/1=String join/2=String join/3=String join/4=String format/2=String format/3=String toUpperCase/0=String toLowerCase/0=String trim/0=String strip/0=String substring/1=String substring/2=String replace/2=String concat/1=String repeat/1=String intern/0=String length/0=int charAt/1=char indexOf/1=int indexOf/2=int lastIndexOf/1=int compareTo/1=int split/1=String[] split/2=String[] toCharArray/0=char[] getBytes/0=byte[] equals/1=boolean equalsIgnoreCase/1=boolean compareToIgnoreCase/1=int matches/1=boolean isEmpty/0=boolean isBlank/0=boolean contains/1=boolean startsWith/1=boolean endsWith/1=boolean"),
+			(new[] { "Character" }, "isLetter/1=boolean isDigit/1=boolean isLetterOrDigit/1=boolean isWhitespace/1=boolean isUpperCase/1=boolean isLowerCase/1=boolean toUpperCase/1=char toLowerCase/1=char"),
+			(new[] { "Integer" }, "parseInt/1=int toString/1=String valueOf/1=Integer"),
+			(new[] { "Boolean" }, "parseBoolean/1=boolean"),
 			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 map/1=Stream<Object> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
 			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")
 		})
@@ -415,7 +419,7 @@ internal static partial class ConversionTables
 			return "";
 		string[] arguments = generic < 0 || !receiverType.EndsWith(">") ? new string[0] : JavaParser.SplitTopLevel(receiverType.Substring(generic + 1, receiverType.Length - generic - 2), ',').ToArray();
 		returned = returned.Replace("$0", receiverType);
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < 3; i++)
 			returned = returned.Replace("$" + (i + 1), i < arguments.Length ? arguments[i].Trim() : "Object");
 		return returned;
 	}

@@ -239,7 +239,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(StaticCalls(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(InterfaceConstants(body, type, method), method)))))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(StaticCalls(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(InterfaceConstants(StringConversions(body), type, method), method)))))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -340,6 +340,122 @@ internal static class CSharpBuilder
 			string mapped = ConversionTables.GetStaticMemberName(qualifier + "." + member);
 			return mapped.Length > 0 ? mapped : qualifier == "this" ? member : qualifier == "super" ? "base." + member : qualifier + "." + member;
 		});
+	}
+
+	private static readonly Regex printCall = new(@"(?<![\w$.])System\.(?:out|err)\.(?:println|print)\s*\(");
+
+	/// <summary>
+	/// Values written as text the way Java writes them, where .NET writes them otherwise: in a string
+	/// concatenation and as what print and println write, a boolean is "true" or "false", a double
+	/// keeps its ".0", a collection lists its elements in brackets and a map its entries in braces.
+	/// </summary>
+	private static string StringConversions(string body)
+	{
+		javaDoubles = 0;
+		bool[] code = JavaParser.CodeMask(body);
+		SortedDictionary<int, (int End, string Text)> edits = new();
+		void Convert(int start, string operand)
+		{
+			string trimmed = operand.Trim();
+			int at = start + operand.IndexOf(trimmed, StringComparison.Ordinal);
+			string text = AsJavaText(trimmed);
+			if (text != trimmed && !edits.Keys.Any(k => k <= at && at < edits[k].End || at <= k && k < at + trimmed.Length))
+				edits[at] = (at + trimmed.Length, text);
+		}
+		for (int i = body.IndexOf('+'); i >= 0; i = body.IndexOf('+', i + 1))
+		{
+			if (!code[i] || i + 1 < body.Length && (body[i + 1] == '+' || body[i + 1] == '=') || i > 0 && body[i - 1] == '+')
+				continue;
+			string whole = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(body, i, OperationPrecedence.AdditiveOrHigher);
+			string left = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(body, i, OperationPrecedence.MultiplicativeOrHigher);
+			string right = Code_Conversion_Core.ExpressionScanner.GetRightOperand(body, i, OperationPrecedence.MultiplicativeOrHigher);
+			if (left.Trim().Length == 0 || right.Trim().Length == 0)
+				continue;
+			bool concatenation = IsStringOperand(right) || TextScanner.SplitTopLevel(whole, '+', false).Any(IsStringOperand);
+			if (!concatenation)
+				continue;
+			Convert(i + 1, right);
+			if (whole.Trim() == left.Trim())
+				Convert(i - left.Length, left);
+		}
+		foreach (Match call in printCall.Matches(body))
+		{
+			int open = call.Index + call.Length - 1;
+			int close = code[call.Index] ? JavaParser.MatchingBracket(body, code, open) : -1;
+			if (close > open + 1 && JavaParser.SplitTopLevel(body.Substring(open + 1, close - open - 1), ',').Count == 1)
+				Convert(open + 1, body.Substring(open + 1, close - open - 1));
+		}
+		foreach (KeyValuePair<int, (int End, string Text)> edit in edits.Reverse())
+			body = body.Substring(0, edit.Key) + edit.Value.Text + body.Substring(edit.Value.End);
+		return body;
+	}
+
+	/// <summary>The expression is a boolean: typed so, a literal, a negation, a comparison, a logical operation or a bitwise one of booleans.</summary>
+	private static bool IsBoolean(string expression)
+	{
+		string e = expression.Trim();
+		if (ConversionContext.Current.TypeOf(e) is "boolean" or "Boolean" or "bool" || e is "true" or "false" || e.StartsWith('!') && !e.StartsWith("!="))
+			return true;
+		while (e.Length > 1 && Code_Conversion_Core.ExpressionScanner.IsFullyParenthesized(e))
+			e = e.Substring(1, e.Length - 2).Trim();
+		bool[] code = JavaParser.CodeMask(e);
+		int depth = 0;
+		List<int> bitwise = new();
+		for (int i = 0; i < e.Length; i++)
+		{
+			if (!code[i])
+				continue;
+			char c = e[i];
+			depth += c == '(' || c == '[' ? 1 : c == ')' || c == ']' ? -1 : 0;
+			if (depth != 0)
+				continue;
+			char next = i + 1 < e.Length ? e[i + 1] : '\0', previous = i > 0 ? e[i - 1] : '\0';
+			if ((c == '=' || c == '!') && next == '=' || (c == '<' || c == '>') && next != c && previous != c && previous != '<' && previous != '>' || c == '&' && next == '&' || c == '|' && next == '|')
+				return true;
+			if ((c == '&' || c == '|' || c == '^') && next != c && previous != c && next != '=')
+				bitwise.Add(i);
+		}
+		if (Regex.IsMatch(e, @"\binstanceof\b"))
+			return true;
+		if (bitwise.Count == 0)
+			return false;
+		List<string> parts = new();
+		int start = 0;
+		foreach (int at in bitwise.Append(e.Length))
+		{
+			parts.Add(e.Substring(start, at - start));
+			start = at + 1;
+		}
+		return parts.All(IsBoolean);
+	}
+
+	/// <summary>The variables of the doubles written as text in the body under way.</summary>
+	private static int javaDoubles;
+
+	private static bool IsStringOperand(string operand) => operand.Trim().StartsWith('"') || ConversionContext.Current.TypeOf(operand) is "String" or "java.lang.String";
+
+	/// <summary>The operand as Java writes it as text, or the operand itself where .NET writes it the same.</summary>
+	private static string AsJavaText(string operand)
+	{
+		string type = ConversionContext.Current.TypeOf(operand);
+		string name = type.Split('<')[0].Trim();
+		if (IsBoolean(operand))
+			return "(" + operand + " ? \"true\" : \"false\")";
+		// String.valueOf of a boolean writes it as Java does too
+		if (Regex.Match(operand, @"^String\.valueOf\((.*)\)$") is { Success: true } valueOf && IsBoolean(valueOf.Groups[1].Value))
+			return AsJavaText(valueOf.Groups[1].Value);
+		// a whole double keeps its ".0"; an expression is evaluated once, into a variable of its own
+		if (type is "double" or "Double" or "float" or "Float")
+		{
+			if (Regex.IsMatch(operand, @"^[\w$.\[\]]+$"))
+				return "(" + operand + " % 1 == 0 ? " + operand + ".ToString(\"0.0\") : " + operand + ".ToString())";
+			string variable = "javaDouble" + ++javaDoubles;
+			return "(" + operand + " is var " + variable + " ? (" + variable + " % 1 == 0 ? " + variable + ".ToString(\"0.0\") : " + variable + ".ToString()) : \"\")";
+		}
+		string javaType = ConversionTables.QualifiedJavaName(name);
+		if (javaType is "java.util.List" or "java.util.ArrayList" or "java.util.LinkedList" or "java.util.Set" or "java.util.HashSet" or "java.util.TreeSet" or "java.util.Collection" or "java.util.Vector" or "java.util.Stack")
+			return "\"[\" + String.join(\", \", " + operand + ") + \"]\"";
+		return operand;
 	}
 
 	/// <summary>A multi-catch is the catch of System.Exception with the filter of its types: "catch (A | B e)" gives "catch (Exception e) when (e is A || e is B)".</summary>

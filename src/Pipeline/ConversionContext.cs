@@ -147,6 +147,9 @@ internal sealed class ConversionContext
 		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
 			if (t.Methods.FirstOrDefault(m => m.Name == member && m.ParameterList.Count == count) is JavaMember method)
 				return method.Type;
+		// a static member of the Java API is typed by its class's name
+		if (receiverType.Length == 0 && dot > 0 && char.IsUpper(callee[0]))
+			receiverType = callee.Substring(0, dot);
 		return receiverType.Length == 0 ? "" : ConversionTables.GetReturnType(receiverType, member, count);
 	}
 

@@ -142,7 +142,13 @@ internal static class PassConverter
 			if (type == "var" && equals >= 0)
 				type = Regex.Match(statement.Substring(equals + 1).Trim(), @"^new\s+(.+)$") is { Success: true } creation ? creation.Groups[1].Value.Trim() : ConversionContext.Current.TypeOf(statement.Substring(equals + 1));
 			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type) && !statementWords.Contains(name))
+			{
 				method.Locals[name] = type;
+				// the further declarators of the statement ("int a = 1, b = 2") are of its type
+				foreach (string declarator in JavaParser.SplitTopLevel(statement, ',').Skip(1))
+					if (Regex.Match(declarator, @"^\s*([A-Za-z_$][\w$]*)\s*(=|$)") is { Success: true } further)
+						method.Locals.TryAdd(further.Groups[1].Value, type);
+			}
 			statementStart = i + 1;
 		}
 		RecordLambdaParameters(body, code, method);

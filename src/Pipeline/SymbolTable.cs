@@ -320,7 +320,7 @@ internal sealed class _g1473
 	{
 		string before = code.Substring(0, start).TrimEnd();
 		string after = code.Substring(close + 1).TrimStart();
-		return System.Text.RegularExpressions.Regex.IsMatch(before, @"(^|[(,;{}]|[^=!<>]=|&&|\|\||->|\breturn)$") && System.Text.RegularExpressions.Regex.IsMatch(after, @"^($|[),;]|&&|\|\|)");
+		return System.Text.RegularExpressions.Regex.IsMatch(before, @"(^|[(,;{}]|[^=!<>]=|&&|\|\||->|\breturn)$") && System.Text.RegularExpressions.Regex.IsMatch(after, @"^($|[),;?:]|&&|\|\|)");
 	}
 
 	/// <summary>The call's result is used: the call is not a statement of its own, which ends in ';' and starts a statement.</summary>
