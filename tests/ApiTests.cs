@@ -73,4 +73,11 @@ public class ApiTests
 		string java = "void f(java.util.List<String> names) {\n    java.util.List<String> longNames = names.stream().filter(n -> n.length() > 3).map(n -> n.toUpperCase()).collect(java.util.stream.Collectors.toList());\n    long c = names.stream().filter(n -> n.isEmpty()).count();\n    names.stream().forEach(n -> System.out.println(n));\n    Object g = names.stream().collect(java.util.stream.Collectors.joining(\",\"));\n}\n";
 		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(List<string> names)\n{\n\tList<string> longNames = names.Where(n => n.Length > 3).Select(n => n.ToUpper()).ToList();\n\tlong c = names.Where(n => n.Length == 0).LongCount();\n\tnames.ToList().ForEach(n => Console.WriteLine(n));\n\t//" + ConverterOptions.TaskMessage + "Most Java stream collectors are not converted by " + AppCore.ProductName + ":\n\tobject g = names.collect(java.util.stream.Collectors.joining(\",\"));\n}", Run.Snippet(java));
 	}
+
+	[Fact]
+	public void ValuesAreWrittenAsTextAsJavaWritesThem()
+	{
+		string java = "void f(boolean ok, double d, java.util.List<Integer> xs, int n) {\n    System.out.println(ok);\n    System.out.println(\"d=\" + d + \" xs=\" + xs + \" \" + (n > 2) + \" \" + Math.sqrt(4.0));\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal virtual void f(bool ok, double d, List<int> xs, int n)\n{\n\tConsole.WriteLine((ok ? \"true\" : \"false\"));\n\tConsole.WriteLine(\"d=\" + (d % 1 == 0 ? d.ToString(\"0.0\") : d.ToString()) + \" xs=\" + \"[\" + string.Join(\", \", xs) + \"]\" + \" \" + ((n > 2) ? \"true\" : \"false\") + \" \" + (Math.Sqrt(4.0) is var javaDouble1 ? (javaDouble1 % 1 == 0 ? javaDouble1.ToString(\"0.0\") : javaDouble1.ToString()) : \"\"));\n}", Run.Snippet(java));
+	}
 }
