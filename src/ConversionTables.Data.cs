@@ -92,7 +92,6 @@ internal static partial class ConversionTables
 			// the short name stands for the class where its package is imported (java.lang always)
 			typeMappings.TryAdd(java, new Mapping(net));
 		}
-		KnownNames = typeMappings.Keys.ToList();
 		exceptionNames = types.Where(t => t.Java.EndsWith("Exception") || t.Java == "Throwable").Select(t => t.Package + "." + t.Java).ToList();
 
 		staticMemberMappings = new Dictionary<string, Mapping>
@@ -397,6 +396,8 @@ internal static partial class ConversionTables
 			(new[] { "String" }, "valueOf/1=String join/2=String join/3=String join/4=String format/2=String format/3=String toUpperCase/0=String toLowerCase/0=String trim/0=String strip/0=String substring/1=String substring/2=String replace/2=String concat/1=String repeat/1=String intern/0=String length/0=int charAt/1=char indexOf/1=int indexOf/2=int lastIndexOf/1=int compareTo/1=int split/1=String[] split/2=String[] toCharArray/0=char[] getBytes/0=byte[] equals/1=boolean equalsIgnoreCase/1=boolean compareToIgnoreCase/1=int matches/1=boolean isEmpty/0=boolean isBlank/0=boolean contains/1=boolean startsWith/1=boolean endsWith/1=boolean"),
 			(new[] { "Character" }, "isLetter/1=boolean isDigit/1=boolean isLetterOrDigit/1=boolean isWhitespace/1=boolean isUpperCase/1=boolean isLowerCase/1=boolean toUpperCase/1=char toLowerCase/1=char"),
 			(new[] { "Integer" }, "parseInt/1=int toString/1=String valueOf/1=Integer"),
+			(new[] { "Long" }, "parseLong/1=long toString/1=String valueOf/1=Long"),
+			(new[] { "Double" }, "parseDouble/1=double toString/1=String valueOf/1=Double"),
 			(new[] { "Boolean" }, "parseBoolean/1=boolean"),
 			(new[] { "Math" }, "sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double"),
 			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 map/1=Stream<Object> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
@@ -405,6 +406,8 @@ internal static partial class ConversionTables
 			foreach (string type in javaTypes)
 				foreach (string member in members.Split(' '))
 					returnTypes[QualifiedJavaName(type) + "." + member.Substring(0, member.IndexOf('='))] = member.Substring(member.IndexOf('=') + 1);
+		// the Java API types the conversion knows: those it maps and those whose members it maps
+		KnownNames = typeMappings.Keys.Concat(methodMappings.Keys.Select(k => k.Substring(0, k.LastIndexOf('.', k.IndexOf('/'))))).Distinct().ToList();
 		initialized = true;
 	}
 

@@ -29,7 +29,7 @@ public class ApiTests
 	public void NumberAndCharacterMembersTakeTheirDotNetForms()
 	{
 		string java = "void f(String s, char c) {\n    int big = Integer.MAX_VALUE - Integer.MIN_VALUE;\n    long l = Long.MAX_VALUE;\n    String t = Integer.toString(5) + Double.valueOf(\"1.5\");\n    boolean b = Character.isDigit(c) || Character.isLetter(c) || Character.isLetterOrDigit(c) || Character.isWhitespace(c) || Character.isUpperCase(c) || Character.isLowerCase(c);\n    char u = Character.toUpperCase(c);\n}\n";
-		Assert.Equal("using System;\n\ninternal virtual void f(string s, char c)\n{\n\tint big = int.MaxValue - int.MinValue;\n\tlong l = long.MaxValue;\n\tstring t = Convert.ToString(5) + Convert.ToDouble(\"1.5\");\n\tbool b = char.IsDigit(c) || char.IsLetter(c) || char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsUpper(c) || char.IsLower(c);\n\tchar u = char.ToUpper(c);\n}", Run.Snippet(java));
+		Assert.Equal("using System;\n\ninternal virtual void f(string s, char c)\n{\n\tint big = int.MaxValue - int.MinValue;\n\tlong l = long.MaxValue;\n\tstring t = Convert.ToString(5) + (Convert.ToDouble(\"1.5\") is var javaDouble1 ? (javaDouble1 % 1 == 0 ? javaDouble1.ToString(\"0.0\") : javaDouble1.ToString()) : \"\");\n\tbool b = char.IsDigit(c) || char.IsLetter(c) || char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsUpper(c) || char.IsLower(c);\n\tchar u = char.ToUpper(c);\n}", Run.Snippet(java));
 	}
 
 	[Fact]

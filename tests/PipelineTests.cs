@@ -52,7 +52,7 @@ public class PipelineTests
 			"\t//" + Options.ConverterOptions.WarningMessage + "Method 'throws' clauses are not available in C#:\n" +
 			"\tinternal A(in string name, params object[] rest)\n\t{\n\t}\n" +
 			"\tpublic void sealedOne()\n\t{\n\t}\n\tprivate void hidden()\n\t{\n\t}\n" +
-			"\tprotected abstract void later();\n\tinternal static void generic<E>(E e)\n\t{\n\t}\n\tinternal void inPackage()\n\t{\n\t}\n}\n" +
+			"\tprotected internal abstract void later();\n\tinternal static void generic<E>(E e)\n\t{\n\t}\n\tinternal void inPackage()\n\t{\n\t}\n}\n" +
 			"internal interface I\n{\n\tvoid inPackage();\n}",
 			Run.Snippet(java));
 	}

@@ -257,7 +257,7 @@ internal static class CSharpBuilder
 			else
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
 		}
-		body = StatementConverter.Convert(ConversionNotes.WriteLineNotes(body)) + "\r\n";
+		body = StatementConverter.Convert(ConversionNotes.WriteLineNotes(StaticMembers(body))) + "\r\n";
 		if (method.IsConstructor && IsEnumClass(type))
 			body += "\r\n" + EnumConstructorEnd("\r\n");
 		ConversionContext.Current.CurrentMethod = null;
@@ -586,8 +586,18 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>
-	/// Calls whose C# form differs by what is called: Java API static members by their table
-	/// ("System.out.println" gives "System.Console.WriteLine"), a record's component accessors
+	/// The Java API static members by their table ("System.out.println" gives
+	/// "System.Console.WriteLine"), after the member rules, which read the calls of a chain in Java.
+	/// </summary>
+	private static string StaticMembers(string body)
+	{
+		bool[] code = JavaParser.CodeMask(body);
+		return Regex.Replace(body, @"(?<![\w.])([A-Za-z_$][\w$]*(?:\.[A-Za-z_$][\w$]*)+)\s*\(", match =>
+			code[match.Index] && ConversionTables.GetStaticMemberName(match.Groups[1].Value) is { Length: > 0 } mapped ? mapped + "(" : match.Value);
+	}
+
+	/// <summary>
+	/// Calls whose C# form differs by what is called: a record's component accessors
 	/// ("brand()" gives "brand"), and the single method of an interface that became a delegate
 	/// ("action.run()" gives "action()").
 	/// </summary>
@@ -599,9 +609,6 @@ internal static class CSharpBuilder
 			if (!code[match.Index])
 				return match.Value;
 			string name = match.Groups[1].Value;
-			string mapped = ConversionTables.GetStaticMemberName(name);
-			if (mapped.Length > 0)
-				return mapped + "(";
 			int dot = name.LastIndexOf('.');
 			string receiver = dot < 0 ? "" : name.Substring(0, dot);
 			string member = name.Substring(dot + 1);
@@ -744,6 +751,9 @@ internal static class CSharpBuilder
 		string parameters = string.Join(", ", elements.Select(e => e.Type + " " + e.Name + (e.DefaultValue.Length > 0 ? " = " + e.DefaultValue : "")));
 		return nl + "public " + type.Name + "(" + parameters + ")" + nl + "{" + nl + string.Concat(elements.Select(e => "this." + e.Name + " = " + e.Name + ";" + nl)) + "}" + nl;
 	}
+
+	/// <summary>Java's protected lets the package in too: C#'s protected internal.</summary>
+	private static string PackageAccess(string access) => access == "protected" ? "protected internal" : access;
 
 	private static string Access(List<string> modifiers)
 	{
@@ -1008,6 +1018,10 @@ internal static class CSharpBuilder
 	private static string JavaLiterals(string text)
 	{
 		bool[] code = JavaParser.CodeMask(text);
+		// a collection interface declared with another collection's creation is declared as that collection, which C# does not convert to the interface's mapping
+		text = Regex.Replace(text, @"(?<![\w$.])(?:java\.util\.)?(?:Map|List|Set|Collection|Queue|Deque)(\s*<(?:[^<>;=]|<(?:[^<>;=]|<[^<>;=]*>)*>)*>\s+[\w$]+\s*=\s*new\s+)((?:java\.util\.)?(TreeMap|LinkedList|TreeSet|ArrayDeque|LinkedHashMap|PriorityQueue))(?=\s*<)", m =>
+			code[m.Index] && ConversionTables.GetDotNetTypeName(m.Groups[3].Value) != ConversionTables.GetDotNetTypeName(m.Value.Substring(0, m.Value.IndexOf('<')).Trim()) ? m.Groups[2].Value + m.Groups[1].Value + m.Groups[2].Value : m.Value);
+		code = JavaParser.CodeMask(text);
 		text = Regex.Replace(text, @"(?<![\w.$])0([0-7]+)(?![\w.])|(?<![\w.$])0([0-7]+)([lL])(?![\w.])", m =>
 			!code[m.Index] ? m.Value : System.Convert.ToInt64(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, 8) + m.Groups[3].Value);
 		code = JavaParser.CodeMask(text);
@@ -1213,7 +1227,7 @@ internal static class CSharpBuilder
 		// the fields of an interface are its constants
 		if (field.Owner.Kind == TypeDeclarationKind.InterfaceType)
 			return IsLiteral(field.Initializer) ? "const " : "static readonly ";
-		List<string> words = new() { PromotedAccess(field, Access(field.Modifiers)) ?? "internal" };
+		List<string> words = new() { PackageAccess(PromotedAccess(field, Access(field.Modifiers))) ?? "internal" };
 		bool constant = field.Has("static") && field.Has("final") && IsLiteral(field.Initializer);
 		if (constant)
 			words.Add("const");
@@ -1250,7 +1264,9 @@ internal static class CSharpBuilder
 				access = method.IsConstructor || method.Has("static") || !Options.ConversionOptions.PromoteNonPrivateInstanceMethodsToPublic ? "internal" : "public";
 			else if (access == "protected" && !method.Has("static") && !method.IsConstructor && Options.ConversionOptions.PromoteNonPrivateInstanceMethodsToPublic)
 				access = "public";
-			words.Add(access);
+			// a protected member that overrides one outside the conversion keeps that one's access
+			bool externalOverride = method.HasAnnotation("Override") && !PassConverter.AllInterfaces(owner).Append(owner.BaseClass).Where(t => t != null).Any(t => t.Methods.Any(m => PassConverter.SameSignature(m, method)));
+			words.Add(externalOverride ? access : PackageAccess(access));
 			if (method.Has("static"))
 				words.Add("static");
 			if (method.Has("abstract"))

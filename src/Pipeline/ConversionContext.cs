@@ -142,6 +142,9 @@ internal sealed class ConversionContext
 		string member = callee.Substring(dot + 1);
 		string receiverType = dot < 0 ? "" : TypeOf(callee.Substring(0, dot));
 		JavaType owner = dot < 0 ? CurrentType : FindType(receiverType) ?? (dot > 0 ? FindType(callee.Substring(0, dot)) : null);
+		// the members every object has, in the forms the call step gave them
+		if (count == 0 && member is "ToString" or "GetHashCode")
+			return member == "ToString" ? "String" : "int";
 		if (owner != null && owner.Kind == TypeDeclarationKind.EnumType && member == "values" && count == 0)
 			return owner.Name + "[]";
 		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
