@@ -144,7 +144,7 @@ internal static partial class ConversionTables
 			("Collections.sort", 1, "$1.Sort()"), ("Collections.sort", 2, "$1.Sort($2)"), ("Collections.reverse", 1, "$1.Reverse()"), ("Collections.shuffle", 1, "$1.Shuffle()"),
 			("Collections.max", 1, "System.Linq.Enumerable.Max($1)"), ("Collections.min", 1, "System.Linq.Enumerable.Min($1)"), ("Collections.unmodifiableList", 1, "$1.AsReadOnly()"),
 			("Collections.emptyList", 0, "new System.Collections.Generic.List<object>()"), ("Arrays.sort", 1, "System.Array.Sort($1)"), ("Arrays.sort", 2, "System.Array.Sort($1, $2)"),
-			("Arrays.asList", -1, "new[] { $* }"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "new[] { $* }"),
+			("Arrays.asList", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "System.Linq.Enumerable.ToList(new[] { $* })"),
 			("Integer.compare", 2, "$1.CompareTo($2)"), ("Double.compare", 2, "$1.CompareTo($2)"), ("Long.compare", 2, "$1.CompareTo($2)"), ("Objects.equals", 2, "object.Equals($1, $2)"),
 			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("Math.floorMod", 2, "(($1 % $2) + $2) % $2")
 		})
