@@ -79,4 +79,12 @@ public class StatementTests
 		string java = "int x = 2;\nSystem.out.println(\"x\" + x);\n";
 		Assert.Equal("using System;\n\nint x = 2;\nConsole.WriteLine(\"x\" + x);", Run.Snippet(java));
 	}
+
+	[Fact]
+	public void DeclarationsKeepTheirJavaMeaning()
+	{
+		// a protected member is the package's too, a sorted map stays sorted, an interface of one method taking a lambda is a delegate
+		string java = "class Z {\n    interface Visitor<R> { R visit(String s); }\n    protected int n;\n    java.util.Map<String, Integer> sorted = new java.util.TreeMap<>();\n    int f(Visitor<Integer> v) { return v.visit(\"a\"); }\n    int g() { return f(s -> s.length()); }\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal class Z\n{\n\tinternal delegate R Visitor<R>(string s);\n\tprotected internal int n;\n\tinternal SortedDictionary<string, int> sorted = new SortedDictionary<string, int>();\n\tinternal virtual int f(Visitor<int> v)\n\t{\n\t\treturn v(\"a\");\n\t}\n\tinternal virtual int g()\n\t{\n\t\treturn f(s => s.Length);\n\t}\n}", Run.Snippet(java));
+	}
 }

@@ -399,6 +399,9 @@ internal static class CSharpBuilder
 		while (e.Length > 1 && Code_Conversion_Core.ExpressionScanner.IsFullyParenthesized(e))
 			e = e.Substring(1, e.Length - 2).Trim();
 		bool[] code = JavaParser.CodeMask(e);
+		// a conditional's value is its branches'
+		if (Enumerable.Range(0, e.Length).Any(i => code[i] && e[i] == '?' && e.Take(i).Where((c, k) => code[k]).Count(c => c == '(') == e.Take(i).Where((c, k) => code[k]).Count(c => c == ')')))
+			return false;
 		int depth = 0;
 		List<int> bitwise = new();
 		for (int i = 0; i < e.Length; i++)

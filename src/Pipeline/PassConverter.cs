@@ -58,6 +58,11 @@ internal static class PassConverter
 					type.IsComplexEnum = type.Kind == TypeDeclarationKind.EnumType && (type.Members.Count > 0 || type.NestedTypes.Count > 0 || type.EnumConstants.Any(c => c.Arguments != null || c.HasBody));
 					break;
 				case ConversionPasses.BaseClasses:
+					// an interface of one abstract method and nothing else, which no type of the conversion implements or extends, is functional without its annotation too
+					if (!type.IsDelegate && type.Kind == TypeDeclarationKind.InterfaceType && !type.IsAnnotationType && Options.ConversionOptions.FunctionalInterfacesToDelegates && type.NestedTypes.Count == 0
+						&& type.Members.Count == 1 && type.Members[0].Kind == StatementKind.AbstractMethodHeader && !type.Members[0].Has("static") && !type.Members[0].Has("default")
+						&& !ConversionContext.AllTypes.Any(t => t.Implements.Concat(t.Extends).Any(b => b.Split('<')[0].Trim().Split('.')[^1] == type.Name)))
+						type.IsDelegate = true;
 					type.BaseClass = type.Kind == TypeDeclarationKind.ClassType && type.Extends.Count > 0 ? ConversionContext.FindType(type.Extends[0]) : null;
 					type.Interfaces.Clear();
 					type.Interfaces.AddRange(type.Implements.Select(ConversionContext.FindType).Where(t => t != null));
