@@ -146,7 +146,8 @@ internal static partial class ConversionTables
 			("Collections.emptyList", 0, "new System.Collections.Generic.List<object>()"), ("Arrays.sort", 1, "System.Array.Sort($1)"), ("Arrays.sort", 2, "System.Array.Sort($1, $2)"),
 			("Arrays.asList", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "System.Linq.Enumerable.ToList(new[] { $* })"),
 			("Integer.compare", 2, "$1.CompareTo($2)"), ("Double.compare", 2, "$1.CompareTo($2)"), ("Long.compare", 2, "$1.CompareTo($2)"), ("Objects.equals", 2, "object.Equals($1, $2)"),
-			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("Integer.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Integer.toOctalString", 1, "System.Convert.ToString($1, 8)"),
+			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("Integer.sum", 2, "$1 + $2"), ("Long.sum", 2, "$1 + $2"), ("Double.sum", 2, "$1 + $2"),
+			("Integer.max", 2, "System.Math.Max($1, $2)"), ("Integer.min", 2, "System.Math.Min($1, $2)"), ("Integer.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Integer.toOctalString", 1, "System.Convert.ToString($1, 8)"),
 			("Integer.toHexString", 1, "$1.ToString(\"x\")"), ("Long.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Long.toHexString", 1, "$1.ToString(\"x\")"), ("Math.floorMod", 2, "(($1 % $2) + $2) % $2")
 		})
 			staticMethodMappings[java + "/" + (arity < 0 ? "*" : arity.ToString())] = new MemberMapping(java.Substring(java.IndexOf('.') + 1), arity, template);

@@ -338,6 +338,16 @@ internal static class CSharpBuilder
 			if (!code[m.Index] || member == "new" || ConversionNotes.IsArbitraryObjectReference(null, qualifier, member))
 				return m.Value;
 			string mapped = ConversionTables.GetStaticMemberName(qualifier + "." + member);
+			// a static call whose C# form regroups its arguments is the lambda of that form
+			MemberMapping regrouped = Enumerable.Range(0, 4).Select(arity => ConversionTables.GetStaticMethodMapping(qualifier + "." + member, arity)).FirstOrDefault(r => r != null && r.Arity >= 0);
+			if (mapped.Length == 0 && regrouped != null)
+			{
+				string[] parameters = Enumerable.Range(1, regrouped.Arity).Select(i => "p" + i).ToArray();
+				string lambda = regrouped.Template;
+				for (int i = parameters.Length; i >= 1; i--)
+					lambda = lambda.Replace("$" + i, parameters[i - 1]);
+				return "(" + string.Join(", ", parameters) + ") -> " + lambda;
+			}
 			return mapped.Length > 0 ? mapped : qualifier == "this" ? member : qualifier == "super" ? "base." + member : qualifier + "." + member;
 		});
 	}

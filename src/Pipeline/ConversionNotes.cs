@@ -165,7 +165,8 @@ internal static class ConversionNotes
 	internal static bool IsArbitraryObjectReference(JavaUnit unit, string qualifier, string method)
 	{
 		string simple = qualifier.Substring(qualifier.LastIndexOf('.') + 1);
-		if (simple.Length == 0 || !char.IsUpper(simple[0]) || ConversionTables.GetStaticMemberName(qualifier + "." + method).Length > 0 || ConversionTables.GetStaticMemberName(simple + "." + method).Length > 0)
+		if (simple.Length == 0 || !char.IsUpper(simple[0]) || ConversionTables.GetStaticMemberName(qualifier + "." + method).Length > 0 || ConversionTables.GetStaticMemberName(simple + "." + method).Length > 0
+			|| Enumerable.Range(0, 4).Any(arity => ConversionTables.GetStaticMethodMapping(simple + "." + method, arity) != null))
 			return false;
 		JavaType declared = unit?.AllTypes.FirstOrDefault(t => t.Name == simple) ?? ConversionContext.FindType(qualifier);
 		return declared == null ? _g2090._g2153(simple) != BasicType.None || ConversionTables.QualifiedJavaName(simple) != simple : declared.Methods.Any(m => m.Name == method && !m.Has("static"));
