@@ -87,4 +87,11 @@ public class PipelineTests
 		Assert.Equal("using System.Collections.Generic;\n\ninternal class P\n{\n\tpublic override string ToString()\n\t{\n\t\treturn \"p\";\n\t}\n\tinternal virtual void f(List<string> names)\n\t{\n" +
 			"\t\tList<string> copy = new List<string>();\n\t\tforeach (string n in names)\n\t\t{\n\t\t\tcopy.Add(n.ToString());\n\t\t}\n\t}\n}", Run.Snippet(java));
 	}
+
+	[Fact]
+	public void TheBodyOfAControlHeaderWithoutBracesIsOneDeeper()
+	{
+		Assert.Equal("internal virtual void f(int n)\n{\n\tfor (int i = 0; i < n; i++)\n\t\tif (i > 1)\n\t\t\tn--;\n\t\telse\n\t\t{\n\t\t\tn++;\n\t\t}\n\tn = 0;\n}",
+			Run.Snippet("void f(int n) {\n  for (int i = 0; i < n; i++)\n  if (i > 1)\n  n--;\n  else\n  {\n  n++;\n  }\n  n = 0;\n}\n"));
+	}
 }

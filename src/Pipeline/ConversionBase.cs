@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -159,6 +160,7 @@ internal static class ConversionBase
 		Stack<Block> blocks = new();
 		Stack<int> parens = new(); // the number of open blocks where each open parenthesis stands
 		bool switchPending = false;
+		int bracelessHeaders = 0; // the control headers above whose bodies have no braces
 		foreach (Line line in lines)
 		{
 			string raw = line.Text.ToString();
@@ -195,7 +197,10 @@ internal static class ConversionBase
 					level++;
 				if (blocks.Count > 0 && blocks.Peek().IsSwitch && IsCaseLabel(t))
 					level--;
+				// the body of a control header without braces is one deeper for each such header
+				level += Math.Max(0, bracelessHeaders - (t[0] == '{' ? 1 : 0));
 			}
+			bracelessHeaders = IsBracelessHeader(t) ? bracelessHeaders + 1 : 0;
 			AddFormattedLine(result, TextScanner.Repeat(level, unit) + t, unit);
 
 			for (int i = 0; i < t.Length; i++)
@@ -235,6 +240,15 @@ internal static class ConversionBase
 		}).ToList();
 		result.RemoveRange(at, result.Count - at);
 		result.AddRange(broken);
+	}
+
+	/// <summary>A control header alone on its line: "if (...)", "for (...)", "while (...)", "else", "do".</summary>
+	private static bool IsBracelessHeader(string line)
+	{
+		if (line == "else" || line == "do")
+			return true;
+		System.Text.RegularExpressions.Match header = System.Text.RegularExpressions.Regex.Match(line, @"^(if|else\s+if|for|foreach|while|lock|using)\s*\(");
+		return header.Success && Copyright_LorriVik_g261._g269(line, header.Length - 1) == line.Length - 1;
 	}
 
 	private static bool IsCaseLabel(string line) => line.StartsWith("case ") || line.StartsWith("default:") || line.StartsWith("default ->") || line == "default";
