@@ -151,6 +151,8 @@ internal static class ConversionBase
 	{
 		public int Level;
 		public bool IsSwitch;
+		/// <summary>The control headers without braces that the block's opening line stood under, the last its own.</summary>
+		public List<bool> Headers = new();
 	}
 
 	private static string Indent(List<Line> lines, string newLine)
@@ -160,7 +162,9 @@ internal static class ConversionBase
 		Stack<Block> blocks = new();
 		Stack<int> parens = new(); // the number of open blocks where each open parenthesis stands
 		bool switchPending = false;
-		int bracelessHeaders = 0; // the control headers above whose bodies have no braces
+		// the control headers above whose bodies have no braces (true: an if), and those a body just ended, for an else
+		List<bool> headers = new();
+		List<bool> ended = new();
 		foreach (Line line in lines)
 		{
 			string raw = line.Text.ToString();
@@ -197,10 +201,21 @@ internal static class ConversionBase
 					level++;
 				if (blocks.Count > 0 && blocks.Peek().IsSwitch && IsCaseLabel(t))
 					level--;
+				// an else stands where its if does, under the headers above that if
+				if ((t == "else" || t.StartsWith("else ")) && ended.LastIndexOf(true) is int ifAt && ifAt >= 0)
+					headers = ended.Take(ifAt).ToList();
 				// the body of a control header without braces is one deeper for each such header
-				level += Math.Max(0, bracelessHeaders - (t[0] == '{' ? 1 : 0));
+				level += Math.Max(0, headers.Count - (t[0] == '{' ? 1 : 0));
 			}
-			bracelessHeaders = IsBracelessHeader(t) ? bracelessHeaders + 1 : 0;
+			List<bool> opened = t[0] == '{' ? headers : null;
+			ended = new List<bool>();
+			if (IsBracelessHeader(t))
+				headers.Add(t.StartsWith("if") || t.StartsWith("else if"));
+			else
+			{
+				ended = t[0] == '}' ? new List<bool>() : headers;
+				headers = new List<bool>();
+			}
 			AddFormattedLine(result, TextScanner.Repeat(level, unit) + t, unit);
 
 			for (int i = 0; i < t.Length; i++)
@@ -209,11 +224,12 @@ internal static class ConversionBase
 					continue;
 				if (t[i] == '{')
 				{
-					blocks.Push(new Block { Level = level, IsSwitch = switchPending });
+					blocks.Push(new Block { Level = level, IsSwitch = switchPending, Headers = opened ?? new List<bool>() });
+					opened = null;
 					switchPending = false;
 				}
 				else if (t[i] == '}' && blocks.Count > 0)
-					blocks.Pop();
+					ended = blocks.Pop().Headers;
 				else if (t[i] == '(')
 					parens.Push(blocks.Count);
 				else if (t[i] == ')' && parens.Count > 0)
