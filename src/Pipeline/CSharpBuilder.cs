@@ -239,7 +239,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(StaticCalls(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(InterfaceConstants(StringConversions(body), type, method), method)))))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(InterfaceConstants(StringConversions(body), type, method), method))))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -257,7 +257,7 @@ internal static class CSharpBuilder
 			else
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
 		}
-		body = StatementConverter.Convert(ConversionNotes.WriteLineNotes(StaticMembers(body))) + "\r\n";
+		body = StatementConverter.Convert(ConversionNotes.WriteLineNotes(StaticMembers(StaticCalls(body)))) + "\r\n";
 		if (method.IsConstructor && IsEnumClass(type))
 			body += "\r\n" + EnumConstructorEnd("\r\n");
 		ConversionContext.Current.CurrentMethod = null;

@@ -150,6 +150,9 @@ internal sealed class ConversionContext
 		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
 			if (t.Methods.FirstOrDefault(m => m.Name == member && m.ParameterList.Count == count) is JavaMember method)
 				return method.Type;
+		// the greatest or least element of a collection is of its element type
+		if (System.Text.RegularExpressions.Regex.IsMatch(callee, @"^(java\.util\.)?Collections\.(max|min)$") && TypeOf(arguments.Split(',')[0]) is string collection && collection.Contains('<'))
+			return collection.Substring(collection.IndexOf('<') + 1, collection.Length - collection.IndexOf('<') - 2).Trim();
 		// a static member of the Java API is typed by its class's name
 		if (receiverType.Length == 0 && dot > 0 && char.IsUpper(callee[0]))
 			receiverType = callee.Substring(0, dot);

@@ -18,7 +18,8 @@ internal static class NameConflicts
 		List<JavaMember> methods = type.Methods.Where(m => !m.IsConstructor).ToList();
 		foreach (JavaMember member in type.Members.Where(m => m.Name.Length > 0 && !m.IsConstructor && m.Kind != StatementKind.Other))
 		{
-			if (member.Name == type.Name)
+			// Java's entry point is C#'s Main, which a class named Main cannot hold: the class is renamed
+			if (member.Name == type.Name || IsEntryPoint(member) && type.Name == "Main")
 				yield return (member, ConversionCommentType.MembersCannotBeNamedSameAsEnclosingType);
 			else if (member.Kind == StatementKind.FieldDeclaration && methods.Any(m => m.Name == member.Name))
 				yield return (member, ConversionCommentType.FieldNameConflictsWithMethodName);
@@ -28,6 +29,9 @@ internal static class NameConflicts
 		}
 	}
 
+	public static bool IsEntryPoint(JavaMember method) =>
+		method.Name == "main" && method.Has("static") && method.Type == "void" && method.ParameterList.Count == 1 && method.ParameterList[0].Type == "String[]";
+
 	/// <summary>The renames of the conversion (the type's full name, the name, whether it is a field, the new name), found once, before any file is rewritten.</summary>
 	private static List<(string Type, string Name, bool IsField, string NewName)> renames;
 
@@ -36,10 +40,15 @@ internal static class NameConflicts
 	/// <summary>The Java text with the conflicting declarations of the conversion and their uses renamed.</summary>
 	public static string Rename(JavaUnit unit)
 	{
-		renames ??= ConversionContext.AllTypes.SelectMany(t => Find(t).Select(c => (t.FullName, c.Member.Name, c.Member.Kind == StatementKind.FieldDeclaration,
+		renames ??= ConversionContext.AllTypes.SelectMany(t => Find(t).Where(c => !IsEntryPoint(c.Member)).Select(c => (t.FullName, c.Member.Name, c.Member.Kind == StatementKind.FieldDeclaration,
 			c.Member.Kind == StatementKind.FieldDeclaration ? Options.ConverterOptions.GetFieldName(c.Member.Name, "", true, true) : Options.ConverterOptions.GetMethodName(c.Member.Name, "", true, true)))).Distinct().ToList();
 		string text = unit.Text;
 		SortedDictionary<int, (int Length, string Name)> edits = new();
+		// a class named like the entry point it holds, and the uses of its name that are no member's
+		foreach (JavaType main in ConversionContext.AllTypes.Where(t => t.Name == "Main" && t.Methods.Any(IsEntryPoint)).Take(1))
+			foreach (Match use in Regex.Matches(text, @"(?<![\w$]|(?<![\w$.]\s*[a-z][\w$]*)\.)Main(?![\w$])"))
+				if (unit.Code[use.Index])
+					edits[use.Index] = (4, Options.ConverterOptions.GetRenamedIdentifier("Main", false, IdentifierKind.Type));
 		foreach ((string typeName, string name, bool isField, string newName) in renames)
 		{
 			foreach (Match use in Regex.Matches(text, @"(?<![\w$])" + Regex.Escape(name) + @"(?![\w$])"))
@@ -73,6 +82,9 @@ internal static class NameConflicts
 			return false;
 		int lineStart = text.LastIndexOf('\n', System.Math.Max(0, position - 1)) + 1;
 		ReferenceAnalyzer.GetReferenceBounds(text.Substring(lineStart, after - lineStart), name, position - lineStart, out string qualifier, out _, out _);
+		// an operand before the qualifier that it reads too ("(T x : xs) t += x" for "x") leaves the receiver alone
+		if (!Regex.IsMatch(qualifier, @"^[\w$.]+$") && position > 0 && text[position - 1] == '.')
+			qualifier = _g1473.Receiver(text, position);
 		if (qualifier.Length == 0 || qualifier == "this")
 		{
 			// a field named like its class is not the class where a name or a member access follows

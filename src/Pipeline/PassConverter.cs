@@ -139,7 +139,8 @@ internal static class PassConverter
 			string statement = Regex.Replace(body.Substring(statementStart, i - statementStart), @"^\s*(//[^\n]*\n|/\*.*?\*/)*", "", RegexOptions.Singleline);
 			int equals = statement.IndexOf('=');
 			int colon = statement.IndexOf(':');
-			string declaration = (equals >= 0 ? statement.Substring(0, equals) : colon >= 0 ? statement.Substring(0, colon) : statement).Trim();
+			// an enhanced for's variable stands before its colon, before any assignment of its body
+			string declaration = (colon >= 0 && (equals < 0 || colon < equals) ? statement.Substring(0, colon) : equals >= 0 ? statement.Substring(0, equals) : statement).Trim();
 			if (declaration.StartsWith("final ", System.StringComparison.Ordinal))
 				declaration = declaration.Substring(6).Trim();
 			(string type, string name) = JavaParser.SplitDeclaration(declaration);
