@@ -85,6 +85,13 @@ public class NameConflictTests
 		Assert.Contains("\t\ta.size_Conflict = a.size();\n\t\ta.A_Conflict();\n\t\tnew A();", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "B.cs")));
 		System.IO.Directory.Delete(folder, true);
 	}
+
+	[Fact]
+	public void AClassNamedMainThatHoldsTheEntryPointIsRenamed()
+	{
+		Assert.Equal("public class Main_Conflict\n{\n\t//" + ConverterOptions.NoteMessage + "Members cannot have the same name as their enclosing type:\n\tpublic static void Main(string[] args)\n\t{\n\t\tMain_Conflict m = new Main_Conflict();\n\t}\n}",
+			Run.Snippet("public class Main {\n    public static void main(String[] args) {\n        Main m = new Main();\n    }\n}\n"));
+	}
 }
 
 public class HelperClassTests
