@@ -678,6 +678,8 @@ internal static class CSharpBuilder
 	private static Edit WholeLines(JavaUnit unit, int start, int end)
 	{
 		string text = unit.Text;
+		// an unclosed declaration of an incomplete input ends with the text
+		end = Math.Min(end, text.Length);
 		int lineStart = start;
 		while (lineStart > 0 && (text[lineStart - 1] == ' ' || text[lineStart - 1] == '\t'))
 			lineStart--;

@@ -180,6 +180,12 @@ internal static class StatementConverter
 				continue;
 			}
 			int end = BlockEnd(lines, i + 1);
+			if (end < i + 2)
+			{
+				// the block of an incomplete input that never closes
+				result.Add(lines[i]);
+				continue;
+			}
 			string subject = header.Groups["subject"].Value.Trim();
 			string enumLine = "switch (" + subject + ")";
 			Expression block = new(BlockTypes.SwitchBlock, null);
