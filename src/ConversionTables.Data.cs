@@ -410,6 +410,8 @@ internal static partial class ConversionTables
 					returnTypes[QualifiedJavaName(type) + "." + member.Substring(0, member.IndexOf('='))] = member.Substring(member.IndexOf('=') + 1);
 		// the Java API types the conversion knows: those it maps and those whose members it maps
 		KnownNames = typeMappings.Keys.Concat(methodMappings.Keys.Select(k => k.Substring(0, k.LastIndexOf('.', k.IndexOf('/'))))).Distinct().ToList();
+		// the names looked up while the tables were filled are looked up again in the whole tables
+		qualifiedNames.Clear();
 		initialized = true;
 	}
 
@@ -543,14 +545,27 @@ internal static partial class ConversionTables
 	}
 
 	/// <summary>The qualified name of a Java API type given by its short name ("ArrayList" gives "java.util.ArrayList"), or the name itself.</summary>
-	public static string QualifiedJavaName(string typeName) =>
-		typeMappings.Keys.Concat(methodMappings.Keys.Select(k => k.Substring(0, k.LastIndexOf('.', k.IndexOf('/')))))
-			.FirstOrDefault(k => k.EndsWith("." + typeName, System.StringComparison.Ordinal)) ?? typeName;
+	public static string QualifiedJavaName(string typeName)
+	{
+		// the tables are filled once, so each name is looked up once
+		if (!qualifiedNames.TryGetValue(typeName, out string qualified))
+			qualifiedNames[typeName] = qualified = typeMappings.Keys.Concat(methodMappings.Keys.Select(k => k.Substring(0, k.LastIndexOf('.', k.IndexOf('/')))))
+				.FirstOrDefault(k => k.EndsWith("." + typeName, System.StringComparison.Ordinal)) ?? typeName;
+		return qualified;
+	}
+
+	private static readonly Dictionary<string, string> qualifiedNames = new();
 
 	/// <summary>The member mappings of the qualified Java type.</summary>
-	public static IEnumerable<MemberMapping> GetMemberMappings(string javaType) =>
-		methodMappings.Where(p => p.Key.StartsWith(javaType + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', javaType.Length + 1) < 0)
-			.OrderBy(p => p.Value.ResultUsed ? 0 : p.Value.When != null || p.Value.FirstArgumentType.Length > 0 || p.Value.Note != null ? 1 : 2).Select(p => p.Value);
+	public static IEnumerable<MemberMapping> GetMemberMappings(string javaType)
+	{
+		if (!memberMappingsByType.TryGetValue(javaType, out List<MemberMapping> mappings))
+			memberMappingsByType[javaType] = mappings = methodMappings.Where(p => p.Key.StartsWith(javaType + ".", System.StringComparison.Ordinal) && p.Key.IndexOf('.', javaType.Length + 1) < 0)
+				.OrderBy(p => p.Value.ResultUsed ? 0 : p.Value.When != null || p.Value.FirstArgumentType.Length > 0 || p.Value.Note != null ? 1 : 2).Select(p => p.Value).ToList();
+		return mappings;
+	}
+
+	private static readonly Dictionary<string, List<MemberMapping>> memberMappingsByType = new();
 
 	/// <summary>The qualified .NET name of a Java API type, "" when it has none: "java.util.ArrayList" gives "System.Collections.Generic.List".</summary>
 	public static string GetDotNetTypeName(string javaType)

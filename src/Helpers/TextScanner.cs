@@ -10,9 +10,15 @@ internal static class TextScanner
 {
 	public const string NoIndentation = "";
 
+	/// <summary>The text whose mask was made last, and its mask: a scan that repeats over one text reads it once.</summary>
+	private static string maskedText;
+	private static bool[] lastMask;
+
 	/// <summary>True for each character inside a string or char literal (the closing quote included, the opening quote not).</summary>
 	internal static bool[] LiteralMask(string text)
 	{
+		if (ReferenceEquals(text, maskedText))
+			return lastMask;
 		bool[] inside = new bool[text.Length];
 		for (int i = 0; i < text.Length; i++)
 		{
@@ -26,6 +32,7 @@ internal static class TextScanner
 				inside[j] = true;
 			i = end;
 		}
+		(maskedText, lastMask) = (text, inside);
 		return inside;
 	}
 

@@ -153,12 +153,19 @@ internal static class JavaParser
 		return "\n";
 	}
 
+	/// <summary>The text whose mask was made last, and its mask.</summary>
+	private static string maskedText;
+	private static bool[] lastMask;
+
 	/// <summary>
 	/// Marks the characters that are code. Comments, string literals (also Java text blocks and C#
 	/// verbatim strings) and char literals are not code, their quotes included.
 	/// </summary>
 	public static bool[] CodeMask(string text)
 	{
+		// a scan that repeats over one text reads it once
+		if (ReferenceEquals(text, maskedText))
+			return lastMask;
 		bool[] code = new bool[text.Length];
 		int i = 0;
 		while (i < text.Length)
@@ -203,6 +210,7 @@ internal static class JavaParser
 			}
 			i = end;
 		}
+		(maskedText, lastMask) = (text, code);
 		return code;
 	}
 
