@@ -133,7 +133,7 @@ internal static partial class ConversionTables
 			("Integer.compare", "System.Math.Sign"), ("Character.isDigit", "char.IsDigit"), ("Character.isLetter", "char.IsLetter"), ("Character.isLetterOrDigit", "char.IsLetterOrDigit"),
 			("Character.isWhitespace", "char.IsWhiteSpace"), ("Character.isUpperCase", "char.IsUpper"), ("Character.isLowerCase", "char.IsLower"),
 			("Character.toUpperCase", "char.ToUpper"), ("Character.toLowerCase", "char.ToLower"), ("System.exit", "System.Environment.Exit"), ("System.arraycopy", "System.Array.Copy"),
-			("System.nanoTime", "System.Diagnostics.Stopwatch.GetTimestamp"), ("Math.round", "System.Math.Round"), ("Math.log", "System.Math.Log"), ("Math.exp", "System.Math.Exp"), ("Math.signum", "System.Math.Sign")
+			("System.nanoTime", "System.Diagnostics.Stopwatch.GetTimestamp"), ("Math.log", "System.Math.Log"), ("Math.exp", "System.Math.Exp"), ("Math.signum", "System.Math.Sign")
 		})
 			staticMemberMappings[java] = new Mapping(net);
 		staticMemberMappings.Remove("Integer.compare");
@@ -147,7 +147,10 @@ internal static partial class ConversionTables
 			("Arrays.asList", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "System.Linq.Enumerable.ToList(new[] { $* })"),
 			("Integer.compare", 2, "$1.CompareTo($2)"), ("Double.compare", 2, "$1.CompareTo($2)"), ("Long.compare", 2, "$1.CompareTo($2)"), ("Objects.equals", 2, "object.Equals($1, $2)"),
 			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("Integer.sum", 2, "$1 + $2"), ("Long.sum", 2, "$1 + $2"), ("Double.sum", 2, "$1 + $2"),
-			("Integer.max", 2, "System.Math.Max($1, $2)"), ("Integer.min", 2, "System.Math.Min($1, $2)"), ("Integer.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Integer.toOctalString", 1, "System.Convert.ToString($1, 8)"),
+			("Integer.max", 2, "System.Math.Max($1, $2)"), ("Integer.min", 2, "System.Math.Min($1, $2)"),
+			// Java rounds halves up, .NET to even by default
+			("Math.round", 1, "(long)System.Math.Floor($1 + 0.5)"), ("Integer.parseInt", 2, "System.Convert.ToInt32($1, $2)"),
+			("Character.getNumericValue", 1, "(int)char.GetNumericValue($1)"), ("Objects.requireNonNull", 1, "($1 ?? throw new System.NullReferenceException())"), ("Integer.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Integer.toOctalString", 1, "System.Convert.ToString($1, 8)"),
 			("Integer.toHexString", 1, "$1.ToString(\"x\")"), ("Long.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Long.toHexString", 1, "$1.ToString(\"x\")"), ("Math.floorMod", 2, "(($1 % $2) + $2) % $2")
 		})
 			staticMethodMappings[java + "/" + (arity < 0 ? "*" : arity.ToString())] = new MemberMapping(java.Substring(java.IndexOf('.') + 1), arity, template);
@@ -314,6 +317,12 @@ internal static partial class ConversionTables
 			("equalsIgnoreCase", 1, ".Equals($1, System.StringComparison.OrdinalIgnoreCase)"), ("compareToIgnoreCase", 1, "string.Compare($0, $1, System.StringComparison.OrdinalIgnoreCase)"),
 			("toCharArray", 0, ".ToCharArray()"), ("strip", 0, ".Trim()"), ("isBlank", 0, ".Trim().Length == 0"), ("repeat", 1, "string.Concat(System.Linq.Enumerable.Repeat($0, $1))")
 		});
+		AddMembers("java.lang.String", new (string, int, string)[]
+		{
+			("matches", 1, "System.Text.RegularExpressions.Regex.IsMatch($0, \"^(?:\" + $1 + \")$\")"), ("replaceAll", 2, "System.Text.RegularExpressions.Regex.Replace($0, $1, $2)"),
+			("replaceFirst", 2, "new System.Text.RegularExpressions.Regex($1).Replace($0, $2, 1)")
+		});
+		AddMembers("java.util.Random", new (string, int, string)[] { ("nextInt", 0, ".Next()"), ("nextInt", 1, ".Next($1)"), ("nextDouble", 0, ".NextDouble()"), ("nextBoolean", 0, ".Next(2) == 1"), ("nextLong", 0, ".NextInt64()") });
 		AddMembers("java.lang.StringBuilder", new (string, int, string)[] { ("indexOf", 1, ".ToString().IndexOf($1)"), ("delete", 2, ".Remove($1, $2 - $1)"), ("replace", 3, ".Remove($1, $2 - $1).Insert($1, $3)"), ("setCharAt", 2, "[$1] = $2") });
 		methodMappings["java.lang.StringBuilder.reverse/0"] = new MemberMapping("reverse", 0, null, note: ConversionCommentType.NoDoNetStringBuilderReverse);
 		foreach (string list in new[] { "ArrayList", "List", "LinkedList", "Vector", "Stack" })
@@ -395,13 +404,13 @@ internal static partial class ConversionTables
 			(new[] { "Map.Entry", "Entry" }, "getKey/0=$1 getValue/0=$2"),
 			(new[] { "Iterator", "ListIterator" }, "next/0=$1 hasNext/0=boolean previous/0=$1 hasPrevious/0=boolean"),
 			(new[] { "Stack", "Queue", "Deque", "ArrayDeque", "PriorityQueue" }, "peek/0=$1 pop/0=$1 poll/0=$1 push/1=$1 size/0=int isEmpty/0=boolean"),
-			(new[] { "String" }, "valueOf/1=String join/2=String join/3=String join/4=String format/2=String format/3=String toUpperCase/0=String toLowerCase/0=String trim/0=String strip/0=String substring/1=String substring/2=String replace/2=String concat/1=String repeat/1=String intern/0=String length/0=int charAt/1=char indexOf/1=int indexOf/2=int lastIndexOf/1=int compareTo/1=int split/1=String[] split/2=String[] toCharArray/0=char[] getBytes/0=byte[] equals/1=boolean equalsIgnoreCase/1=boolean compareToIgnoreCase/1=int matches/1=boolean isEmpty/0=boolean isBlank/0=boolean contains/1=boolean startsWith/1=boolean endsWith/1=boolean"),
+			(new[] { "String" }, "valueOf/1=String join/2=String join/3=String join/4=String format/2=String format/3=String toUpperCase/0=String toLowerCase/0=String trim/0=String strip/0=String substring/1=String substring/2=String replace/2=String replaceAll/2=String replaceFirst/2=String concat/1=String repeat/1=String intern/0=String length/0=int charAt/1=char indexOf/1=int indexOf/2=int lastIndexOf/1=int compareTo/1=int split/1=String[] split/2=String[] toCharArray/0=char[] getBytes/0=byte[] equals/1=boolean equalsIgnoreCase/1=boolean compareToIgnoreCase/1=int matches/1=boolean isEmpty/0=boolean isBlank/0=boolean contains/1=boolean startsWith/1=boolean endsWith/1=boolean"),
 			(new[] { "Character" }, "isLetter/1=boolean isDigit/1=boolean isLetterOrDigit/1=boolean isWhitespace/1=boolean isUpperCase/1=boolean isLowerCase/1=boolean toUpperCase/1=char toLowerCase/1=char"),
 			(new[] { "Integer" }, "parseInt/1=int toString/1=String valueOf/1=Integer"),
 			(new[] { "Long" }, "parseLong/1=long toString/1=String valueOf/1=Long"),
 			(new[] { "Double" }, "parseDouble/1=double toString/1=String valueOf/1=Double"),
 			(new[] { "Boolean" }, "parseBoolean/1=boolean"),
-			(new[] { "Math" }, "sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double"),
+			(new[] { "Math" }, "round/1=long sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double"),
 			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 map/1=Stream<Object> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
 			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")
 		})

@@ -65,6 +65,7 @@ internal sealed class CsUsings
             namespaces.Add(new Util("System.Runtime.CompilerServices", new List<string>(new[] { "MethodImpl", "MethodImplOptions" })));
             namespaces.Add(new Util("System.Runtime.InteropServices", new List<string>()));
             namespaces.Add(new Util("System.Text", new List<string>(new[] { "Encoding", "StringBuilder" })));
+            namespaces.Add(new Util("System.Text.RegularExpressions", new List<string>(new[] { "Regex" })));
             namespaces.Add(new Util("System.Threading", new List<string>(new[] { "Monitor", "Thread", "ThreadStart" })));
         }
         else if (AppCore._g178)

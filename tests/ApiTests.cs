@@ -22,7 +22,7 @@ public class ApiTests
 	public void StringMembersAndFormatStringsTakeTheirDotNetForms()
 	{
 		string java = "void f(String s, String t) {\n    String a = s.substring(1, s.length() - 1) + s.indexOf(\"x\", 2) + s.lastIndexOf('y');\n    boolean e = s.equalsIgnoreCase(t) && s.compareToIgnoreCase(t) < 0;\n    char[] cs = s.toCharArray();\n    String j = String.join(\",\", \"a\", \"b\") + String.valueOf(3);\n    String f = String.format(\"%d-%s-%.2f%n\", 42, \"x\", 3.14159);\n    System.out.printf(\"%-5s|%o%n\", s, 8);\n}\n";
-		Assert.Equal("using System;\n\ninternal virtual void f(string s, string t)\n{\n\tstring a = s.Substring(1, s.Length - 1 - 1) + s.IndexOf(\"x\", 2) + s.LastIndexOf('y');\n\tbool e = s.Equals(t, StringComparison.OrdinalIgnoreCase) && string.Compare(s, t, StringComparison.OrdinalIgnoreCase) < 0;\n\tchar[] cs = s.ToCharArray();\n\tstring j = string.Join(\",\", \"a\", \"b\") + Convert.ToString(3);\n\tstring f = string.Format(\"{0}-{1}-{2:F2}\\n\", 42, \"x\", 3.14159);\n\t//" + ConverterOptions.TaskMessage + "The following line has a Java format specifier which cannot be directly translated to .NET:\n\tConsole.Write(\"{0,-5}|%o\\n\", s, 8);\n}", Run.Snippet(java));
+		Assert.Equal("using System;\n\ninternal virtual void f(string s, string t)\n{\n\tstring a = s.Substring(1, (s.Length - 1) - 1) + s.IndexOf(\"x\", 2) + s.LastIndexOf('y');\n\tbool e = s.Equals(t, StringComparison.OrdinalIgnoreCase) && string.Compare(s, t, StringComparison.OrdinalIgnoreCase) < 0;\n\tchar[] cs = s.ToCharArray();\n\tstring j = string.Join(\",\", \"a\", \"b\") + Convert.ToString(3);\n\tstring f = string.Format(\"{0}-{1}-{2:F2}\\n\", 42, \"x\", 3.14159);\n\t//" + ConverterOptions.TaskMessage + "The following line has a Java format specifier which cannot be directly translated to .NET:\n\tConsole.Write(\"{0,-5}|%o\\n\", s, 8);\n}", Run.Snippet(java));
 	}
 
 	[Fact]
@@ -79,5 +79,12 @@ public class ApiTests
 	{
 		string java = "void f(boolean ok, double d, java.util.List<Integer> xs, int n) {\n    System.out.println(ok);\n    System.out.println(\"d=\" + d + \" xs=\" + xs + \" \" + (n > 2) + \" \" + Math.sqrt(4.0));\n}\n";
 		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal virtual void f(bool ok, double d, List<int> xs, int n)\n{\n\tConsole.WriteLine((ok ? \"true\" : \"false\"));\n\tConsole.WriteLine(\"d=\" + (d % 1 == 0 ? d.ToString(\"0.0\") : d.ToString()) + \" xs=\" + \"[\" + string.Join(\", \", xs) + \"]\" + \" \" + ((n > 2) ? \"true\" : \"false\") + \" \" + (Math.Sqrt(4.0) is var javaDouble1 ? (javaDouble1 % 1 == 0 ? javaDouble1.ToString(\"0.0\") : javaDouble1.ToString()) : \"\"));\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void RegexRandomRoundingAndRadixMembersKeepTheirJavaMeaning()
+	{
+		string java = "void f(String s, double d, java.util.Random r, Object o) {\n    long n = Math.round(d);\n    boolean m = s.matches(\"[a-z]+\");\n    String t = s.replaceAll(\"a(b)\", \"$1\").replaceFirst(\"x\", \"y\");\n    int k = Integer.parseInt(\"ff\", 16) + Character.getNumericValue(s.charAt(0)) + r.nextInt(10);\n    Object p = java.util.Objects.requireNonNull(o);\n}\n";
+		Assert.Equal("using System;\nusing System.Text.RegularExpressions;\n\ninternal virtual void f(string s, double d, Random r, object o)\n{\n\tlong n = (long)Math.Floor(d + 0.5);\n\tbool m = Regex.IsMatch(s, \"^(?:\" + \"[a-z]+\" + \")$\");\n\tstring t = new Regex(\"x\").Replace(Regex.Replace(s, \"a(b)\", \"$1\"), \"y\", 1);\n\tint k = Convert.ToInt32(\"ff\", 16) + (int)char.GetNumericValue(s[0]) + r.Next(10);\n\tobject p = (o ?? throw new NullReferenceException());\n}", Run.Snippet(java));
 	}
 }

@@ -255,7 +255,13 @@ internal static class CSharpBuilder
 			if (name == "length" && !Regex.IsMatch(body.Substring(dot + 7), @"^\s*\(") && ConversionContext.Current.TypeOf(_g1473.Receiver(body, dot + 1)).EndsWith("[]", StringComparison.Ordinal))
 				body = body.Substring(0, dot + 1) + "Length" + body.Substring(dot + 7);
 			else
+			{
+				string before = body;
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
+				// a rule that rewrote its receiver too (a template with $0) moved the receiver's own calls: they are read next
+				if (body != before && string.CompareOrdinal(body, 0, before, 0, dot) != 0)
+					dot += body.Length - before.Length;
+			}
 		}
 		body = StatementConverter.Convert(ConversionNotes.WriteLineNotes(StaticMembers(StaticCalls(body)))) + "\r\n";
 		if (method.IsConstructor && IsEnumClass(type))
@@ -343,10 +349,7 @@ internal static class CSharpBuilder
 			if (mapped.Length == 0 && regrouped != null)
 			{
 				string[] parameters = Enumerable.Range(1, regrouped.Arity).Select(i => "p" + i).ToArray();
-				string lambda = regrouped.Template;
-				for (int i = parameters.Length; i >= 1; i--)
-					lambda = lambda.Replace("$" + i, parameters[i - 1]);
-				return "(" + string.Join(", ", parameters) + ") -> " + lambda;
+				return "(" + string.Join(", ", parameters) + ") -> " + _g1473.Substitute(regrouped.Template, parameters, "");
 			}
 			return mapped.Length > 0 ? mapped : qualifier == "this" ? member : qualifier == "super" ? "base." + member : qualifier + "." + member;
 		});
@@ -562,10 +565,7 @@ internal static class CSharpBuilder
 			MemberMapping mapping = ConversionTables.GetStaticMethodMapping(call.Groups[1].Value, arguments.Count);
 			if (mapping == null)
 				continue;
-			string replacement = mapping.Template.Replace("$*", string.Join(", ", arguments));
-			for (int i = arguments.Count; i >= 1; i--)
-				replacement = replacement.Replace("$" + i, arguments[i - 1]);
-			body = body.Substring(0, call.Index) + replacement + body.Substring(close + 1);
+			body = body.Substring(0, call.Index) + _g1473.Substitute(mapping.Template, arguments, "") + body.Substring(close + 1);
 			code = JavaParser.CodeMask(body);
 		}
 		return body;

@@ -284,13 +284,10 @@ internal sealed class _g1473
 			return true;
 		if (mapping.Linq)
 			ConversionContext.Current.UsesLinq = true;
-		string replacement = template;
-		for (int i = arguments.Length; i >= 1; i--)
-			replacement = replacement.Replace("$" + i, arguments[i - 1].Trim());
 		// a template with $0 replaces the receiver too; one of several operands takes parentheses where the call stands in a larger expression
 		int receiverStart = position - 1 - receiver.Length;
-		int start = replacement.Contains("$0") ? receiverStart : position - 1;
-		replacement = replacement.Replace("$0", receiver);
+		int start = template.Contains("$0") ? receiverStart : position - 1;
+		string replacement = Substitute(template, arguments, receiver);
 		bool parentheses = System.Text.RegularExpressions.Regex.IsMatch(template, @"^\.[^(]*\s(==|!=|[<>+-])\s") && !StandsAlone(code, receiverStart, close);
 		if (parentheses)
 			replacement = receiver + replacement + ")";
@@ -300,6 +297,22 @@ internal sealed class _g1473
 			Copyright.NotifyItemAdded(mapping.Helper);
 		return true;
 	}
+
+	/// <summary>
+	/// The template with its receiver ($0), its arguments ($1, $2 ...) and all of them ($*) in one
+	/// pass, so that no argument's text is read as a placeholder; an argument that is an expression
+	/// takes parentheses where it is an operand of the template's arithmetic.
+	/// </summary>
+	internal static string Substitute(string template, IReadOnlyList<string> arguments, string receiver) =>
+		System.Text.RegularExpressions.Regex.Replace(template, @"\$(\d|\*)", m =>
+		{
+			if (m.Value == "$*")
+				return string.Join(", ", arguments.Select(a => a.Trim()));
+			int n = m.Value[1] - '0';
+			string value = n == 0 ? receiver : n <= arguments.Count ? arguments[n - 1].Trim() : m.Value;
+			bool operand = System.Text.RegularExpressions.Regex.IsMatch(template.Substring(0, m.Index), @"[-+*/%]\s*$") || System.Text.RegularExpressions.Regex.IsMatch(template.Substring(m.Index + m.Length), @"^\s*[-+*/%]");
+			return operand && !System.Text.RegularExpressions.Regex.IsMatch(value, @"^([\w$.]+(\([^()]*\))?|""[^""]*"")$") ? "(" + value + ")" : value;
+		});
 
 	/// <summary>The receiver of the member at position: the operand before its '.', without a unary operator or a cast before it.</summary>
 	internal static string Receiver(string code, int position)
