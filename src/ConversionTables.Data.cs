@@ -388,7 +388,10 @@ internal static partial class ConversionTables
 			methodMappings["java.util." + map + ".putAll/1"] = new MemberMapping("putAll", 1, "." + HelperClasses.HashMapPutAllHelperMethodName + "($1)", HelperClassKind.HashMapHelper);
 		}
 		foreach (string set in new[] { "HashSet", "Set", "TreeSet" })
+		{
 			AddMembers("java.util." + set, setMembers);
+			AddMembers("java.util." + set, new (string, int, string)[] { ("iterator", 0, ".GetEnumerator()"), ("addAll", 1, ".UnionWith($1)") });
+		}
 		foreach (string collection in new[] { "ArrayList", "List", "LinkedList", "Vector", "HashSet", "Set", "TreeSet" })
 		{
 			methodMappings["java.util." + collection + ".containsAll/1"] = new MemberMapping("containsAll", 1, "." + HelperClasses.CollectionContainsAllHelperMethodName + "($1)", HelperClassKind.CollectionHelper);

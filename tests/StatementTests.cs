@@ -87,4 +87,11 @@ public class StatementTests
 		string java = "class Z {\n    interface Visitor<R> { R visit(String s); }\n    protected int n;\n    java.util.Map<String, Integer> sorted = new java.util.TreeMap<>();\n    int f(Visitor<Integer> v) { return v.visit(\"a\"); }\n    int g() { return f(s -> s.length()); }\n}\n";
 		Assert.Equal("using System.Collections.Generic;\n\ninternal class Z\n{\n\tinternal delegate R Visitor<R>(string s);\n\tprotected internal int n;\n\tinternal SortedDictionary<string, int> sorted = new SortedDictionary<string, int>();\n\tinternal virtual int f(Visitor<int> v)\n\t{\n\t\treturn v(\"a\");\n\t}\n\tinternal virtual int g()\n\t{\n\t\treturn f(s => s.Length);\n\t}\n}", Run.Snippet(java));
 	}
+
+	[Fact]
+	public void ANameIsOfItsNearestDeclarationAndADefaultMethodIsReachedThroughItsInterface()
+	{
+		string java = "interface Named {\n    String name();\n    default String greet() { return \"hi \" + name(); }\n}\nclass P implements Named {\n    public String name() { return \"p\"; }\n    void f(java.util.List<String> l, java.util.Set<String> s) {\n        String x = greet() + this.greet();\n        for (String e : l) x += e.trim();\n        try { } catch (RuntimeException e) { x += e.getMessage(); }\n        java.util.Iterator<String> it = s.iterator();\n    }\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal interface Named\n{\n\tstring name();\n\tstring greet()\n\t{\n\t\treturn \"hi \" + name();\n\t}\n}\ninternal class P : Named\n{\n\tpublic virtual string name()\n\t{\n\t\treturn \"p\";\n\t}\n\tinternal virtual void f(List<string> l, HashSet<string> s)\n\t{\n\t\tstring x = ((Named)this).greet() + ((Named)this).greet();\n\t\tforeach (string e in l) x += e.Trim();\n\t\ttry\n\t\t{\n\t\t}\n\t\tcatch (Exception e)\n\t\t{\n\t\t\tx += e.Message;\n\t\t}\n\t\tIEnumerator<string> it = s.GetEnumerator();\n\t}\n}", Run.Snippet(java));
+	}
 }

@@ -633,6 +633,10 @@ internal static class CSharpBuilder
 			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName) && !ConversionTables.GetMemberMappings(receiverType).Any(m => m.Member == member && m.Arity == count))
 				return receiver + "." + netName + "(";
 			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
+			// a default method of an interface is reached through the interface in C#
+			if (owner != null && owner.Kind == TypeDeclarationKind.ClassType && !DeclaredIn(owner, member)
+				&& PassConverter.AllInterfaces(owner).FirstOrDefault(i => i.Methods.Any(m => m.Name == member && m.Has("default"))) is JavaType declaring)
+				return "((" + declaring.Name + ")" + (receiver.Length > 0 ? receiver : "this") + ")." + member + "(";
 			string interfaceMember = owner == null ? "" : ConversionTables.GetInterfaceMemberName(owner.Implements, member, count);
 			if (interfaceMember.Length > 0)
 				return (receiver.Length > 0 ? receiver + "." : "") + interfaceMember + "(";
@@ -657,6 +661,15 @@ internal static class CSharpBuilder
 		return Regex.Replace(text, @"(?<![""@$\w])""((?:[^""\\\r\n]|\\.)*)""", m =>
 			m.Index > 0 && !code[m.Index - 1] || !m.Groups[1].Value.Contains('\\') || Regex.Matches(m.Groups[1].Value, @"\\(.)").Any(e => e.Groups[1].Value != "\\" && e.Groups[1].Value != "\"") ? m.Value :
 			"@\"" + Regex.Replace(m.Groups[1].Value, @"\\(.)", e => e.Groups[1].Value == "\"" ? "\"\"" : e.Groups[1].Value) + "\"");
+	}
+
+	/// <summary>The type or one of its base classes declares the member.</summary>
+	private static bool DeclaredIn(JavaType type, string member)
+	{
+		for (JavaType t = type; t != null; t = t.BaseClass)
+			if (t.Members.Any(m => m.Name == member))
+				return true;
+		return false;
 	}
 
 	/// <summary>The edits made to the text, the last first; an incomplete input can give ranges that overlap or run past its end: the later one is left out.</summary>

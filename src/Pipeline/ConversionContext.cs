@@ -85,6 +85,8 @@ internal sealed class ConversionContext
 		int dot = e.LastIndexOf('.');
 		if (dot < 0)
 		{
+			if (ScopeText != null && NearestDeclaration(ScopeText, ScopePosition, e) is { Length: > 0 } declared)
+				return declared;
 			if (CurrentMethod != null && CurrentMethod.Locals.TryGetValue(e, out string local))
 				return local;
 			for (JavaType t = CurrentType; t != null; t = t.Outer)
@@ -157,6 +159,24 @@ internal sealed class ConversionContext
 		if (receiverType.Length == 0 && dot > 0 && char.IsUpper(callee[0]))
 			receiverType = callee.Substring(0, dot);
 		return receiverType.Length == 0 ? "" : ConversionTables.GetReturnType(receiverType, member, count);
+	}
+
+	/// <summary>The body and the position that a name is read at, when a step reads one: the name is of the declaration of it that stands nearest before.</summary>
+	public string ScopeText { get; set; }
+	public int ScopePosition { get; set; }
+
+	private static readonly HashSet<string> notTypes = new() { "var", "return", "new", "throw", "else", "case", "goto", "assert", "yield", "instanceof", "do", "try", "finally", "break", "continue", "final" };
+
+	/// <summary>The type of the declaration of the name that stands nearest before the position (a local, a catch or for variable, a pattern), "" when there is none.</summary>
+	private static string NearestDeclaration(string text, int position, string name)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		System.Text.RegularExpressions.Match last = null;
+		foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text.Substring(0, Math.Min(position, text.Length)),
+			@"(?<![\w$.])([A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*)\s+" + System.Text.RegularExpressions.Regex.Escape(name) + @"\s*(?=[=;:,)])"))
+			if (code[m.Index] && !notTypes.Contains(m.Groups[1].Value) && !Keywords.IsKeyword(m.Groups[1].Value) || code[m.Index] && Keywords.IsPrimitiveType(m.Groups[1].Value))
+				last = m;
+		return last?.Groups[1].Value.Trim() ?? "";
 	}
 
 	/// <summary>The blocks the expression scanner has open.</summary>

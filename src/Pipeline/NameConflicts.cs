@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -103,8 +104,10 @@ internal static class NameConflicts
 		ConversionContext context = ConversionContext.Current;
 		(JavaType type, JavaMember method) = (context.CurrentType, context.CurrentMethod);
 		(context.CurrentType, context.CurrentMethod) = (enclosing, member);
+		(context.ScopeText, context.ScopePosition) = (text, Math.Max(0, text.LastIndexOf(qualifier, position, StringComparison.Ordinal)));
 		JavaType owner = ConversionContext.FindType(context.TypeOf(qualifier));
 		(context.CurrentType, context.CurrentMethod) = (type, method);
+		context.ScopeText = null;
 		for (JavaType b = owner; b != null; b = b.BaseClass)
 			if (b.FullName == typeName)
 				return true;

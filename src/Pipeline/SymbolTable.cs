@@ -262,7 +262,10 @@ internal sealed class _g1473
 		if (mapping.ResultUsed && !IsResultUsed(code, position, close))
 			return false;
 		string receiver = Receiver(code, position);
+		// the receiver's names are of their nearest declarations before it
+		(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (code, position - 1 - receiver.Length);
 		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
+		ConversionContext.Current.ScopeText = null;
 		// a type of the conversion that does not declare the member has it from its base class outside the conversion
 		if (ConversionContext.FindType(receiverType) is JavaType declared)
 		{
