@@ -68,49 +68,58 @@ internal static class NameConflicts
 	/// unqualified (or on this) in the type, a type nested in it or one derived from it; qualified by
 	/// the type's name or by an expression of its type. A constructor, a creation and a local of the same name are not.
 	/// </summary>
-	internal static bool RefersTo(JavaUnit unit, int position, string name, string typeName, bool isField)
+	internal static bool RefersTo(JavaUnit unit, int position, string name, string typeName, bool isField) =>
+		Owners(unit, position, name, isField)?.Contains(typeName) == true;
+
+	/// <summary>The full names of the types whose member the name at the position may be, nearest first, null where it is no member's.</summary>
+	internal static List<string> Owners(JavaUnit unit, int position, string name, bool isField)
 	{
 		string text = unit.Text;
 		int after = position + name.Length;
 		while (after < text.Length && char.IsWhiteSpace(text[after]))
 			after++;
 		bool call = after < text.Length && text[after] == '(';
-		if (call == isField || Regex.IsMatch(text.Substring(0, position), @"\bnew\s+$"))
-			return false;
+		int before = position;
+		while (before > 0 && char.IsWhiteSpace(text[before - 1]))
+			before--;
+		if (call == isField || before >= 3 && string.CompareOrdinal(text, before - 3, "new", 0, 3) == 0 && (before == 3 || !Scanner.IsNameChar(text[before - 4])))
+			return null;
 		JavaType enclosing = unit.AllTypes.Where(t => t.Start <= position && position <= t.BodyEnd).LastOrDefault();
-		JavaMember member = enclosing?.Members.FirstOrDefault(m => m.Start <= position && position <= System.Math.Max(m.HeaderEnd, m.BodyEnd));
+		JavaMember member = enclosing?.Members.FirstOrDefault(m => m.Start <= position && position <= Math.Max(m.HeaderEnd, m.BodyEnd));
 		if (enclosing == null || unit.AllTypes.Any(t => t.Start <= position && position < t.HeaderEnd) || member != null && member.IsConstructor && position < member.HeaderEnd && text.IndexOf('(', member.TypeStart) > position)
-			return false;
-		int lineStart = text.LastIndexOf('\n', System.Math.Max(0, position - 1)) + 1;
+			return null;
+		int lineStart = text.LastIndexOf('\n', Math.Max(0, position - 1)) + 1;
 		ReferenceAnalyzer.GetReferenceBounds(text.Substring(lineStart, after - lineStart), name, position - lineStart, out string qualifier, out _, out _);
 		// an operand before the qualifier that it reads too ("(T x : xs) t += x" for "x") leaves the receiver alone
 		if (!Regex.IsMatch(qualifier, @"^[\w$.]+$") && position > 0 && text[position - 1] == '.')
 			qualifier = _g1473.Receiver(text, position);
+		List<string> owners = new();
 		if (qualifier.Length == 0 || qualifier == "this")
 		{
-			// a field named like its class is not the class where a name or a member access follows
-			if (isField && qualifier.Length == 0 && after < text.Length && (Scanner.IsFirstNameChar(text[after]) || text[after] == '.') && name == typeName.Split('.')[^1])
-				return false;
 			if (isField && qualifier.Length == 0 && member != null && member.Locals.ContainsKey(name))
-				return false;
+				return null;
+			// a field named like its class is not the class where a name or a member access follows
+			bool typeUse = isField && qualifier.Length == 0 && after < text.Length && (Scanner.IsFirstNameChar(text[after]) || text[after] == '.');
 			for (JavaType t = enclosing; t != null; t = t.Outer)
 				for (JavaType b = t; b != null; b = b.BaseClass)
-					if (b.FullName == typeName)
-						return true;
-			return false;
+					if (!(typeUse && b.Name == name))
+						owners.Add(b.FullName);
+			return owners;
 		}
-		if (qualifier == typeName || typeName.EndsWith("." + qualifier, System.StringComparison.Ordinal))
-			return true;
+		if (ConversionContext.FindType(qualifier) is JavaType named && (named.FullName == qualifier || qualifier.EndsWith(named.Name, StringComparison.Ordinal)))
+			owners.Add(named.FullName);
 		ConversionContext context = ConversionContext.Current;
 		(JavaType type, JavaMember method) = (context.CurrentType, context.CurrentMethod);
 		(context.CurrentType, context.CurrentMethod) = (enclosing, member);
-		(context.ScopeText, context.ScopePosition) = (text, Math.Max(0, text.LastIndexOf(qualifier, position, StringComparison.Ordinal)));
+		// the qualifier's names are of their nearest declarations in the member
+		int scopeStart = member?.Start ?? enclosing.Start;
+		int qualifierAt = Math.Max(scopeStart, text.LastIndexOf(qualifier, position, StringComparison.Ordinal));
+		(context.ScopeText, context.ScopePosition) = (text.Substring(scopeStart, qualifierAt - scopeStart), qualifierAt - scopeStart);
 		JavaType owner = ConversionContext.FindType(context.TypeOf(qualifier));
 		(context.CurrentType, context.CurrentMethod) = (type, method);
 		context.ScopeText = null;
 		for (JavaType b = owner; b != null; b = b.BaseClass)
-			if (b.FullName == typeName)
-				return true;
-		return false;
+			owners.Add(b.FullName);
+		return owners;
 	}
 }

@@ -100,40 +100,53 @@ internal static class PropertyConversion
 			return unit.Text;
 		string text = unit.Text;
 		SortedDictionary<int, (int End, string Text)> edits = new();
-		bool InHeader(int position, string name) => unit.AllTypes.SelectMany(t => t.Members).Any(m => m.Name == name && m.TypeStart <= position && position < m.HeaderEnd);
+		List<(int Start, int End, string Name)> headers = unit.AllTypes.SelectMany(t => t.Members).Select(m => (m.TypeStart, m.HeaderEnd, m.Name)).ToList();
+		// the properties by the names of their accessors and fields, each use read once
+		Dictionary<string, List<Property>> byName = new();
 		foreach (Property property in Properties)
-		{
-			foreach (Match use in Regex.Matches(text, @"(?<![\w$])(" + property.Getter + "|" + (property.Setter ?? "\0") + "|" + (property.Field ?? "\0") + @")(?![\w$])"))
+			foreach (string accessor in new[] { property.Getter, property.Setter, property.Field }.Where(n => n != null).Distinct())
 			{
-				string name = use.Value;
-				bool isField = name == property.Field;
-				if (!unit.Code[use.Index] || InHeader(use.Index, name) || !NameConflicts.RefersTo(unit, use.Index, name, property.Owner, isField))
+				if (!byName.TryGetValue(accessor, out List<Property> list))
+					byName[accessor] = list = new List<Property>();
+				list.Add(property);
+			}
+		foreach (Match use in Regex.Matches(text, @"(?<![\w$])(" + string.Join("|", byName.Keys.Select(Regex.Escape)) + @")(?![\w$])"))
+		{
+			string name = use.Value;
+			if (!unit.Code[use.Index] || headers.Any(h => h.Name == name && h.Start <= use.Index && use.Index < h.End))
+				continue;
+			foreach (bool isField in byName[name].Select(p => name == p.Field).Distinct())
+			{
+				List<string> owners = NameConflicts.Owners(unit, use.Index, name, isField);
+				Property property = owners?.Select(o => byName[name].FirstOrDefault(p => p.Owner == o && (name == p.Field) == isField)).FirstOrDefault(p => p != null);
+				if (property == null)
 					continue;
 				if (isField)
 				{
 					edits[use.Index] = (use.Index + name.Length, property.Name);
-					continue;
+					break;
 				}
 				int open = text.IndexOf('(', use.Index);
 				int close = JavaParser.MatchingBracket(text, unit.Code, open);
 				if (close < 0)
-					continue;
+					break;
 				string arguments = text.Substring(open + 1, close - open - 1).Trim();
 				if (name == property.Getter && arguments.Length == 0)
 					edits[use.Index] = (close + 1, property.Name);
-				else if (name == property.Setter && Regex.IsMatch(text.Substring(close + 1), @"^\s*;"))
+				else if (name == property.Setter && Regex.IsMatch(text.Substring(close + 1, System.Math.Min(40, text.Length - close - 1)), @"^\s*;"))
 				{
 					// the call's name and parentheses, apart, so that the calls in its argument are rewritten too
 					edits[use.Index] = (open + 1, property.Name + " = ");
 					edits[close] = (close + 1, "");
 				}
+				break;
 			}
-			if (property.Setter != null && property.SetterParameter != "value")
-			{
-				foreach (JavaMember setter in unit.AllTypes.Where(t => t.FullName == property.Owner).SelectMany(t => t.Methods).Where(m => m.Name == property.Setter && m.ParameterList.Count == 1 && m.BodyEnd > m.HeaderEnd))
-					foreach (Match use in Regex.Matches(text.Substring(0, setter.BodyEnd), @"(?<![\w$.])" + Regex.Escape(property.SetterParameter) + @"(?![\w$])").Where(m => m.Index > setter.TypeStart && unit.Code[m.Index]))
-						edits[use.Index] = (use.Index + use.Length, "value");
-			}
+		}
+		foreach (Property property in Properties.Where(p => p.Setter != null && p.SetterParameter != "value"))
+		{
+			foreach (JavaMember setter in unit.AllTypes.Where(t => t.FullName == property.Owner).SelectMany(t => t.Methods).Where(m => m.Name == property.Setter && m.ParameterList.Count == 1 && m.BodyEnd > m.HeaderEnd))
+				foreach (Match use in Regex.Matches(text.Substring(0, setter.BodyEnd), @"(?<![\w$.])" + Regex.Escape(property.SetterParameter) + @"(?![\w$])").Where(m => m.Index > setter.TypeStart && unit.Code[m.Index]))
+					edits[use.Index] = (use.Index + use.Length, "value");
 		}
 		foreach (KeyValuePair<int, (int End, string Text)> edit in edits.Reverse())
 			text = text.Remove(edit.Key, edit.Value.End - edit.Key).Insert(edit.Key, edit.Value.Text);
