@@ -39,11 +39,12 @@ internal sealed class ConversionContext
 	/// <summary>The member rules that apply to the code (TypeMapping.AddRulesForType adds them); null when none.</summary>
 	public IReadOnlyList<_g1473> _g2637 => rules.Count == 0 ? null : rules;
 	private readonly List<_g1473> rules = new();
+	private readonly HashSet<_g1473> ruleSet = new();
 
 	public void _g2638(IReadOnlyList<_g1473> typeRules)
 	{
 		foreach (_g1473 rule in typeRules)
-			if (!rules.Contains(rule))
+			if (ruleSet.Add(rule))
 				rules.Add(rule);
 	}
 

@@ -21,7 +21,9 @@ internal sealed class JavaUnit
 	/// <summary>Top-level declarations that are not types (methods, fields, statements).</summary>
 	public readonly List<JavaMember> TopLevelMembers = new();
 
-	public IEnumerable<JavaType> AllTypes => Types.SelectMany(t => t.SelfAndNested);
+	/// <summary>Every type of the unit, nested ones after theirs; read once the unit is read.</summary>
+	public IEnumerable<JavaType> AllTypes => allTypes ??= Types.SelectMany(t => t.SelfAndNested).ToList();
+	private List<JavaType> allTypes;
 }
 
 internal sealed class JavaImport

@@ -100,7 +100,7 @@ internal static class PropertyConversion
 			return unit.Text;
 		string text = unit.Text;
 		SortedDictionary<int, (int End, string Text)> edits = new();
-		List<(int Start, int End, string Name)> headers = unit.AllTypes.SelectMany(t => t.Members).Select(m => (m.TypeStart, m.HeaderEnd, m.Name)).ToList();
+		ILookup<string, (int Start, int End)> headers = unit.AllTypes.SelectMany(t => t.Members).ToLookup(m => m.Name, m => (m.TypeStart, m.HeaderEnd));
 		// the properties by the names of their accessors and fields, each use read once
 		Dictionary<string, List<Property>> byName = new();
 		foreach (Property property in Properties)
@@ -113,7 +113,7 @@ internal static class PropertyConversion
 		foreach (Match use in Regex.Matches(text, @"(?<![\w$])(" + string.Join("|", byName.Keys.Select(Regex.Escape)) + @")(?![\w$])"))
 		{
 			string name = use.Value;
-			if (!unit.Code[use.Index] || headers.Any(h => h.Name == name && h.Start <= use.Index && use.Index < h.End))
+			if (!unit.Code[use.Index] || headers[name].Any(h => h.Start <= use.Index && use.Index < h.End))
 				continue;
 			foreach (bool isField in byName[name].Select(p => name == p.Field).Distinct())
 			{
