@@ -75,6 +75,13 @@ public class ApiTests
 	}
 
 	[Fact]
+	public void AppendWritesValuesAsJavaDoesByTheDeclarationInScope()
+	{
+		string java = "void g(StringBuilder sb, boolean ok) {\n    if (ok) {\n        double x = 1;\n        sb.append(ok).append(x);\n    } else {\n        String x = \"a\";\n        sb.append(x);\n    }\n}\n";
+		Assert.Equal("using System.Text;\n\ninternal virtual void g(StringBuilder sb, bool ok)\n{\n\tif (ok)\n\t{\n\t\tdouble x = 1;\n\t\tsb.Append((ok ? \"true\" : \"false\")).Append((x % 1 == 0 ? x.ToString(\"0.0\") : x.ToString()));\n\t}\n\telse\n\t{\n\t\tstring x = \"a\";\n\t\tsb.Append(x);\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
 	public void ValuesAreWrittenAsTextAsJavaWritesThem()
 	{
 		string java = "void f(boolean ok, double d, java.util.List<Integer> xs, int n) {\n    System.out.println(ok);\n    System.out.println(\"d=\" + d + \" xs=\" + xs + \" \" + (n > 2) + \" \" + Math.sqrt(4.0));\n}\n";

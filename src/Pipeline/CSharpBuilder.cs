@@ -355,11 +355,11 @@ internal static class CSharpBuilder
 		});
 	}
 
-	private static readonly Regex printCall = new(@"(?<![\w$.])System\.(?:out|err)\.(?:println|print)\s*\(");
+	private static readonly Regex printCall = new(@"(?:(?<![\w$.])System\.(?:out|err)\.(?:println|print)|\.append)\s*\(");
 
 	/// <summary>
 	/// Values written as text the way Java writes them, where .NET writes them otherwise: in a string
-	/// concatenation and as what print and println write, a boolean is "true" or "false", a double
+	/// concatenation and as what print, println and a StringBuilder's append write, a boolean is "true" or "false", a double
 	/// keeps its ".0", a collection lists its elements in brackets and a map its entries in braces.
 	/// </summary>
 	private static string StringConversions(string body)
@@ -371,7 +371,9 @@ internal static class CSharpBuilder
 		{
 			string trimmed = operand.Trim();
 			int at = start + operand.IndexOf(trimmed, StringComparison.Ordinal);
+			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, at);
 			string text = AsJavaText(trimmed);
+			ConversionContext.Current.ScopeText = null;
 			if (text != trimmed && !edits.Keys.Any(k => k <= at && at < edits[k].End || at <= k && k < at + trimmed.Length))
 				edits[at] = (at + trimmed.Length, text);
 		}
