@@ -207,6 +207,8 @@ internal sealed class CsUsings
         return removed;
     }
 
+    private bool LinqActive => namespaces.Exists(util => util._active && util.Name == "System.Linq");
+
     public IReadOnlyList<string> Declarations
     {
         get
@@ -222,9 +224,8 @@ internal sealed class CsUsings
                         decls.Add("Imports " + util.Name);
                 }
             }
-            // LINQ is added after the active namespaces even when no System.Linq entry is active,
-            // so it can appear twice if System.Linq was also activated through RemoveQualifiers.
-            if (usesLinq)
+            // LINQ is added after the active namespaces unless RemoveQualifiers activated it already.
+            if (usesLinq && !LinqActive)
             {
                 if (AppCore.ElvaLin_g191)
                     decls.Add("using System.Linq;");
@@ -238,7 +239,7 @@ internal sealed class CsUsings
 
     /// <summary>
     /// Returns only the declarations not already present in code, joined by CRLF, or an empty
-    /// string when none are missing. The LINQ line is appended without checking code for it.
+    /// string when none are missing. The LINQ line is appended once, without checking code for it.
     /// </summary>
     public string GetMissingDeclarations(System.Text.StringBuilder code)
     {
@@ -272,7 +273,7 @@ internal sealed class CsUsings
                 }
             }
         }
-        if (usesLinq)
+        if (usesLinq && !LinqActive)
         {
             if (u.Length > 0)
                 u += "\r\n";

@@ -82,6 +82,13 @@ public class ApiTests
 	}
 
 	[Fact]
+	public void AnArrayGivenAloneForVariableArgumentsIsThoseArgumentsAndItsStreamIsLinq()
+	{
+		string java = "void f(String[] words) {\n    java.util.List<String> a = java.util.Arrays.asList(words);\n    System.out.println(java.util.Arrays.asList(words).size());\n    f(java.util.Arrays.asList(\"x\", \"y\"));\n    long n = java.util.Arrays.stream(words).filter(w -> w.length() == 3).count();\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(string[] words)\n{\n\tList<string> a = Enumerable.ToList(words);\n\tConsole.WriteLine(Enumerable.ToList(words).Count);\n\tf(Enumerable.ToList(new[] { \"x\", \"y\" }));\n\tlong n = words.Where(w => w.Length == 3).LongCount();\n}", Run.Snippet(java));
+	}
+
+	[Fact]
 	public void ValuesAreWrittenAsTextAsJavaWritesThem()
 	{
 		string java = "void f(boolean ok, double d, java.util.List<Integer> xs, int n) {\n    System.out.println(ok);\n    System.out.println(\"d=\" + d + \" xs=\" + xs + \" \" + (n > 2) + \" \" + Math.sqrt(4.0));\n}\n";

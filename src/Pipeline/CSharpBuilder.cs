@@ -567,10 +567,22 @@ internal static class CSharpBuilder
 			MemberMapping mapping = ConversionTables.GetStaticMethodMapping(call.Groups[1].Value, arguments.Count);
 			if (mapping == null)
 				continue;
-			body = body.Substring(0, call.Index) + _g1473.Substitute(mapping.Template, arguments, "") + body.Substring(close + 1);
+			// an array of objects given alone for the variable arguments is those arguments
+			string template = mapping.Arity < 0 && IsArrayOfObjects(body, open + 1, close) ? mapping.Template.Replace("new[] { $* }", "$1") : mapping.Template;
+			body = body.Substring(0, call.Index) + _g1473.Substitute(template, arguments, "") + body.Substring(close + 1);
 			code = JavaParser.CodeMask(body);
 		}
 		return body;
+	}
+
+	/// <summary>The arguments between the positions are one array of objects, by the declaration of its name nearest before.</summary>
+	private static bool IsArrayOfObjects(string text, int start, int end)
+	{
+		string argument = text.Substring(start, end - start);
+		(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (text, start);
+		string type = JavaParser.SplitTopLevel(argument, ',').Count == 1 ? ConversionContext.Current.TypeOf(argument) : "";
+		ConversionContext.Current.ScopeText = null;
+		return type.EndsWith("[]") && !Keywords.IsPrimitiveType(type[..^2].Trim());
 	}
 
 	/// <summary>
@@ -958,6 +970,8 @@ internal static class CSharpBuilder
 				continue;
 			string expression = text.Substring(factory.Index, close + 1 - factory.Index);
 			string type = match.Groups["type"].Value, arguments = match.Groups["arguments"].Value;
+			if (IsArrayOfObjects(text, factory.Index + factory.Length, close))
+				continue;
 			if (factory.Value.Contains("Map.") ? _g498._g500(ref expression, type, arguments) : _g498._g499(ref expression, type, arguments))
 				edits.Add(new Edit { Start = factory.Index, End = close + 1, Text = expression });
 		}

@@ -156,6 +156,9 @@ internal sealed class ConversionContext
 		// the greatest or least element of a collection is of its element type
 		if (System.Text.RegularExpressions.Regex.IsMatch(callee, @"^(java\.util\.)?Collections\.(max|min)$") && TypeOf(arguments.Split(',')[0]) is string collection && collection.Contains('<'))
 			return collection.Substring(collection.IndexOf('<') + 1, collection.Length - collection.IndexOf('<') - 2).Trim();
+		// an array's stream and list are of its element type
+		if (System.Text.RegularExpressions.Regex.Match(callee, @"^(?:java\.util\.)?Arrays\.(stream|asList)$") is { Success: true } arrayCall && count == 1 && TypeOf(arguments) is string elements && elements.EndsWith("[]"))
+			return (arrayCall.Groups[1].Value == "stream" ? "Stream<" : "List<") + elements.Substring(0, elements.Length - 2).Trim() + ">";
 		// a static member of the Java API is typed by its class's name
 		if (receiverType.Length == 0 && dot > 0 && char.IsUpper(callee[0]))
 			receiverType = callee.Substring(0, dot);
