@@ -19,6 +19,16 @@ public class ApiTests
 	}
 
 	[Fact]
+	public void AnIteratorOfTheClasssOwnIsAnEnumeratorOfItsOuterGenericInstance()
+	{
+		string java = "class Ring<T> implements Iterable<T> {\n    private Object[] items;\n    private int start;\n    public Iterator<T> iterator() {\n        return new Iterator<T>() {\n            int k = 0;\n            public boolean hasNext() { return k < items.length; }\n            public T next() { return (T) items[(start + k++) % items.length]; }\n        };\n    }\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal class Ring<T> : IEnumerable<T>\n{\n\tprivate object[] items;\n\tprivate int start;\n\tSystem.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();\n\tpublic virtual IEnumerator<T> GetEnumerator()\n\t{\n\t\treturn new IteratorAnonymousInnerClass(this);\n\t}\n\n" +
+			"\tprivate class IteratorAnonymousInnerClass : IEnumerator<T>\n\t{\n\t\tprivate readonly Ring<T> outerInstance;\n\n\t\tpublic IteratorAnonymousInnerClass(Ring<T> outerInstance)\n\t\t{\n\t\t\tthis.outerInstance = outerInstance;\n\t\t}\n\n\t\tinternal int k = 0;\n\t\tpublic bool hasNext()\n\t\t{\n\t\t\treturn k < outerInstance.items.Length;\n\t\t}\n" +
+			"\t\tprivate T enumeratorCurrent;\n\t\tpublic T Current => enumeratorCurrent;\n\t\tobject System.Collections.IEnumerator.Current => enumeratorCurrent;\n\t\tpublic bool MoveNext()\n\t\t{\n\t\t\tif (!hasNext())\n\t\t\t\treturn false;\n\t\t\tenumeratorCurrent = next();\n\t\t\treturn true;\n\t\t}\n\t\tpublic void Reset() => throw new NotSupportedException();\n\t\tpublic void Dispose()\n\t\t{\n\t\t}\n" +
+			"\t\tpublic T next()\n\t\t{\n\t\t\treturn (T) outerInstance.items[(outerInstance.start + k++) % outerInstance.items.Length];\n\t\t}\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
 	public void StringMembersAndFormatStringsTakeTheirDotNetForms()
 	{
 		string java = "void f(String s, String t) {\n    String a = s.substring(1, s.length() - 1) + s.indexOf(\"x\", 2) + s.lastIndexOf('y');\n    boolean e = s.equalsIgnoreCase(t) && s.compareToIgnoreCase(t) < 0;\n    char[] cs = s.toCharArray();\n    String j = String.join(\",\", \"a\", \"b\") + String.valueOf(3);\n    String f = String.format(\"%d-%s-%.2f%n\", 42, \"x\", 3.14159);\n    System.out.printf(\"%-5s|%o%n\", s, 8);\n}\n";

@@ -6,7 +6,7 @@ public class OptionTests
 {
 	private const string Person = "interface Named { String getName(); }\nclass Person implements Named {\n    private String name;\n    private int age = 3;\n" +
 		"    public String getName() { return name; }\n    public void setName(String n) { name = n.trim(); }\n    public int getAge() { return age; }\n    void setAge(int age) { this.age = age; }\n" +
-		"    public boolean isAdult() { return age >= 18; }\n    void greet(Person other) {\n        other.setName(getName());\n        setAge(other.getAge() + 1);\n    }\n}\n";
+		"    public boolean isAdult() { return age >= 18; }\n    void greet(Person other) {\n        other.setName(getName());\n        setAge(other.getAge() + 1);\n        boolean grown = ((Person) other).isAdult();\n    }\n}\n";
 
 	[Fact]
 	public void AccessorMethodsBecomePropertiesAndTheirCallsPropertyAccesses()
@@ -14,7 +14,7 @@ public class OptionTests
 		Assert.Equal("internal interface Named\n{\n\tstring Name\n\t{\n\t\tget;\n\t}\n}\ninternal class Person : Named\n{\n\tprivate string name;\n\tprivate int age = 3;\n" +
 			"\tpublic virtual string Name\n\t{\n\t\tget\n\t\t{\n\t\t\treturn name;\n\t\t}\n\t\tset\n\t\t{\n\t\t\tname = value.Trim();\n\t\t}\n\t}\n" +
 			"\tpublic virtual int Age\n\t{\n\t\tget\n\t\t{\n\t\t\treturn age;\n\t\t}\n\t\tinternal set\n\t\t{\n\t\t\tthis.age = value;\n\t\t}\n\t}\n" +
-			"\tpublic virtual bool Adult\n\t{\n\t\tget\n\t\t{\n\t\t\treturn age >= 18;\n\t\t}\n\t}\n\tinternal virtual void greet(Person other)\n\t{\n\t\tother.Name = Name;\n\t\tAge = other.Age + 1;\n\t}\n}", Run.Snippet(Person));
+			"\tpublic virtual bool Adult\n\t{\n\t\tget\n\t\t{\n\t\t\treturn age >= 18;\n\t\t}\n\t}\n\tinternal virtual void greet(Person other)\n\t{\n\t\tother.Name = Name;\n\t\tAge = other.Age + 1;\n\t\tbool grown = ((Person) other).Adult;\n\t}\n}", Run.Snippet(Person));
 		Run.WithSettings(() => ConversionOptions.ConvertMethodsToPropertiesIncludeIsPrefixMethods = false, () => Assert.Contains("\tpublic virtual bool isAdult()\n", Run.Snippet(Person)));
 		Run.WithSettings(() => ConversionOptions.ConvertMethodsToProperties = false, () => Assert.Contains("\t\tother.setName(getName());\n", Run.Snippet(Person)));
 	}

@@ -889,7 +889,7 @@ internal static class CSharpBuilder
 					List<(string Type, string Name)> captured = method.ParameterList.Concat(method.Locals.Select(l => (l.Value, l.Key))).Distinct()
 						.Where(v => Regex.IsMatch(body, @"(?<![\w$.])" + Regex.Escape(v.Item2) + @"(?![\w$])") && !Declares(body, v.Item2)).ToList();
 					if (!isStatic)
-						captured.Insert(0, (type.Name, "outerInstance"));
+						captured.Insert(0, (SelfType(type), "outerInstance"));
 					classes.Append(nl + nl + "private class " + className + (target?.Kind == TypeDeclarationKind.ClassType ? " extends " : " implements ") + typeName + nl + "{" + nl +
 						string.Concat(captured.Select(c => "private final " + c.Type + " " + c.Name + ";" + nl)) + nl +
 						"public " + className + "(" + string.Join(", ", captured.Select(c => c.Type + " " + c.Name)) + ")" + nl + "{" + nl + string.Concat(captured.Select(c => "this." + c.Name + " = " + c.Name + ";" + nl)) + "}" + nl + nl +
@@ -1029,12 +1029,12 @@ internal static class CSharpBuilder
 			edits.AddRange(uses);
 			string nl = unit.NewLine;
 			List<JavaMember> constructors = members.Where(m => m.IsConstructor && m.BodyEnd > m.HeaderEnd).ToList();
-			edits.Add(new Edit { Start = inner.HeaderEnd + 1, End = inner.HeaderEnd + 1, Text = nl + "private final " + outer.Name + " outerInstance;" + nl +
-				(constructors.Count == 0 ? inner.Name + "(" + outer.Name + " outerInstance)" + nl + "{" + nl + "this.outerInstance = outerInstance;" + nl + "}" + nl : "") });
+			edits.Add(new Edit { Start = inner.HeaderEnd + 1, End = inner.HeaderEnd + 1, Text = nl + "private final " + SelfType(outer) + " outerInstance;" + nl +
+				(constructors.Count == 0 ? inner.Name + "(" + SelfType(outer) + " outerInstance)" + nl + "{" + nl + "this.outerInstance = outerInstance;" + nl + "}" + nl : "") });
 			foreach (JavaMember constructor in constructors)
 			{
 				int open = text.IndexOf('(', constructor.TypeStart);
-				edits.Add(new Edit { Start = open + 1, End = open + 1, Text = outer.Name + " outerInstance" + (constructor.ParameterList.Count > 0 ? ", " : "") });
+				edits.Add(new Edit { Start = open + 1, End = open + 1, Text = SelfType(outer) + " outerInstance" + (constructor.ParameterList.Count > 0 ? ", " : "") });
 				Match call = Regex.Match(text.Substring(constructor.HeaderEnd + 1, constructor.BodyEnd - constructor.HeaderEnd - 1), @"^\s*(this|super)\s*\(");
 				int callEnd = !call.Success ? -1 : text.IndexOf(';', JavaParser.MatchingBracket(text, unit.Code, constructor.HeaderEnd + call.Length));
 				if (call.Success && call.Groups[1].Value == "this")
@@ -1245,6 +1245,9 @@ internal static class CSharpBuilder
 		return access + " delegate " + method.Type + " " + type.Name + parameters + "(" + Parameters(method.Parameters) + ")" + where + ";";
 	}
 
+	/// <summary>The type as its own members name it, with its type parameters ("Ring&lt;T&gt;").</summary>
+	private static string SelfType(JavaType type) => type.Name + TypeParameters(type.TypeParameters).Parameters;
+
 	/// <summary>"&lt;T extends A &amp; B, U&gt;" gives "&lt;T, U&gt;" and " where T : A, B".</summary>
 	private static (string Parameters, string Where) TypeParameters(string typeParameters)
 	{
@@ -1353,6 +1356,11 @@ internal static class CSharpBuilder
 			if (name == "GetEnumerator")
 				attributes += "System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();\n";
 		}
+		// a Java iterator of the class's own is the .NET enumerator that its hasNext and next move
+		if (owner.Kind == TypeDeclarationKind.ClassType && name == "next" && method.ParameterList.Count == 0 && owner.Methods.Any(m => m.Name == "hasNext" && m.ParameterList.Count == 0)
+			&& owner.Implements.Any(i => ConversionTables.QualifiedJavaName(i.Split('<')[0].Trim()) == "java.util.Iterator"))
+			attributes += "private " + method.Type + " enumeratorCurrent;\npublic " + method.Type + " Current => enumeratorCurrent;\nobject System.Collections.IEnumerator.Current => enumeratorCurrent;\npublic bool MoveNext()\n{\nif (!hasNext())\nreturn false;\nenumeratorCurrent = next();\nreturn true;\n}\n"
+				+ "public void Reset() => throw new System.NotSupportedException();\npublic void Dispose()\n{\n}\n";
 		// Java's entry point is C#'s
 		if (name == "main" && method.Has("static") && method.Type == "void" && method.ParameterList.Count == 1 && method.ParameterList[0].Type == "String[]")
 			name = "Main";

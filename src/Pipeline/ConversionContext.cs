@@ -81,6 +81,9 @@ internal sealed class ConversionContext
 		string e = System.Text.RegularExpressions.Regex.Replace(expression.Trim(), @"^[!~]+\s*", "");
 		if (e.Length == 0)
 			return "";
+		// a cast is of the type it names
+		if (System.Text.RegularExpressions.Regex.Match(e, @"^\(\s*([A-Za-z_$][\w$.]*\s*(?:<.*>)?(?:\[\s*\])*)\s*\)\s*[\w$(]") is { Success: true } cast)
+			return cast.Groups[1].Value.Trim();
 		if (e[^1] == ')' || e[^1] == ']' || e[0] == '"' || e.StartsWith("new ", StringComparison.Ordinal))
 			return ExpressionType(e);
 		int dot = e.LastIndexOf('.');

@@ -255,7 +255,7 @@ internal static class JavaParser
 	{
 		string d = declaration.Trim();
 		int end = d.Length;
-		while (end > 0 && d[end - 1] == ']')
+		while (end > 0 && d[end - 1] == ']' && d.LastIndexOf('[', end - 1) >= 0)
 			end = d.LastIndexOf('[', end - 1);
 		int nameStart = end;
 		while (nameStart > 0 && Scanner.IsNameChar(d[nameStart - 1]))
