@@ -89,6 +89,13 @@ public class StatementTests
 	}
 
 	[Fact]
+	public void ANullOfATypeParameterIsItsDefaultAndASwitchExpressionBindsItsSubject()
+	{
+		string java = "<T> T pick(java.util.List<T> xs, int k) {\n    T best = null;\n    String grade = switch (k / 10) {\n        case 9 -> \"A\";\n        default -> \"F\";\n    };\n    if (xs.isEmpty())\n        return null;\n    best = xs.get(0);\n    String none = null;\n    return best;\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal virtual T pick<T>(List<T> xs, int k)\n{\n\tT best = default(T);\n\tstring grade = (k / 10) switch\n\t{\n\t\t9 => \"A\",\n\t\t_ => \"F\"\n\t};\n\tif (xs.Count == 0)\n\t\treturn default(T);\n\tbest = xs[0];\n\tstring none = null;\n\treturn best;\n}", Run.Snippet(java));
+	}
+
+	[Fact]
 	public void ANameIsOfItsNearestDeclarationAndADefaultMethodIsReachedThroughItsInterface()
 	{
 		string java = "interface Named {\n    String name();\n    default String greet() { return \"hi \" + name(); }\n}\nclass P implements Named {\n    public String name() { return \"p\"; }\n    void f(java.util.List<String> l, java.util.Set<String> s) {\n        String x = greet() + this.greet();\n        for (String e : l) x += e.trim();\n        try { } catch (RuntimeException e) { x += e.getMessage(); }\n        java.util.Iterator<String> it = s.iterator();\n    }\n}\n";

@@ -239,7 +239,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(InterfaceConstants(StringConversions(body), type, method), method))))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StringConversions(body), type, method), type, method), method))))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -268,6 +268,29 @@ internal static class CSharpBuilder
 			body += "\r\n" + EnumConstructorEnd("\r\n");
 		ConversionContext.Current.CurrentMethod = null;
 		return body;
+	}
+
+	/// <summary>
+	/// A null that a variable or the return of a type parameter's type receives is that type's
+	/// default ("T best = null" gives "T best = default(T)"): C# does not know the type to be a
+	/// reference type, as every Java type argument is.
+	/// </summary>
+	private static string TypeParameterNulls(string body, JavaType type, JavaMember method)
+	{
+		HashSet<string> parameters = new();
+		for (JavaType t = type; t != null; t = t.Has("static") ? null : t.Outer)
+			parameters.UnionWith(JavaParser.SplitTopLevel(TypeParameters(t.TypeParameters).Parameters.Trim('<', '>'), ','));
+		parameters.UnionWith(JavaParser.SplitTopLevel(TypeParameters(method.TypeParameters).Parameters.Trim('<', '>'), ','));
+		if (parameters.Count == 0)
+			return body;
+		bool[] code = JavaParser.CodeMask(body);
+		return Regex.Replace(body, @"(?<![\w$.])null(?![\w$])", m =>
+		{
+			string before = body.Substring(0, m.Index).TrimEnd();
+			string target = !code[m.Index] ? "" : Regex.IsMatch(before, @"\breturn$") ? method.Type
+				: Regex.IsMatch(before, @"[^=!<>]=$") ? ConversionContext.Current.TypeOf(Code_Conversion_Core.ExpressionScanner.GetLeftOperand(before, before.Length - 1, OperationPrecedence.UnaryOps)) : "";
+			return parameters.Contains(target) ? "default(" + target + ")" : m.Value;
+		});
 	}
 
 	/// <summary>

@@ -216,7 +216,8 @@ internal static class StatementConverter
 					string labels = m.Groups["default"].Success ? "_" : string.Join(" or ", TextScanner.SplitTopLevel(m.Groups["labels"].Value, ',', false).Select(l => Qualify(l.Trim(), enumName)));
 					arms.Add(labels + " => " + m.Groups["body"].Value.TrimEnd().TrimEnd(';'));
 				}
-				result.Add(header.Groups["prefix"].Value + subject + " switch");
+				// the switch binds its subject before any operator does
+				result.Add(header.Groups["prefix"].Value + (Regex.IsMatch(subject, @"^[\w$.]+$") ? subject : "(" + subject + ")") + " switch");
 				result.Add("{");
 				for (int a = 0; a < arms.Count; a++)
 					result.Add(arms[a] + (a < arms.Count - 1 ? "," : ""));
