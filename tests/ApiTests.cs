@@ -80,8 +80,8 @@ public class ApiTests
 	[Fact]
 	public void StreamsAreLinqAndOtherCollectorsGetTheirNote()
 	{
-		string java = "void f(java.util.List<String> names) {\n    java.util.List<String> longNames = names.stream().filter(n -> n.length() > 3).map(n -> n.toUpperCase()).collect(java.util.stream.Collectors.toList());\n    long c = names.stream().filter(n -> n.isEmpty()).count();\n    names.stream().forEach(n -> System.out.println(n));\n    Object g = names.stream().collect(java.util.stream.Collectors.joining(\",\"));\n}\n";
-		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(List<string> names)\n{\n\tList<string> longNames = names.Where(n => n.Length > 3).Select(n => n.ToUpper()).ToList();\n\tlong c = names.Where(n => n.Length == 0).LongCount();\n\tnames.ToList().ForEach(n => Console.WriteLine(n));\n\t//" + ConverterOptions.TaskMessage + "Most Java stream collectors are not converted by " + AppCore.ProductName + ":\n\tobject g = names.collect(java.util.stream.Collectors.joining(\",\"));\n}", Run.Snippet(java));
+		string java = "void f(java.util.List<String> names) {\n    java.util.List<String> longNames = names.stream().filter(n -> n.length() > 3).map(n -> n.toUpperCase()).collect(java.util.stream.Collectors.toList());\n    long c = names.stream().filter(n -> n.isEmpty()).count() + names.stream().mapToInt(n -> n.length()).sum();\n    names.stream().forEach(n -> System.out.println(n));\n    Object g = names.stream().collect(java.util.stream.Collectors.joining(\",\"));\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(List<string> names)\n{\n\tList<string> longNames = names.Where(n => n.Length > 3).Select(n => n.ToUpper()).ToList();\n\tlong c = names.Where(n => n.Length == 0).LongCount() + names.Select(n => n.Length).Sum();\n\tnames.ToList().ForEach(n => Console.WriteLine(n));\n\t//" + ConverterOptions.TaskMessage + "Most Java stream collectors are not converted by " + AppCore.ProductName + ":\n\tobject g = names.collect(java.util.stream.Collectors.joining(\",\"));\n}", Run.Snippet(java));
 	}
 
 	[Fact]

@@ -72,8 +72,8 @@ public class NoteTests
 	[Fact]
 	public void StaticImportsBecomeUsingStaticOfTheMappedClassOrGetTheirNote()
 	{
-		string java = "import static java.lang.Math.max;\nimport static java.util.Arrays.asList;\nclass I { }\n";
-		Assert.Equal("using static System.Math;\n//" + ConverterOptions.TaskMessage + "This Java 'import static' statement cannot be converted to C#:\n//import static java.util.Arrays.asList;\ninternal class I\n{\n}", Run.Snippet(java));
+		string java = "import static java.lang.Math.max;\nimport static java.util.Arrays.asList;\nclass I {\n    int f(int max) { return max(max, 2); }\n}\n";
+		Assert.Equal("using System;\n\nusing static System.Math;\n//" + ConverterOptions.TaskMessage + "This Java 'import static' statement cannot be converted to C#:\n//import static java.util.Arrays.asList;\ninternal class I\n{\n\tinternal virtual int f(int max)\n\t{\n\t\treturn Math.Max(max, 2);\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]

@@ -239,7 +239,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StringConversions(body), type, method), type, method), method))))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StringConversions(StaticImportMembers(body, unit, method)), type, method), type, method), method))))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -267,6 +267,27 @@ internal static class CSharpBuilder
 		if (method.IsConstructor && IsEnumClass(type))
 			body += "\r\n" + EnumConstructorEnd("\r\n");
 		ConversionContext.Current.CurrentMethod = null;
+		return body;
+	}
+
+	/// <summary>
+	/// The members of the Java API that a static import lets the body name alone, qualified by their
+	/// class, so that they take their .NET forms ("max(a, b)" under "import static java.lang.Math.max"
+	/// or "java.lang.Math.*" gives "Math.max(a, b)").
+	/// </summary>
+	private static string StaticImportMembers(string body, JavaUnit unit, JavaMember method)
+	{
+		foreach (JavaImport import in unit.Imports.Where(i => i.IsStatic && (i.Name.StartsWith("java.", StringComparison.Ordinal) || i.Name.StartsWith("javax.", StringComparison.Ordinal))))
+		{
+			string javaClass = import.Name.Substring(0, import.Name.LastIndexOf('.')).Split('.')[^1], member = import.Name.Substring(import.Name.LastIndexOf('.') + 1);
+			bool[] code = JavaParser.CodeMask(body);
+			// a call is no local's, and a name followed by no call no method's
+			body = Regex.Replace(body, @"(?<![\w$.])(" + (member == "*" ? @"[A-Za-z_$][\w$]*" : Regex.Escape(member)) + @")(?![\w$])(\s*\()?", m =>
+				code[m.Index] && (m.Groups[2].Success ? !ConversionContext.AllTypes.Any(t => t.Methods.Any(x => x.Name == m.Groups[1].Value))
+					: !method.Locals.ContainsKey(m.Value) && !method.ParameterList.Any(p => p.Name == m.Value) && !ConversionContext.AllTypes.Any(t => t.FieldTypes.ContainsKey(m.Value)))
+				&& (ConversionTables.GetStaticMemberName(javaClass + "." + m.Groups[1].Value).Length > 0 || Enumerable.Range(0, 4).Any(arity => ConversionTables.GetStaticMethodMapping(javaClass + "." + m.Groups[1].Value, arity) != null))
+					? javaClass + "." + m.Value : m.Value);
+		}
 		return body;
 	}
 
