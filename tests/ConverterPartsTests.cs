@@ -45,8 +45,10 @@ public class ConverterPartsTests
 	[Fact]
 	public void ARectangularArrayCreationCallsTheRectangularArraysHelper()
 	{
-		string result = Run.Snippet("void f() {\n    int[][] grid = new int[2][3];\n}\n");
-		Assert.Contains("\t//" + Options.ConverterOptions.NoteMessage + "The following call to the 'RectangularArrays' helper class reproduces the rectangular array initialization that is automatic in Java:\n\tint[][] grid = RectangularArrays.RectangularIntArray(2, 3);\n}", result);
+		string result = Run.Snippet("void f() {\n    int[][] grid = new int[2][3];\n    boolean[][] seen = new boolean[2][3];\n}\n");
+		Assert.Contains("\t//" + Options.ConverterOptions.NoteMessage + "The following call to the 'RectangularArrays' helper class reproduces the rectangular array initialization that is automatic in Java:\n\tint[][] grid = RectangularArrays.RectangularIntArray(2, 3);\n", result);
+		Assert.Contains("\tbool[][] seen = RectangularArrays.RectangularBoolArray(2, 3);\n}", result);
 		Assert.Contains("internal static class RectangularArrays\n{\n    public static int[][] RectangularIntArray(int size1, int size2)", result);
+		Assert.Contains("    public static bool[][] RectangularBoolArray(int size1, int size2)\n    {\n        bool[][] newArray = new bool[size1][];", result);
 	}
 }

@@ -13,8 +13,8 @@ public class StatementTests
 	[Fact]
 	public void ArrayLengthSuperFinalLocalsAndBracelessEnhancedForTakeTheirCSharpForms()
 	{
-		string java = "class B extends A {\n    void f(int[][] grid) {\n        final int k = grid[0].length;\n        for (int[] row : grid) super.g(row.length);\n    }\n}\n";
-		Assert.Equal("internal class B : A\n{\n\tinternal virtual void f(int[][] grid)\n\t{\n\t\tint k = grid[0].Length;\n\t\tforeach (int[] row in grid) base.g(row.Length);\n\t}\n}", Run.Snippet(java));
+		string java = "class B extends A {\n    void f(int[][] grid) {\n        final int k = grid[0].length + \"ab\".toCharArray().length;\n        for (int[] row : grid) super.g(row.length);\n    }\n}\n";
+		Assert.Equal("internal class B : A\n{\n\tinternal virtual void f(int[][] grid)\n\t{\n\t\tint k = grid[0].Length + \"ab\".ToCharArray().Length;\n\t\tforeach (int[] row in grid) base.g(row.Length);\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]
@@ -84,8 +84,8 @@ public class StatementTests
 	public void DeclarationsKeepTheirJavaMeaning()
 	{
 		// a protected member is the package's too, a sorted map stays sorted, an interface of one method taking a lambda is a delegate
-		string java = "class Z {\n    interface Visitor<R> { R visit(String s); }\n    protected int n;\n    java.util.Map<String, Integer> sorted = new java.util.TreeMap<>();\n    int f(Visitor<Integer> v) { return v.visit(\"a\"); }\n    int g() { return f(s -> s.length()); }\n}\n";
-		Assert.Equal("using System.Collections.Generic;\n\ninternal class Z\n{\n\tinternal delegate R Visitor<R>(string s);\n\tprotected internal int n;\n\tinternal SortedDictionary<string, int> sorted = new SortedDictionary<string, int>();\n\tinternal virtual int f(Visitor<int> v)\n\t{\n\t\treturn v(\"a\");\n\t}\n\tinternal virtual int g()\n\t{\n\t\treturn f(s => s.Length);\n\t}\n}", Run.Snippet(java));
+		string java = "final class Z {\n    interface Visitor<R> { R visit(String s); }\n    public boolean equals(Object o) { return false; }\n    protected int n;\n    java.util.Map<String, Integer> sorted = new java.util.TreeMap<>();\n    int f(Visitor<Integer> v) { return v.visit(\"a\"); }\n    int g() { return f(s -> s.length()); }\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal sealed class Z\n{\n\tinternal delegate R Visitor<R>(string s);\n\tpublic override bool Equals(object o)\n\t{\n\t\treturn false;\n\t}\n\tprotected internal int n;\n\tinternal SortedDictionary<string, int> sorted = new SortedDictionary<string, int>();\n\tinternal int f(Visitor<int> v)\n\t{\n\t\treturn v(\"a\");\n\t}\n\tinternal int g()\n\t{\n\t\treturn f(s => s.Length);\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]

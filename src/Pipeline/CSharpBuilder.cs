@@ -517,6 +517,11 @@ internal static class CSharpBuilder
 		string javaType = ConversionTables.QualifiedJavaName(name);
 		if (javaType is "java.util.List" or "java.util.ArrayList" or "java.util.LinkedList" or "java.util.Set" or "java.util.HashSet" or "java.util.TreeSet" or "java.util.Collection" or "java.util.Vector" or "java.util.Stack")
 			return "\"[\" + String.join(\", \", " + operand + ") + \"]\"";
+		if (javaType is "java.util.Map" or "java.util.HashMap" or "java.util.TreeMap" or "java.util.LinkedHashMap" or "java.util.Hashtable")
+		{
+			ConversionContext.Current.UsesLinq = true;
+			return "\"{\" + String.join(\", \", " + operand + ".Select(javaEntry -> javaEntry.Key + \"=\" + javaEntry.Value)) + \"}\"";
+		}
 		return operand;
 	}
 
@@ -1384,6 +1389,9 @@ internal static class CSharpBuilder
 				words[virtualWord] = name == "CompareTo" ? "virtual" : "override";
 			if (name == "CompareTo" && virtualWord >= 0 && !CanBeDerived(owner))
 				words.RemoveAt(virtualWord);
+			// a class that cannot be derived from overrides them all the same
+			else if (name != "CompareTo" && virtualWord < 0 && words.Count > 0 && !method.Has("static") && !method.Has("private"))
+				words.Add("override");
 		}
 		if (words.Count > 0 && owner.Kind != TypeDeclarationKind.InterfaceType)
 			words[0] = PromotedAccess(method, words[0]);

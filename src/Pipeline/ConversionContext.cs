@@ -114,7 +114,7 @@ internal sealed class ConversionContext
 	/// </summary>
 	private string ExpressionType(string e)
 	{
-		if (e[0] == '"')
+		if (System.Text.RegularExpressions.Regex.IsMatch(e, @"^""(?:[^""\\]|\\.)*""$"))
 			return "String";
 		System.Text.RegularExpressions.Match creation = System.Text.RegularExpressions.Regex.Match(e, @"^new\s+([\w.]+\s*(?:<.*>)?)\s*(\(|\[)");
 		if (creation.Success)

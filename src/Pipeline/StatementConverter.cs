@@ -323,7 +323,10 @@ internal static class StatementConverter
 	/// <summary>"new int[2][3]" gives "RectangularArrays.RectangularIntArray(2, 3)", and the helper gets the method.</summary>
 	private static string RectangularArrayCall(Match match)
 	{
-		string typeName = match.Groups[1].Value;
+		// the helper's methods are written in C#, of C#'s names of the primitive types
+		string typeName = TypeConverter.ConvertAnySpecifiedSymbol(match.Groups[1].Value);
+		if (Keywords.IsPrimitiveType(typeName) || typeName == "String")
+			typeName = _g2090._g2157(_g2090._g2153(typeName));
 		List<string> sizes = Regex.Matches(match.Groups[2].Value, @"\[([^\[\]]+)\]").Select(m => m.Groups[1].Value.Trim()).ToList();
 		RectangularArrayHelper.AddArrayType(typeName, "", sizes);
 		return RectangularArrayHelper.ClassName + "." + RectangularArrayHelper.GetMethodName(typeName) + "(" + string.Join(", ", sizes) + ")";
