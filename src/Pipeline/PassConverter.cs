@@ -150,8 +150,11 @@ internal static class PassConverter
 			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type) && !statementWords.Contains(name))
 			{
 				method.Locals[name] = type;
-				// the further declarators of the statement ("int a = 1, b = 2") are of its type
-				foreach (string declarator in JavaParser.SplitTopLevel(statement, ',').Skip(1))
+				// the further declarators of the statement ("int a = 1, b = new B(2)") are of its type, to its end
+				int end = i;
+				for (int depth = 0; end < body.Length && !(code[end] && depth == 0 && (body[end] == ';' || body[end] == ')' && i < end)); end++)
+					depth += !code[end] ? 0 : "([{".IndexOf(body[end]) >= 0 ? 1 : ")]}".IndexOf(body[end]) >= 0 ? -1 : 0;
+				foreach (string declarator in JavaParser.SplitTopLevel(body.Substring(statementStart, end - statementStart), ',').Skip(1))
 					if (Regex.Match(declarator, @"^\s*([A-Za-z_$][\w$]*)\s*(=|$)") is { Success: true } further)
 						method.Locals.TryAdd(further.Groups[1].Value, type);
 			}
