@@ -101,8 +101,8 @@ public class ApiTests
 	[Fact]
 	public void ValuesAreWrittenAsTextAsJavaWritesThem()
 	{
-		string java = "void f(boolean ok, double d, java.util.List<Integer> xs, int n, java.util.Map<String, Integer> m) {\n    System.out.println(m);\n    System.out.println(ok);\n    System.out.println(\"d=\" + d + \" xs=\" + xs + \" \" + (n > 2) + \" \" + Math.sqrt(4.0));\n}\n";
-		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(bool ok, double d, List<int> xs, int n, Dictionary<string, int> m)\n{\n\tConsole.WriteLine(\"{\" + string.Join(\", \", m.Select(javaEntry => javaEntry.Key + \"=\" + javaEntry.Value)) + \"}\");\n\tConsole.WriteLine((ok ? \"true\" : \"false\"));\n\tConsole.WriteLine(\"d=\" + (d % 1 == 0 ? d.ToString(\"0.0\") : d.ToString()) + \" xs=\" + \"[\" + string.Join(\", \", xs) + \"]\" + \" \" + ((n > 2) ? \"true\" : \"false\") + \" \" + (Math.Sqrt(4.0) is var javaDouble1 ? (javaDouble1 % 1 == 0 ? javaDouble1.ToString(\"0.0\") : javaDouble1.ToString()) : \"\"));\n}", Run.Snippet(java));
+		string java = "void f(boolean ok, double d, java.util.List<Integer> xs, int n, java.util.Map<String, Integer> m) {\n    System.out.println(m);\n    String t = xs.toString();\n    System.out.println(ok);\n    System.out.println(\"d=\" + d + \" xs=\" + xs + \" \" + (n > 2) + \" \" + Math.sqrt(4.0));\n}\n";
+		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(bool ok, double d, List<int> xs, int n, Dictionary<string, int> m)\n{\n\tConsole.WriteLine(\"{\" + string.Join(\", \", m.Select(javaEntry => javaEntry.Key + \"=\" + javaEntry.Value)) + \"}\");\n\tstring t = (\"[\" + string.Join(\", \", xs) + \"]\");\n\tConsole.WriteLine((ok ? \"true\" : \"false\"));\n\tConsole.WriteLine(\"d=\" + (d % 1 == 0 ? d.ToString(\"0.0\") : d.ToString()) + \" xs=\" + \"[\" + string.Join(\", \", xs) + \"]\" + \" \" + ((n > 2) ? \"true\" : \"false\") + \" \" + (Math.Sqrt(4.0) is var javaDouble1 ? (javaDouble1 % 1 == 0 ? javaDouble1.ToString(\"0.0\") : javaDouble1.ToString()) : \"\"));\n}", Run.Snippet(java));
 	}
 
 	[Fact]

@@ -84,8 +84,8 @@ public class StatementTests
 	public void DeclarationsKeepTheirJavaMeaning()
 	{
 		// a protected member is the package's too, a sorted map stays sorted, an interface of one method taking a lambda is a delegate
-		string java = "final class Z {\n    interface Visitor<R> { R visit(String s); }\n    public boolean equals(Object o) { return false; }\n    protected int n;\n    java.util.Map<String, Integer> sorted = new java.util.TreeMap<>();\n    int f(Visitor<Integer> v) { return v.visit(\"a\"); }\n    int g() { return f(s -> s.length()); }\n}\n";
-		Assert.Equal("using System.Collections.Generic;\n\ninternal sealed class Z\n{\n\tinternal delegate R Visitor<R>(string s);\n\tpublic override bool Equals(object o)\n\t{\n\t\treturn false;\n\t}\n\tprotected internal int n;\n\tinternal SortedDictionary<string, int> sorted = new SortedDictionary<string, int>();\n\tinternal int f(Visitor<int> v)\n\t{\n\t\treturn v(\"a\");\n\t}\n\tinternal int g()\n\t{\n\t\treturn f(s => s.Length);\n\t}\n}", Run.Snippet(java));
+		string java = "final class Z {\n    interface Visitor<R> { R visit(String s); }\n    public boolean equals(Object o) { return false; }\n    protected int n;\n    java.util.Map<String, Integer> sorted = new java.util.TreeMap<>();\n    int f(Visitor<Integer> v) { return v.visit(\"a\"); }\n    int g() { return f(s -> s.length()); }\n    Visitor<Integer> make() { return s -> 1; }\n    int h() { return make().visit(\"b\"); }\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal sealed class Z\n{\n\tinternal delegate R Visitor<R>(string s);\n\tpublic override bool Equals(object o)\n\t{\n\t\treturn false;\n\t}\n\tprotected internal int n;\n\tinternal SortedDictionary<string, int> sorted = new SortedDictionary<string, int>();\n\tinternal int f(Visitor<int> v)\n\t{\n\t\treturn v(\"a\");\n\t}\n\tinternal int g()\n\t{\n\t\treturn f(s => s.Length);\n\t}\n\tinternal Visitor<int> make()\n\t{\n\t\treturn s => 1;\n\t}\n\tinternal int h()\n\t{\n\t\treturn make()(\"b\");\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]

@@ -444,6 +444,17 @@ internal static class CSharpBuilder
 			if (close > open + 1 && JavaParser.SplitTopLevel(body.Substring(open + 1, close - open - 1), ',').Count == 1)
 				Convert(open + 1, body.Substring(open + 1, close - open - 1));
 		}
+		// a collection's or map's toString is the text Java writes of it
+		foreach (Match call in Regex.Matches(body, @"\.toString\s*\(\s*\)"))
+		{
+			string receiver = code[call.Index] ? _g1473.Receiver(body, call.Index + 1) : "";
+			int at = call.Index - receiver.Length;
+			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, at);
+			string text = receiver.Length == 0 || body.Substring(at, receiver.Length) != receiver ? "" : AsJavaText(receiver);
+			ConversionContext.Current.ScopeText = null;
+			if ((text.StartsWith("\"[\"") || text.StartsWith("\"{\"")) && !edits.Keys.Any(k => k <= at && at < edits[k].End || at <= k && k < call.Index + call.Length))
+				edits[at] = (call.Index + call.Length, "(" + text + ")");
+		}
 		foreach (KeyValuePair<int, (int End, string Text)> edit in edits.Reverse())
 			body = body.Substring(0, edit.Key) + edit.Value.Text + body.Substring(edit.Value.End);
 		return body;
@@ -714,6 +725,10 @@ internal static class CSharpBuilder
 				return receiver + "(";
 			return match.Value;
 		});
+		// the single method of a delegate on a receiver that is a call or an element ("make().run()" gives "make()()")
+		code = JavaParser.CodeMask(body);
+		body = Regex.Replace(body, @"(?<=[)\]])\s*\.\s*([A-Za-z_$][\w$]*)\s*\(", m =>
+			code[m.Index] && ConversionContext.FindType(ConversionContext.Current.TypeOf(_g1473.Receiver(body, m.Groups[1].Index))) is JavaType owner && owner.IsDelegate && owner.Methods.Any(x => x.Name == m.Groups[1].Value) ? "(" : m.Value);
 		return Regex.Replace(Regex.Replace(body, "\u0001\\s*\\)", ""), "\u0002\\s*\\)", ")");
 	}
 
