@@ -144,7 +144,7 @@ internal static partial class ConversionTables
 			("Collections.sort", 1, "$1.Sort()"), ("Collections.sort", 2, "$1.Sort($2)"), ("Collections.reverse", 1, "$1.Reverse()"), ("Collections.shuffle", 1, "$1.Shuffle()"),
 			("Collections.max", 1, "System.Linq.Enumerable.Max($1)"), ("Collections.min", 1, "System.Linq.Enumerable.Min($1)"), ("Collections.unmodifiableList", 1, "$1.AsReadOnly()"),
 			("Collections.emptyList", 0, "new System.Collections.Generic.List<object>()"), ("Arrays.sort", 1, "System.Array.Sort($1)"), ("Arrays.sort", 2, "System.Array.Sort($1, $2)"),
-			("Arrays.asList", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "System.Linq.Enumerable.ToList(new[] { $* })"),
+			("Arrays.asList", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Set.of", -1, "System.Linq.Enumerable.ToHashSet(new[] { $* })"),
 			("Integer.compare", 2, "$1.CompareTo($2)"), ("Double.compare", 2, "$1.CompareTo($2)"), ("Long.compare", 2, "$1.CompareTo($2)"), ("Objects.equals", 2, "object.Equals($1, $2)"),
 			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("Integer.sum", 2, "$1 + $2"), ("Long.sum", 2, "$1 + $2"), ("Double.sum", 2, "$1 + $2"),
 			("Integer.max", 2, "System.Math.Max($1, $2)"), ("Integer.min", 2, "System.Math.Min($1, $2)"),
@@ -340,7 +340,7 @@ internal static partial class ConversionTables
 		methodMappings["java.util.LinkedList.remove/0/note"] = new MemberMapping("remove", 0, null, note: ConversionCommentType.NoDoNetLinkedListRemoveMethod);
 		methodMappings["java.util.LinkedList.add/2/note"] = new MemberMapping("add", 2, null, note: ConversionCommentType.NoDoNetLinkedListTwoParameterAddMethod);
 		AddMembers("java.util.LinkedList", new (string, int, string)[] { ("addFirst", 1, ".AddFirst($1)"), ("addLast", 1, ".AddLast($1)"), ("getFirst", 0, ".First.Value"), ("getLast", 0, ".Last.Value"), ("removeFirst", 0, ".RemoveFirst()"), ("removeLast", 0, ".RemoveLast()") });
-		AddMembers("java.util.Stack", new (string, int, string)[] { ("push", 1, ".Push($1)"), ("pop", 0, ".Pop()"), ("peek", 0, ".Peek()"), ("empty", 0, ".Count == 0") });
+		AddMembers("java.util.Stack", new (string, int, string)[] { ("push", 1, ".Push($1)"), ("pop", 0, ".Pop()"), ("peek", 0, ".Peek()"), ("empty", 0, ".Count == 0"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0") });
 		foreach (string indexed in new[] { "get/1", "set/2", "elementAt/1", "remove/1", "insertElementAt/2" })
 			methodMappings["java.util.Stack." + indexed + "/index"] = new MemberMapping(indexed.Split('/')[0], int.Parse(indexed.Split('/')[1]), null, note: ConversionCommentType.StackIndexing);
 		foreach (string queue in new[] { "Queue", "Deque", "ArrayDeque" })

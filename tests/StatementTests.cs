@@ -13,8 +13,8 @@ public class StatementTests
 	[Fact]
 	public void ArrayLengthSuperFinalLocalsAndBracelessEnhancedForTakeTheirCSharpForms()
 	{
-		string java = "class B extends A {\n    void f(int[][] grid) {\n        final int k = grid[0].length + \"ab\".toCharArray().length;\n        for (int[] row : grid) super.g(row.length);\n    }\n}\n";
-		Assert.Equal("internal class B : A\n{\n\tinternal virtual void f(int[][] grid)\n\t{\n\t\tint k = grid[0].Length + \"ab\".ToCharArray().Length;\n\t\tforeach (int[] row in grid) base.g(row.Length);\n\t}\n}", Run.Snippet(java));
+		string java = "class B extends A {\n    void f(int[][] grid) {\n        var cs = \"ab\".toCharArray();\n        final int k = grid[0].length + cs.length;\n        for (int[] row : grid) super.g(row.length);\n    }\n}\n";
+		Assert.Equal("internal class B : A\n{\n\tinternal virtual void f(int[][] grid)\n\t{\n\t\tvar cs = \"ab\".ToCharArray();\n\t\tint k = grid[0].Length + cs.Length;\n\t\tforeach (int[] row in grid) base.g(row.Length);\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]

@@ -582,7 +582,11 @@ internal static class CSharpBuilder
 						netFormat = flags.Contains(',') ? "N0" : flags.Contains('0') && width.Length > 0 ? "D" + width : "";
 						break;
 					case 'f':
-						netFormat = (flags.Contains(',') ? "N" : "F") + (precision.Length > 0 ? precision : "6");
+						int decimals = precision.Length > 0 ? int.Parse(precision) : 6;
+						// zeros pad the width: the digits of a custom format ("%05.1f" gives "000.0")
+						netFormat = flags.Contains('0') && width.Length > 0 && !flags.Contains(',')
+							? new string('0', Math.Max(1, int.Parse(width) - decimals - (decimals > 0 ? 1 : 0))) + (decimals > 0 ? "." + new string('0', decimals) : "")
+							: (flags.Contains(',') ? "N" : "F") + decimals;
 						break;
 					case 'e':
 						netFormat = (conversion == 'E' ? "E" : "e") + (precision.Length > 0 ? precision : "6");
@@ -723,12 +727,20 @@ internal static class CSharpBuilder
 				return member == "ordinal" ? "((int)" + receiver + "\u0002" : receiver + ".ToString(";
 			if (owner != null && owner.IsDelegate && receiver.Length > 0 && owner.Methods.Any(m => m.Name == member))
 				return receiver + "(";
+			if (owner != null && IsEnumClass(owner) && member == "name" && count == 0 && !owner.Methods.Any(m => m.Name == member))
+				return (receiver.Length > 0 ? receiver + "." : "") + "ToString(";
 			return match.Value;
 		});
-		// the single method of a delegate on a receiver that is a call or an element ("make().run()" gives "make()()")
+		// on a receiver that is a call or an element: the single method of a delegate ("make().run()" gives "make()()"), an enum class's name
 		code = JavaParser.CodeMask(body);
 		body = Regex.Replace(body, @"(?<=[)\]])\s*\.\s*([A-Za-z_$][\w$]*)\s*\(", m =>
-			code[m.Index] && ConversionContext.FindType(ConversionContext.Current.TypeOf(_g1473.Receiver(body, m.Groups[1].Index))) is JavaType owner && owner.IsDelegate && owner.Methods.Any(x => x.Name == m.Groups[1].Value) ? "(" : m.Value);
+		{
+			if (!code[m.Index] || ConversionContext.FindType(ConversionContext.Current.TypeOf(_g1473.Receiver(body, m.Groups[1].Index))) is not JavaType owner)
+				return m.Value;
+			if (owner.IsDelegate && owner.Methods.Any(x => x.Name == m.Groups[1].Value))
+				return "(";
+			return m.Groups[1].Value == "name" && IsEnumClass(owner) && Regex.IsMatch(body.Substring(m.Index + m.Length), @"^\s*\)") ? ".ToString(" : m.Value;
+		});
 		return Regex.Replace(Regex.Replace(body, "\u0001\\s*\\)", ""), "\u0002\\s*\\)", ")");
 	}
 

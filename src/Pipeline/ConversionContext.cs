@@ -151,17 +151,23 @@ internal sealed class ConversionContext
 		// the members every object has, in the forms the call step gave them
 		if (count == 0 && member is "ToString" or "GetHashCode")
 			return member == "ToString" ? "String" : "int";
-		if (owner != null && owner.Kind == TypeDeclarationKind.EnumType && member == "values" && count == 0)
-			return owner.Name + "[]";
+		if (owner != null && owner.Kind == TypeDeclarationKind.EnumType && (member == "values" && count == 0 || member == "valueOf" && count == 1))
+			return owner.Name + (count == 0 ? "[]" : "");
 		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
 			if (t.Methods.FirstOrDefault(m => m.Name == member && m.ParameterList.Count == count) is JavaMember method)
 				return method.Type;
 		// the greatest or least element of a collection is of its element type
 		if (System.Text.RegularExpressions.Regex.IsMatch(callee, @"^(java\.util\.)?Collections\.(max|min)$") && TypeOf(arguments.Split(',')[0]) is string collection && collection.Contains('<'))
 			return collection.Substring(collection.IndexOf('<') + 1, collection.Length - collection.IndexOf('<') - 2).Trim();
-		// an array's stream and list are of its element type
-		if (System.Text.RegularExpressions.Regex.Match(callee, @"^(?:java\.util\.)?Arrays\.(stream|asList)$") is { Success: true } arrayCall && count == 1 && TypeOf(arguments) is string elements && elements.EndsWith("[]"))
-			return (arrayCall.Groups[1].Value == "stream" ? "Stream<" : "List<") + elements.Substring(0, elements.Length - 2).Trim() + ">";
+		// a list or set of the arguments is of their type; an array's stream and list are of its element type
+		if (System.Text.RegularExpressions.Regex.Match(callee, @"^(?:java\.util\.)?(?:Arrays\.(stream|asList)|(List|Set)\.of)$") is { Success: true } factory && count > 0)
+		{
+			string first = TypeOf(JavaParser.SplitTopLevel(arguments, ',')[0]);
+			bool array = count == 1 && first.EndsWith("[]") && (factory.Groups[1].Value == "stream" || !Keywords.IsPrimitiveType(first[..^2].Trim()));
+			string kind = factory.Groups[1].Value == "stream" ? "Stream" : factory.Groups[2].Success ? factory.Groups[2].Value : "List";
+			if (first.Length > 0 && (array || kind != "Stream"))
+				return kind + "<" + (array ? first[..^2].Trim() : first) + ">";
+		}
 		// a static member of the Java API is typed by its class's name
 		if (receiverType.Length == 0 && dot > 0 && char.IsUpper(callee[0]))
 			receiverType = callee.Substring(0, dot);

@@ -91,8 +91,11 @@ internal static class PassConverter
 						method.Locals.Clear();
 						foreach ((string parameterType, string name) in method.ParameterList)
 							method.Locals[name] = parameterType;
+						// a var local is typed by what it is given, in the method's names
+						(ConversionContext.Current.CurrentType, ConversionContext.Current.CurrentMethod) = (type, method);
 						if (method.BodyEnd > method.HeaderEnd)
 							RecordLocals(unit, method);
+						(ConversionContext.Current.CurrentType, ConversionContext.Current.CurrentMethod) = (null, null);
 					}
 					break;
 				case ConversionPasses.FieldInitializers:
@@ -144,17 +147,22 @@ internal static class PassConverter
 			if (declaration.StartsWith("final ", System.StringComparison.Ordinal))
 				declaration = declaration.Substring(6).Trim();
 			(string type, string name) = JavaParser.SplitDeclaration(declaration);
-			// a var local takes the type of what creates it
-			if (type == "var" && equals >= 0)
-				type = Regex.Match(statement.Substring(equals + 1).Trim(), @"^new\s+(.+)$") is { Success: true } creation ? creation.Groups[1].Value.Trim() : ConversionContext.Current.TypeOf(statement.Substring(equals + 1));
-			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type) && !statementWords.Contains(name))
+			// the statement to its end, past the calls of its first initializer
+			string Whole()
 			{
-				method.Locals[name] = type;
-				// the further declarators of the statement ("int a = 1, b = new B(2)") are of its type, to its end
 				int end = i;
 				for (int depth = 0; end < body.Length && !(code[end] && depth == 0 && (body[end] == ';' || body[end] == ')' && i < end)); end++)
 					depth += !code[end] ? 0 : "([{".IndexOf(body[end]) >= 0 ? 1 : ")]}".IndexOf(body[end]) >= 0 ? -1 : 0;
-				foreach (string declarator in JavaParser.SplitTopLevel(body.Substring(statementStart, end - statementStart), ',').Skip(1))
+				return body.Substring(statementStart, end - statementStart);
+			}
+			// a var local takes the type of what creates it
+			if (type == "var" && equals >= 0)
+				type = Regex.Match(statement.Substring(equals + 1).Trim(), @"^new\s+(.+)$") is { Success: true } creation ? creation.Groups[1].Value.Trim() : ConversionContext.Current.TypeOf(Whole().Substring(Whole().IndexOf('=') + 1));
+			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type) && !statementWords.Contains(name))
+			{
+				method.Locals[name] = type;
+				// the further declarators of the statement ("int a = 1, b = new B(2)") are of its type
+				foreach (string declarator in JavaParser.SplitTopLevel(Whole(), ',').Skip(1))
 					if (Regex.Match(declarator, @"^\s*([A-Za-z_$][\w$]*)\s*(=|$)") is { Success: true } further)
 						method.Locals.TryAdd(further.Groups[1].Value, type);
 			}
