@@ -387,6 +387,7 @@ internal static partial class ConversionTables
 			methodMappings["java.util." + map + ".entrySet/0"] = new MemberMapping("entrySet", 0, "." + HelperClasses.HashMapEntrySetHelperMethodName + "()", HelperClassKind.HashMapHelper);
 			methodMappings["java.util." + map + ".putAll/1"] = new MemberMapping("putAll", 1, "." + HelperClasses.HashMapPutAllHelperMethodName + "($1)", HelperClassKind.HashMapHelper);
 		}
+		AddMembers("java.util.Collection", new (string, int, string)[] { ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0"), ("iterator", 0, ".GetEnumerator()") });
 		foreach (string set in new[] { "HashSet", "Set", "TreeSet" })
 		{
 			AddMembers("java.util." + set, setMembers);
@@ -413,6 +414,7 @@ internal static partial class ConversionTables
 			(new[] { "Long" }, "parseLong/1=long toString/1=String valueOf/1=Long"),
 			(new[] { "Double" }, "parseDouble/1=double toString/1=String valueOf/1=Double"),
 			(new[] { "Boolean" }, "parseBoolean/1=boolean"),
+			(new[] { "Objects" }, "equals/2=boolean"),
 			(new[] { "Math" }, "round/1=long sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double"),
 			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 map/1=Stream<Object> mapToInt/1=Stream<Integer> mapToDouble/1=Stream<Double> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
 			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")

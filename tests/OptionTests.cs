@@ -15,6 +15,8 @@ public class OptionTests
 			"\tpublic virtual string Name\n\t{\n\t\tget\n\t\t{\n\t\t\treturn name;\n\t\t}\n\t\tset\n\t\t{\n\t\t\tname = value.Trim();\n\t\t}\n\t}\n" +
 			"\tpublic virtual int Age\n\t{\n\t\tget\n\t\t{\n\t\t\treturn age;\n\t\t}\n\t\tinternal set\n\t\t{\n\t\t\tthis.age = value;\n\t\t}\n\t}\n" +
 			"\tpublic virtual bool Adult\n\t{\n\t\tget\n\t\t{\n\t\t\treturn age >= 18;\n\t\t}\n\t}\n\tinternal virtual void greet(Person other)\n\t{\n\t\tother.Name = Name;\n\t\tAge = other.Age + 1;\n\t\tbool grown = ((Person) other).Adult;\n\t}\n}", Run.Snippet(Person));
+		// a property named like a Java type that C# spells otherwise stays a method
+		Assert.Contains("\tinternal virtual bool isLong()\n", Run.Snippet("class F {\n    int m;\n    boolean isLong() { return m > 1; }\n}\n"));
 		Run.WithSettings(() => ConversionOptions.ConvertMethodsToPropertiesIncludeIsPrefixMethods = false, () => Assert.Contains("\tpublic virtual bool isAdult()\n", Run.Snippet(Person)));
 		Run.WithSettings(() => ConversionOptions.ConvertMethodsToProperties = false, () => Assert.Contains("\t\tother.setName(getName());\n", Run.Snippet(Person)));
 	}

@@ -1561,6 +1561,9 @@ internal static class CSharpBuilder
 		return isDeclaredType && nullableTypes.TryGetValue(spelled, out Func<bool> nullable) && nullable() ? spelled + "?" : spelled;
 	}
 
+	/// <summary>The name is one of a Java type that the C# is written with another name of ("Long" gives "long").</summary>
+	internal static bool IsSpelledOtherwise(string name) => SpellTypeName(name, false, false) != name;
+
 	private static string SpellTypeName(string name, bool isTypeArgument, bool isDeclaredType)
 	{
 		if (ConversionTables.GetConstantName(name) is { Length: > 0 } constant)

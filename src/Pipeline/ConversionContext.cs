@@ -149,8 +149,8 @@ internal sealed class ConversionContext
 		string receiverType = dot < 0 ? "" : TypeOf(callee.Substring(0, dot));
 		JavaType owner = dot < 0 ? CurrentType : FindType(receiverType) ?? (dot > 0 ? FindType(callee.Substring(0, dot)) : null);
 		// the members every object has, in the forms the call step gave them
-		if (count == 0 && member is "ToString" or "GetHashCode")
-			return member == "ToString" ? "String" : "int";
+		if (count == 0 && member is "ToString" or "GetHashCode" or "toString" or "hashCode")
+			return member is "ToString" or "toString" ? "String" : "int";
 		if (owner != null && owner.Kind == TypeDeclarationKind.EnumType && (member == "values" && count == 0 || member == "valueOf" && count == 1))
 			return owner.Name + (count == 0 ? "[]" : "");
 		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
@@ -169,8 +169,8 @@ internal sealed class ConversionContext
 				return kind + "<" + (array ? first[..^2].Trim() : first) + ">";
 		}
 		// a static member of the Java API is typed by its class's name
-		if (receiverType.Length == 0 && dot > 0 && char.IsUpper(callee[0]))
-			receiverType = callee.Substring(0, dot);
+		if (receiverType.Length == 0 && dot > 0 && (char.IsUpper(callee[0]) || callee.StartsWith("java.", StringComparison.Ordinal)))
+			receiverType = System.Text.RegularExpressions.Regex.Replace(callee.Substring(0, dot), @"^java\.(?:[a-z]\w*\.)*", "");
 		return receiverType.Length == 0 ? "" : ConversionTables.GetReturnType(receiverType, member, count);
 	}
 

@@ -39,8 +39,8 @@ internal static class PropertyConversion
 		{
 			Match accessor = Regex.Match(getter.Name, Options.ConversionOptions.ConvertMethodsToPropertiesIncludeIsPrefixMethods && (getter.Type == "boolean" || getter.Type == "Boolean") ? "^(?:get|is)([A-Z][\\w$]*)$" : "^get([A-Z][\\w$]*)$");
 			string name = accessor.Groups[1].Value;
-			// a name the type already has, or an override of a method that the conversion does not declare, stays a method
-			if (!accessor.Success || name == type.Name || type.Members.Any(m => m.Name == name) || type.NestedTypes.Any(t => t.Name == name) || !names.Add(name)
+			// a name the type already has, one of a Java type that C# spells otherwise ("Long"), or an override of a method that the conversion does not declare, stays a method
+			if (!accessor.Success || name == type.Name || CSharpBuilder.IsSpelledOtherwise(name) || type.Members.Any(m => m.Name == name) || type.NestedTypes.Any(t => t.Name == name) || !names.Add(name)
 				|| getter.HasAnnotation("Override") && !Supertypes(type).Any(s => s.Methods.Any(m => m.Name == getter.Name && m.ParameterList.Count == 0)))
 				continue;
 			Property property = new() { Owner = type.FullName, Name = name, Type = getter.Type, Getter = getter.Name };
