@@ -41,8 +41,8 @@ public class StatementTests
 	[Fact]
 	public void CStyleArraysJaggedInitializersAndDiamondsInArgumentsTakeTheirCSharpForms()
 	{
-		string java = "java.util.Map<String, java.util.List<Integer>> m = new java.util.HashMap<>();\nvoid f(int a[]) {\n    int[][] j = {{1}, {2, 3}};\n    m.put(\"k\", new java.util.ArrayList<>());\n}\n";
-		Assert.Equal("using System.Collections.Generic;\n\ninternal Dictionary<string, List<int>> m = new Dictionary<string, List<int>>();\ninternal virtual void f(int[] a)\n{\n\tint[][] j = {new int[] {1}, new int[] {2, 3}};\n\tm[\"k\"] = new List<int>();\n}", Run.Snippet(java));
+		string java = "java.util.Map<String, java.util.List<Integer>> m = new java.util.HashMap<>();\nvoid f(int a[]) {\n    int[][] j = {{1}, {2, 3}};\n    m.put(\"k\", new java.util.ArrayList<>());\n    m.put(\"e\", java.util.Collections.emptyList());\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal Dictionary<string, List<int>> m = new Dictionary<string, List<int>>();\ninternal virtual void f(int[] a)\n{\n\tint[][] j = {new int[] {1}, new int[] {2, 3}};\n\tm[\"k\"] = new List<int>();\n\tm[\"e\"] = new List<int>();\n}", Run.Snippet(java));
 	}
 
 	[Fact]

@@ -318,13 +318,14 @@ internal static class CSharpBuilder
 	/// A diamond whose type arguments the declaration does not give takes those of what receives
 	/// it: the variable assigned, the method's return type, the value or element type of the map or
 	/// collection it is put or added to ("m.put(k, new ArrayList&lt;&gt;())" for a Map&lt;K, List&lt;V&gt;&gt; gives
-	/// "new ArrayList&lt;V&gt;()"), or the parameter of the conversion's method it is passed to.
+	/// "new ArrayList&lt;V&gt;()"), or the parameter of the conversion's method it is passed to. An empty
+	/// collection of Collections is the creation of one so typed ("Collections.emptyList()" gives "new ArrayList&lt;V&gt;()").
 	/// </summary>
 	private static string DiamondArguments(string body, JavaMember method)
 	{
 		ConversionContext context = ConversionContext.Current;
 		bool[] code = JavaParser.CodeMask(body);
-		return Regex.Replace(body, @"\bnew\s+[\w.]+\s*<>", m =>
+		return Regex.Replace(body, @"\bnew\s+[\w.]+\s*<>|(?<![\w$.])(?:java\.util\.)?Collections\.empty(List|Set|Map)\s*\(\s*\)", m =>
 		{
 			if (!code[m.Index])
 				return m.Value;
@@ -370,6 +371,8 @@ internal static class CSharpBuilder
 					target = called.ParameterList[index].Type;
 			}
 			int generic = target.IndexOf('<');
+			if (m.Groups[1].Success)
+				return generic < 0 || !target.EndsWith(">") ? m.Value : "new " + (m.Groups[1].Value == "List" ? "ArrayList" : "Hash" + m.Groups[1].Value) + target.Substring(generic) + "()";
 			return generic < 0 || !target.EndsWith(">") ? m.Value : m.Value.Substring(0, m.Value.Length - 2) + target.Substring(generic);
 		});
 	}
