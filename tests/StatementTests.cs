@@ -50,6 +50,10 @@ public class StatementTests
 	{
 		string java = "class Outer {\n    int count;\n    interface Task { void run(int x); void stop(); }\n    class Inner { int next() { return ++count; } }\n    Task make(final String name) {\n        int local = 1;\n        return new Task() {\n            public void run(int x) { count += x + local; }\n            public void stop() { count = name.length(); }\n        };\n    }\n    Inner inner() { return new Inner(); }\n}\n";
 		Assert.Equal("internal class Outer\n{\n\tinternal int count;\n\tinternal interface Task\n\t{\n\t\tvoid run(int x);\n\t\tvoid stop();\n\t}\n\tinternal class Inner\n\t{\n\t\tinternal readonly Outer outerInstance;\n\t\tinternal Inner(Outer outerInstance)\n\t\t{\n\t\t\tthis.outerInstance = outerInstance;\n\t\t}\n\t\tinternal virtual int next()\n\t\t{\n\t\t\treturn ++outerInstance.count;\n\t\t}\n\t}\n\tinternal virtual Task make(in string name)\n\t{\n\t\tint local = 1;\n\t\treturn new TaskAnonymousInnerClass(this, name, local);\n\t}\n\n\tprivate class TaskAnonymousInnerClass : Task\n\t{\n\t\tprivate readonly Outer outerInstance;\n\t\tprivate readonly string name;\n\t\tprivate readonly int local;\n\n\t\tpublic TaskAnonymousInnerClass(Outer outerInstance, string name, int local)\n\t\t{\n\t\t\tthis.outerInstance = outerInstance;\n\t\t\tthis.name = name;\n\t\t\tthis.local = local;\n\t\t}\n\n\t\tpublic void run(int x)\n\t\t{\n\t\t\touterInstance.count += x + local;\n\t\t}\n\t\tpublic void stop()\n\t\t{\n\t\t\touterInstance.count = name.Length;\n\t\t}\n\t}\n\tinternal virtual Inner inner()\n\t{\n\t\treturn new Inner(this);\n\t}\n}", Run.Snippet(java));
+		// the anonymous classes of two methods have a name each
+		string two = Run.Snippet("class O {\n    interface T { void a(); void b(); }\n    T f() { return new T() { public void a() { } public void b() { } }; }\n    T g() { return new T() { public void a() { } public void b() { } }; }\n}\n");
+		Assert.Contains("\t\treturn new TAnonymousInnerClass(this);\n", two);
+		Assert.Contains("\t\treturn new TAnonymousInnerClass2(this);\n", two);
 	}
 
 	[Fact]

@@ -931,6 +931,8 @@ internal static class CSharpBuilder
 	private static string AnonymousClasses(JavaUnit unit)
 	{
 		List<Edit> edits = new();
+		// the names given in the unit, each once
+		HashSet<string> named = new();
 		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType))
 		{
 			foreach (JavaMember method in type.Methods.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd))
@@ -959,7 +961,7 @@ internal static class CSharpBuilder
 						continue;
 					}
 					string className = simpleName + "AnonymousInnerClass";
-					for (int n = 2; unit.AllTypes.Any(t => t.Name == className) || classes.ToString().Contains(" " + className + " "); n++)
+					for (int n = 2; unit.AllTypes.Any(t => t.Name == className) || !named.Add(className); n++)
 						className = simpleName + "AnonymousInnerClass" + n;
 					ConversionContext.GeneratedClasses.Add(className);
 					string nl = unit.NewLine;
