@@ -77,6 +77,8 @@ public class ApiTests
 		Assert.Equal("using System;\n\ninternal class S\n{\n\tinternal enum Color\n\t{\n\t\tRED, GREEN\n\t}\n\tinternal virtual void f(Color c)\n\t{\n\t\tforeach (Color col in Enum.GetValues<Color>()) Console.WriteLine(((int)col) + col.ToString());\n\t\tColor r = Enum.Parse<Color>(\"RED\");\n\t\tint k = c.CompareTo(r) + Enum.GetValues<Color>().Length;\n\t}\n}", Run.Snippet(java));
 		// an enum that is a class has its name as ToString
 		Assert.Contains("\treturn d.ToString() + d.next().ToString();\n", Run.Snippet("class S {\n    enum Dir { N, E; Dir next() { return E; } }\n    String g(Dir d) { return d.name() + d.next().name(); }\n}\n"));
+		// on a call's result too
+		Assert.Contains("\t\treturn Enum.Parse<Color>(\"A\").CompareTo(Color.B);\n", Run.Snippet("class M {\n    enum Color { A, B }\n    int f() { return Color.valueOf(\"A\").compareTo(Color.B); }\n}\n"));
 	}
 
 	[Fact]

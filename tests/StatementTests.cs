@@ -32,6 +32,13 @@ public class StatementTests
 	}
 
 	[Fact]
+	public void ArrowArmsWithConditionalsAndSwitchesWithinAreSections()
+	{
+		string java = "int f(int c, int d, boolean b) {\n    int r;\n    switch (c) {\n        case 1 -> r = b ? 1 : 2;\n        case 2 -> r = switch (d) {\n            case 1 -> 3;\n            default -> 4;\n        };\n        default -> r = 0;\n    }\n    return r;\n}\n";
+		Assert.Equal("internal virtual int f(int c, int d, bool b)\n{\n\tint r;\n\tswitch (c)\n\t{\n\tcase 1:\n\t\tr = b ? 1 : 2;\n\t\tbreak;\n\tcase 2:\n\t\tr = d switch\n\t\t{\n\t\t\t1 => 3,\n\t\t\t_ => 4\n\t\t};\n\t\tbreak;\n\tdefault:\n\t\tr = 0;\n\t\tbreak;\n\t}\n\treturn r;\n}", Run.Snippet(java));
+	}
+
+	[Fact]
 	public void TryWithResourcesBecomesUsingBlocksAndSynchronizedLocks()
 	{
 		string java = "synchronized void f(String p) {\n    try (java.io.BufferedReader r = new java.io.BufferedReader(new java.io.FileReader(p)); java.io.BufferedReader q = r) {\n        r.readLine();\n    } finally {\n        synchronized (this) { g(); }\n    }\n}\n";

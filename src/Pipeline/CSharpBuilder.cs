@@ -742,7 +742,11 @@ internal static class CSharpBuilder
 				return m.Value;
 			if (owner.IsDelegate && owner.Methods.Any(x => x.Name == m.Groups[1].Value))
 				return "(";
-			return m.Groups[1].Value == "name" && IsEnumClass(owner) && Regex.IsMatch(body.Substring(m.Index + m.Length), @"^\s*\)") ? ".ToString(" : m.Value;
+			bool none = Regex.IsMatch(body.Substring(m.Index + m.Length), @"^\s*\)");
+			if (m.Groups[1].Value == "name" && IsEnumClass(owner) && none)
+				return ".ToString(";
+			// the methods every object has, and an enum's compareTo
+			return ObjectMethods.TryGetValue(m.Groups[1].Value + "/" + (none ? 0 : 1), out string objectMethod) && !owner.Methods.Any(x => x.Name == objectMethod) ? "." + objectMethod + "(" : m.Value;
 		});
 		return Regex.Replace(Regex.Replace(body, "\u0001\\s*\\)", ""), "\u0002\\s*\\)", ")");
 	}

@@ -137,9 +137,9 @@ internal static class ConversionBase
 					breakBeforeCode = true;
 				else if (c == ':' && parens == 0 && (i + 1 >= text.Length || text[i + 1] != ':'))
 				{
-					// the statements after a case label go on the lines below it
+					// the statements after a case label go on the lines below it; an arrow arm's colon is its conditional's
 					string sofar = lines[^1].Text.ToString().Trim();
-					breakBeforeCode = IsCaseLabel(sofar) && sofar.IndexOf(':') == sofar.Length - 1;
+					breakBeforeCode = IsCaseLabel(sofar) && sofar.IndexOf(':') == sofar.Length - 1 && !sofar.Contains("->");
 				}
 			}
 			previous = c;

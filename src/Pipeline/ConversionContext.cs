@@ -140,8 +140,8 @@ internal sealed class ConversionContext
 				return callee.Substring(1, close - 1).Trim();
 		}
 		// a simple enum's values, in the form the call step gave them
-		if (System.Text.RegularExpressions.Regex.Match(callee, @"^System\.Enum\.GetValues<(.+)>$") is { Success: true } values)
-			return values.Groups[1].Value + "[]";
+		if (System.Text.RegularExpressions.Regex.Match(callee, @"^System\.Enum\.(GetValues|Parse)<(.+)>$") is { Success: true } values)
+			return values.Groups[2].Value + (values.Groups[1].Value == "GetValues" ? "[]" : "");
 		string arguments = e.Substring(open + 1, e.Length - open - 2);
 		int count = arguments.Trim().Length == 0 ? 0 : JavaParser.SplitTopLevel(arguments, ',').Count;
 		int dot = callee.LastIndexOf('.');

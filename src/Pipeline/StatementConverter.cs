@@ -193,7 +193,8 @@ internal static class StatementConverter
 			string enumName = block.SwitchEnumTypeName;
 			if (block.SwitchOnEnumClass)
 				subject = Copyright_LorriVik_g261._g267(enumLine, enumLine.IndexOf('('));
-			List<string> inner = lines.GetRange(i + 2, end - i - 2);
+			// the switches within it first
+			List<string> inner = ConvertSwitches(lines.GetRange(i + 2, end - i - 2));
 			bool isExpression = header.Groups["prefix"].Value.Length > 0 || end + 1 < lines.Count && lines[end] == "};";
 			// a switch expression with block arms stays as it is, under its note
 			if (isExpression && inner.Any(l => l.StartsWith("yield ") || l.EndsWith("->")))
@@ -227,8 +228,15 @@ internal static class StatementConverter
 			{
 				result.Add(header.Groups["prefix"].Value + "switch (" + subject + ")");
 				result.Add("{");
-				for (int a = 0; a < inner.Count; a++)
+				for (int a = 0, depth = 0; a < inner.Count; a++)
 				{
+					// the blocks within a section are their statements'
+					if (depth > 0 || inner[a] == "{")
+					{
+						result.Add(inner[a]);
+						depth += inner[a] == "{" ? 1 : inner[a].StartsWith("}") ? -1 : 0;
+						continue;
+					}
 					Match m = arrowArm.Match(inner[a]);
 					Match colon = Regex.Match(inner[a], @"^case\s+(.+?)\s*:$");
 					if (colon.Success)
@@ -238,7 +246,8 @@ internal static class StatementConverter
 						result.Add(m.Groups["default"].Success ? "default:" : string.Join(" ", TextScanner.SplitTopLevel(m.Groups["labels"].Value, ',', false).Select(l => "case " + Qualify(l.Trim(), enumName) + ":")));
 						if (m.Groups["body"].Value.Length > 0)
 							result.Add(m.Groups["body"].Value);
-						else if (a + 1 < inner.Count && inner[a + 1] == "{")
+						// a block arm, or a statement that goes on in a block ("next = switch (c)" and its arms), takes the block
+						if ((m.Groups["body"].Value.Length == 0 || !m.Groups["body"].Value.EndsWith(';')) && a + 1 < inner.Count && inner[a + 1] == "{")
 						{
 							int blockEnd = BlockEnd(inner, a + 1);
 							result.AddRange(inner.GetRange(a + 1, blockEnd - a));
