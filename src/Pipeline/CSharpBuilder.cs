@@ -137,7 +137,7 @@ internal static class CSharpBuilder
 						edits.Add(new Edit { Start = member.TypeStart, End = member.HeaderEnd, Text = member.Type + " " + member.Name });
 				}
 				else if (member.Kind != StatementKind.Other)
-					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = MethodHeader(member) + ConstructorCall(unit, member).Initializer + (member.Kind == StatementKind.MethodHeader ? " " : "") });
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = MethodHeader(member) + Initializer(unit, type, member) + (member.Kind == StatementKind.MethodHeader ? " " : "") });
 				if (member.Kind == StatementKind.MethodHeader && member.BodyEnd > member.HeaderEnd)
 					edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Body(unit, type, member) });
 			}
@@ -236,6 +236,24 @@ internal static class CSharpBuilder
 			body = "\r\n" + InitializeCall("\r\n") + InstanceInitializerCode(unit, type) + body;
 		else if (method.IsConstructor && !initializer.StartsWith(" : this"))
 			body = InstanceInitializerCode(unit, type) + body;
+		return Code(unit, type, method, body);
+	}
+
+	/// <summary>The constructor's call of another constructor (" : base(...)"), its arguments converted as the body's code is.</summary>
+	private static string Initializer(JavaUnit unit, JavaType type, JavaMember constructor)
+	{
+		string initializer = ConstructorCall(unit, constructor).Initializer;
+		int open = initializer.IndexOf('(');
+		if (open < 0 || initializer.Length - open <= 2)
+			return initializer;
+		string call = initializer.Contains(" : this") ? "this" : "super";
+		string converted = Code(unit, type, constructor, call + initializer.Substring(open) + ";").Trim();
+		return initializer.Substring(0, open) + converted.Substring(converted.IndexOf('('), converted.LastIndexOf(')') + 1 - converted.IndexOf('('));
+	}
+
+	/// <summary>Code of a method, converted in the method's names.</summary>
+	private static string Code(JavaUnit unit, JavaType type, JavaMember method, string body)
+	{
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
@@ -362,11 +380,14 @@ internal static class CSharpBuilder
 				string receiverType = call.Success && call.Groups[1].Success ? context.TypeOf(call.Groups[1].Value) : "";
 				List<string> typeArguments = receiverType.Contains('<') ? JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',').Select(a => a.Trim()).ToList() : new List<string>();
 				string member = call.Success ? call.Groups[2].Value : "";
+				// a constructor's call of another of its type's or of its base's
+				JavaType constructed = member == "this" && !call.Groups[1].Success ? context.CurrentType : member == "super" && !call.Groups[1].Success ? context.CurrentType?.BaseClass : null;
+				member = constructed?.Name ?? member;
 				if (typeArguments.Count == 2 && (member == "put" || member == "putIfAbsent" || member == "computeIfAbsent" || member == "getOrDefault"))
 					target = typeArguments[1];
 				else if (typeArguments.Count == 1 && (member == "add" || member == "push" || member == "offer" || member == "addLast" || member == "addFirst"))
 					target = typeArguments[0];
-				else if (call.Success && (call.Groups[1].Success ? ConversionContext.FindType(receiverType) : context.CurrentType) is JavaType owner
+				else if (call.Success && (call.Groups[1].Success ? ConversionContext.FindType(receiverType) : constructed ?? context.CurrentType) is JavaType owner
 					&& owner.Methods.FirstOrDefault(x => x.Name == member && x.ParameterList.Count > index) is JavaMember called)
 					target = called.ParameterList[index].Type;
 			}
