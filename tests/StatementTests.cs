@@ -11,6 +11,14 @@ public class StatementTests
 	}
 
 	[Fact]
+	public void MappingsApplyInFieldInitializersAndTheDeferredOnes()
+	{
+		string java = "class F {\n    static final java.util.List<String> NAMES = new java.util.ArrayList<>();\n    private final int n = NAMES.size();\n    private boolean e = NAMES.isEmpty(), f = true;\n    private int k = n + NAMES.get(0).length();\n\n    F() { }\n}\n";
+		Assert.Equal("using System.Collections.Generic;\n\ninternal class F\n{\n\tinternal static readonly List<string> NAMES = new List<string>();\n\tprivate readonly int n = NAMES.Count;\n\tprivate bool e = NAMES.Count == 0, f = true;\n\tprivate int k;\n\n\tinternal F()\n\t{\n\t\tif (!instanceFieldsInitialized)\n\t\t{\n\t\t\tInitializeInstanceFields();\n\t\t\tinstanceFieldsInitialized = true;\n\t\t}\n\t}\n\n" +
+			"\tprivate bool instanceFieldsInitialized = false;\n\n\tprivate void InitializeInstanceFields()\n\t{\n\t\tk = n + NAMES[0].Length;\n\t}\n}", Run.Snippet(java));
+	}
+
+	[Fact]
 	public void ArrayLengthSuperFinalLocalsAndBracelessEnhancedForTakeTheirCSharpForms()
 	{
 		string java = "class B extends A {\n    B(java.util.List<String> xs) { super(xs.size()); }\n    B() { this(new java.util.ArrayList<>()); }\n    void f(int[][] grid) {\n        var cs = \"ab\".toCharArray();\n        final int k = grid[0].length + cs.length;\n        for (int[] row : grid) super.g(row.length);\n    }\n}\n";

@@ -81,7 +81,7 @@ internal static class CSharpBuilder
 			}
 			List<JavaMember> deferred = DeferredInitializers(type);
 			if (deferred.Count > 0)
-				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = InstanceFieldInitialization(type, deferred, unit.NewLine, InstanceInitializers(unit, type)) });
+				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = InstanceFieldInitialization(unit, type, deferred, unit.NewLine, InstanceInitializers(unit, type)) });
 			else if (InstanceInitializers(unit, type).Length > 0 && !type.Members.Any(m => m.IsConstructor))
 				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = unit.NewLine + "public " + type.Name + "()" + unit.NewLine + "{" + InstanceInitializers(unit, type) + "}" + unit.NewLine });
 			foreach (JavaMember member in type.Members)
@@ -135,6 +135,8 @@ internal static class CSharpBuilder
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.TypeStart, Text = FieldModifiers(member) });
 					if (deferred.Contains(member))
 						edits.Add(new Edit { Start = member.TypeStart, End = member.HeaderEnd, Text = member.Type + " " + member.Name });
+					else if (member.Initializer.Length > 0 && unit.Text.IndexOf(member.Initializer, member.TypeStart, member.HeaderEnd - member.TypeStart, StringComparison.Ordinal) is int at && at > 0)
+						edits.Add(new Edit { Start = at, End = at + member.Initializer.Length, Text = FieldInitializer(unit, type, member, member.Initializer) });
 				}
 				else if (member.Kind != StatementKind.Other)
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = MethodHeader(member) + Initializer(unit, type, member) + (member.Kind == StatementKind.MethodHeader ? " " : "") });
@@ -249,6 +251,15 @@ internal static class CSharpBuilder
 		string call = initializer.Contains(" : this") ? "this" : "super";
 		string converted = Code(unit, type, constructor, call + initializer.Substring(open) + ";").Trim();
 		return initializer.Substring(0, open) + converted.Substring(converted.IndexOf('('), converted.LastIndexOf(')') + 1 - converted.IndexOf('('));
+	}
+
+	/// <summary>A field's initializer, converted as a method's code is, in its type's names.</summary>
+	private static string FieldInitializer(JavaUnit unit, JavaType type, JavaMember field, string initializer)
+	{
+		string converted = Code(unit, type, field, field.Name + " = " + initializer + ";");
+		Match assigned = Regex.Match(converted, @"(?m)^\s*" + Regex.Escape(field.Name) + @"\s*=\s*");
+		int end = converted.LastIndexOf(';');
+		return assigned.Success && end > assigned.Index + assigned.Length ? converted.Substring(assigned.Index + assigned.Length, end - assigned.Index - assigned.Length).Trim() : initializer;
 	}
 
 	/// <summary>Code of a method, converted in the method's names.</summary>
@@ -1258,14 +1269,14 @@ internal static class CSharpBuilder
 		string.Concat(InstanceInitializerBlocks(type).Select(b => Body(unit, type, b)));
 
 	/// <summary>InitializeInstanceFields with the deferred assignments, the flag that it ran, and a constructor that calls it when the type has none.</summary>
-	private static string InstanceFieldInitialization(JavaType type, List<JavaMember> deferred, string nl, string instanceInitializers)
+	private static string InstanceFieldInitialization(JavaUnit unit, JavaType type, List<JavaMember> deferred, string nl, string instanceInitializers)
 	{
 		string text = nl + "private bool " + CsharpConverter.InstanceFieldsInitialized + " = false;" + nl;
 		if (!type.Members.Any(m => m.IsConstructor))
 			text += nl + "public " + type.Name + "()" + nl + "{" + nl + InitializeCall(nl) + instanceInitializers + "}" + nl;
 		text += nl + "private void " + _g2208.InitializeInstanceFieldsName + "()" + nl + "{" + nl;
 		foreach (JavaMember field in deferred)
-			text += field.Name + " = " + type.FieldInitializers[field.Name] + ";" + nl;
+			text += field.Name + " = " + FieldInitializer(unit, type, field, type.FieldInitializers[field.Name]) + ";" + nl;
 		return text + "}" + nl;
 	}
 
