@@ -422,6 +422,8 @@ internal static partial class ConversionTables
 			foreach (string type in javaTypes)
 				foreach (string member in members.Split(' '))
 					returnTypes[QualifiedJavaName(type) + "." + member.Substring(0, member.IndexOf('='))] = member.Substring(member.IndexOf('=') + 1);
+		foreach (string exception in exceptionNames)
+			(returnTypes[exception + ".getCause/0"], returnTypes[exception + ".getMessage/0"]) = ("Throwable", "String");
 		// the Java API types the conversion knows: those it maps and those whose members it maps
 		KnownNames = typeMappings.Keys.Concat(methodMappings.Keys.Select(k => k.Substring(0, k.LastIndexOf('.', k.IndexOf('/'))))).Distinct().ToList();
 		// the names looked up while the tables were filled are looked up again in the whole tables

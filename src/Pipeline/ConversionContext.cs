@@ -171,6 +171,10 @@ internal sealed class ConversionContext
 		// a static member of the Java API is typed by its class's name
 		if (receiverType.Length == 0 && dot > 0 && (char.IsUpper(callee[0]) || callee.StartsWith("java.", StringComparison.Ordinal)))
 			receiverType = System.Text.RegularExpressions.Regex.Replace(callee.Substring(0, dot), @"^java\.(?:[a-z]\w*\.)*", "");
+		// a type of the conversion that extends one of the Java API has that type's members
+		for (JavaType t = dot > 0 ? owner : null; t != null; t = t.BaseClass)
+			if (t.BaseClass == null && t.Extends.Count > 0)
+				receiverType = t.Extends[0];
 		return receiverType.Length == 0 ? "" : ConversionTables.GetReturnType(receiverType, member, count);
 	}
 
@@ -334,8 +338,18 @@ internal sealed class ConversionContext
 		name = name.Trim();
 		string simple = name.Substring(name.LastIndexOf('.') + 1);
 		if (!typesByName.TryGetValue(simple, out List<JavaType> list) || list.Count == 0)
-			return null;
+			return name == simple && Bound(simple) is string bound ? FindType(bound) : null;
 		return list.FirstOrDefault(t => t.FullName == name || name.EndsWith("." + t.FullName, StringComparison.Ordinal)) ?? list[0];
+	}
+
+	/// <summary>The bound of a type parameter of the current method or its types ("T extends Entity" gives "Entity"), null where it has none.</summary>
+	private static string Bound(string name)
+	{
+		for (JavaType t = Current.CurrentType; t != null; t = t.Outer)
+			foreach (string parameters in new[] { t == Current.CurrentType ? Current.CurrentMethod?.TypeParameters : null, t.TypeParameters })
+				if (parameters != null && System.Text.RegularExpressions.Regex.Match(parameters, @"(?<![\w$])" + System.Text.RegularExpressions.Regex.Escape(name) + @"\s+extends\s+([\w$.]+)") is { Success: true } bound)
+					return bound.Groups[1].Value;
+		return null;
 	}
 
 	/// <summary>
