@@ -69,6 +69,17 @@ public class StatementTests
 		string two = Run.Snippet("class O {\n    interface T { void a(); void b(); }\n    T f() { return new T() { public void a() { } public void b() { } }; }\n    T g() { return new T() { public void a() { } public void b() { } }; }\n}\n");
 		Assert.Contains("\t\treturn new TAnonymousInnerClass(this);\n", two);
 		Assert.Contains("\t\treturn new TAnonymousInnerClass2(this);\n", two);
+		// one of a delegate's type with members of its own besides is its class's method, its captured locals no array creation
+		string own = Run.Snippet("class C {\n    static void f() {\n        final int base = 1;\n        int[] a = new int[]{1};\n        Runnable r = new Runnable() {\n            int calls;\n            public void run() { calls += base; }\n        };\n    }\n}\n");
+		Assert.Contains("\t\tAction r = new RunnableAnonymousInnerClass(@base).run;\n", own);
+		Assert.Contains("\tprivate class RunnableAnonymousInnerClass\n", own);
+	}
+
+	[Fact]
+	public void ALocalOfABlockThatItsEnclosingBlockDeclaresAfterIsRenamed()
+	{
+		string java = "void f(int[] xs) {\n    for (int i = 0; i < xs.length; i++) xs[i]++;\n    for (int x : xs) {\n        int t = x;\n    }\n    try { g(); } catch (RuntimeException e) { h(e); }\n    int i = 3, x = 4;\n    double e = 2.0;\n}\n";
+		Assert.Equal("using System;\n\ninternal virtual void f(int[] xs)\n{\n\tfor (int i_Conflict = 0; i_Conflict < xs.Length; i_Conflict++) xs[i_Conflict]++;\n\tforeach (int x_Conflict in xs)\n\t{\n\t\tint t = x_Conflict;\n\t}\n\ttry\n\t{\n\t\tg();\n\t}\n\tcatch (Exception e_Conflict)\n\t{\n\t\th(e_Conflict);\n\t}\n\tint i = 3, x = 4;\n\tdouble e = 2.0;\n}", Run.Snippet(java));
 	}
 
 	[Fact]

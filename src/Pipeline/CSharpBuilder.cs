@@ -238,7 +238,61 @@ internal static class CSharpBuilder
 			body = "\r\n" + InitializeCall("\r\n") + InstanceInitializerCode(unit, type) + body;
 		else if (method.IsConstructor && !initializer.StartsWith(" : this"))
 			body = InstanceInitializerCode(unit, type) + body;
-		return Code(unit, type, method, body);
+		return Code(unit, type, method, LocalScopeConflicts(body));
+	}
+
+	private static readonly Regex localDeclaration = new(@"(?<![\w$.])([A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*)\s+([A-Za-z_$][\w$]*)\s*(?=[=;:,)])");
+
+	/// <summary>
+	/// A local of a block within another block that declares the same name after it, which Java
+	/// allows and C# does not, is renamed in its block ("e" gives "e_Conflict"): a local, a for
+	/// or for-each variable and a catch parameter.
+	/// </summary>
+	private static string LocalScopeConflicts(string body)
+	{
+		bool[] code = JavaParser.CodeMask(body);
+		List<(string Name, int At, int Start, int End)> declarations = new();
+		foreach (Match m in localDeclaration.Matches(body))
+		{
+			string declared = Regex.Replace(m.Groups[1].Value, @"[\s<\[].*", "");
+			if (!code[m.Index] || !Keywords.IsPrimitiveType(declared) && declared != "var" && (Keywords.IsKeyword(declared) || !Regex.IsMatch(declared, @"^[A-Za-z_$]")) || Keywords.IsKeyword(m.Groups[2].Value))
+				continue;
+			// the scope: the statement of a for header's or catch's variable, else the block it stands in
+			Match header = Regex.Match(body.Substring(0, m.Index), @"\b(for|catch)\s*\(\s*(?:final\s+)?$");
+			int start = header.Success ? header.Index : body.LastIndexOf('{', m.Index), end;
+			while (!header.Success && start >= 0 && (!code[start] || JavaParser.MatchingBracket(body, code, start) < m.Index))
+				start = start == 0 ? -1 : body.LastIndexOf('{', start - 1);
+			if (header.Success)
+			{
+				int close = JavaParser.MatchingBracket(body, code, body.IndexOf('(', header.Index));
+				int open = close < 0 ? -1 : close + 1;
+				while (open > 0 && open < body.Length && char.IsWhiteSpace(body[open]))
+					open++;
+				end = open <= 0 || open >= body.Length ? -1 : body[open] == '{' ? JavaParser.MatchingBracket(body, code, open) : body.IndexOf(';', open);
+			}
+			else
+				end = start < 0 ? body.Length : JavaParser.MatchingBracket(body, code, start);
+			if (end <= m.Index)
+				continue;
+			declarations.Add((m.Groups[2].Value, m.Groups[2].Index, Math.Max(start, 0), end));
+			// the further declarators of the statement
+			for (int k = m.Groups[2].Index, depth = 0; k < body.Length && !(code[k] && depth == 0 && (body[k] == ';' || body[k] == ')')); k++)
+			{
+				depth += !code[k] ? 0 : "([{".IndexOf(body[k]) >= 0 ? 1 : ")]}".IndexOf(body[k]) >= 0 ? -1 : 0;
+				if (code[k] && depth == 0 && body[k] == ',' && Regex.Match(body.Substring(k + 1), @"^\s*([A-Za-z_$][\w$]*)\s*(?=[=;,])") is { Success: true } further)
+					declarations.Add((further.Groups[1].Value, k + 1 + further.Groups[1].Index, Math.Max(start, 0), end));
+			}
+		}
+		List<Edit> edits = new();
+		foreach ((string name, int at, int start, int end) in declarations)
+		{
+			if (!declarations.Any(d => d.Name == name && d.At != at && d.Start <= start && end <= d.End && (d.Start < start || end < d.End)))
+				continue;
+			string renamed = Options.ConverterOptions.GetLocalName(name, "", true);
+			foreach (Match use in Regex.Matches(body.Substring(0, end), @"(?<![\w$.])" + Regex.Escape(name) + @"(?![\w$])(?!\s*\()").Where(u => u.Index >= at && code[u.Index]))
+				edits.Add(new Edit { Start = use.Index, End = use.Index + use.Length, Text = renamed });
+		}
+		return Apply(body, edits);
 	}
 
 	/// <summary>The constructor's call of another constructor (" : base(...)"), its arguments converted as the body's code is.</summary>
@@ -988,9 +1042,10 @@ internal static class CSharpBuilder
 					JavaType target = ConversionContext.FindType(typeName);
 					string prefix = "class " + simpleName + " {";
 					JavaMember single = JavaParser.Parse(prefix + body + "}", "").Types.FirstOrDefault()?.Methods.FirstOrDefault(m => m.Kind == StatementKind.MethodHeader);
-					// one of a functional interface that became a delegate, the conversion's or the Java API's, is a lambda
-					if ((target != null && target.IsDelegate || target == null && ConversionTables.GetGenericTypeName(typeName.Split('<')[0], new List<string>()).Length > 0) && single != null
-						&& JavaParser.Parse(prefix + body + "}", "").Types[0].Members.Count == 1)
+					// one of a functional interface that became a delegate, the conversion's or the Java API's, is a lambda;
+					// with members of its own besides, the method of an instance of its class
+					bool isDelegate = (target != null && target.IsDelegate || target == null && ConversionTables.GetGenericTypeName(typeName.Split('<')[0], new List<string>()).Length > 0) && single != null;
+					if (isDelegate && JavaParser.Parse(prefix + body + "}", "").Types[0].Members.Count == 1)
 					{
 						string singleBody = body.Substring(single.HeaderEnd - prefix.Length, single.BodyEnd - single.HeaderEnd + 1);
 						edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "(" + single.Parameters + ") -> " + singleBody });
@@ -1007,11 +1062,11 @@ internal static class CSharpBuilder
 						.Where(v => Regex.IsMatch(body, @"(?<![\w$.])" + Regex.Escape(v.Item2) + @"(?![\w$])") && !Declares(body, v.Item2)).ToList();
 					if (!isStatic)
 						captured.Insert(0, (SelfType(type), "outerInstance"));
-					classes.Append(nl + nl + "private class " + className + (target?.Kind == TypeDeclarationKind.ClassType ? " extends " : " implements ") + typeName + nl + "{" + nl +
+					classes.Append(nl + nl + "private class " + className + (isDelegate ? "" : (target?.Kind == TypeDeclarationKind.ClassType ? " extends " : " implements ") + typeName) + nl + "{" + nl +
 						string.Concat(captured.Select(c => "private final " + c.Type + " " + c.Name + ";" + nl)) + nl +
 						"public " + className + "(" + string.Join(", ", captured.Select(c => c.Type + " " + c.Name)) + ")" + nl + "{" + nl + string.Concat(captured.Select(c => "this." + c.Name + " = " + c.Name + ";" + nl)) + "}" + nl + nl +
 						(isStatic ? body : OuterMembers(body, type)).Trim('\r', '\n') + nl + "}");
-					edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "new " + className + "(" + string.Join(", ", captured.Select(c => c.Name == "outerInstance" ? "this" : c.Name)) + ")" });
+					edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "new " + className + "(" + string.Join(", ", captured.Select(c => c.Name == "outerInstance" ? "this" : c.Name)) + ")" + (isDelegate ? "." + single.Name : "") });
 				}
 				if (classes.Length > 0)
 					edits.Add(new Edit { Start = method.BodyEnd + 1, End = method.BodyEnd + 1, Text = classes.ToString() });

@@ -158,7 +158,7 @@ internal static class PassConverter
 			// a var local takes the type of what creates it
 			if (type == "var" && equals >= 0)
 				type = Regex.Match(statement.Substring(equals + 1).Trim(), @"^new\s+(.+)$") is { Success: true } creation ? creation.Groups[1].Value.Trim() : ConversionContext.Current.TypeOf(Whole().Substring(Whole().IndexOf('=') + 1));
-			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type) && !statementWords.Contains(name))
+			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type.TrimEnd('[', ']')) && !statementWords.Contains(name) && !Keywords.IsPrimitiveType(name))
 			{
 				method.Locals[name] = type;
 				// the further declarators of the statement ("int a = 1, b = new B(2)") are of its type
