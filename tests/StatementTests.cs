@@ -78,8 +78,8 @@ public class StatementTests
 	[Fact]
 	public void ALocalOfABlockThatItsEnclosingBlockDeclaresAfterIsRenamed()
 	{
-		string java = "void f(int[] xs) {\n    for (int i = 0; i < xs.length; i++) xs[i]++;\n    for (int x : xs) {\n        int t = x;\n    }\n    try { g(); } catch (RuntimeException e) { h(e); }\n    int i = 3, x = 4;\n    double e = 2.0;\n}\n";
-		Assert.Equal("using System;\n\ninternal virtual void f(int[] xs)\n{\n\tfor (int i_Conflict = 0; i_Conflict < xs.Length; i_Conflict++) xs[i_Conflict]++;\n\tforeach (int x_Conflict in xs)\n\t{\n\t\tint t = x_Conflict;\n\t}\n\ttry\n\t{\n\t\tg();\n\t}\n\tcatch (Exception e_Conflict)\n\t{\n\t\th(e_Conflict);\n\t}\n\tint i = 3, x = 4;\n\tdouble e = 2.0;\n}", Run.Snippet(java));
+		string java = "void f(int[] xs) {\n    for (int i = 0; i < xs.length; i++) xs[i]++;\n    for (int x : xs) {\n        int t = x;\n    }\n    try { g(); } catch (RuntimeException e) { h(e); }\n    java.util.Arrays.asList(\"a\").forEach(s -> h(s.length()));\n    int i = 3, x = 4;\n    double e = 2.0;\n    String s = \"\";\n}\n";
+		Assert.Equal("using System;\nusing System.Linq;\n\ninternal virtual void f(int[] xs)\n{\n\tfor (int i_Conflict = 0; i_Conflict < xs.Length; i_Conflict++) xs[i_Conflict]++;\n\tforeach (int x_Conflict in xs)\n\t{\n\t\tint t = x_Conflict;\n\t}\n\ttry\n\t{\n\t\tg();\n\t}\n\tcatch (Exception e_Conflict)\n\t{\n\t\th(e_Conflict);\n\t}\n\tEnumerable.ToList(new[] { \"a\" }).ForEach(s_Conflict => h(s_Conflict.Length));\n\tint i = 3, x = 4;\n\tdouble e = 2.0;\n\tstring s = \"\";\n}", Run.Snippet(java));
 	}
 
 	[Fact]

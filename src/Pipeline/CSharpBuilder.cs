@@ -238,7 +238,7 @@ internal static class CSharpBuilder
 			body = "\r\n" + InitializeCall("\r\n") + InstanceInitializerCode(unit, type) + body;
 		else if (method.IsConstructor && !initializer.StartsWith(" : this"))
 			body = InstanceInitializerCode(unit, type) + body;
-		return Code(unit, type, method, LocalScopeConflicts(body));
+		return Code(unit, type, method, LocalScopeConflicts(body, method));
 	}
 
 	private static readonly Regex localDeclaration = new(@"(?<![\w$.])([A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*)\s+([A-Za-z_$][\w$]*)\s*(?=[=;:,)])");
@@ -248,7 +248,7 @@ internal static class CSharpBuilder
 	/// allows and C# does not, is renamed in its block ("e" gives "e_Conflict"): a local, a for
 	/// or for-each variable and a catch parameter.
 	/// </summary>
-	private static string LocalScopeConflicts(string body)
+	private static string LocalScopeConflicts(string body, JavaMember method)
 	{
 		bool[] code = JavaParser.CodeMask(body);
 		List<(string Name, int At, int Start, int End)> declarations = new();
@@ -283,12 +283,32 @@ internal static class CSharpBuilder
 					declarations.Add((further.Groups[1].Value, k + 1 + further.Groups[1].Index, Math.Max(start, 0), end));
 			}
 		}
+		// a lambda's parameters, whose scope is its body
+		foreach (Match lambda in Regex.Matches(body, @"(?:(?<![\w$.])([A-Za-z_$][\w$]*)|\(([^()]*)\))\s*->"))
+		{
+			if (!code[lambda.Index])
+				continue;
+			int open = lambda.Index + lambda.Length;
+			while (open < body.Length && char.IsWhiteSpace(body[open]))
+				open++;
+			int end = open;
+			if (open < body.Length && body[open] == '{')
+				end = JavaParser.MatchingBracket(body, code, open);
+			else
+				for (int depth = 0; end < body.Length && !(code[end] && depth == 0 && ";,)}".Contains(body[end])); end++)
+					depth += !code[end] ? 0 : "([{".IndexOf(body[end]) >= 0 ? 1 : ")]}".IndexOf(body[end]) >= 0 ? -1 : 0;
+			IEnumerable<Group> names = lambda.Groups[1].Success ? new[] { lambda.Groups[1] } : Regex.Matches(lambda.Groups[2].Value, @"([A-Za-z_$][\w$]*)\s*(?:,|$)").Select(p => p.Groups[1]);
+			foreach (Group name in names)
+				declarations.Add((name.Value, lambda.Groups[1].Success ? name.Index : lambda.Groups[2].Index + name.Index, lambda.Index, end));
+		}
 		List<Edit> edits = new();
 		foreach ((string name, int at, int start, int end) in declarations)
 		{
 			if (!declarations.Any(d => d.Name == name && d.At != at && d.Start <= start && end <= d.End && (d.Start < start || end < d.End)))
 				continue;
 			string renamed = Options.ConverterOptions.GetLocalName(name, "", true);
+			if (method.Locals.TryGetValue(name, out string localType))
+				method.Locals.TryAdd(renamed, localType);
 			foreach (Match use in Regex.Matches(body.Substring(0, end), @"(?<![\w$.])" + Regex.Escape(name) + @"(?![\w$])(?!\s*\()").Where(u => u.Index >= at && code[u.Index]))
 				edits.Add(new Edit { Start = use.Index, End = use.Index + use.Length, Text = renamed });
 		}
