@@ -146,7 +146,7 @@ internal static partial class ConversionTables
 			("Collections.emptyList", 0, "new System.Collections.Generic.List<object>()"), ("Arrays.sort", 1, "System.Array.Sort($1)"), ("Arrays.sort", 2, "System.Array.Sort($1, $2)"),
 			("Arrays.asList", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Set.of", -1, "System.Linq.Enumerable.ToHashSet(new[] { $* })"),
 			("Integer.compare", 2, "$1.CompareTo($2)"), ("Double.compare", 2, "$1.CompareTo($2)"), ("Long.compare", 2, "$1.CompareTo($2)"), ("Objects.equals", 2, "object.Equals($1, $2)"),
-			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("Integer.sum", 2, "$1 + $2"), ("Long.sum", 2, "$1 + $2"), ("Double.sum", 2, "$1 + $2"),
+			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("String.valueOf", 3, "new string($1, $2, $3)"), ("Integer.sum", 2, "$1 + $2"), ("Long.sum", 2, "$1 + $2"), ("Double.sum", 2, "$1 + $2"),
 			("Integer.max", 2, "System.Math.Max($1, $2)"), ("Integer.min", 2, "System.Math.Min($1, $2)"),
 			// Java rounds halves up, .NET to even by default
 			("Math.round", 1, "(long)System.Math.Floor($1 + 0.5)"), ("Integer.parseInt", 2, "System.Convert.ToInt32($1, $2)"),

@@ -342,7 +342,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StringConversions(StaticImportMembers(body, unit, method)), type, method), type, method), method))))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StringConversions(StaticCalls(StaticImportMembers(body, unit, method), true)), type, method), type, method), method))))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -688,7 +688,7 @@ internal static class CSharpBuilder
 				switch (char.ToLowerInvariant(conversion))
 				{
 					case 'd':
-						netFormat = flags.Contains(',') ? "N0" : flags.Contains('0') && width.Length > 0 ? "D" + width : "";
+						netFormat = flags.Contains(',') ? "N0" : flags.Contains('0') && width.Length > 0 ? "D" + width : flags.Contains('+') ? "+0;-0;+0" : "";
 						break;
 					case 'f':
 						int decimals = precision.Length > 0 ? int.Parse(precision) : 6;
@@ -726,7 +726,7 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>The static calls of the Java API whose C# form regroups their arguments ("Collections.sort(list)" gives "list.Sort()"), the last first.</summary>
-	private static string StaticCalls(string body)
+	private static string StaticCalls(string body, bool arrays = false)
 	{
 		bool[] code = JavaParser.CodeMask(body);
 		foreach (Match call in Regex.Matches(body, @"(?<![\w$.])(?:java\.util\.)?([A-Z][\w$]*\.[a-z][\w$]*)\s*\(").Reverse())
@@ -738,11 +738,10 @@ internal static class CSharpBuilder
 			string inside = body.Substring(open + 1, close - open - 1);
 			List<string> arguments = inside.Trim().Length == 0 ? new List<string>() : JavaParser.SplitTopLevel(inside, ',').Select(a => a.Trim()).ToList();
 			MemberMapping mapping = ConversionTables.GetStaticMethodMapping(call.Groups[1].Value, arguments.Count);
-			if (mapping == null)
+			// an array of objects given alone for the variable arguments is those arguments, read while the array is typed in Java
+			if (mapping == null || arrays && !(mapping.Arity < 0 && mapping.Template.Contains("new[] { $* }") && IsArrayOfObjects(body, open + 1, close)))
 				continue;
-			// an array of objects given alone for the variable arguments is those arguments
-			string template = mapping.Arity < 0 && IsArrayOfObjects(body, open + 1, close) ? mapping.Template.Replace("new[] { $* }", "$1") : mapping.Template;
-			body = body.Substring(0, call.Index) + _g1473.Substitute(template, arguments, "") + body.Substring(close + 1);
+			body = body.Substring(0, call.Index) + _g1473.Substitute(arrays ? mapping.Template.Replace("new[] { $* }", "$1") : mapping.Template, arguments, "") + body.Substring(close + 1);
 			code = JavaParser.CodeMask(body);
 		}
 		return body;

@@ -160,11 +160,12 @@ internal sealed class ConversionContext
 		if (System.Text.RegularExpressions.Regex.IsMatch(callee, @"^(java\.util\.)?Collections\.(max|min)$") && TypeOf(arguments.Split(',')[0]) is string collection && collection.Contains('<'))
 			return collection.Substring(collection.IndexOf('<') + 1, collection.Length - collection.IndexOf('<') - 2).Trim();
 		// a list or set of the arguments is of their type; an array's stream and list are of its element type
-		if (System.Text.RegularExpressions.Regex.Match(callee, @"^(?:java\.util\.)?(?:Arrays\.(stream|asList)|(List|Set)\.of)$") is { Success: true } factory && count > 0)
+		if (System.Text.RegularExpressions.Regex.Match(callee, @"^(?:(?:java\.util\.)?(?:Arrays\.(stream|asList)|(List|Set)\.of)|System\.Linq\.Enumerable\.To(List))$") is { Success: true } factory && count > 0)
 		{
 			string first = TypeOf(JavaParser.SplitTopLevel(arguments, ',')[0]);
 			bool array = count == 1 && first.EndsWith("[]") && (factory.Groups[1].Value == "stream" || !Keywords.IsPrimitiveType(first[..^2].Trim()));
 			string kind = factory.Groups[1].Value == "stream" ? "Stream" : factory.Groups[2].Success ? factory.Groups[2].Value : "List";
+			array |= factory.Groups[3].Success && first.EndsWith("[]");
 			if (first.Length > 0 && (array || kind != "Stream"))
 				return kind + "<" + (array ? first[..^2].Trim() : first) + ">";
 		}
