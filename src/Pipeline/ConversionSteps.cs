@@ -24,7 +24,7 @@ internal static class FirstPassConversion
 			RecordParsedLines(text, file);
 			string java = text;
 			_g2208.ReplaceTypographicCharacters(ref java);
-			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(UncommentTaggedCode(java)), out notes, isSnippet);
+			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(TextBlocks(UncommentTaggedCode(java))), out notes, isSnippet);
 			ConversionBypass.InsertMarkers(ref translated);
 			return KeywordIdentifiers.Mark(translated);
 		}, text);
@@ -98,6 +98,26 @@ internal static class FirstPassConversion
 		}
 		return string.Join(newLine, lines.Where(l => l != "ignore"));
 	}
+
+	/// <summary>
+	/// Java's text blocks as string literals of their text: the indentation common to their lines
+	/// and to the closing delimiter's goes, and trailing spaces; each line break is "\n", a line
+	/// ending with a backslash goes on, "\s" is a space and a quote is escaped.
+	/// </summary>
+	private static string TextBlocks(string java) =>
+		Regex.Replace(java, @"""""""[ \t\f]*(?:\r\n|\r|\n)((?:[^\\]|\\[\s\S])*?)""""""", m =>
+		{
+			string[] lines = Regex.Split(m.Groups[1].Value, @"\r\n|\r|\n");
+			int indent = lines.Where((l, k) => l.Trim().Length > 0 || k == lines.Length - 1).Min(l => l.Length - l.TrimStart(' ', '\t').Length);
+			StringBuilder text = new();
+			for (int k = 0; k < lines.Length; k++)
+			{
+				string line = (lines[k].Length > indent ? lines[k].Substring(indent) : "").TrimEnd(' ', '\t');
+				bool goesOn = Regex.IsMatch(line, @"(?<!\\)(\\\\)*\\$");
+				text.Append(goesOn ? line[..^1] : line).Append(goesOn || k == lines.Length - 1 ? "" : @"\n");
+			}
+			return "\"" + Regex.Replace(text.ToString(), @"(?<!\\)((?:\\\\)*)(\\s|"")", e => e.Groups[1].Value + (e.Groups[2].Value == "\"" ? "\\\"" : " ")) + "\"";
+		});
 
 	private static string TranslateUnicodeEscapes(string text)
 	{
