@@ -358,6 +358,9 @@ internal static partial class ConversionTables
 		})
 			methodMappings["java.util.stream.Stream." + member + "/" + arity] = new MemberMapping(member, arity, template, linq: true);
 		methodMappings["java.util.stream.Stream.collect/1"] = new MemberMapping("collect", 1, null, note: ConversionCommentType.JavaStreamCollectors);
+		// the least and greatest of a sorted map's keys and of a sorted set
+		foreach ((string member, string template) in new[] { ("TreeMap.firstKey", ".Keys.First()"), ("TreeMap.lastKey", ".Keys.Last()"), ("TreeSet.first", ".Min"), ("TreeSet.last", ".Max") })
+			methodMappings["java.util." + member + "/0"] = new MemberMapping(member.Split('.')[1], 0, template, linq: template.StartsWith(".Keys"));
 		methodMappings["java.util.concurrent.ConcurrentHashMap.containsValue/1"] = new MemberMapping("containsValue", 1, null, note: ConversionCommentType.NoDoNetDictionaryContainsValueMethod);
 		foreach (string entry in new[] { "java.util.Map.Entry" })
 			AddMembers(entry, new (string, int, string)[] { ("getKey", 0, ".Key"), ("getValue", 0, ".Value") });
@@ -404,7 +407,7 @@ internal static partial class ConversionTables
 		{
 			(new[] { "ArrayList", "List", "LinkedList", "Vector" }, "get/1=$1 subList/2=$0 iterator/0=Iterator<$1> listIterator/0=ListIterator<$1> size/0=int isEmpty/0=boolean contains/1=boolean indexOf/1=int getFirst/0=$1 getLast/0=$1 removeFirst/0=$1 removeLast/0=$1 peek/0=$1 poll/0=$1 pop/0=$1 stream/0=Stream<$1>"),
 			(new[] { "HashSet", "Set", "TreeSet", "Collection" }, "size/0=int isEmpty/0=boolean contains/1=boolean iterator/0=Iterator<$1> first/0=$1 last/0=$1 stream/0=Stream<$1>"),
-			(new[] { "HashMap", "Map", "TreeMap", "Hashtable" }, "get/1=$2 getOrDefault/2=$2 put/2=$2 remove/1=$2 keySet/0=Set<$1> values/0=Collection<$2> entrySet/0=Set<Map.Entry<$1,$2>> containsKey/1=boolean containsValue/1=boolean size/0=int isEmpty/0=boolean"),
+			(new[] { "HashMap", "Map", "TreeMap", "Hashtable" }, "firstKey/0=$1 lastKey/0=$1 get/1=$2 getOrDefault/2=$2 put/2=$2 remove/1=$2 keySet/0=Set<$1> values/0=Collection<$2> entrySet/0=Set<Map.Entry<$1,$2>> containsKey/1=boolean containsValue/1=boolean size/0=int isEmpty/0=boolean"),
 			(new[] { "Map.Entry", "Entry" }, "getKey/0=$1 getValue/0=$2"),
 			(new[] { "Iterator", "ListIterator" }, "next/0=$1 hasNext/0=boolean previous/0=$1 hasPrevious/0=boolean"),
 			(new[] { "Stack", "Queue", "Deque", "ArrayDeque", "PriorityQueue" }, "peek/0=$1 pop/0=$1 poll/0=$1 push/1=$1 size/0=int isEmpty/0=boolean"),

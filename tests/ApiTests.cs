@@ -107,6 +107,9 @@ public class ApiTests
 	{
 		string java = "void f(boolean ok, double d, java.util.List<Integer> xs, int n, java.util.Map<String, Integer> m) {\n    System.out.println(m);\n    String t = xs.toString() + java.util.Objects.equals(xs, m);\n    System.out.println(ok);\n    System.out.println(\"d=\" + d + \" xs=\" + xs + \" \" + (n > 2) + \" \" + Math.sqrt(4.0));\n}\n";
 		Assert.Equal("using System;\nusing System.Collections.Generic;\nusing System.Linq;\n\ninternal virtual void f(bool ok, double d, List<int> xs, int n, Dictionary<string, int> m)\n{\n\tConsole.WriteLine(\"{\" + string.Join(\", \", m.Select(javaEntry => javaEntry.Key + \"=\" + javaEntry.Value)) + \"}\");\n\tstring t = (\"[\" + string.Join(\", \", xs) + \"]\") + (object.Equals(xs, m) ? \"true\" : \"false\");\n\tConsole.WriteLine((ok ? \"true\" : \"false\"));\n\tConsole.WriteLine(\"d=\" + (d % 1 == 0 ? d.ToString(\"0.0\") : d.ToString()) + \" xs=\" + \"[\" + string.Join(\", \", xs) + \"]\" + \" \" + ((n > 2) ? \"true\" : \"false\") + \" \" + (Math.Sqrt(4.0) is var javaDouble1 ? (javaDouble1 % 1 == 0 ? javaDouble1.ToString(\"0.0\") : javaDouble1.ToString()) : \"\"));\n}", Run.Snippet(java));
+		// a map's values and a collection's elements are written so too; a sorted map's first key is its keys' first
+		Assert.Contains("\tConsole.WriteLine(\"\" + \"{\" + string.Join(\", \", g.Select(javaEntry => javaEntry.Key + \"=\" + \"[\" + string.Join(\", \", javaEntry.Value.Select(javaElement2 => (javaElement2 % 1 == 0 ? javaElement2.ToString(\"0.0\") : javaElement2.ToString()))) + \"]\")) + \"}\" + g.Keys.First());\n",
+			Run.Snippet("void f(java.util.TreeMap<Character, java.util.List<Double>> g) {\n    System.out.println(\"\" + g + g.firstKey());\n}\n"));
 	}
 
 	[Fact]

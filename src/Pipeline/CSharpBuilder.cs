@@ -617,14 +617,15 @@ internal static class CSharpBuilder
 	private static bool IsStringOperand(string operand) => operand.Trim().StartsWith('"') || ConversionContext.Current.TypeOf(operand) is "String" or "java.lang.String";
 
 	/// <summary>The operand as Java writes it as text, or the operand itself where .NET writes it the same.</summary>
-	private static string AsJavaText(string operand)
+	private static string AsJavaText(string operand, string type = null, int depth = 0)
 	{
-		string type = ConversionContext.Current.TypeOf(operand);
+		bool typed = type != null;
+		type ??= ConversionContext.Current.TypeOf(operand);
 		string name = type.Split('<')[0].Trim();
-		if (IsBoolean(operand))
+		if (typed ? name is "boolean" or "Boolean" : IsBoolean(operand))
 			return "(" + operand + " ? \"true\" : \"false\")";
 		// String.valueOf of a boolean writes it as Java does too
-		if (Regex.Match(operand, @"^String\.valueOf\((.*)\)$") is { Success: true } valueOf && IsBoolean(valueOf.Groups[1].Value))
+		if (!typed && Regex.Match(operand, @"^String\.valueOf\((.*)\)$") is { Success: true } valueOf && IsBoolean(valueOf.Groups[1].Value))
 			return AsJavaText(valueOf.Groups[1].Value);
 		// a whole double keeps its ".0"; an expression is evaluated once, into a variable of its own
 		if (type is "double" or "Double" or "float" or "Float")
@@ -635,12 +636,26 @@ internal static class CSharpBuilder
 			return "(" + operand + " is var " + variable + " ? (" + variable + " % 1 == 0 ? " + variable + ".ToString(\"0.0\") : " + variable + ".ToString()) : \"\")";
 		}
 		string javaType = ConversionTables.QualifiedJavaName(name);
+		// a collection's elements and a map's keys and values are written so too
+		// the parameters of lambdas within lambdas are numbered by their depth
+		string suffix = depth == 0 ? "" : (depth + 1).ToString();
+		List<string> arguments = type.EndsWith('>') ? JavaParser.SplitTopLevel(type.Substring(type.IndexOf('<') + 1, type.Length - type.IndexOf('<') - 2), ',') : new List<string>();
+		string Elements(string element, string elementType)
+		{
+			string text = AsJavaText(element, elementType, depth + 1);
+			if (text == element)
+				return operand;
+			ConversionContext.Current.UsesLinq = true;
+			return operand + ".Select(" + element + " -> " + text + ")";
+		}
 		if (javaType is "java.util.List" or "java.util.ArrayList" or "java.util.LinkedList" or "java.util.Set" or "java.util.HashSet" or "java.util.TreeSet" or "java.util.Collection" or "java.util.Vector" or "java.util.Stack")
-			return "\"[\" + String.join(\", \", " + operand + ") + \"]\"";
+			return "\"[\" + String.join(\", \", " + (arguments.Count == 1 ? Elements("javaElement" + suffix, arguments[0]) : operand) + ") + \"]\"";
 		if (javaType is "java.util.Map" or "java.util.HashMap" or "java.util.TreeMap" or "java.util.LinkedHashMap" or "java.util.Hashtable")
 		{
 			ConversionContext.Current.UsesLinq = true;
-			return "\"{\" + String.join(\", \", " + operand + ".Select(javaEntry -> javaEntry.Key + \"=\" + javaEntry.Value)) + \"}\"";
+			string entry = "javaEntry" + suffix;
+			return "\"{\" + String.join(\", \", " + operand + ".Select(" + entry + " -> " + (arguments.Count == 2 ? AsJavaText(entry + ".Key", arguments[0], depth + 1) + " + \"=\" + " + AsJavaText(entry + ".Value", arguments[1], depth + 1)
+				: entry + ".Key + \"=\" + " + entry + ".Value") + ")) + \"}\"";
 		}
 		return operand;
 	}
