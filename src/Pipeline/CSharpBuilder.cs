@@ -255,7 +255,7 @@ internal static class CSharpBuilder
 		foreach (Match m in localDeclaration.Matches(body))
 		{
 			string declared = Regex.Replace(m.Groups[1].Value, @"[\s<\[].*", "");
-			if (!code[m.Index] || !Keywords.IsPrimitiveType(declared) && declared != "var" && (Keywords.IsKeyword(declared) || !Regex.IsMatch(declared, @"^[A-Za-z_$]")) || Keywords.IsKeyword(m.Groups[2].Value))
+			if (!code[m.Index] || !Keywords.IsPrimitiveType(declared) && declared != "var" && (Keywords.IsKeyword(declared) || declared == "yield" || !Regex.IsMatch(declared, @"^[A-Za-z_$]")) || Keywords.IsKeyword(m.Groups[2].Value))
 				continue;
 			// the scope: the statement of a for header's or catch's variable, else the block it stands in
 			Match header = Regex.Match(body.Substring(0, m.Index), @"\b(for|catch)\s*\(\s*(?:final\s+)?$");
