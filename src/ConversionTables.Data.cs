@@ -143,7 +143,7 @@ internal static partial class ConversionTables
 		{
 			("Collections.sort", 1, "$1.Sort()"), ("Collections.sort", 2, "$1.Sort($2)"), ("Collections.reverse", 1, "$1.Reverse()"), ("Collections.shuffle", 1, "$1.Shuffle()"),
 			("Collections.max", 1, "System.Linq.Enumerable.Max($1)"), ("Collections.min", 1, "System.Linq.Enumerable.Min($1)"), ("Collections.unmodifiableList", 1, "$1.AsReadOnly()"),
-			("Collections.emptyList", 0, "new System.Collections.Generic.List<object>()"), ("Arrays.sort", 1, "System.Array.Sort($1)"), ("Arrays.sort", 2, "System.Array.Sort($1, $2)"),
+			("Collections.emptyList", 0, "new System.Collections.Generic.List<object>()"), ("Arrays.sort", 1, "System.Array.Sort($1)"), ("Arrays.equals", 2, "System.Linq.Enumerable.SequenceEqual($1, $2)"), ("Arrays.sort", 2, "System.Array.Sort($1, $2)"),
 			("Arrays.asList", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Set.of", -1, "System.Linq.Enumerable.ToHashSet(new[] { $* })"),
 			("Integer.compare", 2, "$1.CompareTo($2)"), ("Double.compare", 2, "$1.CompareTo($2)"), ("Long.compare", 2, "$1.CompareTo($2)"), ("Objects.equals", 2, "object.Equals($1, $2)"),
 			("Objects.hash", -1, "System.HashCode.Combine($*)"), ("String.valueOf", 3, "new string($1, $2, $3)"), ("Integer.sum", 2, "$1 + $2"), ("Long.sum", 2, "$1 + $2"), ("Double.sum", 2, "$1 + $2"),
@@ -418,6 +418,7 @@ internal static partial class ConversionTables
 			(new[] { "Double" }, "parseDouble/1=double toString/1=String valueOf/1=Double"),
 			(new[] { "Boolean" }, "parseBoolean/1=boolean"),
 			(new[] { "Objects" }, "equals/2=boolean"),
+			(new[] { "Arrays" }, "equals/2=boolean toString/1=String"),
 			(new[] { "Math" }, "round/1=long sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double"),
 			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 map/1=Stream<Object> mapToInt/1=Stream<Integer> mapToDouble/1=Stream<Double> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
 			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")

@@ -357,6 +357,10 @@ internal static class CSharpBuilder
 			// an array's length
 			if (name == "length" && !Regex.IsMatch(body.Substring(dot + 7), @"^\s*\(") && ConversionContext.Current.TypeOf(_g1473.Receiver(body, dot + 1)).EndsWith("[]", StringComparison.Ordinal))
 				body = body.Substring(0, dot + 1) + "Length" + body.Substring(dot + 7);
+			// an array's copy, of its type
+			else if (name == "clone" && Regex.Match(body.Substring(dot + 6), @"^\s*\(\s*\)") is { Success: true } call && _g1473.Receiver(body, dot + 1) is string array
+				&& ConversionContext.Current.TypeOf(array) is string arrayType && arrayType.EndsWith("[]", StringComparison.Ordinal) && string.CompareOrdinal(body, dot - array.Length, array, 0, array.Length) == 0)
+				body = body.Substring(0, dot - array.Length) + "((" + arrayType + ")" + array + ".Clone())" + body.Substring(dot + 6 + call.Length);
 			else
 			{
 				string before = body;
@@ -552,6 +556,17 @@ internal static class CSharpBuilder
 			int close = code[call.Index] ? JavaParser.MatchingBracket(body, code, open) : -1;
 			if (close > open + 1 && JavaParser.SplitTopLevel(body.Substring(open + 1, close - open - 1), ',').Count == 1)
 				Convert(open + 1, body.Substring(open + 1, close - open - 1));
+		}
+		// an array's text is its elements' as a list's
+		foreach (Match call in Regex.Matches(body, @"(?<![\w$.])(?:java\.util\.)?Arrays\.toString\s*\("))
+		{
+			int close = code[call.Index] ? JavaParser.MatchingBracket(body, code, call.Index + call.Length - 1) : -1;
+			string array = close < 0 ? "" : body.Substring(call.Index + call.Length, close - call.Index - call.Length).Trim();
+			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, call.Index);
+			string type = ConversionContext.Current.TypeOf(array);
+			ConversionContext.Current.ScopeText = null;
+			if (type.EndsWith("[]") && !edits.Keys.Any(k => k <= call.Index && call.Index < edits[k].End || call.Index <= k && k <= close))
+				edits[call.Index] = (close + 1, "(" + AsJavaText(array, "List<" + type[..^2].Trim() + ">") + ")");
 		}
 		// a collection's or map's toString is the text Java writes of it
 		foreach (Match call in Regex.Matches(body, @"\.toString\s*\(\s*\)"))
