@@ -100,10 +100,11 @@ internal sealed class ConversionContext
 			return "";
 		}
 		string qualifier = e.Substring(0, dot);
-		JavaType owner = qualifier == "this" ? CurrentType : FindType(TypeOf(qualifier)) ?? FindType(qualifier);
+		string qualifierType = qualifier == "this" ? "" : TypeOf(qualifier);
+		JavaType owner = qualifier == "this" ? CurrentType : FindType(qualifierType) ?? FindType(qualifier);
 		for (JavaType b = owner; b != null; b = b.BaseClass)
 			if (b.FieldTypes.TryGetValue(e.Substring(dot + 1), out string field))
-				return field;
+				return b == owner ? OfTypeArguments(field, owner, qualifierType) : field;
 		return "";
 	}
 
@@ -155,7 +156,7 @@ internal sealed class ConversionContext
 			return owner.Name + (count == 0 ? "[]" : "");
 		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
 			if (t.Methods.FirstOrDefault(m => m.Name == member && m.ParameterList.Count == count) is JavaMember method)
-				return method.Type;
+				return t == owner ? OfTypeArguments(method.Type, owner, receiverType) : method.Type;
 		// the greatest or least element of a collection is of its element type
 		if (System.Text.RegularExpressions.Regex.IsMatch(callee, @"^(java\.util\.)?Collections\.(max|min)$") && TypeOf(arguments.Split(',')[0]) is string collection && collection.Contains('<'))
 			return collection.Substring(collection.IndexOf('<') + 1, collection.Length - collection.IndexOf('<') - 2).Trim();
@@ -177,6 +178,17 @@ internal sealed class ConversionContext
 			if (t.BaseClass == null && t.Extends.Count > 0)
 				receiverType = t.Extends[0];
 		return receiverType.Length == 0 ? "" : ConversionTables.GetReturnType(receiverType, member, count);
+	}
+
+	/// <summary>The type with the type parameters of its owner given the receiver's type arguments ("T" of "Box&lt;T&gt;" on a "Box&lt;String&gt;" gives "String").</summary>
+	private static string OfTypeArguments(string type, JavaType owner, string receiverType)
+	{
+		int open = receiverType.IndexOf('<'), parameters = owner.TypeParameters.IndexOf('<');
+		if (open < 0 || parameters < 0 || !receiverType.EndsWith(">"))
+			return type;
+		List<string> names = JavaParser.SplitTopLevel(owner.TypeParameters.Substring(parameters + 1, owner.TypeParameters.Length - parameters - 2), ',').Select(p => p.Split(' ')[0]).ToList();
+		List<string> arguments = JavaParser.SplitTopLevel(receiverType.Substring(open + 1, receiverType.Length - open - 2), ',');
+		return names.Count != arguments.Count ? type : System.Text.RegularExpressions.Regex.Replace(type, @"(?<![\w$.])[A-Za-z_$][\w$]*(?![\w$])", m => names.IndexOf(m.Value) is int k && k >= 0 ? arguments[k] : m.Value);
 	}
 
 	/// <summary>The body and the position that a name is read at, when a step reads one: the name is of the declaration of it that stands nearest before.</summary>
