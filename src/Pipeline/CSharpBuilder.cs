@@ -346,7 +346,9 @@ internal static class CSharpBuilder
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
-		// from the last call to the first, so that a call's receiver is still Java when the call is mapped
+		// from the last call to the first, so that a call's receiver is still Java when the call is mapped;
+		// the text before each call is as it was, its names read once
+		ConversionContext.Current.RulesText = body;
 		for (int dot = body.LastIndexOf('.'); dot >= 0; dot = dot == 0 ? -1 : body.LastIndexOf('.', dot - 1))
 		{
 			if (dot + 1 >= body.Length)
@@ -370,6 +372,7 @@ internal static class CSharpBuilder
 					dot += body.Length - before.Length;
 			}
 		}
+		ConversionContext.Current.RulesText = null;
 		body = StatementConverter.Convert(ConversionNotes.WriteLineNotes(StaticMembers(StaticCalls(body)))) + "\r\n";
 		if (method.IsConstructor && IsEnumClass(type))
 			body += "\r\n" + EnumConstructorEnd("\r\n");

@@ -193,6 +193,8 @@ internal sealed class ConversionContext
 
 	/// <summary>The body and the position that a name is read at, when a step reads one: the name is of the declaration of it that stands nearest before.</summary>
 	public string ScopeText { get; set; }
+	/// <summary>The body as the member rules found it, whose text before the call they read stands unchanged.</summary>
+	public string RulesText { get; set; }
 	public int ScopePosition { get; set; }
 
 	private static readonly HashSet<string> notTypes = new() { "var", "return", "new", "throw", "else", "case", "goto", "assert", "yield", "instanceof", "do", "try", "finally", "break", "continue", "final" };
@@ -200,14 +202,26 @@ internal sealed class ConversionContext
 	/// <summary>The type of the declaration of the name that stands nearest before the position (a local, a catch or for variable, a pattern), "" when there is none.</summary>
 	private static string NearestDeclaration(string text, int position, string name)
 	{
-		bool[] code = JavaParser.CodeMask(text);
-		System.Text.RegularExpressions.Match last = null;
-		foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(text.Substring(0, Math.Min(position, text.Length)),
-			@"(?<![\w$.])([A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*)\s+" + System.Text.RegularExpressions.Regex.Escape(name) + @"\s*(?=[=;:,)])"))
-			if (code[m.Index] && !notTypes.Contains(m.Groups[1].Value) && !Keywords.IsKeyword(m.Groups[1].Value) || code[m.Index] && Keywords.IsPrimitiveType(m.Groups[1].Value))
-				last = m;
-		return last?.Groups[1].Value.Trim() ?? "";
+		// the declarations of a text are read once for the lookups in it
+		if (!ReferenceEquals(text, declaredText))
+		{
+			declarations.Clear();
+			bool[] code = JavaParser.CodeMask(text);
+			foreach (System.Text.RegularExpressions.Match m in declaration.Matches(text))
+				if (code[m.Index] && !notTypes.Contains(m.Groups[1].Value) && !Keywords.IsKeyword(m.Groups[1].Value) || code[m.Index] && Keywords.IsPrimitiveType(m.Groups[1].Value))
+				{
+					if (!declarations.TryGetValue(m.Groups[2].Value, out List<(int, string)> list))
+						declarations[m.Groups[2].Value] = list = new();
+					list.Add((m.Groups[2].Index + m.Groups[2].Length, m.Groups[1].Value.Trim()));
+				}
+			declaredText = text;
+		}
+		return declarations.TryGetValue(name, out List<(int End, string Type)> found) ? found.LastOrDefault(d => d.End <= position).Type ?? "" : "";
 	}
+
+	private static readonly System.Text.RegularExpressions.Regex declaration = new(@"(?<![\w$.])([A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*)\s+([A-Za-z_$][\w$]*)\s*(?=[=;:,)])");
+	private static string declaredText;
+	private static readonly Dictionary<string, List<(int End, string Type)>> declarations = new();
 
 	/// <summary>The blocks the expression scanner has open.</summary>
 	public Stack<Expression> OpenBlocks { get; } = new();

@@ -263,7 +263,7 @@ internal sealed class _g1473
 			return false;
 		string receiver = Receiver(code, position);
 		// the receiver's names are of their nearest declarations before it
-		(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (code, position - 1 - receiver.Length);
+		(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (ConversionContext.Current.RulesText ?? code, position - 1 - receiver.Length);
 		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
 		ConversionContext.Current.ScopeText = null;
 		// a type of the conversion that does not declare the member has it from its base class outside the conversion
