@@ -11,14 +11,16 @@ internal static class TextScanner
 	public const string NoIndentation = "";
 
 	/// <summary>The text whose mask was made last, and its mask: a scan that repeats over one text reads it once.</summary>
-	private static string maskedText;
-	private static bool[] lastMask;
+	private static string maskedText, shortText;
+	private static bool[] lastMask, shortMask;
 
 	/// <summary>True for each character inside a string or char literal (the closing quote included, the opening quote not).</summary>
 	internal static bool[] LiteralMask(string text)
 	{
 		if (ReferenceEquals(text, maskedText))
 			return lastMask;
+		if (ReferenceEquals(text, shortText))
+			return shortMask;
 		bool[] inside = new bool[text.Length];
 		for (int i = 0; i < text.Length; i++)
 		{
@@ -32,7 +34,11 @@ internal static class TextScanner
 				inside[j] = true;
 			i = end;
 		}
-		(maskedText, lastMask) = (text, inside);
+		// a short text's mask does not put out a long one's, which the scans of the long text come back to
+		if (text.Length < 256)
+			(shortText, shortMask) = (text, inside);
+		else
+			(maskedText, lastMask) = (text, inside);
 		return inside;
 	}
 

@@ -880,7 +880,7 @@ internal static class CSharpBuilder
 				return m.Value;
 			if (owner.IsDelegate && owner.Methods.Any(x => x.Name == m.Groups[1].Value))
 				return "(";
-			bool none = Regex.IsMatch(body.Substring(m.Index + m.Length), @"^\s*\)");
+			bool none = noArguments.IsMatch(body, m.Index + m.Length);
 			if (m.Groups[1].Value == "name" && IsEnumClass(owner) && none)
 				return ".ToString(";
 			// the methods every object has, and an enum's compareTo
@@ -888,6 +888,8 @@ internal static class CSharpBuilder
 		});
 		return Regex.Replace(Regex.Replace(body, "\u0001\\s*\\)", ""), "\u0002\\s*\\)", ")");
 	}
+
+	private static readonly Regex noArguments = new(@"\G\s*\)");
 
 	/// <summary>The string literals whose escapes are all of backslashes and quotes, written verbatim: "a\\b" gives @"a\b".</summary>
 	private static string VerbatimStrings(string text)

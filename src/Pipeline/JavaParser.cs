@@ -156,8 +156,8 @@ internal static class JavaParser
 	}
 
 	/// <summary>The text whose mask was made last, and its mask.</summary>
-	private static string maskedText;
-	private static bool[] lastMask;
+	private static string maskedText, shortText;
+	private static bool[] lastMask, shortMask;
 
 	/// <summary>
 	/// Marks the characters that are code. Comments, string literals (also Java text blocks and C#
@@ -168,6 +168,8 @@ internal static class JavaParser
 		// a scan that repeats over one text reads it once
 		if (ReferenceEquals(text, maskedText))
 			return lastMask;
+		if (ReferenceEquals(text, shortText))
+			return shortMask;
 		bool[] code = new bool[text.Length];
 		int i = 0;
 		while (i < text.Length)
@@ -212,7 +214,11 @@ internal static class JavaParser
 			}
 			i = end;
 		}
-		(maskedText, lastMask) = (text, code);
+		// a short text's mask does not put out a long one's, which the scans of the long text come back to
+		if (text.Length < 256)
+			(shortText, shortMask) = (text, code);
+		else
+			(maskedText, lastMask) = (text, code);
 		return code;
 	}
 
