@@ -69,6 +69,14 @@ public class StatementTests
 		string two = Run.Snippet("class O {\n    interface T { void a(); void b(); }\n    T f() { return new T() { public void a() { } public void b() { } }; }\n    T g() { return new T() { public void a() { } public void b() { } }; }\n}\n");
 		Assert.Contains("\t\treturn new TAnonymousInnerClass(this);\n", two);
 		Assert.Contains("\t\treturn new TAnonymousInnerClass2(this);\n", two);
+		// the outer instance named by its class, a returned outer member, an inner class deriving from one that needs the outer instance
+		string chain = Run.Snippet("class O {\n    int n;\n    class A { int get() { return n; } O me() { return O.this; } }\n    class B extends A { B() { super(); } }\n    class C extends B { }\n    O self() { return O.this; }\n    A make() { return new C(); }\n}\n");
+		Assert.Contains("\t\t\treturn outerInstance.n;\n", chain);
+		Assert.Contains("\t\t\treturn outerInstance;\n", chain);
+		Assert.Contains("\t\tinternal B(O outerInstance) : base(outerInstance)\n", chain);
+		Assert.Contains("\t\tinternal C(O outerInstance) : base(outerInstance)\n", chain);
+		Assert.Contains("\t\treturn this;\n", chain);
+		Assert.Contains("\t\treturn new C(this);\n", chain);
 		// one of a delegate's type with members of its own besides is its class's method, its captured locals no array creation
 		string own = Run.Snippet("class C {\n    static void f() {\n        final int base = 1;\n        int[] a = new int[]{1};\n        Runnable r = new Runnable() {\n            int calls;\n            public void run() { calls += base; }\n        };\n    }\n}\n");
 		Assert.Contains("\t\tAction r = new RunnableAnonymousInnerClass(@base).run;\n", own);

@@ -1227,12 +1227,12 @@ internal static class CSharpBuilder
 	{
 		string text = unit.Text;
 		List<Edit> edits = new();
+		Dictionary<JavaType, List<Edit>> outerUses = new();
 		foreach (JavaType inner in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType && t.Outer?.Kind == TypeDeclarationKind.ClassType && !t.Has("static")))
 		{
 			JavaType outer = inner.Outer;
-			List<JavaMember> members = inner.Members.Where(m => m.Kind != StatementKind.Other).ToList();
 			List<Edit> uses = new();
-			foreach (JavaMember member in members)
+			foreach (JavaMember member in inner.Members.Where(m => m.Kind != StatementKind.Other))
 			{
 				int start = member.Kind == StatementKind.FieldDeclaration ? member.TypeStart : member.HeaderEnd;
 				int end = member.Kind == StatementKind.FieldDeclaration ? member.HeaderEnd : member.BodyEnd;
@@ -1249,22 +1249,36 @@ internal static class CSharpBuilder
 						j += 14;
 					}
 				}
+				// the outer instance named by its class ("Outer.this")
+				foreach (Match named in Regex.Matches(part, @"(?<![\w$.])" + Regex.Escape(outer.Name) + @"\s*\.\s*this\b").Where(n => unit.Code[start + n.Index]))
+					uses.Add(new Edit { Start = start + named.Index, End = start + named.Index + named.Length, Text = "outerInstance" });
 			}
-			if (uses.Count == 0)
-				continue;
-			edits.AddRange(uses);
+			outerUses[inner] = uses;
+		}
+		// an inner class whose base class is an inner class that needs the outer instance hands it on
+		List<JavaType> needing = outerUses.Where(u => u.Value.Count > 0).Select(u => u.Key).ToList();
+		for (List<JavaType> more = needing; more.Count > 0; needing.AddRange(more))
+			more = outerUses.Keys.Where(t => !needing.Contains(t) && t.BaseClass != null && needing.Contains(t.BaseClass) && t.BaseClass.Outer == t.Outer).ToList();
+		foreach (JavaType inner in needing)
+		{
+			JavaType outer = inner.Outer;
+			bool handsOn = needing.Contains(inner.BaseClass);
+			edits.AddRange(outerUses[inner]);
 			string nl = unit.NewLine;
-			List<JavaMember> constructors = members.Where(m => m.IsConstructor && m.BodyEnd > m.HeaderEnd).ToList();
-			edits.Add(new Edit { Start = inner.HeaderEnd + 1, End = inner.HeaderEnd + 1, Text = nl + "private final " + SelfType(outer) + " outerInstance;" + nl +
-				(constructors.Count == 0 ? inner.Name + "(" + SelfType(outer) + " outerInstance)" + nl + "{" + nl + "this.outerInstance = outerInstance;" + nl + "}" + nl : "") });
+			List<JavaMember> constructors = inner.Members.Where(m => m.IsConstructor && m.BodyEnd > m.HeaderEnd).ToList();
+			edits.Add(new Edit { Start = inner.HeaderEnd + 1, End = inner.HeaderEnd + 1, Text = nl + (handsOn ? "" : "private final " + SelfType(outer) + " outerInstance;" + nl) +
+				(constructors.Count == 0 ? inner.Name + "(" + SelfType(outer) + " outerInstance)" + (handsOn ? " { super(outerInstance); }" + nl : nl + "{" + nl + "this.outerInstance = outerInstance;" + nl + "}" + nl) : "") });
 			foreach (JavaMember constructor in constructors)
 			{
 				int open = text.IndexOf('(', constructor.TypeStart);
 				edits.Add(new Edit { Start = open + 1, End = open + 1, Text = SelfType(outer) + " outerInstance" + (constructor.ParameterList.Count > 0 ? ", " : "") });
 				Match call = Regex.Match(text.Substring(constructor.HeaderEnd + 1, constructor.BodyEnd - constructor.HeaderEnd - 1), @"^\s*(this|super)\s*\(");
 				int callEnd = !call.Success ? -1 : text.IndexOf(';', JavaParser.MatchingBracket(text, unit.Code, constructor.HeaderEnd + call.Length));
-				if (call.Success && call.Groups[1].Value == "this")
+				// this(...), and super(...) of a base that takes the outer instance too, are given it
+				if (call.Success && (call.Groups[1].Value == "this" || handsOn))
 					edits.Add(new Edit { Start = constructor.HeaderEnd + 1 + call.Length, End = constructor.HeaderEnd + 1 + call.Length, Text = "outerInstance" + (Regex.IsMatch(text.Substring(constructor.HeaderEnd + 1 + call.Length), @"^\s*\)") ? "" : ", ") });
+				else if (handsOn)
+					edits.Add(new Edit { Start = constructor.HeaderEnd + 1, End = constructor.HeaderEnd + 1, Text = nl + "super(outerInstance);" });
 				else
 					edits.Add(new Edit { Start = callEnd > 0 ? callEnd + 1 : constructor.HeaderEnd + 1, End = callEnd > 0 ? callEnd + 1 : constructor.HeaderEnd + 1, Text = nl + "this.outerInstance = outerInstance;" });
 			}
@@ -1278,6 +1292,11 @@ internal static class CSharpBuilder
 				edits.Add(new Edit { Start = creation.Index, End = creation.Index + creation.Length, Text = creation.Value.Substring(creation.Groups[1].Success ? creation.Value.IndexOf("new", creation.Groups[1].Length) : 0) + instance + (noArguments ? "" : ", ") });
 			}
 		}
+		// a class's own instance named by its class is this
+		foreach (JavaType type in unit.AllTypes)
+			foreach (Match named in Regex.Matches(text.Substring(0, type.BodyEnd), @"(?<![\w$.])" + Regex.Escape(type.Name) + @"\s*\.\s*this\b").Where(n => n.Index > type.HeaderEnd && unit.Code[n.Index]
+				&& unit.AllTypes.LastOrDefault(t => t.Start <= n.Index && n.Index <= t.BodyEnd) == type && !edits.Any(e => e.Start == n.Index)))
+				edits.Add(new Edit { Start = named.Index, End = named.Index + named.Length, Text = "this" });
 		return Apply(text, edits);
 	}
 
@@ -1339,7 +1358,8 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>The class body declares the name itself: as a field, a parameter or a local.</summary>
-	private static bool Declares(string body, string name) => Regex.IsMatch(body, @"[\w$>\]]\s+" + Regex.Escape(name) + @"\s*[=;,):]");
+	private static bool Declares(string body, string name) =>
+		Regex.Matches(body, @"(?<![\w$])([\w$]+|[>\]])\s+" + Regex.Escape(name) + @"\s*[=;,):]").Any(m => !Keywords.IsKeyword(m.Groups[1].Value) || Keywords.IsPrimitiveType(m.Groups[1].Value));
 
 	/// <summary>The outer class's instance members that a nested class's body uses unqualified, reached through outerInstance.</summary>
 	private static string OuterMembers(string body, JavaType outer)
