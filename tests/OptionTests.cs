@@ -57,8 +57,8 @@ public class OptionTests
 	[Fact]
 	public void UnsignedShiftsShiftTheUnsignedTypeUnlessCSharpsOwnIsChosen()
 	{
-		string java = "void f(int a, long b) {\n    int x = a >>> 2;\n    long y = b >>> 3 + 1;\n    a >>>= 1;\n}\n";
-		Assert.Equal("internal virtual void f(int a, long b)\n{\n\tint x = (int)((uint)a >> 2);\n\tlong y = (long)((ulong)b >> 3 + 1);\n\ta = (int)((uint)a >> 1);\n}", Run.Snippet(java));
+		string java = "void f(int a, long b) {\n    int x = a >>> 2;\n    long y = b >>> 3 + 1;\n    a >>>= 1;\n    int z = -8 >>> 1;\n}\n";
+		Assert.Equal("internal virtual void f(int a, long b)\n{\n\tint x = (int)((uint)a >> 2);\n\tlong y = (long)((ulong)b >> 3 + 1);\n\ta = (int)((uint)a >> 1);\n\tint z = (int)(unchecked((uint)(-8)) >> 1);\n}", Run.Snippet(java));
 		Run.WithSettings(() => ConversionOptions.UseCShaprUnsignedShift = true, () => Assert.Contains("\tint x = a >>> 2;\n", Run.Snippet(java)));
 	}
 

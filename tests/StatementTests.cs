@@ -100,8 +100,8 @@ public class StatementTests
 	[Fact]
 	public void CharArithmeticNullWrappersOctalLiteralsAndJavaOnlyAnnotations()
 	{
-		string java = "@SuppressWarnings(\"unchecked\")\nvoid f() {\n    char c = 'a';\n    c += 2;\n    char n = 'a' + 1;\n    Integer k = null;\n    int o = 017;\n    String t = \"\"\"\n        Hi,\n          \"you\"\\s\n        one \\\n        two\n        \"\"\";\n}\n";
-		Assert.Equal("internal virtual void f()\n{\n\tchar c = 'a';\n\tc = (char)(c + 2);\n\tchar n = (char)('a' + 1);\n\tint? k = null;\n\tint o = 15;\n\tstring t = \"Hi,\\n  \\\"you\\\" \\none two\\n\";\n}", Run.Snippet(java));
+		string java = "@SuppressWarnings(\"unchecked\")\nvoid f() {\n    char c = 'a';\n    c += 2;\n    char n = 'a' + 1;\n    Integer k = null;\n    int o = 017;\n    byte b = (byte) 200;\n    int m = 0xFFFFFFFF;\n    String h = Long.toHexString(o + 1L);\n    String t = \"\"\"\n        Hi,\n          \"you\"\\s\n        one \\\n        two\n        \"\"\";\n}\n";
+		Assert.Equal("internal virtual void f()\n{\n\tchar c = 'a';\n\tc = (char)(c + 2);\n\tchar n = (char)('a' + 1);\n\tint? k = null;\n\tint o = 15;\n\tsbyte b = unchecked((sbyte)200);\n\tint m = unchecked((int)0xFFFFFFFF);\n\tstring h = (o + 1L).ToString(\"x\");\n\tstring t = \"Hi,\\n  \\\"you\\\" \\none two\\n\";\n}", Run.Snippet(java));
 	}
 
 	[Fact]

@@ -1302,11 +1302,26 @@ internal static class CSharpBuilder
 
 	/// <summary>
 	/// Java forms that C# reads otherwise: an octal literal is written in decimal ("017" gives "15"),
-	/// and a wrapper type declared with null is nullable ("Integer n = null" gives "int? n = null").
+	/// a wrapper type declared with null is nullable ("Integer n = null" gives "int? n = null"), and
+	/// the constants that Java narrows or reads as negative ints are so unchecked ("(byte) 200",
+	/// "0xFFFFFFFF" gives "unchecked((int)0xFFFFFFFF)").
 	/// </summary>
 	private static string JavaLiterals(string text)
 	{
 		bool[] code = JavaParser.CodeMask(text);
+		text = Regex.Replace(text, @"(?<![\w$.])(?:\(\s*(byte|short|char|int)\s*\)\s*(-?\s*(?:0[xX][\da-fA-F_]+|0[bB][01_]+|\d[\d_]*)[lL]?)|(0[xX][\da-fA-F_]+|0[bB][01_]+))(?![\w$.])", m =>
+		{
+			string literal = (m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value).Replace("_", "").Replace(" ", "").TrimEnd('l', 'L');
+			bool negative = literal.StartsWith('-');
+			string digits = literal.TrimStart('-');
+			ulong magnitude = digits.Length > 2 && digits[1] is 'x' or 'X' ? System.Convert.ToUInt64(digits.Substring(2), 16) : digits.Length > 2 && digits[1] is 'b' or 'B' ? System.Convert.ToUInt64(digits.Substring(2), 2) : ulong.TryParse(digits, out ulong parsed) ? parsed : 0;
+			(long least, long most) = m.Groups[1].Value switch { "byte" => (sbyte.MinValue, sbyte.MaxValue), "short" => (short.MinValue, short.MaxValue), "char" => (char.MinValue, char.MaxValue), _ => (int.MinValue, int.MaxValue) };
+			bool outOfRange = magnitude > long.MaxValue || (negative ? -(long)magnitude : (long)magnitude) is long value && (value < least || value > most);
+			if (!code[m.Index] || !outOfRange || m.Groups[3].Success && magnitude > uint.MaxValue)
+				return m.Value;
+			return "unchecked((" + (m.Groups[1].Success ? m.Groups[1].Value : "int") + ")" + (m.Groups[2].Success ? m.Groups[2].Value : m.Value) + ")";
+		});
+		code = JavaParser.CodeMask(text);
 		// a collection interface declared with another collection's creation is declared as that collection, which C# does not convert to the interface's mapping
 		text = Regex.Replace(text, @"(?<![\w$.])(?:java\.util\.)?(?:Map|List|Set|Collection|Queue|Deque)(\s*<(?:[^<>;=]|<(?:[^<>;=]|<[^<>;=]*>)*>)*>\s+[\w$]+\s*=\s*new\s+)((?:java\.util\.)?(TreeMap|LinkedList|TreeSet|ArrayDeque|LinkedHashMap|PriorityQueue))(?=\s*<)", m =>
 			code[m.Index] && ConversionTables.GetDotNetTypeName(m.Groups[3].Value) != ConversionTables.GetDotNetTypeName(m.Value.Substring(0, m.Value.IndexOf('<')).Trim()) ? m.Groups[2].Value + m.Groups[1].Value + m.Groups[2].Value : m.Value);

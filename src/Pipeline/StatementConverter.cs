@@ -116,7 +116,9 @@ internal static class StatementConverter
 			string right = line.Substring(rightStart, end - rightStart).Trim();
 			bool isLong = ConversionContext.Current.TypeOf(left) is "long" or "Long" || _g2090.Copyright_LorriVik_g1921(left, out string inferred, out _, out _, false, false) && inferred == "long";
 			string operand = Scanner.IsValidIdentifierName(left.Replace(".", "")) ? left : "(" + left + ")";
-			string shift = "(" + (isLong ? "long" : "int") + ")((" + (isLong ? "ulong" : "uint") + ")" + operand + " >> " + right + ")";
+			// a negative constant is cast unchecked
+			string cast = "(" + (isLong ? "ulong" : "uint") + ")" + operand;
+			string shift = "(" + (isLong ? "long" : "int") + ")(" + (Regex.IsMatch(left, @"^\(?\s*-\s*\d") ? "unchecked(" + cast + ")" : cast) + " >> " + right + ")";
 			int start = line.LastIndexOf(left, i, System.StringComparison.Ordinal);
 			line = line.Substring(0, start) + (assignment ? left + " = " + shift : shift) + line.Substring(end);
 		}

@@ -313,7 +313,8 @@ internal sealed class _g1473
 				return string.Join(", ", arguments.Select(a => a.Trim()));
 			int n = m.Value[1] - '0';
 			string value = n == 0 ? receiver : n <= arguments.Count ? arguments[n - 1].Trim() : m.Value;
-			bool operand = System.Text.RegularExpressions.Regex.IsMatch(template.Substring(0, m.Index), @"[-+*/%]\s*$") || System.Text.RegularExpressions.Regex.IsMatch(template.Substring(m.Index + m.Length), @"^\s*[-+*/%]");
+			// an operand of the template's arithmetic, or the receiver of its member, is one expression
+			bool operand = System.Text.RegularExpressions.Regex.IsMatch(template.Substring(0, m.Index), @"[-+*/%]\s*$") || System.Text.RegularExpressions.Regex.IsMatch(template.Substring(m.Index + m.Length), @"^\s*[-+*/%.\[]");
 			return operand && !System.Text.RegularExpressions.Regex.IsMatch(value, @"^([\w$.]+(\([^()]*\))?|""[^""]*"")$") ? "(" + value + ")" : value;
 		});
 
