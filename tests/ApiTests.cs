@@ -47,6 +47,10 @@ public class ApiTests
 	{
 		string java = "void f(Object o, int[] src, int[] dst) throws InterruptedException {\n    String n = o.getClass().getName() + o.getClass().getSimpleName();\n    try {\n        System.arraycopy(src, 0, dst, 0, 2);\n    } catch (ArrayIndexOutOfBoundsException | NumberFormatException e) {\n        System.out.println(e.getMessage() + e.getCause());\n        e.printStackTrace();\n        System.exit(1);\n    }\n    Thread t = new Thread(() -> System.out.println(\"t\"));\n    t.start();\n    t.join();\n}\n";
 		Assert.Equal("using System;\nusing System.Threading;\n\n//" + ConverterOptions.WarningMessage + "Method 'throws' clauses are not available in C#:\ninternal virtual void f(object o, int[] src, int[] dst)\n{\n\t//" + ConverterOptions.WarningMessage + "The .NET Type.FullName property will not always yield results identical to the Java Class.getName method:\n\tstring n = o.GetType().FullName + o.GetType().Name;\n\ttry\n\t{\n\t\tArray.Copy(src, 0, dst, 0, 2);\n\t}\n\tcatch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)\n\t{\n\t\tConsole.WriteLine(e.Message + e.InnerException);\n\t\tConsole.Error.WriteLine(e);\n\t\tEnvironment.Exit(1);\n\t}\n\tThread t = new Thread(() => Console.WriteLine(\"t\"));\n\tt.Start();\n\tt.Join();\n}", Run.Snippet(java));
+		// a class implementing Runnable implements no delegate, and a thread of it runs its run method
+		string runnable = Run.Snippet("class Job implements Runnable {\n    public void run() { }\n    void go() { Job j = new Job(); new Thread(j).start(); }\n}\n");
+		Assert.Contains("internal class Job\n{", runnable);
+		Assert.Contains("\t\tnew Thread(j.run).Start();\n", runnable);
 	}
 
 	[Fact]

@@ -872,6 +872,10 @@ internal static class CSharpBuilder
 				return (receiver.Length > 0 ? receiver + "." : "") + "ToString(";
 			return match.Value;
 		});
+		// a thread of an object whose class implements Runnable runs its run method
+		bool[] threads = JavaParser.CodeMask(body);
+		body = Regex.Replace(body, @"(?<![\w$.])(new\s+(?:java\.lang\.)?Thread\s*\(\s*)([A-Za-z_$][\w$.]*)(?=\s*[,)])", m =>
+			threads[m.Index] && ConversionContext.FindType(ConversionContext.Current.TypeOf(m.Groups[2].Value)) is JavaType runnable && runnable.Implements.Any(i => i.Trim() is "Runnable" or "java.lang.Runnable") ? m.Value + ".run" : m.Value);
 		// on a receiver that is a call or an element: the single method of a delegate ("make().run()" gives "make()()"), an enum class's name
 		code = JavaParser.CodeMask(body);
 		body = Regex.Replace(body, @"(?<=[)\]])\s*\.\s*([A-Za-z_$][\w$]*)\s*\(", m =>
@@ -1059,6 +1063,8 @@ internal static class CSharpBuilder
 		bases.RemoveAll(b => ConversionTables.GetAttributeName(b).Length > 0);
 		// the Java interfaces whose implementations change form implement their .NET ones
 		bases = bases.Select(b => ConversionContext.FindType(b) != null ? b : ConversionTables.GetInterfaceName(b)).ToList();
+		// a functional interface of the Java API is a delegate, which a class does not implement: its method is handed on instead
+		bases.RemoveAll(b => ConversionContext.FindType(b) == null && IsApiDelegate(b));
 		if (bases.Count > 0)
 			header += " : " + string.Join(", ", bases);
 		return attributes + header + where;
@@ -1508,6 +1514,10 @@ internal static class CSharpBuilder
 
 	/// <summary>The type as its own members name it, with its type parameters ("Ring&lt;T&gt;").</summary>
 	private static string SelfType(JavaType type) => type.Name + TypeParameters(type.TypeParameters).Parameters;
+
+	/// <summary>The Java API interface is a functional one that is a delegate in .NET (Runnable, Consumer&lt;T&gt;).</summary>
+	private static bool IsApiDelegate(string javaInterface) =>
+		ConversionTables.GetInterfaceName(javaInterface) == javaInterface && ConversionTables.GetGenericTypeName(javaInterface.Split('<')[0].Trim(), new List<string>()).Length > 0;
 
 	/// <summary>"&lt;T extends A &amp; B, U&gt;" gives "&lt;T, U&gt;" and " where T : A, B".</summary>
 	private static (string Parameters, string Where) TypeParameters(string typeParameters)
