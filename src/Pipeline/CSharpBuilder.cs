@@ -707,6 +707,8 @@ internal static class CSharpBuilder
 			}
 			int index = 0;
 			ConversionCommentType? note = null;
+			// the arguments written as text (%s, %b), which are written as Java writes them
+			HashSet<int> asText = new();
 			string format = formatSpecifier.Replace(literal.Groups[1].Value.Replace("{", "{{").Replace("}", "}}"), m =>
 			{
 				string flags = m.Groups[2].Value, width = m.Groups[3].Value, precision = m.Groups[4].Value;
@@ -731,7 +733,8 @@ internal static class CSharpBuilder
 							: (flags.Contains(',') ? "N" : "F") + decimals;
 						break;
 					case 'e':
-						netFormat = (conversion == 'E' ? "E" : "e") + (precision.Length > 0 ? precision : "6");
+						// Java's exponent has two digits at least
+						netFormat = "0" + (precision == "0" ? "" : "." + new string('0', precision.Length > 0 ? int.Parse(precision) : 6)) + (conversion == 'E' ? "E" : "e") + "+00";
 						break;
 					case 'x':
 						netFormat = (conversion == 'X' ? "X" : "x") + (flags.Contains('0') ? width : "");
@@ -739,6 +742,8 @@ internal static class CSharpBuilder
 					case 's':
 					case 'c':
 					case 'b':
+						if (conversion != 'c')
+							asText.Add(argument);
 						if (precision.Length > 0)
 							note = ConversionCommentType.DotNetDoesNotAllowSettingFormatSpecifierMaximumStringWidth;
 						netFormat = "";
@@ -754,6 +759,16 @@ internal static class CSharpBuilder
 			int quote = start + literal.Groups[1].Index - 1;
 			body = body.Substring(0, quote + 1) + format + body.Substring(quote + 1 + literal.Groups[1].Length);
 			code = JavaParser.CodeMask(body);
+			int close = JavaParser.MatchingBracket(body, code, start - 1);
+			List<string> arguments = close < 0 ? new List<string>() : JavaParser.SplitTopLevel(body.Substring(start, close - start), ',');
+			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, call.Index);
+			List<string> written = arguments.Select((a, k) => k > 0 && asText.Contains(k - 1) ? AsJavaText(a) : a).ToList();
+			ConversionContext.Current.ScopeText = null;
+			if (!written.SequenceEqual(arguments))
+			{
+				body = body.Substring(0, start) + string.Join(", ", written) + body.Substring(close);
+				code = JavaParser.CodeMask(body);
+			}
 		}
 		return body;
 	}
