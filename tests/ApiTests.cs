@@ -114,6 +114,9 @@ public class ApiTests
 		// a map's values and a collection's elements are written so too; a sorted map's first key is its keys' first
 		Assert.Contains("\tConsole.WriteLine(\"\" + \"{\" + string.Join(\", \", g.Select(javaEntry => javaEntry.Key + \"=\" + \"[\" + string.Join(\", \", javaEntry.Value.Select(javaElement2 => (javaElement2 % 1 == 0 ? javaElement2.ToString(\"0.0\") : javaElement2.ToString()))) + \"]\")) + \"}\" + g.Keys.First());\n",
 			Run.Snippet("void f(java.util.TreeMap<Character, java.util.List<Double>> g) {\n    System.out.println(\"\" + g + g.firstKey());\n}\n"));
+		// a record's component and an equality are typed
+		Assert.Contains("\t\tConsole.WriteLine((a.x is var javaDouble1 ? (javaDouble1 % 1 == 0 ? javaDouble1.ToString(\"0.0\") : javaDouble1.ToString()) : \"\") + \" \" + (a.Equals(b) ? \"true\" : \"false\"));\n",
+			Run.Snippet("class R {\n    record P(double x) { }\n    void f(P a, P b) {\n        System.out.println(a.x() + \" \" + a.equals(b));\n    }\n}\n"));
 		// an array's text, its equality with another, its copy
 		Assert.Equal("using System;\nusing System.Linq;\n\ninternal virtual void f(double[] row, int[] a, int[] b)\n{\n\tConsole.WriteLine((\"[\" + string.Join(\", \", row.Select(javaElement => (javaElement % 1 == 0 ? javaElement.ToString(\"0.0\") : javaElement.ToString()))) + \"]\") + (Enumerable.SequenceEqual(a, b) ? \"true\" : \"false\"));\n\tint[] c = ((int[])a.Clone());\n}",
 			Run.Snippet("void f(double[] row, int[] a, int[] b) {\n    System.out.println(java.util.Arrays.toString(row) + java.util.Arrays.equals(a, b));\n    int[] c = a.clone();\n}\n"));

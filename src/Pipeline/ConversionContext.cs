@@ -152,6 +152,11 @@ internal sealed class ConversionContext
 		// the members every object has, in the forms the call step gave them
 		if (count == 0 && member is "ToString" or "GetHashCode" or "toString" or "hashCode")
 			return member is "ToString" or "toString" ? "String" : "int";
+		if (count == 1 && member is "equals" or "Equals")
+			return "boolean";
+		// a record's component accessor is of its component's type
+		if (owner?.RecordComponents != null && count == 0 && owner.RecordFields.Contains(member))
+			return JavaParser.SplitTopLevel(owner.RecordComponents, ',').Select(JavaParser.SplitDeclaration).FirstOrDefault(c => c.Name == member).Type ?? "";
 		if (owner != null && owner.Kind == TypeDeclarationKind.EnumType && (member == "values" && count == 0 || member == "valueOf" && count == 1))
 			return owner.Name + (count == 0 ? "[]" : "");
 		for (JavaType t = owner; t != null; t = dot < 0 ? t.Outer ?? t.BaseClass : t.BaseClass)
