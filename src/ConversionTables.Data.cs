@@ -133,8 +133,10 @@ internal static partial class ConversionTables
 			("Integer.compare", "System.Math.Sign"), ("Character.isDigit", "char.IsDigit"), ("Character.isLetter", "char.IsLetter"), ("Character.isLetterOrDigit", "char.IsLetterOrDigit"),
 			("Character.isWhitespace", "char.IsWhiteSpace"), ("Character.isUpperCase", "char.IsUpper"), ("Character.isLowerCase", "char.IsLower"),
 			("Character.toUpperCase", "char.ToUpper"), ("Character.toLowerCase", "char.ToLower"), ("System.exit", "System.Environment.Exit"), ("System.arraycopy", "System.Array.Copy"),
-			("System.nanoTime", "System.Diagnostics.Stopwatch.GetTimestamp"), ("Math.log", "System.Math.Log"), ("Math.exp", "System.Math.Exp"), ("Math.signum", "System.Math.Sign")
-		})
+			("System.nanoTime", "System.Diagnostics.Stopwatch.GetTimestamp"), ("Math.log", "System.Math.Log"), ("Math.exp", "System.Math.Exp"), ("Math.signum", "System.Math.Sign"),
+			("Math.hypot", "double.Hypot"), ("Character.isAlphabetic", "char.IsLetter"), ("Integer.signum", "System.Math.Sign"), ("Long.signum", "System.Math.Sign"),
+			("Double.isNaN", "double.IsNaN"), ("Double.isInfinite", "double.IsInfinity")
+		}.Concat(new[] { "sin", "cos", "tan", "asin", "acos", "atan", "atan2", "sinh", "cosh", "tanh", "cbrt", "log10" }.Select(f => ("Math." + f, "System.Math." + char.ToUpperInvariant(f[0]) + f.Substring(1)))))
 			staticMemberMappings[java] = new Mapping(net);
 		staticMemberMappings.Remove("Integer.compare");
 		// static calls whose C# form moves or regroups their arguments; $1, $2 are the arguments, $* all of them
@@ -151,7 +153,8 @@ internal static partial class ConversionTables
 			// Java rounds halves up, .NET to even by default
 			("Math.round", 1, "(long)System.Math.Floor($1 + 0.5)"), ("Integer.parseInt", 2, "System.Convert.ToInt32($1, $2)"),
 			("Character.getNumericValue", 1, "(int)char.GetNumericValue($1)"), ("Objects.requireNonNull", 1, "($1 ?? throw new System.NullReferenceException())"), ("Integer.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Integer.toOctalString", 1, "System.Convert.ToString($1, 8)"),
-			("Integer.toHexString", 1, "$1.ToString(\"x\")"), ("Long.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Long.toHexString", 1, "$1.ToString(\"x\")"), ("Math.floorMod", 2, "(($1 % $2) + $2) % $2")
+			("Integer.toHexString", 1, "$1.ToString(\"x\")"), ("Long.toBinaryString", 1, "System.Convert.ToString($1, 2)"), ("Long.toHexString", 1, "$1.ToString(\"x\")"), ("Math.floorMod", 2, "(($1 % $2) + $2) % $2"),
+			("Math.toRadians", 1, "$1 * System.Math.PI / 180"), ("Math.toDegrees", 1, "$1 * 180 / System.Math.PI"), ("Character.toString", 1, "$1.ToString()"), ("Character.valueOf", 1, "$1")
 		})
 			staticMethodMappings[java + "/" + (arity < 0 ? "*" : arity.ToString())] = new MemberMapping(java.Substring(java.IndexOf('.') + 1), arity, template);
 		attributeMappings = new Dictionary<string, Mapping>
@@ -412,14 +415,14 @@ internal static partial class ConversionTables
 			(new[] { "Iterator", "ListIterator" }, "next/0=$1 hasNext/0=boolean previous/0=$1 hasPrevious/0=boolean"),
 			(new[] { "Stack", "Queue", "Deque", "ArrayDeque", "PriorityQueue" }, "peek/0=$1 pop/0=$1 poll/0=$1 push/1=$1 size/0=int isEmpty/0=boolean"),
 			(new[] { "String" }, "valueOf/1=String join/2=String join/3=String join/4=String format/2=String format/3=String toUpperCase/0=String toLowerCase/0=String trim/0=String strip/0=String substring/1=String substring/2=String replace/2=String replaceAll/2=String replaceFirst/2=String concat/1=String repeat/1=String intern/0=String length/0=int charAt/1=char indexOf/1=int indexOf/2=int lastIndexOf/1=int compareTo/1=int split/1=String[] split/2=String[] toCharArray/0=char[] getBytes/0=byte[] equals/1=boolean equalsIgnoreCase/1=boolean compareToIgnoreCase/1=int matches/1=boolean isEmpty/0=boolean isBlank/0=boolean contains/1=boolean startsWith/1=boolean endsWith/1=boolean"),
-			(new[] { "Character" }, "isLetter/1=boolean isDigit/1=boolean isLetterOrDigit/1=boolean isWhitespace/1=boolean isUpperCase/1=boolean isLowerCase/1=boolean toUpperCase/1=char toLowerCase/1=char"),
+			(new[] { "Character" }, "toString/1=String valueOf/1=char isAlphabetic/1=boolean isLetter/1=boolean isDigit/1=boolean isLetterOrDigit/1=boolean isWhitespace/1=boolean isUpperCase/1=boolean isLowerCase/1=boolean toUpperCase/1=char toLowerCase/1=char"),
 			(new[] { "Integer" }, "parseInt/1=int toString/1=String valueOf/1=Integer"),
 			(new[] { "Long" }, "parseLong/1=long toString/1=String valueOf/1=Long"),
-			(new[] { "Double" }, "parseDouble/1=double toString/1=String valueOf/1=Double"),
+			(new[] { "Double" }, "parseDouble/1=double toString/1=String valueOf/1=Double isNaN/1=boolean isInfinite/1=boolean"),
 			(new[] { "Boolean" }, "parseBoolean/1=boolean"),
 			(new[] { "Objects" }, "equals/2=boolean"),
 			(new[] { "Arrays" }, "equals/2=boolean toString/1=String"),
-			(new[] { "Math" }, "round/1=long sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double"),
+			(new[] { "Math" }, "round/1=long sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double hypot/2=double signum/1=double cbrt/1=double log10/1=double toRadians/1=double toDegrees/1=double sin/1=double cos/1=double tan/1=double atan/1=double atan2/2=double"),
 			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 map/1=Stream<Object> mapToInt/1=Stream<Integer> mapToDouble/1=Stream<Double> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
 			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")
 		})
