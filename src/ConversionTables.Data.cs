@@ -71,6 +71,7 @@ internal static partial class ConversionTables
 			("java.util", "NoSuchElementException", "System.InvalidOperationException"),
 			("java.util", "Map.Entry", "System.Collections.Generic.KeyValuePair"),
 			("java.util", "LinkedHashMap", "System.Collections.Generic.Dictionary"),
+			("java.util", "EnumMap", "System.Collections.Generic.SortedDictionary"),
 			("java.util", "Deque", "System.Collections.Generic.Queue"),
 			("java.util", "ArrayDeque", "System.Collections.Generic.Queue"),
 			("java.util", "ListIterator", "System.Collections.Generic.IEnumerator"),
@@ -348,7 +349,7 @@ internal static partial class ConversionTables
 			methodMappings["java.util.Stack." + indexed + "/index"] = new MemberMapping(indexed.Split('/')[0], int.Parse(indexed.Split('/')[1]), null, note: ConversionCommentType.StackIndexing);
 		foreach (string queue in new[] { "Queue", "Deque", "ArrayDeque" })
 			AddMembers("java.util." + queue, new (string, int, string)[] { ("add", 1, ".Enqueue($1)"), ("offer", 1, ".Enqueue($1)"), ("poll", 0, ".Dequeue()"), ("remove", 0, ".Dequeue()"), ("peek", 0, ".Peek()"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0") });
-		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable", "LinkedHashMap" })
+		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable", "LinkedHashMap", "EnumMap" })
 			AddMembers("java.util." + map, new (string, int, string)[] { ("putIfAbsent", 2, ".TryAdd($1, $2)"), ("forEach", 1, ".ToList().ForEach(e => $1(e.Key, e.Value))") });
 		// streams as LINQ: a collection's stream is the collection itself
 		foreach (string collection in new[] { "ArrayList", "List", "LinkedList", "Vector", "HashSet", "Set", "TreeSet", "Collection" })
@@ -384,7 +385,7 @@ internal static partial class ConversionTables
 			// remove(int) returns the element it removes, which List.RemoveAt does not
 			methodMappings["java.util." + list + ".remove/1/used"] = new MemberMapping("remove", 1, "." + HelperClasses.ListRemoveAndReturnHelperMethodName + "($1)", HelperClassKind.ListHelper, firstArgumentType: "int", resultUsed: true);
 		}
-		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable" })
+		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable", "EnumMap" })
 		{
 			// the strict get (null for a missing key) comes before the indexer, when its option is on
 			methodMappings["java.util." + map + ".get/1/strict"] = new MemberMapping("get", 1, "." + HelperClasses.HashMapGetHelperMethodName + "($1)", HelperClassKind.HashMapHelper, () => Options.ConversionOptions.ConvertHashMapGetToStrictEquivalent);
@@ -410,7 +411,7 @@ internal static partial class ConversionTables
 		{
 			(new[] { "ArrayList", "List", "LinkedList", "Vector" }, "get/1=$1 subList/2=$0 iterator/0=Iterator<$1> listIterator/0=ListIterator<$1> size/0=int isEmpty/0=boolean contains/1=boolean indexOf/1=int getFirst/0=$1 getLast/0=$1 removeFirst/0=$1 removeLast/0=$1 peek/0=$1 poll/0=$1 pop/0=$1 stream/0=Stream<$1>"),
 			(new[] { "HashSet", "Set", "TreeSet", "Collection" }, "size/0=int isEmpty/0=boolean contains/1=boolean iterator/0=Iterator<$1> first/0=$1 last/0=$1 stream/0=Stream<$1>"),
-			(new[] { "HashMap", "Map", "TreeMap", "Hashtable" }, "firstKey/0=$1 lastKey/0=$1 get/1=$2 getOrDefault/2=$2 put/2=$2 remove/1=$2 keySet/0=Set<$1> values/0=Collection<$2> entrySet/0=Set<Map.Entry<$1,$2>> containsKey/1=boolean containsValue/1=boolean size/0=int isEmpty/0=boolean"),
+			(new[] { "HashMap", "Map", "TreeMap", "Hashtable", "EnumMap" }, "firstKey/0=$1 lastKey/0=$1 get/1=$2 getOrDefault/2=$2 put/2=$2 remove/1=$2 keySet/0=Set<$1> values/0=Collection<$2> entrySet/0=Set<Map.Entry<$1,$2>> containsKey/1=boolean containsValue/1=boolean size/0=int isEmpty/0=boolean"),
 			(new[] { "Map.Entry", "Entry" }, "getKey/0=$1 getValue/0=$2"),
 			(new[] { "Iterator", "ListIterator" }, "next/0=$1 hasNext/0=boolean previous/0=$1 hasPrevious/0=boolean"),
 			(new[] { "Stack", "Queue", "Deque", "ArrayDeque", "PriorityQueue" }, "peek/0=$1 pop/0=$1 poll/0=$1 push/1=$1 size/0=int isEmpty/0=boolean"),

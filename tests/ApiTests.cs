@@ -79,6 +79,8 @@ public class ApiTests
 	{
 		string java = "class S {\n    enum Color { RED, GREEN }\n    void f(Color c) {\n        for (Color col : Color.values()) System.out.println(col.ordinal() + col.name());\n        Color r = Color.valueOf(\"RED\");\n        int k = c.compareTo(r) + Color.values().length;\n    }\n}\n";
 		Assert.Equal("using System;\n\ninternal class S\n{\n\tinternal enum Color\n\t{\n\t\tRED, GREEN\n\t}\n\tinternal virtual void f(Color c)\n\t{\n\t\tforeach (Color col in Enum.GetValues<Color>()) Console.WriteLine(((int)col) + col.ToString());\n\t\tColor r = Enum.Parse<Color>(\"RED\");\n\t\tint k = c.CompareTo(r) + Enum.GetValues<Color>().Length;\n\t}\n}", Run.Snippet(java));
+		// an enum map is a sorted dictionary, without the class of its keys
+		Assert.Contains("\t\tSortedDictionary<Color, int> counts = new SortedDictionary<Color, int>();\n", Run.Snippet("class S {\n    enum Color { RED, GREEN }\n    void f() {\n        java.util.Map<Color, Integer> counts = new java.util.EnumMap<>(Color.class);\n    }\n}\n"));
 		// an enum that is a class has its name as ToString
 		Assert.Contains("\treturn d.ToString() + d.next().ToString();\n", Run.Snippet("class S {\n    enum Dir { N, E; Dir next() { return E; } }\n    String g(Dir d) { return d.name() + d.next().name(); }\n}\n"));
 		// on a call's result too

@@ -668,7 +668,7 @@ internal static class CSharpBuilder
 		}
 		if (javaType is "java.util.List" or "java.util.ArrayList" or "java.util.LinkedList" or "java.util.Set" or "java.util.HashSet" or "java.util.TreeSet" or "java.util.Collection" or "java.util.Vector" or "java.util.Stack")
 			return "\"[\" + String.join(\", \", " + (arguments.Count == 1 ? Elements("javaElement" + suffix, arguments[0]) : operand) + ") + \"]\"";
-		if (javaType is "java.util.Map" or "java.util.HashMap" or "java.util.TreeMap" or "java.util.LinkedHashMap" or "java.util.Hashtable")
+		if (javaType is "java.util.Map" or "java.util.HashMap" or "java.util.TreeMap" or "java.util.LinkedHashMap" or "java.util.Hashtable" or "java.util.EnumMap")
 		{
 			ConversionContext.Current.UsesLinq = true;
 			string entry = "javaEntry" + suffix;
@@ -1344,8 +1344,11 @@ internal static class CSharpBuilder
 		});
 		code = JavaParser.CodeMask(text);
 		// a collection interface declared with another collection's creation is declared as that collection, which C# does not convert to the interface's mapping
-		text = Regex.Replace(text, @"(?<![\w$.])(?:java\.util\.)?(?:Map|List|Set|Collection|Queue|Deque)(\s*<(?:[^<>;=]|<(?:[^<>;=]|<[^<>;=]*>)*>)*>\s+[\w$]+\s*=\s*new\s+)((?:java\.util\.)?(TreeMap|LinkedList|TreeSet|ArrayDeque|LinkedHashMap|PriorityQueue))(?=\s*<)", m =>
+		text = Regex.Replace(text, @"(?<![\w$.])(?:java\.util\.)?(?:Map|List|Set|Collection|Queue|Deque)(\s*<(?:[^<>;=]|<(?:[^<>;=]|<[^<>;=]*>)*>)*>\s+[\w$]+\s*=\s*new\s+)((?:java\.util\.)?(TreeMap|LinkedList|TreeSet|ArrayDeque|LinkedHashMap|PriorityQueue|EnumMap))(?=\s*<)", m =>
 			code[m.Index] && ConversionTables.GetDotNetTypeName(m.Groups[3].Value) != ConversionTables.GetDotNetTypeName(m.Value.Substring(0, m.Value.IndexOf('<')).Trim()) ? m.Groups[2].Value + m.Groups[1].Value + m.Groups[2].Value : m.Value);
+		code = JavaParser.CodeMask(text);
+		// an enum map is a sorted dictionary, which needs no class of its keys
+		text = Regex.Replace(text, @"(\bnew\s+(?:java\.util\.)?EnumMap\s*<[^;()]*>\s*\()\s*[\w$.]+\.class\s*\)", m => code[m.Index] ? m.Groups[1].Value + ")" : m.Value);
 		code = JavaParser.CodeMask(text);
 		text = Regex.Replace(text, @"(?<![\w.$])0([0-7]+)(?![\w.])|(?<![\w.$])0([0-7]+)([lL])(?![\w.])", m =>
 			!code[m.Index] ? m.Value : System.Convert.ToInt64(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, 8) + m.Groups[3].Value);
