@@ -263,7 +263,10 @@ internal static partial class ConversionTables
 			new(@"(?<![\w$.])([A-Z][\w$.]*)\.class\b", m => "typeof(" + m.Groups[1].Value + ")"),
 			// a string of bytes: the StringHelper decodes them; of chars, the string constructor stays
 			new(@"\bnew\s+String\s*\(([^()]*)\)", m => ConversionContext.Current.TypeOf(m.Groups[1].Value.Split(',')[0]).Replace(" ", "") != "byte[]" ? m.Value :
-				HelperClasses.StringHelperClassName + ".NewString(" + m.Groups[1].Value + ")", HelperClassKind.StringHelper)
+				HelperClasses.StringHelperClassName + ".NewString(" + m.Groups[1].Value + ")", HelperClassKind.StringHelper),
+			// a random generator's seed of a long is an int's
+			new(@"\bnew\s+(?:java\.util\.)?Random\s*\(([^()]+)\)", m => ConversionContext.Current.TypeOf(m.Groups[1].Value) is "long" or "Long" || Regex.IsMatch(m.Groups[1].Value.Trim(), @"^\d+[lL]$")
+				? "new Random(unchecked((int)" + m.Groups[1].Value.Trim() + "))" : m.Value)
 		};
 		// java.util.function's interfaces (FunctionalInterfaceType, one for one) and Runnable are .NET delegates; $1, $2, $3 are their type arguments
 		(FunctionalInterfaceType Type, string Delegate, string Method, int Arity)[] functional =

@@ -151,7 +151,10 @@ internal static class StatementConverter
 		if (close < 0)
 			return line;
 		Match loop = Regex.Match(line.Substring(header.Length, close - header.Length), @"^\s*(?:final\s+)?([^;()]+?)\s+(\w+)\s*:(?!:)\s*([^;]+)$");
-		return !loop.Success ? line : Keywords.Foreach + " (" + loop.Groups[1].Value + " " + loop.Groups[2].Value + " in " + loop.Groups[3].Value.Trim() + ")" + line.Substring(close + 1);
+		// a loop's body without braces that is a loop too
+		string body = line.Substring(close + 1);
+		body = body.Substring(0, body.Length - body.TrimStart().Length) + EnhancedFor(body.TrimStart());
+		return !loop.Success ? line.Substring(0, close + 1) + body : Keywords.Foreach + " (" + loop.Groups[1].Value + " " + loop.Groups[2].Value + " in " + loop.Groups[3].Value.Trim() + ")" + body;
 	}
 
 	/// <summary>The pattern replaced where it stands in code, not in a literal or comment.</summary>
