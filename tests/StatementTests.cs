@@ -88,6 +88,8 @@ public class StatementTests
 	{
 		string java = "void f(int[] xs) {\n    for (int i = 0; i < xs.length; i++) xs[i]++;\n    for (int x : xs) {\n        int t = x;\n    }\n    try { g(); } catch (RuntimeException e) { h(e); }\n    java.util.Arrays.asList(\"a\").forEach(s -> h(s.length()));\n    int i = 3, x = 4;\n    double e = 2.0;\n    String s = \"\";\n}\n";
 		Assert.Equal("using System;\nusing System.Linq;\n\ninternal virtual void f(int[] xs)\n{\n\tfor (int i_Conflict = 0; i_Conflict < xs.Length; i_Conflict++) xs[i_Conflict]++;\n\tforeach (int x_Conflict in xs)\n\t{\n\t\tint t = x_Conflict;\n\t}\n\ttry\n\t{\n\t\tg();\n\t}\n\tcatch (Exception e_Conflict)\n\t{\n\t\th(e_Conflict);\n\t}\n\tEnumerable.ToList(new[] { \"a\" }).ForEach(s_Conflict => h(s_Conflict.Length));\n\tint i = 3, x = 4;\n\tdouble e = 2.0;\n\tstring s = \"\";\n}", Run.Snippet(java));
+		// a pattern variable that the block declared before, whose scope C# widens to the block
+		Assert.Contains("\tif (a is string s) h(s);\n\tif (b is string s_Conflict) h(s_Conflict.Length);\n", Run.Snippet("void f(Object a, Object b) {\n    if (a instanceof String s) h(s);\n    if (b instanceof String s) h(s.length());\n}\n"));
 	}
 
 	[Fact]

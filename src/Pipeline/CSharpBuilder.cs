@@ -251,7 +251,7 @@ internal static class CSharpBuilder
 	private static string LocalScopeConflicts(string body, JavaMember method)
 	{
 		bool[] code = JavaParser.CodeMask(body);
-		List<(string Name, int At, int Start, int End)> declarations = new();
+		List<(string Name, int At, int Start, int End, bool Pattern)> declarations = new();
 		foreach (Match m in localDeclaration.Matches(body))
 		{
 			string declared = Regex.Replace(m.Groups[1].Value, @"[\s<\[].*", "");
@@ -274,13 +274,13 @@ internal static class CSharpBuilder
 				end = start < 0 ? body.Length : JavaParser.MatchingBracket(body, code, start);
 			if (end <= m.Index)
 				continue;
-			declarations.Add((m.Groups[2].Value, m.Groups[2].Index, Math.Max(start, 0), end));
+			declarations.Add((m.Groups[2].Value, m.Groups[2].Index, Math.Max(start, 0), end, Regex.IsMatch(body.Substring(Math.Max(0, m.Index - 40), Math.Min(40, m.Index)), @"\binstanceof\s+(?:final\s+)?$")));
 			// the further declarators of the statement
 			for (int k = m.Groups[2].Index, depth = 0; k < body.Length && !(code[k] && depth == 0 && (body[k] == ';' || body[k] == ')')); k++)
 			{
 				depth += !code[k] ? 0 : "([{".IndexOf(body[k]) >= 0 ? 1 : ")]}".IndexOf(body[k]) >= 0 ? -1 : 0;
 				if (code[k] && depth == 0 && body[k] == ',' && Regex.Match(body.Substring(k + 1), @"^\s*([A-Za-z_$][\w$]*)\s*(?=[=;,])") is { Success: true } further)
-					declarations.Add((further.Groups[1].Value, k + 1 + further.Groups[1].Index, Math.Max(start, 0), end));
+					declarations.Add((further.Groups[1].Value, k + 1 + further.Groups[1].Index, Math.Max(start, 0), end, false));
 			}
 		}
 		// a lambda's parameters, whose scope is its body
@@ -299,17 +299,22 @@ internal static class CSharpBuilder
 					depth += !code[end] ? 0 : "([{".IndexOf(body[end]) >= 0 ? 1 : ")]}".IndexOf(body[end]) >= 0 ? -1 : 0;
 			IEnumerable<Group> names = lambda.Groups[1].Success ? new[] { lambda.Groups[1] } : Regex.Matches(lambda.Groups[2].Value, @"([A-Za-z_$][\w$]*)\s*(?:,|$)").Select(p => p.Groups[1]);
 			foreach (Group name in names)
-				declarations.Add((name.Value, lambda.Groups[1].Success ? name.Index : lambda.Groups[2].Index + name.Index, lambda.Index, end));
+				declarations.Add((name.Value, lambda.Groups[1].Success ? name.Index : lambda.Groups[2].Index + name.Index, lambda.Index, end, false));
 		}
 		List<Edit> edits = new();
-		foreach ((string name, int at, int start, int end) in declarations)
+		foreach ((string name, int at, int start, int end, bool pattern) in declarations)
 		{
-			if (!declarations.Any(d => d.Name == name && d.At != at && d.Start <= start && end <= d.End && (d.Start < start || end < d.End)))
+			// a pattern variable of a block that declared it before, whose scope C# widens to the block, is renamed up to the next one
+			int earlier = pattern ? declarations.Count(d => d.Name == name && d.At < at && d.Start == start && d.End == end) : 0;
+			if (earlier == 0 && !declarations.Any(d => d.Name == name && d.At != at && d.Start <= start && end <= d.End && (d.Start < start || end < d.End)))
 				continue;
-			string renamed = Options.ConverterOptions.GetLocalName(name, "", true);
+			string renamed = name;
+			for (int k = 0; k < Math.Max(1, earlier); k++)
+				renamed = Options.ConverterOptions.GetLocalName(renamed, "", true);
+			int until = earlier == 0 ? end : declarations.Where(d => d.Name == name && d.At > at && d.Start == start && d.End == end).Select(d => d.At).DefaultIfEmpty(end).Min();
 			if (method.Locals.TryGetValue(name, out string localType))
 				method.Locals.TryAdd(renamed, localType);
-			foreach (Match use in Regex.Matches(body.Substring(0, end), @"(?<![\w$.])" + Regex.Escape(name) + @"(?![\w$])(?!\s*\()").Where(u => u.Index >= at && code[u.Index]))
+			foreach (Match use in Regex.Matches(body.Substring(0, until), @"(?<![\w$.])" + Regex.Escape(name) + @"(?![\w$])(?!\s*\()").Where(u => u.Index >= at && code[u.Index]))
 				edits.Add(new Edit { Start = use.Index, End = use.Index + use.Length, Text = renamed });
 		}
 		return Apply(body, edits);
