@@ -258,13 +258,14 @@ internal static class CSharpBuilder
 			if (!code[m.Index] || !Keywords.IsPrimitiveType(declared) && declared != "var" && (Keywords.IsKeyword(declared) || declared == "yield" || !Regex.IsMatch(declared, @"^[A-Za-z_$]")) || Keywords.IsKeyword(m.Groups[2].Value))
 				continue;
 			// the scope: the statement of a for header's or catch's variable, else the block it stands in
-			Match header = Regex.Match(body.Substring(0, m.Index), @"\b(for|catch)\s*\(\s*(?:final\s+)?$");
-			int start = header.Success ? header.Index : body.LastIndexOf('{', m.Index), end;
+			int window = Math.Max(0, m.Index - 60);
+			Match header = Regex.Match(body.Substring(window, m.Index - window), @"\b(for|catch)\s*\(\s*(?:final\s+)?$");
+			int start = header.Success ? window + header.Index : body.LastIndexOf('{', m.Index), end;
 			while (!header.Success && start >= 0 && (!code[start] || JavaParser.MatchingBracket(body, code, start) < m.Index))
 				start = start == 0 ? -1 : body.LastIndexOf('{', start - 1);
 			if (header.Success)
 			{
-				int close = JavaParser.MatchingBracket(body, code, body.IndexOf('(', header.Index));
+				int close = JavaParser.MatchingBracket(body, code, body.IndexOf('(', start));
 				int open = close < 0 ? -1 : close + 1;
 				while (open > 0 && open < body.Length && char.IsWhiteSpace(body[open]))
 					open++;
