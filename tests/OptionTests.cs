@@ -15,6 +15,11 @@ public class OptionTests
 			"\tpublic virtual string Name\n\t{\n\t\tget\n\t\t{\n\t\t\treturn name;\n\t\t}\n\t\tset\n\t\t{\n\t\t\tname = value.Trim();\n\t\t}\n\t}\n" +
 			"\tpublic virtual int Age\n\t{\n\t\tget\n\t\t{\n\t\t\treturn age;\n\t\t}\n\t\tinternal set\n\t\t{\n\t\t\tthis.age = value;\n\t\t}\n\t}\n" +
 			"\tpublic virtual bool Adult\n\t{\n\t\tget\n\t\t{\n\t\t\treturn age >= 18;\n\t\t}\n\t}\n\tinternal virtual void greet(Person other)\n\t{\n\t\tother.Name = Name;\n\t\tAge = other.Age + 1;\n\t\tbool grown = ((Person) other).Adult;\n\t}\n}", Run.Snippet(Person));
+		// an override cannot add the set accessor its base property lacks: the setter stays a method; a list of several classes is of their common base
+		string zoo = Run.Snippet("class Z {\n    static abstract class Animal { public abstract String getName(); }\n    static class Cat extends Animal {\n        private String name;\n        public String getName() { return name; }\n        public void setName(String name) { this.name = name; }\n    }\n    static class Dog extends Animal { public String getName() { return \"d\"; } }\n    void f(Cat c) {\n        c.setName(c.getName());\n        g(java.util.Arrays.asList(new Cat(), new Dog()));\n    }\n}\n");
+		Assert.Contains("\t\tpublic virtual void setName(string name)\n", zoo);
+		Assert.Contains("\t\tc.setName(c.Name);\n", zoo);
+		Assert.Contains("\t\tg(Enumerable.ToList(new Animal[] { new Cat(), new Dog() }));\n", zoo);
 		// a property named like a Java type that C# spells otherwise stays a method
 		Assert.Contains("\tinternal virtual bool isLong()\n", Run.Snippet("class F {\n    int m;\n    boolean isLong() { return m > 1; }\n}\n"));
 		Run.WithSettings(() => ConversionOptions.ConvertMethodsToPropertiesIncludeIsPrefixMethods = false, () => Assert.Contains("\tpublic virtual bool isAdult()\n", Run.Snippet(Person)));

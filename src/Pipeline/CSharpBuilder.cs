@@ -795,10 +795,25 @@ internal static class CSharpBuilder
 			// an array of objects given alone for the variable arguments is those arguments, read while the array is typed in Java
 			if (mapping == null || arrays && !(mapping.Arity < 0 && mapping.Template.Contains("new[] { $* }") && IsArrayOfObjects(body, open + 1, close)))
 				continue;
-			body = body.Substring(0, call.Index) + _g1473.Substitute(arrays ? mapping.Template.Replace("new[] { $* }", "$1") : mapping.Template, arguments, "") + body.Substring(close + 1);
+			string template = arrays ? mapping.Template.Replace("new[] { $* }", "$1") : mapping.Template;
+			// the elements of several classes of the conversion are of their nearest common base class
+			List<JavaType> classes = arguments.Select(a => ConversionContext.FindType(ConversionContext.Current.TypeOf(a))).ToList();
+			if (!arrays && template.Contains("new[] { $* }") && classes.Count > 1 && classes.All(c => c != null) && classes.Distinct().Count() > 1
+				&& Enumerable.Aggregate(classes.Select(c => Bases(c).ToList()), (common, next) => common.Intersect(next).ToList()).FirstOrDefault() is string common)
+				template = template.Replace("new[] { $* }", "new " + common + "[] { $* }");
+			body = body.Substring(0, call.Index) + _g1473.Substitute(template, arguments, "") + body.Substring(close + 1);
 			code = JavaParser.CodeMask(body);
 		}
 		return body;
+	}
+
+	/// <summary>The class and its base classes and interfaces, nearest first.</summary>
+	private static IEnumerable<string> Bases(JavaType type)
+	{
+		for (JavaType t = type; t != null; t = t.BaseClass)
+			yield return t.Name;
+		foreach (JavaType i in PassConverter.AllInterfaces(type))
+			yield return i.Name;
 	}
 
 	/// <summary>The arguments between the positions are one array of objects, by the declaration of its name nearest before.</summary>

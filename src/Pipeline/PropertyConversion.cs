@@ -45,6 +45,12 @@ internal static class PropertyConversion
 				continue;
 			Property property = new() { Owner = type.FullName, Name = name, Type = getter.Type, Getter = getter.Name };
 			JavaMember setter = type.Methods.FirstOrDefault(m => m.Name == "set" + name && m.Type == "void" && m.ParameterList.Count == 1 && m.ParameterList[0].Type == getter.Type && m.Has("static") == getter.Has("static"));
+			// an override of an inherited getter cannot add the set accessor that the base property lacks: that setter stays a method
+			List<JavaType> bases = new();
+			for (JavaType b = type.BaseClass; b != null; b = b.BaseClass)
+				bases.Add(b);
+			if (setter != null && bases.Any(t => t.Methods.Any(m => m.Name == getter.Name && m.ParameterList.Count == 0)) && !bases.Any(t => t.Methods.Any(m => m.Name == setter.Name && m.ParameterList.Count == 1)))
+				setter = null;
 			string setterBody = setter == null || setter.BodyEnd <= setter.HeaderEnd ? "" : Body(setter);
 			if (setter != null && (setter.ParameterList[0].Name == "value" || !Regex.IsMatch(setterBody, @"(?<![\w$.])value(?![\w$])")))
 			{
