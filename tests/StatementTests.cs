@@ -81,6 +81,8 @@ public class StatementTests
 		string own = Run.Snippet("class C {\n    static void f() {\n        final int base = 1;\n        int[] a = new int[]{1};\n        Runnable r = new Runnable() {\n            int calls;\n            public void run() { calls += base; }\n        };\n    }\n}\n");
 		Assert.Contains("\t\tAction r = new RunnableAnonymousInnerClass(@base).run;\n", own);
 		Assert.Contains("\tprivate class RunnableAnonymousInnerClass\n", own);
+		// the methods of an anonymous class's body are no locals it is given
+		Assert.Contains("\t\tCounter c = new CounterAnonymousInnerClass();\n", Run.Snippet("abstract class Counter { abstract void step(); }\nclass M {\n    static void f() {\n        Counter c = new Counter() { void step() { } };\n    }\n}\n"));
 	}
 
 	[Fact]

@@ -158,7 +158,9 @@ internal static class PassConverter
 			// a var local takes the type of what creates it
 			if (type == "var" && equals >= 0)
 				type = Regex.Match(statement.Substring(equals + 1).Trim(), @"^new\s+(.+)$") is { Success: true } creation ? creation.Groups[1].Value.Trim() : ConversionContext.Current.TypeOf(Whole().Substring(Whole().IndexOf('=') + 1));
-			if (IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type.TrimEnd('[', ']')) && !statementWords.Contains(name) && !Keywords.IsPrimitiveType(name))
+			// a name before a parenthesis is a method's, of an anonymous class's body
+			bool declaresMethod = i < body.Length && body[i] == '(' && equals < 0 && colon < 0;
+			if (!declaresMethod && IsTypeName(type) && Scanner.IsValidIdentifierName(name) && !statementWords.Contains(type.TrimEnd('[', ']')) && !statementWords.Contains(name) && !Keywords.IsPrimitiveType(name))
 			{
 				method.Locals[name] = type;
 				// the further declarators of the statement ("int a = 1, b = new B(2)") are of its type
