@@ -908,6 +908,12 @@ internal static class CSharpBuilder
 				return (receiver.Length > 0 ? receiver + "." : "") + "ToString(";
 			return match.Value;
 		});
+		// a static method of a generic class without bounds, called on the class's bare name, is the method of its class of objects
+		bool[] statics = JavaParser.CodeMask(body);
+		body = Regex.Replace(body, @"(?<![\w$.])([A-Z][\w$]*)(?=\s*\.\s*([a-z][\w$]*)\s*\()", m =>
+			statics[m.Index] && ConversionContext.FindType(m.Groups[1].Value) is JavaType generic && generic.Name == m.Groups[1].Value && generic.TypeParameters.Length > 0 && !generic.TypeParameters.Contains(" extends ")
+			&& generic.Methods.Any(x => x.Has("static") && x.Name == m.Groups[2].Value)
+				? m.Value + "<" + string.Join(", ", JavaParser.SplitTopLevel(generic.TypeParameters.Trim('<', '>'), ',').Select(_ => "Object")) + ">" : m.Value);
 		// a thread of an object whose class implements Runnable runs its run method
 		bool[] threads = JavaParser.CodeMask(body);
 		body = Regex.Replace(body, @"(?<![\w$.])(new\s+(?:java\.lang\.)?Thread\s*\(\s*)([A-Za-z_$][\w$.]*)(?=\s*[,)])", m =>
