@@ -37,6 +37,11 @@ internal static class CSharpBuilder
 			unit = ConversionContext.UnitFor(withoutWildcards, unit.File);
 			PassConverter.RecordAll(unit);
 		}
+		if (LambdasOfInterfaces(unit) is string withoutLambdas && withoutLambdas != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(withoutLambdas, unit.File);
+			PassConverter.RecordAll(unit);
+		}
 		if (InnerClasses(unit) is string withOuterInstances && withOuterInstances != unit.Text)
 		{
 			unit = ConversionContext.UnitFor(withOuterInstances, unit.File);
@@ -1175,6 +1180,91 @@ internal static class CSharpBuilder
 			}
 		}
 		return Apply(unit.Text, edits);
+	}
+
+	/// <summary>
+	/// A lambda given where an interface of the conversion is received that classes implement, which
+	/// C# lets no lambda be, is an anonymous class of the interface, which the next step makes a
+	/// nested class: a declared or assigned variable's, the method's return, a collection's element
+	/// and a parameter of the conversion's method.
+	/// </summary>
+	private static string LambdasOfInterfaces(JavaUnit unit)
+	{
+		List<Edit> edits = new();
+		ConversionContext context = ConversionContext.Current;
+		string text = unit.Text;
+		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType))
+			foreach (JavaMember method in type.Methods.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd))
+			{
+				(context.CurrentType, context.CurrentMethod) = (type, method);
+				foreach (Match lambda in Regex.Matches(text.Substring(0, method.BodyEnd), @"(?<![\w$.])(?:\(([^()]*)\)|([A-Za-z_$][\w$]*))\s*->", RegexOptions.None).Where(l => l.Index > method.HeaderEnd && unit.Code[l.Index]))
+				{
+					if (edits.Any(e => e.Start <= lambda.Index && lambda.Index < e.End))
+						continue;
+					string before = text.Substring(method.HeaderEnd + 1, lambda.Index - method.HeaderEnd - 1).TrimEnd();
+					JavaType target = ConversionContext.FindType(LambdaTarget(before, method, context));
+					List<JavaMember> abstracts = target?.Kind != TypeDeclarationKind.InterfaceType || target.IsDelegate ? new() : target.Methods.Where(m => m.BodyEnd <= m.HeaderEnd && !m.Has("static") && !m.Has("default")).ToList();
+					if (abstracts.Count != 1)
+						continue;
+					JavaMember single = abstracts[0];
+					List<string> names = (lambda.Groups[2].Success ? lambda.Groups[2].Value : lambda.Groups[1].Value).Split(',').Select(p => p.Trim().Split(' ')[^1]).Where(p => p.Length > 0).ToList();
+					if (names.Count != single.ParameterList.Count)
+						continue;
+					int start = lambda.Index + lambda.Length;
+					while (start < method.BodyEnd && char.IsWhiteSpace(text[start]))
+						start++;
+					int end = start;
+					string body;
+					if (text[start] == '{')
+					{
+						end = JavaParser.MatchingBracket(text, unit.Code, start) + 1;
+						body = text.Substring(start, end - start);
+					}
+					else
+					{
+						for (int depth = 0; end < method.BodyEnd && !(unit.Code[end] && depth == 0 && ",);}".Contains(text[end])); end++)
+							depth += !unit.Code[end] ? 0 : "([{".IndexOf(text[end]) >= 0 ? 1 : ")]}".IndexOf(text[end]) >= 0 ? -1 : 0;
+						body = "{ " + (single.Type == "void" ? "" : "return ") + text.Substring(start, end - start).Trim() + "; }";
+					}
+					string parameters = string.Join(", ", single.ParameterList.Select((p, k) => p.Type + " " + names[k]));
+					edits.Add(new Edit { Start = lambda.Index, End = end, Text = "new " + target.Name + "() { public " + single.Type + " " + single.Name + "(" + parameters + ") " + body + " }" });
+				}
+			}
+		(context.CurrentType, context.CurrentMethod) = (null, null);
+		return Apply(text, edits);
+	}
+
+	/// <summary>The type that receives what follows the text: a declared or assigned variable's, the method's return, a collection's element, a parameter of the conversion's method.</summary>
+	private static string LambdaTarget(string before, JavaMember method, ConversionContext context)
+	{
+		if (Regex.IsMatch(before, @"\breturn$"))
+			return method.Type;
+		if (Regex.Match(before, @"([\w$.]+(?:\s*<[^;=(){}]*>)?)\s+[\w$]+\s*=$") is { Success: true } declared)
+			return declared.Groups[1].Value;
+		if (Regex.Match(before, @"(?<![=!<>])([\w$.]+)\s*=$") is { Success: true } assigned)
+			return context.TypeOf(assigned.Groups[1].Value);
+		bool[] code = JavaParser.CodeMask(before);
+		int open = before.Length - 1, index = 0;
+		for (int depth = 0; open >= 0; open--)
+		{
+			if (!code[open])
+				continue;
+			char c = before[open];
+			if (c == ')' || c == ']' || c == '}')
+				depth++;
+			else if ((c == '(' || c == '[' || c == '{') && depth-- == 0)
+				break;
+			else if (c == ',' && depth == 0)
+				index++;
+		}
+		Match call = open < 0 || before[open] != '(' ? Match.Empty : Regex.Match(before.Substring(0, open), @"(?:([\w$.]+)\.)?([\w$]+)\s*$");
+		if (!call.Success)
+			return "";
+		string receiverType = call.Groups[1].Success ? context.TypeOf(call.Groups[1].Value) : "";
+		if (call.Groups[2].Value is "add" or "push" or "offer" && receiverType.Contains('<'))
+			return receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2).Trim();
+		JavaType owner = call.Groups[1].Success ? ConversionContext.FindType(receiverType) : context.CurrentType;
+		return owner?.Methods.FirstOrDefault(m => m.Name == call.Groups[2].Value && m.ParameterList.Count > index)?.ParameterList[index].Type ?? "";
 	}
 
 	private static readonly Regex cStyleArray = new(@"(?<![\w$.])(?!(?:return|new|throw|else|case)\b)([A-Za-z_$][\w$.]*(?:<[^<>;=]*(?:<[^<>;=]*>)?[^<>;=]*>)?)(\s+)([A-Za-z_$][\w$]*)\s*((?:\[\s*\])+)(?=\s*[=;,)])");
