@@ -81,6 +81,8 @@ public class StatementTests
 		string lambdas = Run.Snippet("interface G { String greet(String w); }\nclass P implements G { public String greet(String w) { return w; } }\nclass U {\n    void f(java.util.List<G> gs) {\n        gs.add(w -> \"yo \" + w);\n        G g = w -> w;\n    }\n}\n");
 		Assert.Contains("\t\tgs.Add(new GAnonymousInnerClass(this));\n\t\tG g = new GAnonymousInnerClass2(this);\n", lambdas);
 		Assert.Contains("\t\tpublic string greet(string w)\n\t\t{\n\t\t\treturn \"yo \" + w;\n\t\t}\n", lambdas);
+		// in an interface's default method too, where the lambda's call of the interface's method is the outer instance's
+		Assert.Contains("\t\t\treturn next.apply(outerInstance.apply(p));\n", Run.Snippet("interface D {\n    double apply(double x);\n    default D then(D next) { return p -> next.apply(apply(p)); }\n}\n"));
 		// one of a delegate's type with members of its own besides is its class's method, its captured locals no array creation
 		string own = Run.Snippet("class C {\n    static void f() {\n        final int base = 1;\n        int[] a = new int[]{1};\n        Runnable r = new Runnable() {\n            int calls;\n            public void run() { calls += base; }\n        };\n    }\n}\n");
 		Assert.Contains("\t\tAction r = new RunnableAnonymousInnerClass(@base).run;\n", own);

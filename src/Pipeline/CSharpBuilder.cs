@@ -1130,7 +1130,7 @@ internal static class CSharpBuilder
 		List<Edit> edits = new();
 		// the names given in the unit, each once
 		HashSet<string> named = new();
-		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType))
+		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType || t.Kind == TypeDeclarationKind.InterfaceType))
 		{
 			foreach (JavaMember method in type.Methods.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd))
 			{
@@ -1193,7 +1193,7 @@ internal static class CSharpBuilder
 		List<Edit> edits = new();
 		ConversionContext context = ConversionContext.Current;
 		string text = unit.Text;
-		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType))
+		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType || t.Kind == TypeDeclarationKind.InterfaceType))
 			foreach (JavaMember method in type.Methods.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd))
 			{
 				(context.CurrentType, context.CurrentMethod) = (type, method);
@@ -1226,6 +1226,9 @@ internal static class CSharpBuilder
 							depth += !unit.Code[end] ? 0 : "([{".IndexOf(text[end]) >= 0 ? 1 : ")]}".IndexOf(text[end]) >= 0 ? -1 : 0;
 						body = "{ " + (single.Type == "void" ? "" : "return ") + text.Substring(start, end - start).Trim() + "; }";
 					}
+					// the enclosing type's method of the interface method's name, which a lambda calls, is not the class's own
+					if (type.Methods.Any(m => m.Name == single.Name))
+						body = Regex.Replace(body, @"(?<![\w$.])" + Regex.Escape(single.Name) + @"(?=\s*\()", (method.Has("static") ? type.Name + "." : "outerInstance.") + single.Name);
 					string parameters = string.Join(", ", single.ParameterList.Select((p, k) => p.Type + " " + names[k]));
 					edits.Add(new Edit { Start = lambda.Index, End = end, Text = "new " + target.Name + "() { public " + single.Type + " " + single.Name + "(" + parameters + ") " + body + " }" });
 				}
