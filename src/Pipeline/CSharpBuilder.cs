@@ -436,6 +436,49 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>
+	/// The type that receives what follows the text: the method's return, an assigned or declared
+	/// variable's, the value or element type of the map or collection it is put or added to, or the
+	/// parameter of the conversion's method or constructor it is passed to; "" when none is known.
+	/// </summary>
+	private static string ReceivingType(string before, JavaMember method, bool[] code)
+	{
+		ConversionContext context = ConversionContext.Current;
+		if (Regex.IsMatch(before, @"\breturn$"))
+			return method.Type;
+		if (Regex.IsMatch(before, @"[^=!<>]=$"))
+			return context.TypeOf(Code_Conversion_Core.ExpressionScanner.GetLeftOperand(before, before.Length - 1, OperationPrecedence.UnaryOps));
+		// an argument: the call it is passed to, and its position
+		int open = before.Length - 1, depth = 0, index = 0;
+		for (; open >= 0; open--)
+		{
+			char c = before[open];
+			if (!code[open])
+				continue;
+			if (c == ')' || c == ']' || c == '}')
+				depth++;
+			else if ((c == '(' || c == '[' || c == '{') && depth-- == 0)
+				break;
+			else if (c == ',' && depth == 0)
+				index++;
+		}
+		Match call = open < 0 || before[open] != '(' ? Match.Empty : Regex.Match(before.Substring(0, open), @"(?:([\w$.\[\]()]+)\.)?([\w$]+)\s*$");
+		string receiverType = call.Success && call.Groups[1].Success ? context.TypeOf(call.Groups[1].Value) : "";
+		List<string> typeArguments = receiverType.Contains('<') ? JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',').Select(a => a.Trim()).ToList() : new List<string>();
+		string member = call.Success ? call.Groups[2].Value : "";
+		// a constructor's call of another of its type's or of its base's
+		JavaType constructed = member == "this" && !call.Groups[1].Success ? context.CurrentType : member == "super" && !call.Groups[1].Success ? context.CurrentType?.BaseClass : null;
+		member = constructed?.Name ?? member;
+		if (typeArguments.Count == 2 && (member == "put" || member == "putIfAbsent" || member == "computeIfAbsent" || member == "getOrDefault"))
+			return typeArguments[1];
+		if (typeArguments.Count == 1 && (member == "add" || member == "push" || member == "offer" || member == "addLast" || member == "addFirst"))
+			return typeArguments[0];
+		if (call.Success && (call.Groups[1].Success ? ConversionContext.FindType(receiverType) : constructed ?? context.CurrentType) is JavaType owner
+			&& owner.Methods.FirstOrDefault(x => x.Name == member && x.ParameterList.Count > index) is JavaMember called)
+			return called.ParameterList[index].Type;
+		return "";
+	}
+
+	/// <summary>
 	/// A diamond whose type arguments the declaration does not give takes those of what receives
 	/// it: the variable assigned, the method's return type, the value or element type of the map or
 	/// collection it is put or added to ("m.put(k, new ArrayList&lt;&gt;())" for a Map&lt;K, List&lt;V&gt;&gt; gives
@@ -444,7 +487,6 @@ internal static class CSharpBuilder
 	/// </summary>
 	private static string DiamondArguments(string body, JavaMember method)
 	{
-		ConversionContext context = ConversionContext.Current;
 		bool[] code = JavaParser.CodeMask(body);
 		return Regex.Replace(body, @"\bnew\s+[\w.]+\s*<>|(?<![\w$.])(?:java\.util\.)?Collections\.empty(List|Set|Map)\s*\(\s*\)", m =>
 		{
@@ -452,48 +494,15 @@ internal static class CSharpBuilder
 				return m.Value;
 			string before = body.Substring(0, m.Index).TrimEnd();
 			string target = "";
-			if (Regex.IsMatch(before, @"\breturn$"))
-				target = method.Type;
-			else if (Regex.Match(before, @"([\w$.]+\s*<.*>)\s+[\w$]+\s*=\s*(?:\([^()]*\)|[\w$]+)\s*->$") is { Success: true } lambda)
+			if (Regex.Match(before, @"([\w$.]+\s*<.*>)\s+[\w$]+\s*=\s*(?:\([^()]*\)|[\w$]+)\s*->$") is { Success: true } lambda)
 			{
 				// what a lambda of a declared functional type returns
 				string functional = lambda.Groups[1].Value;
 				string delegateType = ConversionTables.GetGenericTypeName(functional.Substring(0, functional.IndexOf('<')).Trim(), JavaParser.SplitTopLevel(functional.Substring(functional.IndexOf('<') + 1, functional.Length - functional.IndexOf('<') - 2), ','));
 				target = delegateType.StartsWith("System.Func<", StringComparison.Ordinal) ? JavaParser.SplitTopLevel(delegateType.Substring(12, delegateType.Length - 13), ',')[^1].Trim() : "";
 			}
-			else if (Regex.IsMatch(before, @"[^=!<>]=$"))
-				target = context.TypeOf(Code_Conversion_Core.ExpressionScanner.GetLeftOperand(before, before.Length - 1, OperationPrecedence.UnaryOps));
 			else
-			{
-				// an argument: the call it is passed to, and its position
-				int open = before.Length - 1, depth = 0, index = 0;
-				for (; open >= 0; open--)
-				{
-					char c = before[open];
-					if (!code[open])
-						continue;
-					if (c == ')' || c == ']' || c == '}')
-						depth++;
-					else if ((c == '(' || c == '[' || c == '{') && depth-- == 0)
-						break;
-					else if (c == ',' && depth == 0)
-						index++;
-				}
-				Match call = open < 0 || before[open] != '(' ? Match.Empty : Regex.Match(before.Substring(0, open), @"(?:([\w$.\[\]()]+)\.)?([\w$]+)\s*$");
-				string receiverType = call.Success && call.Groups[1].Success ? context.TypeOf(call.Groups[1].Value) : "";
-				List<string> typeArguments = receiverType.Contains('<') ? JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',').Select(a => a.Trim()).ToList() : new List<string>();
-				string member = call.Success ? call.Groups[2].Value : "";
-				// a constructor's call of another of its type's or of its base's
-				JavaType constructed = member == "this" && !call.Groups[1].Success ? context.CurrentType : member == "super" && !call.Groups[1].Success ? context.CurrentType?.BaseClass : null;
-				member = constructed?.Name ?? member;
-				if (typeArguments.Count == 2 && (member == "put" || member == "putIfAbsent" || member == "computeIfAbsent" || member == "getOrDefault"))
-					target = typeArguments[1];
-				else if (typeArguments.Count == 1 && (member == "add" || member == "push" || member == "offer" || member == "addLast" || member == "addFirst"))
-					target = typeArguments[0];
-				else if (call.Success && (call.Groups[1].Success ? ConversionContext.FindType(receiverType) : constructed ?? context.CurrentType) is JavaType owner
-					&& owner.Methods.FirstOrDefault(x => x.Name == member && x.ParameterList.Count > index) is JavaMember called)
-					target = called.ParameterList[index].Type;
-			}
+				target = ReceivingType(before, method, code);
 			int generic = target.IndexOf('<');
 			if (m.Groups[1].Success)
 				return generic < 0 || !target.EndsWith(">") ? m.Value : "new " + (m.Groups[1].Value == "List" ? "ArrayList" : "Hash" + m.Groups[1].Value) + target.Substring(generic) + "()";
@@ -931,7 +940,7 @@ internal static class CSharpBuilder
 				return m.Value;
 			if (owner.IsDelegate && owner.Methods.Any(x => x.Name == m.Groups[1].Value))
 				return "(";
-			bool none = noArguments.IsMatch(body, m.Index + m.Length);
+			bool none = emptyArguments.IsMatch(body, m.Index + m.Length);
 			if (m.Groups[1].Value == "name" && IsEnumClass(owner) && none)
 				return ".ToString(";
 			// the methods every object has, and an enum's compareTo
@@ -940,7 +949,7 @@ internal static class CSharpBuilder
 		return Regex.Replace(Regex.Replace(body, "\u0001\\s*\\)", ""), "\u0002\\s*\\)", ")");
 	}
 
-	private static readonly Regex noArguments = new(@"\G\s*\)");
+	private static readonly Regex emptyArguments = new(@"\G\s*\)");
 
 	/// <summary>The string literals whose escapes are all of backslashes and quotes, written verbatim: "a\\b" gives @"a\b".</summary>
 	private static string VerbatimStrings(string text)
@@ -1202,7 +1211,7 @@ internal static class CSharpBuilder
 					if (edits.Any(e => e.Start <= lambda.Index && lambda.Index < e.End))
 						continue;
 					string before = text.Substring(method.HeaderEnd + 1, lambda.Index - method.HeaderEnd - 1).TrimEnd();
-					JavaType target = ConversionContext.FindType(LambdaTarget(before, method, context));
+					JavaType target = ConversionContext.FindType(ReceivingType(before, method, JavaParser.CodeMask(before)));
 					List<JavaMember> abstracts = target?.Kind != TypeDeclarationKind.InterfaceType || target.IsDelegate ? new() : target.Methods.Where(m => m.BodyEnd <= m.HeaderEnd && !m.Has("static") && !m.Has("default")).ToList();
 					if (abstracts.Count != 1)
 						continue;
@@ -1235,39 +1244,6 @@ internal static class CSharpBuilder
 			}
 		(context.CurrentType, context.CurrentMethod) = (null, null);
 		return Apply(text, edits);
-	}
-
-	/// <summary>The type that receives what follows the text: a declared or assigned variable's, the method's return, a collection's element, a parameter of the conversion's method.</summary>
-	private static string LambdaTarget(string before, JavaMember method, ConversionContext context)
-	{
-		if (Regex.IsMatch(before, @"\breturn$"))
-			return method.Type;
-		if (Regex.Match(before, @"([\w$.]+(?:\s*<[^;=(){}]*>)?)\s+[\w$]+\s*=$") is { Success: true } declared)
-			return declared.Groups[1].Value;
-		if (Regex.Match(before, @"(?<![=!<>])([\w$.]+)\s*=$") is { Success: true } assigned)
-			return context.TypeOf(assigned.Groups[1].Value);
-		bool[] code = JavaParser.CodeMask(before);
-		int open = before.Length - 1, index = 0;
-		for (int depth = 0; open >= 0; open--)
-		{
-			if (!code[open])
-				continue;
-			char c = before[open];
-			if (c == ')' || c == ']' || c == '}')
-				depth++;
-			else if ((c == '(' || c == '[' || c == '{') && depth-- == 0)
-				break;
-			else if (c == ',' && depth == 0)
-				index++;
-		}
-		Match call = open < 0 || before[open] != '(' ? Match.Empty : Regex.Match(before.Substring(0, open), @"(?:([\w$.]+)\.)?([\w$]+)\s*$");
-		if (!call.Success)
-			return "";
-		string receiverType = call.Groups[1].Success ? context.TypeOf(call.Groups[1].Value) : "";
-		if (call.Groups[2].Value is "add" or "push" or "offer" && receiverType.Contains('<'))
-			return receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2).Trim();
-		JavaType owner = call.Groups[1].Success ? ConversionContext.FindType(receiverType) : context.CurrentType;
-		return owner?.Methods.FirstOrDefault(m => m.Name == call.Groups[2].Value && m.ParameterList.Count > index)?.ParameterList[index].Type ?? "";
 	}
 
 	private static readonly Regex cStyleArray = new(@"(?<![\w$.])(?!(?:return|new|throw|else|case)\b)([A-Za-z_$][\w$.]*(?:<[^<>;=]*(?:<[^<>;=]*>)?[^<>;=]*>)?)(\s+)([A-Za-z_$][\w$]*)\s*((?:\[\s*\])+)(?=\s*[=;,)])");
