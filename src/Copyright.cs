@@ -123,7 +123,7 @@ internal static class Copyright
     /// Unlike the insertion path, this leaves NeedsInsertion set, so a later call writes the same
     /// files again.
     /// </summary>
-    public static void CreateHelperClassFiles(string path)
+    public static void CreateHelperClassFiles(string path, string newLine)
     {
         // Only one kind of trailing separator is trimmed, but TrimEnd removes all repeats of it,
         // e.g. "out\\\\" becomes "out".
@@ -151,10 +151,11 @@ internal static class Copyright
                 {
                     text = helperClasses[key].Text;
                 }
-                // Ensures each written file ends with a CRLF line break.
-                if (!text.EndsWith("\r\n", StringComparison.Ordinal))
+                // Ensures each written file has the line breaks given and ends with one.
+                text = System.Text.RegularExpressions.Regex.Replace(text, "\r\n|\r|\n", newLine);
+                if (!text.EndsWith(newLine, StringComparison.Ordinal))
                 {
-                    text += "\r\n";
+                    text += newLine;
                 }
                 _g982.ElvaLin_g996(FilePath, text, new UTF8Encoding(Options.General.EmitUtf8Identifier));
             }

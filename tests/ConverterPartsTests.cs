@@ -22,9 +22,23 @@ public class ConverterPartsTests
 		Assert.Contains("\tint v = m.GetOrDefault(\"a\", 0);\n}\n\n// Helper class added by " + AppCore.ProductName + ":\n", snippet);
 		Assert.Contains("internal static class HashMapHelper", snippet);
 
-		string folder = Run.Folder(out _, ("A.java", "class A {\n" + java + "}\n", null));
-		Assert.DoesNotContain("HashMapHelper", File.ReadAllText(Path.Combine(folder, "A.cs")));
-		Assert.Contains("internal static class HashMapHelper", File.ReadAllText(Path.Combine(folder, "CorvelHashMapHelper.cs")));
+		// once, in the top folder, in the line breaks of the files converted
+		string folder = Path.Combine(Path.GetTempPath(), "converter-top-" + Path.GetRandomFileName());
+		CommonConversion.HelperFolder = folder;
+		try
+		{
+			Run.Folder(folder, out _, ("a/A.java", ("class A {\n" + java + "}\n").Replace("\n", "\r\n"), null), ("b/B.java", ("class B {\n" + java + "}\n").Replace("\n", "\r\n"), null));
+		}
+		finally
+		{
+			CommonConversion.HelperFolder = "";
+		}
+		Assert.DoesNotContain("HashMapHelper", File.ReadAllText(Path.Combine(folder, "a", "A.cs")));
+		Assert.Equal(new[] { Path.Combine(folder, "CorvelHashMapHelper.cs") }, Directory.GetFiles(folder, "Corvel*", SearchOption.AllDirectories));
+		string helper = File.ReadAllText(Path.Combine(folder, "CorvelHashMapHelper.cs"));
+		Assert.Contains("internal static class HashMapHelper", helper);
+		Assert.Equal(helper.Split('\n').Length - 1, helper.Split("\r\n").Length - 1);
+		Assert.Equal(helper.Split('\r').Length - 1, helper.Split("\r\n").Length - 1);
 		Directory.Delete(folder, true);
 	}
 

@@ -362,9 +362,11 @@ internal static class CommonConversion
 		if (WrittenFiles.Count == 0)
 			return;
 		string folder = HelperFolder.Length > 0 ? Path.GetFullPath(HelperFolder) : Path.GetDirectoryName(Path.GetFullPath(WrittenFiles[0].Path));
-		Copyright.CreateHelperClassFiles(folder);
+		// in the line breaks of the files converted
+		string newLine = JavaParser.NewLineOf(File.ReadAllText(WrittenFiles[0].Path, WrittenFiles[0].Encoding));
+		Copyright.CreateHelperClassFiles(folder, newLine);
 		if (RectangularArrayHelper.SupportClass.Length > 0)
-			_g982.ElvaLin_g996(Path.Combine(folder, RectangularArrayHelper.FileName), RectangularArrayHelper.SupportClass + "\r\n", new UTF8Encoding(Options.General.EmitUtf8Identifier));
+			_g982.ElvaLin_g996(Path.Combine(folder, RectangularArrayHelper.FileName), Regex.Replace(RectangularArrayHelper.SupportClass, "\r\n|\r|\n", newLine) + newLine, new UTF8Encoding(Options.General.EmitUtf8Identifier));
 	}
 }
 
