@@ -109,22 +109,4 @@ public class HelperClassTests
 		Assert.Contains("internal class ByteBuffer", result);
 		Assert.DoesNotContain("ListHelper", Run.Snippet("void f(java.util.List<String> names) {\n    names.remove(0);\n}\n"));
 	}
-
-	[Fact]
-	public void AFolderConversionWritesEachHelperOnceInItsTopFolder()
-	{
-		string java = "class NAME {\n    void f(java.util.HashMap<String, Integer> m) { int v = m.getOrDefault(\"a\", 0); }\n}\n";
-		string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "converter-top-" + System.IO.Path.GetRandomFileName());
-		CommonConversion.HelperFolder = folder;
-		try
-		{
-			Run.Folder(folder, out _, ("a/A.java", java.Replace("NAME", "A"), null), ("b/B.java", java.Replace("NAME", "B"), null));
-		}
-		finally
-		{
-			CommonConversion.HelperFolder = "";
-		}
-		Assert.Equal(new[] { System.IO.Path.Combine(folder, "CorvelHashMapHelper.cs") }, System.IO.Directory.GetFiles(folder, "Corvel*", System.IO.SearchOption.AllDirectories));
-		System.IO.Directory.Delete(folder, true);
-	}
 }

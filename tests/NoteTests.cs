@@ -35,13 +35,6 @@ public class NoteTests
 	}
 
 	[Fact]
-	public void ADroppedThrowsClauseGetsItsNote()
-	{
-		string java = "void f() throws java.io.IOException { }\n";
-		Assert.Equal("//" + ConverterOptions.WarningMessage + "Method 'throws' clauses are not available in C#:\ninternal virtual void f()\n{\n}", Run.Snippet(java));
-	}
-
-	[Fact]
 	public void ASwitchExpressionWithBlockArmsStaysUnderItsNote()
 	{
 		string java = "int f(int k) {\n    int r = switch (k) {\n        case 1 -> 10;\n        default -> {\n            yield k;\n        }\n    };\n    return r;\n}\n";

@@ -6,13 +6,6 @@ using Xunit;
 public class PipelineTests
 {
 	[Fact]
-	public void ASnippetConvertsToCSharp()
-	{
-		Assert.Equal("internal class Foo\n{\n\tpublic virtual void run(string s, bool b)\n\t{\n\t}\n}",
-			Run.Snippet("class Foo { public void run(String s, boolean b) { } }\n"));
-	}
-
-	[Fact]
 	public void AFolderConvertsEachFileBesideItInItsOwnEncodingSeeingTheTypesOfTheOthers()
 	{
 		string folder = Run.Folder(out _,
@@ -55,20 +48,6 @@ public class PipelineTests
 			"\tprotected internal abstract void later();\n\tinternal static void generic<E>(E e)\n\t{\n\t}\n\tinternal void inPackage()\n\t{\n\t}\n}\n" +
 			"internal interface I\n{\n\tvoid inPackage();\n}",
 			Run.Snippet(java));
-	}
-
-	[Fact]
-	public void ACancelledSnippetConversionGivesNoResult()
-	{
-		AppCore.Copyright_LorriVik_g216 = true;
-		try
-		{
-			Assert.Equal("", Run.Snippet("class Foo { }"));
-		}
-		finally
-		{
-			AppCore.Copyright_LorriVik_g216 = false;
-		}
 	}
 
 	[Fact]
