@@ -145,7 +145,7 @@ internal static partial class ConversionTables
 		foreach ((string java, int arity, string template) in new[]
 		{
 			("Collections.sort", 1, "$1.Sort()"), ("Collections.sort", 2, "$1.Sort($2)"), ("Collections.reverse", 1, "$1.Reverse()"), ("Collections.shuffle", 1, "$1.Shuffle()"),
-			("Collections.max", 1, "System.Linq.Enumerable.Max($1)"), ("Collections.frequency", 2, "System.Linq.Enumerable.Count($1, javaElement => object.Equals(javaElement, $2))"), ("Collections.swap", 3, "($1[$2], $1[$3]) = ($1[$3], $1[$2])"), ("Collections.min", 1, "System.Linq.Enumerable.Min($1)"), ("Collections.unmodifiableList", 1, "$1.AsReadOnly()"),
+			("Collections.max", 1, "System.Linq.Enumerable.Max($1)"), ("Collections.frequency", 2, "System.Linq.Enumerable.Count($1, ($2).Equals)"), ("Collections.swap", 3, "($1[$2], $1[$3]) = ($1[$3], $1[$2])"), ("Collections.min", 1, "System.Linq.Enumerable.Min($1)"), ("Collections.unmodifiableList", 1, "$1.AsReadOnly()"),
 			("Collections.emptyList", 0, "new System.Collections.Generic.List<object>()"), ("Arrays.sort", 1, "System.Array.Sort($1)"), ("Arrays.equals", 2, "System.Linq.Enumerable.SequenceEqual($1, $2)"), ("Arrays.sort", 2, "System.Array.Sort($1, $2)"),
 			("Arrays.asList", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Arrays.toString", 1, "\"[\" + string.Join(\", \", $1) + \"]\""), ("Arrays.stream", 1, "$1"), ("List.of", -1, "System.Linq.Enumerable.ToList(new[] { $* })"), ("Set.of", -1, "System.Linq.Enumerable.ToHashSet(new[] { $* })"),
 			("Integer.compare", 2, "$1.CompareTo($2)"), ("Double.compare", 2, "$1.CompareTo($2)"), ("Long.compare", 2, "$1.CompareTo($2)"), ("Objects.equals", 2, "object.Equals($1, $2)"),

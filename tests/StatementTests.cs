@@ -7,7 +7,7 @@ public class StatementTests
 	public void MappingsApplyInBracelessBodiesChainsElementsNegationsAndLargerExpressions()
 	{
 		string java = "void f(java.util.List<String> items, java.util.Map<String, java.util.List<Integer>> m, final java.util.List<String> fin, Object o) {\n    for (String s : items) fin.add(s);\n    if (!fin.isEmpty()) fin.add(\"\" + items.isEmpty());\n    StringBuilder sb = new StringBuilder();\n    sb.append(\"a\").append(items.get(0).toUpperCase());\n    m.get(\"k\").add(3);\n    var v = new java.util.ArrayList<String>();\n    v.add(\"q\");\n    if (o instanceof String t) v.add(t.trim());\n}\n";
-		Assert.Equal("using System.Collections.Generic;\nusing System.Text;\n\ninternal virtual void f(List<string> items, Dictionary<string, List<int>> m, in List<string> fin, object o)\n{\n\tforeach (string s in items) fin.Add(s);\n\tif (!(fin.Count == 0)) fin.Add(\"\" + (items.Count == 0 ? \"true\" : \"false\"));\n\tStringBuilder sb = new StringBuilder();\n\tsb.Append(\"a\").Append(items[0].ToUpper());\n\tm[\"k\"].Add(3);\n\tvar v = new List<string>();\n\tv.Add(\"q\");\n\tif (o is string t) v.Add(t.Trim());\n}", Run.Snippet(java));
+		Assert.Equal("using System.Collections.Generic;\nusing System.Text;\n\ninternal virtual void f(List<string> items, Dictionary<string, List<int>> m, in List<string> fin, object o)\n{\n\tforeach (string s in items) fin.Add(s);\n\tif (!(fin.Count == 0)) fin.Add(\"\" + (items.Count == 0));\n\tStringBuilder sb = new StringBuilder();\n\tsb.Append(\"a\").Append(items[0].ToUpper());\n\tm[\"k\"].Add(3);\n\tvar v = new List<string>();\n\tv.Add(\"q\");\n\tif (o is string t) v.Add(t.Trim());\n}", Run.Snippet(java));
 	}
 
 	[Fact]

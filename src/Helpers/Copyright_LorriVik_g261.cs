@@ -27,19 +27,33 @@ internal static class Copyright_LorriVik_g261
 	/// <summary>The text between the two indexes, trimmed.</summary>
 	public static string _g267(string text, int openIndex, int closeIndex) => Copyright_LorriVik_g266(text, openIndex, closeIndex).Trim();
 
-	/// <summary>The bracket that closes the '(', '[' or '{' at openIndex, counting nesting.</summary>
-	public static int _g269(string text, int openIndex)
+	/// <summary>
+	/// The bracket that closes the '(', '[', '{' or '&lt;' at openIndex, counting only the code characters
+	/// of the text (its code mask where none is given), or -1. Angle brackets count only themselves and
+	/// end at ';', '{' or '}'; the others count all three kinds.
+	/// </summary>
+	public static int _g269(string text, int openIndex, bool[] code = null)
 	{
-		if (openIndex < 0 || openIndex >= text.Length || !IsOpen(text[openIndex]))
+		if (openIndex < 0 || openIndex >= text.Length || !IsOpen(text[openIndex]) && text[openIndex] != '<')
 			return -1;
-		bool[] inside = TextScanner.LiteralMask(text);
+		code ??= JavaParser.CodeMask(text);
+		char open = text[openIndex];
 		int depth = 0;
 		for (int i = openIndex; i < text.Length; i++)
 		{
-			char c = text[i];
-			if (inside[i])
+			if (!code[i])
 				continue;
-			if (IsOpen(c))
+			char c = text[i];
+			if (open == '<')
+			{
+				if (c == '<')
+					depth++;
+				else if (c == '>' && --depth == 0)
+					return i;
+				else if (c == ';' || c == '{' || c == '}')
+					return -1;
+			}
+			else if (IsOpen(c))
 				depth++;
 			else if (IsClose(c) && --depth == 0)
 				return i;

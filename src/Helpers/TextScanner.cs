@@ -10,17 +10,13 @@ internal static class TextScanner
 {
 	public const string NoIndentation = "";
 
-	/// <summary>The text whose mask was made last, and its mask: a scan that repeats over one text reads it once.</summary>
-	private static string maskedText, shortText;
-	private static bool[] lastMask, shortMask;
+	private static readonly MaskCache literalMasks = new(ReadLiteralMask);
 
 	/// <summary>True for each character inside a string or char literal (the closing quote included, the opening quote not).</summary>
-	internal static bool[] LiteralMask(string text)
+	internal static bool[] LiteralMask(string text) => literalMasks.Of(text);
+
+	private static bool[] ReadLiteralMask(string text)
 	{
-		if (ReferenceEquals(text, maskedText))
-			return lastMask;
-		if (ReferenceEquals(text, shortText))
-			return shortMask;
 		bool[] inside = new bool[text.Length];
 		for (int i = 0; i < text.Length; i++)
 		{
@@ -34,11 +30,6 @@ internal static class TextScanner
 				inside[j] = true;
 			i = end;
 		}
-		// a short text's mask does not put out a long one's, which the scans of the long text come back to
-		if (text.Length < 256)
-			(shortText, shortMask) = (text, inside);
-		else
-			(maskedText, lastMask) = (text, inside);
 		return inside;
 	}
 
@@ -352,5 +343,33 @@ internal static class TextScanner
 			i = next - 1;
 		}
 		identifier = result.ToString();
+	}
+}
+
+/// <summary>
+/// The masks of the last long text and the last short text read, so that a scan that repeats over
+/// one text reads it once; a short text's mask does not put out a long one's, which the scans of
+/// the long text come back to.
+/// </summary>
+internal sealed class MaskCache
+{
+	private readonly Func<string, bool[]> read;
+	private string longText, shortText;
+	private bool[] longMask, shortMask;
+
+	public MaskCache(Func<string, bool[]> read) => this.read = read;
+
+	public bool[] Of(string text)
+	{
+		if (ReferenceEquals(text, longText))
+			return longMask;
+		if (ReferenceEquals(text, shortText))
+			return shortMask;
+		bool[] mask = read(text);
+		if (text.Length < 256)
+			(shortText, shortMask) = (text, mask);
+		else
+			(longText, longMask) = (text, mask);
+		return mask;
 	}
 }

@@ -246,8 +246,6 @@ internal static class CSharpBuilder
 		return Code(unit, type, method, LocalScopeConflicts(body, method));
 	}
 
-	private static readonly Regex localDeclaration = new(@"(?<![\w$.])([A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*)\s+([A-Za-z_$][\w$]*)\s*(?=[=;:,)])");
-
 	/// <summary>
 	/// A local of a block within another block that declares the same name after it, which Java
 	/// allows and C# does not, is renamed in its block ("e" gives "e_Conflict"): a local, a for
@@ -257,7 +255,7 @@ internal static class CSharpBuilder
 	{
 		bool[] code = JavaParser.CodeMask(body);
 		List<(string Name, int At, int Start, int End, bool Pattern)> declarations = new();
-		foreach (Match m in localDeclaration.Matches(body))
+		foreach (Match m in ConversionContext.Declaration.Matches(body))
 		{
 			string declared = Regex.Replace(m.Groups[1].Value, @"[\s<\[].*", "");
 			if (!code[m.Index] || !Keywords.IsPrimitiveType(declared) && declared != "var" && (Keywords.IsKeyword(declared) || declared == "yield" || !Regex.IsMatch(declared, @"^[A-Za-z_$]")) || Keywords.IsKeyword(m.Groups[2].Value))
@@ -266,18 +264,18 @@ internal static class CSharpBuilder
 			int window = Math.Max(0, m.Index - 60);
 			Match header = Regex.Match(body.Substring(window, m.Index - window), @"\b(for|catch)\s*\(\s*(?:final\s+)?$");
 			int start = header.Success ? window + header.Index : body.LastIndexOf('{', m.Index), end;
-			while (!header.Success && start >= 0 && (!code[start] || JavaParser.MatchingBracket(body, code, start) < m.Index))
+			while (!header.Success && start >= 0 && (!code[start] || Copyright_LorriVik_g261._g269(body, start, code) < m.Index))
 				start = start == 0 ? -1 : body.LastIndexOf('{', start - 1);
 			if (header.Success)
 			{
-				int close = JavaParser.MatchingBracket(body, code, body.IndexOf('(', start));
+				int close = Copyright_LorriVik_g261._g269(body, body.IndexOf('(', start), code);
 				int open = close < 0 ? -1 : close + 1;
 				while (open > 0 && open < body.Length && char.IsWhiteSpace(body[open]))
 					open++;
-				end = open <= 0 || open >= body.Length ? -1 : body[open] == '{' ? JavaParser.MatchingBracket(body, code, open) : body.IndexOf(';', open);
+				end = open <= 0 || open >= body.Length ? -1 : body[open] == '{' ? Copyright_LorriVik_g261._g269(body, open, code) : body.IndexOf(';', open);
 			}
 			else
-				end = start < 0 ? body.Length : JavaParser.MatchingBracket(body, code, start);
+				end = start < 0 ? body.Length : Copyright_LorriVik_g261._g269(body, start, code);
 			if (end <= m.Index)
 				continue;
 			declarations.Add((m.Groups[2].Value, m.Groups[2].Index, Math.Max(start, 0), end, Regex.IsMatch(body.Substring(Math.Max(0, m.Index - 40), Math.Min(40, m.Index)), @"\binstanceof\s+(?:final\s+)?$")));
@@ -299,7 +297,7 @@ internal static class CSharpBuilder
 				open++;
 			int end = open;
 			if (open < body.Length && body[open] == '{')
-				end = JavaParser.MatchingBracket(body, code, open);
+				end = Copyright_LorriVik_g261._g269(body, open, code);
 			else
 				for (int depth = 0; end < body.Length && !(code[end] && depth == 0 && ";,)}".Contains(body[end])); end++)
 					depth += !code[end] ? 0 : "([{".IndexOf(body[end]) >= 0 ? 1 : ")]}".IndexOf(body[end]) >= 0 ? -1 : 0;
@@ -353,7 +351,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StringConversions(StaticCalls(StaticImportMembers(body, unit, method), true)), type, method), type, method), method))))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method))))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
@@ -535,169 +533,6 @@ internal static class CSharpBuilder
 		});
 	}
 
-	private static readonly Regex printCall = new(@"(?:(?<![\w$.])System\.(?:out|err)\.(?:println|print)|\.append)\s*\(");
-
-	/// <summary>
-	/// Values written as text the way Java writes them, where .NET writes them otherwise: in a string
-	/// concatenation and as what print, println and a StringBuilder's append write, a boolean is "true" or "false", a double
-	/// keeps its ".0", a collection lists its elements in brackets and a map its entries in braces.
-	/// </summary>
-	private static string StringConversions(string body)
-	{
-		javaDoubles = 0;
-		bool[] code = JavaParser.CodeMask(body);
-		SortedDictionary<int, (int End, string Text)> edits = new();
-		void Convert(int start, string operand)
-		{
-			string trimmed = operand.Trim();
-			int at = start + operand.IndexOf(trimmed, StringComparison.Ordinal);
-			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, at);
-			string text = AsJavaText(trimmed);
-			ConversionContext.Current.ScopeText = null;
-			if (text != trimmed && !edits.Keys.Any(k => k <= at && at < edits[k].End || at <= k && k < at + trimmed.Length))
-				edits[at] = (at + trimmed.Length, text);
-		}
-		for (int i = body.IndexOf('+'); i >= 0; i = body.IndexOf('+', i + 1))
-		{
-			if (!code[i] || i + 1 < body.Length && (body[i + 1] == '+' || body[i + 1] == '=') || i > 0 && body[i - 1] == '+')
-				continue;
-			string whole = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(body, i, OperationPrecedence.AdditiveOrHigher);
-			string left = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(body, i, OperationPrecedence.MultiplicativeOrHigher);
-			string right = Code_Conversion_Core.ExpressionScanner.GetRightOperand(body, i, OperationPrecedence.MultiplicativeOrHigher);
-			if (left.Trim().Length == 0 || right.Trim().Length == 0)
-				continue;
-			bool concatenation = IsStringOperand(right) || TextScanner.SplitTopLevel(whole, '+', false).Any(IsStringOperand);
-			if (!concatenation)
-				continue;
-			Convert(i + 1, right);
-			if (whole.Trim() == left.Trim())
-				Convert(i - left.Length, left);
-		}
-		foreach (Match call in printCall.Matches(body))
-		{
-			int open = call.Index + call.Length - 1;
-			int close = code[call.Index] ? JavaParser.MatchingBracket(body, code, open) : -1;
-			if (close > open + 1 && JavaParser.SplitTopLevel(body.Substring(open + 1, close - open - 1), ',').Count == 1)
-				Convert(open + 1, body.Substring(open + 1, close - open - 1));
-		}
-		// an array's text is its elements' as a list's
-		foreach (Match call in Regex.Matches(body, @"(?<![\w$.])(?:java\.util\.)?Arrays\.toString\s*\("))
-		{
-			int close = code[call.Index] ? JavaParser.MatchingBracket(body, code, call.Index + call.Length - 1) : -1;
-			string array = close < 0 ? "" : body.Substring(call.Index + call.Length, close - call.Index - call.Length).Trim();
-			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, call.Index);
-			string type = ConversionContext.Current.TypeOf(array);
-			ConversionContext.Current.ScopeText = null;
-			if (type.EndsWith("[]") && !edits.Keys.Any(k => k <= call.Index && call.Index < edits[k].End || call.Index <= k && k <= close))
-				edits[call.Index] = (close + 1, "(" + AsJavaText(array, "List<" + type[..^2].Trim() + ">") + ")");
-		}
-		// a collection's or map's toString is the text Java writes of it
-		foreach (Match call in Regex.Matches(body, @"\.toString\s*\(\s*\)"))
-		{
-			string receiver = code[call.Index] ? _g1473.Receiver(body, call.Index + 1) : "";
-			int at = call.Index - receiver.Length;
-			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, at);
-			string text = receiver.Length == 0 || body.Substring(at, receiver.Length) != receiver ? "" : AsJavaText(receiver);
-			ConversionContext.Current.ScopeText = null;
-			if ((text.StartsWith("\"[\"") || text.StartsWith("\"{\"")) && !edits.Keys.Any(k => k <= at && at < edits[k].End || at <= k && k < call.Index + call.Length))
-				edits[at] = (call.Index + call.Length, "(" + text + ")");
-		}
-		foreach (KeyValuePair<int, (int End, string Text)> edit in edits.Reverse())
-			body = body.Substring(0, edit.Key) + edit.Value.Text + body.Substring(edit.Value.End);
-		return body;
-	}
-
-	/// <summary>The expression is a boolean: typed so, a literal, a negation, a comparison, a logical operation or a bitwise one of booleans.</summary>
-	private static bool IsBoolean(string expression)
-	{
-		string e = expression.Trim();
-		if (ConversionContext.Current.TypeOf(e) is "boolean" or "Boolean" or "bool" || e is "true" or "false" || e.StartsWith('!') && !e.StartsWith("!="))
-			return true;
-		while (e.Length > 1 && Code_Conversion_Core.ExpressionScanner.IsFullyParenthesized(e))
-			e = e.Substring(1, e.Length - 2).Trim();
-		bool[] code = JavaParser.CodeMask(e);
-		// a conditional's value is its branches'
-		if (Enumerable.Range(0, e.Length).Any(i => code[i] && e[i] == '?' && e.Take(i).Where((c, k) => code[k]).Count(c => c == '(') == e.Take(i).Where((c, k) => code[k]).Count(c => c == ')')))
-			return false;
-		int depth = 0;
-		List<int> bitwise = new();
-		for (int i = 0; i < e.Length; i++)
-		{
-			if (!code[i])
-				continue;
-			char c = e[i];
-			depth += c == '(' || c == '[' ? 1 : c == ')' || c == ']' ? -1 : 0;
-			if (depth != 0)
-				continue;
-			char next = i + 1 < e.Length ? e[i + 1] : '\0', previous = i > 0 ? e[i - 1] : '\0';
-			if ((c == '=' || c == '!') && next == '=' || (c == '<' || c == '>') && next != c && previous != c && previous != '<' && previous != '>' || c == '&' && next == '&' || c == '|' && next == '|')
-				return true;
-			if ((c == '&' || c == '|' || c == '^') && next != c && previous != c && next != '=')
-				bitwise.Add(i);
-		}
-		if (Regex.IsMatch(e, @"\binstanceof\b"))
-			return true;
-		if (bitwise.Count == 0)
-			return false;
-		List<string> parts = new();
-		int start = 0;
-		foreach (int at in bitwise.Append(e.Length))
-		{
-			parts.Add(e.Substring(start, at - start));
-			start = at + 1;
-		}
-		return parts.All(IsBoolean);
-	}
-
-	/// <summary>The variables of the doubles written as text in the body under way.</summary>
-	private static int javaDoubles;
-
-	private static bool IsStringOperand(string operand) => operand.Trim().StartsWith('"') || ConversionContext.Current.TypeOf(operand) is "String" or "java.lang.String";
-
-	/// <summary>The operand as Java writes it as text, or the operand itself where .NET writes it the same.</summary>
-	private static string AsJavaText(string operand, string type = null, int depth = 0)
-	{
-		bool typed = type != null;
-		type ??= ConversionContext.Current.TypeOf(operand);
-		string name = type.Split('<')[0].Trim();
-		if (typed ? name is "boolean" or "Boolean" : IsBoolean(operand))
-			return "(" + operand + " ? \"true\" : \"false\")";
-		// String.valueOf of a boolean writes it as Java does too
-		if (!typed && Regex.Match(operand, @"^String\.valueOf\((.*)\)$") is { Success: true } valueOf && IsBoolean(valueOf.Groups[1].Value))
-			return AsJavaText(valueOf.Groups[1].Value);
-		// a whole double keeps its ".0"; an expression is evaluated once, into a variable of its own
-		if (type is "double" or "Double" or "float" or "Float")
-		{
-			if (Regex.IsMatch(operand, @"^[\w$.\[\]]+$"))
-				return "(" + operand + " % 1 == 0 ? " + operand + ".ToString(\"0.0\") : " + operand + ".ToString())";
-			string variable = "javaDouble" + ++javaDoubles;
-			return "(" + operand + " is var " + variable + " ? (" + variable + " % 1 == 0 ? " + variable + ".ToString(\"0.0\") : " + variable + ".ToString()) : \"\")";
-		}
-		string javaType = ConversionTables.QualifiedJavaName(name);
-		// a collection's elements and a map's keys and values are written so too
-		// the parameters of lambdas within lambdas are numbered by their depth
-		string suffix = depth == 0 ? "" : (depth + 1).ToString();
-		List<string> arguments = type.EndsWith('>') ? JavaParser.SplitTopLevel(type.Substring(type.IndexOf('<') + 1, type.Length - type.IndexOf('<') - 2), ',') : new List<string>();
-		string Elements(string element, string elementType)
-		{
-			string text = AsJavaText(element, elementType, depth + 1);
-			if (text == element)
-				return operand;
-			ConversionContext.Current.UsesLinq = true;
-			return operand + ".Select(" + element + " -> " + text + ")";
-		}
-		if (javaType is "java.util.List" or "java.util.ArrayList" or "java.util.LinkedList" or "java.util.Set" or "java.util.HashSet" or "java.util.TreeSet" or "java.util.Collection" or "java.util.Vector" or "java.util.Stack")
-			return "\"[\" + String.join(\", \", " + (arguments.Count == 1 ? Elements("javaElement" + suffix, arguments[0]) : operand) + ") + \"]\"";
-		if (javaType is "java.util.Map" or "java.util.HashMap" or "java.util.TreeMap" or "java.util.LinkedHashMap" or "java.util.Hashtable" or "java.util.EnumMap")
-		{
-			ConversionContext.Current.UsesLinq = true;
-			string entry = "javaEntry" + suffix;
-			return "\"{\" + String.join(\", \", " + operand + ".Select(" + entry + " -> " + (arguments.Count == 2 ? AsJavaText(entry + ".Key", arguments[0], depth + 1) + " + \"=\" + " + AsJavaText(entry + ".Value", arguments[1], depth + 1)
-				: entry + ".Key + \"=\" + " + entry + ".Value") + ")) + \"}\"";
-		}
-		return operand;
-	}
-
 	/// <summary>A multi-catch is the catch of System.Exception with the filter of its types: "catch (A | B e)" gives "catch (Exception e) when (e is A || e is B)".</summary>
 	private static string MultiCatch(string body) =>
 		Regex.Replace(body, @"\bcatch\s*\(\s*(?:final\s+)?([\w$.]+(?:\s*\|\s*[\w$.]+)+)\s+([\w$]+)\s*\)", m =>
@@ -727,8 +562,6 @@ internal static class CSharpBuilder
 			}
 			int index = 0;
 			ConversionCommentType? note = null;
-			// the arguments written as text (%s, %b), which are written as Java writes them
-			HashSet<int> asText = new();
 			string format = formatSpecifier.Replace(literal.Groups[1].Value.Replace("{", "{{").Replace("}", "}}"), m =>
 			{
 				string flags = m.Groups[2].Value, width = m.Groups[3].Value, precision = m.Groups[4].Value;
@@ -762,8 +595,6 @@ internal static class CSharpBuilder
 					case 's':
 					case 'c':
 					case 'b':
-						if (conversion != 'c')
-							asText.Add(argument);
 						if (precision.Length > 0)
 							note = ConversionCommentType.DotNetDoesNotAllowSettingFormatSpecifierMaximumStringWidth;
 						netFormat = "";
@@ -779,16 +610,6 @@ internal static class CSharpBuilder
 			int quote = start + literal.Groups[1].Index - 1;
 			body = body.Substring(0, quote + 1) + format + body.Substring(quote + 1 + literal.Groups[1].Length);
 			code = JavaParser.CodeMask(body);
-			int close = JavaParser.MatchingBracket(body, code, start - 1);
-			List<string> arguments = close < 0 ? new List<string>() : JavaParser.SplitTopLevel(body.Substring(start, close - start), ',');
-			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, call.Index);
-			List<string> written = arguments.Select((a, k) => k > 0 && asText.Contains(k - 1) ? AsJavaText(a) : a).ToList();
-			ConversionContext.Current.ScopeText = null;
-			if (!written.SequenceEqual(arguments))
-			{
-				body = body.Substring(0, start) + string.Join(", ", written) + body.Substring(close);
-				code = JavaParser.CodeMask(body);
-			}
 		}
 		return body;
 	}
@@ -815,7 +636,11 @@ internal static class CSharpBuilder
 			if (!arrays && template.Contains("new[] { $* }") && classes.Count > 1 && classes.All(c => c != null) && classes.Distinct().Count() > 1
 				&& Enumerable.Aggregate(classes.Select(c => Bases(c).ToList()), (common, next) => common.Intersect(next).ToList()).FirstOrDefault() is string common)
 				template = template.Replace("new[] { $* }", "new " + common + "[] { $* }");
-			body = body.Substring(0, call.Index) + _g1473.Substitute(template, arguments, "") + body.Substring(close + 1);
+			string replaced = _g1473.Substitute(template, arguments, "");
+			// a form of several operands whose member or element is read is grouped
+			if (Regex.IsMatch(body.Substring(close + 1), @"^\s*[.\[]") && Code_Conversion_Core.ExpressionScanner.IsComplexExpression(replaced))
+				replaced = "(" + replaced + ")";
+			body = body.Substring(0, call.Index) + replaced + body.Substring(close + 1);
 			code = JavaParser.CodeMask(body);
 		}
 		return body;
@@ -853,9 +678,9 @@ internal static class CSharpBuilder
 			if (match == null)
 				break;
 			at = match.Index;
-			int close = JavaParser.MatchingBracket(body, code, match.Index + match.Length - 1);
+			int close = Copyright_LorriVik_g261._g269(body, match.Index + match.Length - 1, code);
 			int open = close < 0 ? -1 : body.IndexOf('{', close);
-			int end = open < 0 || body.Substring(close + 1, open - close - 1).Trim().Length > 0 ? -1 : JavaParser.MatchingBracket(body, code, open);
+			int end = open < 0 || body.Substring(close + 1, open - close - 1).Trim().Length > 0 ? -1 : Copyright_LorriVik_g261._g269(body, open, code);
 			if (end < 0)
 				continue;
 			string block = body.Substring(open + 1, end - open - 1);
@@ -1149,7 +974,7 @@ internal static class CSharpBuilder
 					int open = match.Index + match.Length - 1;
 					if (!unit.Code[match.Index] || edits.Any(e => e.Start <= match.Index && match.Index < e.End))
 						continue;
-					int close = JavaParser.MatchingBracket(unit.Text, unit.Code, open);
+					int close = Copyright_LorriVik_g261._g269(unit.Text, open, unit.Code);
 					if (close < 0 || close > method.BodyEnd)
 						continue;
 					string typeName = match.Groups[1].Value;
@@ -1226,7 +1051,7 @@ internal static class CSharpBuilder
 					string body;
 					if (text[start] == '{')
 					{
-						end = JavaParser.MatchingBracket(text, unit.Code, start) + 1;
+						end = Copyright_LorriVik_g261._g269(text, start, unit.Code) + 1;
 						body = text.Substring(start, end - start);
 					}
 					else
@@ -1278,7 +1103,7 @@ internal static class CSharpBuilder
 				continue;
 			string element = (match.Groups[1].Length > 0 ? match.Groups[1].Value : match.Groups[3].Value) + dimensions.Substring(2);
 			int open = match.Index + match.Length - 1;
-			int close = JavaParser.MatchingBracket(text, code, open);
+			int close = Copyright_LorriVik_g261._g269(text, open, code);
 			for (int i = open + 1; close > 0 && i < close; i++)
 			{
 				// an element of the initializer that is an initializer itself
@@ -1286,7 +1111,7 @@ internal static class CSharpBuilder
 				{
 					if (Regex.IsMatch(text.Substring(0, i), @"[{,]\s*$"))
 						edits.Add(new Edit { Start = i, End = i, Text = "new " + element + " " });
-					i = JavaParser.MatchingBracket(text, code, i);
+					i = Copyright_LorriVik_g261._g269(text, i, code);
 					if (i < 0)
 						break;
 				}
@@ -1308,7 +1133,7 @@ internal static class CSharpBuilder
 		foreach (Match match in collectionFactory.Matches(text))
 		{
 			Group factory = match.Groups["factory"];
-			int close = JavaParser.MatchingBracket(text, code, factory.Index + factory.Length - 1);
+			int close = Copyright_LorriVik_g261._g269(text, factory.Index + factory.Length - 1, code);
 			if (!code[match.Index] || close < 0)
 				continue;
 			string expression = text.Substring(factory.Index, close + 1 - factory.Index);
@@ -1390,7 +1215,7 @@ internal static class CSharpBuilder
 				int open = text.IndexOf('(', constructor.TypeStart);
 				edits.Add(new Edit { Start = open + 1, End = open + 1, Text = SelfType(outer) + " outerInstance" + (constructor.ParameterList.Count > 0 ? ", " : "") });
 				Match call = Regex.Match(text.Substring(constructor.HeaderEnd + 1, constructor.BodyEnd - constructor.HeaderEnd - 1), @"^\s*(this|super)\s*\(");
-				int callEnd = !call.Success ? -1 : text.IndexOf(';', JavaParser.MatchingBracket(text, unit.Code, constructor.HeaderEnd + call.Length));
+				int callEnd = !call.Success ? -1 : text.IndexOf(';', Copyright_LorriVik_g261._g269(text, constructor.HeaderEnd + call.Length, unit.Code));
 				// this(...), and super(...) of a base that takes the outer instance too, are given it
 				if (call.Success && (call.Groups[1].Value == "this" || handsOn))
 					edits.Add(new Edit { Start = constructor.HeaderEnd + 1 + call.Length, End = constructor.HeaderEnd + 1 + call.Length, Text = "outerInstance" + (Regex.IsMatch(text.Substring(constructor.HeaderEnd + 1 + call.Length), @"^\s*\)") ? "" : ", ") });
@@ -1556,7 +1381,7 @@ internal static class CSharpBuilder
 		if (!call.Success)
 			return (-1, -1, "");
 		int open = constructor.HeaderEnd + call.Index + call.Length;
-		int close = JavaParser.MatchingBracket(unit.Text, unit.Code, open);
+		int close = Copyright_LorriVik_g261._g269(unit.Text, open, unit.Code);
 		int semicolon = close < 0 ? -1 : unit.Text.IndexOf(';', close);
 		if (semicolon < 0 || semicolon > constructor.BodyEnd)
 			return (-1, -1, "");

@@ -212,7 +212,7 @@ internal sealed class ConversionContext
 		{
 			declarations.Clear();
 			bool[] code = JavaParser.CodeMask(text);
-			foreach (System.Text.RegularExpressions.Match m in declaration.Matches(text))
+			foreach (System.Text.RegularExpressions.Match m in Declaration.Matches(text))
 				if (code[m.Index] && !notTypes.Contains(m.Groups[1].Value) && !Keywords.IsKeyword(m.Groups[1].Value) || code[m.Index] && Keywords.IsPrimitiveType(m.Groups[1].Value))
 				{
 					if (!declarations.TryGetValue(m.Groups[2].Value, out List<(int, string)> list))
@@ -224,7 +224,8 @@ internal sealed class ConversionContext
 		return declarations.TryGetValue(name, out List<(int End, string Type)> found) ? found.LastOrDefault(d => d.End <= position).Type ?? "" : "";
 	}
 
-	private static readonly System.Text.RegularExpressions.Regex declaration = new(@"(?<![\w$.])([A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*)\s+([A-Za-z_$][\w$]*)\s*(?=[=;:,)])");
+	/// <summary>A declaration of a local, a parameter, a for or catch variable or a pattern: its type and its name.</summary>
+	internal static readonly System.Text.RegularExpressions.Regex Declaration = new(@"(?<![\w$.])([A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*)\s+([A-Za-z_$][\w$]*)\s*(?=[=;:,)])");
 	private static string declaredText;
 	private static readonly Dictionary<string, List<(int End, string Type)>> declarations = new();
 

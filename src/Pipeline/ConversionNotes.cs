@@ -115,7 +115,7 @@ internal static class ConversionNotes
 				found.Add((call.Index, ConversionCommentType.BaseClassFinalizer));
 			if (!Options.ConversionOptions.ConvertFinalParamsToCSharpInParams && Regex.IsMatch(member.Parameters, @"(^|,)\s*(@[\w.]+\s*)*final\s"))
 				found.Add((member.Start, ConversionCommentType.FinalParameter));
-			int close = JavaParser.MatchingBracket(text, unit.Code, text.IndexOf('(', member.TypeStart));
+			int close = Copyright_LorriVik_g261._g269(text, text.IndexOf('(', member.TypeStart), unit.Code);
 			if (close > 0 && close < member.HeaderEnd && Regex.IsMatch(text.Substring(close + 1, member.HeaderEnd - close - 1), @"^\s*throws\b"))
 				found.Add((member.Start, ConversionCommentType.MethodThrowsClause));
 			if (member.Parameters.Contains('?') && (member.IsConstructor || isSnippet))
@@ -138,7 +138,7 @@ internal static class ConversionNotes
 			foreach (Match expression in switchExpression.Matches(body, member.HeaderEnd))
 			{
 				int open = body.IndexOf('{', expression.Index);
-				int end = open < 0 ? -1 : JavaParser.MatchingBracket(text, unit.Code, open);
+				int end = open < 0 ? -1 : Copyright_LorriVik_g261._g269(text, open, unit.Code);
 				if (unit.Code[expression.Index] && end > 0 && Regex.IsMatch(text.Substring(open, end - open), @"->\s*\{|\byield\b"))
 					found.Add((expression.Index, ConversionCommentType.SwitchExpressionNotConverted));
 			}

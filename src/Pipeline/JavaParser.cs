@@ -155,21 +155,16 @@ internal static class JavaParser
 		return "\n";
 	}
 
-	/// <summary>The text whose mask was made last, and its mask.</summary>
-	private static string maskedText, shortText;
-	private static bool[] lastMask, shortMask;
+	private static readonly MaskCache codeMasks = new(ReadCodeMask);
 
 	/// <summary>
 	/// Marks the characters that are code. Comments, string literals (also Java text blocks and C#
 	/// verbatim strings) and char literals are not code, their quotes included.
 	/// </summary>
-	public static bool[] CodeMask(string text)
+	public static bool[] CodeMask(string text) => codeMasks.Of(text);
+
+	private static bool[] ReadCodeMask(string text)
 	{
-		// a scan that repeats over one text reads it once
-		if (ReferenceEquals(text, maskedText))
-			return lastMask;
-		if (ReferenceEquals(text, shortText))
-			return shortMask;
 		bool[] code = new bool[text.Length];
 		int i = 0;
 		while (i < text.Length)
@@ -214,42 +209,7 @@ internal static class JavaParser
 			}
 			i = end;
 		}
-		// a short text's mask does not put out a long one's, which the scans of the long text come back to
-		if (text.Length < 256)
-			(shortText, shortMask) = (text, code);
-		else
-			(maskedText, lastMask) = (text, code);
 		return code;
-	}
-
-	/// <summary>
-	/// The index of the bracket that closes the one at open, counting only code characters, or -1.
-	/// Angle brackets count only themselves; the others count all three kinds.
-	/// </summary>
-	public static int MatchingBracket(string text, bool[] code, int open)
-	{
-		char o = text[open];
-		int depth = 0;
-		for (int i = open; i < text.Length; i++)
-		{
-			if (!code[i])
-				continue;
-			char c = text[i];
-			if (o == '<')
-			{
-				if (c == '<')
-					depth++;
-				else if (c == '>' && --depth == 0)
-					return i;
-				else if (c == ';' || c == '{' || c == '}')
-					return -1;
-			}
-			else if (c == '(' || c == '[' || c == '{')
-				depth++;
-			else if ((c == ')' || c == ']' || c == '}') && --depth == 0)
-				return i;
-		}
-		return -1;
 	}
 
 	/// <summary>Splits at the separator where it stands outside brackets and literals; the parts are trimmed, and blank text has none.</summary>
@@ -321,7 +281,7 @@ internal static class JavaParser
 		/// <summary>The bracket that closes the one at open, or end when it is not closed before end.</summary>
 		private int Close(int open, int end)
 		{
-			int close = MatchingBracket(text, code, open);
+			int close = Copyright_LorriVik_g261._g269(text, open, code);
 			return close >= 0 && close < end ? close : end;
 		}
 
