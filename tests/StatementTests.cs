@@ -155,4 +155,53 @@ public class StatementTests
 		// a type parameter's members are its bound's, and a class extending one of the Java API has that class's
 		Assert.Contains("\t\treturn item.Id + x.InnerException.Message.Length;\n", Run.Snippet("interface E { int getId(); }\nclass U implements E { public int getId() { return 1; } }\nclass N extends RuntimeException { }\nclass R<T extends E> {\n    int f(T item, N x) { return item.getId() + x.getCause().getMessage().length(); }\n}\n"));
 	}
+
+	[Fact]
+	public void TheClosingBracketsOfNestedTypeArgumentsAreNoUnsignedShift()
+	{
+		string result = Run.Snippet("void f(int x) {\n    java.util.Map<String, java.util.Map<String, java.util.List<Integer>>> deep = new java.util.HashMap<>();\n    java.util.List<java.util.List<java.util.List<String>>> l3 = null;\n    int y = x >>> 28;\n}\n");
+		Assert.Contains("\tDictionary<string, Dictionary<string, List<int>>> deep = new Dictionary<string, Dictionary<string, List<int>>>();\n\tList<List<List<string>>> l3 = null;\n\tint y = (int)((uint)x >> 28);\n", result);
+	}
+
+	[Fact]
+	public void ALabelledLoopWithoutBracesIsBracedForItsLabels()
+	{
+		string java = "void f(int n) {\n    scan: while (n < 9) for (int j = 0; j < 3; j++) if (++n == 5) break scan;\n    outer:\n    for (int i = 0; i < 4; i++)\n        for (int j = 0; j < 4; j++) {\n            if (j == 2) continue outer;\n        }\n}\n";
+		Assert.Equal("internal virtual void f(int n)\n{\n\twhile (n < 9)\n\t{\n\t\tfor (int j = 0; j < 3; j++) if (++n == 5) goto scan_break;\n\t\tscan_continue:;\n\t}\n\tscan_break:\n" +
+			"\tfor (int i = 0; i < 4; i++)\n\t{\n\t\tfor (int j = 0; j < 4; j++)\n\t\t{\n\t\t\tif (j == 2) goto outer_continue;\n\t\t}\n\t\touter_continue:;\n\t}\n\touter_break:;\n}", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void ChainsOnACreationOrOnSuperAndTheVarOfAnEnhancedForAreTyped()
+	{
+		string java = "class B { String label; String name() { return \"b\"; } }\nclass C extends B {\n    int f(java.util.List<String> src, String[] arr, java.util.Map<String, Integer> m) {\n" +
+			"        String s = new StringBuilder(\"ab\").append(\"c\").toString().toUpperCase() + new java.util.ArrayList<String>(src).get(0).trim();\n" +
+			"        int n = super.label.length() + super.name().trim().length() + new java.util.ArrayList<>(src).size();\n" +
+			"        for (var w : src) n += w.length();\n        for (var a : arr) n += a.length();\n        for (var k : m.keySet()) n += k.length();\n        return n;\n    }\n}\n";
+		string result = Run.Snippet(java);
+		Assert.Contains("\t\tstring s = new StringBuilder(\"ab\").Append(\"c\").ToString().ToUpper() + new List<string>(src)[0].Trim();\n\t\tint n = base.label.Length + base.name().Trim().Length + new List<string>(src).Count;\n" +
+			"\t\tforeach (var w in src) n += w.Length;\n\t\tforeach (var a in arr) n += a.Length;\n\t\tforeach (var k in m.Keys) n += k.Length;\n", result);
+	}
+
+	[Fact]
+	public void AnEnhancedForThatIsTheBracelessBodyOfAnotherStatementIsForeach()
+	{
+		Assert.Equal("internal virtual void f(int[] xs, bool add, int t)\n{\n\tif (add) foreach (int v in xs) t += v;\n\twhile (t < 9) foreach (int v in xs) t += v;\n\tif (!add) t = 0;\n\telse foreach (int v in xs) t -= v;\n}",
+			Run.Snippet("void f(int[] xs, boolean add, int t) {\n    if (add) for (int v : xs) t += v;\n    while (t < 9) for (int v : xs) t += v;\n    if (!add) t = 0; else for (int v : xs) t -= v;\n}\n"));
+	}
+
+	[Fact]
+	public void StaticInitializersAreOneStaticConstructorInTheirOrderAndAnEnumClasssIsThatOfItsConstants()
+	{
+		string result = Run.Snippet("class S {\n    static int a;\n    static { a = 1; }\n    static int b = 5;\n    static { b += a; }\n    enum Color {\n        RED;\n        static int count;\n        static { count = values().length; }\n    }\n}\n");
+		Assert.Contains("\tstatic S()\n\t{\n\t\ta = 1;\n\n\t\tb += a;\n\t}\n\tinternal static int b = 5;\n\tinternal sealed class Color\n", result);
+		Assert.Contains("\t\tstatic Color()\n\t\t{\n\t\t\tvalueList.Add(RED);\n\n\t\t\tcount = values().Length;\n\t\t}\n", result);
+	}
+
+	[Fact]
+	public void DeclaratorsOfWhichSomeAreCStyleArraysAreDeclarationsOfTheirOwn()
+	{
+		Assert.Equal("internal class D\n{\n\tinternal static int[] fs = {4, 5};\n\tinternal static int fn = 2;\n\tinternal virtual void f()\n\t{\n\t\tint[] xs = {1, 2};\n\t\tint n = 3;\n\t\tint k = 4;\n\t\tint[] ys = new int[2];\n\t\tstring[] parts;\n\t\tstring word;\n\t}\n}",
+			Run.Snippet("class D {\n    static int fs[] = {4, 5}, fn = 2;\n    void f() {\n        int xs[] = {1, 2}, n = 3;\n        int k = 4, ys[] = new int[2];\n        String parts[], word;\n    }\n}\n"));
+	}
 }

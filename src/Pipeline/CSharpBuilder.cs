@@ -80,7 +80,7 @@ internal static class CSharpBuilder
 					edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = Late(late, AttributeConstructor(type, unit)) });
 				if (IsEnumClass(type))
 				{
-					edits.Add(new Edit { Start = type.HeaderEnd + 1, End = Math.Min(type.ConstantsEnd + 1, type.BodyEnd), Text = EnumClassStart(type, unit.NewLine) });
+					edits.Add(new Edit { Start = type.HeaderEnd + 1, End = Math.Min(type.ConstantsEnd + 1, type.BodyEnd), Text = EnumClassStart(type, unit.NewLine, string.Concat(StaticInitializers(type).Select(block => Body(unit, type, block)))) });
 					edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = EnumClassEnd(type, unit.NewLine) });
 				}
 			}
@@ -97,15 +97,15 @@ internal static class CSharpBuilder
 					edits.Add(WholeLines(unit, member.Start, (member.BodyEnd > member.HeaderEnd ? member.BodyEnd : member.HeaderEnd) + 1));
 					continue;
 				}
-				// a static initializer is the static constructor; an instance initializer runs in the constructors
-				if (member.Kind == StatementKind.Other && member.BodyEnd > member.HeaderEnd && type.Kind == TypeDeclarationKind.ClassType)
+				// the static initializers are the static constructor, in their order (an enum class's is that of its constants); an instance initializer runs in the constructors
+				if (member.Kind == StatementKind.Other && member.BodyEnd > member.HeaderEnd && (type.Kind == TypeDeclarationKind.ClassType || IsEnumClass(type)))
 				{
-					if (member.Has("static"))
+					if (member.Has("static") && !IsEnumClass(type) && member == StaticInitializers(type)[0])
 					{
 						// a snippet's has no class: the class of its constructors, if it has one
 						string className = type.Outer != null || type.Name != TypeWrapper.ClassName ? type.Name : type.Members.FirstOrDefault(m => m.IsConstructor)?.Name ?? "ClassName";
 						edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "static " + className + "()" + unit.NewLine });
-						edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Body(unit, type, member) });
+						edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = string.Concat(StaticInitializers(type).Select(block => Body(unit, type, block))) });
 					}
 					else
 						edits.Add(WholeLines(unit, member.Start, member.BodyEnd + 1));
@@ -459,8 +459,8 @@ internal static class CSharpBuilder
 			else if (c == ',' && depth == 0)
 				index++;
 		}
-		Match call = open < 0 || before[open] != '(' ? Match.Empty : Regex.Match(before.Substring(0, open), @"(?:([\w$.\[\]()]+)\.)?([\w$]+)\s*$");
-		string receiverType = call.Success && call.Groups[1].Success ? context.TypeOf(call.Groups[1].Value) : "";
+		Match call = open < 0 || before[open] != '(' ? Match.Empty : Regex.Match(before.Substring(0, open), @"(\.\s*)?([\w$]+)\s*$");
+		string receiverType = call.Success && call.Groups[1].Success ? context.TypeOf(_g1473.Receiver(before, call.Groups[1].Index + 1)) : "";
 		List<string> typeArguments = receiverType.Contains('<') ? JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',').Select(a => a.Trim()).ToList() : new List<string>();
 		string member = call.Success ? call.Groups[2].Value : "";
 		// a constructor's call of another of its type's or of its base's
@@ -501,6 +501,17 @@ internal static class CSharpBuilder
 			}
 			else
 				target = ReceivingType(before, method, code);
+			// else a copy of a collection or map is of its elements' types
+			int open = m.Index + m.Length;
+			while (open < body.Length && char.IsWhiteSpace(body[open]))
+				open++;
+			int close = !target.EndsWith(">") && !m.Groups[1].Success && open < body.Length && body[open] == '(' ? Copyright_LorriVik_g261._g269(body, open, code) : -1;
+			if (close > open + 1 && JavaParser.SplitTopLevel(body.Substring(open + 1, close - open - 1), ',').Count == 1)
+			{
+				(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, open);
+				target = ConversionContext.Current.TypeOf(body.Substring(open + 1, close - open - 1));
+				ConversionContext.Current.ScopeText = null;
+			}
 			int generic = target.IndexOf('<');
 			if (m.Groups[1].Success)
 				return generic < 0 || !target.EndsWith(">") ? m.Value : "new " + (m.Groups[1].Value == "List" ? "ArrayList" : "Hash" + m.Groups[1].Value) + target.Substring(generic) + "()";
@@ -1071,6 +1082,7 @@ internal static class CSharpBuilder
 		return Apply(text, edits);
 	}
 
+	private static readonly Regex declarationStart = new(@"(?<=(?:^|[;{}])\s*)(?:(?:public|private|protected|static|final|transient|volatile)\s+)*(?!(?:return|new|throw|else|case|yield)\b)[A-Za-z_$][\w$.]*(?:\s*<[^;=(){}]*>)?(?:\s*\[\s*\])*\s+(?=[A-Za-z_$][\w$]*\s*[\[=,;])", RegexOptions.Multiline);
 	private static readonly Regex cStyleArray = new(@"(?<![\w$.])(?!(?:return|new|throw|else|case)\b)([A-Za-z_$][\w$.]*(?:<[^<>;=]*(?:<[^<>;=]*>)?[^<>;=]*>)?)(\s+)([A-Za-z_$][\w$]*)\s*((?:\[\s*\])+)(?=\s*[=;,)])");
 	private static readonly Regex jaggedInitializer = new(@"(?:\b([\w.]+(?:<[^<>;=]*>)?)((?:\[\])+)\s+[\w$]+\s*=|\bnew\s+([\w.]+(?:<[^<>;=]*>)?)((?:\[\])+))\s*\{");
 
@@ -1082,6 +1094,15 @@ internal static class CSharpBuilder
 	private static string ArrayDeclarations(string text)
 	{
 		bool[] code = JavaParser.CodeMask(text);
+		// declarators of which some have the C-style array form are declarations of their own, each of its type
+		foreach (Match m in declarationStart.Matches(text).Reverse())
+		{
+			int end = code[m.Index] ? StatementConverter.StatementEnd(text, code, m.Index) : -1;
+			List<string> declarators = end < 0 ? new List<string>() : JavaParser.SplitTopLevel(text.Substring(m.Index + m.Length, end - m.Index - m.Length), ',');
+			if (declarators.Count > 1 && declarators.Any(d => Regex.IsMatch(d, @"^\s*[A-Za-z_$][\w$]*\s*\[")))
+				text = text.Substring(0, m.Index) + string.Join(" ", declarators.Select(d => m.Value + d.Trim() + ";")) + text.Substring(end + 1);
+		}
+		code = JavaParser.CodeMask(text);
 		text = cStyleArray.Replace(text, m => code[m.Index] ? m.Groups[1].Value + Regex.Replace(m.Groups[4].Value, @"\s", "") + m.Groups[2].Value + m.Groups[3].Value : m.Value);
 		// a level at a time, until the innermost
 		for (string before = ""; before != text;)
@@ -1399,13 +1420,16 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>A complex enum (constants with arguments or bodies, fields, methods) becomes a sealed class, by the option.</summary>
+	/// <summary>The static initializer blocks of the type, in their order.</summary>
+	private static List<JavaMember> StaticInitializers(JavaType type) => type.Members.Where(m => m.Kind == StatementKind.Other && m.BodyEnd > m.HeaderEnd && m.Has("static")).ToList();
+
 	private static bool IsEnumClass(JavaType type) => type.IsComplexEnum && Options.ConversionOptions.ConvertComplexEnumsToClasses;
 
 	/// <summary>
 	/// What a complex enum's class holds in place of its constants: a static instance for each,
-	/// the list of them, the inner enum of their names, and the name and ordinal of an instance.
+	/// the list of them (filled by the static constructor, which runs the static initializers after), the inner enum of their names, and the name and ordinal of an instance.
 	/// </summary>
-	private static string EnumClassStart(JavaType type, string nl)
+	private static string EnumClassStart(JavaType type, string nl, string staticInitializers)
 	{
 		string name = type.Name;
 		StringBuilder text = new(nl);
@@ -1422,7 +1446,7 @@ internal static class CSharpBuilder
 		text.Append(nl + "static " + name + "()" + nl + "{" + nl);
 		foreach (JavaEnumConstant constant in type.EnumConstants)
 			text.Append("valueList.Add(" + constant.Name + ");" + nl);
-		text.Append("}" + nl + nl + "public enum InnerEnum" + nl + "{" + nl + string.Join("," + nl, type.EnumConstants.Select(c => c.Name)) + nl + "}" + nl);
+		text.Append(staticInitializers + "}" + nl + nl + "public enum InnerEnum" + nl + "{" + nl + string.Join("," + nl, type.EnumConstants.Select(c => c.Name)) + nl + "}" + nl);
 		text.Append(nl + "public readonly InnerEnum innerEnumValue;" + nl + "private readonly string nameValue;" + nl + "private readonly int ordinalValue;" + nl + "private static int nextOrdinal = 0;" + nl);
 		if (!type.Members.Any(m => m.IsConstructor))
 			text.Append(nl + "private " + name + "(string name, InnerEnum innerEnum)" + nl + "{" + nl + EnumConstructorEnd(nl) + "}" + nl);

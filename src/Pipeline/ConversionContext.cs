@@ -100,8 +100,8 @@ internal sealed class ConversionContext
 			return "";
 		}
 		string qualifier = e.Substring(0, dot);
-		string qualifierType = qualifier == "this" ? "" : TypeOf(qualifier);
-		JavaType owner = qualifier == "this" ? CurrentType : FindType(qualifierType) ?? FindType(qualifier);
+		string qualifierType = qualifier is "this" or "super" ? "" : TypeOf(qualifier);
+		JavaType owner = qualifier == "this" ? CurrentType : qualifier == "super" ? CurrentType?.BaseClass : FindType(qualifierType) ?? FindType(qualifier);
 		for (JavaType b = owner; b != null; b = b.BaseClass)
 			if (b.FieldTypes.TryGetValue(e.Substring(dot + 1), out string field))
 				return b == owner ? OfTypeArguments(field, owner, qualifierType) : field;
@@ -118,7 +118,8 @@ internal sealed class ConversionContext
 		if (System.Text.RegularExpressions.Regex.IsMatch(e, @"^""(?:[^""\\]|\\.)*""$"))
 			return "String";
 		System.Text.RegularExpressions.Match creation = System.Text.RegularExpressions.Regex.Match(e, @"^new\s+([\w.]+\s*(?:<.*>)?)\s*(\(|\[)");
-		if (creation.Success)
+		// a creation, not a chain of calls on one
+		if (creation.Success && (creation.Groups[2].Value == "[" || Copyright_LorriVik_g261._g269(e, creation.Length - 1) is int end && (end == e.Length - 1 || e.Substring(end + 1).TrimStart().StartsWith('{') && e[^1] == '}')))
 			return creation.Groups[2].Value == "(" ? creation.Groups[1].Value : creation.Groups[1].Value + "[]";
 		bool[] code = JavaParser.CodeMask(e);
 		int open = Copyright_LorriVik_g261._g274(e, e.Length - 1);
@@ -147,8 +148,9 @@ internal sealed class ConversionContext
 		int count = arguments.Trim().Length == 0 ? 0 : JavaParser.SplitTopLevel(arguments, ',').Count;
 		int dot = callee.LastIndexOf('.');
 		string member = callee.Substring(dot + 1);
-		string receiverType = dot < 0 ? "" : TypeOf(callee.Substring(0, dot));
-		JavaType owner = dot < 0 ? CurrentType : FindType(receiverType) ?? (dot > 0 ? FindType(callee.Substring(0, dot)) : null);
+		string receiver = dot < 0 ? "" : callee.Substring(0, dot).Trim();
+		string receiverType = receiver is "" or "this" or "super" ? "" : TypeOf(receiver);
+		JavaType owner = dot < 0 || receiver == "this" ? CurrentType : receiver == "super" ? CurrentType?.BaseClass : FindType(receiverType) ?? (dot > 0 ? FindType(receiver) : null);
 		// the members every object has, in the forms the call step gave them
 		if (count == 0 && member is "ToString" or "GetHashCode" or "toString" or "hashCode")
 			return member is "ToString" or "toString" ? "String" : "int";

@@ -20,7 +20,7 @@ internal static class StatementConverter
 
 	public static string Convert(string body)
 	{
-		List<string> lines = FallThroughs(ConvertSwitches(ConversionBase.SplitIntoLines(body)));
+		List<string> lines = FallThroughs(ConvertSwitches(ConversionBase.SplitIntoLines(BraceLabelledLoops(body))));
 		StringBuilder output = new();
 		Stack<Expression> blocks = new();
 		BlockTypes? header = null;
@@ -94,6 +94,63 @@ internal static class StatementConverter
 		return output.ToString();
 	}
 
+	/// <summary>The body of a labelled loop without braces is braced, so that the labels of its break and continue stand in it and after it.</summary>
+	private static string BraceLabelledLoops(string body)
+	{
+		bool[] code = JavaParser.CodeMask(body);
+		foreach (Match m in Regex.Matches(body, @"(?<![\w$.])[A-Za-z_$][\w$]*\s*:\s*(?:for|while)\s*\(").Reverse())
+		{
+			int close = code[m.Index] ? Copyright_LorriVik_g261._g269(body, m.Index + m.Length - 1, code) : -1;
+			int start = close < 0 ? -1 : SkipWhiteSpace(body, close + 1);
+			int end = start < 0 || start >= body.Length || body[start] == '{' ? -1 : StatementEnd(body, code, start);
+			if (end < 0)
+				continue;
+			body = body.Substring(0, start) + "{ " + body.Substring(start, end + 1 - start) + " }" + body.Substring(end + 1);
+			code = JavaParser.CodeMask(body);
+		}
+		return body;
+	}
+
+	private static int SkipWhiteSpace(string text, int i)
+	{
+		while (i < text.Length && char.IsWhiteSpace(text[i]))
+			i++;
+		return i;
+	}
+
+	/// <summary>The index of the last character of the statement that starts at start: a block, a control statement with its body (an if's with its else, a do's with its condition), or what ends at its ';'; -1 where it does not end.</summary>
+	internal static int StatementEnd(string text, bool[] code, int start)
+	{
+		start = SkipWhiteSpace(text, start);
+		if (start >= text.Length)
+			return -1;
+		if (text[start] == '{')
+			return Copyright_LorriVik_g261._g269(text, start, code);
+		Match control = Regex.Match(text.Substring(start, System.Math.Min(20, text.Length - start)), @"^(?:(if|for|while|switch|synchronized)\s*\(|do\b)");
+		if (control.Success)
+		{
+			int close = control.Groups[1].Success ? Copyright_LorriVik_g261._g269(text, start + control.Length - 1, code) : start + 1;
+			int end = close < 0 ? -1 : StatementEnd(text, code, close + 1);
+			if (end >= 0 && control.Groups[1].Value == "if" && Regex.Match(text.Substring(end + 1), @"^\s*else\b") is { Success: true } otherwise)
+				end = StatementEnd(text, code, end + 1 + otherwise.Length);
+			if (end >= 0 && !control.Groups[1].Success)
+				end = Regex.Match(text.Substring(end + 1), @"^\s*while\s*\(") is { Success: true } condition && Copyright_LorriVik_g261._g269(text, end + condition.Length, code) is int after && after > 0 ? text.IndexOf(';', after) : -1;
+			return end;
+		}
+		int depth = 0;
+		for (int i = start; i < text.Length; i++)
+		{
+			if (!code[i])
+				continue;
+			depth += text[i] is '(' or '[' or '{' ? 1 : text[i] is ')' or ']' or '}' ? -1 : 0;
+			if (depth < 0)
+				return -1;
+			if (text[i] == ';' && depth == 0)
+				return i;
+		}
+		return -1;
+	}
+
 	/// <summary>
 	/// Java's unsigned shifts: kept as C#'s own &gt;&gt;&gt; with the option UseCShaprUnsignedShift, else the
 	/// shift of the unsigned type cast back ("(int)((uint)a &gt;&gt; n)", through ulong for a long).
@@ -107,6 +164,9 @@ internal static class StatementConverter
 			if (!JavaParser.CodeMask(line)[i])
 				continue;
 			bool assignment = i + 3 < line.Length && line[i + 3] == '=';
+			// the closing brackets of nested type arguments are no shift
+			if (!assignment && Copyright_LorriVik_g261._g292(line, i + 2) >= 0)
+				continue;
 			string left = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, i, assignment ? OperationPrecedence.UnaryOps : OperationPrecedence.BitShiftsOrHigher).Trim();
 			// the end of the right operand (exclusive): the statement's end for an assignment
 			int end = assignment ? line.LastIndexOf(';') : i + 3 + Code_Conversion_Core.ExpressionScanner.GetRightOperand(line, i + 2, OperationPrecedence.BitShiftsOrHigher).Length;
@@ -143,18 +203,18 @@ internal static class StatementConverter
 		return assignment.Groups[1].Value + target + " = (char)(" + operation + ");";
 	}
 
-	/// <summary>An enhanced for loop, with its body on the line or not, as foreach: "for (int x : xs) t += x;" gives "foreach (int x in xs) t += x;".</summary>
+	/// <summary>An enhanced for loop, wherever it stands on the line (a braceless body of another statement too), as foreach: "for (int x : xs) t += x;" gives "foreach (int x in xs) t += x;".</summary>
 	private static string EnhancedFor(string line)
 	{
-		Match header = Regex.Match(line, @"^for\s*\(");
-		int close = header.Success ? Copyright_LorriVik_g261._g269(line, header.Length - 1) : -1;
-		if (close < 0)
-			return line;
-		Match loop = Regex.Match(line.Substring(header.Length, close - header.Length), @"^\s*(?:final\s+)?([^;()]+?)\s+(\w+)\s*:(?!:)\s*([^;]+)$");
-		// a loop's body without braces that is a loop too
-		string body = line.Substring(close + 1);
-		body = body.Substring(0, body.Length - body.TrimStart().Length) + EnhancedFor(body.TrimStart());
-		return !loop.Success ? line.Substring(0, close + 1) + body : Keywords.Foreach + " (" + loop.Groups[1].Value + " " + loop.Groups[2].Value + " in " + loop.Groups[3].Value.Trim() + ")" + body;
+		bool[] code = JavaParser.CodeMask(line);
+		foreach (Match header in Regex.Matches(line, @"(?<![\w$.])for\s*\(").Reverse())
+		{
+			int close = code[header.Index] ? Copyright_LorriVik_g261._g269(line, header.Index + header.Length - 1, code) : -1;
+			Match loop = close < 0 ? Match.Empty : Regex.Match(line.Substring(header.Index + header.Length, close - header.Index - header.Length), @"^\s*(?:final\s+)?([^;()]+?)\s+(\w+)\s*:(?!:)\s*([^;]+)$");
+			if (loop.Success)
+				line = line.Substring(0, header.Index) + Keywords.Foreach + " (" + loop.Groups[1].Value + " " + loop.Groups[2].Value + " in " + loop.Groups[3].Value.Trim() + ")" + line.Substring(close + 1);
+		}
+		return line;
 	}
 
 	/// <summary>The pattern replaced where it stands in code, not in a literal or comment.</summary>
