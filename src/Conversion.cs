@@ -118,7 +118,11 @@ public sealed class Conversion
 				this.FileProgressBarValue.Report(ConversionIndex1 + 1);
 			}
 
-			ConversionDictionary[key].SetConvertedCode(FirstPassConversion.PerformFirstPass(ConversionDictionary[key].ConvertedCode, out int NumberOfWarnings, false, false, ConversionDictionary[key].SourceFileName, false));
+			string firstPass = FirstPassConversion.PerformFirstPass(ConversionDictionary[key].ConvertedCode, out int NumberOfWarnings, false, false, ConversionDictionary[key].SourceFileName, false);
+			// members without their class are wrapped in one, as those of a snippet are
+			if (firstPass.Trim().Length > 0 && !ConversionContext.IsPartialNamespace(firstPass) && !Options.General.NoWrapperClass)
+				TypeWrapper.WrapInClass(ref firstPass);
+			ConversionDictionary[key].SetConvertedCode(firstPass);
 			WarningCount += NumberOfWarnings;
 			// Returning here skips the writing loop, so no output file is written for any input.
 			if (AppCore.CancelForCaughtException)

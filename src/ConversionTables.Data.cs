@@ -329,6 +329,9 @@ internal static partial class ConversionTables
 			("matches", 1, "System.Text.RegularExpressions.Regex.IsMatch($0, \"^(?:\" + $1 + \")$\")"), ("replaceAll", 2, "System.Text.RegularExpressions.Regex.Replace($0, $1, $2)"),
 			("replaceFirst", 2, "new System.Text.RegularExpressions.Regex($1).Replace($0, $2, 1)")
 		});
+		// a wrapper's value as a primitive is its cast
+		foreach (string wrapper in new[] { "Integer", "Long", "Double", "Float", "Short", "Byte" })
+			AddMembers("java.lang." + wrapper, new (string, int, string)[] { ("intValue", 0, "((int)$0)"), ("longValue", 0, "((long)$0)"), ("doubleValue", 0, "((double)$0)"), ("floatValue", 0, "((float)$0)"), ("shortValue", 0, "((short)$0)"), ("byteValue", 0, "((sbyte)$0)") });
 		AddMembers("java.util.Random", new (string, int, string)[] { ("nextInt", 0, ".Next()"), ("nextInt", 1, ".Next($1)"), ("nextDouble", 0, ".NextDouble()"), ("nextBoolean", 0, ".Next(2) == 1"), ("nextLong", 0, ".NextInt64()") });
 		AddMembers("java.lang.StringBuilder", new (string, int, string)[] { ("indexOf", 1, ".ToString().IndexOf($1)"), ("delete", 2, ".Remove($1, $2 - $1)"), ("replace", 3, ".Remove($1, $2 - $1).Insert($1, $3)"), ("setCharAt", 2, "[$1] = $2") });
 		methodMappings["java.lang.StringBuilder.reverse/0"] = new MemberMapping("reverse", 0, null, note: ConversionCommentType.NoDoNetStringBuilderReverse);

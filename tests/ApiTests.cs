@@ -39,7 +39,9 @@ public class ApiTests
 	public void NumberAndCharacterMembersTakeTheirDotNetForms()
 	{
 		string java = "void f(String s, char c) {\n    int big = Integer.MAX_VALUE - Integer.MIN_VALUE;\n    long l = Long.MAX_VALUE;\n    String t = Integer.toString(5) + Double.valueOf(\"1.5\");\n    boolean b = Character.isDigit(c) || Character.isLetter(c) || Character.isLetterOrDigit(c) || Character.isWhitespace(c) || Character.isUpperCase(c) || Character.isLowerCase(c);\n    char u = Character.toUpperCase(c);\n    double r = Math.atan2(1, 1) + Math.toRadians(180) + Math.hypot(3, 4);\n    String v = Character.toString(c) + Double.isNaN(r);\n}\n";
-		Assert.Equal("using System;\n\ninternal virtual void f(string s, char c)\n{\n\tint big = int.MaxValue - int.MinValue;\n\tlong l = long.MaxValue;\n\tstring t = Convert.ToString(5) + Convert.ToDouble(\"1.5\");\n\tbool b = char.IsDigit(c) || char.IsLetter(c) || char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsUpper(c) || char.IsLower(c);\n\tchar u = char.ToUpper(c);\n\tdouble r = Math.Atan2(1, 1) + 180 * Math.PI / 180 + double.Hypot(3, 4);\n\tstring v = c.ToString() + double.IsNaN(r);\n}", Run.Snippet(java));
+		Assert.Equal("using System;\n\ninternal virtual void f(string s, char c)\n{\n\tint big = unchecked(int.MaxValue - int.MinValue);\n\tlong l = long.MaxValue;\n\tstring t = Convert.ToString(5) + Convert.ToDouble(\"1.5\");\n\tbool b = char.IsDigit(c) || char.IsLetter(c) || char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsUpper(c) || char.IsLower(c);\n\tchar u = char.ToUpper(c);\n\tdouble r = Math.Atan2(1, 1) + 180 * Math.PI / 180 + double.Hypot(3, 4);\n\tstring v = c.ToString() + double.IsNaN(r);\n}", Run.Snippet(java));
+		// a wrapper's value as a primitive is its cast
+		Assert.Contains("\tint y = ((int)x) + ((int)d);\n", Run.Snippet("void f(Integer x, Double d) {\n    int y = x.intValue() + d.intValue();\n}\n"));
 	}
 
 	[Fact]

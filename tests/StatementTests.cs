@@ -204,4 +204,75 @@ public class StatementTests
 		Assert.Equal("internal class D\n{\n\tinternal static int[] fs = {4, 5};\n\tinternal static int fn = 2;\n\tinternal virtual void f()\n\t{\n\t\tint[] xs = {1, 2};\n\t\tint n = 3;\n\t\tint k = 4;\n\t\tint[] ys = new int[2];\n\t\tstring[] parts;\n\t\tstring word;\n\t}\n}",
 			Run.Snippet("class D {\n    static int fs[] = {4, 5}, fn = 2;\n    void f() {\n        int xs[] = {1, 2}, n = 3;\n        int k = 4, ys[] = new int[2];\n        String parts[], word;\n    }\n}\n"));
 	}
+
+	[Fact]
+	public void ADiamondInAnArmOfAConditionalTakesTheTypeThatReceivesTheConditional()
+	{
+		Assert.Contains("\treturn seeded ? new List<string>(Enumerable.ToList(new[] { \"s\" })) : new List<string>();\n",
+			Run.Snippet("java.util.List<String> f(boolean seeded) {\n    return seeded ? new java.util.ArrayList<>(java.util.List.of(\"s\")) : new java.util.ArrayList<>();\n}\n"));
+		Assert.Contains("\tm = b ? null : new Dictionary<string, int>();\n", Run.Snippet("void f(boolean b, java.util.Map<String, Integer> m) {\n    m = b ? null : new java.util.HashMap<>();\n}\n"));
+	}
+
+	[Fact]
+	public void TheMembersOfAnInnerOrAnonymousClassShadowTheOutersAndItsOuterInstanceIsSetBeforeItsFieldInitializers()
+	{
+		string java = "class O {\n    String name = \"o\";\n    int base = 1;\n    interface G { String greet(); }\n    class In {\n        String name = \"i\";\n        int v = base + 1;\n        String show() { return name + O.this.name; }\n    }\n" +
+			"    G make() {\n        String p = \"l\";\n        return new G() {\n            String name = \"a\";\n            public String greet() { return name + O.this.name + \"p\"; }\n        };\n    }\n}\n";
+		string result = Run.Snippet(java);
+		Assert.Contains("\t\tinternal In(O outerInstance)\n\t\t{\n\t\t\tthis.outerInstance = outerInstance;\n\t\t\tif (!instanceFieldsInitialized)\n", result);
+		Assert.Contains("\t\t\treturn name + outerInstance.name;\n", result);
+		Assert.Contains("\t\treturn new GAnonymousInnerClass(this).greet;\n", result);
+		Assert.Contains("\t\t\treturn name + outerInstance.name + \"p\";\n", result);
+	}
+
+	[Fact]
+	public void ACompoundAssignmentToACharKeepsItsRightSideWhole()
+	{
+		Assert.Equal("internal virtual void f(char c, char e)\n{\n\tc = (char)(c - (1 + 2));\n\te = (char)(e / (c > 50 ? 1 : 2));\n\tc = (char)(c + 1);\n}",
+			Run.Snippet("void f(char c, char e) {\n    c -= 1 + 2;\n    e /= c > 50 ? 1 : 2;\n    c += 1;\n}\n"));
+	}
+
+	[Fact]
+	public void SealedAsANameIsEscapedAndAsAModifierIsNot()
+	{
+		Assert.Equal("internal sealed class Sq\n{\n\tinternal bool @sealed = true;\n\tinternal bool f()\n\t{\n\t\treturn !@sealed;\n\t}\n}", Run.Snippet("final class Sq {\n    boolean sealed = true;\n    boolean f() { return !sealed; }\n}\n"));
+		Assert.StartsWith("//", Run.Snippet("sealed interface Sh permits A { }\n"));
+	}
+
+	[Fact]
+	public void ConstantsThatOverflowAreUnchecked()
+	{
+		Assert.Equal("internal virtual void f(int x)\n{\n\tlong h = unchecked((long)0x9E3779B97F4A7C15L);\n\tlong g = 0x7FL;\n\tint m = unchecked(int.MaxValue + 1);\n\tlong n = int.MinValue - 1L;\n\tint k = x * 60 * 60 * 24 * 1000 * 365;\n\tint d = unchecked(60 * 60 * 24 * 1000 * 365) + x;\n\tstring s = \"a\" + int.MaxValue + 1;\n}",
+			Run.Snippet("void f(int x) {\n    long h = 0x9E3779B97F4A7C15L;\n    long g = 0x7FL;\n    int m = Integer.MAX_VALUE + 1;\n    long n = Integer.MIN_VALUE - 1L;\n    int k = x * 60 * 60 * 24 * 1000 * 365;\n    int d = 60 * 60 * 24 * 1000 * 365 + x;\n    String s = \"a\" + Integer.MAX_VALUE + 1;\n}\n"));
+	}
+
+	[Fact]
+	public void AnAbstractClassDeclaresTheInterfaceMembersItLacksAbstract()
+	{
+		string result = Run.Snippet("interface Repo<T> { T find(int id); String name(); }\nabstract class Base implements Repo<String>, Comparable<Base> {\n    public String name() { return \"b\"; }\n}\nclass Impl extends Base {\n    public String find(int id) { return \"x\"; }\n    public int compareTo(Base o) { return 0; }\n}\n");
+		Assert.Contains("\tpublic abstract string find(int id);\n\tpublic abstract int CompareTo(Base other);\n}\n", result);
+		Assert.Contains("\tpublic override string find(int id)\n", result);
+	}
+
+	[Fact]
+	public void AWrapperThatHoldsNullIsNullableAndUnboxedWhereJavaUnboxesIt()
+	{
+		string java = "class N {\n    static Integer find(int v) { return v > 0 ? v : null; }\n    void f(java.util.Map<String, Integer> m) {\n        Integer n = find(3);\n        int a = n;\n        int[] arr = new int[n];\n        String s = \"\" + n + (n + 1) + n.intValue();\n        if (n != null && n > 2) a++;\n        Integer v = m.get(\"b\");\n    }\n}\n";
+		Assert.Contains("\tinternal static int? find(int v)\n", Run.Snippet(java));
+		Assert.Contains("\t\tint? n = find(3);\n\t\tint a = (int)n;\n\t\tint[] arr = new int[(int)n];\n\t\tstring s = \"\" + n + ((int)n + 1) + ((int)n);\n\t\tif (n != null && (int)n > 2) a++;\n\t\tint v = m[\"b\"];\n", Run.Snippet(java));
+		Run.WithSettings(() => Options.ConversionOptions.ConvertHashMapGetToStrictEquivalent = true,
+			() => Assert.Contains("\t\tint? v = m.ContainsKey(\"b\") ? m.GetValueOrNull(\"b\") : null;\n", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void MembersWithoutTheirClassConvertAlikeFromASnippetAndAFileAndTheirImportsStayImports()
+	{
+		string java = "import com.acme.Util;\nstatic int total;\nstatic {\n    total = 3;\n}\nstatic int sum(final int... xs) {\n    int t = 0;\n    for (int x : xs) t += x;\n    return t + xs.length;\n}\n";
+		string snippet = Run.Snippet(java);
+		Assert.StartsWith("using com.acme;\n\ninternal static int total;\n", snippet);
+		Assert.Contains("internal static int sum(params int[] xs)\n{\n\tint t = 0;\n\tforeach (int x in xs) t += x;\n\treturn t + xs.Length;\n}", snippet);
+		string folder = Run.Folder(out _, ("M.java", java, null));
+		Assert.Equal(snippet, System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "M.cs")).TrimEnd());
+		System.IO.Directory.Delete(folder, true);
+	}
 }

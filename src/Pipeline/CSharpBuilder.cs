@@ -42,6 +42,11 @@ internal static class CSharpBuilder
 			unit = ConversionContext.UnitFor(withoutLambdas, unit.File);
 			PassConverter.RecordAll(unit);
 		}
+		if (AbstractInterfaceMembers(unit) is string withAbstractMembers && withAbstractMembers != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(withAbstractMembers, unit.File);
+			PassConverter.RecordAll(unit);
+		}
 		if (InnerClasses(unit) is string withOuterInstances && withOuterInstances != unit.Text)
 		{
 			unit = ConversionContext.UnitFor(withOuterInstances, unit.File);
@@ -51,6 +56,11 @@ internal static class CSharpBuilder
 		if (withoutAnonymousClasses != unit.Text)
 		{
 			unit = ConversionContext.UnitFor(withoutAnonymousClasses, unit.File);
+			PassConverter.RecordAll(unit);
+		}
+		if (NullableWrappers(unit) is string withNullables && withNullables != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(withNullables, unit.File);
 			PassConverter.RecordAll(unit);
 		}
 		ConversionContext.Current.PackageName = unit.Package;
@@ -239,8 +249,10 @@ internal static class CSharpBuilder
 		(int callStart, int callEnd, string initializer) = ConstructorCall(unit, method);
 		string body = callStart < 0 ? unit.Text.Substring(method.HeaderEnd + 1, method.BodyEnd - method.HeaderEnd - 1) :
 			unit.Text.Substring(method.HeaderEnd + 1, callStart - method.HeaderEnd - 1) + unit.Text.Substring(callEnd, method.BodyEnd - callEnd);
+		// the outer instance and the captured variables are set before the initializers that read them
+		Match handed = Regex.Match(body, ConversionContext.GeneratedClasses.Contains(type.Name) ? @"^(?:\s*this\.([\w$]+)\s*=\s*\1\s*;)+" : @"^\s*this\.outerInstance\s*=\s*outerInstance\s*;");
 		if (method.IsConstructor && !initializer.StartsWith(" : this") && DeferredInitializers(type).Count > 0)
-			body = "\r\n" + InitializeCall("\r\n") + InstanceInitializerCode(unit, type) + body;
+			body = handed.Value + "\r\n" + InitializeCall("\r\n") + InstanceInitializerCode(unit, type) + body.Substring(handed.Length);
 		else if (method.IsConstructor && !initializer.StartsWith(" : this"))
 			body = InstanceInitializerCode(unit, type) + body;
 		return Code(unit, type, method, LocalScopeConflicts(body, method));
@@ -441,6 +453,9 @@ internal static class CSharpBuilder
 	private static string ReceivingType(string before, JavaMember method, bool[] code)
 	{
 		ConversionContext context = ConversionContext.Current;
+		// an arm of a conditional is received as the conditional is
+		for (int at = ArmStart(before, code); at >= 0; at = ArmStart(before, code))
+			before = before.Substring(0, at).TrimEnd();
 		if (Regex.IsMatch(before, @"\breturn$"))
 			return method.Type;
 		if (Regex.IsMatch(before, @"[^=!<>]=$"))
@@ -474,6 +489,46 @@ internal static class CSharpBuilder
 			&& owner.Methods.FirstOrDefault(x => x.Name == member && x.ParameterList.Count > index) is JavaMember called)
 			return called.ParameterList[index].Type;
 		return "";
+	}
+
+	/// <summary>Where the text ends with the '?' or ':' of a conditional, the start of that conditional (of its condition); else -1.</summary>
+	private static int ArmStart(string before, bool[] code)
+	{
+		int end = before.Length - 1;
+		if (end < 1 || !code[end] || before[end] != '?' && (before[end] != ':' || before[end - 1] == ':'))
+			return -1;
+		// after a ':', its '?' first; then the start of the condition
+		bool condition = before[end] == '?';
+		int depth = 0, nested = 0;
+		for (int i = end - 1; i >= 0; i--)
+		{
+			char c = before[i];
+			if (!code[i])
+				continue;
+			if (c == ')' || c == ']')
+				depth++;
+			else if (c == '(' || c == '[')
+			{
+				if (--depth < 0)
+					return condition ? i + 1 : -1;
+			}
+			else if (depth > 0)
+				continue;
+			else if (c == ':' && i > 0 && before[i - 1] == ':')
+				i--;
+			else if (c == ';' || c == '{' || c == '}' || c == ',' || c == '>' && i > 0 && before[i - 1] == '-' || c == '=' && i > 0 && "=!<>".IndexOf(before[i - 1]) < 0 && before[i + 1] != '=')
+				return condition ? i + 1 : -1;
+			else if (!condition && c == ':')
+				nested++;
+			else if (!condition && c == '?')
+			{
+				condition = nested == 0;
+				nested--;
+			}
+			else if (c == '?' || c == ':' || !Scanner.IsNameChar(before[i + 1]) && Regex.IsMatch(before.Substring(0, i + 1), @"(?<![\w$])return$"))
+				return i + 1;
+		}
+		return condition ? 0 : -1;
 	}
 
 	/// <summary>
@@ -1011,13 +1066,13 @@ internal static class CSharpBuilder
 					// the locals and parameters it uses are handed to it; in a static method there is no outer instance
 					bool isStatic = method.Has("static");
 					List<(string Type, string Name)> captured = method.ParameterList.Concat(method.Locals.Select(l => (l.Value, l.Key))).Distinct()
-						.Where(v => Regex.IsMatch(body, @"(?<![\w$.])" + Regex.Escape(v.Item2) + @"(?![\w$])") && !Declares(body, v.Item2)).ToList();
+						.Where(v => Regex.Matches(body, @"(?<![\w$.])" + Regex.Escape(v.Item2) + @"(?![\w$])").Any(u => JavaParser.CodeMask(body)[u.Index]) && !Declares(body, v.Item2)).ToList();
 					if (!isStatic)
 						captured.Insert(0, (SelfType(type), "outerInstance"));
 					classes.Append(nl + nl + "private class " + className + (isDelegate ? "" : (target?.Kind == TypeDeclarationKind.ClassType ? " extends " : " implements ") + typeName) + nl + "{" + nl +
 						string.Concat(captured.Select(c => "private final " + c.Type + " " + c.Name + ";" + nl)) + nl +
 						"public " + className + "(" + string.Join(", ", captured.Select(c => c.Type + " " + c.Name)) + ")" + nl + "{" + nl + string.Concat(captured.Select(c => "this." + c.Name + " = " + c.Name + ";" + nl)) + "}" + nl + nl +
-						(isStatic ? body : OuterMembers(body, type)).Trim('\r', '\n') + nl + "}");
+						(isStatic ? body : Regex.Replace(OuterMembers(body, type), @"(?<![\w$.])" + Regex.Escape(type.Name) + @"\s*\.\s*this\b", "outerInstance")).Trim('\r', '\n') + nl + "}");
 					edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "new " + className + "(" + string.Join(", ", captured.Select(c => c.Name == "outerInstance" ? "this" : c.Name)) + ")" + (isDelegate ? "." + single.Name : "") });
 				}
 				if (classes.Length > 0)
@@ -1202,7 +1257,7 @@ internal static class CSharpBuilder
 				if (end <= start)
 					continue;
 				string part = text.Substring(start, end - start);
-				string reached = OuterMembers(part, outer);
+				string reached = OuterMembers(part, outer, inner);
 				// the edits of the part, word by word
 				for (int i = 0, j = 0; i < part.Length && reached != part; i++, j++)
 				{
@@ -1258,9 +1313,290 @@ internal static class CSharpBuilder
 		// a class's own instance named by its class is this
 		foreach (JavaType type in unit.AllTypes)
 			foreach (Match named in Regex.Matches(text.Substring(0, type.BodyEnd), @"(?<![\w$.])" + Regex.Escape(type.Name) + @"\s*\.\s*this\b").Where(n => n.Index > type.HeaderEnd && unit.Code[n.Index]
-				&& unit.AllTypes.LastOrDefault(t => t.Start <= n.Index && n.Index <= t.BodyEnd) == type && !edits.Any(e => e.Start == n.Index)))
+				&& unit.AllTypes.LastOrDefault(t => t.Start <= n.Index && n.Index <= t.BodyEnd) == type && !edits.Any(e => e.Start == n.Index)
+				// in an anonymous class's body it is the outer instance that the anonymous class step hands it
+				&& !anonymousClass.Matches(text.Substring(0, n.Index)).Any(a => unit.Code[a.Index] && Copyright_LorriVik_g261._g269(text, a.Index + a.Length - 1, unit.Code) > n.Index)))
 				edits.Add(new Edit { Start = named.Index, End = named.Index + named.Length, Text = "this" });
 		return Apply(text, edits);
+	}
+
+	private const string Wrappers = "Integer|Long|Short|Byte|Double|Float|Character|Boolean";
+
+	/// <summary>
+	/// A wrapper that holds null is nullable: a method of a wrapper type that returns null (or a conditional of it), and a
+	/// local of a wrapper type declared with a call of such a method or, with the strict HashMap.get
+	/// option, with a map's get, which is null for a missing key. Where Java unboxes a nullable local
+	/// (an operand of arithmetic or of a comparison, an array's size or index, the value of a
+	/// primitive, its intValue()), it is cast to its primitive, which fails on null as Java does.
+	/// </summary>
+	private static string NullableWrappers(JavaUnit unit)
+	{
+		string text = unit.Text;
+		List<Edit> edits = new();
+		ConversionContext context = ConversionContext.Current;
+		HashSet<string> nullableMethods = new();
+		foreach (JavaMember method in unit.AllTypes.SelectMany(t => t.Methods).Where(m => m.BodyEnd > m.HeaderEnd && Regex.IsMatch(m.Type, "^(?:java\\.lang\\.)?(?:" + Wrappers + ")$")))
+			if (Regex.Matches(text.Substring(method.HeaderEnd, method.BodyEnd - method.HeaderEnd), @"\breturn\s+(?:null\s*;|[^;]*\?\s*null\s*:|[^;]*:\s*null\s*;)").Any(r => unit.Code[method.HeaderEnd + r.Index])
+				&& Regex.Match(text.Substring(method.TypeStart, method.HeaderEnd - method.TypeStart), @"(?<![\w$.])(?:java\.lang\.)?(?:" + Wrappers + @")\b") is { Success: true } returned)
+			{
+				nullableMethods.Add(method.Name);
+				edits.Add(new Edit { Start = method.TypeStart + returned.Index, End = method.TypeStart + returned.Index + returned.Length, Text = _g2090._g2157(_g2090._g2153(returned.Value.Split('.')[^1])) + "?" });
+			}
+		foreach (JavaType type in unit.AllTypes)
+			foreach (JavaMember method in type.Methods.Where(m => m.BodyEnd > m.HeaderEnd))
+			{
+				(context.CurrentType, context.CurrentMethod) = (type, method);
+				Dictionary<string, string> nullable = method.Locals.Where(l => l.Value.EndsWith('?')).ToDictionary(l => l.Key, l => l.Value.TrimEnd('?'));
+				int bodyStart = method.HeaderEnd + 1;
+				string body = text.Substring(bodyStart, method.BodyEnd - bodyStart);
+				foreach (Match declaration in Regex.Matches(body, @"(?<![\w$.])(" + Wrappers + @")(\s+([\w$]+)\s*=\s*)([^;]+);").Where(d => unit.Code[bodyStart + d.Index]))
+				{
+					string initializer = declaration.Groups[4].Value.Trim();
+					Match get = Regex.Match(initializer, @"^([\w$.]+)\s*\.\s*get\s*\((.*)\)$");
+					bool fromMap = get.Success && Options.ConversionOptions.ConvertHashMapGetToStrictEquivalent && Regex.IsMatch(context.TypeOf(get.Groups[1].Value), @"^(?:java\.util\.)?\w*Map\b");
+					if (!fromMap && !(Regex.Match(initializer, @"^(?:[\w$.]+\.)?([\w$]+)\s*\(") is { Success: true } call && nullableMethods.Contains(call.Groups[1].Value)))
+						continue;
+					string primitive = _g2090._g2157(_g2090._g2153(declaration.Groups[1].Value));
+					nullable[declaration.Groups[3].Value] = primitive;
+					edits.Add(new Edit { Start = bodyStart + declaration.Index, End = bodyStart + declaration.Groups[2].Index, Text = primitive + "?" });
+					// a missing key is null
+					if (fromMap)
+						edits.Add(new Edit { Start = bodyStart + declaration.Groups[4].Index, End = bodyStart + declaration.Groups[4].Index + declaration.Groups[4].Length, Text = get.Groups[1].Value + ".containsKey(" + get.Groups[2].Value + ") ? " + initializer + " : null" });
+				}
+				foreach ((string name, string primitive) in nullable)
+					foreach (Match use in Regex.Matches(body, @"(?<![\w$.])" + Regex.Escape(name) + @"(?![\w$])").Where(u => unit.Code[bodyStart + u.Index]))
+						if (Unboxed(body, use.Index, use.Length, method) is int end && end > 0)
+							edits.Add(new Edit { Start = bodyStart + use.Index, End = bodyStart + end, Text = end > use.Index + use.Length ? "((" + primitive + ")" + name + ")" : "(" + primitive + ")" + name });
+			}
+		return Apply(text, edits);
+	}
+
+	/// <summary>Where Java unboxes the wrapper named at the position: the end of what the cast of its primitive stands for (its intValue() call too); else -1.</summary>
+	private static int Unboxed(string body, int at, int length, JavaMember method)
+	{
+		string before = body.Substring(0, at).TrimEnd(), after = body.Substring(at + length);
+		string next = after.TrimStart();
+		char previous = before.Length > 0 ? before[^1] : '\0';
+		if (Regex.Match(next, @"^\.\s*(?:int|long|short|byte|double|float)Value\s*\(\s*\)") is { Success: true } value)
+			return at + length + after.Length - next.Length + value.Length;
+		// a declaration, an assignment or increment of it, a comparison with null, a member of it
+		if (Regex.Match(body.Substring(0, at), @"(?<![\w$])([\w$]+|[>\]])\s+$") is { Success: true } declared && declared.Groups[1].Value is not ("return" or "case" or "else" or "throw" or "yield" or "assert")
+			|| Regex.IsMatch(before, @"(?:\+\+|--|\.)$") || Regex.IsMatch(next, @"^(?:[-+*/%&|^]?=(?!=)|<<=|>>>?=|\+\+|--|\.|[=!]=\s*null\b)") || Regex.IsMatch(before, @"\bnull\s*[=!]=$"))
+			return -1;
+		// an array's size or index
+		if (previous == '[' && next.StartsWith(']'))
+			return at + length;
+		// the value of a primitive local or of the method's primitive return
+		if (Regex.IsMatch(next, @"^[;,)]") && (Regex.Match(before, @"(?:\b(int|long|short|byte|double|float|char|boolean)\s+[\w$]+|(?<![\w$.])([\w$]+))\s*=$") is { Success: true } assigned
+			&& (assigned.Groups[1].Success || Keywords.IsPrimitiveType(ConversionContext.Current.TypeOf(assigned.Groups[2].Value))) || Regex.IsMatch(before, @"\breturn$") && Keywords.IsPrimitiveType(method.Type)))
+			return at + length;
+		// an operand of arithmetic or a comparison, not of a concatenation
+		bool operand = Regex.IsMatch(before, @"(?:[-+*/%&|^~]|[^-=!<>]<|[^-=<>]>|<=|>=)$") || Regex.IsMatch(next, @"^(?:[-+*/%&|^](?![-+=>])|<(?![<=])|>(?![>=])|<=|>=)");
+		if (!operand)
+			return -1;
+		if (previous == '+' || next.StartsWith('+'))
+		{
+			int start = before.Length, end = at + length;
+			// the operands of the additive chain it stands in
+			for (int depth = 0; start > 0 && !(depth == 0 && Regex.IsMatch(body[start - 1].ToString(), @"[=(,;{?:]")); start--)
+				depth += body[start - 1] == ')' ? 1 : body[start - 1] == '(' ? -1 : 0;
+			for (int depth = 0; end < body.Length && !(depth == 0 && Regex.IsMatch(body[end].ToString(), @"[;),?:]")); end++)
+				depth += body[end] == '(' ? 1 : body[end] == ')' ? -1 : 0;
+			if (JavaParser.SplitTopLevel(body.Substring(start, end - start), '+').Any(p => p.StartsWith('"') || ConversionContext.Current.TypeOf(p) is "String" or "java.lang.String"))
+				return -1;
+		}
+		return at + length;
+	}
+
+	/// <summary>
+	/// The methods of the interfaces that an abstract class implements that neither it nor its bases
+	/// declare, which C# needs it to, are declared abstract in it, of the interface's type arguments
+	/// ("abstract class B implements Repo&lt;String&gt;" gets "public abstract String find(int id);");
+	/// so are Comparable's compareTo and Iterable's iterator.
+	/// </summary>
+	private static string AbstractInterfaceMembers(JavaUnit unit)
+	{
+		List<Edit> edits = new();
+		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType && t.Has("abstract")))
+		{
+			List<JavaMember> declared = new(type.Methods);
+			JavaType root = type;
+			for (; root.BaseClass != null; root = root.BaseClass)
+				declared.AddRange(root.BaseClass.Methods);
+			// a base of the Java API, whose members are not known
+			if (root.Extends.Count > 0)
+				continue;
+			StringBuilder members = new();
+			void Add(string typeParameters, string returned, string name, string parameters, int count)
+			{
+				if (!declared.Any(d => d.Name == name && d.ParameterList.Count == count) && !members.ToString().Contains(" " + name + "("))
+					members.Append(unit.NewLine + "public abstract " + (typeParameters.Length > 0 ? typeParameters + " " : "") + returned + " " + name + "(" + parameters + ");");
+			}
+			foreach (string implemented in type.Implements)
+			{
+				string name = implemented.Split('<')[0].Trim();
+				List<string> arguments = implemented.Contains('<') ? JavaParser.SplitTopLevel(implemented.Substring(implemented.IndexOf('<') + 1, implemented.LastIndexOf('>') - implemented.IndexOf('<') - 1), ',').Select(a => a.Trim()).ToList() : new List<string>();
+				JavaType face = ConversionContext.FindType(name);
+				if (face == null && arguments.Count == 1 && name.Split('.')[^1] is "Comparable" or "Iterable")
+				{
+					if (name.EndsWith("Comparable"))
+						Add("", "int", "compareTo", arguments[0] + " other", 1);
+					else
+						Add("", "java.util.Iterator<" + arguments[0] + ">", "iterator", "", 0);
+					continue;
+				}
+				if (face == null || face.Kind != TypeDeclarationKind.InterfaceType || face.IsDelegate)
+					continue;
+				// the interface's type parameters are the arguments it is implemented with
+				List<string> names = face.TypeParameters.Length > 2 ? JavaParser.SplitTopLevel(face.TypeParameters.Substring(1, face.TypeParameters.Length - 2), ',').Select(p => p.Trim().Split(' ')[0]).ToList() : new List<string>();
+				string Of(string text) => names.Count != arguments.Count ? text : Regex.Replace(text, @"(?<![\w$.])[A-Za-z_$][\w$]*(?![\w$])", m => names.IndexOf(m.Value) is int k && k >= 0 ? arguments[k] : m.Value);
+				foreach (JavaType each in new[] { face }.Concat(PassConverter.AllInterfaces(face)))
+					foreach (JavaMember method in each.Methods.Where(m => m.BodyEnd <= m.HeaderEnd && !m.Has("static") && !m.Has("default")))
+						Add(method.TypeParameters, each == face ? Of(method.Type) : method.Type, method.Name, each == face ? Of(method.Parameters) : method.Parameters, method.ParameterList.Count);
+			}
+			if (members.Length > 0)
+				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = members + unit.NewLine });
+		}
+		return Apply(unit.Text, edits);
+	}
+
+	/// <summary>
+	/// A constant integer expression of literals and the wrappers' bounds that overflows its type,
+	/// which Java wraps and C# does not compile, is unchecked ("Integer.MAX_VALUE + 1" gives
+	/// "unchecked(Integer.MAX_VALUE + 1)"), as is a long literal past long's greatest value, which C# reads as a ulong.
+	/// </summary>
+	private static string ConstantOverflows(string text)
+	{
+		bool[] code = JavaParser.CodeMask(text);
+		List<Edit> edits = new();
+		for (int i = 0; i < text.Length; i++)
+		{
+			if (!code[i] || !(char.IsDigit(text[i]) || text[i] is '(' or '-' or 'I' or 'L') || i > 0 && (Scanner.IsNameChar(text[i - 1]) || text[i - 1] == '.'))
+				continue;
+			int before = i - 1;
+			while (before >= 0 && char.IsWhiteSpace(text[before]))
+				before--;
+			// an operand of a larger expression that is not constant, or of a call or cast
+			if (before >= 0 && (")].+-*/%".IndexOf(text[before]) >= 0 || Scanner.IsNameChar(text[before]) && !Regex.IsMatch(text.Substring(Math.Max(0, before - 6), Math.Min(7, before + 1)), @"(^|[^\w$])return$")))
+				continue;
+			ConstantArithmetic expression = new(text, code, i);
+			if (!expression.Expression(out _, out _) || !expression.Overflowed)
+				continue;
+			int end = expression.Position;
+			while (end > i && char.IsWhiteSpace(text[end - 1]))
+				end--;
+			if (Regex.IsMatch(text.Substring(end), @"^\s*[*/%.\[(\w$]"))
+				continue;
+			edits.Add(new Edit { Start = i, End = end, Text = "unchecked(" + text.Substring(i, end - i) + ")" });
+			i = end;
+		}
+		text = Apply(text, edits);
+		code = JavaParser.CodeMask(text);
+		return Regex.Replace(text, @"(?<![\w$.])0(?:[xX]([\da-fA-F_]+)|[bB]([01_]+))[lL](?![\w$.])", m =>
+			code[m.Index] && (m.Groups[1].Success ? m.Groups[1].Value.Replace("_", "").TrimStart('0').Length == 16 && m.Groups[1].Value.Replace("_", "").TrimStart('0')[0] >= '8' : m.Groups[2].Value.Replace("_", "").TrimStart('0').Length == 64) ? "unchecked((long)" + m.Value + ")" : m.Value);
+	}
+
+	/// <summary>Reads and evaluates a constant integer expression as Java does: int arithmetic wraps at 32 bits, long at 64; Overflowed tells that it wrapped.</summary>
+	private sealed class ConstantArithmetic
+	{
+		private readonly string text;
+		private readonly bool[] code;
+		public int Position { get; private set; }
+		public bool Overflowed { get; private set; }
+
+		public ConstantArithmetic(string text, bool[] code, int start) => (this.text, this.code, Position) = (text, code, start);
+
+		private char Next()
+		{
+			while (Position < text.Length && char.IsWhiteSpace(text[Position]))
+				Position++;
+			return Position < text.Length && code[Position] ? text[Position] : '\0';
+		}
+
+		private Int128 Result(Int128 exact, bool isLong)
+		{
+			Int128 wrapped = isLong ? (long)exact : (int)exact;
+			Overflowed |= wrapped != exact;
+			return wrapped;
+		}
+
+		/// <summary>Additions and subtractions of terms; false where the text is no constant expression.</summary>
+		public bool Expression(out Int128 value, out bool isLong)
+		{
+			if (!Term(out value, out isLong))
+				return false;
+			for (char c = Next(); (c == '+' || c == '-') && Position + 1 < text.Length && text[Position + 1] != c && text[Position + 1] != '=' && text[Position + 1] != '>'; c = Next())
+			{
+				int at = Position++;
+				if (!Term(out Int128 right, out bool rightLong))
+				{
+					Position = at;
+					break;
+				}
+				isLong |= rightLong;
+				value = Result(c == '+' ? value + right : value - right, isLong);
+			}
+			return true;
+		}
+
+		private bool Term(out Int128 value, out bool isLong)
+		{
+			if (!Factor(out value, out isLong))
+				return false;
+			for (char c = Next(); (c == '*' || c == '/' || c == '%') && Position + 1 < text.Length && text[Position + 1] != '='; c = Next())
+			{
+				int at = Position++;
+				if (!Factor(out Int128 right, out bool rightLong) || c != '*' && right == 0)
+				{
+					Position = at;
+					return true;
+				}
+				isLong |= rightLong;
+				value = Result(c == '*' ? value * right : c == '/' ? value / right : value % right, isLong);
+			}
+			return true;
+		}
+
+		private bool Factor(out Int128 value, out bool isLong)
+		{
+			(value, isLong) = (0, false);
+			char c = Next();
+			if (c == '-')
+			{
+				Position++;
+				bool literal = char.IsDigit(Next());
+				if (!Factor(out value, out isLong))
+					return false;
+				value = literal ? -value : Result(-value, isLong);
+				return true;
+			}
+			if (c == '(')
+			{
+				Position++;
+				if (!Expression(out value, out isLong) || Next() != ')')
+					return false;
+				Position++;
+				return true;
+			}
+			Match operand = Regex.Match(text.Substring(Position, Math.Min(24, text.Length - Position)), @"^(?:(Integer|Long)\.(MAX|MIN)_VALUE|0[xX]([\da-fA-F_]+)|0[bB]([01_]+)|(\d[\d_]*))([lL])?(?![\w$.])");
+			if (!operand.Success)
+				return false;
+			Position += operand.Length;
+			isLong = operand.Groups[1].Value == "Long" || operand.Groups[6].Success;
+			if (operand.Groups[1].Success)
+				value = isLong ? operand.Groups[2].Value == "MAX" ? long.MaxValue : long.MinValue : operand.Groups[2].Value == "MAX" ? int.MaxValue : int.MinValue;
+			else
+			{
+				string digits = (operand.Groups[3].Value + operand.Groups[4].Value + operand.Groups[5].Value).Replace("_", "");
+				int radix = operand.Groups[3].Success ? 16 : operand.Groups[4].Success ? 2 : digits.Length > 1 && digits[0] == '0' ? 8 : 10;
+				UInt128 magnitude = 0;
+				foreach (char d in digits)
+					magnitude = magnitude * (uint)radix + (uint)Convert.ToInt32(d.ToString(), 16);
+				// a hexadecimal, binary or octal literal is the bits of its type; a decimal one is its value
+				value = radix == 10 ? (Int128)magnitude : isLong ? (long)(ulong)magnitude : (int)(uint)magnitude;
+			}
+			return true;
+		}
 	}
 
 	/// <summary>
@@ -1271,6 +1607,7 @@ internal static class CSharpBuilder
 	/// </summary>
 	private static string JavaLiterals(string text)
 	{
+		text = ConstantOverflows(text);
 		bool[] code = JavaParser.CodeMask(text);
 		text = Regex.Replace(text, @"(?<![\w$.])(?:\(\s*(byte|short|char|int)\s*\)\s*(-?\s*(?:0[xX][\da-fA-F_]+|0[bB][01_]+|\d[\d_]*)[lL]?)|(0[xX][\da-fA-F_]+|0[bB][01_]+))(?![\w$.])", m =>
 		{
@@ -1342,15 +1679,25 @@ internal static class CSharpBuilder
 	private static bool Declares(string body, string name) =>
 		Regex.Matches(body, @"(?<![\w$])([\w$]+|[>\]])\s+" + Regex.Escape(name) + @"\s*[=;,):]").Any(m => !Keywords.IsKeyword(m.Groups[1].Value) || Keywords.IsPrimitiveType(m.Groups[1].Value));
 
-	/// <summary>The outer class's instance members that a nested class's body uses unqualified, reached through outerInstance.</summary>
-	private static string OuterMembers(string body, JavaType outer)
+	/// <summary>
+	/// The outer class's instance members that a nested class's body uses unqualified, reached through
+	/// outerInstance: a field where the body (or the nested class and its bases) declares no field or
+	/// local of its name, a method where it declares no method of its name; Java keeps the two apart.
+	/// </summary>
+	private static string OuterMembers(string body, JavaType outer, JavaType nested = null)
 	{
-		HashSet<string> members = new();
+		HashSet<string> fields = new(), methods = new();
 		for (JavaType t = outer; t != null; t = t.BaseClass)
-			members.UnionWith(t.Members.Where(m => !m.Has("static") && !m.IsConstructor && m.Name.Length > 0 && m.Kind != StatementKind.Other).Select(m => m.Name));
-		members.RemoveWhere(m => Declares(body, m) || Regex.IsMatch(body, @"\b" + Regex.Escape(m) + @"\s*\([^()]*\)\s*\{"));
+			foreach (JavaMember m in t.Members.Where(m => !m.Has("static") && !m.IsConstructor && m.Name.Length > 0 && m.Kind != StatementKind.Other))
+				(m.Kind == StatementKind.FieldDeclaration ? fields : methods).Add(m.Name);
+		for (JavaType t = nested; t != null; t = t.BaseClass)
+			foreach (JavaMember m in t.Members)
+				(m.Kind == StatementKind.FieldDeclaration ? fields : methods).Remove(m.Name);
+		fields.RemoveWhere(m => Declares(body, m));
+		methods.RemoveWhere(m => Regex.IsMatch(body, @"\b" + Regex.Escape(m) + @"\s*\([^()]*\)\s*\{"));
 		bool[] code = JavaParser.CodeMask(body);
-		return members.Count == 0 ? body : Regex.Replace(body, @"(?<![\w$.])(" + string.Join("|", members.Select(Regex.Escape)) + @")(?![\w$])", m => code[m.Index] ? "outerInstance." + m.Value : m.Value);
+		return fields.Count + methods.Count == 0 ? body : Regex.Replace(body, @"(?<![\w$.])(" + string.Join("|", fields.Concat(methods).Distinct().Select(Regex.Escape)) + @")(?![\w$])(?=(\s*\()?)", m =>
+			code[m.Index] && (m.Groups[2].Length > 0 ? methods : fields).Contains(m.Value) ? "outerInstance." + m.Value : m.Value);
 	}
 
 	/// <summary>
@@ -1641,8 +1988,9 @@ internal static class CSharpBuilder
 		foreach (string parameter in JavaParser.SplitTopLevel(parameters, ','))
 		{
 			string p = Regex.Replace(parameter, @"@[\w.]+(\([^)]*\))?\s*", "");
+			// a params array is no 'in' parameter
 			if (p.StartsWith("final ", StringComparison.Ordinal))
-				p = (Options.ConversionOptions.ConvertFinalParamsToCSharpInParams ? "in " : "") + p.Substring(6).TrimStart();
+				p = (Options.ConversionOptions.ConvertFinalParamsToCSharpInParams && !p.Contains("...") ? "in " : "") + p.Substring(6).TrimStart();
 			Match varargs = Regex.Match(p, @"^(.*?)\s*\.\.\.\s*(\w+)$");
 			if (varargs.Success)
 				p = "params " + varargs.Groups[1].Value + "[] " + varargs.Groups[2].Value;

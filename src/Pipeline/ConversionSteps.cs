@@ -138,9 +138,9 @@ internal static class KeywordIdentifiers
 	public static string Mark(string text)
 	{
 		bool[] code = JavaParser.CodeMask(text);
-		// a member of a class named by its own name (System.out) is the Java API's, which is mapped
+		// a member of a class named by its own name (System.out) is the Java API's, which is mapped; "sealed" before another word is Java's modifier
 		return Regex.Replace(text, @"(?<![\w$@]|\b[A-Z][\w$]*\s*\.\s*)[a-z]+(?![\w$])", m =>
-			code[m.Index] && m.Value != "sealed" && Keywords.IsTargetKeyword(m.Value) && !Keywords.IsSourceKeyword(m.Value) ? MarkerText + m.Value : m.Value);
+			code[m.Index] && !(m.Value == "sealed" && Regex.IsMatch(text.Substring(m.Index + m.Length), @"^\s+[A-Za-z_$]")) && Keywords.IsTargetKeyword(m.Value) && !Keywords.IsSourceKeyword(m.Value) ? MarkerText + m.Value : m.Value);
 	}
 
 	public static string Unmark(string text) => text.Replace(MarkerText, "@");
@@ -157,9 +157,13 @@ internal static class TypeWrapper
 	public static void WrapInClass(ref string text)
 	{
 		string newLine = JavaParser.NewLineOf(text);
+		// the package and the imports stand before the class
+		Match header = Regex.Match(text, @"^(?:\s*(?://[^\n]*|/\*.*?\*/|(?:package|import)\s[^;]*;))*(?<=;)", RegexOptions.Singleline);
+		string imports = header.Value;
+		text = text.Substring(imports.Length);
 		if (AreStatements(text))
 			text = "void " + MethodName + "()" + newLine + "{" + newLine + text + newLine + "}";
-		text = "class " + ClassName + newLine + "{" + newLine + text + newLine + "}";
+		text = imports + (imports.Length > 0 ? newLine : "") + "class " + ClassName + newLine + "{" + newLine + text + newLine + "}";
 	}
 
 	/// <summary>

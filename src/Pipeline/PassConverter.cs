@@ -264,6 +264,7 @@ internal static class PassConverter
 	private static bool IsTypeName(string type)
 	{
 		string plain = Regex.Replace(type, "<.*>", "");
-		return Regex.IsMatch(plain, @"^[\p{L}_$][\w$]*(\.[\p{L}_$][\w$]*)*(\[\])*$");
+		// a nullable one too, which a wrapper declared with null is
+		return Regex.IsMatch(plain, @"^[\p{L}_$][\w$]*(\.[\p{L}_$][\w$]*)*(\[\])*\??$");
 	}
 }

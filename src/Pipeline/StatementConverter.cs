@@ -199,7 +199,8 @@ internal static class StatementConverter
 		if (assignment.Groups[3].Length == 0 && !value.Where((c, i) => code[i] && "+-*/%".Contains(c) && i > 0).Any())
 			return line;
 		string target = assignment.Groups[2].Value;
-		string operation = assignment.Groups[3].Length > 0 ? target + " " + assignment.Groups[3].Value + " " + value : value;
+		// the right side of a compound assignment is one operand
+		string operation = assignment.Groups[3].Length > 0 ? target + " " + assignment.Groups[3].Value + " " + (Code_Conversion_Core.ExpressionScanner.IsComplexExpression(value) ? "(" + value + ")" : value) : value;
 		return assignment.Groups[1].Value + target + " = (char)(" + operation + ");";
 	}
 
