@@ -574,6 +574,18 @@ internal static partial class ConversionTables
 			.Select(p => p.Value.Target.Substring(0, System.Math.Max(0, p.Value.Target.LastIndexOf('.')))).FirstOrDefault(t => t.Contains('.')) ?? "";
 	}
 
+	/// <summary>
+	/// The .NET class of the mapping of a Java API static member, or of the members under it ("Math.max"
+	/// gives "System.Math", "System.out" "System.Console", "Integer.MIN_VALUE" "System.Int32"), "" when it has none.
+	/// </summary>
+	public static string GetStaticMemberClass(string javaMember)
+	{
+		string target = staticMemberMappings.Where(p => p.Key == javaMember || p.Key.StartsWith(javaMember + ".", System.StringComparison.Ordinal)).Select(p => p.Value.Target).FirstOrDefault()
+			?? (constantMappings.TryGetValue(javaMember, out Mapping constant) ? constant.Target : "");
+		string owner = target.Substring(0, System.Math.Max(0, target.LastIndexOf('.')));
+		return owner switch { "int" => "System.Int32", "long" => "System.Int64", "double" => "System.Double", "float" => "System.Single", "char" => "System.Char", "short" => "System.Int16", "sbyte" => "System.SByte", "bool" => "System.Boolean", _ => owner.Contains('.') ? owner : "" };
+	}
+
 	/// <summary>The qualified name of a Java API type given by its short name ("ArrayList" gives "java.util.ArrayList"), or the name itself.</summary>
 	public static string QualifiedJavaName(string typeName)
 	{

@@ -22,7 +22,7 @@ public class StatementTests
 	public void ArrayLengthSuperFinalLocalsAndBracelessEnhancedForTakeTheirCSharpForms()
 	{
 		string java = "class B extends A {\n    B(java.util.List<String> xs) { super(xs.size()); }\n    B() { this(new java.util.ArrayList<>()); }\n    void f(int[][] grid) {\n        var cs = \"ab\".toCharArray();\n        final int k = grid[0].length + cs.length;\n        for (int[] row : grid) for (int v : row) super.g(row.length + v);\n        java.util.Random r = new java.util.Random(7L);\n    }\n}\n";
-		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal class B : A\n{\n\tinternal B(List<string> xs) : base(xs.Count)\n\t{\n\t}\n\tinternal B() : this(new List<string>())\n\t{\n\t}\n\tinternal virtual void f(int[][] grid)\n\t{\n\t\tvar cs = \"ab\".ToCharArray();\n\t\tint k = grid[0].Length + cs.Length;\n\t\tforeach (int[] row in grid) foreach (int v in row) base.g(row.Length + v);\n\t\tRandom r = new Random(unchecked((int)7L));\n\t}\n}", Run.Snippet(java));
+		Assert.Equal("using System;\nusing System.Collections.Generic;\n\ninternal class B : A\n{\n\tinternal B(List<string> xs) : base(xs.Count)\n\t{\n\t}\n\tinternal B() : this(new List<string>())\n\t{\n\t}\n\tinternal virtual void f(int[][] grid)\n\t{\n\t\tvar cs = \"ab\".ToCharArray();\n\t\t//" + Options.ConverterOptions.WarningMessage + "The original Java variable was marked 'final':\n\t\tint k = grid[0].Length + cs.Length;\n\t\tforeach (int[] row in grid) foreach (int v in row) base.g(row.Length + v);\n\t\tRandom r = new Random(unchecked((int)7L));\n\t}\n}", Run.Snippet(java));
 	}
 
 	[Fact]

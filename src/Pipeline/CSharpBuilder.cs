@@ -90,7 +90,7 @@ internal static class CSharpBuilder
 					edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = Late(late, AttributeConstructor(type, unit)) });
 				if (IsEnumClass(type))
 				{
-					edits.Add(new Edit { Start = type.HeaderEnd + 1, End = Math.Min(type.ConstantsEnd + 1, type.BodyEnd), Text = EnumClassStart(type, unit.NewLine, string.Concat(StaticInitializers(type).Select(block => Body(unit, type, block)))) });
+					edits.Add(new Edit { Start = type.HeaderEnd + 1, End = Math.Min(type.ConstantsEnd + 1, type.BodyEnd), Text = EnumClassStart(unit, type, string.Concat(StaticInitializers(type).Select(block => Body(unit, type, block)))) });
 					edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = EnumClassEnd(type, unit.NewLine) });
 				}
 			}
@@ -112,9 +112,7 @@ internal static class CSharpBuilder
 				{
 					if (member.Has("static") && !IsEnumClass(type) && member == StaticInitializers(type)[0])
 					{
-						// a snippet's has no class: the class of its constructors, if it has one
-						string className = type.Outer != null || type.Name != TypeWrapper.ClassName ? type.Name : type.Members.FirstOrDefault(m => m.IsConstructor)?.Name ?? "ClassName";
-						edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "static " + className + "()" + unit.NewLine });
+						edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "static " + OwnName(type) + "()" + unit.NewLine });
 						edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = string.Concat(StaticInitializers(type).Select(block => Body(unit, type, block))) });
 					}
 					else
@@ -125,7 +123,7 @@ internal static class CSharpBuilder
 				if (member.Name == "finalize" && member.ParameterList.Count == 0 && member.Kind == StatementKind.MethodHeader && member.BodyEnd > member.HeaderEnd && type.Kind == TypeDeclarationKind.ClassType)
 				{
 					ConvertAnnotations(unit, member.Annotations, edits, null);
-					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "~" + type.Name + "()" + unit.NewLine });
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd, Text = "~" + OwnName(type) + "()" + unit.NewLine });
 					edits.Add(new Edit { Start = member.HeaderEnd + 1, End = member.BodyEnd, Text = Regex.Replace(Body(unit, type, member), @"[ \t]*\bbase\s*\.\s*finalize\s*\(\s*\)\s*;", "") });
 					continue;
 				}
@@ -274,7 +272,7 @@ internal static class CSharpBuilder
 				continue;
 			// the scope: the statement of a for header's or catch's variable, else the block it stands in
 			int window = Math.Max(0, m.Index - 60);
-			Match header = Regex.Match(body.Substring(window, m.Index - window), @"\b(for|catch)\s*\(\s*(?:final\s+)?$");
+			Match header = Regex.Match(body.Substring(window, m.Index - window), @"\b(for|catch)\s*\(\s*(?:final\s+)?(?:[\w$.]+\s*\|\s*)*$");
 			int start = header.Success ? window + header.Index : body.LastIndexOf('{', m.Index), end;
 			while (!header.Success && start >= 0 && (!code[start] || Copyright_LorriVik_g261._g269(body, start, code) < m.Index))
 				start = start == 0 ? -1 : body.LastIndexOf('{', start - 1);
@@ -357,6 +355,8 @@ internal static class CSharpBuilder
 		return assigned.Success && end > assigned.Index + assigned.Length ? converted.Substring(assigned.Index + assigned.Length, end - assigned.Index - assigned.Length).Trim() : initializer;
 	}
 
+	private static readonly Regex localAnnotation = new(@"(?<![\w$.])@([\w$.]+)\s*(?:\([^()]*\))?\s*(?=(?:final\s+|@[\w$.]+\s*(?:\([^()]*\))?\s*)*[\w$.]+(?:\s*<[^;=()]*>)?(?:\s*\[\s*\])*\s+[\w$]+\s*[=;:,)])");
+
 	/// <summary>Code of a method, converted in the method's names.</summary>
 	private static string Code(JavaUnit unit, JavaType type, JavaMember method, string body)
 	{
@@ -365,6 +365,18 @@ internal static class CSharpBuilder
 		_g2090._g297();
 		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method))))), type));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
+		// a local's annotation, which C# has no attribute of: Java's own go, the others under their note
+		bool[] annotated = JavaParser.CodeMask(body);
+		body = localAnnotation.Replace(body, m =>
+		{
+			if (!annotated[m.Index])
+				return m.Value;
+			if (UnmappedAnnotation(m.Groups[1].Value) || ConversionContext.FindType(m.Groups[1].Value) is { IsAnnotationType: true })
+				ConversionNotes.AddLineNote(body, m.Index, ConversionCommentType.MostJavaAnnotationsWillNotHaveDirectEquivalents);
+			return "";
+		});
+		// the library of a native method is named by its DllImport attribute: its loading stays, commented out, under the note
+		body = Regex.Replace(body, @"(?<![\w$.])(?:java\.lang\.)?System\s*\.\s*loadLibrary\s*\([^;]*\)\s*;", m => JavaParser.CodeMask(body)[m.Index] ? "//" + m.Value : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
 		// from the last call to the first, so that a call's receiver is still Java when the call is mapped;
@@ -412,12 +424,12 @@ internal static class CSharpBuilder
 		{
 			string javaClass = import.Name.Substring(0, import.Name.LastIndexOf('.')).Split('.')[^1], member = import.Name.Substring(import.Name.LastIndexOf('.') + 1);
 			bool[] code = JavaParser.CodeMask(body);
-			// a call is no local's, and a name followed by no call no method's
-			body = Regex.Replace(body, @"(?<![\w$.])(" + (member == "*" ? @"[A-Za-z_$][\w$]*" : Regex.Escape(member)) + @")(?![\w$])(\s*\()?", m =>
+			// a call is no local's, and a name followed by no call no method's; a C# keyword's mark goes with the class
+			body = Regex.Replace(body, @"(?<![\w$.])(?:" + KeywordIdentifiers.MarkerText + @")?(" + (member == "*" ? @"[A-Za-z_$][\w$]*" : Regex.Escape(member)) + @")(?![\w$])(\s*\()?", m =>
 				code[m.Index] && (m.Groups[2].Success ? !ConversionContext.AllTypes.Any(t => t.Methods.Any(x => x.Name == m.Groups[1].Value))
 					: !method.Locals.ContainsKey(m.Value) && !method.ParameterList.Any(p => p.Name == m.Value) && !ConversionContext.AllTypes.Any(t => t.FieldTypes.ContainsKey(m.Value)))
-				&& (ConversionTables.GetStaticMemberName(javaClass + "." + m.Groups[1].Value).Length > 0 || Enumerable.Range(0, 4).Any(arity => ConversionTables.GetStaticMethodMapping(javaClass + "." + m.Groups[1].Value, arity) != null))
-					? javaClass + "." + m.Value : m.Value);
+				&& (ConversionTables.GetStaticMemberClass(javaClass + "." + m.Groups[1].Value).Length > 0 || Enumerable.Range(0, 4).Any(arity => ConversionTables.GetStaticMethodMapping(javaClass + "." + m.Groups[1].Value, arity) != null))
+					? javaClass + "." + m.Groups[1].Value + m.Groups[2].Value : m.Value);
 		}
 		return body;
 	}
@@ -600,9 +612,26 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>A multi-catch is the catch of System.Exception with the filter of its types: "catch (A | B e)" gives "catch (Exception e) when (e is A || e is B)".</summary>
-	private static string MultiCatch(string body) =>
-		Regex.Replace(body, @"\bcatch\s*\(\s*(?:final\s+)?([\w$.]+(?:\s*\|\s*[\w$.]+)+)\s+([\w$]+)\s*\)", m =>
-			"catch (Exception " + m.Groups[2].Value + ") when (" + string.Join(" || ", m.Groups[1].Value.Split('|').Select(t => m.Groups[2].Value + " is " + t.Trim())) + ")");
+	private static string MultiCatch(string body)
+	{
+		// a catch parameter that is final is a plain one, under the first pass's note
+		body = Regex.Replace(body, @"\bcatch\s*\(\s*final\s+", "catch (");
+		return Regex.Replace(body, @"\bcatch\s*\(\s*([\w$.]+(?:\s*\|\s*[\w$.]+)+)\s+([\w$]+)\s*\)", m =>
+		{
+			// one whose block calls members that System.Exception lacks stays under its note
+			int open = body.IndexOf('{', m.Index + m.Length);
+			int close = open < 0 ? -1 : Copyright_LorriVik_g261._g269(body, open);
+			if (close > 0 && Regex.Matches(body.Substring(open, close - open), @"(?<![\w$.])" + Regex.Escape(m.Groups[2].Value) + @"\s*\.\s*([\w$]+)\s*\(").Any(c => !exceptionMembers.Contains(c.Groups[1].Value)))
+			{
+				ConversionNotes.AddLineNote(body, m.Index, ConversionCommentType.MultiCatch);
+				return m.Value;
+			}
+			return "catch (Exception " + m.Groups[2].Value + ") when (" + string.Join(" || ", m.Groups[1].Value.Split('|').Select(t => m.Groups[2].Value + " is " + t.Trim())) + ")";
+		});
+	}
+
+	/// <summary>The members of Java's Throwable that System.Exception has a form of.</summary>
+	private static readonly HashSet<string> exceptionMembers = new() { "getMessage", "getLocalizedMessage", "getCause", "printStackTrace", "toString", "getClass", "getStackTrace", "hashCode", "equals", "addSuppressed", "getSuppressed" };
 
 	private static readonly Regex formatCall = new(@"(?<![\w$.])(?:String\.format|System\.(?:out|err)\.(?:printf|format))\s*\(");
 	private static readonly Regex formatSpecifier = new(@"%(?:(\d+)\$)?([-#+ 0,(]*)(\d+)?(?:\.(\d+))?([a-zA-Z%])");
@@ -793,6 +822,9 @@ internal static class CSharpBuilder
 			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName) && !ConversionTables.GetMemberMappings(receiverType).Any(m => m.Member == member && m.Arity == count))
 				return receiver + "." + netName + "(";
 			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
+			// a native method, which is static in C#, is called on its class
+			if (receiver.Length > 0 && owner != null && owner.Methods.Any(m => m.Name == member && m.Has("native") && !m.Has("static")))
+				return owner.Name + "." + member + "(";
 			// a default method of an interface is reached through the interface in C#
 			if (owner != null && owner.Kind == TypeDeclarationKind.ClassType && !DeclaredIn(owner, member)
 				&& PassConverter.AllInterfaces(owner).FirstOrDefault(i => i.Methods.Any(m => m.Name == member && m.Has("default"))) is JavaType declaring)
@@ -1055,6 +1087,13 @@ internal static class CSharpBuilder
 					if (isDelegate && JavaParser.Parse(prefix + body + "}", "").Types[0].Members.Count == 1)
 					{
 						string singleBody = body.Substring(single.HeaderEnd - prefix.Length, single.BodyEnd - single.HeaderEnd + 1);
+						// in a lambda, 'this' as a value is the outer instance, not the anonymous class's
+						bool[] bodyCode = JavaParser.CodeMask(singleBody);
+						if (Regex.Matches(singleBody, @"(?<![\w$.])this(?!\s*[.(\w$])").Any(t => bodyCode[t.Index]))
+						{
+							int line = unit.Text.LastIndexOf('\n', match.Index) + 1;
+							edits.Add(new Edit { Start = line, End = line, Text = ConversionNotes.BuildNote(ConversionCommentType.ThisUsedInAnonymousInnerClass) });
+						}
 						edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "(" + single.Parameters + ") -> " + singleBody });
 						continue;
 					}
@@ -1767,6 +1806,10 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>A complex enum (constants with arguments or bodies, fields, methods) becomes a sealed class, by the option.</summary>
+	/// <summary>The name of the type for its static constructor and finalizer: a snippet's wrapper has none, and takes the class of its constructors, if it has one.</summary>
+	private static string OwnName(JavaType type) =>
+		type.Outer != null || type.Name != TypeWrapper.ClassName ? type.Name : type.Members.FirstOrDefault(m => m.IsConstructor)?.Name ?? "ClassName";
+
 	/// <summary>The static initializer blocks of the type, in their order.</summary>
 	private static List<JavaMember> StaticInitializers(JavaType type) => type.Members.Where(m => m.Kind == StatementKind.Other && m.BodyEnd > m.HeaderEnd && m.Has("static")).ToList();
 
@@ -1776,9 +1819,9 @@ internal static class CSharpBuilder
 	/// What a complex enum's class holds in place of its constants: a static instance for each,
 	/// the list of them (filled by the static constructor, which runs the static initializers after), the inner enum of their names, and the name and ordinal of an instance.
 	/// </summary>
-	private static string EnumClassStart(JavaType type, string nl, string staticInitializers)
+	private static string EnumClassStart(JavaUnit unit, JavaType type, string staticInitializers)
 	{
-		string name = type.Name;
+		string name = type.Name, nl = unit.NewLine;
 		StringBuilder text = new(nl);
 		foreach (JavaEnumConstant constant in type.EnumConstants)
 		{
@@ -1788,6 +1831,12 @@ internal static class CSharpBuilder
 			else if (constant.Arguments != null && constant.Arguments.Contains("->"))
 				text.Append(_g322._g324 + ConversionNotes.Messages[ConversionCommentType.EnumMemberLambdaInConstructorCall].Copyright_LorriVik_g636 + nl);
 			text.Append("public static readonly " + name + " " + constant.Name + " = new " + name + "(\"" + constant.Name + "\", InnerEnum." + constant.Name + (string.IsNullOrWhiteSpace(constant.Arguments) ? "" : ", " + constant.Arguments.Trim()) + ");" + nl);
+			// a constant's class body, which is not converted, stands after it as it is
+			Match after = constant.HasBody ? Regex.Match(unit.Text.Substring(TextScanner.IndexOfWord(unit.Text, constant.Name, type.HeaderEnd, true) + constant.Name.Length), @"^\s*(?:\([^;{]*?\))?\s*\{") : Match.Empty;
+			int open = after.Success ? unit.Text.IndexOf('{', TextScanner.IndexOfWord(unit.Text, constant.Name, type.HeaderEnd, true) + constant.Name.Length + after.Index) : -1;
+			int close = open < 0 ? -1 : Copyright_LorriVik_g261._g269(unit.Text, open, unit.Code);
+			if (close > open)
+				text.Append(unit.Text.Substring(open, close + 1 - open) + nl);
 		}
 		text.Append(nl + "private static readonly System.Collections.Generic.List<" + name + "> valueList = new System.Collections.Generic.List<" + name + ">();" + nl);
 		text.Append(nl + "static " + name + "()" + nl + "{" + nl);
@@ -1950,6 +1999,8 @@ internal static class CSharpBuilder
 			name = "Main";
 		string header = string.Join(" ", words.Append(method.Type).Where(w => w.Length > 0));
 		string methodParameters = Parameters(method.Parameters);
+		if (Regex.Matches(method.Parameters, @"@([\w.]+)").Any(a => UnmappedAnnotation(a.Groups[1].Value)))
+			attributes = ConversionNotes.BuildNote(ConversionCommentType.MostJavaAnnotationsWillNotHaveDirectEquivalents) + attributes;
 		if (method.IsConstructor && IsEnumClass(owner))
 			methodParameters = "string name, InnerEnum innerEnum" + (methodParameters.Length > 0 ? ", " + methodParameters : "");
 		return attributes + (header.Length > 0 ? header + " " : "") + name + parameters + "(" + methodParameters + ")" + where;
@@ -1981,20 +2032,34 @@ internal static class CSharpBuilder
 		return type.Kind == TypeDeclarationKind.ClassType && !type.Has("final") && !type.IsAnnotationType && !ConversionContext.GeneratedClasses.Contains(type.Name);
 	}
 
-	/// <summary>Java parameters in C#: final ones are 'in' parameters (or plain, by the option), varargs are params arrays.</summary>
+	/// <summary>The annotations of Java's own that have no .NET form on a parameter or a local, which go.</summary>
+	private static readonly HashSet<string> droppedAnnotations = new() { "Override", "FunctionalInterface", "SuppressWarnings", "SafeVarargs", "Deprecated" };
+
+	/// <summary>The annotation of a parameter or a local has no .NET form: it is neither Java's own that go, nor of the attribute table, nor the conversion's.</summary>
+	private static bool UnmappedAnnotation(string name) =>
+		!droppedAnnotations.Contains(name.Split('.')[^1]) && ConversionTables.GetAttributeName(name.Split('.')[^1]).Length == 0 && ConversionContext.FindType(name) is not { IsAnnotationType: true };
+
+	/// <summary>Java parameters in C#: final ones are 'in' parameters (or plain, by the option), varargs are params arrays; their annotations are attributes before them, but Java's own that have no .NET form.</summary>
 	private static string Parameters(string parameters)
 	{
 		List<string> result = new();
 		foreach (string parameter in JavaParser.SplitTopLevel(parameters, ','))
 		{
-			string p = Regex.Replace(parameter, @"@[\w.]+(\([^)]*\))?\s*", "");
+			List<string> attributes = new();
+			string p = Regex.Replace(parameter, @"@([\w.]+)\s*(\([^)]*\))?\s*", m =>
+			{
+				string name = m.Groups[1].Value.Split('.')[^1];
+				if (!droppedAnnotations.Contains(name))
+					attributes.Add("[" + (ConversionTables.GetAttributeName(name) is { Length: > 0 } attribute ? attribute : m.Groups[1].Value) + m.Groups[2].Value + "] ");
+				return "";
+			});
 			// a params array is no 'in' parameter
 			if (p.StartsWith("final ", StringComparison.Ordinal))
 				p = (Options.ConversionOptions.ConvertFinalParamsToCSharpInParams && !p.Contains("...") ? "in " : "") + p.Substring(6).TrimStart();
 			Match varargs = Regex.Match(p, @"^(.*?)\s*\.\.\.\s*(\w+)$");
 			if (varargs.Success)
 				p = "params " + varargs.Groups[1].Value + "[] " + varargs.Groups[2].Value;
-			result.Add(p);
+			result.Add(string.Concat(attributes) + p);
 		}
 		return string.Join(", ", result);
 	}

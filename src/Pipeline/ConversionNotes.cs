@@ -84,8 +84,17 @@ internal static class ConversionNotes
 
 	private static readonly Regex wildcard = new(@"[<,]\s*\?(?=\s*(?:extends\b|super\b|[,>]))");
 	private static readonly Regex methodReference = new(@"(?<![\w$.])([A-Za-z_$][\w$]*(?:\.[A-Za-z_$][\w$]*)*)\s*::\s*([A-Za-z_$][\w$]*)");
+	/// <summary>The throws clause of a method in a body, which is an anonymous class's.</summary>
+	private static readonly Regex anonymousMethodThrows = new(@"\)\s*throws\s+[\w$.]+(?:\s*,\s*[\w$.]+)*\s*\{");
+	private static readonly Regex finalCatch = new(@"\bcatch\s*\(\s*final\s");
+	/// <summary>A pattern of a generic type, or one that deconstructs a record, which C# reads otherwise.</summary>
+	private static readonly Regex unkeptPattern = new(@"\binstanceof\s+(?:final\s+)?[\w$.]+\s*(?:<[^;()]*>\s*[\w$]+|\()");
+	/// <summary>A final local, at the start of its line.</summary>
+	private static readonly Regex finalLocal = new(@"(?<=^[ \t]*)final\s+([\w$.]+(?:\s*<[^;=()]*>)?(?:\s*\[\s*\])*\s+[\w$]+\s*(?:=[^;]*)?;)", RegexOptions.Multiline);
+	private static readonly Regex anonymousClass = new(@"\bnew\s+[A-Za-z_$][\w$.]*(?:<[^<>]*>)?\s*\([^()]*\)\s*\{");
+	private static readonly Regex loadLibrary = new(@"(?<![\w$.])(?:java\.lang\.)?System\s*\.\s*loadLibrary\s*\(");
 	private static readonly Regex superFinalize = new(@"\bsuper\s*\.\s*finalize\s*\(\s*\)\s*;");
-	private static readonly Regex switchExpression = new(@"(?:[=(,]|\breturn)\s*switch\s*\(");
+	private static readonly Regex switchExpression = new(@"(?:[-=(,+*/%&|^?:<>!~]|\breturn)\s*switch\s*\(");
 
 	/// <summary>
 	/// The notes on declarations: a snippet's static initializer or constructor without its class,
@@ -118,33 +127,54 @@ internal static class ConversionNotes
 			int close = Copyright_LorriVik_g261._g269(text, text.IndexOf('(', member.TypeStart), unit.Code);
 			if (close > 0 && close < member.HeaderEnd && Regex.IsMatch(text.Substring(close + 1, member.HeaderEnd - close - 1), @"^\s*throws\b"))
 				found.Add((member.Start, ConversionCommentType.MethodThrowsClause));
+			// a 'super' bound, of a parameter's wildcard or of a type parameter, has no C# form
+			if (Regex.IsMatch(member.Parameters + member.TypeParameters, @"\?\s+super\b"))
+				found.Add((member.Start, ConversionCommentType.GenericSuperConstraint));
 			if (member.Parameters.Contains('?') && (member.IsConstructor || isSnippet))
 				found.Add((member.Start, member.IsConstructor ? ConversionCommentType.WildcardGenericsInConstructorParameters : ConversionCommentType.WildcardGenericsInConstructorParametersSimplified));
 			else if (member.Type.Contains('?'))
 				found.Add((member.Start, ConversionCommentType.WildcardGenerics));
 			if (member.Has("native"))
-			{
-				// written in reverse, each above the one before
 				found.Add((member.Start, ConversionCommentType.ReplaceUnknownWithAppropriateDLLName));
-				found.Add((member.Start, ConversionCommentType.LibraryIsSpecifiedInDllImportAttribute));
-			}
 			if (member.BodyEnd <= member.HeaderEnd)
 				continue;
-			// in the body: wildcards of local types, switch expressions with block arms, method references on an arbitrary object
-			string body = text.Substring(0, member.BodyEnd);
-			foreach (Match local in wildcard.Matches(body, member.HeaderEnd))
+			// in the body: wildcards of local types
+			foreach (Match local in wildcard.Matches(text.Substring(0, member.BodyEnd), member.HeaderEnd))
 				if (unit.Code[local.Index])
 					found.Add((local.Index, ConversionCommentType.WildcardGenerics));
-			foreach (Match expression in switchExpression.Matches(body, member.HeaderEnd))
+		}
+		// in a body or an initializer: switch expressions with block arms, method references on an arbitrary object, the throws of an anonymous class's methods
+		foreach (JavaMember member in unit.AllTypes.SelectMany(t => t.Members).Concat(unit.TopLevelMembers))
+		{
+			(int start, int end) = member.Kind == StatementKind.FieldDeclaration ? (member.TypeStart, member.HeaderEnd) : (member.HeaderEnd, member.BodyEnd);
+			if (end <= start || member.Kind == StatementKind.AbstractMethodHeader)
+				continue;
+			string body = text.Substring(0, end);
+			foreach (Match expression in switchExpression.Matches(body, start))
 			{
 				int open = body.IndexOf('{', expression.Index);
-				int end = open < 0 ? -1 : Copyright_LorriVik_g261._g269(text, open, unit.Code);
-				if (unit.Code[expression.Index] && end > 0 && Regex.IsMatch(text.Substring(open, end - open), @"->\s*\{|\byield\b"))
+				int close = open < 0 ? -1 : Copyright_LorriVik_g261._g269(text, open, unit.Code);
+				if (unit.Code[expression.Index] && close > 0 && Regex.IsMatch(text.Substring(open, close - open), @"->\s*\{|\byield\b"))
 					found.Add((expression.Index, ConversionCommentType.SwitchExpressionNotConverted));
 			}
-			foreach (Match reference in methodReference.Matches(body, member.HeaderEnd))
+			foreach (Match reference in methodReference.Matches(body, start))
 				if (unit.Code[reference.Index] && reference.Groups[2].Value != "new" && IsArbitraryObjectReference(unit, reference.Groups[1].Value, reference.Groups[2].Value))
 					found.Add((reference.Index, ConversionCommentType.MethodReferenceArbitraryObjectSyntax));
+			foreach (Match throws in anonymousMethodThrows.Matches(body, start))
+				if (unit.Code[throws.Index])
+					found.Add((throws.Index, ConversionCommentType.MethodThrowsClause));
+			foreach (Match load in loadLibrary.Matches(body, start))
+				if (unit.Code[load.Index])
+					found.Add((load.Index, ConversionCommentType.LibraryIsSpecifiedInDllImportAttribute));
+			foreach ((Regex pattern, ConversionCommentType kind) in new[] { (finalCatch, ConversionCommentType.FinalCatchParameter), (unkeptPattern, ConversionCommentType.InstanceOfOperatorPatternVariable), (finalLocal, ConversionCommentType.OriginalVariableMarkedFinal) })
+				foreach (Match match in pattern.Matches(body, start))
+					if (unit.Code[match.Index] && (kind != ConversionCommentType.OriginalVariableMarkedFinal || !StatementConverter.IsConstant(match.Groups[1].Value)))
+						found.Add((match.Index, kind));
+			// an anonymous class of an initializer, which the anonymous class step does not reach
+			if (member.Kind == StatementKind.FieldDeclaration || member.Kind == StatementKind.Other)
+				foreach (Match anonymous in anonymousClass.Matches(body, start))
+					if (unit.Code[anonymous.Index])
+						found.Add((anonymous.Index, ConversionCommentType.AnonymousInnerClassCouldNotBeConverted));
 		}
 		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.EnumType))
 		{
@@ -157,7 +187,7 @@ internal static class ConversionNotes
 					found.Add((position, ConversionCommentType.EnumMemberLambdaInConstructorCall));
 			}
 		}
-		foreach (JavaImport import in unit.Imports.Where(i => i.IsStatic && JavaImportsConverter.StaticImportTarget(i.Name).Length == 0))
+		foreach (JavaImport import in unit.Imports.Where(i => i.IsStatic && JavaImportsConverter.StaticImportTarget(i.Name).Length == 0 && !JavaImportsConverter.IsRegroupedMember(i.Name)))
 			found.Add((import.Start, ConversionCommentType.JavaImportStaticCouldNotBeConverted));
 	}
 
@@ -182,6 +212,9 @@ internal static class ConversionNotes
 		{
 			if (type.Kind == TypeDeclarationKind.EnumType && !Options.ConversionOptions.ConvertComplexEnumsToClasses)
 			{
+				// a type within an enum, which stays an enum
+				foreach (JavaType nested in type.NestedTypes)
+					found.Add((nested.ModifiersStart, ConversionCommentType.TypesWithinEnumsAreNotConverted));
 				// without the option a complex enum stays an enum, which has no fields, methods or constructor arguments in C#
 				foreach (JavaMember member in type.Members.Where(m => m.Kind != StatementKind.Other && !m.IsConstructor))
 					found.Add((member.Start, member.Kind == StatementKind.FieldDeclaration ? ConversionCommentType.EnumField : ConversionCommentType.EnumMethod));

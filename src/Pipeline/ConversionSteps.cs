@@ -133,7 +133,7 @@ internal static class FirstPassConversion
 /// </summary>
 internal static class KeywordIdentifiers
 {
-	private const string MarkerText = "_marker_keyword_identifier_";
+	internal const string MarkerText = "_marker_keyword_identifier_";
 
 	public static string Mark(string text)
 	{
@@ -201,8 +201,9 @@ internal static class OutputCleanup
 /// <summary>
 /// The second pass of a folder conversion: method parameters with wildcard type arguments, which C#
 /// has no form for, become type parameters of the method ("List&lt;? extends Number&gt; a" gives
-/// "&lt;T extends Number&gt;" and "List&lt;T&gt; a"). A constructor can have no type parameters: there
-/// the bound itself is taken, as it is for "? super X".
+/// "&lt;T extends Number&gt;" and "List&lt;T&gt; a"; "? super X" an unconstrained one, under the note
+/// that C# has no 'super' constraint). A constructor can have no type parameters: there the bound
+/// itself is taken.
 /// </summary>
 internal static class ConstraintCorrection
 {
@@ -224,12 +225,13 @@ internal static class ConstraintCorrection
 			List<string> used = method.ParameterList.Select(p => p.Type).Append(method.TypeParameters).Append(method.Owner.TypeParameters).ToList();
 			string parameters = Regex.Replace(method.Parameters, @"\?(\s+(extends|super)\s+([\w.]+(<[^<>]*>)?))?", m =>
 			{
-				if (method.IsConstructor || m.Groups[2].Value == "super")
+				if (method.IsConstructor)
 					return m.Groups[3].Success ? m.Groups[3].Value : "Object";
 				string name = "T";
 				for (int n = 1; used.Any(u => Regex.IsMatch(u, @"\b" + name + @"\b")) || names.Any(x => x.StartsWith(name + " ") || x == name); n++)
 					name = "T" + n;
-				names.Add(m.Groups[3].Success ? name + " extends " + m.Groups[3].Value : name);
+				// a 'super' bound, which C# has no constraint for, is dropped under its note
+				names.Add(m.Groups[3].Success && m.Groups[2].Value == "extends" ? name + " extends " + m.Groups[3].Value : name);
 				return name;
 			});
 			int closeParen = Copyright_LorriVik_g261._g269(text, open, unit.Code);
@@ -277,20 +279,26 @@ internal static class JavaImportsConverter
 		string newLine = JavaParser.NewLineOf(text);
 		return Regex.Replace(text, @"^([ \t]*)import\s+static\s+([\w.]+)\.(\w+|\*)\s*;[ \t]*(\r\n|\r|\n)?", m =>
 		{
-			// one of the Java API without a .NET class stays, commented out, under its note
+			// one of the Java API without a .NET class stays, commented out, under its note; a member whose calls are regrouped needs none
 			string target = StaticImportTarget(m.Groups[2].Value + "." + m.Groups[3].Value);
 			if (target.Length == 0)
-				return m.Groups[1].Value + "//" + m.Value.TrimStart();
+				return IsRegroupedMember(m.Groups[2].Value + "." + m.Groups[3].Value) ? "" : m.Groups[1].Value + "//" + m.Value.TrimStart();
 			return seen.Add(target) ? m.Groups[1].Value + "using static " + target + ";" + m.Groups[4].Value : "";
 		}, RegexOptions.Multiline);
 	}
 
-	/// <summary>The class a static import of the member (or of all members, ".*") gives a using static of: a class of the Java API by its mapping ("" where it has none), another as it is named.</summary>
+	/// <summary>The class a static import of the member (or of all members, ".*") gives a using static of: a class of the Java API by its mapping, of the member's own for a member ("" where it has none), another as it is named.</summary>
 	public static string StaticImportTarget(string name)
 	{
 		string javaClass = name.Substring(0, Math.Max(0, name.LastIndexOf('.')));
-		return javaClass.StartsWith("java.", StringComparison.Ordinal) || javaClass.StartsWith("javax.", StringComparison.Ordinal) ? ConversionTables.GetStaticClassName(javaClass) : javaClass;
+		if (!javaClass.StartsWith("java.", StringComparison.Ordinal) && !javaClass.StartsWith("javax.", StringComparison.Ordinal))
+			return javaClass;
+		return name.EndsWith(".*", StringComparison.Ordinal) ? ConversionTables.GetStaticClassName(javaClass) : ConversionTables.GetStaticMemberClass(name.Substring(javaClass.LastIndexOf('.') + 1));
 	}
+
+	/// <summary>The imported member of the Java API is a call whose C# form regroups its arguments ("Collections.sort"), which its uses take.</summary>
+	public static bool IsRegroupedMember(string name) =>
+		!name.EndsWith(".*", StringComparison.Ordinal) && Enumerable.Range(0, 4).Any(arity => ConversionTables.GetStaticMethodMapping(name.Substring(name.LastIndexOf('.', name.LastIndexOf('.') - 1) + 1), arity) != null);
 }
 
 /// <summary>Reading and writing the files of a folder conversion, each in its own encoding.</summary>

@@ -41,8 +41,8 @@ internal static class StatementConverter
 			t = Regex.Replace(t, @"(?<![\w.])continue\s+(\w+)\s*;", m => "goto " + m.Groups[1].Value + PassConverter.ContinueLabelSuffix + ";");
 			t = RectangularArray.Replace(t, RectangularArrayCall);
 			t = EnhancedFor(t);
-			// a final local is a plain one; super's members are base's
-			t = Regex.Replace(t, @"^final\s+(?=[\w.<>\[\], ?]+\s+\w+\s*(=|;))", "");
+			// a final local is a constant where C# has one of its value, else a plain one; super's members are base's
+			t = Regex.Replace(t, @"^final\s+(?=[\w.<>\[\], ?]+\s+\w+\s*(=|;))", m => IsConstant(t.Substring(m.Length)) ? "const " : "");
 			t = CodeReplace(t, @"\bsuper\s*\.", "base.");
 			t = UnsignedShifts(CharArithmetic(t));
 			t = CodeReplace(t, @"\binstanceof\b", "is");
@@ -93,6 +93,11 @@ internal static class StatementConverter
 		}
 		return output.ToString();
 	}
+
+	private static readonly Regex constantDeclaration = new(@"^(?:int|long|short|byte|char|float|double|boolean|String|bool|string)\s+[\w$]+\s*=(?:\s*(?:[-+*/%()]|\d[\w.]*|""(?:[^""\\]|\\.)*""|'(?:[^'\\]|\\.)+'|true|false))+\s*;$");
+
+	/// <summary>The declaration (after its final) is of a primitive or a string, with a value of literals only, which C# has a constant of.</summary>
+	internal static bool IsConstant(string declaration) => constantDeclaration.IsMatch(declaration.Trim());
 
 	/// <summary>The body of a labelled loop without braces is braced, so that the labels of its break and continue stand in it and after it.</summary>
 	private static string BraceLabelledLoops(string body)
@@ -225,7 +230,7 @@ internal static class StatementConverter
 		return Regex.Replace(line, pattern, m => code[m.Index] ? replacement : m.Value);
 	}
 
-	private static readonly Regex switchHeader = new(@"^(?<prefix>.*?[=(,]\s*|return\s+|)switch\s*\((?<subject>.*)\)$");
+	private static readonly Regex switchHeader = new(@"^(?<prefix>.*?[-=(,+*/%&|^?:<>!~]\s*|return\s+|)switch\s*\((?<subject>.*)\)$");
 	private static readonly Regex arrowArm = new(@"^(?:case\s+(?<labels>.+?)|(?<default>default))\s*->\s*(?<body>.*)$");
 
 	/// <summary>
