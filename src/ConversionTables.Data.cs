@@ -313,6 +313,7 @@ internal static partial class ConversionTables
 			string javaType = type == FunctionalInterfaceType.None ? "java.lang.Runnable" : "java.util.function." + type;
 			genericTypeMappings[javaType] = genericTypeMappings[javaType.Substring(javaType.LastIndexOf('.') + 1)] = new Mapping("System." + target);
 			functionalTypeNames.Add(javaType);
+			functionalMethods[javaType] = functionalMethods[javaType.Substring(javaType.LastIndexOf('.') + 1)] = method;
 			// a call of the interface's method is an invocation of the delegate, which returns what the delegate does
 			methodMappings[javaType + "." + method + "/" + arity] = new MemberMapping(method, arity, "(" + string.Join(", ", Enumerable.Range(1, arity).Select(i => "$" + i)) + ")");
 			returnTypes[javaType + "." + method + "/" + arity] = target.StartsWith("Predicate") ? "boolean" : target.StartsWith("Func<") ? JavaParser.SplitTopLevel(target.Substring(5, target.Length - 6), ',')[^1].Trim() : "void";
@@ -488,7 +489,7 @@ internal static partial class ConversionTables
 			string net = GetInterfaceName(javaInterface);
 			if (net.StartsWith("System.Collections.Generic.IComparer") && member == "compare" && arity == 2)
 				return "Compare";
-			if (net.StartsWith("System.Collections.Generic.IEnumerable") && member == "iterator" && arity == 0)
+			if (Regex.IsMatch(net, @"^System\.Collections\.Generic\.I(?:Enumerable|Collection|List)\b") && member == "iterator" && arity == 0)
 				return "GetEnumerator";
 			if (net == "System.IDisposable" && member == "close" && arity == 0)
 				return "Dispose";
@@ -585,6 +586,12 @@ internal static partial class ConversionTables
 		string owner = target.Substring(0, System.Math.Max(0, target.LastIndexOf('.')));
 		return owner switch { "int" => "System.Int32", "long" => "System.Int64", "double" => "System.Double", "float" => "System.Single", "char" => "System.Char", "short" => "System.Int16", "sbyte" => "System.SByte", "bool" => "System.Boolean", _ => owner.Contains('.') ? owner : "" };
 	}
+
+	/// <summary>The Java API functional interfaces that are .NET delegates, and Comparator, with the method that a class implementing one has ("Runnable" gives "run", "Comparator" "Compare").</summary>
+	private static readonly Dictionary<string, string> functionalMethods = new() { ["java.util.Comparator"] = "Compare", ["Comparator"] = "Compare" };
+
+	/// <summary>The method of the class implementing the Java API's functional interface whose group stands for the delegate, "" for another interface.</summary>
+	public static string GetFunctionalMethod(string javaInterface) => functionalMethods.TryGetValue(javaInterface.Split('<')[0].Trim(), out string method) ? method : "";
 
 	/// <summary>The qualified name of a Java API type given by its short name ("ArrayList" gives "java.util.ArrayList"), or the name itself.</summary>
 	public static string QualifiedJavaName(string typeName)

@@ -94,6 +94,8 @@ internal static class CSharpBuilder
 					edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = EnumClassEnd(type, unit.NewLine) });
 				}
 			}
+			if (type.Kind == TypeDeclarationKind.ClassType && CollectionMembers(type) is { Length: > 0 } collection)
+				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = collection });
 			List<JavaMember> deferred = DeferredInitializers(type);
 			if (deferred.Count > 0)
 				edits.Add(new Edit { Start = type.BodyEnd, End = type.BodyEnd, Text = InstanceFieldInitialization(unit, type, deferred, unit.NewLine, InstanceInitializers(unit, type)) });
@@ -270,6 +272,9 @@ internal static class CSharpBuilder
 			string declared = Regex.Replace(m.Groups[1].Value, @"[\s<\[].*", "");
 			if (!code[m.Index] || !Keywords.IsPrimitiveType(declared) && declared != "var" && (Keywords.IsKeyword(declared) || declared == "yield" || !Regex.IsMatch(declared, @"^[A-Za-z_$]")) || Keywords.IsKeyword(m.Groups[2].Value))
 				continue;
+			// a typed lambda's parameter is its lambda's own, as C# has it too
+			if (Regex.IsMatch(body.Substring(m.Index + m.Length), @"^[^()]*\)\s*->"))
+				continue;
 			// the scope: the statement of a for header's or catch's variable, else the block it stands in
 			int window = Math.Max(0, m.Index - 60);
 			Match header = Regex.Match(body.Substring(window, m.Index - window), @"\b(for|catch)\s*\(\s*(?:final\s+)?(?:[\w$.]+\s*\|\s*)*$");
@@ -363,7 +368,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method))))), type));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method))))), type, method));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// a local's annotation, which C# has no attribute of: Java's own go, the others under their note
 		bool[] annotated = JavaParser.CodeMask(body);
@@ -611,6 +616,44 @@ internal static class CSharpBuilder
 		});
 	}
 
+	/// <summary>
+	/// An object of a class that implements a Java functional interface that is a .NET delegate, or
+	/// Comparator, given where the interface is received is the group of its method: a variable,
+	/// a return or a parameter of the interface's type, and an argument of a call of the Java API,
+	/// which takes the delegate ("new Thread(new Job())" gives "new Thread(new Job().run)",
+	/// "Comparator&lt;String&gt; c = new ByLen()" gives "... = new ByLen().Compare").
+	/// </summary>
+	private static string FunctionalObjects(string body, JavaMember method)
+	{
+		Dictionary<string, (string Interface, string Method)> classes = new();
+		foreach (JavaType t in ConversionContext.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType))
+			for (JavaType b = t; b != null && !classes.ContainsKey(t.Name); b = b.BaseClass)
+				if (b.Implements.FirstOrDefault(i => ConversionTables.GetFunctionalMethod(i).Length > 0) is string functional)
+					classes[t.Name] = (functional.Split('<')[0].Trim().Split('.')[^1], ConversionTables.GetFunctionalMethod(functional));
+		if (classes.Count == 0)
+			return body;
+		bool[] code = JavaParser.CodeMask(body);
+		List<Edit> edits = new();
+		foreach (Match value in Regex.Matches(body, @"(?<![\w$.])(?:new\s+([A-Za-z_$][\w$]*)\s*\(|([A-Za-z_$][\w$]*)(?=\s*[,);]))"))
+		{
+			int end = value.Groups[1].Success ? Copyright_LorriVik_g261._g269(body, value.Index + value.Length - 1, code) + 1 : value.Index + value.Length;
+			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, value.Index);
+			string name = value.Groups[1].Success ? value.Groups[1].Value : ConversionContext.Current.TypeOf(value.Groups[2].Value).Split('<')[0].Trim();
+			ConversionContext.Current.ScopeText = null;
+			if (!code[value.Index] || end <= 0 || !classes.TryGetValue(name, out (string Interface, string Method) functional) || !Regex.IsMatch(body.Substring(end), @"^\s*[,);]"))
+				continue;
+			string before = body.Substring(0, value.Index).TrimEnd();
+			string received = ReceivingType(before, method, code).Split('<')[0].Trim().Split('.')[^1];
+			// else an argument of a Java API call or of a thread's creation
+			Match call = received.Length > 0 ? Match.Empty : Regex.Match(before, @"(?:(new\s+)?([\w$.]+)\s*\((?:[^()]|\((?:[^()]|\([^()]*\))*\))*?,?)$");
+			bool api = call.Success && (call.Groups[1].Success ? Regex.IsMatch(call.Groups[2].Value, @"^(?:java\.lang\.)?Thread$") : call.Groups[2].Value.Contains('.')
+				&& ConversionContext.FindType(ConversionContext.Current.TypeOf(call.Groups[2].Value.Substring(0, call.Groups[2].Value.LastIndexOf('.')))) == null && !ConversionContext.AllTypes.Any(t => t.Name == call.Groups[2].Value.Split('.')[0]));
+			if (received == functional.Interface || api)
+				edits.Add(new Edit { Start = end, End = end, Text = "." + functional.Method });
+		}
+		return Apply(body, edits);
+	}
+
 	/// <summary>A multi-catch is the catch of System.Exception with the filter of its types: "catch (A | B e)" gives "catch (Exception e) when (e is A || e is B)".</summary>
 	private static string MultiCatch(string body)
 	{
@@ -803,7 +846,7 @@ internal static class CSharpBuilder
 	/// ("brand()" gives "brand"), and the single method of an interface that became a delegate
 	/// ("action.run()" gives "action()").
 	/// </summary>
-	private static string CallForms(string body, JavaType type)
+	private static string CallForms(string body, JavaType type, JavaMember method)
 	{
 		bool[] code = JavaParser.CodeMask(body);
 		body = Regex.Replace(body, @"(?<![\w.])([A-Za-z_$][\w$]*(?:\.[A-Za-z_$][\w$]*)*)\s*\(", match =>
@@ -851,10 +894,7 @@ internal static class CSharpBuilder
 			statics[m.Index] && ConversionContext.FindType(m.Groups[1].Value) is JavaType generic && generic.Name == m.Groups[1].Value && generic.TypeParameters.Length > 0 && !generic.TypeParameters.Contains(" extends ")
 			&& generic.Methods.Any(x => x.Has("static") && x.Name == m.Groups[2].Value)
 				? m.Value + "<" + string.Join(", ", JavaParser.SplitTopLevel(generic.TypeParameters.Trim('<', '>'), ',').Select(_ => "Object")) + ">" : m.Value);
-		// a thread of an object whose class implements Runnable runs its run method
-		bool[] threads = JavaParser.CodeMask(body);
-		body = Regex.Replace(body, @"(?<![\w$.])(new\s+(?:java\.lang\.)?Thread\s*\(\s*)([A-Za-z_$][\w$.]*)(?=\s*[,)])", m =>
-			threads[m.Index] && ConversionContext.FindType(ConversionContext.Current.TypeOf(m.Groups[2].Value)) is JavaType runnable && runnable.Implements.Any(i => i.Trim() is "Runnable" or "java.lang.Runnable") ? m.Value + ".run" : m.Value);
+		body = FunctionalObjects(body, method);
 		// on a receiver that is a call or an element: the single method of a delegate ("make().run()" gives "make()()"), an enum class's name
 		code = JavaParser.CodeMask(body);
 		body = Regex.Replace(body, @"(?<=[)\]])\s*\.\s*([A-Za-z_$][\w$]*)\s*\(", m =>
@@ -1806,6 +1846,57 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>A complex enum (constants with arguments or bodies, fields, methods) becomes a sealed class, by the option.</summary>
+	/// <summary>
+	/// A class that implements Java's Collection, List or Map implements the .NET interface that it
+	/// maps to through its Java methods: the interface's members are written explicitly, each calling
+	/// the method that does its work ("int ICollection&lt;E&gt;.Count => size();"), or throwing
+	/// NotSupportedException where the class has none. The Java methods stay, for their callers.
+	/// </summary>
+	private static string CollectionMembers(JavaType type)
+	{
+		string implemented = type.Implements.FirstOrDefault(i => Regex.IsMatch(ConversionTables.GetInterfaceName(i), @"^System\.Collections\.Generic\.I(?:Collection|List|Dictionary)<"));
+		if (implemented == null)
+			return "";
+		List<string> arguments = JavaParser.SplitTopLevel(implemented.Substring(implemented.IndexOf('<') + 1, implemented.LastIndexOf('>') - implemented.IndexOf('<') - 1), ',');
+		bool Has(string name, int arity) { for (JavaType t = type; t != null; t = t.BaseClass) if (t.Methods.Any(m => m.Name == name && m.ParameterList.Count == arity)) return true; return false; }
+		string Call(string call, string name, int arity) => Has(name, arity) ? call : "throw new System.NotSupportedException()";
+		string generic = "System.Collections.Generic.", nl = "\n";
+		StringBuilder text = new(nl);
+		string element = arguments[0];
+		if (arguments.Count == 2)
+		{
+			string key = arguments[0], value = arguments[1], map = generic + "IDictionary<" + key + ", " + value + ">";
+			element = generic + "KeyValuePair<" + key + ", " + value + ">";
+			text.Append(value + " " + map + ".this[" + key + " key] { get => " + Call("get(key)", "get", 1) + "; set => " + Call("put(key, value)", "put", 2) + "; }" + nl
+				+ generic + "ICollection<" + key + "> " + map + ".Keys => " + Call("keySet()", "keySet", 0) + ";" + nl
+				+ generic + "ICollection<" + value + "> " + map + ".Values => " + Call("values()", "values", 0) + ";" + nl
+				+ "void " + map + ".Add(" + key + " key, " + value + " value) => " + Call("put(key, value)", "put", 2) + ";" + nl
+				+ "bool " + map + ".ContainsKey(" + key + " key) => " + Call("containsKey(key)", "containsKey", 1) + ";" + nl
+				+ "bool " + map + ".Remove(" + key + " key)" + nl + "{" + nl + "bool had = " + Call("containsKey(key)", "containsKey", 1) + ";" + nl + Call("remove(key)", "remove", 1) + ";" + nl + "return had;" + nl + "}" + nl
+				+ "bool " + map + ".TryGetValue(" + key + " key, out " + value + " value)" + nl + "{" + nl + "bool had = " + Call("containsKey(key)", "containsKey", 1) + ";" + nl + "value = had ? " + Call("get(key)", "get", 1) + " : default;" + nl + "return had;" + nl + "}" + nl
+				+ generic + "IEnumerator<" + element + "> " + generic + "IEnumerable<" + element + ">.GetEnumerator() => " + Call("entrySet().GetEnumerator()", "entrySet", 0) + ";" + nl
+				+ "System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => ((" + generic + "IEnumerable<" + element + ">)this).GetEnumerator();" + nl);
+		}
+		string collection = generic + "ICollection<" + element + ">";
+		bool isMap = arguments.Count == 2;
+		text.Append("int " + collection + ".Count => " + Call("size()", "size", 0) + ";" + nl
+			+ "bool " + collection + ".IsReadOnly => false;" + nl
+			+ "void " + collection + ".Add(" + element + " item) => " + (isMap ? Call("put(item.Key, item.Value)", "put", 2) : Call("add(item)", "add", 1)) + ";" + nl
+			+ "void " + collection + ".Clear() => " + Call("clear()", "clear", 0) + ";" + nl
+			+ "bool " + collection + ".Contains(" + element + " item) => " + (isMap ? Call("containsKey(item.Key) && Equals(get(item.Key), item.Value)", "get", 1) : Call("contains(item)", "contains", 1)) + ";" + nl
+			+ "void " + collection + ".CopyTo(" + element + "[] array, int index)" + nl + "{" + nl + "foreach (" + element + " item in this)" + nl + "array[index++] = item;" + nl + "}" + nl
+			+ "bool " + collection + ".Remove(" + element + " item) => " + (isMap ? "((" + collection + ")this).Contains(item) && ((" + generic + "IDictionary<" + arguments[0] + ", " + arguments[1] + ">)this).Remove(item.Key)" : Call("remove((object)item)", "remove", 1)) + ";" + nl);
+		if (ConversionTables.GetInterfaceName(implemented).StartsWith(generic + "IList<", StringComparison.Ordinal))
+		{
+			string list = generic + "IList<" + element + ">";
+			text.Append(element + " " + list + ".this[int index] { get => " + Call("get(index)", "get", 1) + "; set => " + Call("set(index, value)", "set", 2) + "; }" + nl
+				+ "int " + list + ".IndexOf(" + element + " item) => " + Call("indexOf(item)", "indexOf", 1) + ";" + nl
+				+ "void " + list + ".Insert(int index, " + element + " item) => " + Call("add(index, item)", "add", 2) + ";" + nl
+				+ "void " + list + ".RemoveAt(int index) => " + Call("remove(index)", "remove", 1) + ";" + nl);
+		}
+		return text.ToString();
+	}
+
 	/// <summary>The name of the type for its static constructor and finalizer: a snippet's wrapper has none, and takes the class of its constructors, if it has one.</summary>
 	private static string OwnName(JavaType type) =>
 		type.Outer != null || type.Name != TypeWrapper.ClassName ? type.Name : type.Members.FirstOrDefault(m => m.IsConstructor)?.Name ?? "ClassName";

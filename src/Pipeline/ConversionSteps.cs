@@ -225,7 +225,8 @@ internal static class ConstraintCorrection
 			List<string> used = method.ParameterList.Select(p => p.Type).Append(method.TypeParameters).Append(method.Owner.TypeParameters).ToList();
 			string parameters = Regex.Replace(method.Parameters, @"\?(\s+(extends|super)\s+([\w.]+(<[^<>]*>)?))?", m =>
 			{
-				if (method.IsConstructor)
+				// a bound that no type extends (String, a wrapper) is the type itself, which C# takes as no constraint
+				if (method.IsConstructor || m.Groups[2].Value == "extends" && Regex.IsMatch(m.Groups[3].Value, @"^(?:java\.lang\.)?(?:String|Integer|Long|Double|Float|Short|Byte|Character|Boolean)$"))
 					return m.Groups[3].Success ? m.Groups[3].Value : "Object";
 				string name = "T";
 				for (int n = 1; used.Any(u => Regex.IsMatch(u, @"\b" + name + @"\b")) || names.Any(x => x.StartsWith(name + " ") || x == name); n++)

@@ -240,7 +240,8 @@ internal static class PassConverter
 			return Enumerable.Repeat(arguments[0], count).ToList();
 		JavaType owner = receiver.Length == 0 ? context.CurrentType : ConversionContext.FindType(receiverType);
 		JavaMember called = owner?.Methods.FirstOrDefault(m => m.Name == member);
-		int index = JavaParser.SplitTopLevel(before.Substring(open + 1), ',').Count - (before.EndsWith(",") || before.EndsWith("(") ? 0 : 1);
+		// the lambda's position: the arguments before it
+		int index = TextScanner.SplitTopLevel(before.Substring(open + 1), ',', false).Length - 1;
 		return called != null && index >= 0 && index < called.ParameterList.Count ? FunctionalParameters(called.ParameterList[index].Type) : null;
 	}
 

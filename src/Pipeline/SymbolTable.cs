@@ -322,7 +322,8 @@ internal sealed class _g1473
 	internal static string Receiver(string code, int position)
 	{
 		string receiver = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(code, position - 1, OperatorPrecedence.UnaryOps).Trim();
-		receiver = System.Text.RegularExpressions.Regex.Replace(receiver, @"^[!~+-]+\s*", "");
+		// the operators before it, and a lambda's parameters before its arrow
+		receiver = System.Text.RegularExpressions.Regex.Replace(receiver, @"^(?:[^()]*?[-=]>)?\s*(?:[!~+-]+\s*)?", "");
 		if (receiver.StartsWith('('))
 		{
 			int close = Copyright_LorriVik_g261._g269(receiver, 0);
