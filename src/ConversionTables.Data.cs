@@ -197,6 +197,10 @@ internal static partial class ConversionTables
 		foreach (string member in new[] { "indexOf", "lastIndexOf" })
 			methodMappings["java.lang.String." + member + "/1/ordinal"] = new MemberMapping(member, 1, "." + char.ToUpperInvariant(member[0]) + member.Substring(1) + "($1, System.StringComparison.Ordinal)", when: ordinal, firstArgumentType: "String");
 		methodMappings["java.lang.String.lastIndexOf/1"] = new MemberMapping("lastIndexOf", 1, ".LastIndexOf($1)");
+		// from an index: Java's lastIndexOf takes the index a match may begin at, .NET's the last that it may cover
+		methodMappings["java.lang.String.indexOf/2/ordinal"] = new MemberMapping("indexOf", 2, ".IndexOf($1, $2, System.StringComparison.Ordinal)", when: ordinal, firstArgumentType: "String");
+		methodMappings["java.lang.String.lastIndexOf/2/ordinal"] = new MemberMapping("lastIndexOf", 2, "$0.LastIndexOf($1, System.Math.Min($2 + $1.Length - 1, $0.Length - 1), System.StringComparison.Ordinal)", when: ordinal, firstArgumentType: "String");
+		methodMappings["java.lang.String.lastIndexOf/2/string"] = new MemberMapping("lastIndexOf", 2, "$0.LastIndexOf($1, System.Math.Min($2 + $1.Length - 1, $0.Length - 1))", firstArgumentType: "String");
 		methodMappings["java.lang.String.compareTo/1/ordinal"] = new MemberMapping("compareTo", 1, "string.CompareOrdinal($0, $1)", when: ordinal);
 		methodMappings["java.lang.String.compareTo/1"] = new MemberMapping("compareTo", 1, ".CompareTo($1)");
 		methodMappings["java.lang.String.split/1"] = new MemberMapping("split", 1, ".Split($1, true)", HelperClassKind.StringHelper);
@@ -261,6 +265,8 @@ internal static partial class ConversionTables
 			new(@"(?<![\w$.])([A-Z][\w$.]*)\.class\.getName\(\)", m => "typeof(" + m.Groups[1].Value + ").FullName", note: ConversionCommentType.TypeFullNameNotEquivalentToJavaClassName),
 			new(@"(?<![\w$.])([A-Z][\w$.]*)\.class\.getSimpleName\(\)", m => "typeof(" + m.Groups[1].Value + ").Name"),
 			new(@"(?<![\w$.])([A-Z][\w$.]*)\.class\b", m => "typeof(" + m.Groups[1].Value + ")"),
+			// the text of a char array is the string of its chars
+			new(@"(?<![\w$.])(?:java\.lang\.)?String\s*\.\s*(valueOf|copyValueOf)\s*\(([^()]*)\)", m => m.Groups[1].Value == "copyValueOf" || ConversionContext.Current.TypeOf(m.Groups[2].Value).Replace(" ", "") == "char[]" ? "new string(" + m.Groups[2].Value.Trim() + ")" : m.Value),
 			// a string of bytes: the StringHelper decodes them; of chars, the string constructor stays
 			new(@"\bnew\s+String\s*\(([^()]*)\)", m => ConversionContext.Current.TypeOf(m.Groups[1].Value.Split(',')[0]).Replace(" ", "") != "byte[]" ? m.Value :
 				HelperClasses.StringHelperClassName + ".NewString(" + m.Groups[1].Value + ")", HelperClassKind.StringHelper),
@@ -343,6 +349,9 @@ internal static partial class ConversionTables
 				("sort", 1, ".Sort($1)"), ("forEach", 1, ".ForEach($1)"), ("lastIndexOf", 1, ".LastIndexOf($1)"), ("addAll", 1, ".AddRange($1)"), ("removeIf", 1, ".RemoveAll($1)"),
 				("iterator", 0, ".GetEnumerator()"), ("listIterator", 0, ".GetEnumerator()"), ("toArray", 0, ".ToArray()"), ("toArray", 1, ".ToArray()"), ("subList", 2, ".GetRange($1, $2 - $1)")
 			});
+			// sorting strings by their natural order is ordinal, as Java's, with the option; a null comparator is the natural order
+			methodMappings["java.util." + list + ".sort/1/ordinal"] = new MemberMapping("sort", 1, ".Sort(string.CompareOrdinal)", when: ordinal, firstArgumentType: "null", elementType: "String");
+			methodMappings["java.util." + list + ".sort/1/null"] = new MemberMapping("sort", 1, ".Sort()", firstArgumentType: "null");
 			methodMappings["java.util." + list + ".remove/1/int"] = new MemberMapping("remove", 1, ".RemoveAt($1)", firstArgumentType: "int");
 			methodMappings["java.util." + list + ".remove/1/object"] = new MemberMapping("remove", 1, ".Remove($1)", firstArgumentType: "Object");
 			methodMappings["java.util." + list + ".remove/1"] = new MemberMapping("remove", 1, ".Remove($1)", note: ConversionCommentType.CannotDetermineWhichOverloadOfRemoveMethodIsUsed);
@@ -369,6 +378,8 @@ internal static partial class ConversionTables
 		})
 			methodMappings["java.util.stream.Stream." + member + "/" + arity] = new MemberMapping(member, arity, template, linq: true);
 		methodMappings["java.util.stream.Stream.collect/1"] = new MemberMapping("collect", 1, null, note: ConversionCommentType.JavaStreamCollectors);
+		methodMappings["java.util.stream.Stream.sorted/0/ordinal"] = new MemberMapping("sorted", 0, ".OrderBy(x => x, System.StringComparer.Ordinal)", when: ordinal, linq: true, elementType: "String");
+		methodMappings["java.util.stream.Stream.sorted/1"] = new MemberMapping("sorted", 1, ".OrderBy(x => x, System.Collections.Generic.Comparer<$E>.Create($1))", linq: true);
 		// the least and greatest of a sorted map's keys and of a sorted set
 		foreach ((string member, string template) in new[] { ("TreeMap.firstKey", ".Keys.First()"), ("TreeMap.lastKey", ".Keys.Last()"), ("TreeSet.first", ".Min"), ("TreeSet.last", ".Max") })
 			methodMappings["java.util." + member + "/0"] = new MemberMapping(member.Split('.')[1], 0, template, linq: template.StartsWith(".Keys"));
@@ -377,6 +388,8 @@ internal static partial class ConversionTables
 			AddMembers(entry, new (string, int, string)[] { ("getKey", 0, ".Key"), ("getValue", 0, ".Value") });
 		foreach (string iterator in new[] { "java.util.Iterator", "java.util.ListIterator" })
 		{
+			// outside a loop over the iterator, next() moves it first, under the note
+			methodMappings[iterator + ".next/0/outside"] = new MemberMapping("next", 0, "($0.MoveNext() ? $0.Current : throw new System.InvalidOperationException())", note: ConversionCommentType.IteratorContext, outsideLoop: true);
 			AddMembers(iterator, new (string, int, string)[] { ("next", 0, ".Current") });
 			methodMappings[iterator + ".hasNext/0"] = new MemberMapping("hasNext", 0, ".MoveNext()", note: ConversionCommentType.IteratorContext, noteUnlessLoop: true);
 			methodMappings[iterator + ".remove/0"] = new MemberMapping("remove", 0, null, note: ConversionCommentType.IteratorRemove);
@@ -431,7 +444,7 @@ internal static partial class ConversionTables
 			(new[] { "Objects" }, "equals/2=boolean"),
 			(new[] { "Arrays" }, "equals/2=boolean toString/1=String"),
 			(new[] { "Math" }, "round/1=long sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double hypot/2=double signum/1=double cbrt/1=double log10/1=double toRadians/1=double toDegrees/1=double sin/1=double cos/1=double tan/1=double atan/1=double atan2/2=double"),
-			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 map/1=Stream<Object> mapToInt/1=Stream<Integer> mapToDouble/1=Stream<Double> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
+			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 toList/0=List<$1> ToList/0=List<$1> ToHashSet/0=Set<$1> map/1=Stream<Object> mapToInt/1=Stream<Integer> mapToDouble/1=Stream<Double> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
 			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")
 		})
 			foreach (string type in javaTypes)
@@ -669,10 +682,16 @@ internal sealed class MemberMapping
 	public bool NoteUnlessLoop { get; }
 	/// <summary>The template calls LINQ, whose using the file needs.</summary>
 	public bool Linq { get; }
+	/// <summary>The mapping applies only where the call does not stand in a loop whose condition is its receiver's hasNext().</summary>
+	public bool OutsideLoop { get; }
+	/// <summary>The first type argument the receiver's type must have ("String" of a Stream&lt;String&gt;), "" for any; the template names it $E.</summary>
+	public string ElementType { get; }
 
 	public MemberMapping(string member, int arity, string template, HelperClassKind helper = HelperClassKind.None, System.Func<bool> when = null, string firstArgumentType = "", bool resultUsed = false,
-		ConversionCommentType? note = null, bool noteUnlessLoop = false, bool linq = false)
+		ConversionCommentType? note = null, bool noteUnlessLoop = false, bool linq = false, string elementType = "", bool outsideLoop = false)
 	{
+		OutsideLoop = outsideLoop;
+		ElementType = elementType;
 		ResultUsed = resultUsed;
 		Note = note;
 		NoteUnlessLoop = noteUnlessLoop;

@@ -58,6 +58,11 @@ internal static class CSharpBuilder
 			unit = ConversionContext.UnitFor(withoutAnonymousClasses, unit.File);
 			PassConverter.RecordAll(unit);
 		}
+		if (ReturnedCollections(unit) is string withReturned && withReturned != unit.Text)
+		{
+			unit = ConversionContext.UnitFor(withReturned, unit.File);
+			PassConverter.RecordAll(unit);
+		}
 		if (NullableWrappers(unit) is string withNullables && withNullables != unit.Text)
 		{
 			unit = ConversionContext.UnitFor(withNullables, unit.File);
@@ -407,7 +412,13 @@ internal static class CSharpBuilder
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
 				// a rule that rewrote its receiver too (a template with $0) moved the receiver's own calls: they are read next
 				if (body != before && string.CompareOrdinal(body, 0, before, 0, dot) != 0)
-					dot += body.Length - before.Length;
+				{
+					// from the end of what it rewrote
+					int same = 0;
+					while (same < before.Length - dot && body[^(same + 1)] == before[^(same + 1)])
+						same++;
+					dot = body.Length - same;
+				}
 			}
 		}
 		ConversionContext.Current.RulesText = null;
@@ -573,10 +584,12 @@ internal static class CSharpBuilder
 			}
 			else
 				target = ReceivingType(before, method, code);
-			// else a copy of a collection or map is of its elements' types
+			// a creation that a chain of calls starts is no value received; it, and else a copy of a collection or map, is of its elements' types
 			int open = m.Index + m.Length;
 			while (open < body.Length && char.IsWhiteSpace(body[open]))
 				open++;
+			if (!m.Groups[1].Success && open < body.Length && body[open] == '(' && Regex.IsMatch(body.Substring(Math.Max(open, Copyright_LorriVik_g261._g269(body, open, code) + 1)), @"^\s*\."))
+				target = "";
 			int close = !target.EndsWith(">") && !m.Groups[1].Success && open < body.Length && body[open] == '(' ? Copyright_LorriVik_g261._g269(body, open, code) : -1;
 			if (close > open + 1 && JavaParser.SplitTopLevel(body.Substring(open + 1, close - open - 1), ',').Count == 1)
 			{
@@ -769,6 +782,10 @@ internal static class CSharpBuilder
 			if (mapping == null || arrays && !(mapping.Arity < 0 && mapping.Template.Contains("new[] { $* }") && IsArrayOfObjects(body, open + 1, close)))
 				continue;
 			string template = arrays ? mapping.Template.Replace("new[] { $* }", "$1") : mapping.Template;
+			// strings sort ordinally, as Java sorts them, with the option
+			if (Options.ConversionOptions.UseStringComparisonForStringMethods && call.Groups[1].Value is "Collections.sort" or "Arrays.sort" && arguments.Count == 1
+				&& Regex.IsMatch(ConversionContext.Current.TypeOf(arguments[0]).Replace(" ", ""), @"^(?:(?:java\.lang\.)?String\[\]|[\w.]*<(?:java\.lang\.)?String>)$"))
+				template = template.Replace("()", "(string.CompareOrdinal)").Replace("($1)", "($1, string.CompareOrdinal)");
 			// the elements of several classes of the conversion are of their nearest common base class
 			List<JavaType> classes = arguments.Select(a => ConversionContext.FindType(ConversionContext.Current.TypeOf(a))).ToList();
 			if (!arrays && template.Contains("new[] { $* }") && classes.Count > 1 && classes.All(c => c != null) && classes.Distinct().Count() > 1
@@ -860,11 +877,14 @@ internal static class CSharpBuilder
 			// the methods every object has
 			int close = Copyright_LorriVik_g261._g269(body, match.Index + match.Length - 1);
 			int count = close < 0 ? -1 : body.Substring(match.Index + match.Length, close - match.Index - match.Length).Trim().Length == 0 ? 0 : TextScanner.SplitTopLevel(body.Substring(match.Index + match.Length, close - match.Index - match.Length), ',', false).Length;
-			// a Java API type's own mapping of the member comes first (a string's compareTo, a list's equals)
-			string receiverType = receiver.Length == 0 ? "" : ConversionTables.QualifiedJavaName(ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim());
+			// a Java API type's own mapping of the member comes first (a string's compareTo, a list's equals); the receiver is of its declaration nearest before
+			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, match.Index);
+			string receiverJavaType = receiver.Length == 0 ? "" : ConversionContext.Current.TypeOf(receiver);
+			ConversionContext.Current.ScopeText = null;
+			string receiverType = ConversionTables.QualifiedJavaName(receiverJavaType.Split('<')[0].Trim());
 			if (receiver.Length > 0 && ObjectMethods.TryGetValue(member + "/" + count, out string netName) && !ConversionTables.GetMemberMappings(receiverType).Any(m => m.Member == member && m.Arity == count))
 				return receiver + "." + netName + "(";
-			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(ConversionContext.Current.TypeOf(receiver));
+			JavaType owner = receiver.Length == 0 || receiver == "this" ? type : ConversionContext.FindType(receiverJavaType);
 			// a native method, which is static in C#, is called on its class
 			if (receiver.Length > 0 && owner != null && owner.Methods.Any(m => m.Name == member && m.Has("native") && !m.Has("static")))
 				return owner.Name + "." + member + "(";
@@ -904,11 +924,20 @@ internal static class CSharpBuilder
 			if (owner.IsDelegate && owner.Methods.Any(x => x.Name == m.Groups[1].Value))
 				return "(";
 			bool none = emptyArguments.IsMatch(body, m.Index + m.Length);
-			if (m.Groups[1].Value == "name" && IsEnumClass(owner) && none)
+			if (m.Groups[1].Value == "name" && (IsEnumClass(owner) || TypeRegistry.Enums.IsSimpleEnum(owner.Name)) && none)
 				return ".ToString(";
+			// a record's component accessor
+			if (owner.Kind == TypeDeclarationKind.RecordType && owner.RecordFields.Contains(m.Groups[1].Value) && none)
+				return "." + m.Groups[1].Value + "\u0001";
 			// the methods every object has, and an enum's compareTo
 			return ObjectMethods.TryGetValue(m.Groups[1].Value + "/" + (none ? 0 : 1), out string objectMethod) && !owner.Methods.Any(x => x.Name == objectMethod) ? "." + objectMethod + "(" : m.Value;
 		});
+		// a simple enum's number, on a call's or an element's value too
+		code = JavaParser.CodeMask(body);
+		foreach (Match ordinal in Regex.Matches(body, @"(?<=[)\]])\s*\.\s*ordinal\s*\(\s*\)").Reverse())
+			if (code[ordinal.Index] && _g1473.Receiver(body, ordinal.Index + ordinal.Value.IndexOf('o')) is string receiver && TypeRegistry.Enums.IsSimpleEnum(ConversionContext.Current.TypeOf(receiver))
+				&& string.CompareOrdinal(body, ordinal.Index - receiver.Length, receiver, 0, receiver.Length) == 0)
+				body = body.Substring(0, ordinal.Index - receiver.Length) + "((int)" + receiver + ")" + body.Substring(ordinal.Index + ordinal.Length);
 		return Regex.Replace(Regex.Replace(body, "\u0001\\s*\\)", ""), "\u0002\\s*\\)", ")");
 	}
 
@@ -1397,6 +1426,35 @@ internal static class CSharpBuilder
 				&& !anonymousClass.Matches(text.Substring(0, n.Index)).Any(a => unit.Code[a.Index] && Copyright_LorriVik_g261._g269(text, a.Index + a.Length - 1, unit.Code) > n.Index)))
 				edits.Add(new Edit { Start = named.Index, End = named.Index + named.Length, Text = "this" });
 		return Apply(text, edits);
+	}
+
+	/// <summary>
+	/// A method declared to return a collection interface that returns another collection than the
+	/// interface's .NET mapping (a local of a TreeMap, a new LinkedList) is declared to return that
+	/// collection, as a local declared with it is, and so is a local that is given the method's value.
+	/// </summary>
+	private static string ReturnedCollections(JavaUnit unit)
+	{
+		const string interfaces = @"(?<![\w$.])(?:java\.util\.)?(Map|List|Set|Collection|Queue|Deque)\b";
+		List<Edit> edits = new();
+		Dictionary<string, string> returning = new();
+		foreach (JavaMember method in unit.AllTypes.SelectMany(t => t.Methods).Where(m => m.BodyEnd > m.HeaderEnd && Regex.IsMatch(m.Type, "^" + interfaces + @"\s*<")))
+		{
+			HashSet<string> kinds = new();
+			foreach (Match value in Regex.Matches(unit.Text.Substring(method.HeaderEnd, method.BodyEnd - method.HeaderEnd), @"\breturn\s+([^;]+);").Where(r => unit.Code[method.HeaderEnd + r.Index]))
+				kinds.Add(Regex.Match(value.Groups[1].Value.Trim(), @"^new\s+(?:java\.util\.)?([\w$]+)\s*<") is { Success: true } created ? created.Groups[1].Value
+					: method.Locals.TryGetValue(value.Groups[1].Value.Trim(), out string local) ? local.Split('<')[0].Trim().Split('.')[^1] : "");
+			Match declared = Regex.Match(unit.Text.Substring(method.TypeStart, method.HeaderEnd - method.TypeStart), interfaces);
+			if (kinds.Count != 1 || !declared.Success || ConversionTables.GetDotNetTypeName(kinds.First()) is var net && (net.Length == 0 || net == ConversionTables.GetDotNetTypeName(declared.Groups[1].Value)))
+				continue;
+			returning[method.Name] = kinds.First();
+			edits.Add(new Edit { Start = method.TypeStart + declared.Index, End = method.TypeStart + declared.Index + declared.Length, Text = kinds.First() });
+		}
+		if (returning.Count > 0)
+			foreach (Match local in Regex.Matches(unit.Text, interfaces + @"(?=\s*<[^;=]*>\s+[\w$]+\s*=\s*(?:[\w$.]+\.)?([\w$]+)\s*\()"))
+				if (unit.Code[local.Index] && returning.TryGetValue(local.Groups[2].Value, out string kind) && ConversionTables.GetDotNetTypeName(kind) != ConversionTables.GetDotNetTypeName(local.Groups[1].Value))
+					edits.Add(new Edit { Start = local.Index, End = local.Index + local.Length, Text = kind });
+		return Apply(unit.Text, edits);
 	}
 
 	private const string Wrappers = "Integer|Long|Short|Byte|Double|Float|Character|Boolean";

@@ -105,7 +105,8 @@ internal sealed class ConversionContext
 		for (JavaType b = owner; b != null; b = b.BaseClass)
 			if (b.FieldTypes.TryGetValue(e.Substring(dot + 1), out string field))
 				return b == owner ? OfTypeArguments(field, owner, qualifierType) : field;
-		return "";
+		// an enum's constant is of its enum
+		return owner != null && owner.Kind == TypeDeclarationKind.EnumType && owner.EnumConstants.Any(c => c.Name == e.Substring(dot + 1)) ? owner.Name : "";
 	}
 
 	/// <summary>
@@ -221,6 +222,25 @@ internal sealed class ConversionContext
 						declarations[m.Groups[2].Value] = list = new();
 					list.Add((m.Groups[2].Index + m.Groups[2].Length, m.Groups[1].Value.Trim()));
 				}
+			// the parameters of a lambda without their types are of what the lambda is given to, read in the recorded names alone
+			string scope = Current.ScopeText;
+			Current.ScopeText = null;
+			foreach (System.Text.RegularExpressions.Match lambda in System.Text.RegularExpressions.Regex.Matches(text, @"(?:\(([^()]*)\)|(?<![\w$.])([A-Za-z_$][\w$]*))\s*->"))
+			{
+				List<string> names = lambda.Groups[1].Success ? JavaParser.SplitTopLevel(lambda.Groups[1].Value, ',') : new List<string> { lambda.Groups[2].Value };
+				if (!code[lambda.Index] || names.Count == 0 || names.Any(n => !Scanner.IsValidIdentifierName(n)))
+					continue;
+				List<string> types = PassConverter.LambdaParameterTypes(text.Substring(0, lambda.Index).TrimEnd(), names.Count);
+				for (int i = 0; types != null && i < names.Count && i < types.Count; i++)
+				{
+					if (!declarations.TryGetValue(names[i], out List<(int, string)> list))
+						declarations[names[i]] = list = new();
+					list.Add((lambda.Index + lambda.Length, types[i]));
+				}
+			}
+			Current.ScopeText = scope;
+			foreach (List<(int End, string Type)> list in declarations.Values)
+				list.Sort((a, b) => a.End.CompareTo(b.End));
 			declaredText = text;
 		}
 		return declarations.TryGetValue(name, out List<(int End, string Type)> found) ? found.LastOrDefault(d => d.End <= position).Type ?? "" : "";

@@ -214,7 +214,7 @@ internal static class PassConverter
 		(context.CurrentType, context.CurrentMethod) = (currentType, currentMethod);
 	}
 
-	private static List<string> LambdaParameterTypes(string before, int count)
+	internal static List<string> LambdaParameterTypes(string before, int count)
 	{
 		ConversionContext context = ConversionContext.Current;
 		Match declared = Regex.Match(before, @"([\w$.]+(?:\s*<.*>)?)\s+[\w$]+\s*=$");
@@ -225,11 +225,11 @@ internal static class PassConverter
 		int depth = 0, open = before.Length;
 		while (--open >= 0 && !(before[open] == '(' && depth-- == 0))
 			depth += before[open] == ')' ? 1 : 0;
-		Match call = open < 0 ? Match.Empty : Regex.Match(before.Substring(0, open), @"(?:([\w$.\[\]()]+)\.)?([\w$]+)\s*$");
+		Match call = open < 0 ? Match.Empty : Regex.Match(before.Substring(0, open), @"(\.\s*)?([\w$]+)\s*$");
 		if (!call.Success)
 			return null;
 		string member = call.Groups[2].Value;
-		string receiver = call.Groups[1].Value;
+		string receiver = call.Groups[1].Success ? _g1473.Receiver(before.Substring(0, open), call.Groups[1].Index + 1) : "";
 		if (receiver == "Collections" && (member == "sort" || member == "max" || member == "min"))
 			receiver = JavaParser.SplitTopLevel(before.Substring(open + 1), ',').FirstOrDefault() ?? "";
 		string receiverType = receiver.Length > 0 ? context.TypeOf(receiver) : "";

@@ -256,7 +256,7 @@ internal sealed class _g1473
 		string declaredType = ConversionContext.Current.TypeOf(arguments.Length > 0 ? arguments[0].Trim() : "");
 		string argumentType = "";
 		bool known = arguments.Length > 0 && _g2090.Copyright_LorriVik_g1921(arguments[0].Trim(), out argumentType, out _, out _, false, false);
-		if (mapping.FirstArgumentType == "Object" ? declaredType.Length == 0 && !known || declaredType is "int" or "Integer" || declaredType.Length == 0 && argumentType == "int" :
+		if (mapping.FirstArgumentType == "null" ? arguments[0].Trim() != "null" : mapping.FirstArgumentType == "Object" ? declaredType.Length == 0 && !known || declaredType is "int" or "Integer" || declaredType.Length == 0 && argumentType == "int" :
 			mapping.FirstArgumentType.Length > 0 && declaredType != mapping.FirstArgumentType && !(known && argumentType == _g2090._g2157(_g2090._g2153(mapping.FirstArgumentType))))
 			return false;
 		if (mapping.ResultUsed && !IsResultUsed(code, position, close))
@@ -264,8 +264,13 @@ internal sealed class _g1473
 		string receiver = Receiver(code, position);
 		// the receiver's names are of their nearest declarations before it
 		(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (ConversionContext.Current.RulesText ?? code, position - 1 - receiver.Length);
-		string receiverType = ConversionContext.Current.TypeOf(receiver).Split('<')[0].Trim();
+		string receiverFullType = ConversionContext.Current.TypeOf(receiver);
+		string receiverType = receiverFullType.Split('<')[0].Trim();
 		ConversionContext.Current.ScopeText = null;
+		// the receiver's first type argument, which a mapping may ask for and name
+		string element = receiverFullType.Contains('<') ? JavaParser.SplitTopLevel(receiverFullType.Substring(receiverFullType.IndexOf('<') + 1, receiverFullType.LastIndexOf('>') - receiverFullType.IndexOf('<') - 1), ',').FirstOrDefault() ?? "" : "";
+		if (mapping.ElementType.Length > 0 && element != mapping.ElementType && element != "java.lang." + mapping.ElementType || template != null && template.Contains("$E") && element.Length == 0)
+			return false;
 		// a type of the conversion that does not declare the member has it from its base class outside the conversion
 		if (ConversionContext.FindType(receiverType) is JavaType declared)
 		{
@@ -281,7 +286,10 @@ internal sealed class _g1473
 			receiverType = simpleType;
 		if (receiverType.Length == 0 || receiverType != javaType && receiverType != simpleType && !javaType.EndsWith("." + receiverType, System.StringComparison.Ordinal))
 			return false;
-		if (mapping.Note is ConversionCommentType note && !(mapping.NoteUnlessLoop && System.Text.RegularExpressions.Regex.IsMatch(code.Substring(0, position), @"\b(while|for)\s*\([^;{}]*$")))
+		if (mapping.OutsideLoop && InLoopOver(code, position, receiver))
+			return false;
+		// a loop's condition: of a while, or of a for after its initializer
+		if (mapping.Note is ConversionCommentType note && !(mapping.NoteUnlessLoop && System.Text.RegularExpressions.Regex.IsMatch(code.Substring(0, position), @"\b(?:while\s*\([^;{}]*|for\s*\([^;{}]*;[^;{}]*)$")))
 			ConversionNotes.AddLineNote(code, position, note);
 		if (template == null)
 			return true;
@@ -290,7 +298,7 @@ internal sealed class _g1473
 		// a template with $0 replaces the receiver too; one of several operands takes parentheses where the call stands in a larger expression
 		int receiverStart = position - 1 - receiver.Length;
 		int start = template.Contains("$0") ? receiverStart : position - 1;
-		string replacement = Substitute(template, arguments, receiver);
+		string replacement = Substitute(template, arguments, receiver).Replace("$E", element);
 		bool parentheses = System.Text.RegularExpressions.Regex.IsMatch(template, @"^\.[^(]*\s(==|!=|[<>+-])\s") && !StandsAlone(code, receiverStart, close);
 		if (parentheses)
 			replacement = receiver + replacement + ")";
@@ -317,6 +325,24 @@ internal sealed class _g1473
 			bool operand = System.Text.RegularExpressions.Regex.IsMatch(template.Substring(0, m.Index), @"[-+*/%]\s*$") || System.Text.RegularExpressions.Regex.IsMatch(template.Substring(m.Index + m.Length), @"^\s*[-+*/%.\[]");
 			return operand && !System.Text.RegularExpressions.Regex.IsMatch(value, @"^([\w$.]+(\([^()]*\))?|""[^""]*"")$") ? "(" + value + ")" : value;
 		});
+
+	/// <summary>The position stands in the body of a while or for loop whose condition is the receiver's hasNext() (or the MoveNext() it became).</summary>
+	private static bool InLoopOver(string code, int position, string receiver)
+	{
+		foreach (System.Text.RegularExpressions.Match loop in System.Text.RegularExpressions.Regex.Matches(code.Substring(0, position), @"\b(?:while|for)\s*\("))
+		{
+			int close = Copyright_LorriVik_g261._g269(code, loop.Index + loop.Length - 1);
+			if (close < 0 || close > position || !System.Text.RegularExpressions.Regex.IsMatch(code.Substring(loop.Index, close - loop.Index), @"(?<![\w$.])" + System.Text.RegularExpressions.Regex.Escape(receiver) + @"\s*\.\s*(?:hasNext|MoveNext)\s*\("))
+				continue;
+			int start = close + 1;
+			while (start < code.Length && char.IsWhiteSpace(code[start]))
+				start++;
+			int end = start < code.Length && code[start] == '{' ? Copyright_LorriVik_g261._g269(code, start) : code.IndexOf(';', start);
+			if (end > position)
+				return true;
+		}
+		return false;
+	}
 
 	/// <summary>The receiver of the member at position: the operand before its '.', without a unary operator or a cast before it.</summary>
 	internal static string Receiver(string code, int position)
