@@ -336,6 +336,25 @@ internal static partial class ConversionTables
 			("matches", 1, "System.Text.RegularExpressions.Regex.IsMatch($0, \"^(?:\" + $1 + \")$\")"), ("replaceAll", 2, "System.Text.RegularExpressions.Regex.Replace($0, $1, $2)"),
 			("replaceFirst", 2, "new System.Text.RegularExpressions.Regex($1).Replace($0, $2, 1)")
 		});
+		// Java's arbitrary precision numbers are .NET's decimal and BigInteger, whose arithmetic is their operators
+		foreach (string number in new[] { "BigDecimal", "BigInteger" })
+		{
+			string net = number == "BigDecimal" ? "decimal" : "System.Numerics.BigInteger";
+			AddMembers("java.math." + number, new (string, int, string)[]
+			{
+				("add", 1, "($0 + $1)"), ("subtract", 1, "($0 - $1)"), ("multiply", 1, "($0 * $1)"), ("divide", 1, "($0 / $1)"), ("remainder", 1, "($0 % $1)"), ("negate", 0, "(-$0)"),
+				("compareTo", 1, "$0.CompareTo($1)"), ("equals", 1, "$0.Equals($1)"), ("max", 1, net + ".Max($0, $1)"), ("min", 1, net + ".Min($0, $1)"), ("abs", 0, net + ".Abs($0)"),
+				("intValue", 0, "((int)$0)"), ("longValue", 0, "((long)$0)"), ("doubleValue", 0, "((double)$0)"), ("signum", 0, "System.Math.Sign($0)")
+			});
+			staticMethodMappings[number + ".valueOf/1"] = new MemberMapping("valueOf", 1, "((" + net + ")$1)");
+		}
+		AddMembers("java.math.BigInteger", new (string, int, string)[] { ("mod", 1, "((($0 % $1) + $1) % $1)"), ("pow", 1, "System.Numerics.BigInteger.Pow($0, $1)"), ("gcd", 1, "System.Numerics.BigInteger.GreatestCommonDivisor($0, $1)") });
+		foreach ((string constant, string net) in new[] { ("BigInteger.ZERO", "System.Numerics.BigInteger.Zero"), ("BigInteger.ONE", "System.Numerics.BigInteger.One"), ("BigInteger.TWO", "((System.Numerics.BigInteger)2)"), ("BigInteger.TEN", "((System.Numerics.BigInteger)10)"), ("BigDecimal.ZERO", "decimal.Zero"), ("BigDecimal.ONE", "decimal.One"), ("BigDecimal.TEN", "10m") })
+			constantMappings[constant] = new Mapping(net);
+		// the ByteBuffer helper takes and gives .NET's unsigned byte, Java's bytes are signed
+		AddMembers("java.nio.ByteBuffer", new (string, int, string)[] { ("put", 1, ".put(unchecked((System.Byte)($1)))"), ("get", 0, "unchecked((System.SByte)$0.get())") });
+		foreach ((string charset, string net) in new[] { ("UTF_8", "UTF8"), ("US_ASCII", "ASCII"), ("ISO_8859_1", "Latin1"), ("UTF_16", "Unicode"), ("UTF_16LE", "Unicode"), ("UTF_16BE", "BigEndianUnicode") })
+			constantMappings["StandardCharsets." + charset] = new Mapping("System.Text.Encoding." + net);
 		// a wrapper's value as a primitive is its cast
 		foreach (string wrapper in new[] { "Integer", "Long", "Double", "Float", "Short", "Byte" })
 			AddMembers("java.lang." + wrapper, new (string, int, string)[] { ("intValue", 0, "((int)$0)"), ("longValue", 0, "((long)$0)"), ("doubleValue", 0, "((double)$0)"), ("floatValue", 0, "((float)$0)"), ("shortValue", 0, "((short)$0)"), ("byteValue", 0, "((sbyte)$0)") });
@@ -429,7 +448,7 @@ internal static partial class ConversionTables
 		// the Java types that members of the Java API return, for the calls of a chain and the elements of a collection
 		foreach ((string[] javaTypes, string members) in new (string[], string)[]
 		{
-			(new[] { "ArrayList", "List", "LinkedList", "Vector" }, "get/1=$1 subList/2=$0 iterator/0=Iterator<$1> listIterator/0=ListIterator<$1> size/0=int isEmpty/0=boolean contains/1=boolean indexOf/1=int getFirst/0=$1 getLast/0=$1 removeFirst/0=$1 removeLast/0=$1 peek/0=$1 poll/0=$1 pop/0=$1 stream/0=Stream<$1>"),
+			(new[] { "ArrayList", "List", "LinkedList", "Vector" }, "get/1=$1 remove/1=$1 subList/2=$0 iterator/0=Iterator<$1> listIterator/0=ListIterator<$1> size/0=int isEmpty/0=boolean contains/1=boolean indexOf/1=int getFirst/0=$1 getLast/0=$1 removeFirst/0=$1 removeLast/0=$1 peek/0=$1 poll/0=$1 pop/0=$1 stream/0=Stream<$1>"),
 			(new[] { "HashSet", "Set", "TreeSet", "Collection" }, "size/0=int isEmpty/0=boolean contains/1=boolean iterator/0=Iterator<$1> first/0=$1 last/0=$1 stream/0=Stream<$1>"),
 			(new[] { "HashMap", "Map", "TreeMap", "Hashtable", "EnumMap" }, "firstKey/0=$1 lastKey/0=$1 get/1=$2 getOrDefault/2=$2 put/2=$2 remove/1=$2 keySet/0=Set<$1> values/0=Collection<$2> entrySet/0=Set<Map.Entry<$1,$2>> containsKey/1=boolean containsValue/1=boolean size/0=int isEmpty/0=boolean"),
 			(new[] { "Map.Entry", "Entry" }, "getKey/0=$1 getValue/0=$2"),
@@ -445,6 +464,7 @@ internal static partial class ConversionTables
 			(new[] { "Arrays" }, "equals/2=boolean toString/1=String"),
 			(new[] { "Math" }, "round/1=long sqrt/1=double pow/2=double floor/1=double ceil/1=double random/0=double log/1=double exp/1=double hypot/2=double signum/1=double cbrt/1=double log10/1=double toRadians/1=double toDegrees/1=double sin/1=double cos/1=double tan/1=double atan/1=double atan2/2=double"),
 			(new[] { "Stream" }, "filter/1=$0 sorted/0=$0 sorted/1=$0 distinct/0=$0 limit/1=$0 skip/1=$0 toList/0=List<$1> ToList/0=List<$1> ToHashSet/0=Set<$1> map/1=Stream<Object> mapToInt/1=Stream<Integer> mapToDouble/1=Stream<Double> count/0=long anyMatch/1=boolean allMatch/1=boolean"),
+			(new[] { "BigDecimal", "BigInteger" }, "add/1=$0 subtract/1=$0 multiply/1=$0 divide/1=$0 remainder/1=$0 mod/1=$0 negate/0=$0 abs/0=$0 pow/1=$0 max/1=$0 min/1=$0 compareTo/1=int signum/0=int intValue/0=int longValue/0=long doubleValue/0=double valueOf/1=$0"),
 			(new[] { "StringBuilder", "StringBuffer" }, "append/1=$0 insert/2=$0 reverse/0=$0 delete/2=$0 deleteCharAt/1=$0 replace/3=$0 toString/0=String length/0=int charAt/1=char indexOf/1=int")
 		})
 			foreach (string type in javaTypes)

@@ -123,4 +123,65 @@ public class ApiTests
 		string java = "void f(String s, double d, java.util.Random r, Object o) {\n    long n = Math.round(d);\n    boolean m = s.matches(\"[a-z]+\");\n    String t = s.replaceAll(\"a(b)\", \"$1\").replaceFirst(\"x\", \"y\");\n    int k = Integer.parseInt(\"ff\", 16) + Character.getNumericValue(s.charAt(0)) + r.nextInt(10);\n    Object p = java.util.Objects.requireNonNull(o);\n}\n";
 		Assert.Equal("using System;\nusing System.Text.RegularExpressions;\n\ninternal virtual void f(string s, double d, Random r, object o)\n{\n\tlong n = (long)Math.Floor(d + 0.5);\n\tbool m = Regex.IsMatch(s, \"^(?:\" + \"[a-z]+\" + \")$\");\n\tstring t = new Regex(\"x\").Replace(Regex.Replace(s, \"a(b)\", \"$1\"), \"y\", 1);\n\tint k = Convert.ToInt32(\"ff\", 16) + (int)char.GetNumericValue(s[0]) + r.Next(10);\n\tobject p = (o ?? throw new NullReferenceException());\n}", Run.Snippet(java));
 	}
+
+	[Fact]
+	public void ALambdaGivenToTheConversionsMethodIsTypedByItsParameter()
+	{
+		string java = "class T {\n    static int apply(String s, java.util.function.Function<String, Integer> f) { return f.apply(s); }\n    static boolean test(java.util.List<String> ws, java.util.function.Predicate<String> p) { return p.test(ws.get(0)); }\n" +
+			"    void g(java.util.List<String> l) {\n        int n = apply(\"abc\", s -> s.length());\n        boolean b = test(l, w -> !w.isEmpty());\n        n = apply(\"q\", (String s) -> s.trim().length());\n    }\n}\n";
+		Assert.Contains("\t\tint n = apply(\"abc\", s => s.Length);\n\t\tbool b = test(l, w => !(w.Length == 0));\n\t\tn = apply(\"q\", (string s) => s.Trim().Length);\n", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void AnObjectOfAClassImplementingAFunctionalInterfaceIsItsMethodsGroupWhereTheInterfaceIsReceived()
+	{
+		string java = "import java.util.*;\nclass ByLen implements Comparator<String> {\n    public int compare(String a, String b) { return a.length() - b.length(); }\n}\nclass Job implements Runnable {\n    public void run() { }\n}\n" +
+			"class U {\n    static void sortWith(List<String> l, Comparator<String> c) { }\n    void f(List<String> l) {\n        Comparator<String> c = new ByLen();\n        sortWith(l, new ByLen());\n        Collections.sort(l, c);\n        new Thread(new Job()).start();\n        Runnable r = new Job();\n    }\n}\n";
+		Assert.Contains("\t\tComparison<string> c = new ByLen().Compare;\n\t\tsortWith(l, new ByLen().Compare);\n\t\tl.Sort(c);\n\t\tnew Thread(new Job().run).Start();\n\t\tAction r = new Job().run;\n", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void AClassImplementingACollectionOrMapImplementsTheDotNetInterfaceThroughItsJavaMethods()
+	{
+		string java = "class Box implements java.util.Collection<Integer> {\n    public int size() { return 0; }\n    public boolean add(Integer e) { return true; }\n    public java.util.Iterator<Integer> iterator() { return null; }\n}\n" +
+			"class Pairs implements java.util.Map<String, Integer> {\n    public Integer get(Object k) { return 0; }\n    public Integer put(String k, Integer v) { return v; }\n}\n";
+		string result = Run.Snippet(java);
+		Assert.Contains("\tpublic virtual IEnumerator<int> GetEnumerator()\n", result);
+		Assert.Contains("\tint ICollection<int>.Count => size();\n\tbool ICollection<int>.IsReadOnly => false;\n\tvoid ICollection<int>.Add(int item) => add(item);\n\tvoid ICollection<int>.Clear() => throw new NotSupportedException();\n", result);
+		Assert.Contains("\tint IDictionary<string, int>.this[string key] { get => get(key);\n\t\tset => put(key, value);\n\t}\n", result);
+		Assert.Contains("\tvoid ICollection<KeyValuePair<string, int>>.Add(KeyValuePair<string, int> item) => put(item.Key, item.Value);\n", result);
+	}
+
+	[Fact]
+	public void StringsOfCharsEntryKeysIndexesFromAnIndexAndSortingTakeJavasMeaning()
+	{
+		string java = "void f(char[] cs, java.util.List<java.util.Map.Entry<String, Integer>> es, String s, java.util.List<String> w, String[] arr) {\n    String t = String.valueOf(cs) + String.valueOf(new char[] {'o'});\n    es.sort((x, y) -> x.getKey().compareTo(y.getKey()));\n" +
+			"    int i = s.indexOf(\"ab\", 1) + s.lastIndexOf(\"ab\", 3);\n    java.util.Collections.sort(w);\n    java.util.Arrays.sort(arr);\n    w.sort(null);\n    long n = w.stream().sorted().count();\n}\n";
+		Assert.Contains("\tstring t = new string(cs) + new string(new char[] {'o'});\n\tes.Sort((x, y) => string.CompareOrdinal(x.Key, y.Key));\n\tint i = s.IndexOf(\"ab\", 1, StringComparison.Ordinal) + s.LastIndexOf(\"ab\", Math.Min(3 + \"ab\".Length - 1, s.Length - 1), StringComparison.Ordinal);\n" +
+			"\tw.Sort(string.CompareOrdinal);\n\tArray.Sort(arr, string.CompareOrdinal);\n\tw.Sort(string.CompareOrdinal);\n\tlong n = w.OrderBy(x => x, StringComparer.Ordinal).LongCount();\n", Run.Snippet(java));
+	}
+
+	[Fact]
+	public void IteratorsEnumsStreamsAndReturnedCollectionsTakeTheirDotNetForms()
+	{
+		string java = "import java.util.*;\nimport java.util.stream.*;\nclass T {\n    enum Level { LOW, HIGH }\n    record Item(String name, int qty) { }\n    static Level pick() { return Level.HIGH; }\n    static Map<String, Integer> counts() {\n        Map<String, Integer> m = new TreeMap<>();\n        return m;\n    }\n" +
+			"    void f(List<String> names, List<Item> items, Set<String> words) {\n        Iterator<String> it = names.iterator();\n        String first = it.next();\n        while (it.hasNext()) first += it.next();\n        for (Iterator<String> j = names.iterator(); j.hasNext(); ) first += j.next();\n" +
+			"        int o = Level.HIGH.ordinal() + pick().ordinal() + Level.values()[1].name().length();\n        List<Integer> lens = names.stream()\n            .map(s -> s.length())\n            .collect(Collectors.toList());\n" +
+			"        int n = new HashSet<>(words).stream().map(w -> w.length()).collect(Collectors.toList()).size();\n        List<String> desc = names.stream().sorted((a, b) -> b.compareTo(a)).collect(Collectors.toList());\n        long big = items.stream().filter(x -> x.qty() > 1).count() + items.get(0).qty();\n        Map<String, Integer> c = counts();\n    }\n}\n";
+		string result = Run.Snippet(java);
+		Assert.Contains("\tinternal static SortedDictionary<string, int> counts()\n", result);
+		Assert.Contains("\t\t//" + ConverterOptions.TaskMessage + "Java iterators are only converted within the context of 'while' and 'for' loops:\n\t\tstring first = (it.MoveNext() ? it.Current : throw new InvalidOperationException());\n\t\twhile (it.MoveNext()) first += it.Current;\n\t\tfor (IEnumerator<string> j = names.GetEnumerator(); j.MoveNext(); ) first += j.Current;\n" +
+			"\t\tint o = ((int)Level.HIGH) + ((int)pick()) + Enum.GetValues<Level>()[1].ToString().Length;\n\t\tList<int> lens = names\n\t\t.Select(s => s.Length)\n\t\t.ToList();\n\t\tint n = new HashSet<string>(words).Select(w => w.Length).ToList().Count;\n" +
+			"\t\tList<string> desc = names.OrderBy(x => x, Comparer<string>.Create((a, b) => string.CompareOrdinal(b, a))).ToList();\n\t\tlong big = items.Where(x => x.qty > 1).LongCount() + items[0].qty;\n\t\tSortedDictionary<string, int> c = counts();\n", result);
+	}
+
+	[Fact]
+	public void BoundReferencesArbitraryPrecisionNumbersCharsetsAndByteBuffersTakeTheirDotNetForms()
+	{
+		string java = "import java.math.*;\nimport java.nio.charset.StandardCharsets;\nclass T {\n    void f(java.util.List<String> log, java.util.Map<String, Integer> m, java.util.List<String> q, java.nio.ByteBuffer buf) {\n    java.util.function.Consumer<String> c = log::add;\n    java.util.function.BiConsumer<String, Integer> put = m::put;\n" +
+			"    BigDecimal d = new BigDecimal(\"12\").add(BigDecimal.ONE);\n    BigInteger n = BigInteger.valueOf(5).multiply(BigInteger.TEN);\n    int k = q.remove(0).length();\n" +
+			"    byte[] raw = \"h\".getBytes(StandardCharsets.UTF_8);\n    buf.put((byte) 9);\n    byte a = buf.get();\n}\n}\n";
+		Assert.Contains("\t\tAction<string> c = (p1) => log.Add(p1);\n\t\tAction<string, int> put = (p1, p2) => m[p1] = p2;\n\t\tdecimal d = ((decimal.Parse(\"12\", System.Globalization.CultureInfo.InvariantCulture)) + decimal.One);\n\t\tBigInteger n = (((BigInteger)5) * ((BigInteger)10));\n" +
+			"\t\tint k = q.RemoveAndReturn(0).Length;\n\t\tsbyte[] raw = \"h\".GetBytes(Encoding.UTF8);\n\t\tbuf.put(unchecked((byte)((sbyte) 9)));\n\t\tsbyte a = unchecked((sbyte)buf.get());\n", Run.Snippet(java));
+	}
 }

@@ -373,7 +373,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method))))), type, method));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(method, FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method))))), type, method));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// a local's annotation, which C# has no attribute of: Java's own go, the others under their note
 		bool[] annotated = JavaParser.CodeMask(body);
@@ -408,20 +408,28 @@ internal static class CSharpBuilder
 				body = body.Substring(0, dot - array.Length) + "((" + arrayType + ")" + array + ".Clone())" + body.Substring(dot + 6 + call.Length);
 			else
 			{
-				string before = body;
+				string before = body, member = name;
 				TypeMapping.ApplyTypeRules(ref body, ref name, dot + 1);
 				// a rule that rewrote its receiver too (a template with $0) moved the receiver's own calls: they are read next
 				if (body != before && string.CompareOrdinal(body, 0, before, 0, dot) != 0)
 				{
-					// from the end of what it rewrote
-					int same = 0;
+					// from the end of what it rewrote, before the member it wrote itself
+					int same = 0, start = 0;
 					while (same < before.Length - dot && body[^(same + 1)] == before[^(same + 1)])
 						same++;
-					dot = body.Length - same;
+					while (start < dot && body[start] == before[start])
+						start++;
+					int own = body.IndexOf("." + member, start, Math.Max(0, body.Length - same - start), StringComparison.Ordinal);
+					dot = own >= 0 ? own : body.Length - same;
 				}
 			}
 		}
 		ConversionContext.Current.RulesText = null;
+		// an arbitrary precision number of its text is parsed, of a number converted, once its calls are mapped
+		body = Regex.Replace(body, @"\bnew\s+(?:java\.math\.)?(BigDecimal|BigInteger)\s*\(([^(),]*(?:\([^()]*\)[^(),]*)*)\)", m => !JavaParser.CodeMask(body)[m.Index] ? m.Value
+			: m.Groups[2].Value.Trim().StartsWith('"') || ConversionContext.Current.TypeOf(m.Groups[2].Value) is "String" or "java.lang.String"
+			? (m.Groups[1].Value == "BigDecimal" ? "decimal.Parse(" + m.Groups[2].Value.Trim() + ", System.Globalization.CultureInfo.InvariantCulture)" : "System.Numerics.BigInteger.Parse(" + m.Groups[2].Value.Trim() + ")")
+			: "((" + (m.Groups[1].Value == "BigDecimal" ? "decimal" : "System.Numerics.BigInteger") + ")" + m.Groups[2].Value.Trim() + ")");
 		body = StatementConverter.Convert(ConversionNotes.WriteLineNotes(StaticMembers(StaticCalls(body)))) + "\r\n";
 		if (method.IsConstructor && IsEnumClass(type))
 			body += "\r\n" + EnumConstructorEnd("\r\n");
@@ -609,7 +617,7 @@ internal static class CSharpBuilder
 	/// ("Integer::parseInt" gives "int.Parse"), a bound one on its object ("System.out::println"
 	/// gives "Console.WriteLine", "this::f" gives "f"). One on an arbitrary object of a type stays, under its note.
 	/// </summary>
-	private static string MethodReferences(string body)
+	private static string MethodReferences(JavaMember method, string body)
 	{
 		bool[] code = JavaParser.CodeMask(body);
 		return Regex.Replace(body, @"(?<![\w$.])([A-Za-z_$][\w$]*(?:\.[A-Za-z_$][\w$]*)*)\s*::\s*([A-Za-z_$][\w$]*)", m =>
@@ -624,6 +632,19 @@ internal static class CSharpBuilder
 			{
 				string[] parameters = Enumerable.Range(1, regrouped.Arity).Select(i => "p" + i).ToArray();
 				return "(" + string.Join(", ", parameters) + ") -> " + _g1473.Substitute(regrouped.Template, parameters, "");
+			}
+			// one of an object of the Java API is the lambda of its call, which takes the call's mapping, of as many parameters as the interface received has
+			string javaType = mapped.Length > 0 || qualifier is "this" or "super" ? "" : ConversionTables.QualifiedJavaName(ConversionContext.Current.TypeOf(qualifier).Split('<')[0].Trim());
+			if (javaType.StartsWith("java.", StringComparison.Ordinal))
+			{
+				List<string> received = PassConverter.FunctionalParameters(ReceivingType(body.Substring(0, m.Index).TrimEnd(), method, code));
+				List<int> arities = ConversionTables.GetMemberMappings(javaType).Where(x => x.Member == member).Select(x => x.Arity).Distinct().ToList();
+				int arity = received?.Count ?? (arities.Count == 1 ? arities[0] : -1);
+				if (arity >= 0)
+				{
+					string[] parameters = Enumerable.Range(1, arity).Select(i => "p" + i).ToArray();
+					return "(" + string.Join(", ", parameters) + ") -> " + qualifier + "." + member + "(" + string.Join(", ", parameters) + ")";
+				}
 			}
 			return mapped.Length > 0 ? mapped : qualifier == "this" ? member : qualifier == "super" ? "base." + member : qualifier + "." + member;
 		});

@@ -246,7 +246,7 @@ internal static class PassConverter
 	}
 
 	/// <summary>The types of the parameters of a functional type's lambda: a Java API functional interface's, a Comparator's, or the conversion's delegate's.</summary>
-	private static List<string> FunctionalParameters(string type)
+	internal static List<string> FunctionalParameters(string type)
 	{
 		int generic = type.IndexOf('<');
 		string name = (generic < 0 ? type : type.Substring(0, generic)).Trim();

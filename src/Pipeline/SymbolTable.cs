@@ -356,6 +356,9 @@ internal sealed class _g1473
 			if (close > 0 && close < receiver.Length - 1 && receiver[close + 1] != '.')
 				receiver = receiver.Substring(close + 1).Trim();
 		}
+		// a creation's 'new', which the operand leaves before it
+		if (receiver.Length > 0 && position - 1 - receiver.Length >= 0 && System.Text.RegularExpressions.Regex.Match(code.Substring(0, position - 1 - receiver.Length), @"(?<![\w$.])new\s+$") is { Success: true } creation)
+			receiver = code.Substring(creation.Index, position - 1 - creation.Index);
 		return receiver;
 	}
 
