@@ -123,4 +123,44 @@ public class OptionTests
 			ConverterOptions.Comment_code_tag = "com";
 		}, () => Assert.Equal("internal virtual void f()\n{\n\t//int y = 2;\n\tint x = 1;\n}", Run.Snippet(java)));
 	}
+
+	[Fact]
+	public void BrokenLinesKeepADoWhilesTailAndATrailingCommentWhole()
+	{
+		string java = "void f(int a, int b, int x, int y) {\n    do { a--; } while (a > 0 && b > 0);\n    System.out.println(\"left \" + \"right\"); // was \"a\" + \"b\"\n    if (x > 0 && y > 0 && a > 0) // a && b\n        x++;\n}\n";
+		Run.WithSettings(() => (ConverterOptions.BreakControlStructures, ConverterOptions.BreakStringConcatenation) = (true, true),
+			() => Assert.Contains("\twhile (a > 0\n\t\t&& b > 0);\n\tConsole.WriteLine(\"left \"\n\t\t+ \"right\"); // was \"a\" + \"b\"\n\tif (x > 0\n\t\t&& y > 0\n\t\t&& a > 0) // a && b\n", Run.Snippet(java)));
+	}
+
+	[Fact]
+	public void ConflictingNamesAreDistinctAndRenamedOnEveryReceiver()
+	{
+		string java = "class Pin {\n    int Pin = 1;\n    int Pin() { return Pin + 1; }\n}\nclass M5 {\n    int size = 3;\n    int size() { return size; }\n    public String ToString() { return \"T\"; }\n    public String toString() { return \"t\"; }\n    static M5 make() { return new M5(); }\n    int f() { return new M5().size + make().size + size() + new M5().ToString().length(); }\n}\n";
+		string result = Run.Snippet(java);
+		Assert.Contains("\tinternal int Pin_Conflict_Conflict = 1;\n", result);
+		Assert.Contains("\tinternal virtual int Pin_Conflict()\n\t{\n\t\treturn Pin_Conflict_Conflict + 1;\n", result);
+		Assert.Contains("\t\treturn new M5().size_Conflict + make().size_Conflict + size() + new M5().ToString_Conflict().Length;\n", result);
+	}
+
+	[Fact]
+	public void TheCastFormOfAnUnsignedShiftUnchecksConstantsTakesLongsAndReadsItsTargetOnce()
+	{
+		Assert.Equal("internal virtual void f(int[] a, int i)\n{\n\tint x = (int)(unchecked((uint)M) >> 28);\n\tlong z = (long)(unchecked((ulong)long.MinValue) >> 63);\n\t{\n\t\tref int shifted = ref a[i++];\n\t\tshifted = (int)((uint)shifted >> 1);\n\t}\n}",
+			Run.Snippet("void f(int[] a, int i) {\n    int x = M >>> 28;\n    long z = Long.MIN_VALUE >>> 63;\n    a[i++] >>>= 1;\n}\n"));
+	}
+
+	[Fact]
+	public void TheFilesPrefixStandsOnLinesOfItsOwn()
+	{
+		Run.WithSettings(() =>
+		{
+			System.IO.Directory.CreateDirectory(AppCore._g252);
+			System.IO.File.WriteAllText(System.IO.Path.Combine(AppCore._g252, "settings.txt"), "add_to_top_of_files\t// header\n");
+		}, () =>
+		{
+			string folder = Run.Folder(out _, ("H.java", "class H { }\n", null));
+			Assert.Equal("// header\ninternal class H\n{\n}\n", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "H.cs")));
+			System.IO.Directory.Delete(folder, true);
+		});
+	}
 }

@@ -812,12 +812,31 @@ public static partial class ConverterOptions
     internal static void FormatLine(ref string line, List<string> codeLines, int lineIndex)
     {
         bool pythonMethodDeclaration = Common.AppCore.IsPython && line.TrimStart().StartsWith("def ");
+        // A comment at the end of the code is no part of it: it is broken with none of it, and
+        // stays whole at the end of the last line the code is broken into.
+        string comment = "";
+        for (int i = line.IndexOf("//", StringComparison.Ordinal); i > 0; i = line.IndexOf("//", i + 2, StringComparison.Ordinal))
+        {
+            if (!TextScanner.IsInsideLiteral(line, i) && line[..i].Trim().Length > 0)
+            {
+                comment = line[i..];
+                line = line[..i].TrimEnd();
+                break;
+            }
+        }
+        int count = codeLines.Count;
         // Each step reads its own settings, so the preview methods change those settings before
         // calling here and put them back afterwards.
         BreakControlStructure(ref line, codeLines, lineIndex);
         BreakMethodDeclaration(ref line, codeLines, lineIndex, pythonMethodDeclaration);
         BreakMethodCall(ref line, codeLines, lineIndex, pythonMethodDeclaration);
         BreakStringConcatenationLine(ref line, codeLines, lineIndex);
+        if (comment.Length == 0)
+            return;
+        if (codeLines.Count > count)
+            codeLines[lineIndex + codeLines.Count - count] += " " + comment;
+        else
+            line += " " + comment;
     }
 
     private static void BreakControlStructure(ref string line, List<string> codeLines, int lineIndex)
@@ -843,7 +862,9 @@ public static partial class ConverterOptions
                     // A do-while tail starts with '}', which is one extra character before the
                     // condition. The depth check below measures such a line with that brace
                     // removed.
-                    bool doWhile = compactLine.StartsWith("}while(", StringComparison.Ordinal);
+                    // so is the tail of a do-while on a line of its own, which ends with ';'
+                    bool doWhileBrace = compactLine.StartsWith("}while(", StringComparison.Ordinal);
+                    bool doWhile = doWhileBrace || compactLine.StartsWith("while(", StringComparison.Ordinal) && compactLine.EndsWith(");", StringComparison.Ordinal);
                     var conditions = new List<string>();
                     int startOfCondition = 0;
                     // The count starts at 1 because the text before the first top-level operator
@@ -868,7 +889,7 @@ public static partial class ConverterOptions
                             // Only operators directly inside the condition parentheses (depth 1)
                             // split the line. Operators nested in calls or sub-expressions stay
                             // inside their condition.
-                            if ((!doWhile && Copyright_LorriVik_g261.GetParenthesisDepth(line, position) == 1) || (doWhile && Copyright_LorriVik_g261.GetParenthesisDepth(line.Trim()[1..], position) == 1))
+                            if ((!doWhileBrace && Copyright_LorriVik_g261.GetParenthesisDepth(line, position) == 1) || (doWhileBrace && Copyright_LorriVik_g261.GetParenthesisDepth(line.Trim()[1..], position) == 1))
                             {
                                 conditionsCount++;
                                 // When the second condition is found, the position of the first

@@ -361,9 +361,9 @@ internal static class CommonConversion
 	/// <summary>Writes the text in the encoding, with its byte order mark when the encoding has one.</summary>
 	public static void WriteFileWithEncoding(string path, string text, Encoding encoding)
 	{
-		// the option's text stands at the top of the file, in its line breaks
+		// the option's text stands on lines of its own at the top of the file, in its line breaks
 		if (Options.ConverterOptions.FilesPrefix.Length > 0)
-			text = Regex.Replace(Options.ConverterOptions.FilesPrefix, "\r\n|\r|\n", JavaParser.NewLineOf(text)) + text;
+			text = Regex.Replace(Options.ConverterOptions.FilesPrefix + (Regex.IsMatch(Options.ConverterOptions.FilesPrefix, "[\r\n]$") ? "" : "\n"), "\r\n|\r|\n", JavaParser.NewLineOf(text)) + text;
 		text = OutputCleanup.OutputLineBreaks(text);
 		File.WriteAllText(path, text, encoding);
 		WrittenFiles.Add((path, encoding));

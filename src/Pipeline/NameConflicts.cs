@@ -43,6 +43,10 @@ internal static class NameConflicts
 	{
 		renames ??= ConversionContext.AllTypes.SelectMany(t => Find(t).Where(c => !IsEntryPoint(c.Member)).Select(c => (t.FullName, c.Member.Name, c.Member.Kind == StatementKind.FieldDeclaration,
 			c.Member.Kind == StatementKind.FieldDeclaration ? Options.ConverterOptions.GetFieldName(c.Member.Name, "", true, true) : Options.ConverterOptions.GetMethodName(c.Member.Name, "", true, true)))).Distinct().ToList();
+		// a field that would take the new name of a method of its type (both named like the type) is renamed once more
+		for (int i = 0; i < renames.Count; i++)
+			if (renames[i].IsField && renames.Any(r => !r.IsField && r.Type == renames[i].Type && r.NewName == renames[i].NewName))
+				renames[i] = (renames[i].Type, renames[i].Name, true, Options.ConverterOptions.GetFieldName(renames[i].NewName, "", true, true));
 		string text = unit.Text;
 		SortedDictionary<int, (int Length, string Name)> edits = new();
 		// a class named like the entry point it holds, and the uses of its name that are no member's
@@ -92,7 +96,7 @@ internal static class NameConflicts
 		ReferenceAnalyzer.GetReferenceBounds(text.Substring(lineStart, after - lineStart), name, position - lineStart, out string qualifier, out _, out _);
 		// an operand before the qualifier that it reads too ("(T x : xs) t += x" for "x") leaves the receiver alone
 		if (!Regex.IsMatch(qualifier, @"^[\w$.]+$") && position > 0 && text[position - 1] == '.')
-			qualifier = _g1473.Receiver(text, position);
+			qualifier = _g1473.Receiver(text.Substring(lineStart, after - lineStart), position - lineStart);
 		List<string> owners = new();
 		if (qualifier.Length == 0 || qualifier == "this")
 		{

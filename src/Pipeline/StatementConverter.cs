@@ -179,13 +179,20 @@ internal static class StatementConverter
 			if (left.Length == 0 || end <= rightStart || line.Substring(rightStart, end - rightStart).Trim().Length == 0)
 				continue;
 			string right = line.Substring(rightStart, end - rightStart).Trim();
-			bool isLong = ConversionContext.Current.TypeOf(left) is "long" or "Long" || _g2090.Copyright_LorriVik_g1921(left, out string inferred, out _, out _, false, false) && inferred == "long";
-			string operand = Scanner.IsValidIdentifierName(left.Replace(".", "")) ? left : "(" + left + ")";
-			// a negative constant is cast unchecked
+			bool isLong = ConversionContext.Current.TypeOf(left) is "long" or "Long" || _g2090.Copyright_LorriVik_g1921(left, out string inferred, out _, out _, false, false) && inferred == "long"
+				|| Regex.IsMatch(left, @"^(?:long\.(?:Min|Max)Value|Long\.(?:MIN|MAX)_VALUE|\(?\s*-?\s*\d+[lL]\)?)$");
+			// an assignment to a target that has side effects (an index's increment, a call) reads and writes it once, through a reference
+			bool once = assignment && Regex.IsMatch(left, @"\+\+|--|\(") && Regex.IsMatch(line.Substring(end), @"^\s*;\s*$") && line.Substring(0, line.LastIndexOf(left, i, System.StringComparison.Ordinal)).Trim().Length == 0;
+			string target = once ? "shifted" : left;
+			string operand = Scanner.IsValidIdentifierName(target.Replace(".", "")) ? target : "(" + target + ")";
+			// a negative constant, a literal or a constant's name, is cast unchecked
 			string cast = "(" + (isLong ? "ulong" : "uint") + ")" + operand;
-			string shift = "(" + (isLong ? "long" : "int") + ")(" + (Regex.IsMatch(left, @"^\(?\s*-\s*\d") ? "unchecked(" + cast + ")" : cast) + " >> " + right + ")";
+			string shift = "(" + (isLong ? "long" : "int") + ")(" + (Regex.IsMatch(left, @"^\(?\s*-\s*\d|^[A-Z][\w$.]*$|^(?:int|long)\.M") ? "unchecked(" + cast + ")" : cast) + " >> " + right + ")";
 			int start = line.LastIndexOf(left, i, System.StringComparison.Ordinal);
-			line = line.Substring(0, start) + (assignment ? left + " = " + shift : shift) + line.Substring(end);
+			if (once)
+				line = line.Substring(0, start) + "{ ref " + (isLong ? "long" : "int") + " shifted = ref " + left + "; shifted = " + shift + "; }";
+			else
+				line = line.Substring(0, start) + (assignment ? left + " = " + shift : shift) + line.Substring(end);
 		}
 		return line;
 	}
