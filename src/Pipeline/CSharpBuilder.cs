@@ -495,7 +495,8 @@ internal static class CSharpBuilder
 		if (Regex.IsMatch(before, @"\breturn$"))
 			return method.Type;
 		if (Regex.IsMatch(before, @"[^=!<>]=$"))
-			return context.TypeOf(Code_Conversion_Core.ExpressionScanner.GetLeftOperand(before, before.Length - 1, OperationPrecedence.UnaryOps));
+			return context.TypeOf(Regex.Match(before, @"(?<![\w$.])(?:[\w$]+(?:\[[^\[\]]*\])*\.)*[\w$]+(?:\[[^\[\]]*\])*\s*=$") is { Success: true } assigned ? assigned.Value.TrimEnd('=').Trim()
+				: Code_Conversion_Core.ExpressionScanner.GetLeftOperand(before, before.Length - 1, OperationPrecedence.UnaryOps));
 		// an argument: the call it is passed to, and its position
 		int open = before.Length - 1, depth = 0, index = 0;
 		for (; open >= 0; open--)

@@ -70,7 +70,13 @@ internal static class PassConverter
 				case ConversionPasses.Members:
 					type.FieldTypes.Clear();
 					foreach (JavaMember field in type.Members.Where(m => m.Kind == StatementKind.FieldDeclaration))
+					{
 						type.FieldTypes[field.Name] = field.Type;
+						// the further declarators of the declaration ("Node<T> left, right;") are of its type
+						foreach (string declarator in JavaParser.SplitTopLevel(unit.Text.Substring(field.TypeStart, System.Math.Max(0, field.HeaderEnd - field.TypeStart)), ',').Skip(1))
+							if (Regex.Match(declarator, @"^\s*([A-Za-z_$][\w$]*)\s*(=|;|$)") is { Success: true } further)
+								type.FieldTypes.TryAdd(further.Groups[1].Value, field.Type);
+					}
 					if (type.RecordComponents != null)
 						foreach (string component in JavaParser.SplitTopLevel(type.RecordComponents, ','))
 							type.FieldTypes[JavaParser.SplitDeclaration(component).Name] = JavaParser.SplitDeclaration(component).Type;

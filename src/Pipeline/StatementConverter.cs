@@ -187,7 +187,7 @@ internal static class StatementConverter
 			string operand = Scanner.IsValidIdentifierName(target.Replace(".", "")) ? target : "(" + target + ")";
 			// a negative constant, a literal or a constant's name, is cast unchecked
 			string cast = "(" + (isLong ? "ulong" : "uint") + ")" + operand;
-			string shift = "(" + (isLong ? "long" : "int") + ")(" + (Regex.IsMatch(left, @"^\(?\s*-\s*\d|^[A-Z][\w$.]*$|^(?:int|long)\.M") ? "unchecked(" + cast + ")" : cast) + " >> " + right + ")";
+			string shift = "(" + (isLong ? "long" : "int") + ")(" + (Regex.IsMatch(left, @"^\(?\s*-?\s*(?:\d[\w.]*|[A-Z][\w$.]*|(?:int|long)\.M\w*)\s*\)?$") ? "unchecked(" + cast + ")" : cast) + " >> " + right + ")";
 			int start = line.LastIndexOf(left, i, System.StringComparison.Ordinal);
 			if (once)
 				line = line.Substring(0, start) + "{ ref " + (isLong ? "long" : "int") + " shifted = ref " + left + "; shifted = " + shift + "; }";
