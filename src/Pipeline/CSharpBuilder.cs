@@ -20,53 +20,16 @@ internal static class CSharpBuilder
 
 	public static string Build(JavaUnit unit)
 	{
-		string renamed = NameConflicts.Rename(unit);
-		if (renamed != unit.Text)
+		// the rewrites of the Java text, each read again by the recording phases before the next
+		foreach (Func<JavaUnit, string> step in new Func<JavaUnit, string>[] { NameConflicts.Rename, PropertyConversion.Rewrite, Wildcards, LambdasOfInterfaces, AbstractInterfaceMembers, InnerClasses,
+			u => JavaLiterals(ArrayDeclarations(CollectionInitializers(AnonymousClasses(u)))), ReturnedCollections, NullableWrappers })
 		{
-			unit = ConversionContext.UnitFor(renamed, unit.File);
-			PassConverter.RecordAll(unit);
-		}
-		renamed = PropertyConversion.Rewrite(unit);
-		if (renamed != unit.Text)
-		{
-			unit = ConversionContext.UnitFor(renamed, unit.File);
-			PassConverter.RecordAll(unit);
-		}
-		if (Wildcards(unit) is string withoutWildcards && withoutWildcards != unit.Text)
-		{
-			unit = ConversionContext.UnitFor(withoutWildcards, unit.File);
-			PassConverter.RecordAll(unit);
-		}
-		if (LambdasOfInterfaces(unit) is string withoutLambdas && withoutLambdas != unit.Text)
-		{
-			unit = ConversionContext.UnitFor(withoutLambdas, unit.File);
-			PassConverter.RecordAll(unit);
-		}
-		if (AbstractInterfaceMembers(unit) is string withAbstractMembers && withAbstractMembers != unit.Text)
-		{
-			unit = ConversionContext.UnitFor(withAbstractMembers, unit.File);
-			PassConverter.RecordAll(unit);
-		}
-		if (InnerClasses(unit) is string withOuterInstances && withOuterInstances != unit.Text)
-		{
-			unit = ConversionContext.UnitFor(withOuterInstances, unit.File);
-			PassConverter.RecordAll(unit);
-		}
-		string withoutAnonymousClasses = JavaLiterals(ArrayDeclarations(CollectionInitializers(AnonymousClasses(unit))));
-		if (withoutAnonymousClasses != unit.Text)
-		{
-			unit = ConversionContext.UnitFor(withoutAnonymousClasses, unit.File);
-			PassConverter.RecordAll(unit);
-		}
-		if (ReturnedCollections(unit) is string withReturned && withReturned != unit.Text)
-		{
-			unit = ConversionContext.UnitFor(withReturned, unit.File);
-			PassConverter.RecordAll(unit);
-		}
-		if (NullableWrappers(unit) is string withNullables && withNullables != unit.Text)
-		{
-			unit = ConversionContext.UnitFor(withNullables, unit.File);
-			PassConverter.RecordAll(unit);
+			string rewritten = step(unit);
+			if (rewritten != unit.Text)
+			{
+				unit = ConversionContext.UnitFor(rewritten, unit.File);
+				PassConverter.RecordAll(unit);
+			}
 		}
 		ConversionContext.Current.PackageName = unit.Package;
 		ConversionContext.Current.UsesLinq = false;
