@@ -1591,9 +1591,18 @@ internal static class CSharpBuilder
 	{
 		bool[] code = JavaParser.CodeMask(text);
 		List<Edit> edits = new();
+		// the constants of the text, which C# reads as constants too: static finals and final locals of literals
+		Dictionary<string, (Int128 Value, bool IsLong)> constants = new();
+		foreach (Match constant in Regex.Matches(text, @"\bfinal\s+(int|long|short|byte)\s+([A-Za-z_$][\w$]*)\s*=\s*(?=[^;]+;)"))
+			if (code[constant.Index] && new ConstantArithmetic(text, code, constant.Index + constant.Length, constants) is var initializer && initializer.Expression(out Int128 value, out bool isLong)
+				&& Regex.IsMatch(text.Substring(initializer.Position), @"^\s*;"))
+				constants[constant.Groups[2].Value] = (value, isLong || constant.Groups[1].Value == "long");
 		for (int i = 0; i < text.Length; i++)
 		{
-			if (!code[i] || !(char.IsDigit(text[i]) || text[i] is '(' or '-' or 'I' or 'L') || i > 0 && (Scanner.IsNameChar(text[i - 1]) || text[i - 1] == '.'))
+			if (!code[i] || !(char.IsDigit(text[i]) || text[i] is '(' or '-' || char.IsLetter(text[i])) || i > 0 && (Scanner.IsNameChar(text[i - 1]) || text[i - 1] == '.'))
+				continue;
+			// a name: the wrappers' bounds, or a constant's
+			if (char.IsLetter(text[i]) && !(Regex.Match(text.Substring(i, Math.Min(64, text.Length - i)), @"^(?:(?:Integer|Long)\.(?:MAX|MIN)_VALUE|(?:[A-Z][\w$]*\.)?([A-Za-z_$][\w$]*))") is { Success: true } name && (name.Groups[1].Length == 0 || constants.ContainsKey(name.Groups[1].Value))))
 				continue;
 			int before = i - 1;
 			while (before >= 0 && char.IsWhiteSpace(text[before]))
@@ -1601,7 +1610,7 @@ internal static class CSharpBuilder
 			// an operand of a larger expression that is not constant, or of a call or cast
 			if (before >= 0 && (")].+-*/%".IndexOf(text[before]) >= 0 || Scanner.IsNameChar(text[before]) && !Regex.IsMatch(text.Substring(Math.Max(0, before - 6), Math.Min(7, before + 1)), @"(^|[^\w$])return$")))
 				continue;
-			ConstantArithmetic expression = new(text, code, i);
+			ConstantArithmetic expression = new(text, code, i, constants);
 			if (!expression.Expression(out _, out _) || !expression.Overflowed)
 				continue;
 			int end = expression.Position;
@@ -1626,7 +1635,9 @@ internal static class CSharpBuilder
 		public int Position { get; private set; }
 		public bool Overflowed { get; private set; }
 
-		public ConstantArithmetic(string text, bool[] code, int start) => (this.text, this.code, Position) = (text, code, start);
+		private readonly Dictionary<string, (Int128 Value, bool IsLong)> constants;
+
+		public ConstantArithmetic(string text, bool[] code, int start, Dictionary<string, (Int128, bool)> constants) => (this.text, this.code, Position, this.constants) = (text, code, start, constants);
 
 		private char Next()
 		{
@@ -1701,6 +1712,14 @@ internal static class CSharpBuilder
 				return true;
 			}
 			Match operand = Regex.Match(text.Substring(Position, Math.Min(24, text.Length - Position)), @"^(?:(Integer|Long)\.(MAX|MIN)_VALUE|0[xX]([\da-fA-F_]+)|0[bB]([01_]+)|(\d[\d_]*))([lL])?(?![\w$.])");
+			// a constant's name, qualified by its class or not
+			Match name = operand.Success ? Match.Empty : Regex.Match(text.Substring(Position, Math.Min(64, text.Length - Position)), @"^(?:[A-Z][\w$]*\.)?([A-Za-z_$][\w$]*)(?![\w$.(])");
+			if (name.Success && constants.TryGetValue(name.Groups[1].Value, out (Int128 Value, bool IsLong) known))
+			{
+				Position += name.Length;
+				(value, isLong) = known;
+				return true;
+			}
 			if (!operand.Success)
 				return false;
 			Position += operand.Length;

@@ -185,9 +185,9 @@ internal static class StatementConverter
 			bool once = assignment && Regex.IsMatch(left, @"\+\+|--|\(") && Regex.IsMatch(line.Substring(end), @"^\s*;\s*$") && line.Substring(0, line.LastIndexOf(left, i, System.StringComparison.Ordinal)).Trim().Length == 0;
 			string target = once ? "shifted" : left;
 			string operand = Scanner.IsValidIdentifierName(target.Replace(".", "")) ? target : "(" + target + ")";
-			// a negative constant, a literal or a constant's name, is cast unchecked
+			// a constant, which may be negative, is cast unchecked: one of literals and constants' names alone
 			string cast = "(" + (isLong ? "ulong" : "uint") + ")" + operand;
-			string shift = "(" + (isLong ? "long" : "int") + ")(" + (Regex.IsMatch(left, @"^\(?\s*-?\s*(?:\d[\w.]*|[A-Z][\w$.]*|(?:int|long)\.M\w*)\s*\)?$") ? "unchecked(" + cast + ")" : cast) + " >> " + right + ")";
+			string shift = "(" + (isLong ? "long" : "int") + ")(" + (!Regex.IsMatch(Regex.Replace(left, @"\b(?:int|long)\.", ""), @"(?<![\w$.])[a-z_$]") ? "unchecked(" + cast + ")" : cast) + " >> " + right + ")";
 			int start = line.LastIndexOf(left, i, System.StringComparison.Ordinal);
 			if (once)
 				line = line.Substring(0, start) + "{ ref " + (isLong ? "long" : "int") + " shifted = ref " + left + "; shifted = " + shift + "; }";
