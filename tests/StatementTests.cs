@@ -244,6 +244,8 @@ public class StatementTests
 	{
 		Assert.Equal("internal virtual void f(int x)\n{\n\tlong h = unchecked((long)0x9E3779B97F4A7C15L);\n\tlong g = 0x7FL;\n\tint m = unchecked(int.MaxValue + 1);\n\tlong n = int.MinValue - 1L;\n\tint k = x * 60 * 60 * 24 * 1000 * 365;\n\tint d = unchecked(60 * 60 * 24 * 1000 * 365) + x;\n\tstring s = \"a\" + int.MaxValue + 1;\n}",
 			Run.Snippet("void f(int x) {\n    long h = 0x9E3779B97F4A7C15L;\n    long g = 0x7FL;\n    int m = Integer.MAX_VALUE + 1;\n    long n = Integer.MIN_VALUE - 1L;\n    int k = x * 60 * 60 * 24 * 1000 * 365;\n    int d = 60 * 60 * 24 * 1000 * 365 + x;\n    String s = \"a\" + Integer.MAX_VALUE + 1;\n}\n"));
+		// a constant's name is read as its value
+		Assert.Equal("internal virtual void f()\n{\n\tconst int H = 0x7FFFFFFF;\n\tint q = unchecked(H + 1);\n\tint w = (int)(unchecked((uint)(1 << 31)) >> 1);\n}", Run.Snippet("void f() {\n    final int H = 0x7FFFFFFF;\n    int q = H + 1;\n    int w = 1 << 31 >>> 1;\n}\n"));
 	}
 
 	[Fact]
