@@ -349,7 +349,7 @@ internal static class CSharpBuilder
 			return "";
 		});
 		// the library of a native method is named by its DllImport attribute: its loading stays, commented out, under the note
-		body = Regex.Replace(body, @"(?<![\w$.])(?:java\.lang\.)?System\s*\.\s*loadLibrary\s*\([^;]*\)\s*;", m => JavaParser.CodeMask(body)[m.Index] ? "//" + m.Value : m.Value);
+		body = ConversionNotes.LoadLibrary.Replace(body, m => JavaParser.CodeMask(body)[m.Index] ? "//" + m.Value : m.Value);
 		// the types of the locals and fields, and those the calls and elements of an expression may have
 		TypeMapping.AddRulesForTypes(method.Locals.Values.Concat(type.FieldTypes.Values).Concat(ConversionTables.KnownNames).Distinct().ToList());
 		// from the last call to the first, so that a call's receiver is still Java when the call is mapped;
@@ -1103,7 +1103,8 @@ internal static class CSharpBuilder
 		return attributes + header + where;
 	}
 
-	private static readonly Regex anonymousClass = new(@"\bnew\s+([A-Za-z_$][\w$.]*(?:<[^<>]*>)?)\s*\(([^()]*)\)\s*\{");
+	/// <summary>The creation of an anonymous class: its type, its arguments and the '{' of its body.</summary>
+	internal static readonly Regex AnonymousClass = new(@"\bnew\s+([A-Za-z_$][\w$.]*(?:<[^<>]*>)?)\s*\(([^()]*)\)\s*\{");
 
 	/// <summary>
 	/// Java's anonymous classes, rewritten in Java before the build: one of a functional interface
@@ -1121,7 +1122,7 @@ internal static class CSharpBuilder
 			foreach (JavaMember method in type.Methods.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd))
 			{
 				StringBuilder classes = new();
-				foreach (Match match in anonymousClass.Matches(unit.Text.Substring(0, method.BodyEnd), method.HeaderEnd))
+				foreach (Match match in AnonymousClass.Matches(unit.Text.Substring(0, method.BodyEnd), method.HeaderEnd))
 				{
 					int open = match.Index + match.Length - 1;
 					if (!unit.Code[match.Index] || edits.Any(e => e.Start <= match.Index && match.Index < e.End))
@@ -1408,7 +1409,7 @@ internal static class CSharpBuilder
 			foreach (Match named in Regex.Matches(text.Substring(0, type.BodyEnd), @"(?<![\w$.])" + Regex.Escape(type.Name) + @"\s*\.\s*this\b").Where(n => n.Index > type.HeaderEnd && unit.Code[n.Index]
 				&& unit.AllTypes.LastOrDefault(t => t.Start <= n.Index && n.Index <= t.BodyEnd) == type && !edits.Any(e => e.Start == n.Index)
 				// in an anonymous class's body it is the outer instance that the anonymous class step hands it
-				&& !anonymousClass.Matches(text.Substring(0, n.Index)).Any(a => unit.Code[a.Index] && Copyright_LorriVik_g261._g269(text, a.Index + a.Length - 1, unit.Code) > n.Index)))
+				&& !AnonymousClass.Matches(text.Substring(0, n.Index)).Any(a => unit.Code[a.Index] && Copyright_LorriVik_g261._g269(text, a.Index + a.Length - 1, unit.Code) > n.Index)))
 				edits.Add(new Edit { Start = named.Index, End = named.Index + named.Length, Text = "this" });
 		return Apply(text, edits);
 	}
@@ -1773,7 +1774,7 @@ internal static class CSharpBuilder
 		text = Regex.Replace(text, @"(?<![\w.$])0([0-7]+)(?![\w.])|(?<![\w.$])0([0-7]+)([lL])(?![\w.])", m =>
 			!code[m.Index] ? m.Value : System.Convert.ToInt64(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, 8) + m.Groups[3].Value);
 		code = JavaParser.CodeMask(text);
-		return Regex.Replace(text, @"(?<![\w.$<,])(Integer|Long|Double|Float|Short|Byte|Character|Boolean)(?=\s+[\w$]+\s*=\s*null\s*[;,)])", m =>
+		return Regex.Replace(text, @"(?<![\w.$<,])(" + Wrappers + @")(?=\s+[\w$]+\s*=\s*null\s*[;,)])", m =>
 			code[m.Index] ? _g2090._g2157(_g2090._g2153(m.Value)) + "?" : m.Value);
 	}
 

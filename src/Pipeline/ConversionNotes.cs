@@ -91,8 +91,8 @@ internal static class ConversionNotes
 	private static readonly Regex unkeptPattern = new(@"\binstanceof\s+(?:final\s+)?[\w$.]+\s*(?:<[^;()]*>\s*[\w$]+|\()");
 	/// <summary>A final local, at the start of its line.</summary>
 	private static readonly Regex finalLocal = new(@"(?<=^[ \t]*)final\s+([\w$.]+(?:\s*<[^;=()]*>)?(?:\s*\[\s*\])*\s+[\w$]+\s*(?:=[^;]*)?;)", RegexOptions.Multiline);
-	private static readonly Regex anonymousClass = new(@"\bnew\s+[A-Za-z_$][\w$.]*(?:<[^<>]*>)?\s*\([^()]*\)\s*\{");
-	private static readonly Regex loadLibrary = new(@"(?<![\w$.])(?:java\.lang\.)?System\s*\.\s*loadLibrary\s*\(");
+	/// <summary>The loading of a native method's library, whose statement the build step comments out under the note.</summary>
+	internal static readonly Regex LoadLibrary = new(@"(?<![\w$.])(?:java\.lang\.)?System\s*\.\s*loadLibrary\s*\([^;]*\)\s*;");
 	private static readonly Regex superFinalize = new(@"\bsuper\s*\.\s*finalize\s*\(\s*\)\s*;");
 	private static readonly Regex switchExpression = new(@"(?:[-=(,+*/%&|^?:<>!~]|\breturn)\s*switch\s*\(");
 
@@ -163,7 +163,7 @@ internal static class ConversionNotes
 			foreach (Match throws in anonymousMethodThrows.Matches(body, start))
 				if (unit.Code[throws.Index])
 					found.Add((throws.Index, ConversionCommentType.MethodThrowsClause));
-			foreach (Match load in loadLibrary.Matches(body, start))
+			foreach (Match load in LoadLibrary.Matches(body, start))
 				if (unit.Code[load.Index])
 					found.Add((load.Index, ConversionCommentType.LibraryIsSpecifiedInDllImportAttribute));
 			foreach ((Regex pattern, ConversionCommentType kind) in new[] { (finalCatch, ConversionCommentType.FinalCatchParameter), (unkeptPattern, ConversionCommentType.InstanceOfOperatorPatternVariable), (finalLocal, ConversionCommentType.OriginalVariableMarkedFinal) })
@@ -172,7 +172,7 @@ internal static class ConversionNotes
 						found.Add((match.Index, kind));
 			// an anonymous class of an initializer, which the anonymous class step does not reach
 			if (member.Kind == StatementKind.FieldDeclaration || member.Kind == StatementKind.Other)
-				foreach (Match anonymous in anonymousClass.Matches(body, start))
+				foreach (Match anonymous in CSharpBuilder.AnonymousClass.Matches(body, start))
 					if (unit.Code[anonymous.Index])
 						found.Add((anonymous.Index, ConversionCommentType.AnonymousInnerClassCouldNotBeConverted));
 		}
