@@ -379,11 +379,11 @@ internal static partial class ConversionTables
 		methodMappings["java.util.LinkedList.remove/0/note"] = new MemberMapping("remove", 0, null, note: ConversionCommentType.NoDoNetLinkedListRemoveMethod);
 		methodMappings["java.util.LinkedList.add/2/note"] = new MemberMapping("add", 2, null, note: ConversionCommentType.NoDoNetLinkedListTwoParameterAddMethod);
 		AddMembers("java.util.LinkedList", new (string, int, string)[] { ("addFirst", 1, ".AddFirst($1)"), ("addLast", 1, ".AddLast($1)"), ("getFirst", 0, ".First.Value"), ("getLast", 0, ".Last.Value"), ("removeFirst", 0, ".RemoveFirst()"), ("removeLast", 0, ".RemoveLast()") });
-		AddMembers("java.util.Stack", new (string, int, string)[] { ("push", 1, ".Push($1)"), ("pop", 0, ".Pop()"), ("peek", 0, ".Peek()"), ("empty", 0, ".Count == 0"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0") });
+		AddMembers("java.util.Stack", new (string, int, string)[] { ("push", 1, ".Push($1)"), ("pop", 0, ".Pop()"), ("peek", 0, ".Peek()"), ("empty", 0, ".Count == 0"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0"), ("clear", 0, ".Clear()"), ("contains", 1, ".Contains($1)") });
 		foreach (string indexed in new[] { "get/1", "set/2", "elementAt/1", "remove/1", "insertElementAt/2" })
 			methodMappings["java.util.Stack." + indexed + "/index"] = new MemberMapping(indexed.Split('/')[0], int.Parse(indexed.Split('/')[1]), null, note: ConversionCommentType.StackIndexing);
 		foreach (string queue in new[] { "Queue", "Deque", "ArrayDeque" })
-			AddMembers("java.util." + queue, new (string, int, string)[] { ("add", 1, ".Enqueue($1)"), ("offer", 1, ".Enqueue($1)"), ("poll", 0, ".Dequeue()"), ("remove", 0, ".Dequeue()"), ("peek", 0, ".Peek()"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0") });
+			AddMembers("java.util." + queue, new (string, int, string)[] { ("add", 1, ".Enqueue($1)"), ("offer", 1, ".Enqueue($1)"), ("poll", 0, ".Dequeue()"), ("remove", 0, ".Dequeue()"), ("peek", 0, ".Peek()"), ("size", 0, ".Count"), ("isEmpty", 0, ".Count == 0"), ("clear", 0, ".Clear()"), ("contains", 1, ".Contains($1)") });
 		foreach (string map in new[] { "HashMap", "Map", "TreeMap", "Hashtable", "LinkedHashMap", "EnumMap" })
 			AddMembers("java.util." + map, new (string, int, string)[] { ("putIfAbsent", 2, ".TryAdd($1, $2)"), ("forEach", 1, ".ToList().ForEach(e => $1(e.Key, e.Value))") });
 		// streams as LINQ: a collection's stream is the collection itself

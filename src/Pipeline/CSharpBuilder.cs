@@ -21,7 +21,7 @@ internal static class CSharpBuilder
 	public static string Build(JavaUnit unit)
 	{
 		// the rewrites of the Java text, each read again by the recording phases before the next
-		foreach (Func<JavaUnit, string> step in new Func<JavaUnit, string>[] { NameConflicts.Rename, PropertyConversion.Rewrite, Wildcards, LambdasOfInterfaces, AbstractInterfaceMembers, InnerClasses,
+		foreach (Func<JavaUnit, string> step in new Func<JavaUnit, string>[] { NameConflicts.Rename, PropertyConversion.Rewrite, Wildcards, LambdasOfInterfaces, AbstractInterfaceMembers, InnerClasses, StackDeques,
 			u => JavaLiterals(ArrayDeclarations(CollectionInitializers(AnonymousClasses(u)))), ReturnedCollections, NullableWrappers })
 		{
 			string rewritten = step(unit);
@@ -336,7 +336,7 @@ internal static class CSharpBuilder
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
 		_g2090._g297();
-		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(method, FormatStrings(MultiCatch(TryWithResources(DiamondArguments(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method))))), type, method));
+		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(method, FormatStrings(MultiCatch(TryWithResources(DiamondArguments(CreatedCollections(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method), method))))), type, method));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// a local's annotation, which C# has no attribute of: Java's own go, the others under their note
 		bool[] annotated = JavaParser.CodeMask(body);
@@ -489,6 +489,21 @@ internal static class CSharpBuilder
 			&& owner.Methods.FirstOrDefault(x => x.Name == member && x.ParameterList.Count > index) is JavaMember called)
 			return called.ParameterList[index].Type;
 		return "";
+	}
+
+	/// <summary>
+	/// A collection received as a List, Queue or Deque (or a Deque used as a stack) is created as
+	/// that interface's mapping, whose members are the ones that the code calls, whichever
+	/// collection the creation names ("Queue&lt;Integer&gt; q = new LinkedList&lt;&gt;()" gives "new Queue&lt;&gt;()").
+	/// </summary>
+	private static string CreatedCollections(string body, JavaMember method)
+	{
+		bool[] code = JavaParser.CodeMask(body);
+		return Regex.Replace(body, @"\bnew\s+(?:java\.util\.)?(LinkedList|ArrayDeque)(?=\s*<)", m =>
+		{
+			string received = code[m.Index] ? ReceivingType(body.Substring(0, m.Index).TrimEnd(), method, code).Split('<')[0].Trim().Split('.')[^1] : "";
+			return received is "List" or "Queue" or "Deque" or "Stack" && ConversionTables.GetDotNetTypeName(received) != ConversionTables.GetDotNetTypeName(m.Groups[1].Value) ? "new " + received : m.Value;
+		});
 	}
 
 	/// <summary>Where the text ends with the '?' or ':' of a conditional, the start of that conditional (of its condition); else -1.</summary>
@@ -1415,6 +1430,26 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>
+	/// A Deque that its scope (its method, else its type) pushes or pops is used as a stack, and is
+	/// declared as one: .NET's Stack pushes, pops, peeks and enumerates at the same end as Java's Deque.
+	/// </summary>
+	private static string StackDeques(JavaUnit unit)
+	{
+		List<Edit> edits = new();
+		foreach (Match declared in Regex.Matches(unit.Text, @"(?<![\w$.])(?:java\.util\.)?Deque(?=\s*<(?:[^<>;=(){}]|<[^<>;=(){}]*>)*>\s+([\w$]+)\s*[=;,):])"))
+		{
+			if (!unit.Code[declared.Index])
+				continue;
+			JavaMember method = unit.AllTypes.SelectMany(t => t.Members).Where(m => m.BodyEnd > m.HeaderEnd && m.Start <= declared.Index && declared.Index <= m.BodyEnd).OrderBy(m => m.BodyEnd - m.Start).FirstOrDefault();
+			JavaType type = unit.AllTypes.Where(t => t.Start <= declared.Index && declared.Index <= t.BodyEnd).OrderBy(t => t.BodyEnd - t.Start).FirstOrDefault();
+			(int start, int end) = method != null ? (method.Start, method.BodyEnd) : type != null ? (type.HeaderEnd, type.BodyEnd) : (0, unit.Text.Length);
+			if (Regex.Matches(unit.Text.Substring(start, end - start), @"(?<![\w$])" + Regex.Escape(declared.Groups[1].Value) + @"\s*\.\s*(?:push|pop)\s*\(").Any(u => unit.Code[start + u.Index]))
+				edits.Add(new Edit { Start = declared.Index, End = declared.Index + declared.Length, Text = "Stack" });
+		}
+		return Apply(unit.Text, edits);
+	}
+
+	/// <summary>
 	/// A method declared to return a collection interface that returns another collection than the
 	/// interface's .NET mapping (a local of a TreeMap, a new LinkedList) is declared to return that
 	/// collection, as a local declared with it is, and so is a local that is given the method's value.
@@ -1764,9 +1799,11 @@ internal static class CSharpBuilder
 			return "unchecked((" + (m.Groups[1].Success ? m.Groups[1].Value : "int") + ")" + (m.Groups[2].Success ? m.Groups[2].Value : m.Value) + ")";
 		});
 		code = JavaParser.CodeMask(text);
-		// a collection interface declared with another collection's creation is declared as that collection, which C# does not convert to the interface's mapping
+		// a collection interface declared with another collection's creation is declared as that collection, which C# does not convert to the interface's mapping;
+		// a List, Queue or Deque takes its own mapping's creation instead (CreatedCollections)
 		text = Regex.Replace(text, @"(?<![\w$.])(?:java\.util\.)?(?:Map|List|Set|Collection|Queue|Deque)(\s*<(?:[^<>;=]|<(?:[^<>;=]|<[^<>;=]*>)*>)*>\s+[\w$]+\s*=\s*new\s+)((?:java\.util\.)?(TreeMap|LinkedList|TreeSet|ArrayDeque|LinkedHashMap|PriorityQueue|EnumMap))(?=\s*<)", m =>
-			code[m.Index] && ConversionTables.GetDotNetTypeName(m.Groups[3].Value) != ConversionTables.GetDotNetTypeName(m.Value.Substring(0, m.Value.IndexOf('<')).Trim()) ? m.Groups[2].Value + m.Groups[1].Value + m.Groups[2].Value : m.Value);
+			code[m.Index] && ConversionTables.GetDotNetTypeName(m.Groups[3].Value) != ConversionTables.GetDotNetTypeName(m.Value.Substring(0, m.Value.IndexOf('<')).Trim())
+			&& !(m.Groups[3].Value is "LinkedList" or "ArrayDeque" && Regex.IsMatch(m.Value, @"^(?:java\.util\.)?(?:List|Queue|Deque)\b")) ? m.Groups[2].Value + m.Groups[1].Value + m.Groups[2].Value : m.Value);
 		code = JavaParser.CodeMask(text);
 		// an enum map is a sorted dictionary, which needs no class of its keys
 		text = Regex.Replace(text, @"(\bnew\s+(?:java\.util\.)?EnumMap\s*<[^;()]*>\s*\()\s*[\w$.]+\.class\s*\)", m => code[m.Index] ? m.Groups[1].Value + ")" : m.Value);
