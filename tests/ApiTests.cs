@@ -173,6 +173,27 @@ public class ApiTests
 	}
 
 	[Fact]
+	public void AStreamMappedByALambdaIsOfWhatTheLambdaReturnsAndCallsOfLambdasSplitAtTheirOwnCommas()
+	{
+		string java = "import java.util.*;\n" +
+			"import java.util.stream.*;\n" +
+			"class T {\n" +
+			"    record Sale(String product, int qty) { }\n" +
+			"    record Sum(String product, int units) { }\n" +
+			"    void f(List<String> names, List<Sale> sales) {\n" +
+			"        List<Sum> sums = names.stream().map(p -> new Sum(p, sales.stream().filter(s -> s.product().equals(p)).mapToInt(s -> s.qty()).sum()))\n" +
+			"            .sorted((x, y) -> y.product().compareTo(x.product()))\n" +
+			"            .collect(Collectors.toList());\n" +
+			"        List<Integer> lens = names.stream().map(n -> n.length() * 2).sorted((x, y) -> y - x).toList();\n" +
+			"        Map<String, Integer> byName = names.stream()\n" +
+			"            .collect(Collectors.toMap(n -> n, n -> 1));\n" +
+			"    }\n" +
+			"}\n";
+		Assert.Contains("\t\tList<Sum> sums = names.Select(p => new Sum(p, sales.Where(s => s.product.Equals(p)).Select(s => s.qty).Sum()))\n\t\t.OrderBy(x => x, Comparer<Sum>.Create((x, y) => string.CompareOrdinal(y.product, x.product)))\n\t\t.ToList();\n" +
+			"\t\tList<int> lens = names.Select(n => n.Length * 2).OrderBy(x => x, Comparer<int>.Create((x, y) => y - x)).ToList();\n\t\tDictionary<string, int> byName = names\n\t\t//" + ConverterOptions.TaskMessage + "Most Java stream collectors are not converted by " + AppCore.ProductName + ":\n\t\t.collect(", Run.Snippet(java));
+	}
+
+	[Fact]
 	public void IteratorsEnumsStreamsAndReturnedCollectionsTakeTheirDotNetForms()
 	{
 		string java = "import java.util.*;\nimport java.util.stream.*;\nclass T {\n    enum Level { LOW, HIGH }\n    record Item(String name, int qty) { }\n    static Level pick() { return Level.HIGH; }\n    static Map<String, Integer> counts() {\n        Map<String, Integer> m = new TreeMap<>();\n        return m;\n    }\n" +

@@ -292,7 +292,8 @@ internal static class TextScanner
 			}
 			else if (c == '(' || c == '[' || c == '{' || c == '<')
 				depth++;
-			else if ((c == ')' || c == ']' || c == '}' || c == '>') && depth > 0)
+			// a lambda's arrow closes no type arguments
+			else if ((c == ')' || c == ']' || c == '}' || c == '>' && (i == 0 || text[i - 1] != '-')) && depth > 0)
 				depth--;
 		}
 		parts.Add(text.Substring(start));
