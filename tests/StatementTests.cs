@@ -184,6 +184,19 @@ public class StatementTests
 	}
 
 	[Fact]
+	public void ADelegatesMethodOnAFieldOfACallOrACreationIsItsInvocation()
+	{
+		string java = "class H {\n" +
+			"    interface Op { int run(int x); }\n" +
+			"    Op op = x -> x * 10;\n" +
+			"    H self() { return this; }\n" +
+			"    java.util.List<String> names = new java.util.ArrayList<>();\n" +
+			"    int f() { return new H().op.run(1) + self().op.run(2) + (new H()).self().op.run(3) + new H().names.size(); }\n" +
+			"}\n";
+		Assert.Contains("\t\treturn new H().op(1) + self().op(2) + (new H()).self().op(3) + new H().names.Count;\n", Run.Snippet(java));
+	}
+
+	[Fact]
 	public void AnEnhancedForThatIsTheBracelessBodyOfAnotherStatementIsForeach()
 	{
 		Assert.Equal("internal virtual void f(int[] xs, bool add, int t)\n{\n\tif (add) foreach (int v in xs) t += v;\n\twhile (t < 9) foreach (int v in xs) t += v;\n\tif (!add) t = 0;\n\telse foreach (int v in xs) t -= v;\n}",

@@ -915,9 +915,9 @@ internal static class CSharpBuilder
 			&& generic.Methods.Any(x => x.Has("static") && x.Name == m.Groups[2].Value)
 				? m.Value + "<" + string.Join(", ", JavaParser.SplitTopLevel(generic.TypeParameters.Trim('<', '>'), ',').Select(_ => "Object")) + ">" : m.Value);
 		body = FunctionalObjects(body, method);
-		// on a receiver that is a call or an element: the single method of a delegate ("make().run()" gives "make()()"), an enum class's name
+		// on a receiver that is a call or an element, or its fields: the single method of a delegate ("make().run()" gives "make()()"), an enum class's name
 		code = JavaParser.CodeMask(body);
-		body = Regex.Replace(body, @"(?<=[)\]])\s*\.\s*([A-Za-z_$][\w$]*)\s*\(", m =>
+		body = Regex.Replace(body, @"(?<=[)\]](?:\s*\.\s*[A-Za-z_$][\w$]*)*)\s*\.\s*([A-Za-z_$][\w$]*)\s*\(", m =>
 		{
 			if (!code[m.Index] || ConversionContext.FindType(ConversionContext.Current.TypeOf(_g1473.Receiver(body, m.Groups[1].Index))) is not JavaType owner)
 				return m.Value;

@@ -84,7 +84,8 @@ internal sealed class ConversionContext
 		// a cast is of the type it names
 		if (System.Text.RegularExpressions.Regex.Match(e, @"^\(\s*([A-Za-z_$][\w$.]*\s*(?:<.*>)?(?:\[\s*\])*)\s*\)\s*[\w$(]") is { Success: true } cast)
 			return cast.Groups[1].Value.Trim();
-		if (e[^1] == ')' || e[^1] == ']' || e[0] == '"' || e.StartsWith("new ", StringComparison.Ordinal))
+		// a field of a creation is read as any other field
+		if (e[^1] == ')' || e[^1] == ']' || e[0] == '"' || e.StartsWith("new ", StringComparison.Ordinal) && !Scanner.IsNameChar(e[^1]))
 			return ExpressionType(e);
 		int dot = e.LastIndexOf('.');
 		if (dot < 0)
