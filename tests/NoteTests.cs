@@ -128,11 +128,11 @@ public class NoteTests
 	[Fact]
 	public void TheNotesOfFinalsPatternsAnonymousClassesMultiCatchesAndTypesWithinEnumsStandWhereTheConversionCannotHandleThem()
 	{
-		string java = "class M {\n    interface L { void on(String s); }\n    java.util.List<Object> seen;\n    Runnable field = new Runnable() { public void run() { } };\n    void f(Object o) {\n        L l = new L() {\n            public void on(String s) { seen.add(this); }\n        };\n" +
+		string java = "class M {\n    interface L { void on(String s); }\n    java.util.List<Object> seen;\n    {\n        Runnable block = new Runnable() { public void run() { } };\n    }\n    void f(Object o) {\n        L l = new L() {\n            public void on(String s) { seen.add(this); }\n        };\n" +
 			"        try {\n            g();\n        }\n        catch (final RuntimeException e) {\n        }\n        try {\n            g();\n        }\n        catch (E1 | E2 e) {\n            e.code();\n        }\n" +
 			"        if (o instanceof java.util.List<?> lst) { }\n        final int k = 3;\n        final String name = \"n\" + k;\n    }\n}\n";
 		string result = Run.Snippet(java);
-		Assert.Contains("\t//" + ConverterOptions.TaskMessage + "The following anonymous inner class could not be converted:\n\tinternal Action field = new Action()\n", result);
+		Assert.Contains("\t\t//" + ConverterOptions.TaskMessage + "The following anonymous inner class could not be converted:\n\t\tAction block = new Action()\n", result);
 		Assert.Contains("\t\t//" + ConverterOptions.TaskMessage + "Use of 'this' in an anonymous inner class is not converted by " + AppCore.ProductName + ":\n\t\tL l = (string s) =>\n", result);
 		Assert.Contains("\t\t//" + ConverterOptions.WarningMessage + "'final' catch parameters are not available in C#:\n\t\tcatch (Exception e)\n", result);
 		Assert.Contains("\t\t//" + ConverterOptions.TaskMessage + "The following Java 'multi-catch' could not be converted to a C# exception filter:\n\t\tcatch (E1 | E2 e)\n", result);

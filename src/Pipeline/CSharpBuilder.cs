@@ -1118,6 +1118,11 @@ internal static class CSharpBuilder
 		return attributes + header + where;
 	}
 
+	/// <summary>The code of the type's members that the rewrites of anonymous classes and lambdas read: a method's body from its '{' to its '}', a field's declaration from before its type to its ';'.</summary>
+	private static IEnumerable<(JavaMember Member, int Start, int End)> MemberCode(JavaType type) =>
+		type.Members.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd || m.Kind == StatementKind.FieldDeclaration)
+			.Select(m => m.Kind == StatementKind.FieldDeclaration ? (m, m.TypeStart - 1, m.HeaderEnd) : (m, m.HeaderEnd, m.BodyEnd));
+
 	/// <summary>The creation of an anonymous class: its type, its arguments and the '{' of its body.</summary>
 	internal static readonly Regex AnonymousClass = new(@"\bnew\s+([A-Za-z_$][\w$.]*(?:<[^<>]*>)?)\s*\(([^()]*)\)\s*\{");
 
@@ -1134,16 +1139,16 @@ internal static class CSharpBuilder
 		HashSet<string> named = new();
 		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType || t.Kind == TypeDeclarationKind.InterfaceType))
 		{
-			foreach (JavaMember method in type.Methods.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd))
+			foreach ((JavaMember method, int codeStart, int codeEnd) in MemberCode(type))
 			{
 				StringBuilder classes = new();
-				foreach (Match match in AnonymousClass.Matches(unit.Text.Substring(0, method.BodyEnd), method.HeaderEnd))
+				foreach (Match match in AnonymousClass.Matches(unit.Text.Substring(0, codeEnd), codeStart))
 				{
 					int open = match.Index + match.Length - 1;
 					if (!unit.Code[match.Index] || edits.Any(e => e.Start <= match.Index && match.Index < e.End))
 						continue;
 					int close = Copyright_LorriVik_g261._g269(unit.Text, open, unit.Code);
-					if (close < 0 || close > method.BodyEnd)
+					if (close < 0 || close > codeEnd)
 						continue;
 					string typeName = match.Groups[1].Value;
 					string simpleName = typeName.Split('<')[0].Split('.')[^1];
@@ -1172,11 +1177,12 @@ internal static class CSharpBuilder
 						className = simpleName + "AnonymousInnerClass" + n;
 					ConversionContext.GeneratedClasses.Add(className);
 					string nl = unit.NewLine;
-					// the locals and parameters it uses are handed to it; in a static method there is no outer instance
+					// the locals and parameters it uses are handed to it; in a static method there is no outer instance,
+					// and a field's is handed only where its class uses it (a field initializer that hands it is deferred)
 					bool isStatic = method.Has("static");
 					List<(string Type, string Name)> captured = method.ParameterList.Concat(method.Locals.Select(l => (l.Value, l.Key))).Distinct()
 						.Where(v => Regex.Matches(body, @"(?<![\w$.])" + Regex.Escape(v.Item2) + @"(?![\w$])").Any(u => JavaParser.CodeMask(body)[u.Index]) && !Declares(body, v.Item2)).ToList();
-					if (!isStatic)
+					if (!isStatic && (method.Kind != StatementKind.FieldDeclaration || OuterMembers(body, type) != body || Regex.IsMatch(body, @"(?<![\w$.])" + Regex.Escape(type.Name) + @"\s*\.\s*this\b")))
 						captured.Insert(0, (SelfType(type), "outerInstance"));
 					classes.Append(nl + nl + "private class " + className + (isDelegate ? "" : (target?.Kind == TypeDeclarationKind.ClassType ? " extends " : " implements ") + typeName) + nl + "{" + nl +
 						string.Concat(captured.Select(c => "private final " + c.Type + " " + c.Name + ";" + nl)) + nl +
@@ -1185,7 +1191,7 @@ internal static class CSharpBuilder
 					edits.Add(new Edit { Start = match.Index, End = close + 1, Text = "new " + className + "(" + string.Join(", ", captured.Select(c => c.Name == "outerInstance" ? "this" : c.Name)) + ")" + (isDelegate ? "." + single.Name : "") });
 				}
 				if (classes.Length > 0)
-					edits.Add(new Edit { Start = method.BodyEnd + 1, End = method.BodyEnd + 1, Text = classes.ToString() });
+					edits.Add(new Edit { Start = codeEnd + 1, End = codeEnd + 1, Text = classes.ToString() });
 			}
 		}
 		return Apply(unit.Text, edits);
@@ -1203,14 +1209,14 @@ internal static class CSharpBuilder
 		ConversionContext context = ConversionContext.Current;
 		string text = unit.Text;
 		foreach (JavaType type in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType || t.Kind == TypeDeclarationKind.EnumType || t.Kind == TypeDeclarationKind.InterfaceType))
-			foreach (JavaMember method in type.Methods.Where(m => m.Kind == StatementKind.MethodHeader && m.BodyEnd > m.HeaderEnd))
+			foreach ((JavaMember method, int codeStart, int codeEnd) in MemberCode(type))
 			{
 				(context.CurrentType, context.CurrentMethod) = (type, method);
-				foreach (Match lambda in Regex.Matches(text.Substring(0, method.BodyEnd), @"(?<![\w$.])(?:\(([^()]*)\)|([A-Za-z_$][\w$]*))\s*->", RegexOptions.None).Where(l => l.Index > method.HeaderEnd && unit.Code[l.Index]))
+				foreach (Match lambda in Regex.Matches(text.Substring(0, codeEnd), @"(?<![\w$.])(?:\(([^()]*)\)|([A-Za-z_$][\w$]*))\s*->", RegexOptions.None).Where(l => l.Index > codeStart && unit.Code[l.Index]))
 				{
 					if (edits.Any(e => e.Start <= lambda.Index && lambda.Index < e.End))
 						continue;
-					string before = text.Substring(method.HeaderEnd + 1, lambda.Index - method.HeaderEnd - 1).TrimEnd();
+					string before = text.Substring(codeStart + 1, lambda.Index - codeStart - 1).TrimEnd();
 					JavaType target = ConversionContext.FindType(ReceivingType(before, method, JavaParser.CodeMask(before)));
 					List<JavaMember> abstracts = target?.Kind != TypeDeclarationKind.InterfaceType || target.IsDelegate ? new() : target.Methods.Where(m => m.BodyEnd <= m.HeaderEnd && !m.Has("static") && !m.Has("default")).ToList();
 					if (abstracts.Count != 1)
@@ -1220,7 +1226,7 @@ internal static class CSharpBuilder
 					if (names.Count != single.ParameterList.Count)
 						continue;
 					int start = lambda.Index + lambda.Length;
-					while (start < method.BodyEnd && char.IsWhiteSpace(text[start]))
+					while (start < codeEnd && char.IsWhiteSpace(text[start]))
 						start++;
 					int end = start;
 					string body;
@@ -1231,7 +1237,7 @@ internal static class CSharpBuilder
 					}
 					else
 					{
-						for (int depth = 0; end < method.BodyEnd && !(unit.Code[end] && depth == 0 && ",);}".Contains(text[end])); end++)
+						for (int depth = 0; end < codeEnd && !(unit.Code[end] && depth == 0 && ",);}".Contains(text[end])); end++)
 							depth += !unit.Code[end] ? 0 : "([{".IndexOf(text[end]) >= 0 ? 1 : ")]}".IndexOf(text[end]) >= 0 ? -1 : 0;
 						body = "{ " + (single.Type == "void" ? "" : "return ") + text.Substring(start, end - start).Trim() + "; }";
 					}
@@ -1880,8 +1886,8 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>
-	/// The instance fields whose initializers use other instance members of the type, which a C#
-	/// field initializer cannot: they are assigned in InitializeInstanceFields instead, which the
+	/// The instance fields whose initializers use other instance members of the type, or hand on the
+	/// instance itself, which a C# field initializer cannot: they are assigned in InitializeInstanceFields instead, which the
 	/// constructors call.
 	/// </summary>
 	private static List<JavaMember> DeferredInitializers(JavaType type)
@@ -1890,7 +1896,7 @@ internal static class CSharpBuilder
 			return new List<JavaMember>();
 		HashSet<string> instanceMembers = type.Members.Where(m => !m.Has("static") && !m.IsConstructor && m.Name.Length > 0).Select(m => m.Name).ToHashSet();
 		return type.Members.Where(m => m.Kind == StatementKind.FieldDeclaration && !m.Has("static") && type.FieldInitializers.TryGetValue(m.Name, out string initializer)
-			&& Regex.Matches(initializer, @"(?<![\w.]|\bthis\.)(?:this\.)?([A-Za-z_$][\w$]*)").Any(w => instanceMembers.Contains(w.Groups[1].Value) && JavaParser.CodeMask(initializer)[w.Index])).ToList();
+			&& Regex.Matches(initializer, @"(?<![\w.]|\bthis\.)(?:this\.)?([A-Za-z_$][\w$]*)").Any(w => (instanceMembers.Contains(w.Groups[1].Value) || w.Value == "this") && JavaParser.CodeMask(initializer)[w.Index])).ToList();
 	}
 
 	private static List<JavaMember> InstanceInitializerBlocks(JavaType type) =>

@@ -170,8 +170,8 @@ internal static class ConversionNotes
 				foreach (Match match in pattern.Matches(body, start))
 					if (unit.Code[match.Index] && (kind != ConversionCommentType.OriginalVariableMarkedFinal || !StatementConverter.IsConstant(match.Groups[1].Value)))
 						found.Add((match.Index, kind));
-			// an anonymous class of an initializer, which the anonymous class step does not reach
-			if (member.Kind == StatementKind.FieldDeclaration || member.Kind == StatementKind.Other)
+			// an anonymous class of an initializer block, which the anonymous class step does not reach
+			if (member.Kind == StatementKind.Other)
 				foreach (Match anonymous in CSharpBuilder.AnonymousClass.Matches(body, start))
 					if (unit.Code[anonymous.Index])
 						found.Add((anonymous.Index, ConversionCommentType.AnonymousInnerClassCouldNotBeConverted));
