@@ -196,6 +196,29 @@ public class StatementTests
 	}
 
 	[Fact]
+	public void AnInnerClassCreatedOnAnInstanceOfItsOuterClassTakesItInItsConstructor()
+	{
+		string java = "class Shop {\n" +
+			"    class Empty { String label() { return \"e\"; } }\n" +
+			"    class Item { String n; Item(String n) { this.n = n; } }\n" +
+			"}\n" +
+			"class M {\n" +
+			"    void f(Shop s) {\n" +
+			"        Shop.Empty e = s.new Empty();\n" +
+			"        Shop.Item i = new Shop().new Item(\"pen\");\n" +
+			"    }\n" +
+			"}\n";
+		string result = Run.Snippet(java);
+		Assert.Contains("\t\tinternal Empty(Shop outerInstance)\n\t\t{\n\t\t\tthis.outerInstance = outerInstance;\n\t\t}\n", result);
+		Assert.Contains("\t\tinternal Item(Shop outerInstance, string n)\n", result);
+		Assert.Contains("\t\tShop.Empty e = new Shop.Empty(s);\n\t\tShop.Item i = new Shop.Item(new Shop(), \"pen\");\n", result);
+		// created in another file, of an inner class that uses the outer's members
+		string folder = Run.Folder(out _, ("Box.java", "class Box {\n    int n;\n    class In { int get() { return n; } }\n}\n", null), ("Use.java", "class Use {\n    int f(Box b) { return b.new In().get(); }\n}\n", null));
+		Assert.Contains("\t\treturn new Box.In(b).get();", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Use.cs")));
+		System.IO.Directory.Delete(folder, true);
+	}
+
+	[Fact]
 	public void ADelegatesMethodOnAFieldOfACallOrACreationIsItsInvocation()
 	{
 		string java = "class H {\n" +

@@ -1351,45 +1351,21 @@ internal static class CSharpBuilder
 	}
 
 	/// <summary>
-	/// Inner (non-static) classes that use the outer instance's members get it as C# needs: a field
-	/// outerInstance set by each constructor (a constructor is added where there is none), the
-	/// members reached through it, and their creations hand it on ("new Inner()" gives
-	/// "new Inner(this)", "o.new Inner()" gives "new Inner(o)").
+	/// Inner (non-static) classes that use the outer instance's members, or that the Java creates on
+	/// an instance of their outer class, get it as C# needs: a field outerInstance set by each
+	/// constructor (a constructor is added where there is none), the members reached through it,
+	/// and their creations, in any file, hand it on ("new Inner()" gives "new Inner(this)",
+	/// "o.new Inner()" gives "new Inner(o)", and outside the outer class "new Outer.Inner(o)").
 	/// </summary>
 	private static string InnerClasses(JavaUnit unit)
 	{
 		string text = unit.Text;
 		List<Edit> edits = new();
 		Dictionary<JavaType, List<Edit>> outerUses = new();
-		foreach (JavaType inner in unit.AllTypes.Where(t => t.Kind == TypeDeclarationKind.ClassType && t.Outer?.Kind == TypeDeclarationKind.ClassType && !t.Has("static")))
-		{
-			JavaType outer = inner.Outer;
-			List<Edit> uses = new();
-			foreach (JavaMember member in inner.Members.Where(m => m.Kind != StatementKind.Other))
-			{
-				int start = member.Kind == StatementKind.FieldDeclaration ? member.TypeStart : member.HeaderEnd;
-				int end = member.Kind == StatementKind.FieldDeclaration ? member.HeaderEnd : member.BodyEnd;
-				if (end <= start)
-					continue;
-				string part = text.Substring(start, end - start);
-				string reached = OuterMembers(part, outer, inner);
-				// the edits of the part, word by word
-				for (int i = 0, j = 0; i < part.Length && reached != part; i++, j++)
-				{
-					if (string.CompareOrdinal(reached, j, "outerInstance.", 0, 14) == 0 && string.CompareOrdinal(part, i, "outerInstance.", 0, 14) != 0)
-					{
-						uses.Add(new Edit { Start = start + i, End = start + i, Text = "outerInstance." });
-						j += 14;
-					}
-				}
-				// the outer instance named by its class ("Outer.this")
-				foreach (Match named in Regex.Matches(part, @"(?<![\w$.])" + Regex.Escape(outer.Name) + @"\s*\.\s*this\b").Where(n => unit.Code[start + n.Index]))
-					uses.Add(new Edit { Start = start + named.Index, End = start + named.Index + named.Length, Text = "outerInstance" });
-			}
-			outerUses[inner] = uses;
-		}
+		foreach (JavaType inner in unit.AllTypes.Where(IsInnerClass))
+			outerUses[inner] = OuterUses(unit, inner);
 		// an inner class whose base class is an inner class that needs the outer instance hands it on
-		List<JavaType> needing = outerUses.Where(u => u.Value.Count > 0).Select(u => u.Key).ToList();
+		List<JavaType> needing = outerUses.Where(u => u.Value.Count > 0 || ConversionContext.Current.CreatedOnInstances.Contains(u.Key.Name)).Select(u => u.Key).ToList();
 		for (List<JavaType> more = needing; more.Count > 0; needing.AddRange(more))
 			more = outerUses.Keys.Where(t => !needing.Contains(t) && t.BaseClass != null && needing.Contains(t.BaseClass) && t.BaseClass.Outer == t.Outer).ToList();
 		foreach (JavaType inner in needing)
@@ -1415,16 +1391,24 @@ internal static class CSharpBuilder
 				else
 					edits.Add(new Edit { Start = callEnd > 0 ? callEnd + 1 : constructor.HeaderEnd + 1, End = callEnd > 0 ? callEnd + 1 : constructor.HeaderEnd + 1, Text = nl + "this.outerInstance = outerInstance;" });
 			}
-			foreach (Match creation in Regex.Matches(text, @"(?:([\w$.]+)\s*\.\s*)?\bnew\s+(?:[\w$]+\.)*" + Regex.Escape(inner.Name) + @"\s*\("))
+		}
+		// the creations of the inner classes that take the outer instance, this file's and the other files'
+		foreach (JavaType inner in needing.Concat(ConversionContext.AllTypes.Where(t => t.File != unit.File && IsInnerClass(t) && TakesOuterInstance(t))))
+			foreach (Match creation in Regex.Matches(text, @"\bnew\s+((?:[\w$]+\.)*)" + Regex.Escape(inner.Name) + @"\s*\("))
 			{
 				if (!unit.Code[creation.Index])
 					continue;
-				bool withinInner = inner.Start <= creation.Index && creation.Index <= inner.BodyEnd;
-				string instance = creation.Groups[1].Success ? creation.Groups[1].Value : withinInner ? "outerInstance" : "this";
+				// the instance it is created on ("o.new Inner()"): any operand before the '.'
+				Match dot = Regex.Match(text.Substring(0, creation.Index), @"\.\s*$");
+				string on = dot.Success ? _g1473.Receiver(text, dot.Index + 1) : "";
+				int start = on.Length > 0 ? text.LastIndexOf(on, dot.Index, StringComparison.Ordinal) : creation.Index;
+				bool own = inner.File == unit.File;
+				string instance = on.Length > 0 ? on : own && inner.Start <= creation.Index && creation.Index <= inner.BodyEnd ? "outerInstance" : "this";
+				// outside its outer class, C# names it by its outer class
+				string qualifier = creation.Groups[1].Length > 0 || own && inner.Outer.Start <= creation.Index && creation.Index <= inner.Outer.BodyEnd ? creation.Groups[1].Value : inner.Outer.FullName + ".";
 				bool noArguments = Regex.IsMatch(text.Substring(creation.Index + creation.Length), @"^\s*\)");
-				edits.Add(new Edit { Start = creation.Index, End = creation.Index + creation.Length, Text = creation.Value.Substring(creation.Groups[1].Success ? creation.Value.IndexOf("new", creation.Groups[1].Length) : 0) + instance + (noArguments ? "" : ", ") });
+				edits.Add(new Edit { Start = start < 0 ? creation.Index : start, End = creation.Index + creation.Length, Text = "new " + qualifier + inner.Name + "(" + instance + (noArguments ? "" : ", ") });
 			}
-		}
 		// a class's own instance named by its class is this
 		foreach (JavaType type in unit.AllTypes)
 			foreach (Match named in Regex.Matches(text.Substring(0, type.BodyEnd), @"(?<![\w$.])" + Regex.Escape(type.Name) + @"\s*\.\s*this\b").Where(n => n.Index > type.HeaderEnd && unit.Code[n.Index]
@@ -1434,6 +1418,44 @@ internal static class CSharpBuilder
 				edits.Add(new Edit { Start = named.Index, End = named.Index + named.Length, Text = "this" });
 		return Apply(text, edits);
 	}
+
+	private static bool IsInnerClass(JavaType type) => type.Kind == TypeDeclarationKind.ClassType && type.Outer?.Kind == TypeDeclarationKind.ClassType && !type.Has("static");
+
+	/// <summary>The edits that reach the outer instance's members from an inner class's members through outerInstance.</summary>
+	private static List<Edit> OuterUses(JavaUnit unit, JavaType inner)
+	{
+		string text = unit.Text;
+		JavaType outer = inner.Outer;
+		List<Edit> uses = new();
+		foreach (JavaMember member in inner.Members.Where(m => m.Kind != StatementKind.Other))
+		{
+			int start = member.Kind == StatementKind.FieldDeclaration ? member.TypeStart : member.HeaderEnd;
+			int end = member.Kind == StatementKind.FieldDeclaration ? member.HeaderEnd : member.BodyEnd;
+			if (end <= start)
+				continue;
+			string part = text.Substring(start, end - start);
+			string reached = OuterMembers(part, outer, inner);
+			// the edits of the part, word by word
+			for (int i = 0, j = 0; i < part.Length && reached != part; i++, j++)
+			{
+				if (string.CompareOrdinal(reached, j, "outerInstance.", 0, 14) == 0 && string.CompareOrdinal(part, i, "outerInstance.", 0, 14) != 0)
+				{
+					uses.Add(new Edit { Start = start + i, End = start + i, Text = "outerInstance." });
+					j += 14;
+				}
+			}
+			// the outer instance named by its class ("Outer.this")
+			foreach (Match named in Regex.Matches(part, @"(?<![\w$.])" + Regex.Escape(outer.Name) + @"\s*\.\s*this\b").Where(n => unit.Code[start + n.Index]))
+				uses.Add(new Edit { Start = start + named.Index, End = start + named.Index + named.Length, Text = "outerInstance" });
+		}
+		return uses;
+	}
+
+	/// <summary>An inner class of another file takes the outer instance: as InnerClasses decides for its own file, or as that file's build already gave it one.</summary>
+	private static bool TakesOuterInstance(JavaType inner) =>
+		ConversionContext.Current.CreatedOnInstances.Contains(inner.Name) || inner.Members.Any(m => m.Kind == StatementKind.FieldDeclaration && m.Name == "outerInstance")
+		|| ConversionContext.UnitOf(inner.File) is JavaUnit declaring && declaring.AllTypes.Contains(inner) && OuterUses(declaring, inner).Count > 0
+		|| inner.BaseClass != null && inner.BaseClass.Outer == inner.Outer && IsInnerClass(inner.BaseClass) && TakesOuterInstance(inner.BaseClass);
 
 	/// <summary>
 	/// A Deque that its scope (its method, else its type) pushes or pops is used as a stack, and is

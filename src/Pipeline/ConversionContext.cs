@@ -23,6 +23,9 @@ internal sealed class ConversionContext
 
 	public string _g1727 => ClassName;
 
+	/// <summary>The names of the inner classes that the Java of the conversion creates on an instance of their outer class ("s.new In()").</summary>
+	public HashSet<string> CreatedOnInstances { get; } = new();
+
 	/// <summary>The code the build step wrote calls LINQ, whose using the file needs.</summary>
 	public bool UsesLinq { get; set; }
 

@@ -45,6 +45,9 @@ internal static class PassConverter
 
 	private static void Record(JavaUnit unit, ConversionPasses pass)
 	{
+		if (pass == ConversionPasses.TypesAndStaticMembers)
+			foreach (Match created in Regex.Matches(unit.Text, @"\.\s*new\s+([\w$]+)\s*[(<]").Where(c => unit.Code[c.Index]))
+				ConversionContext.Current.CreatedOnInstances.Add(created.Groups[1].Value);
 		foreach (JavaType type in unit.AllTypes)
 		{
 			if (AppCore.Cancelled)
