@@ -73,9 +73,9 @@ public class ApiTests
 	public void CollectionInterfacesAreCreatedAsTheirMappingAndADequeThatIsPushedIsAStack()
 	{
 		string java = "import java.util.*;\n" +
-			"class T {\n    private Deque<Character> open = new ArrayDeque<>();\n    private Queue<String> jobs;\n    T() { jobs = new LinkedList<>(); }\n    void f() {\n        Queue<Integer> q = new LinkedList<>();\n        q.add(1); q.offer(2); int v = q.poll() + q.peek() + q.remove() + q.size();\n        List<Integer> chain = new LinkedList<>();\n        chain.add(3); chain.set(0, 4); v = chain.get(0) + chain.indexOf(4);\n        Deque<Integer> d = new LinkedList<>();\n        d.offer(5); v = d.poll();\n        open.push('('); char c = open.pop(); c = open.peek(); boolean e = open.isEmpty();\n    }\n}\n";
+			"class T {\n    private Deque<Character> open = new ArrayDeque<>();\n    private Queue<String> jobs;\n    T() { jobs = new LinkedList<>(); }\n    List<Integer> fresh() { return new LinkedList<>(); }\n    void f() {\n        Queue<Integer> q = new LinkedList<>();\n        q.add(1); q.offer(2); int v = q.poll() + q.peek() + q.remove() + q.size();\n        List<Integer> chain = new LinkedList<>();\n        chain.add(3); chain.set(0, 4); v = chain.get(0) + chain.indexOf(4);\n        Deque<Integer> d = new LinkedList<>();\n        d.offer(5); v = d.poll();\n        open.push('('); char c = open.pop(); c = open.peek(); boolean e = open.isEmpty();\n    }\n}\n";
 		string result = Run.Snippet(java);
-		Assert.Contains("\tprivate Stack<char> open = new Stack<char>();\n\tprivate Queue<string> jobs;\n\tinternal T()\n\t{\n\t\tjobs = new Queue<string>();\n", result);
+		Assert.Contains("\tprivate Stack<char> open = new Stack<char>();\n\tprivate Queue<string> jobs;\n\tinternal T()\n\t{\n\t\tjobs = new Queue<string>();\n\t}\n\tinternal virtual List<int> fresh()\n\t{\n\t\treturn new List<int>();\n", result);
 		Assert.Contains("\t\tQueue<int> q = new Queue<int>();\n\t\tq.Enqueue(1);\n\t\tq.Enqueue(2);\n\t\tint v = q.Dequeue() + q.Peek() + q.Dequeue() + q.Count;\n\t\tList<int> chain = new List<int>();\n\t\tchain.Add(3);\n\t\tchain[0] = 4;\n\t\tv = chain[0] + chain.IndexOf(4);\n" +
 			"\t\tQueue<int> d = new Queue<int>();\n\t\td.Enqueue(5);\n\t\tv = d.Dequeue();\n\t\topen.Push('(');\n\t\tchar c = open.Pop();\n\t\tc = open.Peek();\n\t\tbool e = open.Count == 0;\n", result);
 	}

@@ -1490,10 +1490,12 @@ internal static class CSharpBuilder
 		foreach (JavaMember method in unit.AllTypes.SelectMany(t => t.Methods).Where(m => m.BodyEnd > m.HeaderEnd && Regex.IsMatch(m.Type, "^" + interfaces + @"\s*<")))
 		{
 			HashSet<string> kinds = new();
-			foreach (Match value in Regex.Matches(unit.Text.Substring(method.HeaderEnd, method.BodyEnd - method.HeaderEnd), @"\breturn\s+([^;]+);").Where(r => unit.Code[method.HeaderEnd + r.Index]))
-				kinds.Add(Regex.Match(value.Groups[1].Value.Trim(), @"^new\s+(?:java\.util\.)?([\w$]+)\s*<") is { Success: true } created ? created.Groups[1].Value
-					: method.Locals.TryGetValue(value.Groups[1].Value.Trim(), out string local) ? local.Split('<')[0].Trim().Split('.')[^1] : "");
 			Match declared = Regex.Match(unit.Text.Substring(method.TypeStart, method.HeaderEnd - method.TypeStart), interfaces);
+			// a List, Queue or Deque created as a LinkedList or ArrayDeque is created as its own mapping (CreatedCollections)
+			foreach (Match value in Regex.Matches(unit.Text.Substring(method.HeaderEnd, method.BodyEnd - method.HeaderEnd), @"\breturn\s+([^;]+);").Where(r => unit.Code[method.HeaderEnd + r.Index]))
+				kinds.Add(Regex.Match(value.Groups[1].Value.Trim(), @"^new\s+(?:java\.util\.)?([\w$]+)\s*<") is { Success: true } created
+					? created.Groups[1].Value is "LinkedList" or "ArrayDeque" && declared.Groups[1].Value is "List" or "Queue" or "Deque" ? declared.Groups[1].Value : created.Groups[1].Value
+					: method.Locals.TryGetValue(value.Groups[1].Value.Trim(), out string local) ? local.Split('<')[0].Trim().Split('.')[^1] : "");
 			if (kinds.Count != 1 || !declared.Success || ConversionTables.GetDotNetTypeName(kinds.First()) is var net && (net.Length == 0 || net == ConversionTables.GetDotNetTypeName(declared.Groups[1].Value)))
 				continue;
 			returning[method.Name] = kinds.First();
