@@ -185,12 +185,13 @@ public class ApiTests
 			"            .sorted((x, y) -> y.product().compareTo(x.product()))\n" +
 			"            .collect(Collectors.toList());\n" +
 			"        List<Integer> lens = names.stream().map(n -> n.length() * 2).sorted((x, y) -> y - x).toList();\n" +
+			"        List<Sum> firsts = names.stream().map(p -> { return new Sum(p, 0); }).sorted((x, y) -> x.units() - y.units()).toList();\n" +
 			"        Map<String, Integer> byName = names.stream()\n" +
 			"            .collect(Collectors.toMap(n -> n, n -> 1));\n" +
 			"    }\n" +
 			"}\n";
 		Assert.Contains("\t\tList<Sum> sums = names.Select(p => new Sum(p, sales.Where(s => s.product.Equals(p)).Select(s => s.qty).Sum()))\n\t\t.OrderBy(x => x, Comparer<Sum>.Create((x, y) => string.CompareOrdinal(y.product, x.product)))\n\t\t.ToList();\n" +
-			"\t\tList<int> lens = names.Select(n => n.Length * 2).OrderBy(x => x, Comparer<int>.Create((x, y) => y - x)).ToList();\n\t\tDictionary<string, int> byName = names\n\t\t//" + ConverterOptions.TaskMessage + "Most Java stream collectors are not converted by " + AppCore.ProductName + ":\n\t\t.collect(", Run.Snippet(java));
+			"\t\tList<int> lens = names.Select(n => n.Length * 2).OrderBy(x => x, Comparer<int>.Create((x, y) => y - x)).ToList();\n\t\tList<Sum> firsts = names.Select(p =>\n\t\t{\n\t\t\treturn new Sum(p, 0);\n\t\t}).OrderBy(x => x, Comparer<Sum>.Create((x, y) => x.units - y.units)).ToList();\n\t\tDictionary<string, int> byName = names\n\t\t//" + ConverterOptions.TaskMessage + "Most Java stream collectors are not converted by " + AppCore.ProductName + ":\n\t\t.collect(", Run.Snippet(java));
 	}
 
 	[Fact]

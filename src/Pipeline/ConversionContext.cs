@@ -189,13 +189,13 @@ internal sealed class ConversionContext
 		for (JavaType t = dot > 0 ? owner : null; t != null; t = t.BaseClass)
 			if (t.BaseClass == null && t.Extends.Count > 0)
 				receiverType = t.Extends[0];
-		// a stream's map is a stream of what its lambda returns, the lambda's parameter being of the stream's elements
+		// a stream's map is a stream of what its lambda returns (a block's last return), the lambda's parameter being of the stream's elements
 		if (member == "map" && count == 1 && receiverType.EndsWith(">") && ConversionTables.GetReturnType(receiverType, member, count).StartsWith("Stream<", StringComparison.Ordinal)
-			&& System.Text.RegularExpressions.Regex.Match(arguments.Trim(), @"^(?:\(\s*([A-Za-z_$][\w$]*)\s*\)|([A-Za-z_$][\w$]*))\s*->\s*([^{\s][\s\S]*)$") is { Success: true } lambda)
+			&& System.Text.RegularExpressions.Regex.Match(arguments.Trim(), @"^(?:\(\s*([A-Za-z_$][\w$]*)\s*\)|([A-Za-z_$][\w$]*))\s*->\s*(?:\{[\s\S]*\breturn\s+([^;]+);\s*\}|([^{\s][\s\S]*))$") is { Success: true } lambda)
 		{
 			string parameter = lambda.Groups[1].Success ? lambda.Groups[1].Value : lambda.Groups[2].Value;
 			string element = JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',')[0].Trim();
-			string body = System.Text.RegularExpressions.Regex.Replace(lambda.Groups[3].Value, @"(?<![\w$.])" + System.Text.RegularExpressions.Regex.Escape(parameter) + @"(?![\w$])", "((" + element + ")" + parameter + ")");
+			string body = System.Text.RegularExpressions.Regex.Replace(lambda.Groups[3].Success ? lambda.Groups[3].Value : lambda.Groups[4].Value, @"(?<![\w$.])" + System.Text.RegularExpressions.Regex.Escape(parameter) + @"(?![\w$])", "((" + element + ")" + parameter + ")");
 			string returned = TypeOf(body);
 			if (returned.Length > 0 || _g2090.Copyright_LorriVik_g1921(body, out returned, out _, out _, false, false) && returned.Length > 0)
 				return "Stream<" + returned + ">";
