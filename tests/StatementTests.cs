@@ -193,6 +193,10 @@ public class StatementTests
 		Assert.Contains("\t\t\treturn v < outerInstance.limit;\n", result);
 		Assert.Contains("\tinternal static readonly Rule POSITIVE = new RuleAnonymousInnerClass2();\n", result);
 		Assert.Contains("\tprivate void InitializeInstanceFields()\n\t{\n\t\tsmall = new RuleAnonymousInnerClass(this);\n\t}\n", result);
+		// of a generic interface, with the type arguments that the field gives
+		string generic = Run.Snippet("interface Same<T> { T of(T t); }\nclass Id implements Same<String> { public String of(String t) { return t; } }\nclass D {\n    Same<String> same = t -> t;\n}\n");
+		Assert.Contains("\tinternal Same<string> same = new SameAnonymousInnerClass();\n\n\tprivate class SameAnonymousInnerClass : Same<string>\n", generic);
+		Assert.Contains("\t\tpublic string of(string t)\n", generic);
 	}
 
 	[Fact]

@@ -1217,7 +1217,8 @@ internal static class CSharpBuilder
 					if (edits.Any(e => e.Start <= lambda.Index && lambda.Index < e.End))
 						continue;
 					string before = text.Substring(codeStart + 1, lambda.Index - codeStart - 1).TrimEnd();
-					JavaType target = ConversionContext.FindType(ReceivingType(before, method, JavaParser.CodeMask(before)));
+					string received = ReceivingType(before, method, JavaParser.CodeMask(before));
+					JavaType target = ConversionContext.FindType(received);
 					List<JavaMember> abstracts = target?.Kind != TypeDeclarationKind.InterfaceType || target.IsDelegate ? new() : target.Methods.Where(m => m.BodyEnd <= m.HeaderEnd && !m.Has("static") && !m.Has("default")).ToList();
 					if (abstracts.Count != 1)
 						continue;
@@ -1244,8 +1245,10 @@ internal static class CSharpBuilder
 					// the enclosing type's method of the interface method's name, which a lambda calls, is not the class's own
 					if (type.Methods.Any(m => m.Name == single.Name))
 						body = Regex.Replace(body, @"(?<![\w$.])" + Regex.Escape(single.Name) + @"(?=\s*\()", (method.Has("static") ? type.Name + "." : "outerInstance.") + single.Name);
-					string parameters = string.Join(", ", single.ParameterList.Select((p, k) => p.Type + " " + names[k]));
-					edits.Add(new Edit { Start = lambda.Index, End = end, Text = "new " + target.Name + "() { public " + single.Type + " " + single.Name + "(" + parameters + ") " + body + " }" });
+					// of a generic interface, its type arguments as the receiver gives them
+					string arguments = target.TypeParameters.Length > 0 && received.EndsWith(">") ? received.Substring(received.IndexOf('<')) : "";
+					string parameters = string.Join(", ", single.ParameterList.Select((p, k) => ConversionContext.OfTypeArguments(p.Type, target, received) + " " + names[k]));
+					edits.Add(new Edit { Start = lambda.Index, End = end, Text = "new " + target.Name + arguments + "() { public " + ConversionContext.OfTypeArguments(single.Type, target, received) + " " + single.Name + "(" + parameters + ") " + body + " }" });
 				}
 			}
 		(context.CurrentType, context.CurrentMethod) = (null, null);

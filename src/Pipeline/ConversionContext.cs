@@ -204,7 +204,7 @@ internal sealed class ConversionContext
 	}
 
 	/// <summary>The type with the type parameters of its owner given the receiver's type arguments ("T" of "Box&lt;T&gt;" on a "Box&lt;String&gt;" gives "String").</summary>
-	private static string OfTypeArguments(string type, JavaType owner, string receiverType)
+	internal static string OfTypeArguments(string type, JavaType owner, string receiverType)
 	{
 		int open = receiverType.IndexOf('<'), parameters = owner.TypeParameters.IndexOf('<');
 		if (open < 0 || parameters < 0 || !receiverType.EndsWith(">"))
