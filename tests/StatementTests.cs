@@ -204,7 +204,7 @@ public class StatementTests
 	{
 		string java = "class Shop {\n" +
 			"    class Empty { String label() { return \"e\"; } }\n" +
-			"    class Item { String n; Item(String n) { this.n = n; } }\n" +
+			"    class Item { String n; Item(String n) { this.n = n; } Item copy() { return Shop.this.new Item(n); } }\n" +
 			"}\n" +
 			"class M {\n" +
 			"    void f(Shop s) {\n" +
@@ -215,6 +215,7 @@ public class StatementTests
 		string result = Run.Snippet(java);
 		Assert.Contains("\t\tinternal Empty(Shop outerInstance)\n\t\t{\n\t\t\tthis.outerInstance = outerInstance;\n\t\t}\n", result);
 		Assert.Contains("\t\tinternal Item(Shop outerInstance, string n)\n", result);
+		Assert.Contains("\t\t\treturn new Item(outerInstance, n);\n", result);
 		Assert.Contains("\t\tShop.Empty e = new Shop.Empty(s);\n\t\tShop.Item i = new Shop.Item(new Shop(), \"pen\");\n", result);
 		// created in another file, of an inner class that uses the outer's members
 		string folder = Run.Folder(out _, ("Box.java", "class Box {\n    int n;\n    class In { int get() { return n; } }\n}\n", null), ("Use.java", "class Use {\n    int f(Box b) { return b.new In().get(); }\n}\n", null));

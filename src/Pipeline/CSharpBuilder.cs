@@ -1406,7 +1406,8 @@ internal static class CSharpBuilder
 				string on = dot.Success ? _g1473.Receiver(text, dot.Index + 1) : "";
 				int start = on.Length > 0 ? text.LastIndexOf(on, dot.Index, StringComparison.Ordinal) : creation.Index;
 				bool own = inner.File == unit.File;
-				string instance = on.Length > 0 ? on : own && inner.Start <= creation.Index && creation.Index <= inner.BodyEnd ? "outerInstance" : "this";
+				// the outer instance named by its class ("Outer.this.new Inner()") is the inner class's own outer instance within it
+				string instance = on.Length > 0 && !Regex.IsMatch(on, @"^" + Regex.Escape(inner.Outer.Name) + @"\s*\.\s*this$") ? on : own && inner.Start <= creation.Index && creation.Index <= inner.BodyEnd ? "outerInstance" : "this";
 				// outside its outer class, C# names it by its outer class
 				string qualifier = creation.Groups[1].Length > 0 || own && inner.Outer.Start <= creation.Index && creation.Index <= inner.Outer.BodyEnd ? creation.Groups[1].Value : inner.Outer.FullName + ".";
 				bool noArguments = Regex.IsMatch(text.Substring(creation.Index + creation.Length), @"^\s*\)");
