@@ -502,9 +502,12 @@ internal static class CSharpBuilder
 		return Regex.Replace(body, @"\bnew\s+(?:java\.util\.)?(LinkedList|ArrayDeque)(?=\s*<)", m =>
 		{
 			string received = code[m.Index] ? ReceivingType(body.Substring(0, m.Index).TrimEnd(), method, code).Split('<')[0].Trim().Split('.')[^1] : "";
-			return received is "List" or "Queue" or "Deque" or "Stack" && ConversionTables.GetDotNetTypeName(received) != ConversionTables.GetDotNetTypeName(m.Groups[1].Value) ? "new " + received : m.Value;
+			return CreatedAsItsOwnMapping(received, m.Groups[1].Value) && ConversionTables.GetDotNetTypeName(received) != ConversionTables.GetDotNetTypeName(m.Groups[1].Value) ? "new " + received : m.Value;
 		});
 	}
+
+	/// <summary>A List, Queue or Deque (or a Deque used as a stack) of a LinkedList's or an ArrayDeque's creation, which CreatedCollections creates as the interface's own mapping.</summary>
+	private static bool CreatedAsItsOwnMapping(string declared, string created) => created is "LinkedList" or "ArrayDeque" && declared is "List" or "Queue" or "Deque" or "Stack";
 
 	/// <summary>Where the text ends with the '?' or ':' of a conditional, the start of that conditional (of its condition); else -1.</summary>
 	private static int ArmStart(string before, bool[] code)
@@ -1498,7 +1501,7 @@ internal static class CSharpBuilder
 			// a List, Queue or Deque created as a LinkedList or ArrayDeque is created as its own mapping (CreatedCollections)
 			foreach (Match value in Regex.Matches(unit.Text.Substring(method.HeaderEnd, method.BodyEnd - method.HeaderEnd), @"\breturn\s+([^;]+);").Where(r => unit.Code[method.HeaderEnd + r.Index]))
 				kinds.Add(Regex.Match(value.Groups[1].Value.Trim(), @"^new\s+(?:java\.util\.)?([\w$]+)\s*<") is { Success: true } created
-					? created.Groups[1].Value is "LinkedList" or "ArrayDeque" && declared.Groups[1].Value is "List" or "Queue" or "Deque" ? declared.Groups[1].Value : created.Groups[1].Value
+					? CreatedAsItsOwnMapping(declared.Groups[1].Value, created.Groups[1].Value) ? declared.Groups[1].Value : created.Groups[1].Value
 					: method.Locals.TryGetValue(value.Groups[1].Value.Trim(), out string local) ? local.Split('<')[0].Trim().Split('.')[^1] : "");
 			if (kinds.Count != 1 || !declared.Success || ConversionTables.GetDotNetTypeName(kinds.First()) is var net && (net.Length == 0 || net == ConversionTables.GetDotNetTypeName(declared.Groups[1].Value)))
 				continue;
@@ -1837,7 +1840,7 @@ internal static class CSharpBuilder
 		// a List, Queue or Deque takes its own mapping's creation instead (CreatedCollections)
 		text = Regex.Replace(text, @"(?<![\w$.])(?:java\.util\.)?(?:Map|List|Set|Collection|Queue|Deque)(\s*<(?:[^<>;=]|<(?:[^<>;=]|<[^<>;=]*>)*>)*>\s+[\w$]+\s*=\s*new\s+)((?:java\.util\.)?(TreeMap|LinkedList|TreeSet|ArrayDeque|LinkedHashMap|PriorityQueue|EnumMap))(?=\s*<)", m =>
 			code[m.Index] && ConversionTables.GetDotNetTypeName(m.Groups[3].Value) != ConversionTables.GetDotNetTypeName(m.Value.Substring(0, m.Value.IndexOf('<')).Trim())
-			&& !(m.Groups[3].Value is "LinkedList" or "ArrayDeque" && Regex.IsMatch(m.Value, @"^(?:java\.util\.)?(?:List|Queue|Deque)\b")) ? m.Groups[2].Value + m.Groups[1].Value + m.Groups[2].Value : m.Value);
+			&& !CreatedAsItsOwnMapping(m.Value.Substring(0, m.Value.IndexOf('<')).Trim().Split('.')[^1], m.Groups[3].Value) ? m.Groups[2].Value + m.Groups[1].Value + m.Groups[2].Value : m.Value);
 		code = JavaParser.CodeMask(text);
 		// an enum map is a sorted dictionary, which needs no class of its keys
 		text = Regex.Replace(text, @"(\bnew\s+(?:java\.util\.)?EnumMap\s*<[^;()]*>\s*\()\s*[\w$.]+\.class\s*\)", m => code[m.Index] ? m.Groups[1].Value + ")" : m.Value);
@@ -1915,8 +1918,8 @@ internal static class CSharpBuilder
 
 	/// <summary>
 	/// The instance fields whose initializers use other instance members of the type, or hand on the
-	/// instance itself, which a C# field initializer cannot: they are assigned in InitializeInstanceFields instead, which the
-	/// constructors call.
+	/// instance itself, which a C# field initializer cannot: they are assigned in
+	/// InitializeInstanceFields instead, which the constructors call.
 	/// </summary>
 	private static List<JavaMember> DeferredInitializers(JavaType type)
 	{
