@@ -187,7 +187,7 @@ public class StatementTests
 	public void ALambdaThatInitializesAFieldOfAnInterfaceThatClassesImplementIsAnAnonymousClassWhichTheConstructorsCreateWhereItUsesTheInstance()
 	{
 		string java = "interface Rule { boolean test(int v); }\nclass Even implements Rule { public boolean test(int v) { return v % 2 == 0; } }\n" +
-			"class C {\n    int limit = 3;\n    Rule small = v -> v < limit;\n    static final Rule POSITIVE = v -> v > 0;\n}\n";
+			"class C {\n    int limit = 3;\n    final Rule small = v -> v < limit;\n    static final Rule POSITIVE = v -> v > 0;\n}\n";
 		string result = Run.Snippet(java);
 		Assert.Contains("\tinternal Rule small;\n\n\tprivate class RuleAnonymousInnerClass : Rule\n", result);
 		Assert.Contains("\t\t\treturn v < outerInstance.limit;\n", result);

@@ -115,7 +115,8 @@ internal static class CSharpBuilder
 					edits.Add(new Edit { Start = member.ModifiersStart, End = member.HeaderEnd + 1, Text = "internal " + member.Type + " " + member.Name + ";" });
 				else if (member.Kind == StatementKind.FieldDeclaration)
 				{
-					edits.Add(new Edit { Start = member.ModifiersStart, End = member.TypeStart, Text = FieldModifiers(member) });
+					// a field that InitializeInstanceFields assigns is no readonly one
+					edits.Add(new Edit { Start = member.ModifiersStart, End = member.TypeStart, Text = deferred.Contains(member) ? FieldModifiers(member).Replace("readonly ", "") : FieldModifiers(member) });
 					if (deferred.Contains(member))
 						edits.Add(new Edit { Start = member.TypeStart, End = member.HeaderEnd, Text = member.Type + " " + member.Name });
 					else if (member.Initializer.Length > 0 && unit.Text.IndexOf(member.Initializer, member.TypeStart, member.HeaderEnd - member.TypeStart, StringComparison.Ordinal) is int at && at > 0)
