@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -80,9 +81,10 @@ public static class AppUpdates
                     {
                         int count = buildEndIndex - index;
                         String date = page.Substring(index, count);
-                        // TryParse uses the current culture. The parsed value is stored directly
-                        // in the field, so a failed parse leaves it at default(DateTime).
-                        if (DateTime.TryParse(date, out _latestBuildDateValue))
+                        // The page's date is English text, so it is parsed in the invariant culture
+                        // whatever the machine's. The parsed value is stored directly in the field,
+                        // so a failed parse leaves it at default(DateTime).
+                        if (DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out _latestBuildDateValue))
                         {
                             _latestBuildDate = _latestBuildDateValue.ToLongDateString();
 

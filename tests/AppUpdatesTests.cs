@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -58,9 +59,19 @@ public sealed class AppUpdatesTests : IDisposable
 		Assert.Equal(new DateTime(2025, 3, 3), AppUpdates.LatestBuildDateValue);
 		Assert.Equal(638765280000000000, AppUpdates.LatestBuildTicksValue);
 
-		File.WriteAllText(Path.Combine(pages, AppUpdates.SupportPage), "<p>The latest build date for <b>" + AppCore.ProductName + "</b> is January 9, 2024.</p>");
-		AppUpdates.RetrieveLatestBuildDate();
-		Assert.Equal(new DateTime(2024, 1, 9), AppUpdates.LatestBuildDateValue);
+		// the page's English date is read on a machine of another culture and calendar too
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+		try
+		{
+			File.WriteAllText(Path.Combine(pages, AppUpdates.SupportPage), "<p>The latest build date for <b>" + AppCore.ProductName + "</b> is January 9, 2024.</p>");
+			AppUpdates.RetrieveLatestBuildDate();
+			Assert.Equal(new DateTime(2024, 1, 9), AppUpdates.LatestBuildDateValue);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
