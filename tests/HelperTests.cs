@@ -13,6 +13,10 @@ public class HelperTests
 		string call = "y = f(\"a+b\", g(c)) + d;";
 		Assert.Equal("f(\"a+b\", g(c))", ExpressionScanner.GetLeftOperand(call, call.LastIndexOf('+'), OperatorPrecedence.AdditiveOrHigher).Trim());
 
+		// a call that the line does not close runs to the line's end
+		ExpressionScanner.FindExpressionEnd("a ? b : f(c,", 7, out int end);
+		Assert.Equal(11, end);
+
 		Assert.False(ExpressionScanner.IsFullyParenthesized("(a)(b)"));
 		Assert.True(ExpressionScanner.IsFullyParenthesized("((a)+(b))"));
 		ExpressionScanner.SplitGenericType("Map<String, List<Integer>>", out string baseName, out string typeArguments);

@@ -614,7 +614,8 @@ internal static class ExpressionScanner
                     varIndex = Copyright_LorriVik_g261._g269(line, varIndex);
                 }
 
-                if (varIndex >= line.Length)
+                // A bracket that the line does not close runs to the line's end.
+                if (varIndex < 0 || varIndex >= line.Length)
                 {
                     break;
                 }
