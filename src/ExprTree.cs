@@ -477,9 +477,16 @@ internal static partial class _g2090
 	public static void AnalyzeTokenContext(
 		string code,
 		int tokenStart,
-		int tokenEnd
+		int tokenEnd,
+		out bool convertIntoConditionalAND,
+		out bool convertIntoMultiplication,
+		out bool convertIntoLESSTHAN
 	)
 	{
+		convertIntoConditionalAND = false;
+		convertIntoMultiplication = false;
+		convertIntoLESSTHAN = false;
+
 		char characterAfter;
 
 		// When the token ends the text there is no following character, so '\0' stands in and none
@@ -501,10 +508,6 @@ internal static partial class _g2090
 		}
 
 		string preText = code.Substring( 0, tokenStart ).TrimEnd();
-
-		bool convertIntoConditionalAND = false;
-		bool convertIntoMultiplication = false;
-		bool convertIntoLESSTHAN = false;
 
 		if ( _g1784.Copyright_LorriVik_g1791( preText, '&' ) && !_g1784._g1792( preText, "&&" ) )
 		{
