@@ -671,10 +671,12 @@ internal static class HelperClasses
 			text += "\t\tmode = Mode.Write;\r";
 			// Copies the bytes from the current position to the end into a new stream of the same
 			// capacity. CopyTo leaves the new stream positioned after the copied bytes, so later
-			// writes append.
+			// writes append. The reader and writer are set on the new stream.
 			text += "\t\tMemoryStream newStream = new MemoryStream(stream.Capacity);\r";
 			text += "\t\tstream.CopyTo(newStream);\r";
 			text += "\t\tstream = newStream;\r";
+			text += "\t\treader = new BinaryReader(stream);\r";
+			text += "\t\twriter = new BinaryWriter(stream);\r";
 			text += "\t\treturn this;\r";
 			text += "\t}\r";
 			text += "\r";

@@ -107,6 +107,8 @@ public class HelperClassTests
 		Assert.Contains("internal static class ListHelper", result);
 		Assert.Contains("internal static class StringHelper", result);
 		Assert.Contains("internal class ByteBuffer", result);
+		// compact's new stream is the one that the typed gets and puts then read and write
+		Assert.Contains("\t\tstream = newStream;\n\t\treader = new BinaryReader(stream);\n\t\twriter = new BinaryWriter(stream);\n", result);
 		Assert.DoesNotContain("ListHelper", Run.Snippet("void f(java.util.List<String> names) {\n    names.remove(0);\n}\n"));
 	}
 }
