@@ -137,6 +137,8 @@ internal static class RectangularArrayHelper
 			this.typeName = typeName;
 			this.genericConstraint = genericConstraint;
 			this.dimensionCount = dimensionCount;
+			// In C++ the leaves of a value type's array are its values; those of other types are pointers.
+			this.omitExtraPointer = _g2090._g2152(typeName);
 		}
 
 		public string GetMethodCode()
