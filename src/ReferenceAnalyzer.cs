@@ -271,9 +271,9 @@ internal static class ReferenceAnalyzer
         {
             string qualifiedName = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, openParen, _g1973.None);
 
-            // When the only text before the parenthesis is the qualified name itself, the
-            // statement is a call rather than an indexed assignment.
-            if (line.Substring(0, openParen).Trim() == qualifiedName)
+            // As in IsAssignmentTarget, the target must start the statement; any text other than
+            // the qualified name before the parenthesis means the element is being read.
+            if (line.Substring(0, openParen).Trim() != qualifiedName)
                 return false;
         }
 
