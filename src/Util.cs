@@ -362,7 +362,7 @@ static class Util
 			{
 				// In Basic the final parentheses can themselves be the list, e.g. "Method(Of T)"
 				// with no argument list after it.
-				if (AppCore.Vb && TextScanner.StartsWithTokenAt(text, openParenPos, "(Of )", false, true))
+				if (AppCore.Vb && TextScanner.StartsWithTokenAt(text, openParenPos, "(Of ", false, true))
 					return text.Substring(openParenPos);
 
 				if (TextScanner.CharBehind(text, openParenPos - 1) == '>')
