@@ -462,10 +462,7 @@ internal static partial class _g2090
         isAssignmtExpr = TextScanner.IndexOfCode(expression, '=', 0) == -1;
         if (!isFromExpr && !isCondExpr && TryGetBinaryExpressionType(expression, storedTypes, ref isAssignmtExpr, out typeName, out typeArguments, out arraySuffix, assignmentFlag))
         {
-            // Only the type name is cached. Type arguments or an array suffix set by the
-            // assignment guess are dropped from the cache entry, so a cache hit returns them
-            // empty.
-            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
+            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
             return true;
         }
 
