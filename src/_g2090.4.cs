@@ -241,7 +241,7 @@ internal static partial class _g2090
 
         if (index > 0)
         {
-            char charBefore = TextScanner.CharAhead(line, index - 1);
+            char charBefore = TextScanner.CharBehind(line, index - 1);
             if (AppCore._g194)
             {
                 // Two asterisks in a row, as in "(T*)*vft[i]", put multiplication on the second.
