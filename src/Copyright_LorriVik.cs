@@ -469,29 +469,29 @@ public static class TypeMapping
 								if (AppCore.Copyright_LorriVik_g216)
 									return;
 
-								// Check whether there's an 'Of ' clause to blend into the previous type change.
-								if (MatchTypeArguments(code, innerIndex + innerName.Length, sourceArguments, targetArguments, out int clauseStart, out int clauseEnd, out string newArguments, out bool isEmptyClause))
+								// Verify that it is a standalone type name.
+								if (!_g2090.IsMultiplication(code, innerIndex, innerName, false))
 								{
-									if (newArguments.Length > 0 || (AppCore.Copyright_LorriVik_g186 && isEmptyClause))
+									// Check whether there's an 'Of ' clause to blend into the previous type change.
+									if (MatchTypeArguments(code, innerIndex + innerName.Length, sourceArguments, targetArguments, out int clauseStart, out int clauseEnd, out string newArguments, out bool isEmptyClause))
 									{
-										if (clauseStart > -1 && clauseEnd > -1)
+										if (newArguments.Length > 0 || (AppCore.Copyright_LorriVik_g186 && isEmptyClause))
 										{
-											if (AppCore._g184)
-												code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
+											if (clauseStart > -1 && clauseEnd > -1)
+											{
+												if (AppCore._g184)
+													code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
+												else
+													code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
+											}
+											else if (AppCore._g184)
+												code = code.Insert(innerIndex + innerName.Length, "(Of " + newArguments + ")");
 											else
-												code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
+												code = code.Insert(innerIndex + innerName.Length, "<" + newArguments + ">");
 										}
-										else if (AppCore._g184)
-											code = code.Insert(innerIndex + innerName.Length, "(Of " + newArguments + ")");
-										else
-											code = code.Insert(innerIndex + innerName.Length, "<" + newArguments + ">");
-									}
-									else if (clauseStart > -1 && clauseEnd > -1)
-										code = code.Remove(clauseStart, 1 + clauseEnd - clauseStart);
+										else if (clauseStart > -1 && clauseEnd > -1)
+											code = code.Remove(clauseStart, 1 + clauseEnd - clauseStart);
 
-									// Verify that it is a standalone type name.
-									if (!_g2090.IsMultiplication(code, innerIndex, innerName, false))
-									{
 										// Whether the code declares a class, struct or interface
 										// decides if the inner name is replaced by the inner part
 										// of the target or by the full target.
