@@ -4860,7 +4860,9 @@ internal static class ExpressionScanner
                         if (addElseBranch && BlockLocator.IsElseIfStatement(varCurrentLine))
                         {
                             NestElseBlock(lines, varI, TextScanner.GetIndentation(lines[varI]));
-                            lines.Insert(varI + 2, statement);
+                            // The statement goes first in the new else branch, which a Basic
+                            // source's Else opens without a brace line.
+                            lines.Insert(varI + (AppCore.IsSourceVB ? 1 : 2), statement);
                             varInserted = true;
                             break;
                         }
