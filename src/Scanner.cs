@@ -8,10 +8,8 @@ public static class Scanner
 	[DebuggerStepThrough]
 	internal static bool IsFirstNameChar(char character)
 	{
-		// Digits pass IsNameChar, so this does not reject a leading digit; callers such as
-		// IsValidIdentifierName check digits separately. '@' is accepted here as a verbatim-name
-		// prefix.
-		if (IsNameChar(character))
+		// A letter, '_' or '@' (a verbatim-name prefix); a digit only follows the first character.
+		if (IsLetterChar(character))
 			return true;
 		else if (character == '_')
 			return true;
