@@ -157,9 +157,9 @@ public static class TypeMapping
 		string typeText = typeName + typeArguments;
 		string replacedText = typeText;
 
-		// Both branches make the same call.
+		// A C++ source's names are also replaced around "::" scope qualifiers.
 		if (AppCore._g185)
-			ReplaceTypeNames(ref replacedText, false);
+			ReplaceTypeNames(ref replacedText, true);
 		else
 			ReplaceTypeNames(ref replacedText, false);
 

@@ -302,7 +302,7 @@ static partial class _g2090
                                                   typeName = _g2158(BasicType.Long, naming);
                                                   break;
                                              case BasicType.UnsignedInt:
-                                                  typeName = _g2158((hasSByte || hasShort || hasInt) ? BasicType.Long : BasicType.Int, naming);
+                                                  typeName = _g2158((hasSByte || hasShort || hasInt) ? BasicType.Long : BasicType.UnsignedInt, naming);
                                                   break;
                                              default:
                                                   typeName = _g2158(BasicType.Int, naming);
@@ -523,7 +523,7 @@ static partial class _g2090
                if (rangeVariable.Length > 0)
                {
                     int rangeEnd = _g1784._g1794(expression, rangeVariable, fromLength) + rangeVariable.Length;
-                    int inPosition = AppCore.CaseInsensitive ? TextScanner.IndexOfWord(expression, "In", rangeEnd, true) : TextScanner.IndexOfWord(expression, "in", rangeEnd, true);
+                    int inPosition = AppCore.CaseInsensitive ? TextScanner.IndexOfWord(expression, "In", rangeEnd, false) : TextScanner.IndexOfWord(expression, "in", rangeEnd, true);
                     if (inPosition > -1)
                     {
                          // sourceStart skips the two characters of "in" to reach the source

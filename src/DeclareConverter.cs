@@ -84,7 +84,7 @@ internal static partial class _g2090 {
 		if (AppCore._g192) {
 			_g2107.Add("endswith");
 			_g2107.Add("isalpha");
-			_g2107.Add("isalum");
+			_g2107.Add("isalnum");
 			_g2107.Add("isdigit");
 			_g2107.Add("islower");
 			_g2107.Add("isspace");

@@ -60,14 +60,14 @@ internal sealed class Expression
 		else
 			output.Append("\r\n" + line.TrimEnd(';'));
 
-		if (_label.Length > 0)
-			AppendLabel(output, _label + PassConverter.BreakLabelSuffix + ":", false, lines, lineIndex);
-
 		if (trailingComment.Length > 0)
 		{
 			output.Append(" " + _g322._g324 + trailingComment);
 			trailingComment = "";
 		}
+
+		if (_label.Length > 0)
+			AppendLabel(output, _label + PassConverter.BreakLabelSuffix + ":", false, lines, lineIndex);
 	}
 
 	public void CheckSwitchOnEnum(ref string line)

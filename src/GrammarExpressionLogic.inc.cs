@@ -527,7 +527,7 @@ internal static partial class _g2090
             TrimNoteSymbols(ref noteName);
             TrimReplacementSymbols(ref replacement);
             if (_g1784._g1789(noteName, "System.") && !_g1784._g1789(replacement, "System."))
-                replacement = TypeParser.RemoveSystemFromTypeName(replacement);
+                noteName = TypeParser.RemoveSystemFromTypeName(noteName);
 
             if (noteName == replacement)
                 return true;

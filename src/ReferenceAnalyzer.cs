@@ -321,7 +321,7 @@ internal static class ReferenceAnalyzer
         // A hit returns the stored qualifier without re-reading the line, so the cache must be
         // cleared whenever the same line text could resolve differently, for example when the
         // target language flags change.
-        if (QualifierCache.TryGetValue(line + position.ToString(), out cachedQualifier) == true)
+        if (QualifierCache.TryGetValue(position.ToString() + ":" + line, out cachedQualifier) == true)
             return cachedQualifier;
 
         string qualifier;
@@ -360,12 +360,12 @@ internal static class ReferenceAnalyzer
                 // Cache keys join the line text and the position with no separator, so line "a1"
                 // at position 2 and line "a" at position 12 produce the same key "a12" and share
                 // one cached qualifier.
-                QualifierCache.Add(line + position.ToString(), qualifier);
+                QualifierCache.Add(position.ToString() + ":" + line, qualifier);
                 return qualifier;
             }
             else if (qualifier[closeParen + 1] == '.')
             {
-                QualifierCache.Add(line + position.ToString(), qualifier);
+                QualifierCache.Add(position.ToString() + ":" + line, qualifier);
                 return qualifier;
             }
             else
@@ -374,14 +374,14 @@ internal static class ReferenceAnalyzer
                 // dot, it is treated as a cast, and only the text after the closing parenthesis is
                 // kept; for "(Foo)bar" the cached qualifier is "bar".
                 string afterCast = qualifier.Substring(closeParen + 1).TrimStart();
-                QualifierCache.Add(line + position.ToString(), afterCast);
+                QualifierCache.Add(position.ToString() + ":" + line, afterCast);
                 return afterCast;
             }
         }
         else if (_g1784._g1789(qualifier, Keywords.New + " "))
             qualifier = qualifier.Substring(Keywords.New.Length + 1);
 
-        QualifierCache.Add(line + position.ToString(), qualifier);
+        QualifierCache.Add(position.ToString() + ":" + line, qualifier);
 
         return qualifier;
     }
@@ -1439,7 +1439,7 @@ internal static class ReferenceAnalyzer
 
                     hasQualifier = true;
 
-                    if (qualifier[0] == '(' && TextScanner.CharAhead(qualifier, 0) != '(')
+                    if (qualifier[0] == '(' && TextScanner.CharAhead(qualifier, 1) != '(')
                     {
                         int castClose = Copyright_LorriVik_g261._g269(qualifier, 0);
 

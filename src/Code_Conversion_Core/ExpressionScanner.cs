@@ -133,7 +133,14 @@ internal static class ExpressionScanner
             MultiplicativeOperators.AddRange(new List<string>() { "*", "/", "%" });
         }
 
-        AdditiveOperators.AddRange(MultiplicativeOperators);
+        // VB's integer division and then its modulus bind between the multiplicative and the
+        // additive operators.
+        VBIntegerDivisionOperators.AddRange(MultiplicativeOperators);
+        VBIntegerDivisionOperators.Add("\\");
+        VBModulusOperators.AddRange(VBIntegerDivisionOperators);
+        VBModulusOperators.Add("%");
+
+        AdditiveOperators.AddRange(AppCore.IsSourceVB ? VBModulusOperators : MultiplicativeOperators);
         AdditiveOperators.AddRange(new List<string> { "+", "-" });
 
         BitShiftOperators.AddRange(AdditiveOperators);
@@ -769,12 +776,12 @@ internal static class ExpressionScanner
 
     /// <summary>
     /// True when the range is wrapped in "(" ... ")" that is a grouping, not a call, index or cast.
-    /// A parenthesis preceded by an identifier, ")" or "&gt;" belongs to a call or generic. The
-    /// inner check for startIndex - 1 == 0 can never be true after the outer test.
+    /// A parenthesis preceded by an identifier, ")" or "&gt;" belongs to a call or generic; one
+    /// at column 0 is a grouping.
     /// </summary>
     public static bool IsEnclosedInParentheses(string line, int startIndex, int endIndex)
     {
-        if (startIndex - 1 > 0 && line[startIndex - 1] == '(' && endIndex < line.Length && line[endIndex] == ')')
+        if (startIndex - 1 >= 0 && line[startIndex - 1] == '(' && endIndex < line.Length && line[endIndex] == ')')
         {
             if (startIndex - 1 == 0)
             {
@@ -1074,15 +1081,20 @@ internal static class ExpressionScanner
     /// <summary>
     /// Removes a single space between a name and "(", so "Foo (x)" becomes "Foo(x)". Keywords and
     /// operator words are skipped, because their parentheses open a condition or operand, not a
-    /// call. The index is never 0 or 1 inside the loop, so the look-back at varIndex - 2 stays in
+    /// call. A "(" at index 0 or 1 is passed over, so the look-back at varIndex - 2 stays in
     /// range.
     /// </summary>
     public static void RemoveSpaceBeforeParenthesis(ref string line)
     {
         int varIndex = -1;
 
-        while ((varIndex = TextScanner.IndexOfCode(line, '(', varIndex + 1)) > 1)
+        while ((varIndex = TextScanner.IndexOfCode(line, '(', varIndex + 1)) > -1)
         {
+            if (varIndex < 2)
+            {
+                continue;
+            }
+
             // The "(" has no space before it. In VB, "Of(" gets a space added so the later
             // type-argument checks see "(Of " or "Of (".
             if (line[varIndex - 1] != ' ')
@@ -1445,8 +1457,9 @@ internal static class ExpressionScanner
                                 }
                             }
 
+                            // Any trailing comment goes on the last emitted line.
                             lineIndex++;
-                            lines.Insert(lineIndex, varIndentation + varLineAfterInitString);
+                            lines.Insert(lineIndex, varIndentation + varLineAfterInitString + (trailingComment.Length > 0 ? " " + _g322._g324 + trailingComment : ""));
 
                             return true;
                         }
@@ -3792,9 +3805,7 @@ internal static class ExpressionScanner
 
     /// <summary>
     /// Returns the cumulative operator list for a precedence tier. Each tier holds its own
-    /// operators plus those of every tighter tier. The two VB-only tiers return lists that
-    /// InitializeOperatorLists never fills, so they match nothing. None and anything else return
-    /// null.
+    /// operators plus those of every tighter tier. None and anything else return null.
     /// </summary>
     private static List<string> GetOperatorsFor(OperationPrecedence precedence)
     {
