@@ -193,12 +193,12 @@ internal static class HelperClasses
 			text += "\r";
 			text += "\tpublic static T[] CopyOfRange<T>(T[] original, int fromIndex, int toIndex)\r";
 			text += "\t{\r";
-			// The range is half-open, so fromIndex 1 and toIndex 4 copy three elements. Array.Copy
-			// needs toIndex to be no greater than original.Length and fromIndex to be no greater
-			// than toIndex.
+			// The range is half-open, so fromIndex 1 and toIndex 4 copy three elements. A toIndex
+			// past the original's end leaves the extra slots at default(T). fromIndex must be no
+			// greater than toIndex.
 			text += "\t\tint length = toIndex - fromIndex;\r";
 			text += "\t\tT[] dest = new T[length];\r";
-			text += "\t\tArray.Copy(original, fromIndex, dest, 0, length);\r";
+			text += "\t\tArray.Copy(original, fromIndex, dest, 0, Math.Min(length, original.Length - fromIndex));\r";
 			text += "\t\treturn dest;\r";
 			text += "\t}\r";
 			text += "\r";
@@ -297,9 +297,9 @@ internal static class HelperClasses
 			text += "\t\tbool changed = false;\r";
 			text += "\t\tforeach (T item in c2)\r";
 			text += "\t\t{\r";
-			// Each item in c2 removes only one occurrence from c1, since ICollection<T>.Remove
-			// drops a single match. With c1 = {x,x} and c2 = {x}, one x remains.
-			text += "\t\t\tif (c1.Contains(item))\r";
+			// Each item in c2 removes every occurrence from c1, though ICollection<T>.Remove drops
+			// a single match. With c1 = {x,x} and c2 = {x}, no x remains.
+			text += "\t\t\twhile (c1.Contains(item))\r";
 			text += "\t\t\t{\r";
 			text += "\t\t\t\tc1.Remove(item);\r";
 			text += "\t\t\t\tchanged = true;\r";
@@ -481,10 +481,10 @@ internal static class HelperClasses
 			// Walks back from the end to the last non-empty element and cuts the array just after
 			// it. For example, "a,b,," split on "," gives {"a","b","",""}; the first non-empty
 			// element from the end is at i = 2, so the array is resized to 2. If every element is
-			// empty, nothing is resized.
-			text += "\t\t\t\tfor (int i = splitArray.Length; i > 0; i--)\r";
+			// empty, the array is resized to 0.
+			text += "\t\t\t\tfor (int i = splitArray.Length; i >= 0; i--)\r";
 			text += "\t\t\t\t{\r";
-			text += "\t\t\t\t\tif (splitArray[i - 1].Length > 0)\r";
+			text += "\t\t\t\t\tif (i == 0 || splitArray[i - 1].Length > 0)\r";
 			text += "\t\t\t\t\t{\r";
 			text += "\t\t\t\t\t\tif (i < splitArray.Length)\r";
 			text += "\t\t\t\t\t\t\tArray.Resize(ref splitArray, i);\r";

@@ -111,4 +111,14 @@ public class HelperClassTests
 		Assert.Contains("\t\tstream = newStream;\n\t\treader = new BinaryReader(stream);\n\t\twriter = new BinaryWriter(stream);\n", result);
 		Assert.DoesNotContain("ListHelper", Run.Snippet("void f(java.util.List<String> names) {\n    names.remove(0);\n}\n"));
 	}
+
+	[Fact]
+	public void TheCollectionStringAndArraysHelpersGiveJavasResults()
+	{
+		string result = Run.Snippet("void f(java.util.List<Integer> a, java.util.List<Integer> b, int[] c) {\n    a.removeAll(b);\n    String[] parts = \",,\".split(\",\");\n    int[] d = Arrays.copyOfRange(c, 1, 5);\n}\n");
+		// removeAll takes every occurrence, a split of delimiters alone is empty, a range past the end is padded
+		Assert.Contains("\t\t\twhile (c1.Contains(item))\n", result);
+		Assert.Contains("\t\t\t\tfor (int i = splitArray.Length; i >= 0; i--)\n\t\t\t\t{\n\t\t\t\t\tif (i == 0 || splitArray[i - 1].Length > 0)\n", result);
+		Assert.Contains("\t\tArray.Copy(original, fromIndex, dest, 0, Math.Min(length, original.Length - fromIndex));\n", result);
+	}
 }
