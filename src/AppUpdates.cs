@@ -91,10 +91,10 @@ public static class AppUpdates
                             // The ticks comment is searched for only after the date marker. A
                             // ticks comment earlier in the page is ignored. The ticks value is
                             // only updated when both the date and the number parse.
-                            int ticksStartIndex = _g1784._g1794(page, "<!-- ticks:", index);
+                            int ticksStartIndex = TextUtil.IndexOfOrdinal(page, "<!-- ticks:", index);
                             if (ticksStartIndex > -1)
                             {
-                                int ticksEndIndex = _g1784._g1794(page, "-->", ticksStartIndex);
+                                int ticksEndIndex = TextUtil.IndexOfOrdinal(page, "-->", ticksStartIndex);
                                 if (ticksEndIndex > -1)
                                 {
                                     int startTicksValueIndex = ticksStartIndex + "<!-- ticks:".Length;
@@ -337,7 +337,7 @@ public static class AppUpdates
 
     public static int GetCopyrightIndex(String page, String productName)
     {
-        return _g1784._g1794(page, GetCurrentVersionText(productName));
+        return TextUtil.IndexOfOrdinal(page, GetCurrentVersionText(productName));
     }
 
     public static int GetLatestBuildIndex(String page, String productName, int copyrightIndex)
@@ -345,7 +345,7 @@ public static class AppUpdates
         if (copyrightIndex > -1)
         {
             String latestBuildText = LatestBuildDateText;
-            int count = _g1784._g1794(page, latestBuildText, copyrightIndex);
+            int count = TextUtil.IndexOfOrdinal(page, latestBuildText, copyrightIndex);
             if (count > -1)
             {
                 return count + latestBuildText.Length;
@@ -354,7 +354,7 @@ public static class AppUpdates
         else // down level page
         {
             String beforeBuildDateText = "The latest build date for <b>" + productName + "</b> is ";
-            int count = _g1784._g1794(page, beforeBuildDateText, 0);
+            int count = TextUtil.IndexOfOrdinal(page, beforeBuildDateText, 0);
             if (count > -1)
             {
                 return count + beforeBuildDateText.Length;
@@ -381,7 +381,7 @@ public static class AppUpdates
             // Only the first seven characters of the key are matched, followed by a dash. The page
             // is expected to hold one entry per line that starts with that prefix. The key must be
             // at least seven characters long, or Substring throws.
-            int keyIndex = _g1784._g1794(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
+            int keyIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
             if (keyIndex == -1)
             {
                 keyNotFound = true;
@@ -393,10 +393,10 @@ public static class AppUpdates
                 {
                     // CRLF is tried before LF, so pages served with either line ending work. A key
                     // on a final line with no line break is treated as not found.
-                    int lineEndIndex = _g1784._g1794(_csharpConverterPage, "\r\n", dashIndex);
+                    int lineEndIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, "\r\n", dashIndex);
                     if (lineEndIndex == -1)
                     {
-                        lineEndIndex = _g1784._g1794(_csharpConverterPage, "\n", dashIndex);
+                        lineEndIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, "\n", dashIndex);
                     }
                     if (lineEndIndex > -1)
                     {
@@ -406,7 +406,7 @@ public static class AppUpdates
                         String entry = _csharpConverterPage.Substring(dashIndex + 1, lineEndIndex - dashIndex).Trim();
                         // A leading "0-" marks a disabled key. It is reported through keyDisabled,
                         // so the caller can tell it apart from an unparsable entry; both return 0.
-                        if (_g1784._g1789(entry, "0-"))
+                        if (TextUtil.StartsWithOrdinal(entry, "0-"))
                         {
                             keyDisabled = true;
                             return 0;
@@ -447,16 +447,16 @@ public static class AppUpdates
 
         if (_csharpConverterPage.Length > 0)
         {
-            int keyIndex = _g1784._g1794(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
+            int keyIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
             if (keyIndex > -1)
             {
                 int dashIndex = _csharpConverterPage.IndexOf('-', keyIndex);
                 if (dashIndex > -1)
                 {
-                    int lineEndIndex = _g1784._g1794(_csharpConverterPage, "\r\n", dashIndex);
+                    int lineEndIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, "\r\n", dashIndex);
                     if (lineEndIndex == -1)
                     {
-                        lineEndIndex = _g1784._g1794(_csharpConverterPage, "\n", dashIndex);
+                        lineEndIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, "\n", dashIndex);
                     }
                     if (lineEndIndex > -1)
                     {
@@ -507,13 +507,13 @@ public static class AppUpdates
 
             if (_csharpConverterPage.Length > 0)
             {
-                int keyIndex = _g1784._g1794(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
+                int keyIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, licenseKey.Substring(0, 7) + "-");
                 if (keyIndex > -1)
                 {
-                    int lineEndIndex = _g1784._g1794(_csharpConverterPage, "\r\n", keyIndex);
+                    int lineEndIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, "\r\n", keyIndex);
                     if (lineEndIndex == -1)
                     {
-                        lineEndIndex = _g1784._g1794(_csharpConverterPage, "\n", keyIndex);
+                        lineEndIndex = TextUtil.IndexOfOrdinal(_csharpConverterPage, "\n", keyIndex);
                     }
                     if (lineEndIndex > -1)
                     {

@@ -59,7 +59,7 @@ public static class ConversionHistory
         // Messages that match '+' deepen the indent before they are written; those that match '-'
         // are written at the current depth and then reduce it. For example, at depth 3 a line gets
         // two 4-space indents.
-        if (_g1784._g1788(message, '+'))
+        if (TextUtil.StartsWithChar(message, '+'))
             treeDepth++;
 
         if (treeDepth > 1)
@@ -67,7 +67,7 @@ public static class ConversionHistory
         else
             treeLines.Add(message);
 
-        if (_g1784._g1788(message, '-'))
+        if (TextUtil.StartsWithChar(message, '-'))
             treeDepth--;
     }
 

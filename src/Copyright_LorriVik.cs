@@ -61,7 +61,7 @@ public static class TypeMapping
 				sourceName += ".";
 			// Parts that already start with '@' are kept as they are, so running this twice adds
 			// no second '@'.
-			if (_g1784._g1788(sourceParts[i], '@'))
+			if (TextUtil.StartsWithChar(sourceParts[i], '@'))
 				sourceName += sourceParts[i];
 			else if (Keywords.IsTargetKeyword(sourceParts[i]))
 			{
@@ -93,7 +93,7 @@ public static class TypeMapping
 			{
 				if (i > 0)
 					targetName += ".";
-				if (_g1784._g1788(targetParts[i], '@'))
+				if (TextUtil.StartsWithChar(targetParts[i], '@'))
 					targetName += targetParts[i];
 				else if (Keywords.IsTargetKeyword(targetParts[i]))
 				{
@@ -173,9 +173,9 @@ public static class TypeMapping
 			// converted to the original style.
 			if (AppCore._g193 && newTypeArguments.Length > 0)
 			{
-				if (_g1784._g1788(newTypeArguments, '<') && _g1784._g1788(typeArguments, '('))
+				if (TextUtil.StartsWithChar(newTypeArguments, '<') && TextUtil.StartsWithChar(typeArguments, '('))
 					newTypeArguments = Util.ConvTypeArgCase(newTypeArguments);
-				else if (_g1784._g1788(newTypeArguments, '(') && _g1784._g1788(typeArguments, '<'))
+				else if (TextUtil.StartsWithChar(newTypeArguments, '(') && TextUtil.StartsWithChar(typeArguments, '<'))
 					newTypeArguments = Util.ConvertFromVbTypeArgs(newTypeArguments);
 			}
 
@@ -293,12 +293,12 @@ public static class TypeMapping
 				{
 					foreach (string replacedType in replacedTypes)
 					{
-						if (_g1784._g1789(replacedType, sourceBase + sourceClause + "."))
+						if (TextUtil.StartsWithOrdinal(replacedType, sourceBase + sourceClause + "."))
 						{
 							blendsIntoEarlier = true;
 							break;
 						}
-						if (_g1784._g1789(replacedType, sourceBase.Replace(".", "::") + sourceClause.Replace(".", "::") + "::"))
+						if (TextUtil.StartsWithOrdinal(replacedType, sourceBase.Replace(".", "::") + sourceClause.Replace(".", "::") + "::"))
 						{
 							blendsIntoEarlier = true;
 							break;
@@ -309,7 +309,7 @@ public static class TypeMapping
 				{
 					foreach (string replacedType in replacedTypes)
 					{
-						if (_g1784._g1789(replacedType, sourceBase + sourceClause + "."))
+						if (TextUtil.StartsWithOrdinal(replacedType, sourceBase + sourceClause + "."))
 						{
 							blendsIntoEarlier = true;
 							break;
@@ -338,7 +338,7 @@ public static class TypeMapping
 								// again.
 								if (TextScanner.StartsWithTokenAt(code, index, sourceBase + "::" + sourceBase, false, true))
 								{
-									code = _g1784.Copyright_LorriVik_g1786(code, index, (sourceBase + "::" + sourceBase).Length, targetType + "::" + targetType);
+									code = TextUtil.ReplaceAt(code, index, (sourceBase + "::" + sourceBase).Length, targetType + "::" + targetType);
 									index += sourceBase.Length;
 									continue;
 								}
@@ -349,7 +349,7 @@ public static class TypeMapping
 								if (TextScanner.StartsWithTokenAt(code, afterName, "::", false, true))
 								{
 									// Update the name and continue to look for more occurrences of the type name.
-									code = _g1784.Copyright_LorriVik_g1786(code, index, sourceBase.Length, targetType);
+									code = TextUtil.ReplaceAt(code, index, sourceBase.Length, targetType);
 									continue;
 								}
 							}
@@ -371,9 +371,9 @@ public static class TypeMapping
 									if (clauseStart > -1 && clauseEnd > -1)
 									{
 										if (AppCore._g184)
-											code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
+											code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
 										else
-											code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
+											code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
 									}
 									else if (AppCore._g184)
 										code = code.Insert(index + sourceBase.Length, "(Of " + newArguments + ")");
@@ -388,10 +388,10 @@ public static class TypeMapping
 								// A trailing '?' on the target is dropped before a member access,
 								// so a target such as "int?" becomes "int" in "int.Parse" while
 								// plain uses keep the marker.
-								if (_g1784.Copyright_LorriVik_g1791(targetBase, '?') && afterType < code.Length && code[afterType] == '.')
-									code = _g1784.Copyright_LorriVik_g1786(code, index, sourceBase.Length, targetBase.TrimEnd('?'));
+								if (TextUtil.EndsWithChar(targetBase, '?') && afterType < code.Length && code[afterType] == '.')
+									code = TextUtil.ReplaceAt(code, index, sourceBase.Length, targetBase.TrimEnd('?'));
 								else
-									code = _g1784.Copyright_LorriVik_g1786(code, index, sourceBase.Length, targetBase);
+									code = TextUtil.ReplaceAt(code, index, sourceBase.Length, targetBase);
 
 								if (!replacedTypes.Contains(targetType))
 									replacedTypes.Add(targetType);
@@ -420,9 +420,9 @@ public static class TypeMapping
 										if (clauseStart > -1 && clauseEnd > -1)
 										{
 											if (AppCore._g184)
-												code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
+												code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
 											else
-												code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
+												code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
 										}
 										else if (AppCore._g184)
 											code = code.Insert(index + scopedSourceBase.Length, "(Of " + newArguments + ")");
@@ -434,18 +434,18 @@ public static class TypeMapping
 
 									// Drop a nullable marker where the type is followed by a member access.
 									int afterType = index + scopedSourceBase.Length;
-									if (_g1784.Copyright_LorriVik_g1791(targetBase, '?') && afterType < code.Length)
+									if (TextUtil.EndsWithChar(targetBase, '?') && afterType < code.Length)
 									{
 										// In the scoped form, ':' also counts as a member access,
 										// so the nullable marker is dropped before "::" as well as
 										// before '.'.
 										if (code[afterType] == '.' || code[afterType] == ':')
-											code = _g1784.Copyright_LorriVik_g1786(code, index, scopedSourceBase.Length, targetBase.TrimEnd('?'));
+											code = TextUtil.ReplaceAt(code, index, scopedSourceBase.Length, targetBase.TrimEnd('?'));
 										else
-											code = _g1784.Copyright_LorriVik_g1786(code, index, scopedSourceBase.Length, targetBase);
+											code = TextUtil.ReplaceAt(code, index, scopedSourceBase.Length, targetBase);
 									}
 									else
-										code = _g1784.Copyright_LorriVik_g1786(code, index, scopedSourceBase.Length, targetBase);
+										code = TextUtil.ReplaceAt(code, index, scopedSourceBase.Length, targetBase);
 
 									if (!replacedTypes.Contains(targetType))
 										replacedTypes.Add(targetType);
@@ -480,9 +480,9 @@ public static class TypeMapping
 											if (clauseStart > -1 && clauseEnd > -1)
 											{
 												if (AppCore._g184)
-													code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
+													code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
 												else
-													code = _g1784.Copyright_LorriVik_g1786(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
+													code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
 											}
 											else if (AppCore._g184)
 												code = code.Insert(innerIndex + innerName.Length, "(Of " + newArguments + ")");
@@ -509,16 +509,16 @@ public static class TypeMapping
 										{
 											// Update the name and continue to look for more occurrences of the type name.
 											string innerTargetName = Code_Conversion_Core.ExpressionScanner.GetShortTypeName(targetBase);
-											code = _g1784.Copyright_LorriVik_g1786(code, innerIndex, innerName.Length, innerTargetName);
+											code = TextUtil.ReplaceAt(code, innerIndex, innerName.Length, innerTargetName);
 										}
 										else
 										{
 											// Drop a nullable marker where the type is followed by a member access.
 											int afterInner = innerIndex + innerName.Length;
-											if (_g1784.Copyright_LorriVik_g1791(targetBase, '?') && afterInner < code.Length && code[afterInner] == '.')
-												code = _g1784.Copyright_LorriVik_g1786(code, innerIndex, innerName.Length, targetBase.TrimEnd('?'));
+											if (TextUtil.EndsWithChar(targetBase, '?') && afterInner < code.Length && code[afterInner] == '.')
+												code = TextUtil.ReplaceAt(code, innerIndex, innerName.Length, targetBase.TrimEnd('?'));
 											else
-												code = _g1784.Copyright_LorriVik_g1786(code, innerIndex, innerName.Length, targetBase);
+												code = TextUtil.ReplaceAt(code, innerIndex, innerName.Length, targetBase);
 										}
 									}
 								}
@@ -536,9 +536,9 @@ public static class TypeMapping
 		if (typeArguments.Length == 0)
 			return null;
 
-		if (_g1784._g1788(typeArguments, '<') && _g1784.Copyright_LorriVik_g1791(typeArguments, '>'))
+		if (TextUtil.StartsWithChar(typeArguments, '<') && TextUtil.EndsWithChar(typeArguments, '>'))
 			return TextScanner.SplitTopLevel(typeArguments.Substring(1, typeArguments.Length - 2).Trim(), ',', false);
-		else if (_g1784._g1789(typeArguments, "(Of ") && _g1784.Copyright_LorriVik_g1791(typeArguments, ')'))
+		else if (TextUtil.StartsWithOrdinal(typeArguments, "(Of ") && TextUtil.EndsWithChar(typeArguments, ')'))
 			return TextScanner.SplitTopLevel(typeArguments.Substring("(Of ".Length, typeArguments.Length - (1 + "(Of ".Length)).Trim(), ',', false);
 
 		return null;
@@ -568,7 +568,7 @@ public static class TypeMapping
 		}
 		else
 		{
-			clauseStart = _g1784._g1794(type, "(Of ");
+			clauseStart = TextUtil.IndexOfOrdinal(type, "(Of ");
 			if (clauseStart > -1)
 			{
 				baseName = type.Substring(0, clauseStart).TrimEnd();

@@ -135,7 +135,7 @@ internal sealed class CsUsings
     /// </summary>
     public void RemoveQualifiers(ref string code)
     {
-        if (AppCore._g188 && _g1784._g1789(code, "Imports "))
+        if (AppCore._g188 && TextUtil.StartsWithOrdinal(code, "Imports "))
             return;
 
         foreach (Util c in namespaces)

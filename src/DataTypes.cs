@@ -47,7 +47,7 @@ static partial class _g2090
           }
           // A "&H" prefix marks a hexadecimal literal, which is typed as Int before the '&' can be
           // mistaken for an operator. The length check rejects a bare "&H" with no digits.
-          if (AppCore.VbSyntax && expression.Length > 2 && _g1784._g1789(expression, "&H"))
+          if (AppCore.VbSyntax && expression.Length > 2 && TextUtil.StartsWithOrdinal(expression, "&H"))
           {
                typeName = _g2158(BasicType.Int, naming);
                return true;
@@ -409,7 +409,7 @@ static partial class _g2090
           int groupPosition = AppCore.CaseInsensitive ? TextScanner.IndexOfWord(expression, "group", 0, false) : TextScanner.IndexOfWord(expression, "group", 0, true);
           // groupPosition + 5 is the character just after the word "group". A '.' there means
           // member access rather than the query keyword.
-          if (_g1784.Copyright_LorriVik_g1791(expression, '}') || (groupPosition > -1 && groupPosition + 5 < expression.Length && expression[groupPosition + 5] != '.'))
+          if (TextUtil.EndsWithChar(expression, '}') || (groupPosition > -1 && groupPosition + 5 < expression.Length && expression[groupPosition + 5] != '.'))
           {
                if (AppCore.VbSyntax)
                {
@@ -428,7 +428,7 @@ static partial class _g2090
           bool startsWithFrom = TextScanner.StartsWithTokenAt(expression, 0, "from", false, !AppCore.CaseInsensitive);
           // A query wrapped as "(from ...)" is recognised only when the expression also ends in
           // ')'. The operator called after the closing bracket then decides the result shape.
-          bool isWrappedQuery = !startsWithFrom && TextScanner.StartsWithTokenAt(expression, 0, "(from", false, !AppCore.CaseInsensitive) && _g1784.Copyright_LorriVik_g1791(expression, ')');
+          bool isWrappedQuery = !startsWithFrom && TextScanner.StartsWithTokenAt(expression, 0, "(from", false, !AppCore.CaseInsensitive) && TextUtil.EndsWithChar(expression, ')');
           bool isParallel = false;
           bool isQueryable = false;
           bool isSingleElement = false;
@@ -522,7 +522,7 @@ static partial class _g2090
                string rangeVariable = Scanner.ReadFullyQualifiedIdentifier(expression, fromLength);
                if (rangeVariable.Length > 0)
                {
-                    int rangeEnd = _g1784._g1794(expression, rangeVariable, fromLength) + rangeVariable.Length;
+                    int rangeEnd = TextUtil.IndexOfOrdinal(expression, rangeVariable, fromLength) + rangeVariable.Length;
                     int inPosition = AppCore.CaseInsensitive ? TextScanner.IndexOfWord(expression, "In", rangeEnd, false) : TextScanner.IndexOfWord(expression, "in", rangeEnd, true);
                     if (inPosition > -1)
                     {
@@ -664,7 +664,7 @@ static partial class _g2090
                {
                     // A target that itself ends in ')' means two indexers are chained. The inner
                     // one selects the row and the outer one selects a cell.
-                    if (_g1784.Copyright_LorriVik_g1791(target, ')') || _g1784._g1792(target, ").Item"))
+                    if (TextUtil.EndsWithChar(target, ')') || TextUtil.EndsWithOrdinal(target, ").Item"))
                     {
                          int rowEnd = target.LastIndexOf(')');
                          int rowStart = Copyright_LorriVik_g261._g274(target, rowEnd);
@@ -674,9 +674,9 @@ static partial class _g2090
                          string tableExpression;
                          // The ".Rows" or ".AsEnumerable().ElementAtOrDefault" row accessor is
                          // stripped so that only the table expression remains to be typed.
-                         if (_g1784._g1792(rowsExpression, ".Rows"))
+                         if (TextUtil.EndsWithOrdinal(rowsExpression, ".Rows"))
                               tableExpression = rowsExpression.Substring(0, rowsExpression.Length - ".Rows".Length);
-                         else if (_g1784._g1792(rowsExpression, ".AsEnumerable().ElementAtOrDefault"))
+                         else if (TextUtil.EndsWithOrdinal(rowsExpression, ".AsEnumerable().ElementAtOrDefault"))
                               tableExpression = rowsExpression.Substring(0, rowsExpression.Length - ".AsEnumerable().ElementAtOrDefault".Length);
                          else
                               tableExpression = rowsExpression;
@@ -715,7 +715,7 @@ static partial class _g2090
           // case the element type is taken from the first initializer item.
           if (typeName.Length == 0 && !AppCore.ImplicitArrays)
                return false;
-          int nameEnd = _g1784._g1794(expression, typeName, spacePosition) + typeName.Length;
+          int nameEnd = TextUtil.IndexOfOrdinal(expression, typeName, spacePosition) + typeName.Length;
           int position = nameEnd;
           if (nameEnd < expression.Length)
           {
@@ -766,7 +766,7 @@ static partial class _g2090
                          string rank = expression.Substring(rankStart, 1 + rankEnd - rankStart);
                          // Only brackets and commas are kept, so "[3, 4]" becomes "[,]". The rank
                          // is preserved and the sizes are dropped.
-                         arrayPart = _g1784.KeepOnly(rank, "[],");
+                         arrayPart = TextUtil.KeepOnly(rank, "[],");
                          if (AppCore.ImplicitArrays && typeName.Length == 0)
                          {
                               if (rankEnd + 1 < expression.Length && TextScanner.CharAhead(expression, rankEnd + 1) == '{')
@@ -798,7 +798,7 @@ static partial class _g2090
                               return false;
                          // In VB, "New T(n) {...}" is an array when the braces hold plain values.
                          // Braces whose contents contain '=' are an object initializer instead.
-                         if (AppCore.VbOperators && _g1784.Copyright_LorriVik_g1791(expression, '}') && argumentsEnd + 1 < expression.Length && TextScanner.CharAhead(expression, argumentsEnd + 1) == '{')
+                         if (AppCore.VbOperators && TextUtil.EndsWithChar(expression, '}') && argumentsEnd + 1 < expression.Length && TextScanner.CharAhead(expression, argumentsEnd + 1) == '{')
                          {
                               int initializerStart = expression.IndexOf('{', argumentsEnd + 1);
                               int initializerEnd = expression.Length - 1;
@@ -806,7 +806,7 @@ static partial class _g2090
                               if (initializer.Length == 0 || TextScanner.SplitTopLevel(initializer, '=', false).Length == 1)
                               {
                                    string rank = expression.Substring(argumentsStart, 1 + argumentsEnd - argumentsStart);
-                                   arrayPart = _g1784.KeepOnly(rank, "(),");
+                                   arrayPart = TextUtil.KeepOnly(rank, "(),");
                               }
                          }
                     }

@@ -205,7 +205,7 @@ internal static partial class _g2090 {
 
 		// A trailing ']' (or ')' in the _g184 mode) is taken as an index into a string-typed
 		// expression, which yields one character.
-		if (_g1784.Copyright_LorriVik_g1791(expression, ']') || AppCore._g184 && _g1784.Copyright_LorriVik_g1791(expression, ')')) {
+		if (TextUtil.EndsWithChar(expression, ']') || AppCore._g184 && TextUtil.EndsWithChar(expression, ')')) {
 			var lastLeftParenthesis = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
 			// A result above zero leaves room for the expression being indexed, so a text that
 			// opens with its own bracket is not treated as indexing.
@@ -232,7 +232,7 @@ internal static partial class _g2090 {
 			// strings. Every other ControlChars member counts as a char.
 			if (AppCore._g184 && expression.Length > "Microsoft.VisualBasic.ControlChars.".Length) {
 				// VBConstants.vbNewLine.ToString()
-				if (_g1784._g1792(expression, ".ToString()")) {
+				if (TextUtil.EndsWithOrdinal(expression, ".ToString()")) {
 					return false;
 				}
 				if (TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.ControlChars.", false, false) && !string.Equals(expression, "Microsoft.VisualBasic.ControlChars.CrLf", StringComparison.OrdinalIgnoreCase) && !string.Equals(expression, "Microsoft.VisualBasic.ControlChars.NewLine", StringComparison.OrdinalIgnoreCase)) {
@@ -260,13 +260,13 @@ internal static partial class _g2090 {
 				//char.ToUpper() and char.ToLower()
 				if (Copyright_LorriVik_g2091 && expression.IndexOf('(') > -1) {
 					bool getCharType = false;
-					if (_g1784._g1789(expression, "System.Char.ToUpper(") || _g1784._g1789(expression, "System.Char.ToLower(")) {
+					if (TextUtil.StartsWithOrdinal(expression, "System.Char.ToUpper(") || TextUtil.StartsWithOrdinal(expression, "System.Char.ToLower(")) {
 						getCharType = true;
 					}
-					else if (_g1784._g1789(expression, "char.ToUpper(") || _g1784._g1789(expression, "char.ToLower(")) {
+					else if (TextUtil.StartsWithOrdinal(expression, "char.ToUpper(") || TextUtil.StartsWithOrdinal(expression, "char.ToLower(")) {
 						getCharType = true;
 					}
-					else if (_g1784._g1789(expression, "Char.ToUpper(") || _g1784._g1789(expression, "Char.ToLower(") || _g1784._g1789(expression, "Character.ToUpper(") || _g1784._g1789(expression, "Character.ToLower(")) {
+					else if (TextUtil.StartsWithOrdinal(expression, "Char.ToUpper(") || TextUtil.StartsWithOrdinal(expression, "Char.ToLower(") || TextUtil.StartsWithOrdinal(expression, "Character.ToUpper(") || TextUtil.StartsWithOrdinal(expression, "Character.ToLower(")) {
 						getCharType = true;
 					}
 					if (getCharType) {
@@ -291,7 +291,7 @@ internal static partial class _g2090 {
 			//remove outer parentheses
 			expression = expression.Substring(1, expression.Length - 2).Trim();
 			//remove pointer dereference
-			if (AppCore._g189 && _g1784._g1788(expression, '*')) {
+			if (AppCore._g189 && TextUtil.StartsWithChar(expression, '*')) {
 				expression = expression.TrimStart('*', ' ');
 			}
 		}
@@ -309,13 +309,13 @@ internal static partial class _g2090 {
 
 		if (AppCore._g184) {
 			// If(IsNothing(text), "Default", MyClass.getDefaultText());
-			if (_g1784._g1789(expression, "IsNothing(") || _g1784._g1789(expression, "IsDBNull(") || _g1784._g1789(expression, "IsNumeric(") || _g1784._g1789(expression, "IsError(") || _g1784._g1789(expression, "IsDate(") || _g1784._g1789(expression, "IsArray(") || _g1784._g1789(expression, "IsReference(")) {
+			if (TextUtil.StartsWithOrdinal(expression, "IsNothing(") || TextUtil.StartsWithOrdinal(expression, "IsDBNull(") || TextUtil.StartsWithOrdinal(expression, "IsNumeric(") || TextUtil.StartsWithOrdinal(expression, "IsError(") || TextUtil.StartsWithOrdinal(expression, "IsDate(") || TextUtil.StartsWithOrdinal(expression, "IsArray(") || TextUtil.StartsWithOrdinal(expression, "IsReference(")) {
 				return true;
 			}
 		}
 
 		if (!skipOperatorChecks) {
-			if (AppCore._g193 && _g1784._g1789(expression, "TypeOf ")) {
+			if (AppCore._g193 && TextUtil.StartsWithOrdinal(expression, "TypeOf ")) {
 				return true;
 			}
 			if (AppCore.Copyright_LorriVik_g196 || AppCore._g192) {
@@ -361,7 +361,7 @@ internal static partial class _g2090 {
 				}
 			}
 			// if not isinstance(value, int):
-			if (AppCore._g192 && _g1784._g1789(expression, "isinstance(")) {
+			if (AppCore._g192 && TextUtil.StartsWithOrdinal(expression, "isinstance(")) {
 				return true;
 			}
 			// if myvar is not null then
@@ -571,7 +571,7 @@ internal static partial class _g2090 {
 						}
 						return true;
 					}
-					else if (_g1784._g1792(beforeLeftParenthesis, "." + method)) {
+					else if (TextUtil.EndsWithOrdinal(beforeLeftParenthesis, "." + method)) {
 						return true;
 					}
 				}
@@ -579,7 +579,7 @@ internal static partial class _g2090 {
 		}
 		else {
 			foreach (var staticClass in Copyright_LorriVik_g2106) {
-				if (AppCore._g184 && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + staticClass, false, false) || (!AppCore._g184 && _g1784._g1792(expression, "." + staticClass))) {
+				if (AppCore._g184 && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + staticClass, false, false) || (!AppCore._g184 && TextUtil.EndsWithOrdinal(expression, "." + staticClass))) {
 					//Make sure it's not a Static field encountered on a Class
 					int lastIndex = expression.LastIndexOf('.');
 					var objectReference = expression.Substring(0, lastIndex);
@@ -609,7 +609,7 @@ internal static partial class _g2090 {
 			return true;
 		}
 
-		if (AppCore._g192 && _g1784._g1789(expression, "str(")) {
+		if (AppCore._g192 && TextUtil.StartsWithOrdinal(expression, "str(")) {
 			return true;
 		}
 
@@ -617,10 +617,10 @@ internal static partial class _g2090 {
 			return true;
 		}
 
-		if (AppCore._g189 && _g1784.Copyright_LorriVik_g1791(expression, ')')) {
+		if (AppCore._g189 && TextUtil.EndsWithChar(expression, ')')) {
 			// "::" is rewritten to "." so std::string(...) and std::wstring(...) match the dotted
 			// prefixes.
-			if (_g1784._g1789(expression.Replace("::", "."), "std.string(") || _g1784._g1789(expression.Replace("::", "."), "std.wstring(")) {
+			if (TextUtil.StartsWithOrdinal(expression.Replace("::", "."), "std.string(") || TextUtil.StartsWithOrdinal(expression.Replace("::", "."), "std.wstring(")) {
 				return true;
 			}
 		}
@@ -630,7 +630,7 @@ internal static partial class _g2090 {
 		}
 
 		if (AppCore._g174) {
-			if (_g1784._g1789(expression, "NameOf(")) {
+			if (TextUtil.StartsWithOrdinal(expression, "NameOf(")) {
 				int index = expression.IndexOf('(');
 				// The nameof call must span the whole expression. nameof(x) + y is left to the
 				// other checks.
@@ -640,7 +640,7 @@ internal static partial class _g2090 {
 			}
 		}
 		else if (AppCore._g173) {
-			if (_g1784._g1789(expression, "nameof(")) {
+			if (TextUtil.StartsWithOrdinal(expression, "nameof(")) {
 				int index = expression.IndexOf('(');
 				if (Copyright_LorriVik_g261._g269(expression, index) == expression.Length - 1) {
 					return true;
@@ -649,12 +649,12 @@ internal static partial class _g2090 {
 		}
 
 		//Catch calls to the string helper class's NewString
-		if (_g1784.Copyright_LorriVik_g1791(expression, ')') && _g1784._g1789(expression, HelperClasses.StringHelperClassName) && _g1784._g1789(expression, HelperClasses.StringHelperClassName + ".NewString(")) {
+		if (TextUtil.EndsWithChar(expression, ')') && TextUtil.StartsWithOrdinal(expression, HelperClasses.StringHelperClassName) && TextUtil.StartsWithOrdinal(expression, HelperClasses.StringHelperClassName + ".NewString(")) {
 			return true;
 		}
 
 		if (AppCore._g184 && expression.IndexOf('.') > -1) {
-			if (expression.Length > "My.MyApplication".Length && _g1784._g1789(expression, "My.MyApplication")) {
+			if (expression.Length > "My.MyApplication".Length && TextUtil.StartsWithOrdinal(expression, "My.MyApplication")) {
 				// Any My.MyApplication expression ends the method here, so names not listed return
 				// false without reaching the later checks.
 				switch (expression) {
@@ -673,7 +673,7 @@ internal static partial class _g2090 {
 				}
 			}
 			// String methods
-			if (expression.Length > "Microsoft.VisualBasic.".Length && _g1784._g1789(expression, "Microsoft.VisualBasic.")) {
+			if (expression.Length > "Microsoft.VisualBasic.".Length && TextUtil.StartsWithOrdinal(expression, "Microsoft.VisualBasic.")) {
 				if (TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Strings.", false, false)) {
 					// The identifier right after the Strings. prefix picks the method. For
 					// example, "Microsoft.VisualBasic.Strings.Left(s, 2)" gives "Left".

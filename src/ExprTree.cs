@@ -27,7 +27,7 @@ internal static partial class _g2090
 						return true;
 					}
 
-					if ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789(namespaceName, candidateName + ".") )
+					if ( namespaceName.IndexOf( '.' ) > -1 && TextUtil.StartsWithOrdinal(namespaceName, candidateName + ".") )
 					{
 						return true;
 					}
@@ -39,7 +39,7 @@ internal static partial class _g2090
 						return true;
 					}
 
-					if ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789( namespaceName, candidateName + "." ) )
+					if ( namespaceName.IndexOf( '.' ) > -1 && TextUtil.StartsWithOrdinal( namespaceName, candidateName + "." ) )
 					{
 						return true;
 					}
@@ -49,14 +49,14 @@ internal static partial class _g2090
 			{
 				if ( AppCore.ProjectIsCaseInsensitive )
 				{
-					if ( typeName.IndexOf( '.' ) > -1 && _g1784._g1792(typeName, "." + candidateName) )
+					if ( typeName.IndexOf( '.' ) > -1 && TextUtil.EndsWithOrdinal(typeName, "." + candidateName) )
 					{
 						return true;
 					}
 				}
 				else
 				{
-					if ( typeName.IndexOf( '.' ) > -1 && _g1784._g1792( typeName, "." + candidateName ) )
+					if ( typeName.IndexOf( '.' ) > -1 && TextUtil.EndsWithOrdinal( typeName, "." + candidateName ) )
 					{
 						return true;
 					}
@@ -110,8 +110,8 @@ internal static partial class _g2090
 				{
 					if
 					(
-						( AppCore.ProjectIsCaseInsensitive && ( string.Equals( typeName, splitTargetTypeName[ i ], StringComparison.OrdinalIgnoreCase ) || ( typeName.IndexOf( '.' ) > -1 && _g1784._g1789(typeName, splitTargetTypeName[ i ] + ".") ) ) )
-						|| ( !AppCore.ProjectIsCaseInsensitive && ( typeName == splitTargetTypeName[ i ] || ( typeName.IndexOf( '.' ) > -1 && _g1784._g1789( typeName, splitTargetTypeName[ i ] + "." ) ) ) )
+						( AppCore.ProjectIsCaseInsensitive && ( string.Equals( typeName, splitTargetTypeName[ i ], StringComparison.OrdinalIgnoreCase ) || ( typeName.IndexOf( '.' ) > -1 && TextUtil.StartsWithOrdinal(typeName, splitTargetTypeName[ i ] + ".") ) ) )
+						|| ( !AppCore.ProjectIsCaseInsensitive && ( typeName == splitTargetTypeName[ i ] || ( typeName.IndexOf( '.' ) > -1 && TextUtil.StartsWithOrdinal( typeName, splitTargetTypeName[ i ] + "." ) ) ) )
 					)
 					{
 						if ( AppCore.ProjectIsCaseInsensitive )
@@ -122,7 +122,7 @@ internal static partial class _g2090
 								return true;
 							}
 
-							if ( _g1784._g1792(qualifiedName, "." + candidateName) )
+							if ( TextUtil.EndsWithOrdinal(qualifiedName, "." + candidateName) )
 							{
 								return true;
 							}
@@ -137,7 +137,7 @@ internal static partial class _g2090
 
 							// Under Java package resolution, a suffix match that lies inside the
 							// current package is not accepted; only an exact match is.
-							if ( !_g1784._g1789( qualifiedName, projectNamespace + "." ) && _g1784._g1792( qualifiedName, "." + candidateName ) )
+							if ( !TextUtil.StartsWithOrdinal( qualifiedName, projectNamespace + "." ) && TextUtil.EndsWithOrdinal( qualifiedName, "." + candidateName ) )
 							{
 								return true;
 							}
@@ -150,7 +150,7 @@ internal static partial class _g2090
 								return true;
 							}
 
-							if ( _g1784._g1792( qualifiedName, "." + candidateName ) )
+							if ( TextUtil.EndsWithOrdinal( qualifiedName, "." + candidateName ) )
 							{
 								return true;
 							}
@@ -171,7 +171,7 @@ internal static partial class _g2090
 									return true;
 								}
 
-								if ( _g1784._g1792(extendedName, "." + candidateName) )
+								if ( TextUtil.EndsWithOrdinal(extendedName, "." + candidateName) )
 								{
 									return true;
 								}
@@ -183,7 +183,7 @@ internal static partial class _g2090
 									return true;
 								}
 
-								if ( !_g1784._g1789( extendedName, projectNamespace + "." ) && _g1784._g1792( extendedName, "." + candidateName ) )
+								if ( !TextUtil.StartsWithOrdinal( extendedName, projectNamespace + "." ) && TextUtil.EndsWithOrdinal( extendedName, "." + candidateName ) )
 								{
 									return true;
 								}
@@ -195,7 +195,7 @@ internal static partial class _g2090
 									return true;
 								}
 
-								if ( _g1784._g1792( extendedName, "." + candidateName ) )
+								if ( TextUtil.EndsWithOrdinal( extendedName, "." + candidateName ) )
 								{
 									return true;
 								}
@@ -212,7 +212,7 @@ internal static partial class _g2090
 							return true;
 						}
 
-						if ( !_g1784._g1789( qualifiedName, projectNamespace + "." ) && _g1784._g1792( qualifiedName, "." + candidateName ) )
+						if ( !TextUtil.StartsWithOrdinal( qualifiedName, projectNamespace + "." ) && TextUtil.EndsWithOrdinal( qualifiedName, "." + candidateName ) )
 						{
 							return true;
 						}
@@ -226,13 +226,13 @@ internal static partial class _g2090
 				// well.
 				if
 				(
-					AppCore.ProjectIsCaseInsensitive && _g1784._g1789(typeName, namespaceName + ".") && _g1784._g1792(typeName, "." + candidateName)
+					AppCore.ProjectIsCaseInsensitive && TextUtil.StartsWithOrdinal(typeName, namespaceName + ".") && TextUtil.EndsWithOrdinal(typeName, "." + candidateName)
 				)
 				{
 					return true;
 				}
 
-				if ( !AppCore.ProjectIsCaseInsensitive && _g1784._g1789( typeName, namespaceName + "." ) && _g1784._g1792( typeName, "." + candidateName ) )
+				if ( !AppCore.ProjectIsCaseInsensitive && TextUtil.StartsWithOrdinal( typeName, namespaceName + "." ) && TextUtil.EndsWithOrdinal( typeName, "." + candidateName ) )
 				{
 					return true;
 				}
@@ -245,7 +245,7 @@ internal static partial class _g2090
 						return true;
 					}
 
-					if ( _g1784._g1792(fullNamespaceName, "." + candidateName) )
+					if ( TextUtil.EndsWithOrdinal(fullNamespaceName, "." + candidateName) )
 					{
 						return true;
 					}
@@ -257,7 +257,7 @@ internal static partial class _g2090
 						return true;
 					}
 
-					if ( _g1784._g1792( fullNamespaceName, "." + candidateName ) )
+					if ( TextUtil.EndsWithOrdinal( fullNamespaceName, "." + candidateName ) )
 					{
 						return true;
 					}
@@ -270,13 +270,13 @@ internal static partial class _g2090
 		if
 		(
 			typeName.Length > 0
-			&& !_g1784.Copyright_LorriVik_g1791( typeName, ']' )
-			&& !_g1784.Copyright_LorriVik_g1791( candidateName, ']' )
-			&& !_g1784.Copyright_LorriVik_g1791( typeName, '>' )
-			&& !_g1784.Copyright_LorriVik_g1791( candidateName, '>' )
+			&& !TextUtil.EndsWithChar( typeName, ']' )
+			&& !TextUtil.EndsWithChar( candidateName, ']' )
+			&& !TextUtil.EndsWithChar( typeName, '>' )
+			&& !TextUtil.EndsWithChar( candidateName, '>' )
 		)
 		{
-			if ( !AppCore.ProjectIsCaseInsensitive || ( !_g1784.Copyright_LorriVik_g1791( typeName, ')' ) && !_g1784.Copyright_LorriVik_g1791( candidateName, ')' ) ) )
+			if ( !AppCore.ProjectIsCaseInsensitive || ( !TextUtil.EndsWithChar( typeName, ')' ) && !TextUtil.EndsWithChar( candidateName, ')' ) ) )
 			{
 				if ( Recursively_IsAssignableFrom( typeName, candidateName ) )
 				{
@@ -334,19 +334,19 @@ internal static partial class _g2090
 
 				if ( AppCore.ProjectIsCaseInsensitive )
 				{
-					if ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789(namespaceName, candidateName + ".") )
+					if ( namespaceName.IndexOf( '.' ) > -1 && TextUtil.StartsWithOrdinal(namespaceName, candidateName + ".") )
 					{
 						return true;
 					}
 				}
-				else if ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789( namespaceName, candidateName + "." ) )
+				else if ( namespaceName.IndexOf( '.' ) > -1 && TextUtil.StartsWithOrdinal( namespaceName, candidateName + "." ) )
 				{
 					return true;
 				}
 			}
 			else if ( AppCore.ProjectIsCaseInsensitive )
 			{
-				if ( candidateName.IndexOf( '.' ) > -1 && _g1784._g1792(candidateName, "." + typeName) )
+				if ( candidateName.IndexOf( '.' ) > -1 && TextUtil.EndsWithOrdinal(candidateName, "." + typeName) )
 				{
 					string shortenedName = Code_Conversion_Core.ExpressionScanner.GetQualifier( candidateName );
 					if ( shortenedName.Length == 0 )
@@ -354,7 +354,7 @@ internal static partial class _g2090
 						if
 						(
 							string.Equals( namespaceName, candidateName, StringComparison.OrdinalIgnoreCase )
-							|| ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789(namespaceName, candidateName + ".") )
+							|| ( namespaceName.IndexOf( '.' ) > -1 && TextUtil.StartsWithOrdinal(namespaceName, candidateName + ".") )
 						)
 						{
 							return true;
@@ -363,7 +363,7 @@ internal static partial class _g2090
 					else if
 					(
 						string.Equals( namespaceName, shortenedName, StringComparison.OrdinalIgnoreCase )
-						|| ( namespaceName.IndexOf( '.' ) > -1 && _g1784._g1789(namespaceName, shortenedName + ".") )
+						|| ( namespaceName.IndexOf( '.' ) > -1 && TextUtil.StartsWithOrdinal(namespaceName, shortenedName + ".") )
 					)
 					{
 						return true;
@@ -373,7 +373,7 @@ internal static partial class _g2090
 					// and the type name, e.g. "A.B" + "." + "C" is 5 long and "A.B.C" is 5.
 					if
 					(
-						_g1784._g1789(candidateName, namespaceName + ".")
+						TextUtil.StartsWithOrdinal(candidateName, namespaceName + ".")
 						&& namespaceName.Length + typeName.Length + 1 >= candidateName.Length
 					)
 					{
@@ -381,24 +381,24 @@ internal static partial class _g2090
 					}
 				}
 			}
-			else if ( candidateName.IndexOf( '.' ) > -1 && _g1784._g1792( candidateName, "." + typeName ) )
+			else if ( candidateName.IndexOf( '.' ) > -1 && TextUtil.EndsWithOrdinal( candidateName, "." + typeName ) )
 			{
 				string shortenedName = Code_Conversion_Core.ExpressionScanner.GetQualifier( candidateName );
 				if ( shortenedName.Length == 0 )
 				{
-					if ( namespaceName == candidateName || _g1784._g1789( namespaceName, candidateName + "." ) )
+					if ( namespaceName == candidateName || TextUtil.StartsWithOrdinal( namespaceName, candidateName + "." ) )
 					{
 						return true;
 					}
 				}
-				else if ( namespaceName == shortenedName || _g1784._g1789( namespaceName, shortenedName + "." ) )
+				else if ( namespaceName == shortenedName || TextUtil.StartsWithOrdinal( namespaceName, shortenedName + "." ) )
 				{
 					return true;
 				}
 
 				if
 				(
-					_g1784._g1789( candidateName, namespaceName + "." )
+					TextUtil.StartsWithOrdinal( candidateName, namespaceName + "." )
 					&& namespaceName.Length + typeName.Length + 1 >= candidateName.Length
 				)
 				{
@@ -440,12 +440,12 @@ internal static partial class _g2090
 				{
 					if ( AppCore.ProjectIsCaseInsensitive )
 					{
-						if ( _g1784._g1789(candidateName, namespaceName + ".") )
+						if ( TextUtil.StartsWithOrdinal(candidateName, namespaceName + ".") )
 						{
 							return true;
 						}
 					}
-					else if ( _g1784._g1789( candidateName, namespaceName + "." ) )
+					else if ( TextUtil.StartsWithOrdinal( candidateName, namespaceName + "." ) )
 					{
 						return true;
 					}
@@ -509,38 +509,38 @@ internal static partial class _g2090
 
 		string preText = code.Substring( 0, tokenStart ).TrimEnd();
 
-		if ( _g1784.Copyright_LorriVik_g1791( preText, '&' ) && !_g1784._g1792( preText, "&&" ) )
+		if ( TextUtil.EndsWithChar( preText, '&' ) && !TextUtil.EndsWithOrdinal( preText, "&&" ) )
 		{
 			convertIntoConditionalAND = true;
 		}
-		else if ( _g1784.Copyright_LorriVik_g1791( preText, '|' ) && !_g1784._g1792( preText, "||" ) )
+		else if ( TextUtil.EndsWithChar( preText, '|' ) && !TextUtil.EndsWithOrdinal( preText, "||" ) )
 		{
 			convertIntoConditionalAND = true;
 		}
-		else if ( _g1784.Copyright_LorriVik_g1791( preText, '^' ) )
+		else if ( TextUtil.EndsWithChar( preText, '^' ) )
 		{
 			convertIntoConditionalAND = true;
 		}
-		else if ( _g1784.Copyright_LorriVik_g1791( preText, '+' ) || _g1784.Copyright_LorriVik_g1791( preText, '-' ) || _g1784.Copyright_LorriVik_g1791( preText, '/' ) || _g1784.Copyright_LorriVik_g1791( preText, '*' ) )
+		else if ( TextUtil.EndsWithChar( preText, '+' ) || TextUtil.EndsWithChar( preText, '-' ) || TextUtil.EndsWithChar( preText, '/' ) || TextUtil.EndsWithChar( preText, '*' ) )
 		{
 			convertIntoMultiplication = true;
 		}
-		else if ( _g1784._g1792( preText, ">=" ) || _g1784._g1792( preText, "<=" ) || ( _g1784.Copyright_LorriVik_g1791( preText, '<' ) && !_g1784._g1792( preText, "<<" ) ) )
+		else if ( TextUtil.EndsWithOrdinal( preText, ">=" ) || TextUtil.EndsWithOrdinal( preText, "<=" ) || ( TextUtil.EndsWithChar( preText, '<' ) && !TextUtil.EndsWithOrdinal( preText, "<<" ) ) )
 		{
 			convertIntoLESSTHAN = true;
 		}
-		else if ( _g1784.Copyright_LorriVik_g1791( preText, '>' ) )
+		else if ( TextUtil.EndsWithChar( preText, '>' ) )
 		{
 			// A preceding '>' may close a generic argument list rather than compare; the matching
 			// '<' is located so "Nullable<...>" and "optional<...>" wrappers are not treated as a
 			// less-than context.
-			int posAngled = _g1784._g1797( code, ">", tokenStart );
+			int posAngled = TextUtil.LastIndexOfOrdinal( code, ">", tokenStart );
 			int posA = Copyright_LorriVik_g261._g292( code, posAngled );
 			bool optional = false;
 			if ( posA > -1 )
 			{
 				string optionalPre = code.Substring( 0, posA ).TrimEnd();
-				if ( _g1784._g1792( optionalPre, "Nullable" ) || _g1784._g1792( optionalPre, "optional" ) ) { optional = true; }
+				if ( TextUtil.EndsWithOrdinal( optionalPre, "Nullable" ) || TextUtil.EndsWithOrdinal( optionalPre, "optional" ) ) { optional = true; }
 			}
 
 			if ( !optional ) { convertIntoLESSTHAN = true; }
@@ -573,38 +573,38 @@ internal static partial class _g2090
 				{
 					string postText = code.Substring( tokenEnd ).TrimStart();
 
-					if ( _g1784._g1788( postText, '&' ) && !_g1784._g1789( postText, "&&" ) )
+					if ( TextUtil.StartsWithChar( postText, '&' ) && !TextUtil.StartsWithOrdinal( postText, "&&" ) )
 					{
 						convertIntoConditionalAND = true;
 					}
-					else if ( _g1784._g1788( postText, '|' ) && !_g1784._g1789( postText, "||" ) )
+					else if ( TextUtil.StartsWithChar( postText, '|' ) && !TextUtil.StartsWithOrdinal( postText, "||" ) )
 					{
 						convertIntoConditionalAND = true;
 					}
-					else if ( _g1784._g1788( postText, '^' ) )
+					else if ( TextUtil.StartsWithChar( postText, '^' ) )
 					{
 						convertIntoConditionalAND = true;
 					}
-					else if ( _g1784._g1788( postText, '+' ) || _g1784._g1788( postText, '-' ) || _g1784._g1788( postText, '/' ) || _g1784._g1788( postText, '*' ) )
+					else if ( TextUtil.StartsWithChar( postText, '+' ) || TextUtil.StartsWithChar( postText, '-' ) || TextUtil.StartsWithChar( postText, '/' ) || TextUtil.StartsWithChar( postText, '*' ) )
 					{
 						convertIntoMultiplication = true;
 					}
 					else
 					{
 						string comparisonInnerToken = "";
-						if ( _g1784._g1789( postText, ">=" ) )
+						if ( TextUtil.StartsWithOrdinal( postText, ">=" ) )
 						{
 							comparisonInnerToken = ">=";
 						}
-						else if ( _g1784._g1788( postText, '>' ) )
+						else if ( TextUtil.StartsWithChar( postText, '>' ) )
 						{
 							comparisonInnerToken = ">";
 						}
-						else if ( _g1784._g1789( postText, "<=" ) )
+						else if ( TextUtil.StartsWithOrdinal( postText, "<=" ) )
 						{
 							comparisonInnerToken = "<=";
 						}
-						else if ( _g1784._g1788( postText, '<' ) && !_g1784._g1789( postText, "<<" ) )
+						else if ( TextUtil.StartsWithChar( postText, '<' ) && !TextUtil.StartsWithOrdinal( postText, "<<" ) )
 						{
 							comparisonInnerToken = "<";
 						}
@@ -618,7 +618,7 @@ internal static partial class _g2090
 							// The comparison operator is searched for from the token end, so it is
 							// the first one after the token, which postText showed follows only
 							// whitespace.
-							int comparisonInnerPreLength = _g1784._g1794( code, comparisonInnerToken, tokenEnd );
+							int comparisonInnerPreLength = TextUtil.IndexOfOrdinal( code, comparisonInnerToken, tokenEnd );
 
 							// The bracket group is read from the last character of the operator;
 							// an empty group or the marker token means no operand follows, so the

@@ -25,12 +25,12 @@ internal static partial class _g2090
             }
             if (str.IndexOf('(') == -1)
                 return false;
-            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && _g1784._g1789(str, "System."))
+            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(str, "System."))
                 str = str.Substring("System.".Length);
             if (str.IndexOf('.') > -1 && Copyright_LorriVik_g2091)
-                if (_g1784._g1789(str, "Convert.To") || _g1784._g1789(str, "System.Convert.To"))
+                if (TextUtil.StartsWithOrdinal(str, "Convert.To") || TextUtil.StartsWithOrdinal(str, "System.Convert.To"))
                 {
-                    int index = _g1784._g1794(str, ".To");
+                    int index = TextUtil.IndexOfOrdinal(str, ".To");
                     // This reads the word that starts just after the dot, so "Convert.ToInt32(x)"
                     // yields "ToInt32". An unknown method name leaves type empty and falls through
                     // to the later checks.
@@ -97,29 +97,29 @@ internal static partial class _g2090
                 }
             // Java parse methods are matched by exact prefix including the '(', so a qualified
             // call such as "java.lang.Integer.parseInt(" does not match.
-            if (AppCore.JAVATOCSHARPCONVERT && str.IndexOf('.') > -1 && _g1784._g1794(str, ".parse") > -1)
+            if (AppCore.JAVATOCSHARPCONVERT && str.IndexOf('.') > -1 && TextUtil.IndexOfOrdinal(str, ".parse") > -1)
             {
-                if (_g1784._g1789(str, "Boolean.parseBoolean("))
+                if (TextUtil.StartsWithOrdinal(str, "Boolean.parseBoolean("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
-                else if (_g1784._g1789(str, "Double.parseDouble("))
+                else if (TextUtil.StartsWithOrdinal(str, "Double.parseDouble("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Double);
-                else if (_g1784._g1789(str, "Float.parseFloat("))
+                else if (TextUtil.StartsWithOrdinal(str, "Float.parseFloat("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Float);
-                else if (_g1784._g1789(str, "Integer.parseInt("))
+                else if (TextUtil.StartsWithOrdinal(str, "Integer.parseInt("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Int);
-                else if (_g1784._g1789(str, "Short.parseShort("))
+                else if (TextUtil.StartsWithOrdinal(str, "Short.parseShort("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Short);
-                else if (_g1784._g1789(str, "Long.parseLong("))
+                else if (TextUtil.StartsWithOrdinal(str, "Long.parseLong("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Long);
-                else if (_g1784._g1789(str, "UInteger.parseUInt("))
+                else if (TextUtil.StartsWithOrdinal(str, "UInteger.parseUInt("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
-                else if (_g1784._g1789(str, "UShort.parseUShort("))
+                else if (TextUtil.StartsWithOrdinal(str, "UShort.parseUShort("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
-                else if (_g1784._g1789(str, "ULong.parseULong("))
+                else if (TextUtil.StartsWithOrdinal(str, "ULong.parseULong("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
-                else if (_g1784._g1789(str, "Byte.parseByte("))
+                else if (TextUtil.StartsWithOrdinal(str, "Byte.parseByte("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Byte);
-                else if (_g1784._g1789(str, "SByte.parseSByte("))
+                else if (TextUtil.StartsWithOrdinal(str, "SByte.parseSByte("))
                     type = Copyright_LorriVik_g2156(TypeInfo.SByte);
                 if (type.Length > 0)
                 {
@@ -133,53 +133,53 @@ internal static partial class _g2090
             }
             // Both the keyword spelling and the framework type name are accepted for each type,
             // e.g. "int.Parse(" and "Int32.Parse(" both give Int.
-            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && _g1784._g1794(str, ".Parse") > -1)
+            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && TextUtil.IndexOfOrdinal(str, ".Parse") > -1)
             {
-                if (_g1784._g1789(str, "bool.Parse(") || _g1784._g1789(str, "Boolean.Parse("))
+                if (TextUtil.StartsWithOrdinal(str, "bool.Parse(") || TextUtil.StartsWithOrdinal(str, "Boolean.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
-                else if (_g1784._g1789(str, "double.Parse(") || _g1784._g1789(str, "Double.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "double.Parse(") || TextUtil.StartsWithOrdinal(str, "Double.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Double);
-                else if (_g1784._g1789(str, "float.Parse(") || _g1784._g1789(str, "Single.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "float.Parse(") || TextUtil.StartsWithOrdinal(str, "Single.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Float);
-                else if (_g1784._g1789(str, "char.Parse(") || _g1784._g1789(str, "Char.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "char.Parse(") || TextUtil.StartsWithOrdinal(str, "Char.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Char);
-                else if (_g1784._g1789(str, "Date.Parse(") || _g1784._g1789(str, "DateTime.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "Date.Parse(") || TextUtil.StartsWithOrdinal(str, "DateTime.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Date);
-                else if (_g1784._g1789(str, "decimal.Parse(") || _g1784._g1789(str, "Decimal.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "decimal.Parse(") || TextUtil.StartsWithOrdinal(str, "Decimal.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Decimal);
-                else if (_g1784._g1789(str, "int.Parse(") || _g1784._g1789(str, "Integer.Parse(") || _g1784._g1789(str, "Int32.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "int.Parse(") || TextUtil.StartsWithOrdinal(str, "Integer.Parse(") || TextUtil.StartsWithOrdinal(str, "Int32.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Int);
-                else if (_g1784._g1789(str, "short.Parse(") || _g1784._g1789(str, "Short.Parse(") || _g1784._g1789(str, "Int16.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "short.Parse(") || TextUtil.StartsWithOrdinal(str, "Short.Parse(") || TextUtil.StartsWithOrdinal(str, "Int16.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Short);
-                else if (_g1784._g1789(str, "long.Parse(") || _g1784._g1789(str, "Long.Parse(") || _g1784._g1789(str, "Int64.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "long.Parse(") || TextUtil.StartsWithOrdinal(str, "Long.Parse(") || TextUtil.StartsWithOrdinal(str, "Int64.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Long);
-                else if (_g1784._g1789(str, "byte.Parse(") || _g1784._g1789(str, "Byte.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "byte.Parse(") || TextUtil.StartsWithOrdinal(str, "Byte.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Byte);
-                else if (_g1784._g1789(str, "sbyte.Parse(") || _g1784._g1789(str, "SByte.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "sbyte.Parse(") || TextUtil.StartsWithOrdinal(str, "SByte.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.SByte);
-                else if (_g1784._g1789(str, "uint.Parse(") || _g1784._g1789(str, "UInteger.Parse(") || _g1784._g1789(str, "UInt32.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "uint.Parse(") || TextUtil.StartsWithOrdinal(str, "UInteger.Parse(") || TextUtil.StartsWithOrdinal(str, "UInt32.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
-                else if (_g1784._g1789(str, "ushort.Parse(") || _g1784._g1789(str, "UShort.Parse(") || _g1784._g1789(str, "UInt16.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "ushort.Parse(") || TextUtil.StartsWithOrdinal(str, "UShort.Parse(") || TextUtil.StartsWithOrdinal(str, "UInt16.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
-                else if (_g1784._g1789(str, "ulong.Parse(") || _g1784._g1789(str, "ULong.Parse(") || _g1784._g1789(str, "UInt64.Parse("))
+                else if (TextUtil.StartsWithOrdinal(str, "ulong.Parse(") || TextUtil.StartsWithOrdinal(str, "ULong.Parse(") || TextUtil.StartsWithOrdinal(str, "UInt64.Parse("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
                 else if (AppCore.ConvertHelpMethods)
                 {
-                    if (_g1784._g1789(str, "int.Parse("))
+                    if (TextUtil.StartsWithOrdinal(str, "int.Parse("))
                         type = Copyright_LorriVik_g2156(TypeInfo.Int);
-                    else if (_g1784._g1789(str, "short.Parse("))
+                    else if (TextUtil.StartsWithOrdinal(str, "short.Parse("))
                         type = Copyright_LorriVik_g2156(TypeInfo.Short);
-                    else if (_g1784._g1789(str, "DorbevoCoreTempLong.Parse("))
+                    else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempLong.Parse("))
                         type = Copyright_LorriVik_g2156(TypeInfo.Long);
-                    else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedChar.Parse("))
+                    else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedChar.Parse("))
                         type = Copyright_LorriVik_g2156(TypeInfo.Byte);
-                    else if (_g1784._g1789(str, "DorbevoCoreTempSignedChar.Parse("))
+                    else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempSignedChar.Parse("))
                         type = Copyright_LorriVik_g2156(TypeInfo.SByte);
-                    else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedInt.Parse("))
+                    else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedInt.Parse("))
                         type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
-                    else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedShort.Parse("))
+                    else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedShort.Parse("))
                         type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
-                    else if (_g1784._g1789(str, "DorbevoCoreTempUnsignedLong.Parse("))
+                    else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedLong.Parse("))
                         type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
                 }
                 // As with the other call forms, a parse call followed by more text, such as
@@ -253,7 +253,7 @@ internal static partial class _g2090
             // This handles C++ style casts. The type is the text between the first '<' and its
             // matching '>', and the call's brackets must close at the end of the string.
             if (AppCore.ConvertHelpMethods && str.IndexOf('<') > -1 && str.IndexOf('_') > -1)
-                if (_g1784._g1789(str, "static_cast<") || _g1784._g1789(str, "dynamic_cast<"))
+                if (TextUtil.StartsWithOrdinal(str, "static_cast<") || TextUtil.StartsWithOrdinal(str, "dynamic_cast<"))
                 {
                     int greaterThanIndex = str.IndexOf('<');
                     int closingIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(str, greaterThanIndex);
@@ -276,7 +276,7 @@ internal static partial class _g2090
                 // These conversion keywords take the expression first and the type second, so
                 // exactly two top-level arguments are needed. Any other count falls through and,
                 // since none of the later prefixes match these names, ends in false.
-                if (_g1784._g1789(str, "CType(") || _g1784._g1789(str, "DirectCast(") || _g1784._g1789(str, "TryCast(") || _g1784._g1789(str, "CTypeDynamic("))
+                if (TextUtil.StartsWithOrdinal(str, "CType(") || TextUtil.StartsWithOrdinal(str, "DirectCast(") || TextUtil.StartsWithOrdinal(str, "TryCast(") || TextUtil.StartsWithOrdinal(str, "CTypeDynamic("))
                 {
                     int openingBracketIndex = str.IndexOf('(');
                     if (openingBracketIndex == -1)
@@ -297,37 +297,37 @@ internal static partial class _g2090
                 }
                 // The single-argument VB conversion functions have a fixed target type. They only
                 // count when the call is the whole expression.
-                if (_g1784._g1789(str, "CStr("))
+                if (TextUtil.StartsWithOrdinal(str, "CStr("))
                     type = Copyright_LorriVik_g2156(TypeInfo.String);
-                else if (_g1784._g1789(str, "CObj("))
+                else if (TextUtil.StartsWithOrdinal(str, "CObj("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Object);
-                else if (_g1784._g1789(str, "CBool("))
+                else if (TextUtil.StartsWithOrdinal(str, "CBool("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
-                else if (_g1784._g1789(str, "CDbl("))
+                else if (TextUtil.StartsWithOrdinal(str, "CDbl("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Double);
-                else if (_g1784._g1789(str, "CSng("))
+                else if (TextUtil.StartsWithOrdinal(str, "CSng("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Float);
-                else if (_g1784._g1789(str, "CChar("))
+                else if (TextUtil.StartsWithOrdinal(str, "CChar("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Char);
-                else if (_g1784._g1789(str, "CDate("))
+                else if (TextUtil.StartsWithOrdinal(str, "CDate("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Date);
-                else if (_g1784._g1789(str, "CDec("))
+                else if (TextUtil.StartsWithOrdinal(str, "CDec("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Decimal);
-                else if (_g1784._g1789(str, "CInt("))
+                else if (TextUtil.StartsWithOrdinal(str, "CInt("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Int);
-                else if (_g1784._g1789(str, "CShort("))
+                else if (TextUtil.StartsWithOrdinal(str, "CShort("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Short);
-                else if (_g1784._g1789(str, "CLng("))
+                else if (TextUtil.StartsWithOrdinal(str, "CLng("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Long);
-                else if (_g1784._g1789(str, "CByte("))
+                else if (TextUtil.StartsWithOrdinal(str, "CByte("))
                     type = Copyright_LorriVik_g2156(TypeInfo.Byte);
-                else if (_g1784._g1789(str, "CSByte("))
+                else if (TextUtil.StartsWithOrdinal(str, "CSByte("))
                     type = Copyright_LorriVik_g2156(TypeInfo.SByte);
-                else if (_g1784._g1789(str, "CUInt("))
+                else if (TextUtil.StartsWithOrdinal(str, "CUInt("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
-                else if (_g1784._g1789(str, "CUShort("))
+                else if (TextUtil.StartsWithOrdinal(str, "CUShort("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
-                else if (_g1784._g1789(str, "CULng("))
+                else if (TextUtil.StartsWithOrdinal(str, "CULng("))
                     type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
                 if (type.Length > 0)
                 {
@@ -354,12 +354,12 @@ internal static partial class _g2090
             {
                 if (AppCore.VB2CS || AppCore.VBCONVERT4)
                 {
-                    if (_g1784._g1789(src, "System."))
+                    if (TextUtil.StartsWithOrdinal(src, "System."))
                         return src;
                 }
                 if (AppCore.JAVATOCSHARPCONVERT)
                 {
-                    if (_g1784._g1789(src, "java."))
+                    if (TextUtil.StartsWithOrdinal(src, "java."))
                         return src;
                 }
             }
@@ -487,7 +487,7 @@ internal static partial class _g2090
             {
                 noteName = noteName.Replace("::", ".").Replace("->", ".");
             }
-            if (!AppCore.HandlePackagesAndNamespaces && noteName.IndexOf('.') > -1 && noteName.Length > "DorbevoGlobalScope".Length && _g1784._g1789(noteName, "DorbevoGlobalScope."))
+            if (!AppCore.HandlePackagesAndNamespaces && noteName.IndexOf('.') > -1 && noteName.Length > "DorbevoGlobalScope".Length && TextUtil.StartsWithOrdinal(noteName, "DorbevoGlobalScope."))
                 noteName = noteName.Substring("DorbevoGlobalScope.".Length);
             TypeNameHelper.TrimTypeSuffixes(ref noteName, false);
         }
@@ -502,7 +502,7 @@ internal static partial class _g2090
             {
                 replacedKey = replacedKey.Replace("::", ".").Replace("->", ".");
             }
-            if (!AppCore.HandlePackagesAndNamespaces && replacedKey.IndexOf('.') > -1 && replacedKey.Length > "DorbevoGlobalScope".Length && _g1784._g1789(replacedKey, "DorbevoGlobalScope."))
+            if (!AppCore.HandlePackagesAndNamespaces && replacedKey.IndexOf('.') > -1 && replacedKey.Length > "DorbevoGlobalScope".Length && TextUtil.StartsWithOrdinal(replacedKey, "DorbevoGlobalScope."))
                 replacedKey = replacedKey.Substring("DorbevoGlobalScope.".Length);
         }
 
@@ -511,7 +511,7 @@ internal static partial class _g2090
             // This is checked before any trimming. A short name equals a direct member of an
             // enabled Java package, e.g. "ArrayList" equals "java.util.ArrayList", but
             // "concurrent.Foo" does not match through the first test.
-            if (Options.General.ConvertJavaCollections && _g1784._g1789(replacement, "java.util."))
+            if (Options.General.ConvertJavaCollections && TextUtil.StartsWithOrdinal(replacement, "java.util."))
             {
                 if (Options.ConverterOptions.Assume_java_util_import_for_snippets && "java.util." + noteName == replacement)
                     return true;
@@ -526,7 +526,7 @@ internal static partial class _g2090
             // match tried first.
             TrimNoteSymbols(ref noteName);
             TrimReplacementSymbols(ref replacement);
-            if (_g1784._g1789(noteName, "System.") && !_g1784._g1789(replacement, "System."))
+            if (TextUtil.StartsWithOrdinal(noteName, "System.") && !TextUtil.StartsWithOrdinal(replacement, "System."))
                 noteName = TypeParser.RemoveSystemFromTypeName(noteName);
 
             if (noteName == replacement)

@@ -25,7 +25,7 @@ internal static class ReferenceAnalyzer
             qualifier = GetQualifier(line, position);
 
             if (qualifier.Length > 0)
-                start = _g1784._g1797(line, qualifier, position - 1);
+                start = TextUtil.LastIndexOfOrdinal(line, qualifier, position - 1);
             else
             {
                 start = -1;
@@ -58,7 +58,7 @@ internal static class ReferenceAnalyzer
             qualifier = GetQualifier(line, position);
 
             if (qualifier.Length > 0)
-                start = _g1784._g1797(line, qualifier, position - 1);
+                start = TextUtil.LastIndexOfOrdinal(line, qualifier, position - 1);
             else
             {
                 start = -1;
@@ -215,30 +215,30 @@ internal static class ReferenceAnalyzer
         string rest = line.Substring(position + name.Length).TrimStart();
 
         // "==" is ruled out first so that an equality test is not mistaken for a plain assignment.
-        if (_g1784._g1788(rest, '=') && !_g1784._g1789(rest, "=="))
+        if (TextUtil.StartsWithChar(rest, '=') && !TextUtil.StartsWithOrdinal(rest, "=="))
             assignmentOperator = "=";
-        else if (_g1784._g1789(rest, "+="))
+        else if (TextUtil.StartsWithOrdinal(rest, "+="))
             assignmentOperator = "+=";
-        else if (_g1784._g1789(rest, "-="))
+        else if (TextUtil.StartsWithOrdinal(rest, "-="))
             assignmentOperator = "-=";
-        else if (_g1784._g1789(rest, "*="))
+        else if (TextUtil.StartsWithOrdinal(rest, "*="))
             assignmentOperator = "*=";
-        else if (_g1784._g1789(rest, "/="))
+        else if (TextUtil.StartsWithOrdinal(rest, "/="))
             assignmentOperator = "/=";
-        else if (AppCore._g184 && _g1784._g1789(rest, "\\="))
+        else if (AppCore._g184 && TextUtil.StartsWithOrdinal(rest, "\\="))
             assignmentOperator = "\\=";
-        else if (_g1784._g1789(rest, "&="))
+        else if (TextUtil.StartsWithOrdinal(rest, "&="))
             assignmentOperator = "&=";
-        else if (_g1784._g1789(rest, "|="))
+        else if (TextUtil.StartsWithOrdinal(rest, "|="))
             assignmentOperator = "|=";
-        else if (_g1784._g1789(rest, "^="))
+        else if (TextUtil.StartsWithOrdinal(rest, "^="))
             assignmentOperator = "^=";
 
         if (assignmentOperator.Length > 0)
         {
             // The operator is searched for from the end of the name, so an identical operator
             // earlier in the line is not picked up.
-            int operatorPosition = _g1784._g1794(line, assignmentOperator, position + name.Length);
+            int operatorPosition = TextUtil.IndexOfOrdinal(line, assignmentOperator, position + name.Length);
 
             if (AppCore._g187)
             {
@@ -285,28 +285,28 @@ internal static class ReferenceAnalyzer
         {
             string rest = line.Substring(closeParen + 1).TrimStart();
 
-            if (_g1784._g1788(rest, '=') && !_g1784._g1789(rest, "=="))
+            if (TextUtil.StartsWithChar(rest, '=') && !TextUtil.StartsWithOrdinal(rest, "=="))
                 assignmentOperator = "=";
-            else if (_g1784._g1789(rest, "+="))
+            else if (TextUtil.StartsWithOrdinal(rest, "+="))
                 assignmentOperator = "+=";
-            else if (_g1784._g1789(rest, "-="))
+            else if (TextUtil.StartsWithOrdinal(rest, "-="))
                 assignmentOperator = "-=";
-            else if (_g1784._g1789(rest, "*="))
+            else if (TextUtil.StartsWithOrdinal(rest, "*="))
                 assignmentOperator = "*=";
-            else if (_g1784._g1789(rest, "/="))
+            else if (TextUtil.StartsWithOrdinal(rest, "/="))
                 assignmentOperator = "/=";
-            else if (AppCore._g184 && _g1784._g1789(rest, "\\="))
+            else if (AppCore._g184 && TextUtil.StartsWithOrdinal(rest, "\\="))
                 assignmentOperator = "\\=";
-            else if (_g1784._g1789(rest, "&="))
+            else if (TextUtil.StartsWithOrdinal(rest, "&="))
                 assignmentOperator = "&=";
-            else if (_g1784._g1789(rest, "|="))
+            else if (TextUtil.StartsWithOrdinal(rest, "|="))
                 assignmentOperator = "|=";
-            else if (_g1784._g1789(rest, "^="))
+            else if (TextUtil.StartsWithOrdinal(rest, "^="))
                 assignmentOperator = "^=";
 
             if (assignmentOperator.Length > 0)
             {
-                int operatorPosition = _g1784._g1794(line, assignmentOperator, closeParen + 1);
+                int operatorPosition = TextUtil.IndexOfOrdinal(line, assignmentOperator, closeParen + 1);
                 assignedValue = line.Substring(operatorPosition + assignmentOperator.Length).Trim();
                 return true;
             }
@@ -349,7 +349,7 @@ internal static class ReferenceAnalyzer
         else
             qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, _g1973.None).Trim();
 
-        if (_g1784._g1788(qualifier, '('))
+        if (TextUtil.StartsWithChar(qualifier, '('))
         {
             int closeParen = Copyright_LorriVik_g261._g269(qualifier, 0);
 
@@ -378,7 +378,7 @@ internal static class ReferenceAnalyzer
                 return afterCast;
             }
         }
-        else if (_g1784._g1789(qualifier, Keywords.New + " "))
+        else if (TextUtil.StartsWithOrdinal(qualifier, Keywords.New + " "))
             qualifier = qualifier.Substring(Keywords.New.Length + 1);
 
         QualifierCache.Add(position.ToString() + ":" + line, qualifier);
@@ -616,7 +616,7 @@ internal static class ReferenceAnalyzer
 
                         // A preceding text ending in ")" that follows "Sub" or "Function" is a
                         // lambda header, after which a standalone call is allowed.
-                        if (_g1784.Copyright_LorriVik_g1791(preceding, ')'))
+                        if (TextUtil.EndsWithChar(preceding, ')'))
                         {
                             int openParen = Copyright_LorriVik_g261._g274(preceding, preceding.Length - 1);
 
@@ -637,11 +637,11 @@ internal static class ReferenceAnalyzer
                     }
                     else
                     {
-                        if (_g1784._g1792(preceding, "->") == false && _g1784._g1792(preceding, "=>") == false)
+                        if (TextUtil.EndsWithOrdinal(preceding, "->") == false && TextUtil.EndsWithOrdinal(preceding, "=>") == false)
                         {
                             // After an arrow, or after the start of a "for(" header, a preceding
                             // text does not exclude the call.
-                            if (preceding.IndexOf('(') == -1 || _g1784._g1785(preceding) != "for(")
+                            if (preceding.IndexOf('(') == -1 || TextUtil.RemoveWhitespace(preceding) != "for(")
                                 return true;
                         }
                     }
@@ -948,7 +948,7 @@ internal static class ReferenceAnalyzer
             {
                 // In an equality test against "TypeOf", a single word between "TypeOf" and the
                 // operator means the name is the compared type.
-                if (_g1784._g1792(preceding, "==") || _g1784._g1792(preceding, "!="))
+                if (TextUtil.EndsWithOrdinal(preceding, "==") || TextUtil.EndsWithOrdinal(preceding, "!="))
                 {
                     int typeOfPosition = TextScanner.IndexOfWord(preceding, "TypeOf", 0, true);
 
@@ -1217,11 +1217,11 @@ internal static class ReferenceAnalyzer
                     return true;
                 else if (codeKind != _g338.SystemAssemblyCode)
                 {
-                    if (qualifier.IndexOf('.') > -1 && _g1784._g1789(qualifier, "System."))
+                    if (qualifier.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(qualifier, "System."))
                         return true;
                     else if (AppCore._g189)
                     {
-                        if (qualifier.IndexOf(':') > -1 && _g1784._g1789(qualifier, "System::"))
+                        if (qualifier.IndexOf(':') > -1 && TextUtil.StartsWithOrdinal(qualifier, "System::"))
                             return true;
                     }
                 }
@@ -1235,7 +1235,7 @@ internal static class ReferenceAnalyzer
         {
             if (qualifier.Length > 0)
             {
-                int qualifierStart = _g1784._g1797(line, qualifier, position - 1);
+                int qualifierStart = TextUtil.LastIndexOfOrdinal(line, qualifier, position - 1);
 
                 start = qualifierStart;
 
@@ -1469,7 +1469,7 @@ internal static class ReferenceAnalyzer
 
             if (openParen > -1 && TextScanner.EndsWithTokenAt(expression, openParen - 1, ".at", false, true))
             {
-                int callStart = _g1784._g1797(expression, ".at", openParen);
+                int callStart = TextUtil.LastIndexOfOrdinal(expression, ".at", openParen);
 
                 expression = expression.Substring(0, callStart);
                 
@@ -1488,7 +1488,7 @@ internal static class ReferenceAnalyzer
 
             if (openParen > -1 && TextScanner.EndsWithTokenAt(expression, openParen - 1, ".get", false, true))
             {
-                int callStart = _g1784._g1797(expression, ".get", openParen);
+                int callStart = TextUtil.LastIndexOfOrdinal(expression, ".get", openParen);
 
                 expression = expression.Substring(0, callStart);
 
@@ -1509,7 +1509,7 @@ internal static class ReferenceAnalyzer
             {
                 if (TextScanner.EndsWithTokenAt(expression, openParen - 1, ".ElementAt", false, true))
                 {
-                    int callStart = _g1784._g1797(expression, ".ElementAt", openParen);
+                    int callStart = TextUtil.LastIndexOfOrdinal(expression, ".ElementAt", openParen);
 
                     expression = expression.Substring(0, callStart);
                     
@@ -1517,7 +1517,7 @@ internal static class ReferenceAnalyzer
                 }
                 else if (TextScanner.EndsWithTokenAt(expression, openParen - 1, ".ElementAtOrDefault", false, true))
                 {
-                    int callStart = _g1784._g1797(expression, ".ElementAtOrDefault", openParen);
+                    int callStart = TextUtil.LastIndexOfOrdinal(expression, ".ElementAtOrDefault", openParen);
 
                     expression = expression.Substring(0, callStart);
 
@@ -1656,7 +1656,7 @@ internal static class ReferenceAnalyzer
         {
             // A trailing ")" is accepted at once for names starting with "get" or "Get", since
             // those are accessor calls.
-            if (_g1784._g1789(name, "get") || _g1784._g1789(name, "Get"))
+            if (TextUtil.StartsWithOrdinal(name, "get") || TextUtil.StartsWithOrdinal(name, "Get"))
                 return true;
 
             if (AppCore._g184)
@@ -1768,9 +1768,9 @@ internal static class ReferenceAnalyzer
 
         // A static member cannot be reached through a call result, except through the construction
         // form checked below, where the whole qualifier is one group.
-        if (isStatic && _g1784.Copyright_LorriVik_g1791(qualifier, ')'))
+        if (isStatic && TextUtil.EndsWithChar(qualifier, ')'))
         {
-            if (AppCore._g185 && _g1784._g1789(qualifier, "(" + Keywords.New + " " + typeName + "("))
+            if (AppCore._g185 && TextUtil.StartsWithOrdinal(qualifier, "(" + Keywords.New + " " + typeName + "("))
             {
                 int openParen = qualifier.IndexOf('(');
 
@@ -1851,7 +1851,7 @@ internal static class ReferenceAnalyzer
 
             // A generic qualifier must match a generic type and a plain one a non-generic type
             // before the names are compared.
-            if (_g1784.Copyright_LorriVik_g1791(qualifier, '>'))
+            if (TextUtil.EndsWithChar(qualifier, '>'))
             {
                 if (typeParameterCount == 0)
                     return true;
@@ -1887,7 +1887,7 @@ internal static class ReferenceAnalyzer
         {
             if (AppCore._g185)
             {
-                if (_g1784._g1789(qualifier, "(" + Keywords.New + " " + typeName + "("))
+                if (TextUtil.StartsWithOrdinal(qualifier, "(" + Keywords.New + " " + typeName + "("))
                 {
                     int openParen = qualifier.IndexOf('(');
 

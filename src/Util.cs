@@ -49,8 +49,8 @@ static class Util
 			{
 				// ReplaceCharAt keeps the length of the string, so closeBracketPos is still valid
 				// after the first replacement.
-				dataTypeName = _g1784._g1787(dataTypeName, openBracketPos, '[');
-				dataTypeName = _g1784._g1787(dataTypeName, closeBracketPos, ']');
+				dataTypeName = TextUtil.ReplaceCharAt(dataTypeName, openBracketPos, '[');
+				dataTypeName = TextUtil.ReplaceCharAt(dataTypeName, closeBracketPos, ']');
 			}
 		}
 	}
@@ -222,20 +222,20 @@ static class Util
 						// When the declared element argument ends in subscripts, e.g. "T[]" in
 						// "<T[]>", those subscripts are carried over onto the substituted element
 						// type.
-						if (typeArgs.Length > 0 && _g1784.Copyright_LorriVik_g1791(elementTypeArg, ']'))
+						if (typeArgs.Length > 0 && TextUtil.EndsWithChar(elementTypeArg, ']'))
 						{
 							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
-						else if (AppCore.Vb && typeArgs.Length > 0 && _g1784.Copyright_LorriVik_g1791(elementTypeArg, ')'))
+						else if (AppCore.Vb && typeArgs.Length > 0 && TextUtil.EndsWithChar(elementTypeArg, ')'))
 						{
 							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							FixArrayBrackets(ref trailingSubscriptPart);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
-						else if (AppCore.CppOutput && _g1784.ContainsText(elementTypeArg.Replace("*", ""), "<T>"))
+						else if (AppCore.CppOutput && TextUtil.ContainsText(elementTypeArg.Replace("*", ""), "<T>"))
 						{
 							convertedType = typeName + typeArgs.Replace("*", "").Replace("<T>", "<" + elementType + ">");
 						}
@@ -292,20 +292,20 @@ static class Util
 					if (typeArgs.Length > 0)
 					{
 						string elementTypeArg = GetElementTypeArgument(typeArgs);
-						if (_g1784.Copyright_LorriVik_g1791(elementTypeArg, ']'))
+						if (TextUtil.EndsWithChar(elementTypeArg, ']'))
 						{
 							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
-						else if (AppCore.Vb && _g1784.Copyright_LorriVik_g1791(elementTypeArg, ')'))
+						else if (AppCore.Vb && TextUtil.EndsWithChar(elementTypeArg, ')'))
 						{
 							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							FixArrayBrackets(ref trailingSubscriptPart);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
-						else if (AppCore.CppOutput && _g1784.ContainsText(elementTypeArg.Replace("*", ""), "<T>"))
+						else if (AppCore.CppOutput && TextUtil.ContainsText(elementTypeArg.Replace("*", ""), "<T>"))
 						{
 							convertedType = typeName + typeArgs.Replace("*", "").Replace("<T>", "<" + elementType + ">");
 						}
@@ -355,7 +355,7 @@ static class Util
 	{
 		// Handles text ending in a call, e.g. "Method<int>(x)" or "Method(Of Integer)(x)". The
 		// open parenthesis must not be at position 0, so that a name can precede it.
-		if (_g1784.Copyright_LorriVik_g1791(text, ')'))
+		if (TextUtil.EndsWithChar(text, ')'))
 		{
 			int openParenPos = Copyright_LorriVik_g261._g274(text, text.Length - 1);
 			if (openParenPos > 0)
@@ -382,7 +382,7 @@ static class Util
 				}
 			}
 		}
-		else if (AppCore.CSharp && _g1784.Copyright_LorriVik_g1791(text, '>'))
+		else if (AppCore.CSharp && TextUtil.EndsWithChar(text, '>'))
 		{
 			int closeAnglePos = text.Length - 1;
 			int openAnglePos = Copyright_LorriVik_g261._g292(text, closeAnglePos);
@@ -473,7 +473,7 @@ static class Util
 		{
 			var typeName = part.Trim();
 			// A leading "Of " is stripped from each part.
-			if (AppCore.Vb && _g1784._g1789(typeName, "Of "))
+			if (AppCore.Vb && TextUtil.StartsWithOrdinal(typeName, "Of "))
 				typeName = typeName.Substring("Of ".Length);
 			info.Add(typeName);
 		}
@@ -486,7 +486,7 @@ static class Util
 		{
 			if (AppCore.Vb)
 			{
-				if (_g1784.ContainsChar(typeArgListText, '<') || _g1784._g1789(typeArgListText, "(Of "))
+				if (TextUtil.ContainsChar(typeArgListText, '<') || TextUtil.StartsWithOrdinal(typeArgListText, "(Of "))
 				{
 					// Assumes one bracket character at each end after trimming, and counts
 					// top-level commas only. For example "<A, B<C, D>>" gives 2. For a Basic "(Of
@@ -501,7 +501,7 @@ static class Util
 			}
 			else
 			{
-				if (_g1784.ContainsChar(typeArgListText, '<'))
+				if (TextUtil.ContainsChar(typeArgListText, '<'))
 				{
 					string typeArgs = typeArgListText.Substring(1, typeArgListText.Trim().Length - 2).Trim();
 					if (typeArgs.IndexOf(',') == -1)
@@ -631,8 +631,8 @@ static class Util
 					//If "(Of " has a matching ')':
 					if (closeBracketPos > -1)
 					{
-						fixTypeArgList = _g1784._g1787(fixTypeArgList, closeBracketPos, '>');
-						fixTypeArgList = _g1784.ReplaceCharsAt(fixTypeArgList, openBracketPos, "(Of ".Length, '<');
+						fixTypeArgList = TextUtil.ReplaceCharAt(fixTypeArgList, closeBracketPos, '>');
+						fixTypeArgList = TextUtil.ReplaceCharsAt(fixTypeArgList, openBracketPos, "(Of ".Length, '<');
 					}
 					else
 					{
@@ -689,7 +689,7 @@ static class Util
 				}
 			}
 		}
-		else if (AppCore.Vb && _g1784._g1789(typeArgList, "(Of "))
+		else if (AppCore.Vb && TextUtil.StartsWithOrdinal(typeArgList, "(Of "))
 		{
 			if (typeArgList[typeArgList.Length - 1] != ')')
 				return "";
@@ -725,7 +725,7 @@ static class Util
 				return "";
 			return Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1);
 		}
-		if (AppCore.Vb && _g1784._g1789(typeArgList, "(Of "))
+		if (AppCore.Vb && TextUtil.StartsWithOrdinal(typeArgList, "(Of "))
 		{
 			if (typeArgList[typeArgList.Length - 1] != ')')
 				return "";
@@ -743,7 +743,7 @@ static class Util
 		// A Java-style list starts with '<'; a Basic-style one starts with "(Of ". Anything else
 		// returns null, not an empty list.
 		bool java = qualifiedName[0] == '<'; //the typeArgList part of the qualifiedName
-		bool vb = !java && _g1784._g1789(qualifiedName, "(Of ");
+		bool vb = !java && TextUtil.StartsWithOrdinal(qualifiedName, "(Of ");
 
 		if (!java && !vb)
 			return null;

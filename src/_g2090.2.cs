@@ -250,7 +250,7 @@ internal static partial class _g2090
 
 		// IndexOf('.') > 0 means the text can't start with the dot. Any other ".Zero" text goes on
 		// to the later checks.
-		if (_g2147 && expression.IndexOf('.') > 0 && _g1784._g1792(expression, ".Zero"))
+		if (_g2147 && expression.IndexOf('.') > 0 && TextUtil.EndsWithOrdinal(expression, ".Zero"))
 		{
 			if (expression == "IntPtr.Zero" || expression == "System.IntPtr.Zero")
 				return Copyright_LorriVik_g341.IntPtr;
@@ -260,7 +260,7 @@ internal static partial class _g2090
 
 		// The position _g269 returns for the opening parenthesis must be the last index. For
 		// "math.pow(2,3)", which has length 13, that is 12.
-		if (AppCore._g192 && expression.IndexOf('.') > -1 && _g1784._g1789(expression, "math.pow("))
+		if (AppCore._g192 && expression.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(expression, "math.pow("))
 		{
 			int from = expression.IndexOf('(');
 			if (Copyright_LorriVik_g261._g269(expression, from) == expression.Length - 1)
@@ -275,7 +275,7 @@ internal static partial class _g2090
 			if (expression.IndexOf('.') > -1)
 			{
 				foreach (string s in _g2163)
-					if (_g1784._g1789(expression, s + "."))
+					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".E" || expression == s + ".Pi")
 							return Copyright_LorriVik_g341.Double;
@@ -283,80 +283,80 @@ internal static partial class _g2090
 						// in the Math blocks.
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 							foreach (string method in _g2110)
-								if (_g1784._g1789(expression, s + "." + method + "("))
+								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 									return Copyright_LorriVik_g341.Double;
 					}
 
 				foreach (string s in _g2164)
-					if (_g1784._g1789(expression, s + "."))
+					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".E" || expression == s + ".Pi")
 							return Copyright_LorriVik_g341.Float;
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 							foreach (string method in _g2110)
-								if (_g1784._g1789(expression, s + "." + method + "("))
+								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 									return Copyright_LorriVik_g341.Float;
 					}
 
 				foreach (string s in _g2165)
-					if (_g1784._g1789(expression, s + "."))
+					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".One" || expression == s + ".Zero" || expression == s + ".MinusOne")
 							return Copyright_LorriVik_g341.Decimal;
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 							foreach (string method in Copyright_LorriVik_g2111)
-								if (_g1784._g1789(expression, s + "." + method + "("))
+								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 									return Copyright_LorriVik_g341.Decimal;
 					}
 
 				// The signed integer families share method table _g2112. Byte and the unsigned
 				// families share _g2113.
 				foreach (string s in Copyright_LorriVik_g2166)
-					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2112)
-							if (_g1784._g1789(expression, s + "." + method + "("))
+							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return Copyright_LorriVik_g341.SByte;
 
 				foreach (string s in _g2167)
-					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2112)
-							if (_g1784._g1789(expression, s + "." + method + "("))
+							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return Copyright_LorriVik_g341.Short;
 
 				foreach (string s in _g2168)
-					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2112)
-							if (_g1784._g1789(expression, s + "." + method + "("))
+							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return Copyright_LorriVik_g341.Int;
 
 				foreach (string s in _g2169)
-					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2112)
-							if (_g1784._g1789(expression, s + "." + method + "("))
+							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return Copyright_LorriVik_g341.Long;
 
 				foreach (string s in _g2170)
-					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2113)
-							if (_g1784._g1789(expression, s + "." + method + "("))
+							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return Copyright_LorriVik_g341.Byte;
 
 				foreach (string s in Copyright_LorriVik_g2171)
-					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2113)
-							if (_g1784._g1789(expression, s + "." + method + "("))
+							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return Copyright_LorriVik_g341.UnsignedShort;
 
 				foreach (string s in _g2172)
-					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2113)
-							if (_g1784._g1789(expression, s + "." + method + "("))
+							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return Copyright_LorriVik_g341.UnsignedInt;
 
 				foreach (string s in _g2173)
-					if (_g1784._g1789(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
+					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2113)
-							if (_g1784._g1789(expression, s + "." + method + "("))
+							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return Copyright_LorriVik_g341.UnsignedLong;
 			}
 		}
@@ -366,14 +366,14 @@ internal static partial class _g2090
 		// at a time.
 		if (Copyright_LorriVik_g2091 && expression.IndexOf('.') > -1)
 		{
-			if (_g1784._g1789(expression, "Math.") || _g1784._g1789(expression, "System.Math."))
+			if (TextUtil.StartsWithOrdinal(expression, "Math.") || TextUtil.StartsWithOrdinal(expression, "System.Math."))
 			{
 				if (expression == "Math.E" || expression == "System.Math.E" || expression == "Math.PI" || expression == "System.Math.PI")
 					return Copyright_LorriVik_g341.Double;
 
 				if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 					foreach (string s in _g2108)
-						if (_g1784._g1789(expression, "Math." + s + "(") || _g1784._g1789(expression, "System.Math." + s + "("))
+						if (TextUtil.StartsWithOrdinal(expression, "Math." + s + "(") || TextUtil.StartsWithOrdinal(expression, "System.Math." + s + "("))
 						{
 							int from = expression.IndexOf('(');
 							int to = Copyright_LorriVik_g261._g269(expression, from);
@@ -398,18 +398,18 @@ internal static partial class _g2090
 		{
 			if (expression.IndexOf('.') > -1)
 			{
-				if (_g1784._g1789(expression, "MathF.") || _g1784._g1789(expression, "System.MathF."))
+				if (TextUtil.StartsWithOrdinal(expression, "MathF.") || TextUtil.StartsWithOrdinal(expression, "System.MathF."))
 				{
 					if (expression == "MathF.E" || expression == "System.MathF.E" || expression == "MathF.PI" || expression == "System.MathF.PI")
 						return Copyright_LorriVik_g341.Float;
 
 					if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 					{
-						if (_g1784._g1789(expression, "MathF.Sign(") || _g1784._g1789(expression, "System.MathF.Sign("))
+						if (TextUtil.StartsWithOrdinal(expression, "MathF.Sign(") || TextUtil.StartsWithOrdinal(expression, "System.MathF.Sign("))
 							return Copyright_LorriVik_g341.Int;
-						if (_g1784._g1789(expression, "MathF.ILogB(") || _g1784._g1789(expression, "System.MathF.ILogB("))
+						if (TextUtil.StartsWithOrdinal(expression, "MathF.ILogB(") || TextUtil.StartsWithOrdinal(expression, "System.MathF.ILogB("))
 							return Copyright_LorriVik_g341.Int;
-						if (_g1784._g1789(expression, "MathF.SinCos(") || _g1784._g1789(expression, "System.MathF.SinCos("))
+						if (TextUtil.StartsWithOrdinal(expression, "MathF.SinCos(") || TextUtil.StartsWithOrdinal(expression, "System.MathF.SinCos("))
 							return Copyright_LorriVik_g341.None;
 						return Copyright_LorriVik_g341.Float;
 					}
@@ -424,18 +424,18 @@ internal static partial class _g2090
 			if (expression == "Math.E" || expression == "Math.PI")
 				return Copyright_LorriVik_g341.Double;
 
-			if (expression.IndexOf('(') > -1 && expression[^1] == ')' && _g1784._g1789(expression, "Math."))
+			if (expression.IndexOf('(') > -1 && expression[^1] == ')' && TextUtil.StartsWithOrdinal(expression, "Math."))
 			{
 				// This uses the same whole-expression test as the math.pow block above, with
 				// "Math.pow(" written with a capital M.
-				if (_g1784._g1789(expression, "Math.pow("))
+				if (TextUtil.StartsWithOrdinal(expression, "Math.pow("))
 				{
 					int from = expression.IndexOf('(');
 					if (Copyright_LorriVik_g261._g269(expression, from) == expression.Length - 1)
 						return Copyright_LorriVik_g341.Double;
 				}
 				foreach (string s in _g2109)
-					if (_g1784._g1789(expression, "Math." + s + "("))
+					if (TextUtil.StartsWithOrdinal(expression, "Math." + s + "("))
 					{
 						int from = expression.IndexOf('(');
 						int to = Copyright_LorriVik_g261._g269(expression, from);

@@ -137,7 +137,7 @@ internal static partial class _g2090
         bool isAssignmtExpr;
 
         //check if the guessed type is a cast
-        if (_g1784.Copyright_LorriVik_g1791(expression, ')'))
+        if (TextUtil.EndsWithChar(expression, ')'))
         {
             int index = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             // An index of zero means the whole expression is one parenthesized group with no
@@ -162,7 +162,7 @@ internal static partial class _g2090
         if (expression[0] == '+')
         {
             //ignore '++'
-            if (_g1784._g1789(expression, "++"))
+            if (TextUtil.StartsWithOrdinal(expression, "++"))
             {
                 expression = expression.Substring(2).TrimStart();
             }
@@ -185,7 +185,7 @@ internal static partial class _g2090
         else if (expression[0] == '-')
         {
             //ignore '--'
-            if (_g1784._g1789(expression, "--"))
+            if (TextUtil.StartsWithOrdinal(expression, "--"))
             {
                 expression = expression.Substring(2).TrimStart();
             }
@@ -247,7 +247,7 @@ internal static partial class _g2090
         {
             // The whole trailing run of '+' or '-' is trimmed, so "x+++" also loses all three
             // characters. The flag lets a bare postfixed operand fall back to Int at the end.
-            if (_g1784._g1792(expression, "++"))
+            if (TextUtil.EndsWithOrdinal(expression, "++"))
             {
                 expression = expression.TrimEnd('+');
                 if (expression.Length == 0)
@@ -256,7 +256,7 @@ internal static partial class _g2090
                 }
                 isPostfixExpression = true;
             }
-            else if (_g1784._g1792(expression, "--"))
+            else if (TextUtil.EndsWithOrdinal(expression, "--"))
             {
                 expression = expression.TrimEnd('-');
                 if (expression.Length == 0)
@@ -276,7 +276,7 @@ internal static partial class _g2090
         {
             // Only a leading "default(" counts. The text between the parentheses is parsed as the
             // type, so "default(List<int>)" yields List with type arguments "<int>".
-            if (expression.IndexOf('(') > -1 && _g1784._g1789(expression, "default("))
+            if (expression.IndexOf('(') > -1 && TextUtil.StartsWithOrdinal(expression, "default("))
             {
                 int defaultCallIndex = expression.IndexOf('(');
                 string defaultArgText = Copyright_LorriVik_g261._g267(expression, defaultCallIndex);
@@ -311,8 +311,8 @@ internal static partial class _g2090
         }
 
         //extra check for new expression that could be shadowed by a method call with the same name as the type, such as bool(...)
-        if (_g1784._g1789(expression, "new ") && !_g1784._g1789(expression, "new {") ||
-           AppCore._g188 && _g1784._g1789(expression, "New ") && !_g1784._g1789(expression, "New {"))
+        if (TextUtil.StartsWithOrdinal(expression, "new ") && !TextUtil.StartsWithOrdinal(expression, "new {") ||
+           AppCore._g188 && TextUtil.StartsWithOrdinal(expression, "New ") && !TextUtil.StartsWithOrdinal(expression, "New {"))
         {
             if (TryGetNewExpressionType(expression, out typeName, out typeArguments, out arraySuffix))
             {
@@ -363,7 +363,7 @@ internal static partial class _g2090
         }
 
         isCondExpr = false;
-        if (_g1784.Copyright_LorriVik_g1791(expression, ')'))
+        if (TextUtil.EndsWithChar(expression, ')'))
         {
             int index = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             if (index > 0)
@@ -389,7 +389,7 @@ internal static partial class _g2090
         }
         else if (AppCore._g187)
         {
-            isFromExpr = _g1784._g1789(expression, "from ");
+            isFromExpr = TextUtil.StartsWithOrdinal(expression, "from ");
         }
         else
         {
@@ -560,13 +560,13 @@ internal static partial class _g2090
                 if (AppCore.Copyright_LorriVik_g186) //java
                 {
                     //byte[] toByteArray in java
-                    if (_g1784._g1792(expression, ".toByteArray()"))
+                    if (TextUtil.EndsWithOrdinal(expression, ".toByteArray()"))
                     {
                         typeName = "byte";
                         arraySuffix = "[]";
                         return true;
                     }
-                    if (_g1784._g1792(expression, ".toCharArray()"))
+                    if (TextUtil.EndsWithOrdinal(expression, ".toCharArray()"))
                     {
                         typeName = "char";
                         arraySuffix = "[]";
@@ -586,7 +586,7 @@ internal static partial class _g2090
                         // Generic arguments are written in the target language's syntax. For
                         // example, VB gets "(Of Object, Object)" and the others get angle
                         // brackets.
-                        if (_g1784._g1792(lhsOperand, ".ToDictionary"))
+                        if (TextUtil.EndsWithOrdinal(lhsOperand, ".ToDictionary"))
                         {
                             //will always be Dictionary
                             typeName = "Dictionary";
@@ -604,7 +604,7 @@ internal static partial class _g2090
                             }
                             return true;
                         }
-                        if (_g1784._g1792(lhsOperand, ".ToList"))
+                        if (TextUtil.EndsWithOrdinal(lhsOperand, ".ToList"))
                         {
                             typeName = "List";
                             if ((AppCore.Copyright_LorriVik_g191 || AppCore._g192))
@@ -622,7 +622,7 @@ internal static partial class _g2090
 
                             return true;
                         }
-                        if (_g1784._g1792(lhsOperand, ".ToArray"))
+                        if (TextUtil.EndsWithOrdinal(lhsOperand, ".ToArray"))
                         {
                             typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
                             if (AppCore._g188)
@@ -642,7 +642,7 @@ internal static partial class _g2090
             {
                 // VB allows calling a method with no parentheses, so "x.ToList" without a call
                 // group still matches here.
-                if (_g1784._g1792(expression, ".ToDictionary"))
+                if (TextUtil.EndsWithOrdinal(expression, ".ToDictionary"))
                 {
                     //will always be Dictionary
                     typeName = "Dictionary";
@@ -656,7 +656,7 @@ internal static partial class _g2090
                     }
                     return true;
                 }
-                if (_g1784._g1792(expression, ".ToList"))
+                if (TextUtil.EndsWithOrdinal(expression, ".ToList"))
                 {
                     typeName = "List";
                     if (AppCore._g173)
@@ -670,7 +670,7 @@ internal static partial class _g2090
 
                     return true;
                 }
-                if (_g1784._g1792(expression, ".ToArray"))
+                if (TextUtil.EndsWithOrdinal(expression, ".ToArray"))
                 {
                     typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
                     arraySuffix = "[]";
@@ -691,7 +691,7 @@ internal static partial class _g2090
         typeName = "";
 
         //instance's or static's get type methods
-        if (AppCore._g184 && _g1784._g1792(expression, ".GetType"))
+        if (AppCore._g184 && TextUtil.EndsWithOrdinal(expression, ".GetType"))
         {
             typeName = "System.Type";
             return true;
@@ -699,7 +699,7 @@ internal static partial class _g2090
 
         if (AppCore._g187 || AppCore._g184)
         {
-            if (_g1784.Copyright_LorriVik_g1791(expression, ')'))
+            if (TextUtil.EndsWithChar(expression, ')'))
             {
                 int origin = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
                 if (origin > -1)
@@ -710,7 +710,7 @@ internal static partial class _g2090
                     if (methodArgs.Length == 0)
                     {
                         string methodPortion = expression.Substring(0, origin).Trim();
-                        if (_g1784._g1792(methodPortion, ".GetType") || methodPortion == "GetType")
+                        if (TextUtil.EndsWithOrdinal(methodPortion, ".GetType") || methodPortion == "GetType")
                         {
                             typeName = "System.Type";
                             return true;
@@ -720,7 +720,7 @@ internal static partial class _g2090
             }
         }
 
-        if (AppCore._g193 && _g1784.Copyright_LorriVik_g1791(expression, ')') && _g1784._g1789(expression, "GetType("))
+        if (AppCore._g193 && TextUtil.EndsWithChar(expression, ')') && TextUtil.StartsWithOrdinal(expression, "GetType("))
         {
             //GetType(...)
             int indexOfOpenParen = expression.IndexOf('(');
@@ -738,7 +738,7 @@ internal static partial class _g2090
         }
 
         //c# typeof expression
-        if (AppCore.Copyright_LorriVik_g196 && _g1784.Copyright_LorriVik_g1791(expression, ')') && _g1784._g1789(expression, "typeof("))
+        if (AppCore.Copyright_LorriVik_g196 && TextUtil.EndsWithChar(expression, ')') && TextUtil.StartsWithOrdinal(expression, "typeof("))
         {
             int indexOfOpenParen = expression.IndexOf('(');
             // The parenthesis opened by "typeof(" must close at the end. Otherwise text such as
@@ -751,7 +751,7 @@ internal static partial class _g2090
         }
 
         //java class
-        if (AppCore._g195 && _g1784._g1792(expression, ".class"))
+        if (AppCore._g195 && TextUtil.EndsWithOrdinal(expression, ".class"))
         {
             typeName = "java.lang.Class";
             return true;
@@ -759,7 +759,7 @@ internal static partial class _g2090
 
         // Only the prefix is checked, so a member access on the typeid result still yields
         // std::type_info.
-        if (AppCore._g189 && _g1784._g1789(expression, "typeid("))
+        if (AppCore._g189 && TextUtil.StartsWithOrdinal(expression, "typeid("))
         {
             typeName = "std::type_info";
             return true;
@@ -781,7 +781,7 @@ internal static partial class _g2090
         arraySuffix = "";
 
         if ((expression[0] == '{') ||
-            (AppCore._g187 && expression.IndexOf('[') > -1 && _g1784._g1789(_g1784._g1785(expression), Keywords.New + "[")))
+            (AppCore._g187 && expression.IndexOf('[') > -1 && TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(expression), Keywords.New + "[")))
         {
             string str;
             bool isJaggedArray = false;
@@ -799,12 +799,12 @@ internal static partial class _g2090
                     // initializer. A ']' at the end of that text marks a jagged array.
                     str = expression.Substring(indexOfBracketClose + 1).TrimStart();
 
-                    if (!_g1784._g1788(str, '{'))
+                    if (!TextUtil.StartsWithChar(str, '{'))
                     {
                         return false;
                     }
 
-                    isJaggedArray = _g1784.Copyright_LorriVik_g1791(str, ']');
+                    isJaggedArray = TextUtil.EndsWithChar(str, ']');
                 }
                 else
                 {
@@ -846,7 +846,7 @@ internal static partial class _g2090
                 string firstElemOfRowAsText = TextScanner.SplitTopLevel(firstElem, ',', false)[0].Trim();
 
                 //ignore elements of the form new With {...}
-                if (!AppCore._g184 || !_g1784._g1789(firstElemOfRowAsText, "new With"))
+                if (!AppCore._g184 || !TextUtil.StartsWithOrdinal(firstElemOfRowAsText, "new With"))
                 {
                     if (AppCore.Copyright_LorriVik_g216)
                     {
@@ -1149,7 +1149,7 @@ internal static partial class _g2090
                 }
 
                 //drop unmatched closing parentheses at the end
-                while (_g1784.Copyright_LorriVik_g1791(falseStr, ')'))
+                while (TextUtil.EndsWithChar(falseStr, ')'))
                 {
                     if (Copyright_LorriVik_g261._g274(falseStr, falseStr.Length - 1) != -1)
                     {
@@ -1207,7 +1207,7 @@ internal static partial class _g2090
         if (indexOfNullCoalOp > -1 && (indexOfNullCoalOp + "??".Length < expression.Length))
         {
             string potIfExpr = expression.Substring(indexOfNullCoalOp + "??".Length).Trim();
-            while (_g1784.Copyright_LorriVik_g1791(potIfExpr, ')'))
+            while (TextUtil.EndsWithChar(potIfExpr, ')'))
             {
                 int parenIndex = Copyright_LorriVik_g261._g274(potIfExpr, potIfExpr.Length - 1);
                 if (parenIndex != -1)

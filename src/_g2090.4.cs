@@ -143,7 +143,7 @@ internal static partial class _g2090
                 if (AppCore._g194)
                 {
                     // Inside std::function<...> the asterisk belongs to a parameter type.
-                    if (_g1784._g1792(textBefore, "std::function<")) // e.g. "std::function<void (int*)> ptr;"
+                    if (TextUtil.EndsWithOrdinal(textBefore, "std::function<")) // e.g. "std::function<void (int*)> ptr;"
                         return false;
                     // A cast after return or throw, or a function pointer assigned with '=', keeps
                     // the pointer reading; any other "(" after the token is a call on the right
@@ -371,7 +371,7 @@ internal static partial class _g2090
             // A qualified name must match ".suffix" so that the suffix is a whole last segment.
             if (text.IndexOf('.') > -1)
             {
-                // When _g184 is set, the end test goes through _g1807 rather than _g1784._g1792.
+                // When _g184 is set, the end test goes through _g1807 rather than TextUtil.EndsWithOrdinal.
                 if (AppCore._g184)
                 {
                     if (TextScanner.EndsWithTokenAt(text, text.Length - 1, "." + suffix, false, false))
@@ -380,7 +380,7 @@ internal static partial class _g2090
                         return true;
                     }
                 }
-                else if (_g1784._g1792(text, "." + suffix))
+                else if (TextUtil.EndsWithOrdinal(text, "." + suffix))
                 {
                     result = kind;
                     return true;
@@ -398,7 +398,7 @@ internal static partial class _g2090
                         return true;
                     }
                 }
-                else if (_g1784._g1792(text, suffix))
+                else if (TextUtil.EndsWithOrdinal(text, suffix))
                 {
                     result = kind;
                     return true;

@@ -20,7 +20,7 @@ static partial class _g2090
             return false;
         if (AppCore._g187 || AppCore._g184)
         {
-            if (_g1784._g1789(expression, "System"))
+            if (TextUtil.StartsWithOrdinal(expression, "System"))
             {
                 // These two names are namespaces, so they must not match as member accesses even
                 // though they contain a dot.
@@ -30,7 +30,7 @@ static partial class _g2090
         }
         if (expression[expression.Length - 1] == ')')
         {
-            if (_g1784._g1792(expression, "()"))
+            if (TextUtil.EndsWithOrdinal(expression, "()"))
             {
                 foreach (string methodName in _g2103)
                 {
@@ -42,7 +42,7 @@ static partial class _g2090
                         if (TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + methodName + "()", false, false))
                             return true;
                     }
-                    else if (_g1784._g1792(expression, "." + methodName + "()"))
+                    else if (TextUtil.EndsWithOrdinal(expression, "." + methodName + "()"))
                         return true;
                 }
             }
@@ -69,7 +69,7 @@ static partial class _g2090
                             if (TextScanner.EndsWithTokenAt(callee, callee.Length - 1, "." + formatName, false, false))
                                 return true;
                         }
-                        else if (_g1784._g1792(callee, "." + formatName))
+                        else if (TextUtil.EndsWithOrdinal(callee, "." + formatName))
                             return true;
                     }
                 }
@@ -79,7 +79,7 @@ static partial class _g2090
         {
             foreach (string property in _g2102)
             {
-                if (AppCore._g184 && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + property, false, false) || !AppCore._g184 && _g1784._g1792(expression, "." + property))
+                if (AppCore._g184 && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + property, false, false) || !AppCore._g184 && TextUtil.EndsWithOrdinal(expression, "." + property))
                 {
                     int dotIndex = expression.LastIndexOf('.');
                     string owner = expression.Substring(0, dotIndex);
@@ -298,7 +298,7 @@ static partial class _g2090
             {
                 foreach (string member in _g2100)
                 {
-                    if (_g1784._g1792(expression, "." + member))
+                    if (TextUtil.EndsWithOrdinal(expression, "." + member))
                     {
                         // The owner is the text before ".member". Its length is worked out from
                         // the suffix so that only the final member is removed.
@@ -322,9 +322,9 @@ static partial class _g2090
         Copyright_LorriVik_g341 type;
         if (_g2142(expression, out type))
             return true;
-        if (_g1784._g1792(expression, ".Value"))
+        if (TextUtil.EndsWithOrdinal(expression, ".Value"))
             return true;
-        if (AppCore._g189 && _g1784._g1792(expression, "->Value"))
+        if (AppCore._g189 && TextUtil.EndsWithOrdinal(expression, "->Value"))
             return true;
         return false;
     }
@@ -334,9 +334,9 @@ static partial class _g2090
     /// </summary>
     public static bool _g2144(string typeName)
     {
-        if (_g1784.Copyright_LorriVik_g1791(typeName, '>') || _g1784.Copyright_LorriVik_g1791(typeName, ']'))
+        if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return false;
-        if (AppCore._g184 && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+        if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
             return false;
         return _g2144(_g2153(typeName));
     }
@@ -385,11 +385,11 @@ static partial class _g2090
             return "";
         if (AppCore._g189)
             typeName = typeName.Replace("::", ".");
-        if (_g1784._g1789(typeName, "System."))
+        if (TextUtil.StartsWithOrdinal(typeName, "System."))
             return typeName;
-        if (AppCore._g184 && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+        if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
             return "";
-        if (_g1784.Copyright_LorriVik_g1791(typeName, '>') || _g1784.Copyright_LorriVik_g1791(typeName, ']'))
+        if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return "";
         Copyright_LorriVik_g341 type = _g2153(typeName);
         switch (type)
@@ -482,9 +482,9 @@ static partial class _g2090
     /// </summary>
     public static bool Copyright_LorriVik_g2151(string typeName)
     {
-        if (_g1784.Copyright_LorriVik_g1791(typeName, '>') || _g1784.Copyright_LorriVik_g1791(typeName, ']'))
+        if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return false;
-        if (AppCore._g184 && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+        if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
             return false;
         return _g2153(typeName) != Copyright_LorriVik_g341.None;
     }
@@ -523,9 +523,9 @@ static partial class _g2090
     {
         if (typeName.Length == 0)
             return Copyright_LorriVik_g341.None;
-        if (AppCore._g184 && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+        if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
             return Copyright_LorriVik_g341.None;
-        if (_g1784.Copyright_LorriVik_g1791(typeName, '>') || _g1784.Copyright_LorriVik_g1791(typeName, ']'))
+        if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return Copyright_LorriVik_g341.None;
         if (AppCore._g189)
             typeName = typeName.Replace("::", ".");

@@ -18,12 +18,12 @@ public static class _g2208
     static string indentCache = null;
     internal static string GetTagContent(string text, string tagName, int startPos, int limit)
     {
-        int i = _g1784._g1794(text, "<" + tagName + ">", startPos);
+        int i = TextUtil.IndexOfOrdinal(text, "<" + tagName + ">", startPos);
         // The opening tag only counts when it starts before limit, but the closing tag is searched
         // without limit.
         if (i > -1 && i < limit)
         {
-            int j = _g1784._g1794(text, "</" + tagName + ">", i);
+            int j = TextUtil.IndexOfOrdinal(text, "</" + tagName + ">", i);
             if (j == -1)
                 return "";
 
@@ -218,7 +218,7 @@ public static class _g2208
             {
                 int pos = -1;
                 while ((pos = TextScanner.IndexOfCode(text, (char)space, pos + 1)) > -1)
-                    text = _g1784._g1787(text, pos, ' ');
+                    text = TextUtil.ReplaceCharAt(text, pos, ' ');
             }
 
             // Curly double quotes become straight quotes; when _g184 is not set they are replaced
@@ -235,7 +235,7 @@ public static class _g2208
                 {
                     int pos = text.Length;
                     while ((pos = TextScanner.LastIndexOfCode(text, (char)quote, pos - 1)) > -1)
-                        text = _g1784._g1787(text, pos, "Xlat_temp_double_quote");
+                        text = TextUtil.ReplaceCharAt(text, pos, "Xlat_temp_double_quote");
                 }
                 text = text.Replace("Xlat_temp_double_quote", "\"");
             }
@@ -247,7 +247,7 @@ public static class _g2208
                 {
                     int pos = text.Length;
                     while ((pos = TextScanner.LastIndexOfCode(text, (char)quote, pos - 1)) > -1)
-                        text = _g1784._g1787(text, pos, "'");
+                        text = TextUtil.ReplaceCharAt(text, pos, "'");
                 }
             }
 

@@ -34,7 +34,7 @@ static partial class _g363
                     if (Copyright_LorriVik_g386 == 0)
                     {
                         // rewrite the opening parenthesis and the property name:
-                        text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, _g385 + operand);
+                        text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, _g385 + operand);
 
                         // After a zero-argument rewrite the text before the cursor grows by the
                         // replacement length, so both indices move by that amount to stay on the
@@ -55,9 +55,9 @@ static partial class _g363
                         // When _g2047 holds for the argument it is wrapped in parentheses, so the
                         // emitted operator cannot absorb part of it.
                         if (Code_Conversion_Core.ExpressionScanner.IsComplexExpression(rewriteArg))
-                            text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, operand + " " + _g385 + " (" + rewriteArg + ")");
+                            text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + _g385 + " (" + rewriteArg + ")");
                         else
-                            text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, operand + " " + _g385 + " " + rewriteArg);
+                            text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + _g385 + " " + rewriteArg);
                     }
                 }
             }
@@ -102,7 +102,7 @@ static partial class _g363
                     if (argumentCount == 0)
                     {
                         // rewrite the opening parenthesis and the property name:
-                        text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, replacement + operand);
+                        text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, replacement + operand);
 
                         // Keeps start and pos on the same content after the text before them grew
                         // by the replacement length.
@@ -120,9 +120,9 @@ static partial class _g363
                         string rewriteArg = argArr[0].Trim();
 
                         if (Code_Conversion_Core.ExpressionScanner.IsComplexExpression(rewriteArg))
-                            text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, operand + " " + replacement + " (" + rewriteArg + ")");
+                            text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + replacement + " (" + rewriteArg + ")");
                         else
-                            text = _g1784.Copyright_LorriVik_g1786(text, start, 1 + rightParen - start, operand + " " + replacement + " " + rewriteArg);
+                            text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + replacement + " " + rewriteArg);
                     }
                 }
             }

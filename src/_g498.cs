@@ -33,11 +33,11 @@ static class _g498
             expression = Code_Conversion_Core.ExpressionScanner.RemoveOuterParentheses(expression);
 
         string listStr = "";
-        if (_g1784._g1789(expression, "Arrays.asList(") || _g1784._g1789(expression, "asList("))
+        if (TextUtil.StartsWithOrdinal(expression, "Arrays.asList(") || TextUtil.StartsWithOrdinal(expression, "asList("))
             listStr = expression;
-        else if (_g1784._g1789(expression, "List.of(") || _g1784._g1789(expression, "of("))
+        else if (TextUtil.StartsWithOrdinal(expression, "List.of(") || TextUtil.StartsWithOrdinal(expression, "of("))
             listStr = expression;
-        else if (_g1784._g1789(expression, Keywords.New + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        else if (TextUtil.StartsWithOrdinal(expression, Keywords.New + " ") && TextUtil.EndsWithChar(expression, ')'))
         {
             // For an expression starting with the "new" token and ending in ')', this finds the
             // parenthesis that matches the final ')', so the factory call is looked for right
@@ -76,30 +76,30 @@ static class _g498
                     rightCSharp = newClassName + leftJava + rightJava;
                 // posNew marks where '[' would follow a "new T" array creation passed as the
                 // single argument; -1 means none was recognised.
-                if (_g1784._g1789(listArgs, Keywords.New + " " + rightCSharp))
+                if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " " + rightCSharp))
                     posNew = (Keywords.New + " " + rightCSharp).Length;
-                else if (_g1784._g1789(listArgs, Keywords.New + " ArrayList" + leftJava + rightJava))
+                else if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " ArrayList" + leftJava + rightJava))
                     posNew = (Keywords.New + " ArrayList" + leftJava + rightJava).Length;
-                else if (_g1784._g1789(listArgs, Keywords.New + " java.util.ArrayList" + leftJava + rightJava))
+                else if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " java.util.ArrayList" + leftJava + rightJava))
                     posNew = (Keywords.New + " java.util.ArrayList" + leftJava + rightJava).Length;
                 else if (AppCore._g175)
                 {
-                    if (_g1784._g1789(listArgs, Keywords.New + " System.Nullable<" + rightCSharp + ">"))
+                    if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " System.Nullable<" + rightCSharp + ">"))
                         posNew = (Keywords.New + " System.Nullable<" + rightCSharp + ">").Length;
-                    else if (_g1784._g1789(listArgs, Keywords.New + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">"))
+                    else if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">"))
                         posNew = (Keywords.New + " System.Nullable<" + "ArrayList" + leftJava + rightJava + ">").Length;
-                    else if (_g1784._g1789(listArgs, Keywords.New + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
+                    else if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
                         posNew = (Keywords.New + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
                 }
                 else if (AppCore.Copyright_LorriVik_g176)
                 {
                     // The prefix tested here starts with a literal "new", while posNew is measured
                     // with Keywords.New; the two lengths agree only when that token is "new".
-                    if (_g1784._g1789(listArgs, "new std::optional<" + rightCSharp + ">"))
+                    if (TextUtil.StartsWithOrdinal(listArgs, "new std::optional<" + rightCSharp + ">"))
                         posNew = (Keywords.New + " std::optional<" + rightCSharp + ">").Length;
-                    else if (_g1784._g1789(listArgs, "new std::optional<" + "ArrayList" + leftJava + rightJava + ">"))
+                    else if (TextUtil.StartsWithOrdinal(listArgs, "new std::optional<" + "ArrayList" + leftJava + rightJava + ">"))
                         posNew = (Keywords.New + " std::optional<" + "ArrayList" + leftJava + rightJava + ">").Length;
-                    else if (_g1784._g1789(listArgs, "new std::optional<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
+                    else if (TextUtil.StartsWithOrdinal(listArgs, "new std::optional<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
                         posNew = (Keywords.New + " std::optional<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
                 }
                 // An IList target cannot be instantiated, so the concrete List is used in the C#
@@ -178,15 +178,15 @@ static class _g498
                 else
                 {
                     string initializer;
-                    if (_g1784._g1788(typeArguments, '<'))
+                    if (TextUtil.StartsWithChar(typeArguments, '<'))
                     {
                         string collectionType = Copyright_LorriVik_g261._g267(typeArguments, 0);
                         // Nested collections: each element is converted recursively with the inner
                         // type's brackets, so List.of(List.of(1), List.of(2)) becomes a nested
                         // initializer.
-                        if (AppCore._g175 && _g1784._g1789(collectionType, "System.Collections.Generic.List<") ||
-                            (AppCore.Copyright_LorriVik_g176 && _g1784._g1789(collectionType, "std::vector<")) ||
-                            (AppCore._g177 && (_g1784._g1789(collectionType, "ArrayList<") || _g1784._g1789(collectionType, "java.util.ArrayList<"))))
+                        if (AppCore._g175 && TextUtil.StartsWithOrdinal(collectionType, "System.Collections.Generic.List<") ||
+                            (AppCore.Copyright_LorriVik_g176 && TextUtil.StartsWithOrdinal(collectionType, "std::vector<")) ||
+                            (AppCore._g177 && (TextUtil.StartsWithOrdinal(collectionType, "ArrayList<") || TextUtil.StartsWithOrdinal(collectionType, "java.util.ArrayList<"))))
                         {
                             string leftJavaCollection;
                             string rightJavaCollection;
@@ -246,9 +246,9 @@ static class _g498
         expression = TextScanner.ReplaceWord(expression, "java.util.Map.entry", "Map.entry", true, true);
 
         string mapStr = "";
-        if (_g1784._g1789(expression, "Map.ofEntries(") || _g1784._g1789(expression, "ofEntries("))
+        if (TextUtil.StartsWithOrdinal(expression, "Map.ofEntries(") || TextUtil.StartsWithOrdinal(expression, "ofEntries("))
             mapStr = expression;
-        else if (_g1784._g1789(expression, Keywords.New + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        else if (TextUtil.StartsWithOrdinal(expression, Keywords.New + " ") && TextUtil.EndsWithChar(expression, ')'))
         {
             int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             if (parenCounter > -1)
@@ -275,7 +275,7 @@ static class _g498
                     for (int i = 0; i < mapArr.Length; ++i)
                     {
                         string entry = mapArr[i].Trim();
-                        if (_g1784._g1789(entry, "Map.entry(") || _g1784._g1789(entry, "entry("))
+                        if (TextUtil.StartsWithOrdinal(entry, "Map.entry(") || TextUtil.StartsWithOrdinal(entry, "entry("))
                         {
                             int leftParenEntry = entry.IndexOf('(');
                             int rightParenEntry = Copyright_LorriVik_g261._g269(entry, leftParenEntry);
@@ -319,9 +319,9 @@ static class _g498
         expression = TextScanner.ReplaceWord(expression, "java.util.Map.of", "Map.of", true, true);
 
         mapStr = "";
-        if (_g1784._g1789(expression, "Map.of(") || _g1784._g1789(expression, "of("))
+        if (TextUtil.StartsWithOrdinal(expression, "Map.of(") || TextUtil.StartsWithOrdinal(expression, "of("))
             mapStr = expression;
-        else if (_g1784._g1789(expression, Keywords.New + " ") && _g1784.Copyright_LorriVik_g1791(expression, ')'))
+        else if (TextUtil.StartsWithOrdinal(expression, Keywords.New + " ") && TextUtil.EndsWithChar(expression, ')'))
         {
             int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
             if (parenCounter > -1)

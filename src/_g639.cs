@@ -53,7 +53,7 @@ static partial class _g639
                     string typeProx = line.Substring(posStart, leftParen - posStart).Trim();
                     // The type is removed only when the same text also appears before "new", i.e.
                     // it is already named in the declaration.
-                    int typePos = _g1784._g1794(line, typeProx);
+                    int typePos = TextUtil.IndexOfOrdinal(line, typeProx);
                     if (typePos > -1 && typePos < pos)
                         line = line.Remove(posStart, leftParen - posStart);
                 }
@@ -68,8 +68,8 @@ static partial class _g639
     public static bool _g642(string line)
     {
         string trimmed = line.TrimStart();
-        return _g1784._g1789(trimmed, "private ") || _g1784._g1789(trimmed, "public ") ||
-            _g1784._g1789(trimmed, "protected ") || _g1784._g1789(trimmed, "internal ");
+        return TextUtil.StartsWithOrdinal(trimmed, "private ") || TextUtil.StartsWithOrdinal(trimmed, "public ") ||
+            TextUtil.StartsWithOrdinal(trimmed, "protected ") || TextUtil.StartsWithOrdinal(trimmed, "internal ");
     }
 
     /// <summary>

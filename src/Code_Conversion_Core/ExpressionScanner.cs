@@ -357,7 +357,7 @@ internal static class ExpressionScanner
 
         if (!AppCore.IsSourceVB && expression.IndexOf('.') > -1)
         {
-            if (_g1784._g1792(expression, "Missing.Value") || _g1784._g1792(expression, "Type.Missing") || _g1784._g1792(expression, "IntPtr.Zero"))
+            if (TextUtil.EndsWithOrdinal(expression, "Missing.Value") || TextUtil.EndsWithOrdinal(expression, "Type.Missing") || TextUtil.EndsWithOrdinal(expression, "IntPtr.Zero"))
             {
                 return true;
             }
@@ -659,7 +659,7 @@ internal static class ExpressionScanner
     {
         if (AppCore.IsTargetVB)
         {
-            if (_g1784._g1794(line, "Nothing") > -1)
+            if (TextUtil.IndexOfOrdinal(line, "Nothing") > -1)
             {
                 line = TextScanner.ReplaceCode(line, "IsNot Nothing = True", "IsNot Nothing", true, true);
                 line = TextScanner.ReplaceCode(line, "Is Nothing = True", "Is Nothing", true, true);
@@ -669,7 +669,7 @@ internal static class ExpressionScanner
         }
         else
         {
-            if (line.IndexOf('=') > -1 && _g1784._g1794(line, "null") > -1)
+            if (line.IndexOf('=') > -1 && TextUtil.IndexOfOrdinal(line, "null") > -1)
             {
                 line = TextScanner.ReplaceCode(line, "!= null == true", "!= null", true, true);
                 line = TextScanner.ReplaceCode(line, "== null == true", "== null", true, true);
@@ -715,7 +715,7 @@ internal static class ExpressionScanner
         string varOp = GetRightOperand(line, operatorIndex, OperationPrecedence.BitwiseAndLogicalOrHigher);
         if (varOp.Length > 0)
         {
-            int varStartIndex = _g1784._g1794(line, varOp, operatorIndex + 1) + varOp.Length;
+            int varStartIndex = TextUtil.IndexOfOrdinal(line, varOp, operatorIndex + 1) + varOp.Length;
             if (varStartIndex < line.Length && TextScanner.CharAhead(line, varStartIndex) == ':')
             {
                 return true;
@@ -744,7 +744,7 @@ internal static class ExpressionScanner
 
                 if (varCond.Length > 0)
                 {
-                    int varTrueIndex1 = _g1784._g1794(line, varCond, varIndex1 + 1);
+                    int varTrueIndex1 = TextUtil.IndexOfOrdinal(line, varCond, varIndex1 + 1);
 
                     int varStartIndex = varTrueIndex1 + varCond.Length;
 
@@ -758,7 +758,7 @@ internal static class ExpressionScanner
                         {
                             trueIndex = varTrueIndex1;
                             trueExpression = varCond;
-                            falseIndex = _g1784._g1794(line, varTrue, varIndex4 + 1);
+                            falseIndex = TextUtil.IndexOfOrdinal(line, varTrue, varIndex4 + 1);
                             falseExpression = varTrue;
                             return true;
                         }
@@ -911,7 +911,7 @@ internal static class ExpressionScanner
             typeName = typeName.TrimEnd('*', ' ');
         }
 
-        if (_g1784.Copyright_LorriVik_g1791(typeName, '>'))
+        if (TextUtil.EndsWithChar(typeName, '>'))
         {
             int varTypeParamsIndex = typeName.IndexOf('<');
 
@@ -925,7 +925,7 @@ internal static class ExpressionScanner
             baseName = typeName.Substring(0, varTypeParamsIndex).TrimEnd();
             typeArguments = typeName.Substring(varTypeParamsIndex);
         }
-        else if (AppCore.IsVBSyntax && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+        else if (AppCore.IsVBSyntax && TextUtil.EndsWithChar(typeName, ')'))
         {
             int varTypeParamsIndex = typeName.IndexOf('(');
 
@@ -993,7 +993,7 @@ internal static class ExpressionScanner
                 {
                     string varNoParens = declarator.Substring(0, varIndex1).TrimEnd();
 
-                    if (_g1784.Copyright_LorriVik_g1791(varNoParens, '>'))
+                    if (TextUtil.EndsWithChar(varNoParens, '>'))
                     {
                         int varStartIndex = Copyright_LorriVik_g261._g292(varNoParens, varNoParens.Length - 1);
 
@@ -1132,14 +1132,14 @@ internal static class ExpressionScanner
                 }
                 else
                 {
-                    if (varKeyword == "if" || varKeyword == "else if" || varKeyword == "while" || varKeyword == "catch" || varKeyword == "throw" || varKeyword == "for" || varKeyword == "switch" || varKeyword == "return" || varKeyword == "case" || _g1784._g1792(varKeyword, "while"))
+                    if (varKeyword == "if" || varKeyword == "else if" || varKeyword == "while" || varKeyword == "catch" || varKeyword == "throw" || varKeyword == "for" || varKeyword == "switch" || varKeyword == "return" || varKeyword == "case" || TextUtil.EndsWithOrdinal(varKeyword, "while"))
                     {
                         continue;
                     }
 
                     if (AppCore.IsSourceCSharp)
                     {
-                        if (varKeyword == "using" || varKeyword == "fixed" || varKeyword == "yield" || varKeyword == "foreach" || varKeyword == "await foreach" || varKeyword == "lock" || varKeyword == "when" || varKeyword == "yield return" || _g1784._g1792(varKeyword, "public") || _g1784._g1792(varKeyword, "private") || _g1784._g1792(varKeyword, "protected") || _g1784._g1792(varKeyword, "internal") || _g1784._g1792(varKeyword, "static") || _g1784._g1792(varKeyword, "readonly") || _g1784._g1792(varKeyword, "virtual") || _g1784._g1792(varKeyword, "override") || _g1784._g1792(varKeyword, "abstract") || _g1784._g1792(varKeyword, "sealed") || _g1784._g1792(varKeyword, " in") || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " as", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " is", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " where", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " select", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " group", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " by", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " on", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " equals", false, true))
+                        if (varKeyword == "using" || varKeyword == "fixed" || varKeyword == "yield" || varKeyword == "foreach" || varKeyword == "await foreach" || varKeyword == "lock" || varKeyword == "when" || varKeyword == "yield return" || TextUtil.EndsWithOrdinal(varKeyword, "public") || TextUtil.EndsWithOrdinal(varKeyword, "private") || TextUtil.EndsWithOrdinal(varKeyword, "protected") || TextUtil.EndsWithOrdinal(varKeyword, "internal") || TextUtil.EndsWithOrdinal(varKeyword, "static") || TextUtil.EndsWithOrdinal(varKeyword, "readonly") || TextUtil.EndsWithOrdinal(varKeyword, "virtual") || TextUtil.EndsWithOrdinal(varKeyword, "override") || TextUtil.EndsWithOrdinal(varKeyword, "abstract") || TextUtil.EndsWithOrdinal(varKeyword, "sealed") || TextUtil.EndsWithOrdinal(varKeyword, " in") || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " as", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " is", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " where", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " select", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " group", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " by", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " on", false, true) || TextScanner.EndsWithTokenAt(varKeyword, varKeyword.Length - 1, " equals", false, true))
                         {
                             continue;
                         }
@@ -1168,9 +1168,9 @@ internal static class ExpressionScanner
     {
         if (TextScanner.StartsWithTokenAt(line, startIndex, op + "=", true, true))
         {
-            int varIndex1 = _g1784._g1794(line, op, startIndex);
+            int varIndex1 = TextUtil.IndexOfOrdinal(line, op, startIndex);
 
-            line = _g1784.Copyright_LorriVik_g1786(line, varIndex1, op.Length + 1, "= " + target + " " + op + " ");
+            line = TextUtil.ReplaceAt(line, varIndex1, op.Length + 1, "= " + target + " " + op + " ");
 
             line = TextScanner.ReplaceCode(line, " " + op + "  ", " " + op + " ", false, true);
 
@@ -1321,7 +1321,7 @@ internal static class ExpressionScanner
                             {
                                 string varAfterString = line.Substring(varIndex1 + 1).TrimStart();
                                 // A member access after "}" stays attached to it.
-                                if (_g1784._g1788(varAfterString, '.'))
+                                if (TextUtil.StartsWithChar(varAfterString, '.'))
                                 {
                                     line = line.Substring(0, varIndex1).TrimEnd() + "\r\n" + varIndentation + varLevelIndentation + "}" + varAfterString;
                                 }
@@ -1413,7 +1413,7 @@ internal static class ExpressionScanner
                 {
                     string varLineBeforeOpenCurly = line.Substring(0, varOpenCurlyIndex).TrimEnd();
 
-                    if (_g1784._g1792(varLineBeforeOpenCurly, "on new") || _g1784._g1792(varLineBeforeOpenCurly, "equals new"))
+                    if (TextUtil.EndsWithOrdinal(varLineBeforeOpenCurly, "on new") || TextUtil.EndsWithOrdinal(varLineBeforeOpenCurly, "equals new"))
                     {
                         return false;
                     }
@@ -1490,7 +1490,7 @@ internal static class ExpressionScanner
                 break;
             }
 
-            if (varCurrentLine.Length == 0 || _g1784._g1789(varCurrentLine, Comments.CommentStart))
+            if (varCurrentLine.Length == 0 || TextUtil.StartsWithOrdinal(varCurrentLine, Comments.CommentStart))
             {
                 continue;
             }
@@ -1502,7 +1502,7 @@ internal static class ExpressionScanner
 
             if (AppCore.IsSourceCSharp || AppCore.IsSourceCpp)
             {
-                if ((matchWholeLine || matchLineStart) && _g1784._g1788(varCurrentLine, '[') && _g1784._g1788(text, '[') == false)
+                if ((matchWholeLine || matchLineStart) && TextUtil.StartsWithChar(varCurrentLine, '[') && TextUtil.StartsWithChar(text, '[') == false)
                 {
                     int varIndex2 = varCurrentLine.IndexOf('[');
                     int varCloseBraceIndex = Copyright_LorriVik_g261._g269(varCurrentLine, varIndex2);
@@ -1567,7 +1567,7 @@ internal static class ExpressionScanner
     /// </summary>
     public static void NormalizeAssignmentSpacing(ref string line, string target)
     {
-        if (line.IndexOf('=') > -1 && _g1784._g1794(line, target) > -1)
+        if (line.IndexOf('=') > -1 && TextUtil.IndexOfOrdinal(line, target) > -1)
         {
             line = TextScanner.ReplaceCode(line, target + " =", target + " = ", true, true);
 
@@ -1596,7 +1596,7 @@ internal static class ExpressionScanner
             typeName = typeName.Replace("::", ".");
         }
 
-        if (_g1784.Copyright_LorriVik_g1791(typeName, '>'))
+        if (TextUtil.EndsWithChar(typeName, '>'))
         {
             int varIndex1 = Copyright_LorriVik_g261._g292(typeName, typeName.Length - 1);
             if (varIndex1 > -1)
@@ -1604,7 +1604,7 @@ internal static class ExpressionScanner
                 typeName = typeName.Substring(0, varIndex1).TrimEnd();
             }
         }
-        else if (AppCore.IsVBSyntax && _g1784.Copyright_LorriVik_g1791(typeName, ')'))
+        else if (AppCore.IsVBSyntax && TextUtil.EndsWithChar(typeName, ')'))
         {
             int varIndex1 = Copyright_LorriVik_g261._g274(typeName, typeName.Length - 1);
             if (varIndex1 > -1)
@@ -1636,7 +1636,7 @@ internal static class ExpressionScanner
         string varIdentifier = Scanner.ReadFullyQualifiedIdentifier(statement, 0);
         if (Scanner.IsValidIdentifierName(varIdentifier))
         {
-            int varNext = _g1784._g1794(statement, varIdentifier) + varIdentifier.Length;
+            int varNext = TextUtil.IndexOfOrdinal(statement, varIdentifier) + varIdentifier.Length;
             if (TextScanner.StartsWithTokenAt(statement, varNext, '=', true))
             {
                 int varIndex2 = statement.IndexOf('=', varNext);
@@ -1675,13 +1675,13 @@ internal static class ExpressionScanner
             {
                 string varCurrentStatement = lines[varI].Trim();
 
-                if (_g1784._g1788(varCurrentStatement, '#'))
+                if (TextUtil.StartsWithChar(varCurrentStatement, '#'))
                 {
-                    if (_g1784._g1789(varCurrentStatement, "#If") || _g1784._g1789(varCurrentStatement, "#if"))
+                    if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#If") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#if"))
                     {
                         varTotalNestedPreprocessorIfBlocks++;
                     }
-                    else if (_g1784._g1789(varCurrentStatement, "#End If") || _g1784._g1789(varCurrentStatement, "#endif"))
+                    else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#End If") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#endif"))
                     {
                         if (varTotalNestedPreprocessorIfBlocks == 0)
                         {
@@ -1691,13 +1691,13 @@ internal static class ExpressionScanner
                     }
                     else if (varTotalNestedPreprocessorIfBlocks == 0)
                     {
-                        if (_g1784._g1789(varCurrentStatement, "#ElseIf") || _g1784._g1789(varCurrentStatement, "#elif"))
+                        if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#ElseIf") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#elif"))
                         {
                             elseIfIndex = varI;
                             return true;
                         }
 
-                        if (_g1784._g1789(varCurrentStatement, "#Else") || _g1784._g1789(varCurrentStatement, "#else"))
+                        if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#Else") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#else"))
                         {
                             elseIndex = varI;
                             return true;
@@ -1711,15 +1711,15 @@ internal static class ExpressionScanner
             for (; varI < lines.Count; varI++)
             {
                 // Whitespace is removed entirely so that "# else" and "#else" both match.
-                string varCurrentStatement = _g1784._g1785(lines[varI]);
+                string varCurrentStatement = TextUtil.RemoveWhitespace(lines[varI]);
 
-                if (_g1784._g1788(varCurrentStatement, '#'))
+                if (TextUtil.StartsWithChar(varCurrentStatement, '#'))
                 {
-                    if (_g1784._g1789(varCurrentStatement, "#if"))
+                    if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#if"))
                     {
                         varTotalNestedPreprocessorIfBlocks++;
                     }
-                    else if (_g1784._g1789(varCurrentStatement, "#endif"))
+                    else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#endif"))
                     {
                         if (varTotalNestedPreprocessorIfBlocks == 0)
                         {
@@ -1729,12 +1729,12 @@ internal static class ExpressionScanner
                     }
                     else if (varTotalNestedPreprocessorIfBlocks == 0)
                     {
-                        if (_g1784._g1789(varCurrentStatement, "#else"))
+                        if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#else"))
                         {
                             elseIndex = varI;
                             return true;
                         }
-                        else if (_g1784._g1789(varCurrentStatement, "#elif"))
+                        else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#elif"))
                         {
                             elseIfIndex = varI;
                             return true;
@@ -1776,11 +1776,11 @@ internal static class ExpressionScanner
             }
             else if (AppCore.IsVBToCSharp)
             {
-                if (_g1784._g1789(varCurrentStatement, "#If") || _g1784._g1789(varCurrentStatement, "#if"))
+                if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#If") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#if"))
                 {
                     varTotalNestedPreprocessorIfBlocks++;
                 }
-                else if (_g1784._g1789(varCurrentStatement, "#End If") || _g1784._g1789(varCurrentStatement, "#endif"))
+                else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#End If") || TextUtil.StartsWithOrdinal(varCurrentStatement, "#endif"))
                 {
                     varTotalNestedPreprocessorIfBlocks--;
                     if (varTotalNestedPreprocessorIfBlocks == 0)
@@ -1791,11 +1791,11 @@ internal static class ExpressionScanner
             }
             else
             {
-                if (_g1784._g1789(varCurrentStatement, "#if"))
+                if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#if"))
                 {
                     varTotalNestedPreprocessorIfBlocks++;
                 }
-                else if (_g1784._g1789(varCurrentStatement, "#endif"))
+                else if (TextUtil.StartsWithOrdinal(varCurrentStatement, "#endif"))
                 {
                     varTotalNestedPreprocessorIfBlocks--;
                     if (varTotalNestedPreprocessorIfBlocks == 0)
@@ -1847,7 +1847,7 @@ internal static class ExpressionScanner
         {
             string varNextLine = lines[varI].Trim();
 
-            if (varNextLine.Length > 0 && _g1784._g1789(varNextLine, Comments.CommentStart) == false && lines[varI] != "ignore")
+            if (varNextLine.Length > 0 && TextUtil.StartsWithOrdinal(varNextLine, Comments.CommentStart) == false && lines[varI] != "ignore")
             {
                 if (varNextLine[0] != '#')
                 {
@@ -1858,7 +1858,7 @@ internal static class ExpressionScanner
                 {
                     if (AppCore.IsVBSyntax)
                     {
-                        if (_g1784._g1789(varNextLine, "#Else") || _g1784._g1789(varNextLine, "#else") || _g1784._g1789(varNextLine, "#elif"))
+                        if (TextUtil.StartsWithOrdinal(varNextLine, "#Else") || TextUtil.StartsWithOrdinal(varNextLine, "#else") || TextUtil.StartsWithOrdinal(varNextLine, "#elif"))
                         {
                             int varTotalNestedPreprocessorIfBlocks = 0;
                             while (varI + 1 < lines.Count)
@@ -1881,18 +1881,18 @@ internal static class ExpressionScanner
                     }
                     else
                     {
-                        if (_g1784._g1789(_g1784._g1785(varNextLine), "#else") || _g1784._g1789(_g1784._g1785(varNextLine), "#elif"))
+                        if (TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(varNextLine), "#else") || TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(varNextLine), "#elif"))
                         {
                             int varTotalNestedPreprocessorIfBlocks = 0;
                             while (varI + 1 < lines.Count)
                             {
                                 varI++;
 
-                                if (_g1784._g1789(_g1784._g1785(lines[varI]), "#if"))
+                                if (TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(lines[varI]), "#if"))
                                 {
                                     varTotalNestedPreprocessorIfBlocks++;
                                 }
-                                else if (_g1784._g1789(_g1784._g1785(lines[varI]), "#endif"))
+                                else if (TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(lines[varI]), "#endif"))
                                 {
                                     if (varTotalNestedPreprocessorIfBlocks == 0)
                                     {
@@ -1916,14 +1916,14 @@ internal static class ExpressionScanner
         {
             var varPrevLine = lines[varI].Trim();
 
-            if (varPrevLine.Length > 0 && _g1784._g1789(varPrevLine, Comments.CommentStart) == false && lines[varI] != "ignore")
+            if (varPrevLine.Length > 0 && TextUtil.StartsWithOrdinal(varPrevLine, Comments.CommentStart) == false && lines[varI] != "ignore")
             {
                 if (AppCore.IsSourceVB)
                 {
                     return varI;
                 }
 
-                if (_g1784._g1792(varPrevLine, "*/"))
+                if (TextUtil.EndsWithOrdinal(varPrevLine, "*/"))
                 {
                     return -1;
                 }
@@ -1941,7 +1941,7 @@ internal static class ExpressionScanner
         {
             var varPrevLine = lines[varI].Trim();
 
-            if (varPrevLine.Length > 0 && _g1784._g1789(varPrevLine, Comments.CommentStart) == false && lines[varI] != "ignore")
+            if (varPrevLine.Length > 0 && TextUtil.StartsWithOrdinal(varPrevLine, Comments.CommentStart) == false && lines[varI] != "ignore")
             {
                 if (AppCore.IsSourceVB)
                 {
@@ -1952,7 +1952,7 @@ internal static class ExpressionScanner
                 }
                 else
                 {
-                    if (_g1784._g1792(varPrevLine, "*/"))
+                    if (TextUtil.EndsWithOrdinal(varPrevLine, "*/"))
                     {
                         return -1;
                     }
@@ -2036,23 +2036,23 @@ internal static class ExpressionScanner
 
         if (varBackwards.Length > 0)
         {
-            if (_g1784._g1792(varBackwards, "=="))
+            if (TextUtil.EndsWithOrdinal(varBackwards, "=="))
             {
                 return "==";
             }
-            else if (_g1784._g1792(varBackwards, "<="))
+            else if (TextUtil.EndsWithOrdinal(varBackwards, "<="))
             {
                 return "<=";
             }
-            else if (_g1784.Copyright_LorriVik_g1791(varBackwards, '<'))
+            else if (TextUtil.EndsWithChar(varBackwards, '<'))
             {
                 return "<";
             }
-            else if (_g1784._g1792(varBackwards, ">="))
+            else if (TextUtil.EndsWithOrdinal(varBackwards, ">="))
             {
                 return ">=";
             }
-            else if (_g1784.Copyright_LorriVik_g1791(varBackwards, '>'))
+            else if (TextUtil.EndsWithChar(varBackwards, '>'))
             {
                 // A ">" that closes a generic list is not a comparison.
                 if (Copyright_LorriVik_g261._g292(line, line.LastIndexOf('>', index - 1)) == -1)
@@ -2060,7 +2060,7 @@ internal static class ExpressionScanner
                     return ">";
                 }
             }
-            else if (_g1784._g1792(varBackwards, "!="))
+            else if (TextUtil.EndsWithOrdinal(varBackwards, "!="))
             {
                 return "!=";
             }
@@ -2096,7 +2096,7 @@ internal static class ExpressionScanner
 
                 return "=";
             }
-            else if (varC == '!' && _g1784._g1789(varForward, "!="))
+            else if (varC == '!' && TextUtil.StartsWithOrdinal(varForward, "!="))
             {
                 isComparison = true;
                 return "!=";
@@ -2133,27 +2133,27 @@ internal static class ExpressionScanner
                     return ">";
                 }
             }
-            else if (varC == '+' && _g1784._g1789(varForward, "+="))
+            else if (varC == '+' && TextUtil.StartsWithOrdinal(varForward, "+="))
             {
                 return "+=";
             }
-            else if (varC == '-' && _g1784._g1789(varForward, "-="))
+            else if (varC == '-' && TextUtil.StartsWithOrdinal(varForward, "-="))
             {
                 return "-=";
             }
-            else if (varC == '*' && _g1784._g1789(varForward, "*="))
+            else if (varC == '*' && TextUtil.StartsWithOrdinal(varForward, "*="))
             {
                 return "*=";
             }
-            else if (varC == '/' && _g1784._g1789(varForward, "/="))
+            else if (varC == '/' && TextUtil.StartsWithOrdinal(varForward, "/="))
             {
                 return "/=";
             }
-            else if (varC == '|' && _g1784._g1789(varForward, "|="))
+            else if (varC == '|' && TextUtil.StartsWithOrdinal(varForward, "|="))
             {
                 return "|=";
             }
-            else if (varC == '&' && _g1784._g1789(varForward, "&="))
+            else if (varC == '&' && TextUtil.StartsWithOrdinal(varForward, "&="))
             {
                 return "&=";
             }
@@ -2990,27 +2990,27 @@ internal static class ExpressionScanner
 
                 // These prefixes (new, await, AddressOf and so on) are stepped over so the
                 // identifier after them becomes part of the same operand.
-                if (_g1784._g1789(varTrailing, Keywords.New + " "))
+                if (TextUtil.StartsWithOrdinal(varTrailing, Keywords.New + " "))
                 {
                     varIndex2 += (Keywords.New + " ").Length;
                 }
-                else if (AppCore.IsSourceVB && _g1784.StartsWithIgnoreCase(varTrailing, "Await "))
+                else if (AppCore.IsSourceVB && TextUtil.StartsWithIgnoreCase(varTrailing, "Await "))
                 {
                     varIndex2 += "Await ".Length;
                 }
-                else if (AppCore.IsVBToCSharp && _g1784._g1789(varTrailing, "Await "))
+                else if (AppCore.IsVBToCSharp && TextUtil.StartsWithOrdinal(varTrailing, "Await "))
                 {
                     varIndex2 += "Await ".Length;
                 }
-                else if ((AppCore.IsCSharpToVB || AppCore.IsSourceCSharp) && _g1784._g1789(varTrailing, "await "))
+                else if ((AppCore.IsCSharpToVB || AppCore.IsSourceCSharp) && TextUtil.StartsWithOrdinal(varTrailing, "await "))
                 {
                     varIndex2 += "await ".Length;
                 }
-                else if (AppCore.IsSourceCSharp && _g1784._g1789(varTrailing, "throw " + Keywords.New + " "))
+                else if (AppCore.IsSourceCSharp && TextUtil.StartsWithOrdinal(varTrailing, "throw " + Keywords.New + " "))
                 {
                     varIndex2 += ("throw " + Keywords.New + " ").Length;
                 }
-                else if (AppCore.IsVBSyntax && (_g1784._g1789(varTrailing, "From {") || _g1784._g1789(varTrailing, "From{")))
+                else if (AppCore.IsVBSyntax && (TextUtil.StartsWithOrdinal(varTrailing, "From {") || TextUtil.StartsWithOrdinal(varTrailing, "From{")))
                 {
                     int varCollectionInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
@@ -3021,7 +3021,7 @@ internal static class ExpressionScanner
                         break;
                     }
                 }
-                else if (AppCore.IsVBSyntax && (_g1784._g1789(varTrailing, "With {") || _g1784._g1789(varTrailing, "With{")))
+                else if (AppCore.IsVBSyntax && (TextUtil.StartsWithOrdinal(varTrailing, "With {") || TextUtil.StartsWithOrdinal(varTrailing, "With{")))
                 {
                     int varObjectInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
@@ -3032,11 +3032,11 @@ internal static class ExpressionScanner
                         break;
                     }
                 }
-                else if (AppCore.IsVBSyntax && _g1784._g1789(varTrailing, "AddressOf "))
+                else if (AppCore.IsVBSyntax && TextUtil.StartsWithOrdinal(varTrailing, "AddressOf "))
                 {
                     varIndex2 += "AddressOf ".Length;
                 }
-                else if (AppCore.IsVBSyntax && _g1784._g1789(varTrailing, "TypeOf "))
+                else if (AppCore.IsVBSyntax && TextUtil.StartsWithOrdinal(varTrailing, "TypeOf "))
                 {
                     varIndex2 += "TypeOf ".Length;
                 }
@@ -3133,7 +3133,7 @@ internal static class ExpressionScanner
 
                         if (AppCore.IsVBSyntax)
                         {
-                            if (_g1784._g1789(varTrailing, "With {") || _g1784._g1789(varTrailing, "With{"))
+                            if (TextUtil.StartsWithOrdinal(varTrailing, "With {") || TextUtil.StartsWithOrdinal(varTrailing, "With{"))
                             {
                                 int varObjectInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
@@ -3579,96 +3579,96 @@ internal static class ExpressionScanner
                         // Each of these skips stops a compound assignment, an increment or a
                         // longer comparison from being taken as its one-character prefix. Example:
                         // in "x *= 2", the "*" must not extend the operand.
-                        if (varOp == "!" && _g1784._g1789(varForward, "!="))
+                        if (varOp == "!" && TextUtil.StartsWithOrdinal(varForward, "!="))
                         {
                             continue;
                         }
 
-                        if (varOp == "*" && _g1784._g1789(varForward, "*="))
+                        if (varOp == "*" && TextUtil.StartsWithOrdinal(varForward, "*="))
                         {
                             continue;
                         }
 
-                        if (varOp == "/" && _g1784._g1789(varForward, "/="))
+                        if (varOp == "/" && TextUtil.StartsWithOrdinal(varForward, "/="))
                         {
                             continue;
                         }
 
-                        if (varOp == "\\" && AppCore.IsSourceVB && _g1784._g1789(varForward, "\\="))
+                        if (varOp == "\\" && AppCore.IsSourceVB && TextUtil.StartsWithOrdinal(varForward, "\\="))
                         {
                             continue;
                         }
 
-                        if (varOp == "%" && _g1784._g1789(varForward, "%="))
+                        if (varOp == "%" && TextUtil.StartsWithOrdinal(varForward, "%="))
                         {
                             continue;
                         }
 
-                        if (varOp == "+" && (_g1784._g1789(varForward, "++") || _g1784._g1789(varForward, "+=")))
+                        if (varOp == "+" && (TextUtil.StartsWithOrdinal(varForward, "++") || TextUtil.StartsWithOrdinal(varForward, "+=")))
                         {
                             continue;
                         }
 
                         // Where "=>" is a lambda arrow, it separates a lambda's parameters from
                         // its body and is not an assignment.
-                        if (varOp == "=" && UsesFatArrow && _g1784._g1789(varForward, "=>"))
+                        if (varOp == "=" && UsesFatArrow && TextUtil.StartsWithOrdinal(varForward, "=>"))
                         {
                             continue;
                         }
 
-                        if (varOp == "-" && UsesThinArrow && _g1784._g1789(varForward, "->"))
+                        if (varOp == "-" && UsesThinArrow && TextUtil.StartsWithOrdinal(varForward, "->"))
                         {
                             continue;
                         }
 
-                        if (varOp == "-" && (_g1784._g1789(varForward, "--") || _g1784._g1789(varForward, "-=")))
+                        if (varOp == "-" && (TextUtil.StartsWithOrdinal(varForward, "--") || TextUtil.StartsWithOrdinal(varForward, "-=")))
                         {
                             continue;
                         }
 
-                        if (varOp == "<" && (_g1784._g1789(varForward, "<<") || _g1784._g1789(varForward, "<=")))
+                        if (varOp == "<" && (TextUtil.StartsWithOrdinal(varForward, "<<") || TextUtil.StartsWithOrdinal(varForward, "<=")))
                         {
                             continue;
                         }
 
-                        if (varOp == "<" && AppCore.IsSourceVB && _g1784._g1789(varForward, "<>"))
+                        if (varOp == "<" && AppCore.IsSourceVB && TextUtil.StartsWithOrdinal(varForward, "<>"))
                         {
                             continue;
                         }
 
-                        if (varOp == ">" && (_g1784._g1789(varForward, ">>") || _g1784._g1789(varForward, ">=")))
+                        if (varOp == ">" && (TextUtil.StartsWithOrdinal(varForward, ">>") || TextUtil.StartsWithOrdinal(varForward, ">=")))
                         {
                             continue;
                         }
 
-                        if (varOp == "&" && (_g1784._g1789(varForward, "&=") || _g1784._g1789(varForward, "&&")))
+                        if (varOp == "&" && (TextUtil.StartsWithOrdinal(varForward, "&=") || TextUtil.StartsWithOrdinal(varForward, "&&")))
                         {
                             continue;
                         }
 
-                        if (varOp == "|" && (_g1784._g1789(varForward, "|=") || _g1784._g1789(varForward, "||")))
+                        if (varOp == "|" && (TextUtil.StartsWithOrdinal(varForward, "|=") || TextUtil.StartsWithOrdinal(varForward, "||")))
                         {
                             continue;
                         }
 
-                        if (varOp == "^" && _g1784._g1789(varForward, "^="))
+                        if (varOp == "^" && TextUtil.StartsWithOrdinal(varForward, "^="))
                         {
                             continue;
                         }
 
-                        if (varOp == "=" && _g1784._g1789(varForward, "=="))
+                        if (varOp == "=" && TextUtil.StartsWithOrdinal(varForward, "=="))
                         {
                             continue;
                         }
 
                         // For a Python target, "not in" and "is not" are single operators. Their
                         // first word alone must not match.
-                        if (varOp == "not" && AppCore.IsTargetPython && _g1784._g1789(varForward, "not in"))
+                        if (varOp == "not" && AppCore.IsTargetPython && TextUtil.StartsWithOrdinal(varForward, "not in"))
                         {
                             continue;
                         }
 
-                        if (varOp == "is" && AppCore.IsTargetPython && _g1784._g1789(varForward, "is not"))
+                        if (varOp == "is" && AppCore.IsTargetPython && TextUtil.StartsWithOrdinal(varForward, "is not"))
                         {
                             continue;
                         }
@@ -3676,7 +3676,7 @@ internal static class ExpressionScanner
                         // This searches the full line from index + 1 for the operator's text, so
                         // the returned position is the first occurrence after the operand, past
                         // any whitespace that TrimStart skipped.
-                        int varIndex1 = _g1784._g1794(line, varOp, index + 1);
+                        int varIndex1 = TextUtil.IndexOfOrdinal(line, varOp, index + 1);
 
                         index = varIndex1 + varOp.Length - 1;
                         return true;
@@ -3726,7 +3726,7 @@ internal static class ExpressionScanner
                         // "=" are skipped. Otherwise the scan would stop inside them.
                         if (varOp == "=")
                         {
-                            if (_g1784._g1792(varBackwards, "!=") || _g1784._g1792(varBackwards, "+=") || _g1784._g1792(varBackwards, "-=") || _g1784._g1792(varBackwards, "*=") || _g1784._g1792(varBackwards, "/=") || (AppCore.IsSourceVB && _g1784._g1792(varBackwards, "\\=")) || _g1784._g1792(varBackwards, "&=") || _g1784._g1792(varBackwards, "|=") || _g1784._g1792(varBackwards, "^=") || _g1784._g1792(varBackwards, "<=") || _g1784._g1792(varBackwards, ">=") || _g1784._g1792(varBackwards, "%="))
+                            if (TextUtil.EndsWithOrdinal(varBackwards, "!=") || TextUtil.EndsWithOrdinal(varBackwards, "+=") || TextUtil.EndsWithOrdinal(varBackwards, "-=") || TextUtil.EndsWithOrdinal(varBackwards, "*=") || TextUtil.EndsWithOrdinal(varBackwards, "/=") || (AppCore.IsSourceVB && TextUtil.EndsWithOrdinal(varBackwards, "\\=")) || TextUtil.EndsWithOrdinal(varBackwards, "&=") || TextUtil.EndsWithOrdinal(varBackwards, "|=") || TextUtil.EndsWithOrdinal(varBackwards, "^=") || TextUtil.EndsWithOrdinal(varBackwards, "<=") || TextUtil.EndsWithOrdinal(varBackwards, ">=") || TextUtil.EndsWithOrdinal(varBackwards, "%="))
                             {
                                 continue;
                             }
@@ -3737,7 +3737,7 @@ internal static class ExpressionScanner
                             // only the tail of a longer token. Examples are "++", "<<", "=>",
                             // "->", "<>", a closing generic angle bracket, "&&", and Python's "is
                             // not" and "not in".
-                            if ((varOp == "+" && _g1784._g1792(varBackwards, "++")) || (varOp == "-" && _g1784._g1792(varBackwards, "--")) || (varOp == "<" && _g1784._g1792(varBackwards, "<<")) || (varOp == ">" && _g1784._g1792(varBackwards, ">>")) || (varOp == ">" && UsesFatArrow && _g1784._g1792(varBackwards, "=>")) || (varOp == ">" && UsesThinArrow && _g1784._g1792(varBackwards, "->")) || (varOp == ">" && AppCore.IsSourceVB && _g1784._g1792(varBackwards, "<>")) || (varOp == ">" && Copyright_LorriVik_g261._g292(varBackwards, varBackwards.Length - 1) > -1) || (varOp == "&" && _g1784._g1792(varBackwards, "&&")) || (varOp == "|" && _g1784._g1792(varBackwards, "||")) || (varOp == "not" && AppCore.IsTargetPython && _g1784._g1792(varBackwards, "is not")) || (varOp == "in" && AppCore.IsTargetPython && _g1784._g1792(varBackwards, "not in")))
+                            if ((varOp == "+" && TextUtil.EndsWithOrdinal(varBackwards, "++")) || (varOp == "-" && TextUtil.EndsWithOrdinal(varBackwards, "--")) || (varOp == "<" && TextUtil.EndsWithOrdinal(varBackwards, "<<")) || (varOp == ">" && TextUtil.EndsWithOrdinal(varBackwards, ">>")) || (varOp == ">" && UsesFatArrow && TextUtil.EndsWithOrdinal(varBackwards, "=>")) || (varOp == ">" && UsesThinArrow && TextUtil.EndsWithOrdinal(varBackwards, "->")) || (varOp == ">" && AppCore.IsSourceVB && TextUtil.EndsWithOrdinal(varBackwards, "<>")) || (varOp == ">" && Copyright_LorriVik_g261._g292(varBackwards, varBackwards.Length - 1) > -1) || (varOp == "&" && TextUtil.EndsWithOrdinal(varBackwards, "&&")) || (varOp == "|" && TextUtil.EndsWithOrdinal(varBackwards, "||")) || (varOp == "not" && AppCore.IsTargetPython && TextUtil.EndsWithOrdinal(varBackwards, "is not")) || (varOp == "in" && AppCore.IsTargetPython && TextUtil.EndsWithOrdinal(varBackwards, "not in")))
                             {
                                 continue;
                             }
@@ -3747,40 +3747,40 @@ internal static class ExpressionScanner
                             // out of the operand.
                             if (varOp == "Not" && AppCore.IsVBSyntax)
                             {
-                                if (_g1784._g1792(varBackwards, "OrElse Not"))
+                                if (TextUtil.EndsWithOrdinal(varBackwards, "OrElse Not"))
                                 {
-                                    index = _g1784._g1797(line, "OrElse Not", index);
+                                    index = TextUtil.LastIndexOfOrdinal(line, "OrElse Not", index);
                                     return true;
                                 }
 
-                                if (_g1784._g1792(varBackwards, "Or Not"))
+                                if (TextUtil.EndsWithOrdinal(varBackwards, "Or Not"))
                                 {
-                                    index = _g1784._g1797(line, "Or Not", index);
+                                    index = TextUtil.LastIndexOfOrdinal(line, "Or Not", index);
                                     return true;
                                 }
 
-                                if (_g1784._g1792(varBackwards, "AndAlso Not"))
+                                if (TextUtil.EndsWithOrdinal(varBackwards, "AndAlso Not"))
                                 {
-                                    index = _g1784._g1797(line, "AndAlso Not", index);
+                                    index = TextUtil.LastIndexOfOrdinal(line, "AndAlso Not", index);
                                     return true;
                                 }
 
-                                if (_g1784._g1792(varBackwards, "And Not"))
+                                if (TextUtil.EndsWithOrdinal(varBackwards, "And Not"))
                                 {
-                                    index = _g1784._g1797(line, "And Not", index);
+                                    index = TextUtil.LastIndexOfOrdinal(line, "And Not", index);
                                     return true;
                                 }
                             }
                         }
 
-                        int varOpIndex = _g1784._g1797(line, varOp, index);
+                        int varOpIndex = TextUtil.LastIndexOfOrdinal(line, varOp, index);
 
                         // In C++ output, a "*" right after a generic type such as "Foo<int>*" is a
                         // pointer declarator, not multiplication, so it does not end the operand.
                         if (AppCore.IsTargetCpp && varOp == "*")
                         {
                             string varBackwards2 = line.Substring(0, varOpIndex).TrimEnd();
-                            if (_g1784.Copyright_LorriVik_g1791(varBackwards2, '>'))
+                            if (TextUtil.EndsWithChar(varBackwards2, '>'))
                             {
                                 int varTypeListStartIndex = Copyright_LorriVik_g261._g292(varBackwards2, varBackwards2.Length - 1);
                                 if (varTypeListStartIndex > -1 && varTypeListStartIndex > 0)
@@ -3847,7 +3847,7 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (_g1784._g1789(line, "break ") || _g1784._g1789(line, "continue ") || _g1784._g1789(line, "case ") || (AppCore.IsTargetCpp && TextScanner.StartsWithTokenAt(line, 0, "delete", true, true)))
+        if (TextUtil.StartsWithOrdinal(line, "break ") || TextUtil.StartsWithOrdinal(line, "continue ") || TextUtil.StartsWithOrdinal(line, "case ") || (AppCore.IsTargetCpp && TextScanner.StartsWithTokenAt(line, 0, "delete", true, true)))
         {
             return false;
         }
@@ -3880,7 +3880,7 @@ internal static class ExpressionScanner
 
         bool varHasDimensions;
         string varDimensions;
-        if (_g1784.Copyright_LorriVik_g1791(line, ']'))
+        if (TextUtil.EndsWithChar(line, ']'))
         {
             int varOpenIndex = Copyright_LorriVik_g261._g279(line, line.Length - 1);
             varHasDimensions = true;
@@ -3944,7 +3944,7 @@ internal static class ExpressionScanner
                 return true;
             }
 
-            if (_g1784._g1789(line, varFullType + " " + varName + ","))
+            if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + ","))
             {
                 return true;
             }
@@ -3952,12 +3952,12 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (_g1784._g1789(line, varFullType + " " + varName + " ="))
+        if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + " ="))
         {
             return true;
         }
 
-        if (_g1784._g1789(line, varFullType + " " + varName + ",") || _g1784._g1789(line, varFullType + " " + varName + " ,"))
+        if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + ",") || TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + " ,"))
         {
             return true;
         }
@@ -3976,12 +3976,12 @@ internal static class ExpressionScanner
         isRvalueReference = false;
         line = line.Trim();
 
-        if (!_g1784.Copyright_LorriVik_g1791(line, ';'))
+        if (!TextUtil.EndsWithChar(line, ';'))
         {
-            string varCompactLine = _g1784._g1785(line);
+            string varCompactLine = TextUtil.RemoveWhitespace(line);
             if (TextScanner.IndexOfCode(varCompactLine, "=[", 0, true) > -1)
             {
-                if (_g1784.Copyright_LorriVik_g1791(line, ')') || _g1784.Copyright_LorriVik_g1791(line, ']') || _g1784._g1792(varCompactLine, ")mutable") || _g1784._g1794(varCompactLine, ")->") > -1)
+                if (TextUtil.EndsWithChar(line, ')') || TextUtil.EndsWithChar(line, ']') || TextUtil.EndsWithOrdinal(varCompactLine, ")mutable") || TextUtil.IndexOfOrdinal(varCompactLine, ")->") > -1)
                 {
                     return true;
                 }
@@ -3990,7 +3990,7 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (_g1784._g1789(line, "return "))
+        if (TextUtil.StartsWithOrdinal(line, "return "))
         {
             return false;
         }
@@ -4000,12 +4000,12 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (_g1784._g1789(line, "goto ") || _g1784._g1789(line, "throw ") || _g1784._g1789(line, "else "))
+        if (TextUtil.StartsWithOrdinal(line, "goto ") || TextUtil.StartsWithOrdinal(line, "throw ") || TextUtil.StartsWithOrdinal(line, "else "))
         {
             return false;
         }
 
-        if (AppCore.IsCSharpToPython && _g1784._g1789(line, "assert "))
+        if (AppCore.IsCSharpToPython && TextUtil.StartsWithOrdinal(line, "assert "))
         {
             return false;
         }
@@ -4041,13 +4041,13 @@ internal static class ExpressionScanner
         if (TextScanner.StartsWithTokenAt(line, 0, "const", false, true))
         {
             string varNameAfterConst = Scanner.ReadFullyQualifiedIdentifier(line, "const".Length);
-            if (_g1784._g1789(_g1784._g1785(line), "const" + varNameAfterConst + "="))
+            if (TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(line), "const" + varNameAfterConst + "="))
             {
                 return true;
             }
         }
 
-        if (_g1784._g1788(line, '*') || _g1784._g1788(line, '&'))
+        if (TextUtil.StartsWithChar(line, '*') || TextUtil.StartsWithChar(line, '&'))
         {
             return false;
         }
@@ -4073,7 +4073,7 @@ internal static class ExpressionScanner
 
         int varSpaceIndex;
         string varFullType;
-        if (TextScanner.CharAhead(line, varTypeName.Length) == '[' || _g1784._g1789(_g1784._g1785(line.Substring(varTypeName.Length)), "*["))
+        if (TextScanner.CharAhead(line, varTypeName.Length) == '[' || TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(line.Substring(varTypeName.Length)), "*["))
         {
             int varOpenIndex = line.IndexOf('[');
             int varCloseIndex = Copyright_LorriVik_g261._g289(line, varOpenIndex);
@@ -4113,13 +4113,13 @@ internal static class ExpressionScanner
         }
 
         string varRest = line.Substring(varSpaceIndex + 1).Trim();
-        if (_g1784._g1789(varRest, "&&"))
+        if (TextUtil.StartsWithOrdinal(varRest, "&&"))
         {
             isRvalueReference = true;
             return true;
         }
 
-        if (_g1784._g1794(varRest, "::*") > -1)
+        if (TextUtil.IndexOfOrdinal(varRest, "::*") > -1)
         {
             isMemberPointer = true;
             return true;
@@ -4158,15 +4158,15 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (_g1784._g1789(line, "ref readonly "))
+        if (TextUtil.StartsWithOrdinal(line, "ref readonly "))
         {
             line = line.Substring("ref readonly ".Length);
         }
-        else if (_g1784._g1789(line, "readonly ref "))
+        else if (TextUtil.StartsWithOrdinal(line, "readonly ref "))
         {
             line = line.Substring("readonly ref ".Length);
         }
-        else if (_g1784._g1789(line, "ref "))
+        else if (TextUtil.StartsWithOrdinal(line, "ref "))
         {
             line = line.Substring("ref ".Length);
         }
@@ -4185,7 +4185,7 @@ internal static class ExpressionScanner
             line = line.Substring("const".Length + 1);
         }
 
-        if (_g1784._g1788(line, '('))
+        if (TextUtil.StartsWithChar(line, '('))
         {
             int varOpenParenIndex = line.IndexOf('(');
             int varCloseParenIndex = Copyright_LorriVik_g261._g269(line, varOpenParenIndex);
@@ -4217,7 +4217,7 @@ internal static class ExpressionScanner
                 string varPointerName = Scanner.ReadFullyQualifiedIdentifier(line, varNameStart);
                 if (varPointerName.Length > 0)
                 {
-                    int varNameEnd = _g1784._g1794(line, varPointerName, varNameStart) + varPointerName.Length;
+                    int varNameEnd = TextUtil.IndexOfOrdinal(line, varPointerName, varNameStart) + varPointerName.Length;
                     if (varNameEnd == line.TrimEnd(';').Length || TextScanner.CharAhead(line, varNameEnd) == '=')
                     {
                         isFunctionPointer = true;
@@ -4272,7 +4272,7 @@ internal static class ExpressionScanner
                 return true;
             }
 
-            if (_g1784._g1789(line, varFullType + " " + varName + ","))
+            if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + ","))
             {
                 return true;
             }
@@ -4280,12 +4280,12 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (_g1784._g1789(line, varFullType + " " + varName + " ="))
+        if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + " ="))
         {
             return true;
         }
 
-        if (_g1784._g1789(line, varFullType + " " + varName + ",") || _g1784._g1789(line, varFullType + " " + varName + " ,"))
+        if (TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + ",") || TextUtil.StartsWithOrdinal(line, varFullType + " " + varName + " ,"))
         {
             return true;
         }
@@ -4334,13 +4334,13 @@ internal static class ExpressionScanner
             return false;
         }
 
-        if (_g1784.Copyright_LorriVik_g1791(expression, ')'))
+        if (TextUtil.EndsWithChar(expression, ')'))
         {
             int varOpenIndex = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
             if (varOpenIndex > 0)
             {
                 string varBeforeParens = expression.Substring(0, varOpenIndex).Trim();
-                if (_g1784.Copyright_LorriVik_g1791(varBeforeParens, '>'))
+                if (TextUtil.EndsWithChar(varBeforeParens, '>'))
                 {
                     int varAngleIndex = Copyright_LorriVik_g261._g292(varBeforeParens, varBeforeParens.Length - 1);
                     if (varAngleIndex > -1 && Scanner.IsValidIdentifierName(varBeforeParens.Substring(0, varAngleIndex).TrimEnd()))
@@ -4354,7 +4354,7 @@ internal static class ExpressionScanner
                 }
             }
         }
-        else if (_g1784.Copyright_LorriVik_g1791(expression, ']'))
+        else if (TextUtil.EndsWithChar(expression, ']'))
         {
             int varOpenIndex = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
             if (varOpenIndex > 0 && Scanner.IsValidIdentifierName(expression.Substring(0, varOpenIndex).Trim()))
@@ -4427,7 +4427,7 @@ internal static class ExpressionScanner
     {
         if (line.Length > 0)
         {
-            if (_g1784._g1789(line.TrimStart(), "..") || !TextScanner.ContainsCharsOtherThan(line.Trim(), ". "))
+            if (TextUtil.StartsWithOrdinal(line.TrimStart(), "..") || !TextScanner.ContainsCharsOtherThan(line.Trim(), ". "))
             {
                 line = TextScanner.GetIndentation(line) + _g322._g324 + line.TrimStart();
                 return true;
@@ -4467,7 +4467,7 @@ internal static class ExpressionScanner
 
         for (int varI = index; varI <= varBlockEnd; varI++)
         {
-            if (!_g1784._g1788(lines[varI], '#'))
+            if (!TextUtil.StartsWithChar(lines[varI], '#'))
             {
                 lines[varI] = _g2208.Indent + lines[varI];
             }
@@ -4523,7 +4523,7 @@ internal static class ExpressionScanner
 
         for (int varI = index + 1; varI <= varBlockEnd; varI++)
         {
-            if (!_g1784._g1788(lines[varI], '#'))
+            if (!TextUtil.StartsWithChar(lines[varI], '#'))
             {
                 lines[varI] = _g2208.Indent + lines[varI];
             }
@@ -4572,7 +4572,7 @@ internal static class ExpressionScanner
             string varCondition = GetLeftOperand(line, varQuestionIndex, OperationPrecedence.None);
             if (varCondition.Length > 0)
             {
-                int varConditionIndex = _g1784._g1797(line, varCondition, varQuestionIndex - 1);
+                int varConditionIndex = TextUtil.LastIndexOfOrdinal(line, varCondition, varQuestionIndex - 1);
                 if (TextScanner.CharBehind(line, varConditionIndex - 1) == '=')
                 {
                     int varEqualsIndex = line.LastIndexOf('=', varConditionIndex - 1);
@@ -4594,14 +4594,14 @@ internal static class ExpressionScanner
             string varTrueValue = GetLeftOperand(line, varColonIndex, OperationPrecedence.None);
             if (varTrueValue.Length > 0)
             {
-                int varTrueValueIndex = _g1784._g1797(line, varTrueValue, varColonIndex - 1);
+                int varTrueValueIndex = TextUtil.LastIndexOfOrdinal(line, varTrueValue, varColonIndex - 1);
                 if (TextScanner.CharBehind(line, varTrueValueIndex - 1) == '?')
                 {
                     int varQuestionIndex = line.LastIndexOf('?', varTrueValueIndex - 1);
                     string varCondition = GetLeftOperand(line, varQuestionIndex, OperationPrecedence.None);
                     if (varCondition.Length > 0)
                     {
-                        int varConditionIndex = _g1784._g1797(line, varCondition, varQuestionIndex - 1);
+                        int varConditionIndex = TextUtil.LastIndexOfOrdinal(line, varCondition, varQuestionIndex - 1);
                         if (TextScanner.CharBehind(line, varConditionIndex - 1) == '=')
                         {
                             int varEqualsIndex = line.LastIndexOf('=', varConditionIndex - 1);
@@ -4666,12 +4666,12 @@ internal static class ExpressionScanner
             return BlockKind.SwitchBlock;
         }
 
-        if (_g1784.Copyright_LorriVik_g1791(line, ';'))
+        if (TextUtil.EndsWithChar(line, ';'))
         {
             return BlockKind.NoBlock;
         }
 
-        if (AppCore.IsTargetPython && !_g1784.Copyright_LorriVik_g1791(line, ':'))
+        if (AppCore.IsTargetPython && !TextUtil.EndsWithChar(line, ':'))
         {
             return BlockKind.NoBlock;
         }
@@ -4694,15 +4694,15 @@ internal static class ExpressionScanner
         {
             NestElseBlock(output, lines, index, varIndentation);
 
-            if (AppCore.IsTargetPython && _g1784._g1789(line.TrimStart(), "elif"))
+            if (AppCore.IsTargetPython && TextUtil.StartsWithOrdinal(line.TrimStart(), "elif"))
             {
                 line = varIndentation + _g2208.Indent + "if " + line.TrimStart().Substring("elif".Length).TrimStart();
             }
-            else if (AppCore.IsTargetVB && _g1784._g1789(line.TrimStart(), "ElseIf"))
+            else if (AppCore.IsTargetVB && TextUtil.StartsWithOrdinal(line.TrimStart(), "ElseIf"))
             {
                 line = varIndentation + _g2208.Indent + "If " + line.TrimStart().Substring("ElseIf".Length).TrimStart();
             }
-            else if (_g1784._g1789(line.TrimStart(), "else if"))
+            else if (TextUtil.StartsWithOrdinal(line.TrimStart(), "else if"))
             {
                 line = varIndentation + _g2208.Indent + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
             }
@@ -5126,7 +5126,7 @@ internal static class ExpressionScanner
                         }
                         else
                         {
-                            line = _g1784.Copyright_LorriVik_g1786(line, varIndex, 1, replacement.ToString());
+                            line = TextUtil.ReplaceAt(line, varIndex, 1, replacement.ToString());
                         }
                     }
                 }

@@ -143,7 +143,7 @@ namespace Options
 			{
 				foreach (string value in Ignore_imports.Split(';'))
 				{
-					if (_g1784._g1794(importStatement, value + '.', 0) > -1) //the trailing period differentiates between import.java from import.javafx
+					if (TextUtil.IndexOfOrdinal(importStatement, value + '.', 0) > -1) //the trailing period differentiates between import.java from import.javafx
 					{
 						return true;
 					}
@@ -163,7 +163,7 @@ namespace Options
 			if (ConverterOptions.Convert_and_uncomment_code_in_comments.Length > 0) //if custom comment check is enabled
 			{
 				string openingCustomCommentWithBrackets = "<" + ConverterOptions.Convert_and_uncomment_code_in_comments + ">";
-				int indexOfCustomCommentStart = _g1784._g1794(trimmedCommentText, openingCustomCommentWithBrackets, 0);
+				int indexOfCustomCommentStart = TextUtil.IndexOfOrdinal(trimmedCommentText, openingCustomCommentWithBrackets, 0);
 
 				if (indexOfCustomCommentStart > -1) // if the opening comment tag is found
 				{
@@ -197,7 +197,7 @@ namespace Options
 				if (inCommentCodeTag) //if there is an opening comment tag on a previous line
 				{
 					string endingCustomCommentWithBrackets = "</" + ConverterOptions.Convert_and_uncomment_code_in_comments + ">";
-					int indexOfCustomCommentEnd = _g1784._g1794(trimmedCommentText, endingCustomCommentWithBrackets, 0);
+					int indexOfCustomCommentEnd = TextUtil.IndexOfOrdinal(trimmedCommentText, endingCustomCommentWithBrackets, 0);
 					if (indexOfCustomCommentEnd > -1) // if there is also an ending comment tag
 					{
 						int indexOfJavaCommentStart = TextScanner.IndexOfCode(trimmedCommentText, CommentMarkers.CodeCommentMarker, 0, true);
@@ -244,7 +244,7 @@ namespace Options
 			if (ConverterOptions.Uncomment_code_in_comments_without_conversion.Length > 0) //if custom comment check is enabled
 			{
 				string openingCustomCommentWithBrackets = "<" + ConverterOptions.Uncomment_code_in_comments_without_conversion + ">";
-				int indexOfCustomCommentStart = _g1784._g1794(trimmedCommentText, openingCustomCommentWithBrackets, 0);
+				int indexOfCustomCommentStart = TextUtil.IndexOfOrdinal(trimmedCommentText, openingCustomCommentWithBrackets, 0);
 
 				if (indexOfCustomCommentStart > -1) // if the opening comment tag is found
 				{
@@ -268,7 +268,7 @@ namespace Options
 							nextLineCommented = dorbevo_getTrimmedCommentText(nextLineCommented);
 
 							string endingCustomCommentWithBrackets = "</" + ConverterOptions.Uncomment_code_in_comments_without_conversion + ">";
-							int indexOfCustomCommentEnd = _g1784._g1794(nextLineCommented, endingCustomCommentWithBrackets, 0);
+							int indexOfCustomCommentEnd = TextUtil.IndexOfOrdinal(nextLineCommented, endingCustomCommentWithBrackets, 0);
 
 							if (indexOfCustomCommentEnd > -1) //trim the ending tag and everything after it
 							{

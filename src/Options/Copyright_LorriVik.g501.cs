@@ -158,7 +158,7 @@ public static partial class ConverterOptions
         set
         {
             string omitUnformatted = value;
-            omitUnformatted = _g1784._g1785(omitUnformatted);
+            omitUnformatted = TextUtil.RemoveWhitespace(omitUnformatted);
 
             if (omitUnformatted.Length > 0)
             {
@@ -196,7 +196,7 @@ public static partial class ConverterOptions
         set
         {
             string omitUnformatted = value;
-            omitUnformatted = _g1784._g1785(omitUnformatted);
+            omitUnformatted = TextUtil.RemoveWhitespace(omitUnformatted);
 
             if (omitUnformatted.Length > 0)
             {
@@ -849,7 +849,7 @@ public static partial class ConverterOptions
         {
             if (line.Contains("&&") || line.Contains("||"))
             {
-                string compactLine = _g1784._g1785(line);
+                string compactLine = TextUtil.RemoveWhitespace(line);
                 // Whitespace is removed only for this keyword test, so "if (", "if(" and "} while
                 // (" all match. The original line is still used for slicing below.
                 if (compactLine.StartsWith("if(", StringComparison.Ordinal) || compactLine.StartsWith("elseif(", StringComparison.Ordinal) || compactLine.StartsWith("while(", StringComparison.Ordinal) || compactLine.StartsWith("}while(", StringComparison.Ordinal))
@@ -961,7 +961,7 @@ public static partial class ConverterOptions
                         // line.
                         if (lastCondition.EndsWith(')'))
                             lastCondition = lastCondition[..^1];
-                        else if (_g1784._g1785(lastCondition).EndsWith("){", StringComparison.Ordinal))
+                        else if (TextUtil.RemoveWhitespace(lastCondition).EndsWith("){", StringComparison.Ordinal))
                         {
                             int lastBraceIndex = lastCondition.LastIndexOf(')');
                             lastCondition = lastCondition[..lastBraceIndex];
