@@ -41,7 +41,7 @@ public static class TypeMapping
 	{
 		// The bracket kind that counts as a type argument clause depends on AppCore._g184: round
 		// brackets when set, angle brackets otherwise.
-		return (AppCore._g184 && !Copyright_LorriVik_g261._g280(code, position, _g259.Round)) || (!AppCore._g184 && !Copyright_LorriVik_g261._g280(code, position, _g259.Angle));
+		return (AppCore._g184 && !Brackets.IsInside(code, position, _g259.Round)) || (!AppCore._g184 && !Brackets.IsInside(code, position, _g259.Angle));
 	}
 	/// <summary>
 	/// Splits each name on '.', puts '@' before parts matched by _g1398 checks whose kind from
@@ -555,7 +555,7 @@ public static class TypeMapping
 		{
 			baseName = type.Substring(0, clauseStart).TrimEnd();
 			argumentClause = type.Substring(clauseStart);
-			string clauseContent = Copyright_LorriVik_g261._g267(type, clauseStart);
+			string clauseContent = Brackets.GetContents(type, clauseStart);
 			// An empty clause such as "List<>" keeps the whole text as the base name and no
 			// arguments.
 			if (clauseContent.Length > 0)
@@ -573,7 +573,7 @@ public static class TypeMapping
 			{
 				baseName = type.Substring(0, clauseStart).TrimEnd();
 				argumentClause = type.Substring(clauseStart);
-				string clauseContent = Copyright_LorriVik_g261._g267(type, clauseStart);
+				string clauseContent = Brackets.GetContents(type, clauseStart);
 				// The "Of " prefix is cut from the clause content, leaving only the argument list.
 				clauseContent = clauseContent.Substring("Of ".Length).Trim();
 				if (clauseContent.Length > 0)
@@ -611,19 +611,19 @@ public static class TypeMapping
 		if (position < code.Length && TextScanner.CharAhead(code, position) == '<') // C#, Java
 		{
 			clauseStart = code.IndexOf('<', position);
-			clauseEnd = Copyright_LorriVik_g261.Copyright_LorriVik_g291(code, clauseStart);
+			clauseEnd = Brackets.FindClosingAngle(code, clauseStart);
 			// An unclosed clause rejects the match, so the name is not replaced at all.
 			if (clauseEnd > -1)
-				codeArguments = TextScanner.SplitTopLevel(Copyright_LorriVik_g261._g267(code, clauseStart, clauseEnd), ',', false);
+				codeArguments = TextScanner.SplitTopLevel(Brackets.GetContents(code, clauseStart, clauseEnd), ',', false);
 			else
 				return false;
 		}
 		else if ((position < code.Length) && TextScanner.StartsWithTokenAt(code, position, "(Of ", true, true)) // VB
 		{
 			clauseStart = code.IndexOf('(', position);
-			clauseEnd = Copyright_LorriVik_g261._g269(code, clauseStart);
+			clauseEnd = Brackets.FindClosing(code, clauseStart);
 			if (clauseEnd > -1)
-				codeArguments = TextScanner.SplitTopLevel(Copyright_LorriVik_g261._g267(code, clauseStart, clauseEnd).Substring("Of ".Length).Trim(), ',', false);
+				codeArguments = TextScanner.SplitTopLevel(Brackets.GetContents(code, clauseStart, clauseEnd).Substring("Of ".Length).Trim(), ',', false);
 			else
 				return false;
 		}

@@ -56,13 +56,13 @@ static partial class _g2090
           // round brackets is skipped because it belongs to a nested sub-expression, not to the
           // outer result.
           int andPosition = TextScanner.IndexOfCode(expression, "&&", 0, true);
-          if (andPosition > -1 && !Copyright_LorriVik_g261._g280(expression, andPosition, BracketType.Round))
+          if (andPosition > -1 && !Brackets.IsInside(expression, andPosition, BracketType.Round))
           {
                typeName = _g2158(BasicType.Boolean, naming);
                return true;
           }
           int orPosition = TextScanner.IndexOfCode(expression, "||", 0, true);
-          if (orPosition > -1 && !Copyright_LorriVik_g261._g280(expression, orPosition, BracketType.Round))
+          if (orPosition > -1 && !Brackets.IsInside(expression, orPosition, BracketType.Round))
           {
                typeName = _g2158(BasicType.Boolean, naming);
                return true;
@@ -439,7 +439,7 @@ static partial class _g2090
                bool hasQuery = false;
                // The matching bracket is searched from the final ')', which is the argument list
                // of the trailing operator call. The word before it is that operator's name.
-               int openPosition = Copyright_LorriVik_g261.FindMatchingBracket(expression, expression.Length - 1);
+               int openPosition = Brackets.FindMatchingBracket(expression, expression.Length - 1);
                if (openPosition > -1)
                {
                     string methodName = Scanner.ReadNameBackwards(expression, openPosition - 1);
@@ -506,7 +506,7 @@ static partial class _g2090
                          // The query text inside the leading bracket replaces the expression, so
                          // the "from" parsing below works on the bare query. If that text is
                          // empty, the query is not treated as wrapped.
-                         expression = Copyright_LorriVik_g261._g267(expression, 0);
+                         expression = Brackets.GetContents(expression, 0);
                          if (expression.Length > 0)
                               hasQuery = true;
                     }
@@ -656,7 +656,7 @@ static partial class _g2090
           expression = expression.Replace('[', '(').Replace(']', ')');
           if (expression[expression.Length - 1] == ')')
           {
-               int indexerStart = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+               int indexerStart = Brackets.FindOpening(expression, expression.Length - 1);
                if (indexerStart == -1)
                     return false;
                string target = expression.Substring(0, indexerStart);
@@ -667,7 +667,7 @@ static partial class _g2090
                     if (TextUtil.EndsWithChar(target, ')') || TextUtil.EndsWithOrdinal(target, ").Item"))
                     {
                          int rowEnd = target.LastIndexOf(')');
-                         int rowStart = Copyright_LorriVik_g261._g274(target, rowEnd);
+                         int rowStart = Brackets.FindOpening(target, rowEnd);
                          if (rowStart == -1)
                               return false;
                          string rowsExpression = target.Substring(0, rowStart);
@@ -723,7 +723,7 @@ static partial class _g2090
                if (next == '<')
                {
                     int genericStart = expression.IndexOf('<', nameEnd);
-                    int genericEnd = Copyright_LorriVik_g261.Copyright_LorriVik_g291(expression, genericStart);
+                    int genericEnd = Brackets.FindClosingAngle(expression, genericStart);
                     if (genericEnd == -1)
                          return false;
                     // genericPart keeps its brackets, for example "<int, string>". If nothing
@@ -737,7 +737,7 @@ static partial class _g2090
                else if (AppCore.VbOperators && next == '(' && TextScanner.StartsWithTokenAt(expression, nameEnd, "(Of ", true, true))
                {
                     int genericStart = expression.IndexOf('(', nameEnd);
-                    int genericEnd = Copyright_LorriVik_g261.FindMatchingBracket(expression, genericStart);
+                    int genericEnd = Brackets.FindMatchingBracket(expression, genericStart);
                     if (genericEnd == -1)
                          return false;
                     genericPart = expression.Substring(genericStart, 1 + genericEnd - genericStart);
@@ -749,13 +749,13 @@ static partial class _g2090
                if (next == '[')
                {
                     int rankStart = expression.IndexOf('[', position);
-                    int rankEnd = Copyright_LorriVik_g261._g269(expression, rankStart);
+                    int rankEnd = Brackets.FindClosing(expression, rankStart);
                     if (rankEnd > -1)
                     {
                          if (rankEnd + 1 < expression.Length && TextScanner.CharAhead(expression, rankEnd + 1) == '{')
                          {
                               int initializerStart = expression.IndexOf('{', rankEnd + 1);
-                              int initializerEnd = Copyright_LorriVik_g261.FindMatchingBracket(expression, initializerStart);
+                              int initializerEnd = Brackets.FindMatchingBracket(expression, initializerStart);
                               if (initializerEnd == -1)
                                    return false;
                               // An indexer applied after the initializer means the expression
@@ -772,7 +772,7 @@ static partial class _g2090
                               if (rankEnd + 1 < expression.Length && TextScanner.CharAhead(expression, rankEnd + 1) == '{')
                               {
                                    int initializerStart = expression.IndexOf('{', rankEnd + 1);
-                                   string initializer = Copyright_LorriVik_g261._g267(expression, initializerStart);
+                                   string initializer = Brackets.GetContents(expression, initializerStart);
                                    if (initializer.Length > 0)
                                    {
                                         Copyright_LorriVik_g1921(TextScanner.SplitTopLevel(initializer, ',', false)[0].Trim(), out typeName, out _, out _, false, false);
@@ -787,7 +787,7 @@ static partial class _g2090
                else if (next == '(')
                {
                     int argumentsStart = expression.IndexOf('(', position);
-                    int argumentsEnd = Copyright_LorriVik_g261._g269(expression, argumentsStart);
+                    int argumentsEnd = Brackets.FindClosing(expression, argumentsStart);
                     if (argumentsEnd > -1)
                     {
                          if (argumentsEnd == expression.Length - 1)
@@ -802,7 +802,7 @@ static partial class _g2090
                          {
                               int initializerStart = expression.IndexOf('{', argumentsEnd + 1);
                               int initializerEnd = expression.Length - 1;
-                              string initializer = Copyright_LorriVik_g261._g267(expression, initializerStart, initializerEnd);
+                              string initializer = Brackets.GetContents(expression, initializerStart, initializerEnd);
                               if (initializer.Length == 0 || TextScanner.SplitTopLevel(initializer, '=', false).Length == 1)
                               {
                                    string rank = expression.Substring(argumentsStart, 1 + argumentsEnd - argumentsStart);

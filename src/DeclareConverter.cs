@@ -206,7 +206,7 @@ internal static partial class _g2090 {
 		// A trailing ']' (or ')' in the _g184 mode) is taken as an index into a string-typed
 		// expression, which yields one character.
 		if (TextUtil.EndsWithChar(expression, ']') || AppCore._g184 && TextUtil.EndsWithChar(expression, ')')) {
-			var lastLeftParenthesis = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+			var lastLeftParenthesis = Brackets.FindOpening(expression, expression.Length - 1);
 			// A result above zero leaves room for the expression being indexed, so a text that
 			// opens with its own bracket is not treated as indexing.
 			if (lastLeftParenthesis > 0) {
@@ -242,13 +242,13 @@ internal static partial class _g2090 {
 			if (AppCore._g193 && expression[expression.Length - 1] == ']') {
 				// This finds the opening bracket that matches the final ']', so the test can look
 				// for ".Chars" just before it, as in s.Chars[3].
-				var lastRightBracket = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+				var lastRightBracket = Brackets.FindOpening(expression, expression.Length - 1);
 				if (lastRightBracket > -1 && TextScanner.EndsWithTokenAt(expression, lastRightBracket - 1, ".Chars", true, true)) {
 					return true;
 				}
 			}
 			if (expression[expression.Length - 1] == ')') {
-				var lastLeftParenthesis = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+				var lastLeftParenthesis = Brackets.FindOpening(expression, expression.Length - 1);
 				if (lastLeftParenthesis > -1) {
 					if (AppCore._g195 && TextScanner.EndsWithTokenAt(expression, lastLeftParenthesis - 1, ".charAt", true, true)) {
 						return true;
@@ -273,7 +273,7 @@ internal static partial class _g2090 {
 						int index = expression.IndexOf('(');
 						// The first '(' must close at the very end. Otherwise char.ToUpper(c) +
 						// "x" would be taken for a single char.
-						if (Copyright_LorriVik_g261._g269(expression, index) == expression.Length - 1) {
+						if (Brackets.FindClosing(expression, index) == expression.Length - 1) {
 							return true;
 						}
 					}
@@ -328,8 +328,8 @@ internal static partial class _g2090 {
 				while ((index = TextScanner.IndexOfCode(expression, "is", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+							if (!Brackets.IsInside(expression, index, BracketType.Round)) {
 								if (AppCore._g192) {
 									// For _g192 a later "else" means the match is in the condition
 									// of an "a if cond else b" form, so the value is a branch
@@ -352,8 +352,8 @@ internal static partial class _g2090 {
 				while ((index = TextScanner.IndexOfCode(expression, "instanceof", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+							if (!Brackets.IsInside(expression, index, BracketType.Round)) {
 								return true;
 							}
 						}
@@ -371,8 +371,8 @@ internal static partial class _g2090 {
 				while ((index = TextScanner.IndexOfCode(expression, "is @not", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+							if (!Brackets.IsInside(expression, index, BracketType.Round)) {
 								return true;
 							}
 						}
@@ -384,8 +384,8 @@ internal static partial class _g2090 {
 				while ((index = TextScanner.IndexOfCode(expression, "is not", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+							if (!Brackets.IsInside(expression, index, BracketType.Round)) {
 								if (AppCore._g192) {
 									if (TextScanner.IndexOfWord(expression, "else", index, true) == -1) {
 										return true;
@@ -407,8 +407,8 @@ internal static partial class _g2090 {
 				while ((index = TextScanner.IndexOfCode(expression, "in", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round) && TextScanner.IndexOfWord(expression, "else", index, true) == -1) {
+						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+							if (!Brackets.IsInside(expression, index, BracketType.Round) && TextScanner.IndexOfWord(expression, "else", index, true) == -1) {
 								return true;
 							}
 						}
@@ -422,8 +422,8 @@ internal static partial class _g2090 {
 					while ((index = TextScanner.IndexOfCode(expression, "Is", index + 1, true)) > 0) {
 						if (index < expression.Length - 1) {
 							int nextIndex = expression.IndexOf('?', index + 1);
-							if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-								if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
+							if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+								if (!Brackets.IsInside(expression, index, BracketType.Round)) {
 									return true;
 								}
 							}
@@ -437,8 +437,8 @@ internal static partial class _g2090 {
 					while ((index = TextScanner.IndexOfCode(expression, "IsNot", index + 1, true)) > 0) {
 						if (index < expression.Length - 1) {
 							int nextIndex = expression.IndexOf('?', index + 1);
-							if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-								if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
+							if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+								if (!Brackets.IsInside(expression, index, BracketType.Round)) {
 									return true;
 								}
 							}
@@ -455,9 +455,9 @@ internal static partial class _g2090 {
 					// after ':' (named argument :=) or before '>' is not a comparison.
 					if (index < expression.Length - 1 && expression[index - 1] != ':' && expression[index + 1] != '>') {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
 							//example: Dim x As New Integer() {1 = 3, 4, 6}
-							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round) && !Copyright_LorriVik_g261._g280(expression, index, BracketType.Curly)) {
+							if (!Brackets.IsInside(expression, index, BracketType.Round) && !Brackets.IsInside(expression, index, BracketType.Curly)) {
 								return true;
 							}
 						}
@@ -469,8 +469,8 @@ internal static partial class _g2090 {
 				while ((index = TextScanner.IndexOfCode(expression, "==", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+							if (!Brackets.IsInside(expression, index, BracketType.Round)) {
 								return true;
 							}
 						}
@@ -481,8 +481,8 @@ internal static partial class _g2090 {
 				while ((index = TextScanner.IndexOfCode(expression, "!=", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
-						if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-							if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round)) {
+						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+							if (!Brackets.IsInside(expression, index, BracketType.Round)) {
 								return true;
 							}
 						}
@@ -501,11 +501,11 @@ internal static partial class _g2090 {
 						}
 						else {
 							int nextIndex = expression.IndexOf('?', index + 1);
-							if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
+							if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
 								// findEndTokenOfTernary2 returning -1 rules out '<' that belongs
 								// to a ternary. This does not separate generic brackets like
 								// List<int>.
-								if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round) && Copyright_LorriVik_g261.Copyright_LorriVik_g291(expression, index) == -1) {
+								if (!Brackets.IsInside(expression, index, BracketType.Round) && Brackets.FindClosingAngle(expression, index) == -1) {
 									return true;
 								}
 							}
@@ -524,8 +524,8 @@ internal static partial class _g2090 {
 						}
 						else if (expression[index - 1] != '=' && expression[index - 1] != '-') {
 							int nextIndex = expression.IndexOf('?', index + 1);
-							if (nextIndex <= -1 || Copyright_LorriVik_g261._g280(expression, nextIndex, BracketType.Round)) {
-								if (!Copyright_LorriVik_g261._g280(expression, index, BracketType.Round) && Copyright_LorriVik_g261._g292(expression, index) == -1) {
+							if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
+								if (!Brackets.IsInside(expression, index, BracketType.Round) && Brackets.FindOpeningAngle(expression, index) == -1) {
 									return true;
 								}
 							}
@@ -557,10 +557,10 @@ internal static partial class _g2090 {
 		}
 
 		if (expression[expression.Length - 1] == ')') {
-			var lastLeftParenthesis = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
-			// Only a call whose text from _g267 between the last '(' and the closing ')' is
+			var lastLeftParenthesis = Brackets.FindOpening(expression, expression.Length - 1);
+			// Only a call whose text from GetContents between the last '(' and the closing ')' is
 			// non-empty is checked here. For example, x.Contains(y) qualifies.
-			if (lastLeftParenthesis > -1 && Copyright_LorriVik_g261._g267(expression, lastLeftParenthesis, expression.Length - 1).Length > 0) {
+			if (lastLeftParenthesis > -1 && Brackets.GetContents(expression, lastLeftParenthesis, expression.Length - 1).Length > 0) {
 				var beforeLeftParenthesis = expression.Substring(0, lastLeftParenthesis).TrimEnd();
 				foreach (var method in _g2107) {
 					if (AppCore._g184) {
@@ -634,7 +634,7 @@ internal static partial class _g2090 {
 				int index = expression.IndexOf('(');
 				// The nameof call must span the whole expression. nameof(x) + y is left to the
 				// other checks.
-				if (Copyright_LorriVik_g261._g269(expression, index) == expression.Length - 1) {
+				if (Brackets.FindClosing(expression, index) == expression.Length - 1) {
 					return true;
 				}
 			}
@@ -642,7 +642,7 @@ internal static partial class _g2090 {
 		else if (AppCore._g173) {
 			if (TextUtil.StartsWithOrdinal(expression, "nameof(")) {
 				int index = expression.IndexOf('(');
-				if (Copyright_LorriVik_g261._g269(expression, index) == expression.Length - 1) {
+				if (Brackets.FindClosing(expression, index) == expression.Length - 1) {
 					return true;
 				}
 			}

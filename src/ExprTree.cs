@@ -535,7 +535,7 @@ internal static partial class _g2090
 			// '<' is located so "Nullable<...>" and "optional<...>" wrappers are not treated as a
 			// less-than context.
 			int posAngled = TextUtil.LastIndexOfOrdinal( code, ">", tokenStart );
-			int posA = Copyright_LorriVik_g261._g292( code, posAngled );
+			int posA = Brackets.FindOpeningAngle( code, posAngled );
 			bool optional = false;
 			if ( posA > -1 )
 			{

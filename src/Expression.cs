@@ -73,11 +73,11 @@ internal sealed class Expression
 	public void CheckSwitchOnEnum(ref string line)
 	{
 		int openParenthesisIndex = line.IndexOf('(');
-		if (openParenthesisIndex > -1 && _g2090.Copyright_LorriVik_g1921(Copyright_LorriVik_g261._g267(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
+		if (openParenthesisIndex > -1 && _g2090.Copyright_LorriVik_g1921(Brackets.GetContents(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
 		{
 			if (Options.ConversionOptions.EnumTypesToNullableTypes && typeName == "System.Nullable" && generics.Length > 0)
 			{
-				string innerTypeName = Copyright_LorriVik_g261._g267(generics, 0);
+				string innerTypeName = Brackets.GetContents(generics, 0);
 				if (TypeRegistry.Enums.Contains(innerTypeName))
 					SwitchEnumTypeName = innerTypeName;
 			}

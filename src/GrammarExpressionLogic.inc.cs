@@ -17,7 +17,7 @@ internal static partial class _g2090
                 int index = TextScanner.IndexOfCode(str, " as ", 0, true);
                 // A " as " inside round brackets belongs to an inner expression and is ignored.
                 // Otherwise everything after " as " is taken as the type.
-                if (index > -1 && !Copyright_LorriVik_g261._g280(str, index, StringDelimiter.Round))
+                if (index > -1 && !Brackets.IsInside(str, index, StringDelimiter.Round))
                 {
                     Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(str.Substring(index + " as ".Length).Trim(), out type, out exprPart, out endChar);
                     return true;
@@ -90,7 +90,7 @@ internal static partial class _g2090
                         int index2 = str.IndexOf('(');
                         if (index2 == -1)
                             return false;
-                        if (Copyright_LorriVik_g261._g269(str, index2) != str.Length - 1)
+                        if (Brackets.FindClosing(str, index2) != str.Length - 1)
                             return false;
                         return true;
                     }
@@ -126,7 +126,7 @@ internal static partial class _g2090
                     int index = str.IndexOf('(');
                     if (index == -1)
                         return false;
-                    if (Copyright_LorriVik_g261._g269(str, index) != str.Length - 1)
+                    if (Brackets.FindClosing(str, index) != str.Length - 1)
                         return false;
                     return true;
                 }
@@ -189,7 +189,7 @@ internal static partial class _g2090
                     int index = str.IndexOf('(');
                     if (index == -1)
                         return false;
-                    if (Copyright_LorriVik_g261._g269(str, index) != str.Length - 1)
+                    if (Brackets.FindClosing(str, index) != str.Length - 1)
                         return false;
                     return true;
                 }
@@ -198,7 +198,7 @@ internal static partial class _g2090
             // not empty.
             if (str[0] == '(')
             {
-                int closingBracketIndex = Copyright_LorriVik_g261._g269(str, 0);
+                int closingBracketIndex = Brackets.FindClosing(str, 0);
                 if (closingBracketIndex == -1)
                     return false;
                 // A bracket group with nothing after it is a parenthesised expression, not a cast,
@@ -207,7 +207,7 @@ internal static partial class _g2090
                     return false;
                 // Trailing pointer and reference markers are dropped before validation, so "(char
                 // *)p" checks "char".
-                string castTypeStr = Copyright_LorriVik_g261._g267(str, 0, closingBracketIndex).TrimEnd(new char[] { '*', '&', ' ' });
+                string castTypeStr = Brackets.GetContents(str, 0, closingBracketIndex).TrimEnd(new char[] { '*', '&', ' ' });
                 if (castTypeStr.Length > 0)
                 {
                     string castTypeStr2;
@@ -216,7 +216,7 @@ internal static partial class _g2090
                     // "List<int>[]" is what gets parsed into type below.
                     if (castTypeStr[castTypeStr.Length - 1] == ']')
                     {
-                        int arrTypeClosingBracketIndex = Copyright_LorriVik_g261._g274(castTypeStr, castTypeStr.Length - 1);
+                        int arrTypeClosingBracketIndex = Brackets.FindOpening(castTypeStr, castTypeStr.Length - 1);
                         castTypeStr2 = castTypeStr.Substring(0, arrTypeClosingBracketIndex).TrimEnd();
                     }
                     else
@@ -228,7 +228,7 @@ internal static partial class _g2090
                         string genTypeArgs;
                         if (castTypeStr2[castTypeStr2.Length - 1] == '>')
                         {
-                            int genArgsStartIndex = Copyright_LorriVik_g261._g292(castTypeStr2, castTypeStr2.Length - 1);
+                            int genArgsStartIndex = Brackets.FindOpeningAngle(castTypeStr2, castTypeStr2.Length - 1);
                             genTypeArgs = castTypeStr2.Substring(0, genArgsStartIndex).TrimEnd();
                         }
                         else
@@ -256,7 +256,7 @@ internal static partial class _g2090
                 if (TextUtil.StartsWithOrdinal(str, "static_cast<") || TextUtil.StartsWithOrdinal(str, "dynamic_cast<"))
                 {
                     int greaterThanIndex = str.IndexOf('<');
-                    int closingIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(str, greaterThanIndex);
+                    int closingIndex = Brackets.FindClosingAngle(str, greaterThanIndex);
                     // Only a '(' may follow the closing '>', optionally after whitespace.
                     // Otherwise the text is not a cast call.
                     if (closingIndex == str.Length || TextScanner.CharAhead(str, closingIndex + 1) != '(')
@@ -264,11 +264,11 @@ internal static partial class _g2090
                     int openingBracketIndex = str.IndexOf('(', closingIndex + 1);
                     if (openingBracketIndex == -1)
                         return false;
-                    if (Copyright_LorriVik_g261._g269(str, openingBracketIndex) != str.Length - 1)
+                    if (Brackets.FindClosing(str, openingBracketIndex) != str.Length - 1)
                         return false;
                     // Only trailing '*' and spaces are trimmed here, unlike the C-style branch,
                     // which also trims '&'.
-                    Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(Copyright_LorriVik_g261._g267(str, greaterThanIndex, closingIndex).TrimEnd(new char[] { '*', ' ' }), out type, out exprPart, out endChar);
+                    Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(Brackets.GetContents(str, greaterThanIndex, closingIndex).TrimEnd(new char[] { '*', ' ' }), out type, out exprPart, out endChar);
                     return true;
                 }
             if (AppCore.VBCONVERT4)
@@ -281,10 +281,10 @@ internal static partial class _g2090
                     int openingBracketIndex = str.IndexOf('(');
                     if (openingBracketIndex == -1)
                         return false;
-                    int closingBracketIndex = Copyright_LorriVik_g261._g269(str, openingBracketIndex);
+                    int closingBracketIndex = Brackets.FindClosing(str, openingBracketIndex);
                     if (closingBracketIndex != str.Length - 1)
                         return false;
-                    string argsStr = Copyright_LorriVik_g261._g267(str, openingBracketIndex, closingBracketIndex);
+                    string argsStr = Brackets.GetContents(str, openingBracketIndex, closingBracketIndex);
                     if (argsStr.Length > 0)
                     {
                         string[] args = TextScanner.SplitTopLevel(argsStr, ',', false);
@@ -334,7 +334,7 @@ internal static partial class _g2090
                     int index = str.IndexOf('(');
                     if (index == -1)
                         return false;
-                    if (Copyright_LorriVik_g261._g269(str, index) != str.Length - 1)
+                    if (Brackets.FindClosing(str, index) != str.Length - 1)
                         return false;
                     return true;
                 }

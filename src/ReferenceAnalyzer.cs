@@ -96,7 +96,7 @@ internal static class ReferenceAnalyzer
                             end = position + name.Length;
                     }
                     else
-                        end = 1 + Copyright_LorriVik_g261._g269(line, openParen);
+                        end = 1 + Brackets.FindClosing(line, openParen);
                 }
                 else
                     end = position + name.Length;
@@ -112,7 +112,7 @@ internal static class ReferenceAnalyzer
                     if (nextChar == '(')
                     {
                         int openParen = line.IndexOf('(', afterName);
-                        int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+                        int closeParen = Brackets.FindClosing(line, openParen);
 
                         // Generic arguments written as "(Of T)" are captured in typeArguments, and
                         // a second parenthesised group after them is taken as the real argument
@@ -132,7 +132,7 @@ internal static class ReferenceAnalyzer
                                 if (closeParen + 1 < line.Length && TextScanner.CharAhead(line, closeParen + 1) == '(')
                                 {
                                     openParen = line.IndexOf('(', closeParen + 1);
-                                    end = 1 + Copyright_LorriVik_g261._g269(line, openParen);
+                                    end = 1 + Brackets.FindClosing(line, openParen);
                                 }
                                 else
                                     end = closeParen + 1;
@@ -144,7 +144,7 @@ internal static class ReferenceAnalyzer
                     else if (nextChar == '<')
                     {
                         int openAngle = line.IndexOf('<', afterName);
-                        int closeAngle = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, openAngle);
+                        int closeAngle = Brackets.FindClosingAngle(line, openAngle);
 
                         // An unmatched '<' is treated as a comparison operator rather than type
                         // arguments, so the span stops at the name.
@@ -157,7 +157,7 @@ internal static class ReferenceAnalyzer
                             if (closeAngle + 1 < line.Length && TextScanner.CharAhead(line, closeAngle + 1) == '(')
                             {
                                 int argumentsOpen = line.IndexOf('(', closeAngle + 1);
-                                end = 1 + Copyright_LorriVik_g261._g269(line, argumentsOpen);
+                                end = 1 + Brackets.FindClosing(line, argumentsOpen);
                             }
                             else
                                 end = closeAngle + 1;
@@ -182,7 +182,7 @@ internal static class ReferenceAnalyzer
             // When no argument list is found, end is -1 and the method reports failure through the
             // end <= position check.
             if (argumentsOpen > -1)
-                end = 1 + Copyright_LorriVik_g261._g269(line, argumentsOpen);
+                end = 1 + Brackets.FindClosing(line, argumentsOpen);
             else
                 end = -1;
         }
@@ -244,7 +244,7 @@ internal static class ReferenceAnalyzer
             {
                 // An '=' that lies inside curly braces is part of an initializer, so no assigned
                 // value is reported, though the method still returns true.
-                if (assignmentOperator == "=" && Copyright_LorriVik_g261._g280(line, operatorPosition, _g259.Curly) == true)
+                if (assignmentOperator == "=" && Brackets.IsInside(line, operatorPosition, _g259.Curly) == true)
                     assignedValue = "";
                 else
                     assignedValue = line.Substring(operatorPosition + assignmentOperator.Length).Trim();
@@ -277,7 +277,7 @@ internal static class ReferenceAnalyzer
                 return false;
         }
 
-        int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+        int closeParen = Brackets.FindClosing(line, openParen);
 
         // An unmatched parenthesis means no index can be delimited, so the line is not treated as
         // an assignment.
@@ -351,7 +351,7 @@ internal static class ReferenceAnalyzer
 
         if (TextUtil.StartsWithChar(qualifier, '('))
         {
-            int closeParen = Copyright_LorriVik_g261._g269(qualifier, 0);
+            int closeParen = Brackets.FindClosing(qualifier, 0);
 
             // A qualifier that is wholly one parenthesised group, or is a group followed by a
             // member access, is returned unchanged.
@@ -618,7 +618,7 @@ internal static class ReferenceAnalyzer
                         // lambda header, after which a standalone call is allowed.
                         if (TextUtil.EndsWithChar(preceding, ')'))
                         {
-                            int openParen = Copyright_LorriVik_g261._g274(preceding, preceding.Length - 1);
+                            int openParen = Brackets.FindOpening(preceding, preceding.Length - 1);
 
                             if (openParen > 0)
                             {
@@ -662,16 +662,16 @@ internal static class ReferenceAnalyzer
             if (nextChar == '(' && AppCore._g184 && isStandaloneStatement)
             {
                 int openParen = line.IndexOf('(', position);
-                int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+                int closeParen = Brackets.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
-                    if (Copyright_LorriVik_g261._g267(line, openParen, closeParen).Length > 0)
+                    if (Brackets.GetContents(line, openParen, closeParen).Length > 0)
                     {
                         if (excludeCallsWithArguments)
                             return true;
 
-                        int callEnd = Copyright_LorriVik_g261._g289(line, openParen);
+                        int callEnd = Brackets.FindAdjacentGroupsEnd(line, openParen);
 
                         // A standalone call whose span covers the whole trimmed line and has
                         // arguments is excluded; compare the lengths, not the texts.
@@ -687,7 +687,7 @@ internal static class ReferenceAnalyzer
 
                 // In this mode, an argument list with content after a name used inside an
                 // expression is excluded.
-                if (Copyright_LorriVik_g261._g267(line, openParen).Length > 0)
+                if (Brackets.GetContents(line, openParen).Length > 0)
                     return true;
             }
             else if (nextChar == '(' && AppCore._g184 == false)
@@ -697,7 +697,7 @@ internal static class ReferenceAnalyzer
 
                 int openParen = line.IndexOf('(', position);
 
-                if (Copyright_LorriVik_g261._g267(line, openParen).Length > 0)
+                if (Brackets.GetContents(line, openParen).Length > 0)
                     return true;
             }
             else
@@ -765,7 +765,7 @@ internal static class ReferenceAnalyzer
                 {
                     if (method._g614 > 0)
                     {
-                        string arguments = Copyright_LorriVik_g261._g267(line, argumentsOpen);
+                        string arguments = Brackets.GetContents(line, argumentsOpen);
                         int argumentCount;
 
                         // An empty list means zero arguments; otherwise the count is taken from a
@@ -802,7 +802,7 @@ internal static class ReferenceAnalyzer
 
                     if (method._g609 == false && isParameterizedProperty == false)
                     {
-                        int argumentsClose = Copyright_LorriVik_g261._g269(line, argumentsOpen);
+                        int argumentsClose = Brackets.FindClosing(line, argumentsOpen);
 
                         // A member access chained directly onto the call result excludes the match
                         // for non-property members.
@@ -867,13 +867,13 @@ internal static class ReferenceAnalyzer
             if (isStandaloneStatement)
             {
                 int openParen = line.IndexOf('(', position);
-                int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+                int closeParen = Brackets.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
-                    if (Copyright_LorriVik_g261._g267(line, openParen, closeParen).Length > 0)
+                    if (Brackets.GetContents(line, openParen, closeParen).Length > 0)
                     {
-                        int callEnd = Copyright_LorriVik_g261._g289(line, openParen);
+                        int callEnd = Brackets.FindAdjacentGroupsEnd(line, openParen);
 
                         // A standalone statement whose whole trimmed line is this call with
                         // arguments is a call statement, not a type use.
@@ -979,7 +979,7 @@ internal static class ReferenceAnalyzer
             {
                 // A name inside angle brackets, opened by '<' or ',' before it, is a type
                 // argument.
-                if (position > 0 && Copyright_LorriVik_g261._g280(line, position, _g259.Angle))
+                if (position > 0 && Brackets.IsInside(line, position, _g259.Angle))
                 {
                     if (previousChar == '<' || previousChar == ',')
                         return true;
@@ -1132,7 +1132,7 @@ internal static class ReferenceAnalyzer
             if (nextChar == '<')
             {
                 int openAngle = line.IndexOf('<', end);
-                int closeAngle = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, openAngle);
+                int closeAngle = Brackets.FindClosingAngle(line, openAngle);
 
                 if (closeAngle > -1)
                 {
@@ -1144,7 +1144,7 @@ internal static class ReferenceAnalyzer
             else if (AppCore._g193 && nextChar == '(' && TextScanner.StartsWithTokenAt(line, end, "(Of ", true, true))
             {
                 int openParen = line.IndexOf('(', end);
-                int closeParen = Copyright_LorriVik_g261._g269(line, openParen);
+                int closeParen = Brackets.FindClosing(line, openParen);
 
                 if (closeParen > -1)
                 {
@@ -1329,7 +1329,7 @@ internal static class ReferenceAnalyzer
 
         if (firstChar == '(')
         {
-            int closeParen = Copyright_LorriVik_g261._g269(expression, 0);
+            int closeParen = Brackets.FindClosing(expression, 0);
 
             if (closeParen > -1 && closeParen < expression.Length - 1)
             {
@@ -1360,7 +1360,7 @@ internal static class ReferenceAnalyzer
 
         if (normalized[normalized.Length - 1] == ']')
         {
-            int bracketOpen = Copyright_LorriVik_g261._g279(normalized, normalized.Length - 1);
+            int bracketOpen = Brackets.FindAdjacentGroupsStart(normalized, normalized.Length - 1);
 
             // Returning here adds no cache entry, so the same expression is re-examined on later
             // calls.
@@ -1372,7 +1372,7 @@ internal static class ReferenceAnalyzer
 
         if (normalized[normalized.Length - 1] == ')')
         {
-            int parenOpen = Copyright_LorriVik_g261._g274(normalized, normalized.Length - 1);
+            int parenOpen = Brackets.FindOpening(normalized, normalized.Length - 1);
 
             if (parenOpen > 0)
                 normalized = normalized.Substring(0, parenOpen).TrimEnd();
@@ -1384,14 +1384,14 @@ internal static class ReferenceAnalyzer
         {
             if (normalized[normalized.Length - 1] == '>')
             {
-                int angleOpen = Copyright_LorriVik_g261._g292(normalized, normalized.Length - 1);
+                int angleOpen = Brackets.FindOpeningAngle(normalized, normalized.Length - 1);
 
                 if (angleOpen > -1)
                     normalized = normalized.Substring(0, angleOpen).TrimEnd();
             }
             else if (AppCore._g193 && normalized[normalized.Length - 1] == ')')
             {
-                int parenOpen = Copyright_LorriVik_g261._g274(normalized, normalized.Length - 1);
+                int parenOpen = Brackets.FindOpening(normalized, normalized.Length - 1);
 
                 if (parenOpen > -1)
                 {
@@ -1441,7 +1441,7 @@ internal static class ReferenceAnalyzer
 
                     if (qualifier[0] == '(' && TextScanner.CharAhead(qualifier, 1) != '(')
                     {
-                        int castClose = Copyright_LorriVik_g261._g269(qualifier, 0);
+                        int castClose = Brackets.FindClosing(qualifier, 0);
 
                         if (castClose > -1 && castClose != qualifier.Length - 1 && castClose + 1 < qualifier.Length)
                             qualifier = qualifier.Substring(castClose + 1).Trim();
@@ -1465,7 +1465,7 @@ internal static class ReferenceAnalyzer
     {
         if (expression.Length > 0 && expression[expression.Length - 1] == ')')
         {
-            int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int openParen = Brackets.FindOpening(expression, expression.Length - 1);
 
             if (openParen > -1 && TextScanner.EndsWithTokenAt(expression, openParen - 1, ".at", false, true))
             {
@@ -1484,7 +1484,7 @@ internal static class ReferenceAnalyzer
     {
         if (expression.Length > 0 && expression[expression.Length - 1] == ')')
         {
-            int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int openParen = Brackets.FindOpening(expression, expression.Length - 1);
 
             if (openParen > -1 && TextScanner.EndsWithTokenAt(expression, openParen - 1, ".get", false, true))
             {
@@ -1503,7 +1503,7 @@ internal static class ReferenceAnalyzer
     {
         if (expression.Length > 0 && expression[expression.Length - 1] == ')')
         {
-            int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int openParen = Brackets.FindOpening(expression, expression.Length - 1);
 
             if (openParen > 0)
             {
@@ -1542,7 +1542,7 @@ internal static class ReferenceAnalyzer
 
         if (expression[expression.Length - 1] == ']')
         {
-            int bracketOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+            int bracketOpen = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
 
             if (bracketOpen > 0)
                 expression = expression.Substring(0, bracketOpen).TrimEnd();
@@ -1552,11 +1552,11 @@ internal static class ReferenceAnalyzer
 
         if (AppCore._g193 && expression[expression.Length - 1] == ')')
         {
-            int typeArgumentsOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+            int typeArgumentsOpen = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
 
             if (TextScanner.StartsWithTokenAt(expression, typeArgumentsOpen, "(Of ", false, true))
             {
-                int typeArgumentsClose = Copyright_LorriVik_g261._g269(expression, typeArgumentsOpen);
+                int typeArgumentsClose = Brackets.FindClosing(expression, typeArgumentsOpen);
 
                 if (typeArgumentsClose > -1)
                     expression = expression.Remove(typeArgumentsOpen, 1 + typeArgumentsClose - typeArgumentsOpen);
@@ -1567,34 +1567,34 @@ internal static class ReferenceAnalyzer
 
         if (expression[expression.Length - 1] == ')')
         {
-            int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int openParen = Brackets.FindOpening(expression, expression.Length - 1);
 
             if (openParen == -1)
                 return false;
 
             if (AppCore._g193)
             {
-                int lastOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+                int lastOpen = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
 
                 // When the outer group is not the last, the trailing group is an index, so the
                 // call's own argument list is found after cutting it off.
                 if (openParen != lastOpen)
                 {
-                    int lastClose = Copyright_LorriVik_g261._g269(expression, lastOpen);
+                    int lastClose = Brackets.FindClosing(expression, lastOpen);
 
                     if (lastClose > -1)
                     {
                         isIndexed = true;
 
                         expression = expression.Substring(0, lastClose + 1).TrimEnd();
-                        openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+                        openParen = Brackets.FindOpening(expression, expression.Length - 1);
                     }
                     else
                         return false;
                 }
             }
 
-            string arguments = Copyright_LorriVik_g261._g267(expression, openParen);
+            string arguments = Brackets.GetContents(expression, openParen);
 
             if (arguments.Length == 0)
             {
@@ -1644,7 +1644,7 @@ internal static class ReferenceAnalyzer
 
         if (expression[expression.Length - 1] == ']')
         {
-            int bracketOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+            int bracketOpen = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
 
             if (bracketOpen > 0)
                 expression = expression.Substring(0, bracketOpen).TrimEnd();
@@ -1661,7 +1661,7 @@ internal static class ReferenceAnalyzer
 
             if (AppCore._g184)
             {
-                int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+                int openParen = Brackets.FindOpening(expression, expression.Length - 1);
 
                 if (openParen == -1)
                     return false;
@@ -1669,7 +1669,7 @@ internal static class ReferenceAnalyzer
                 if (TextScanner.StartsWithTokenAt(expression, openParen, "(Of ", false, true))
                     return false;
 
-                if (Copyright_LorriVik_g261._g267(expression, openParen, expression.Length - 1).Length > 0)
+                if (Brackets.GetContents(expression, openParen, expression.Length - 1).Length > 0)
                 {
                     hasArguments = true;
                     return true;
@@ -1697,7 +1697,7 @@ internal static class ReferenceAnalyzer
 
         if (expression[expression.Length - 1] == ']')
         {
-            int bracketOpen = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+            int bracketOpen = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
 
             if (bracketOpen > 0)
                 expression = expression.Substring(0, bracketOpen).TrimEnd();
@@ -1709,7 +1709,7 @@ internal static class ReferenceAnalyzer
         {
             if (AppCore._g184)
             {
-                int openParen = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+                int openParen = Brackets.FindOpening(expression, expression.Length - 1);
 
                 if (openParen == -1)
                     return false;
@@ -1717,7 +1717,7 @@ internal static class ReferenceAnalyzer
                 if (TextScanner.StartsWithTokenAt(expression, openParen, "(Of ", false, true))
                     return false;
 
-                if (Copyright_LorriVik_g261._g267(expression, openParen, expression.Length - 1).Length > 0)
+                if (Brackets.GetContents(expression, openParen, expression.Length - 1).Length > 0)
                 {
                     hasArguments = true;
                     return true;
@@ -1774,7 +1774,7 @@ internal static class ReferenceAnalyzer
             {
                 int openParen = qualifier.IndexOf('(');
 
-                if (Copyright_LorriVik_g261._g269(qualifier, openParen) == qualifier.Length - 1)
+                if (Brackets.FindClosing(qualifier, openParen) == qualifier.Length - 1)
                 {
                     return false;
                 }
@@ -1891,7 +1891,7 @@ internal static class ReferenceAnalyzer
                 {
                     int openParen = qualifier.IndexOf('(');
 
-                    if (Copyright_LorriVik_g261._g269(qualifier, openParen) == qualifier.Length - 1)
+                    if (Brackets.FindClosing(qualifier, openParen) == qualifier.Length - 1)
                     {
                         return false;
                     }

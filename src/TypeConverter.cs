@@ -40,8 +40,8 @@ internal static class TypeConverter
 			int openIndex = TextScanner.IndexOfCode(remainder, '<', 0);
 			if (openIndex > -1)
 			{
-				int closeIndex = Copyright_LorriVik_g261._g269(remainder, openIndex);
-				generics = "<" + Copyright_LorriVik_g261._g267(remainder, openIndex) + ">";
+				int closeIndex = Brackets.FindClosing(remainder, openIndex);
+				generics = "<" + Brackets.GetContents(remainder, openIndex) + ">";
 				hasGenerics = true;
 
 				if (remainder.Length > closeIndex + 1 && remainder[closeIndex + 1] == '.')
@@ -58,7 +58,7 @@ internal static class TypeConverter
 		if (TextScanner.StartsWithTokenAt(remainder, 0, '[', true))
 		{
 			int openBracketIndex = remainder.IndexOf('[');
-			int closeBracketIndex = Copyright_LorriVik_g261._g289(remainder, openBracketIndex);
+			int closeBracketIndex = Brackets.FindAdjacentGroupsEnd(remainder, openBracketIndex);
 			if (closeBracketIndex > -1)
 			{
 				arrayBrackets = remainder.Substring(openBracketIndex, 1 + closeBracketIndex - openBracketIndex);

@@ -113,7 +113,7 @@ internal sealed class GenericTypes
 		int open = qualifiedName.IndexOf('<');
 		if (open < 0)
 			return "";
-		string[] arguments = TextScanner.SplitTopLevel(Copyright_LorriVik_g261._g267(qualifiedName, open), ',', false);
+		string[] arguments = TextScanner.SplitTopLevel(Brackets.GetContents(qualifiedName, open), ',', false);
 		return position < arguments.Length ? arguments[position].Trim() : "";
 	}
 
@@ -225,7 +225,7 @@ internal static class _g1270
 	/// </summary>
 	public static void _g1283(ref string initializer, string elementType, string arraySuffix, InitializerTargetType kind, int rank, int start, ref int initializerEnd)
 	{
-		int close = Copyright_LorriVik_g261._g269(initializer, start);
+		int close = Brackets.FindClosing(initializer, start);
 		if (close < 0)
 			return;
 		List<string> elements = new();

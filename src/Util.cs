@@ -42,10 +42,10 @@ static class Util
 		{
 			if (AppCore.ShutDownRequested)
 				return;
-			int closeBracketPos = Copyright_LorriVik_g261._g269(dataTypeName, openBracketPos);
+			int closeBracketPos = Brackets.FindClosing(dataTypeName, openBracketPos);
 
 			//If '(' has a matching ')' and no ", " is found between them:
-			if (closeBracketPos > -1 && TextScanner.IndexOfCode(Copyright_LorriVik_g261._g267(dataTypeName, openBracketPos, closeBracketPos), ", ", 0, true) < 0)
+			if (closeBracketPos > -1 && TextScanner.IndexOfCode(Brackets.GetContents(dataTypeName, openBracketPos, closeBracketPos), ", ", 0, true) < 0)
 			{
 				// ReplaceCharAt keeps the length of the string, so closeBracketPos is still valid
 				// after the first replacement.
@@ -65,7 +65,7 @@ static class Util
 			int openParenPos = text.IndexOf('(', startPos);
 			if (openParenPos > -1)
 			{
-				string arguments = Copyright_LorriVik_g261._g267(text, openParenPos, endPos - 1);
+				string arguments = Brackets.GetContents(text, openParenPos, endPos - 1);
 				if (arguments.Length > 0)
 					return InferTypeArgumentList(arguments, parameters);
 			}
@@ -224,13 +224,13 @@ static class Util
 						// type.
 						if (typeArgs.Length > 0 && TextUtil.EndsWithChar(elementTypeArg, ']'))
 						{
-							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
+							int lastSubscriptPos = Brackets.FindAdjacentGroupsStart(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
 						else if (AppCore.Vb && typeArgs.Length > 0 && TextUtil.EndsWithChar(elementTypeArg, ')'))
 						{
-							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
+							int lastSubscriptPos = Brackets.FindAdjacentGroupsStart(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							FixArrayBrackets(ref trailingSubscriptPart);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
@@ -294,13 +294,13 @@ static class Util
 						string elementTypeArg = GetElementTypeArgument(typeArgs);
 						if (TextUtil.EndsWithChar(elementTypeArg, ']'))
 						{
-							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
+							int lastSubscriptPos = Brackets.FindAdjacentGroupsStart(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
 						}
 						else if (AppCore.Vb && TextUtil.EndsWithChar(elementTypeArg, ')'))
 						{
-							int lastSubscriptPos = Copyright_LorriVik_g261._g279(elementTypeArg, elementTypeArg.Length - 1);
+							int lastSubscriptPos = Brackets.FindAdjacentGroupsStart(elementTypeArg, elementTypeArg.Length - 1);
 							string trailingSubscriptPart = elementTypeArg.Substring(lastSubscriptPos);
 							FixArrayBrackets(ref trailingSubscriptPart);
 							convertedType = typeName + "<" + elementType + trailingSubscriptPart + ">";
@@ -357,7 +357,7 @@ static class Util
 		// open parenthesis must not be at position 0, so that a name can precede it.
 		if (TextUtil.EndsWithChar(text, ')'))
 		{
-			int openParenPos = Copyright_LorriVik_g261._g274(text, text.Length - 1);
+			int openParenPos = Brackets.FindOpening(text, text.Length - 1);
 			if (openParenPos > 0)
 			{
 				// In Basic the final parentheses can themselves be the list, e.g. "Method(Of T)"
@@ -369,14 +369,14 @@ static class Util
 				{
 					// Because the previous non-blank char is '>', LastIndexOf finds that same '>'.
 					int closeAnglePos = text.LastIndexOf('>', openParenPos - 1);
-					int openAnglePos = Copyright_LorriVik_g261._g292(text, closeAnglePos);
+					int openAnglePos = Brackets.FindOpeningAngle(text, closeAnglePos);
 					if (openAnglePos > -1)
 						return text.Substring(openAnglePos, 1 + closeAnglePos - openAnglePos);
 				}
 				else if (AppCore.Vb && TextScanner.CharBehind(text, openParenPos - 1) == ')')
 				{
 					int closeTypeArgsPos = text.LastIndexOf(')', openParenPos - 1);
-					int openTypeArgsPos = Copyright_LorriVik_g261._g274(text, closeTypeArgsPos);
+					int openTypeArgsPos = Brackets.FindOpening(text, closeTypeArgsPos);
 					if (openTypeArgsPos > -1 && TextScanner.StartsWithTokenAt(text, openTypeArgsPos, "(Of ", false, true))
 						return text.Substring(openTypeArgsPos, 1 + closeTypeArgsPos - openTypeArgsPos);
 				}
@@ -385,7 +385,7 @@ static class Util
 		else if (AppCore.CSharp && TextUtil.EndsWithChar(text, '>'))
 		{
 			int closeAnglePos = text.Length - 1;
-			int openAnglePos = Copyright_LorriVik_g261._g292(text, closeAnglePos);
+			int openAnglePos = Brackets.FindOpeningAngle(text, closeAnglePos);
 			if (openAnglePos > -1)
 				return text.Substring(openAnglePos, 1 + closeAnglePos - openAnglePos);
 		}
@@ -536,7 +536,7 @@ static class Util
 				return;
 
 			// name_index is the position of the matching '>'.
-			int name_index = Copyright_LorriVik_g261.Copyright_LorriVik_g291(ident, currCharacter);
+			int name_index = Brackets.FindClosingAngle(ident, currCharacter);
 
 			if (name_index > -1)
 			{
@@ -580,7 +580,7 @@ static class Util
 				if (AppCore.ShutDownRequested)
 					return;
 
-				int name_index = Copyright_LorriVik_g261._g269(ident, currCharacter);
+				int name_index = Brackets.FindClosing(ident, currCharacter);
 
 				if (name_index > -1)
 				{
@@ -626,7 +626,7 @@ static class Util
 				{
 					if (AppCore.ShutDownRequested)
 						return "";
-					int closeBracketPos = Copyright_LorriVik_g261._g269(fixTypeArgList, openBracketPos);
+					int closeBracketPos = Brackets.FindClosing(fixTypeArgList, openBracketPos);
 
 					//If "(Of " has a matching ')':
 					if (closeBracketPos > -1)
@@ -664,7 +664,7 @@ static class Util
 			if (typeArgList[typeArgList.Length - 1] != '>')
 				return "";
 
-			string args = Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1);
+			string args = Brackets.GetContents(typeArgList, 0, typeArgList.Length - 1);
 			if (args.Length > 0)
 			{
 				string[] typeArgs;
@@ -694,7 +694,7 @@ static class Util
 			if (typeArgList[typeArgList.Length - 1] != ')')
 				return "";
 
-			string args = Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1);
+			string args = Brackets.GetContents(typeArgList, 0, typeArgList.Length - 1);
 			if (args.Length > 0)
 			{
 				string[] typeArgs;
@@ -723,14 +723,14 @@ static class Util
 		{
 			if (typeArgList[typeArgList.Length - 1] != '>')
 				return "";
-			return Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1);
+			return Brackets.GetContents(typeArgList, 0, typeArgList.Length - 1);
 		}
 		if (AppCore.Vb && TextUtil.StartsWithOrdinal(typeArgList, "(Of "))
 		{
 			if (typeArgList[typeArgList.Length - 1] != ')')
 				return "";
 			// The Basic branch strips the leading "Of " from the inner text.
-			return Copyright_LorriVik_g261._g267(typeArgList, 0, typeArgList.Length - 1).Substring("Of ".Length);
+			return Brackets.GetContents(typeArgList, 0, typeArgList.Length - 1).Substring("Of ".Length);
 		}
 		return "";
 	}
@@ -750,7 +750,7 @@ static class Util
 
 		List<string> typeArgNames = new List<string>();
 
-		string[] typeArgs = TextScanner.SplitTopLevel(Copyright_LorriVik_g261._g267(qualifiedName, 0), ',', false);
+		string[] typeArgs = TextScanner.SplitTopLevel(Brackets.GetContents(qualifiedName, 0), ',', false);
 		for (int i = 0; i < typeArgs.Length; i++)
 		{
 			string typeArgName;

@@ -258,12 +258,12 @@ internal static partial class _g2090
 				return Copyright_LorriVik_g341.UIntPtr;
 		}
 
-		// The position _g269 returns for the opening parenthesis must be the last index. For
+		// The position FindClosing returns for the opening parenthesis must be the last index. For
 		// "math.pow(2,3)", which has length 13, that is 12.
 		if (AppCore._g192 && expression.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(expression, "math.pow("))
 		{
 			int from = expression.IndexOf('(');
-			if (Copyright_LorriVik_g261._g269(expression, from) == expression.Length - 1)
+			if (Brackets.FindClosing(expression, from) == expression.Length - 1)
 				return Copyright_LorriVik_g341.Double;
 		}
 
@@ -279,7 +279,7 @@ internal static partial class _g2090
 					{
 						if (expression == s + ".E" || expression == s + ".Pi")
 							return Copyright_LorriVik_g341.Double;
-						// Only the last character is checked here, not the position from _g269 as
+						// Only the last character is checked here, not the position from FindClosing as
 						// in the Math blocks.
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 							foreach (string method in _g2110)
@@ -376,10 +376,10 @@ internal static partial class _g2090
 						if (TextUtil.StartsWithOrdinal(expression, "Math." + s + "(") || TextUtil.StartsWithOrdinal(expression, "System.Math." + s + "("))
 						{
 							int from = expression.IndexOf('(');
-							int to = Copyright_LorriVik_g261._g269(expression, from);
+							int to = Brackets.FindClosing(expression, from);
 							if (to == expression.Length - 1)
 							{
-								string s2 = Copyright_LorriVik_g261._g267(expression, from, to);
+								string s2 = Brackets.GetContents(expression, from, to);
 								// An empty argument list skips list[0] and moves on to the later
 								// checks.
 								if (s2.Length > 0)
@@ -431,17 +431,17 @@ internal static partial class _g2090
 				if (TextUtil.StartsWithOrdinal(expression, "Math.pow("))
 				{
 					int from = expression.IndexOf('(');
-					if (Copyright_LorriVik_g261._g269(expression, from) == expression.Length - 1)
+					if (Brackets.FindClosing(expression, from) == expression.Length - 1)
 						return Copyright_LorriVik_g341.Double;
 				}
 				foreach (string s in _g2109)
 					if (TextUtil.StartsWithOrdinal(expression, "Math." + s + "("))
 					{
 						int from = expression.IndexOf('(');
-						int to = Copyright_LorriVik_g261._g269(expression, from);
+						int to = Brackets.FindClosing(expression, from);
 						if (to == expression.Length - 1)
 						{
-							string s2 = Copyright_LorriVik_g261._g267(expression, from, to);
+							string s2 = Brackets.GetContents(expression, from, to);
 							if (s2.Length > 0)
 							{
 								var list = TextScanner.SplitTopLevel(s2, ',', false);

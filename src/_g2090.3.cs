@@ -139,7 +139,7 @@ internal static partial class _g2090
         //check if the guessed type is a cast
         if (TextUtil.EndsWithChar(expression, ')'))
         {
-            int index = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int index = Brackets.FindOpening(expression, expression.Length - 1);
             // An index of zero means the whole expression is one parenthesized group with no
             // prefix, so it is not treated as an operator.
             if (index > 0)
@@ -279,7 +279,7 @@ internal static partial class _g2090
             if (expression.IndexOf('(') > -1 && TextUtil.StartsWithOrdinal(expression, "default("))
             {
                 int defaultCallIndex = expression.IndexOf('(');
-                string defaultArgText = Copyright_LorriVik_g261._g267(expression, defaultCallIndex);
+                string defaultArgText = Brackets.GetContents(expression, defaultCallIndex);
                 if (defaultArgText.Length > 0)
                 {
                     Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(defaultArgText, out typeName, out typeArguments, out arraySuffix);
@@ -330,7 +330,7 @@ internal static partial class _g2090
             if (funcName.Length > 0 && expression.Length > funcName.Length && TextScanner.CharAhead(expression, funcName.Length) == '(')
             {
                 int openParenIndex = expression.IndexOf('(', funcName.Length);
-                if (Copyright_LorriVik_g261._g269(expression, openParenIndex) == expression.Length - 1 && _g2152(funcName))
+                if (Brackets.FindClosing(expression, openParenIndex) == expression.Length - 1 && _g2152(funcName))
                 {
                     typeName = funcName;
                     expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
@@ -365,7 +365,7 @@ internal static partial class _g2090
         isCondExpr = false;
         if (TextUtil.EndsWithChar(expression, ')'))
         {
-            int index = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int index = Brackets.FindOpening(expression, expression.Length - 1);
             if (index > 0)
             {
                 string testStr = expression.Substring(0, index).TrimEnd();
@@ -576,7 +576,7 @@ internal static partial class _g2090
 
                 // The final argument group must have a match, and the text before it, when it is a
                 // plain name or the parsed call target, is compared by its trailing member name.
-                int indexOfLastArg = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+                int indexOfLastArg = Brackets.FindOpening(expression, expression.Length - 1);
                 if (indexOfLastArg > -1)
                 {
                     string lhsOperand = expression.Substring(0, indexOfLastArg).Trim();
@@ -701,10 +701,10 @@ internal static partial class _g2090
         {
             if (TextUtil.EndsWithChar(expression, ')'))
             {
-                int origin = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+                int origin = Brackets.FindOpening(expression, expression.Length - 1);
                 if (origin > -1)
                 {
-                    var methodArgs = Copyright_LorriVik_g261._g267(expression, origin, expression.Length - 1);
+                    var methodArgs = Brackets.GetContents(expression, origin, expression.Length - 1);
                     // Only an empty argument list counts. "GetType(x)" in the C#-style modes is a
                     // user method, not the object method.
                     if (methodArgs.Length == 0)
@@ -724,10 +724,10 @@ internal static partial class _g2090
         {
             //GetType(...)
             int indexOfOpenParen = expression.IndexOf('(');
-            int indexOfCloseParen = Copyright_LorriVik_g261._g269(expression, indexOfOpenParen);
+            int indexOfCloseParen = Brackets.FindClosing(expression, indexOfOpenParen);
             if (indexOfCloseParen == expression.Length - 1)
             {
-                string args = Copyright_LorriVik_g261._g267(expression, indexOfOpenParen, indexOfCloseParen);
+                string args = Brackets.GetContents(expression, indexOfOpenParen, indexOfCloseParen);
                 //only a single argument
                 if (args.Length > 0 && TextScanner.SplitTopLevel(args, ',', false).Length == 1)
                 {
@@ -743,7 +743,7 @@ internal static partial class _g2090
             int indexOfOpenParen = expression.IndexOf('(');
             // The parenthesis opened by "typeof(" must close at the end. Otherwise text such as
             // "typeof(a).Name" would be typed as System.Type.
-            if (Copyright_LorriVik_g261._g269(expression, indexOfOpenParen) == expression.Length - 1)
+            if (Brackets.FindClosing(expression, indexOfOpenParen) == expression.Length - 1)
             {
                 typeName = "System.Type";
                 return true;
@@ -790,7 +790,7 @@ internal static partial class _g2090
                 int indexOfBracket = expression.IndexOf('[');
                 if (indexOfBracket > -1)
                 {
-                    int indexOfBracketClose = Copyright_LorriVik_g261._g269(expression, indexOfBracket);
+                    int indexOfBracketClose = Brackets.FindClosing(expression, indexOfBracket);
                     if (indexOfBracketClose == -1)
                     {
                         return false;
@@ -838,7 +838,7 @@ internal static partial class _g2090
                 }
             }
 
-            string firstElem = Copyright_LorriVik_g261._g267(str, indexOfDimStart);
+            string firstElem = Brackets.GetContents(str, indexOfDimStart);
             if (firstElem.Length > 0)
             {
                 // Only the first element of the innermost row is typed. Later elements are assumed
@@ -930,11 +930,11 @@ internal static partial class _g2090
             if (isIfExpr)
             {
                 int argOpenParenIndex = expression.IndexOf('(');
-                if (Copyright_LorriVik_g261._g269(expression, argOpenParenIndex) ==
+                if (Brackets.FindClosing(expression, argOpenParenIndex) ==
                     expression.Length - 1)
                 {
                     string[] iifArgTxt = TextScanner.SplitTopLevel(
-                        Copyright_LorriVik_g261._g267(expression, argOpenParenIndex, expression.Length - 1), ',', false);
+                        Brackets.GetContents(expression, argOpenParenIndex, expression.Length - 1), ',', false);
                     // The two-argument If(a, b) is VB's coalescing form, so it has b's type.
                     if (iifArgTxt.Length == 2)
                     {
@@ -1102,7 +1102,7 @@ internal static partial class _g2090
 
                 if (expression[0] == '(')
                 {
-                    int indexOfCloseParen = Copyright_LorriVik_g261._g269(expression, 0);
+                    int indexOfCloseParen = Brackets.FindClosing(expression, 0);
                     // A leading group that closes after the ':' but before the end means the
                     // ternary is nested in parentheses followed by more text.
                     if (indexOfCloseParen > indexOfCol && indexOfCloseParen < (expression.Length - 1))
@@ -1113,7 +1113,7 @@ internal static partial class _g2090
 
                 if (expression[expression.Length - 1] == ')')
                 {
-                    int indexOfOpenParentLower = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+                    int indexOfOpenParentLower = Brackets.FindOpening(expression, expression.Length - 1);
                     // A final group opening before the ':' but not at index 0 means the whole
                     // ternary is an argument of a call.
                     if (indexOfOpenParentLower < indexOfCol && indexOfOpenParentLower > 0)
@@ -1151,7 +1151,7 @@ internal static partial class _g2090
                 //drop unmatched closing parentheses at the end
                 while (TextUtil.EndsWithChar(falseStr, ')'))
                 {
-                    if (Copyright_LorriVik_g261._g274(falseStr, falseStr.Length - 1) != -1)
+                    if (Brackets.FindOpening(falseStr, falseStr.Length - 1) != -1)
                     {
                         break;
                     }
@@ -1209,7 +1209,7 @@ internal static partial class _g2090
             string potIfExpr = expression.Substring(indexOfNullCoalOp + "??".Length).Trim();
             while (TextUtil.EndsWithChar(potIfExpr, ')'))
             {
-                int parenIndex = Copyright_LorriVik_g261._g274(potIfExpr, potIfExpr.Length - 1);
+                int parenIndex = Brackets.FindOpening(potIfExpr, potIfExpr.Length - 1);
                 if (parenIndex != -1)
                 {
                     break;

@@ -81,7 +81,7 @@ internal static partial class _g2090
             {
                 // A comma inside angle brackets separates template arguments, so the
                 // list-of-arguments rule applies only outside them.
-                if (!Copyright_LorriVik_g261._g280(line, index, _g259.Angle))
+                if (!Brackets.IsInside(line, index, _g259.Angle))
                 {
                     if (AppCore._g195)
                     {
@@ -116,7 +116,7 @@ internal static partial class _g2090
                 int closeParen = line.IndexOf(')', endIndex);
                 // The partner of the first ')' after the token; the keyword just before it tells a
                 // cast or operator argument from a grouped product.
-                int openParen = Copyright_LorriVik_g261._g274(line, closeParen);
+                int openParen = Brackets.FindOpening(line, closeParen);
                 if (openParen > 0)
                 {
                     if (AppCore._g194 || AppCore.Copyright_LorriVik_g196)
@@ -132,7 +132,7 @@ internal static partial class _g2090
                             return false;
                         // A parenthesized group holding nothing but the token after the _g749
                         // keyword is a type operand, not a product.
-                        if ((Copyright_LorriVik_g261.Copyright_LorriVik_g266(line, openParen, closeParen)).Trim() == token && (TextScanner.EndsWithTokenAt(line, openParen - 1, Keywords.Catch, true, true)))
+                        if ((Brackets.GetTextBetween(line, openParen, closeParen)).Trim() == token && (TextScanner.EndsWithTokenAt(line, openParen - 1, Keywords.Catch, true, true)))
                             return false;
                     }
                 }
@@ -163,7 +163,7 @@ internal static partial class _g2090
             else if (c == '<')
             {
                 int openAngle = line.IndexOf('<', endIndex);
-                int closeAngle = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, openAngle);
+                int closeAngle = Brackets.FindClosingAngle(line, openAngle);
                 // A template call such as "a * f<int>(x)" is recognized by a '(' right after the
                 // matching '>'.
                 if (closeAngle > -1 && (closeAngle + 1) < line.Length && TextScanner.CharAhead(line, closeAngle + 1) == '(')
@@ -259,7 +259,7 @@ internal static partial class _g2090
                 // When the '>' before the asterisk closes a template, the text before the matching
                 // '<' is compared with the token.
                 int closeAngleBefore = line.LastIndexOf('>', index - 1);
-                int openAngleBefore = Copyright_LorriVik_g261._g292(line, closeAngleBefore);
+                int openAngleBefore = Brackets.FindOpeningAngle(line, closeAngleBefore);
                 if (openAngleBefore > -1 && token.Length > 0 && TextScanner.EndsWithTokenAt(line, openAngleBefore - 1, token, true, true))
                     return true;
             }

@@ -46,10 +46,10 @@ static partial class _g2090
                         return true;
                 }
             }
-            openParenIndex = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            openParenIndex = Brackets.FindOpening(expression, expression.Length - 1);
             // A format call counts only when the bracket after the callee holds at least one
             // character of arguments.
-            if (openParenIndex > -1 && Copyright_LorriVik_g261._g267(expression, openParenIndex, expression.Length - 1).Length > 0)
+            if (openParenIndex > -1 && Brackets.GetContents(expression, openParenIndex, expression.Length - 1).Length > 0)
             {
                 string callee = expression.Substring(0, openParenIndex).TrimEnd();
                 // The format method's spelling depends on the source language, so each spelling is
@@ -145,7 +145,7 @@ static partial class _g2090
                 {
                     // Only a shift at the outer level decides the type. A shift inside a call
                     // argument or an index does not type the whole expression.
-                    if (!Copyright_LorriVik_g261._g280(expression, shiftRightIndex, _g259.Round) && !Copyright_LorriVik_g261._g280(expression, shiftRightIndex, _g259.Square) && Copyright_LorriVik_g261._g292(expression, shiftRightIndex) == -1)
+                    if (!Brackets.IsInside(expression, shiftRightIndex, _g259.Round) && !Brackets.IsInside(expression, shiftRightIndex, _g259.Square) && Brackets.FindOpeningAngle(expression, shiftRightIndex) == -1)
                     {
                         // For this flag, a ">>" whose left side is exactly "cin" is a stream read,
                         // not a shift, so nothing is inferred.
@@ -166,7 +166,7 @@ static partial class _g2090
                 shiftLeftIndex = -1;
                 while ((shiftLeftIndex = TextScanner.IndexOfCode(expression, "<<", shiftLeftIndex + 1, true)) > -1)
                 {
-                    if (!Copyright_LorriVik_g261._g280(expression, shiftLeftIndex, _g259.Round) && !Copyright_LorriVik_g261._g280(expression, shiftLeftIndex, _g259.Square) && Copyright_LorriVik_g261.Copyright_LorriVik_g291(expression, shiftLeftIndex) == -1)
+                    if (!Brackets.IsInside(expression, shiftLeftIndex, _g259.Round) && !Brackets.IsInside(expression, shiftLeftIndex, _g259.Square) && Brackets.FindClosingAngle(expression, shiftLeftIndex) == -1)
                     {
                         foundType = Copyright_LorriVik_g341.Int;
                         if (resultType == Copyright_LorriVik_g341.None)
@@ -279,7 +279,7 @@ static partial class _g2090
         {
             // If no opening bracket matches the final ')', the text is not a single call, so the
             // method returns false.
-            int openParenIndex = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int openParenIndex = Brackets.FindOpening(expression, expression.Length - 1);
             if (openParenIndex == -1)
                 return false;
             string callee = expression.Substring(0, openParenIndex);

@@ -20,13 +20,13 @@ static partial class _g363
             {
                 int leftParen = text.IndexOf('(', pos);
 
-                int rightParen = Copyright_LorriVik_g261._g269(text, leftParen);
+                int rightParen = Brackets.FindClosing(text, leftParen);
                 // An unbalanced call is left unchanged.
                 if (rightParen == -1)
                     return;
 
                 // get the arguments between the left and right parentheses of the method call.
-                string args = Copyright_LorriVik_g261._g267(text, leftParen, rightParen);
+                string args = Brackets.GetContents(text, leftParen, rightParen);
 
                 // if there are no params on the method call (e.g. "some_expression.get()")
                 if (args.Length == 0)
@@ -89,12 +89,12 @@ static partial class _g363
                 // the call's opening parenthesis.
                 int leftParen = text.IndexOf('(', pos);
 
-                int rightParen = Copyright_LorriVik_g261._g269(text, leftParen);
+                int rightParen = Brackets.FindClosing(text, leftParen);
                 if (rightParen == -1)
                     return;
 
                 // get the arguments between the left and right parentheses of the method call.
-                string args = Copyright_LorriVik_g261._g267(text, leftParen, rightParen);
+                string args = Brackets.GetContents(text, leftParen, rightParen);
 
                 // if there are no params on the method call (e.g. "some_expression.get()")
                 if (args.Length == 0)

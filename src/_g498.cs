@@ -42,23 +42,23 @@ static class _g498
             // For an expression starting with the "new" token and ending in ')', this finds the
             // parenthesis that matches the final ')', so the factory call is looked for right
             // after it.
-            int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int parenCounter = Brackets.FindOpening(expression, expression.Length - 1);
             if (parenCounter > -1)
             {
                 if (TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "Arrays.asList(", true, true) || TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "asList(", true, true))
-                    listStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
+                    listStr = Brackets.GetContents(expression, parenCounter, expression.Length - 1);
                 else if (TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "List.of(", true, true) || TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "of(", true, true))
-                    listStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
+                    listStr = Brackets.GetContents(expression, parenCounter, expression.Length - 1);
             }
         }
 
         if (listStr.Length > 0)
         {
             int leftParen = listStr.IndexOf('(');
-            int rightParen = Copyright_LorriVik_g261._g269(listStr, leftParen);
+            int rightParen = Brackets.FindClosing(listStr, leftParen);
             if (rightParen > -1)
             {
-                string listArgs = Copyright_LorriVik_g261._g267(listStr, leftParen, rightParen);
+                string listArgs = Brackets.GetContents(listStr, leftParen, rightParen);
 
                 string newClassName;
                 string leftJava;
@@ -109,7 +109,7 @@ static class _g498
                 if (posNew > -1 && posNew < listArgs.Length && TextScanner.CharAhead(listArgs, posNew) == '[')
                 {
                     int leftSquareBracket = listArgs.IndexOf('[', posNew);
-                    int rightSquareBracket = Copyright_LorriVik_g261._g289(listArgs, leftSquareBracket);
+                    int rightSquareBracket = Brackets.FindAdjacentGroupsEnd(listArgs, leftSquareBracket);
                     if (rightSquareBracket > -1)
                     {
                         // A bare sized array with no initializer: the size becomes the constructor
@@ -150,9 +150,9 @@ static class _g498
                             // The initializer is used only when its closing brace is the last
                             // character of the argument; trailing text leaves the method to return
                             // false.
-                            if (Copyright_LorriVik_g261._g269(listArgs, leftInitializer) == listArgs.Length - 1)
+                            if (Brackets.FindClosing(listArgs, leftInitializer) == listArgs.Length - 1)
                             {
-                                string initializer = Copyright_LorriVik_g261._g267(listArgs, leftInitializer, listArgs.Length - 1);
+                                string initializer = Brackets.GetContents(listArgs, leftInitializer, listArgs.Length - 1);
 
                                 string initializerCombined = "{" + initializer + "}";
                                 int newArrayInitializerEnd = initializerCombined.Length - 1;
@@ -180,7 +180,7 @@ static class _g498
                     string initializer;
                     if (TextUtil.StartsWithChar(typeArguments, '<'))
                     {
-                        string collectionType = Copyright_LorriVik_g261._g267(typeArguments, 0);
+                        string collectionType = Brackets.GetContents(typeArguments, 0);
                         // Nested collections: each element is converted recursively with the inner
                         // type's brackets, so List.of(List.of(1), List.of(2)) becomes a nested
                         // initializer.
@@ -250,21 +250,21 @@ static class _g498
             mapStr = expression;
         else if (TextUtil.StartsWithOrdinal(expression, Keywords.New + " ") && TextUtil.EndsWithChar(expression, ')'))
         {
-            int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int parenCounter = Brackets.FindOpening(expression, expression.Length - 1);
             if (parenCounter > -1)
             {
                 if (TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "Map.ofEntries(", true, true) || TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "ofEntries(", true, true))
-                    mapStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
+                    mapStr = Brackets.GetContents(expression, parenCounter, expression.Length - 1);
             }
         }
 
         if (mapStr.Length > 0)
         {
             int leftParen = mapStr.IndexOf('(');
-            int rightParen = Copyright_LorriVik_g261._g269(mapStr, leftParen);
+            int rightParen = Brackets.FindClosing(mapStr, leftParen);
             if (rightParen > -1)
             {
-                string mapArgs = Copyright_LorriVik_g261._g267(mapStr, leftParen, rightParen);
+                string mapArgs = Brackets.GetContents(mapStr, leftParen, rightParen);
                 if (mapArgs.Length > 0)
                 {
                     // The second type argument is the value type; values are converted through it
@@ -278,10 +278,10 @@ static class _g498
                         if (TextUtil.StartsWithOrdinal(entry, "Map.entry(") || TextUtil.StartsWithOrdinal(entry, "entry("))
                         {
                             int leftParenEntry = entry.IndexOf('(');
-                            int rightParenEntry = Copyright_LorriVik_g261._g269(entry, leftParenEntry);
+                            int rightParenEntry = Brackets.FindClosing(entry, leftParenEntry);
                             if (rightParenEntry == -1)
                                 return false;
-                            string entryArgs = Copyright_LorriVik_g261._g267(entry, leftParenEntry, rightParenEntry);
+                            string entryArgs = Brackets.GetContents(entry, leftParenEntry, rightParenEntry);
                             string[] entryArr = TextScanner.SplitTopLevel(entryArgs, ',', false);
                             // Each entry must have exactly two non-empty arguments, otherwise the
                             // whole conversion is abandoned.
@@ -323,21 +323,21 @@ static class _g498
             mapStr = expression;
         else if (TextUtil.StartsWithOrdinal(expression, Keywords.New + " ") && TextUtil.EndsWithChar(expression, ')'))
         {
-            int parenCounter = Copyright_LorriVik_g261._g274(expression, expression.Length - 1);
+            int parenCounter = Brackets.FindOpening(expression, expression.Length - 1);
             if (parenCounter > -1)
             {
                 if (TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "Map.of(", true, true) || TextScanner.StartsWithTokenAt(expression, parenCounter + 1, "of(", true, true))
-                    mapStr = Copyright_LorriVik_g261._g267(expression, parenCounter, expression.Length - 1);
+                    mapStr = Brackets.GetContents(expression, parenCounter, expression.Length - 1);
             }
         }
 
         if (mapStr.Length > 0)
         {
             int leftParen = mapStr.IndexOf('(');
-            int rightParen = Copyright_LorriVik_g261._g269(mapStr, leftParen);
+            int rightParen = Brackets.FindClosing(mapStr, leftParen);
             if (rightParen > -1)
             {
-                string mapArgs = Copyright_LorriVik_g261._g267(mapStr, leftParen, rightParen);
+                string mapArgs = Brackets.GetContents(mapStr, leftParen, rightParen);
                 if (mapArgs.Length > 0)
                 {
                     string[] mapArr = TextScanner.SplitTopLevel(mapArgs, ',', false);

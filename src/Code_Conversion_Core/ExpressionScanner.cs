@@ -483,7 +483,7 @@ internal static class ExpressionScanner
             {
                 if (varC == ')')
                 {
-                    int varStartIndex = Copyright_LorriVik_g261._g274(line, varIndex);
+                    int varStartIndex = Brackets.FindOpening(line, varIndex);
 
                     // A VB lambda header "Function(...)" or "Sub(...)" bounds the expression at
                     // its closing parenthesis.
@@ -502,7 +502,7 @@ internal static class ExpressionScanner
                 }
                 else if (varC == ']')
                 {
-                    varIndex = Copyright_LorriVik_g261._g274(line, varIndex);
+                    varIndex = Brackets.FindOpening(line, varIndex);
                 }
                 // An opening bracket at column 0 leaves nothing further left, so the keyword
                 // prefix checks below decide the start.
@@ -606,11 +606,11 @@ internal static class ExpressionScanner
             {
                 if (varC == '(')
                 {
-                    varIndex = Copyright_LorriVik_g261._g269(line, varIndex);
+                    varIndex = Brackets.FindClosing(line, varIndex);
                 }
                 else if (varC == '[')
                 {
-                    varIndex = Copyright_LorriVik_g261._g269(line, varIndex);
+                    varIndex = Brackets.FindClosing(line, varIndex);
                 }
                 else if (varC == '"')
                 {
@@ -618,7 +618,7 @@ internal static class ExpressionScanner
                 }
                 else if (varC == '{')
                 {
-                    varIndex = Copyright_LorriVik_g261._g269(line, varIndex);
+                    varIndex = Brackets.FindClosing(line, varIndex);
                 }
 
                 // A bracket that the line does not close runs to the line's end.
@@ -687,13 +687,13 @@ internal static class ExpressionScanner
     public static int FindBraceAtSameLevel(string line, int startIndex)
     {
         int varIndex = startIndex;
-        int varLevel = Copyright_LorriVik_g261.GetBraceLevel(line, startIndex);
+        int varLevel = Brackets.GetBraceLevel(line, startIndex);
         while ((varIndex = TextScanner.IndexOfCode(line, '{', varIndex + 1)) > -1)
         {
-            if (varLevel == Copyright_LorriVik_g261.GetBraceLevel(line, varIndex))
+            if (varLevel == Brackets.GetBraceLevel(line, varIndex))
             {
                 int varIndex1 = TextScanner.IndexOfWord(line, Keywords.New, startIndex + 1, true);
-                if (varIndex1 > -1 && varIndex1 < varIndex && Copyright_LorriVik_g261.GetBraceLevel(line, varIndex1) == Copyright_LorriVik_g261.GetBraceLevel(line, varIndex))
+                if (varIndex1 > -1 && varIndex1 < varIndex && Brackets.GetBraceLevel(line, varIndex1) == Brackets.GetBraceLevel(line, varIndex))
                 {
                     varIndex = -1;
                     break;
@@ -848,7 +848,7 @@ internal static class ExpressionScanner
             {
                 int varStartIndex = line.IndexOf('<', varIndex);
 
-                int varCloseIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, varStartIndex);
+                int varCloseIndex = Brackets.FindClosingAngle(line, varStartIndex);
 
                 if (varCloseIndex == -1)
                 {
@@ -876,7 +876,7 @@ internal static class ExpressionScanner
                 {
                     if (TextScanner.StartsWithTokenAt(line, varOutputArgsStartIndex, "(Of ", false, true))
                     {
-                        int varStartIndex = Copyright_LorriVik_g261._g269(line, varOutputArgsStartIndex);
+                        int varStartIndex = Brackets.FindClosing(line, varOutputArgsStartIndex);
 
                         if (varStartIndex == -1)
                         {
@@ -963,7 +963,7 @@ internal static class ExpressionScanner
 
         if (AppCore.IsVBSyntax && declarator[declarator.Length - 1] == ')')
         {
-            int varIndex1 = Copyright_LorriVik_g261._g279(declarator, declarator.Length - 1);
+            int varIndex1 = Brackets.FindAdjacentGroupsStart(declarator, declarator.Length - 1);
 
             if (varIndex1 > -1)
             {
@@ -979,7 +979,7 @@ internal static class ExpressionScanner
                 {
                     name = declarator.Substring(0, varIndex1).TrimEnd();
 
-                    int varStartIndex = Copyright_LorriVik_g261._g269(declarator, varIndex1);
+                    int varStartIndex = Brackets.FindClosing(declarator, varIndex1);
 
                     typeArguments = declarator.Substring(varIndex1, 1 + varStartIndex - varIndex1);
 
@@ -995,7 +995,7 @@ internal static class ExpressionScanner
 
                     if (TextUtil.EndsWithChar(varNoParens, '>'))
                     {
-                        int varStartIndex = Copyright_LorriVik_g261._g292(varNoParens, varNoParens.Length - 1);
+                        int varStartIndex = Brackets.FindOpeningAngle(varNoParens, varNoParens.Length - 1);
 
                         if (varStartIndex > -1)
                         {
@@ -1028,7 +1028,7 @@ internal static class ExpressionScanner
         string varLocalNameWithoutDimensions;
         if (declarator[declarator.Length - 1] == ']')
         {
-            int varIndex1 = Copyright_LorriVik_g261._g279(declarator, declarator.Length - 1);
+            int varIndex1 = Brackets.FindAdjacentGroupsStart(declarator, declarator.Length - 1);
 
             if (varIndex1 > -1)
             {
@@ -1053,7 +1053,7 @@ internal static class ExpressionScanner
         {
             if (AppCore.IsCppSyntax == false || varLocalNameWithoutDimensions[varLastTypeParamsIndex - 1] != '-')
             {
-                int varStartIndex = Copyright_LorriVik_g261._g292(varLocalNameWithoutDimensions, varLastTypeParamsIndex);
+                int varStartIndex = Brackets.FindOpeningAngle(varLocalNameWithoutDimensions, varLastTypeParamsIndex);
 
                 if (varStartIndex > -1)
                 {
@@ -1398,7 +1398,7 @@ internal static class ExpressionScanner
         int varOpenCurlyIndex = TextScanner.IndexOfCode(line, '{', 0);
         if (varOpenCurlyIndex > -1)
         {
-            int varCloseCurlyIndex = Copyright_LorriVik_g261._g269(line, varOpenCurlyIndex);
+            int varCloseCurlyIndex = Brackets.FindClosing(line, varOpenCurlyIndex);
             if (varCloseCurlyIndex > -1)
             {
                 if (AppCore.IsSourceCSharp)
@@ -1424,7 +1424,7 @@ internal static class ExpressionScanner
                     }
                 }
 
-                string varInitString = Copyright_LorriVik_g261._g267(line, varOpenCurlyIndex);
+                string varInitString = Brackets.GetContents(line, varOpenCurlyIndex);
 
                 if (varInitString.Length > 0)
                 {
@@ -1505,7 +1505,7 @@ internal static class ExpressionScanner
                 if ((matchWholeLine || matchLineStart) && TextUtil.StartsWithChar(varCurrentLine, '[') && TextUtil.StartsWithChar(text, '[') == false)
                 {
                     int varIndex2 = varCurrentLine.IndexOf('[');
-                    int varCloseBraceIndex = Copyright_LorriVik_g261._g269(varCurrentLine, varIndex2);
+                    int varCloseBraceIndex = Brackets.FindClosing(varCurrentLine, varIndex2);
                     if (varCloseBraceIndex > -1)
                     {
                         if (varCloseBraceIndex == varCurrentLine.Length - 1)
@@ -1598,7 +1598,7 @@ internal static class ExpressionScanner
 
         if (TextUtil.EndsWithChar(typeName, '>'))
         {
-            int varIndex1 = Copyright_LorriVik_g261._g292(typeName, typeName.Length - 1);
+            int varIndex1 = Brackets.FindOpeningAngle(typeName, typeName.Length - 1);
             if (varIndex1 > -1)
             {
                 typeName = typeName.Substring(0, varIndex1).TrimEnd();
@@ -1606,7 +1606,7 @@ internal static class ExpressionScanner
         }
         else if (AppCore.IsVBSyntax && TextUtil.EndsWithChar(typeName, ')'))
         {
-            int varIndex1 = Copyright_LorriVik_g261._g274(typeName, typeName.Length - 1);
+            int varIndex1 = Brackets.FindOpening(typeName, typeName.Length - 1);
             if (varIndex1 > -1)
             {
                 typeName = typeName.Substring(0, varIndex1).TrimEnd();
@@ -1979,7 +1979,7 @@ internal static class ExpressionScanner
         wrapStart = -1;
         wrapEnd = -1;
 
-        int varCloseParenIndex = Copyright_LorriVik_g261._g269(line, openParenIndex);
+        int varCloseParenIndex = Brackets.FindClosing(line, openParenIndex);
         if (varCloseParenIndex == -1 || varCloseParenIndex == line.Length - 1)
         {
             return false;
@@ -2055,7 +2055,7 @@ internal static class ExpressionScanner
             else if (TextUtil.EndsWithChar(varBackwards, '>'))
             {
                 // A ">" that closes a generic list is not a comparison.
-                if (Copyright_LorriVik_g261._g292(line, line.LastIndexOf('>', index - 1)) == -1)
+                if (Brackets.FindOpeningAngle(line, line.LastIndexOf('>', index - 1)) == -1)
                 {
                     return ">";
                 }
@@ -2357,7 +2357,7 @@ internal static class ExpressionScanner
             varIndex2 = line.LastIndexOf(varChar, varIndex2 - 1);
             if (varChar == ')')
             {
-                varIndex2 = Copyright_LorriVik_g261._g274(line, varIndex2);
+                varIndex2 = Brackets.FindOpening(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2386,7 +2386,7 @@ internal static class ExpressionScanner
             }
             else if (varChar == ']')
             {
-                varIndex2 = Copyright_LorriVik_g261._g279(line, varIndex2);
+                varIndex2 = Brackets.FindAdjacentGroupsStart(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2396,7 +2396,7 @@ internal static class ExpressionScanner
             }
             else if (varChar == '}')
             {
-                varIndex2 = Copyright_LorriVik_g261._g274(line, varIndex2);
+                varIndex2 = Brackets.FindOpening(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2449,7 +2449,7 @@ internal static class ExpressionScanner
                 {
                     // Any other ">" is taken as the end of a generic argument list when a matching
                     // "<" exists. Otherwise it is a comparison and bounds the operand.
-                    int varGenericTypeListStartIndex = Copyright_LorriVik_g261._g292(line, varIndex2);
+                    int varGenericTypeListStartIndex = Brackets.FindOpeningAngle(line, varIndex2);
                     if (varGenericTypeListStartIndex > -1)
                     {
                         varIndex2 = varGenericTypeListStartIndex;
@@ -2625,7 +2625,7 @@ internal static class ExpressionScanner
                         int varVBFunctionParenIndex = line.LastIndexOf(')', varIndex2 - 1);
                         if (varVBFunctionParenIndex > -1)
                         {
-                            int varVBFunctionDeclarationKeywordStartIndex = Copyright_LorriVik_g261._g274(line, varVBFunctionParenIndex);
+                            int varVBFunctionDeclarationKeywordStartIndex = Brackets.FindOpening(line, varVBFunctionParenIndex);
                             if (varVBFunctionDeclarationKeywordStartIndex > -1 && (TextScanner.EndsWithTokenAt(line, varVBFunctionDeclarationKeywordStartIndex - 1, "Function", true, true) || TextScanner.EndsWithTokenAt(line, varVBFunctionDeclarationKeywordStartIndex - 1, "Sub", true, true)))
                             {
                                 varOpStartIndex = varIndex2;
@@ -2659,7 +2659,7 @@ internal static class ExpressionScanner
             {
                 string varParenthesizedString = line.Substring(varOpStartIndex, operatorIndex - varOpStartIndex);
 
-                int varCloseParenIndex = Copyright_LorriVik_g261._g269(varParenthesizedString, 0);
+                int varCloseParenIndex = Brackets.FindClosing(varParenthesizedString, 0);
                 if (varCloseParenIndex > -1 && varCloseParenIndex < varParenthesizedString.TrimEnd().Length - 1)
                 {
                     if (varParenthesizedString[varCloseParenIndex + 1] != '.')
@@ -2886,7 +2886,7 @@ internal static class ExpressionScanner
                     varKeepVBTypeArgumentList = true;
                 }
 
-                varIndex2 = Copyright_LorriVik_g261._g269(line, varIndex2);
+                varIndex2 = Brackets.FindClosing(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2927,7 +2927,7 @@ internal static class ExpressionScanner
             }
             else if (varChar2 == '[')
             {
-                varIndex2 = Copyright_LorriVik_g261._g289(line, varIndex2);
+                varIndex2 = Brackets.FindAdjacentGroupsEnd(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2947,7 +2947,7 @@ internal static class ExpressionScanner
             }
             else if (varChar2 == '{')
             {
-                varIndex2 = Copyright_LorriVik_g261._g269(line, varIndex2);
+                varIndex2 = Brackets.FindClosing(line, varIndex2);
                 if (varIndex2 == -1)
                 {
                     return "";
@@ -2965,7 +2965,7 @@ internal static class ExpressionScanner
                     varLastOutputChar = '}';
                 }
             }
-            else if (varChar2 == '<' && (varTypeParamListEnd = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, varIndex2)) > -1)
+            else if (varChar2 == '<' && (varTypeParamListEnd = Brackets.FindClosingAngle(line, varIndex2)) > -1)
             {
                 varIsAngleBrackets = true;
                 varKeepAngleBrackets = true;
@@ -3014,7 +3014,7 @@ internal static class ExpressionScanner
                 {
                     int varCollectionInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
-                    int varCollectionInitializerEndIndex = Copyright_LorriVik_g261._g269(line, varCollectionInitializerCurlyIndex);
+                    int varCollectionInitializerEndIndex = Brackets.FindClosing(line, varCollectionInitializerCurlyIndex);
                     if (varCollectionInitializerEndIndex > -1)
                     {
                         varOpEndIndex = varCollectionInitializerEndIndex;
@@ -3025,7 +3025,7 @@ internal static class ExpressionScanner
                 {
                     int varObjectInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
-                    int varObjectInitializerEndIndex = Copyright_LorriVik_g261._g269(line, varObjectInitializerCurlyIndex);
+                    int varObjectInitializerEndIndex = Brackets.FindClosing(line, varObjectInitializerCurlyIndex);
                     if (varObjectInitializerEndIndex > -1)
                     {
                         varOpEndIndex = varObjectInitializerEndIndex;
@@ -3109,7 +3109,7 @@ internal static class ExpressionScanner
                         {
                             if (varOpenAngleBracketIndex + 1 >= line.Length || TextScanner.CharAhead(line, varOpenAngleBracketIndex + 1) != '>')
                             {
-                                int varCloseAngleBracketIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, varOpenAngleBracketIndex);
+                                int varCloseAngleBracketIndex = Brackets.FindClosingAngle(line, varOpenAngleBracketIndex);
                                 if (varCloseAngleBracketIndex > -1)
                                 {
                                     varIndex2 = varCloseAngleBracketIndex;
@@ -3119,7 +3119,7 @@ internal static class ExpressionScanner
                         }
                         else
                         {
-                            int varCloseAngleBracketIndex = Copyright_LorriVik_g261.Copyright_LorriVik_g291(line, varOpenAngleBracketIndex);
+                            int varCloseAngleBracketIndex = Brackets.FindClosingAngle(line, varOpenAngleBracketIndex);
                             if (varCloseAngleBracketIndex > -1)
                             {
                                 varIndex2 = varCloseAngleBracketIndex;
@@ -3137,7 +3137,7 @@ internal static class ExpressionScanner
                             {
                                 int varObjectInitializerCurlyIndex = line.IndexOf('{', varIndex2);
 
-                                int varObjectInitializerEndIndex = Copyright_LorriVik_g261._g269(line, varObjectInitializerCurlyIndex);
+                                int varObjectInitializerEndIndex = Brackets.FindClosing(line, varObjectInitializerCurlyIndex);
                                 if (varObjectInitializerEndIndex > -1)
                                 {
                                     varOpEndIndex = varObjectInitializerEndIndex;
@@ -3737,7 +3737,7 @@ internal static class ExpressionScanner
                             // only the tail of a longer token. Examples are "++", "<<", "=>",
                             // "->", "<>", a closing generic angle bracket, "&&", and Python's "is
                             // not" and "not in".
-                            if ((varOp == "+" && TextUtil.EndsWithOrdinal(varBackwards, "++")) || (varOp == "-" && TextUtil.EndsWithOrdinal(varBackwards, "--")) || (varOp == "<" && TextUtil.EndsWithOrdinal(varBackwards, "<<")) || (varOp == ">" && TextUtil.EndsWithOrdinal(varBackwards, ">>")) || (varOp == ">" && UsesFatArrow && TextUtil.EndsWithOrdinal(varBackwards, "=>")) || (varOp == ">" && UsesThinArrow && TextUtil.EndsWithOrdinal(varBackwards, "->")) || (varOp == ">" && AppCore.IsSourceVB && TextUtil.EndsWithOrdinal(varBackwards, "<>")) || (varOp == ">" && Copyright_LorriVik_g261._g292(varBackwards, varBackwards.Length - 1) > -1) || (varOp == "&" && TextUtil.EndsWithOrdinal(varBackwards, "&&")) || (varOp == "|" && TextUtil.EndsWithOrdinal(varBackwards, "||")) || (varOp == "not" && AppCore.IsTargetPython && TextUtil.EndsWithOrdinal(varBackwards, "is not")) || (varOp == "in" && AppCore.IsTargetPython && TextUtil.EndsWithOrdinal(varBackwards, "not in")))
+                            if ((varOp == "+" && TextUtil.EndsWithOrdinal(varBackwards, "++")) || (varOp == "-" && TextUtil.EndsWithOrdinal(varBackwards, "--")) || (varOp == "<" && TextUtil.EndsWithOrdinal(varBackwards, "<<")) || (varOp == ">" && TextUtil.EndsWithOrdinal(varBackwards, ">>")) || (varOp == ">" && UsesFatArrow && TextUtil.EndsWithOrdinal(varBackwards, "=>")) || (varOp == ">" && UsesThinArrow && TextUtil.EndsWithOrdinal(varBackwards, "->")) || (varOp == ">" && AppCore.IsSourceVB && TextUtil.EndsWithOrdinal(varBackwards, "<>")) || (varOp == ">" && Brackets.FindOpeningAngle(varBackwards, varBackwards.Length - 1) > -1) || (varOp == "&" && TextUtil.EndsWithOrdinal(varBackwards, "&&")) || (varOp == "|" && TextUtil.EndsWithOrdinal(varBackwards, "||")) || (varOp == "not" && AppCore.IsTargetPython && TextUtil.EndsWithOrdinal(varBackwards, "is not")) || (varOp == "in" && AppCore.IsTargetPython && TextUtil.EndsWithOrdinal(varBackwards, "not in")))
                             {
                                 continue;
                             }
@@ -3782,7 +3782,7 @@ internal static class ExpressionScanner
                             string varBackwards2 = line.Substring(0, varOpIndex).TrimEnd();
                             if (TextUtil.EndsWithChar(varBackwards2, '>'))
                             {
-                                int varTypeListStartIndex = Copyright_LorriVik_g261._g292(varBackwards2, varBackwards2.Length - 1);
+                                int varTypeListStartIndex = Brackets.FindOpeningAngle(varBackwards2, varBackwards2.Length - 1);
                                 if (varTypeListStartIndex > -1 && varTypeListStartIndex > 0)
                                 {
                                     if (Scanner.IsValidIdentifierName(varBackwards2.Substring(0, varTypeListStartIndex).TrimEnd()))
@@ -3872,7 +3872,7 @@ internal static class ExpressionScanner
                 return false;
             }
 
-            if (!Copyright_LorriVik_g261._g280(line, varEqualsIndex, BracketKind.Round))
+            if (!Brackets.IsInside(line, varEqualsIndex, BracketKind.Round))
             {
                 line = line.Substring(0, varEqualsIndex).TrimEnd();
             }
@@ -3882,7 +3882,7 @@ internal static class ExpressionScanner
         string varDimensions;
         if (TextUtil.EndsWithChar(line, ']'))
         {
-            int varOpenIndex = Copyright_LorriVik_g261._g279(line, line.Length - 1);
+            int varOpenIndex = Brackets.FindAdjacentGroupsStart(line, line.Length - 1);
             varHasDimensions = true;
             varDimensions = line.Substring(varOpenIndex).Trim();
             line = line.Substring(0, varOpenIndex).TrimEnd();
@@ -3912,7 +3912,7 @@ internal static class ExpressionScanner
         else if (TextScanner.CharAhead(line, varTypeName.Length) == '[')
         {
             int varOpenIndex = line.IndexOf('[');
-            int varCloseIndex = Copyright_LorriVik_g261._g289(line, varOpenIndex);
+            int varCloseIndex = Brackets.FindAdjacentGroupsEnd(line, varOpenIndex);
             if (varCloseIndex > -1)
             {
                 varFullType = line.Substring(0, 1 + varCloseIndex);
@@ -4076,7 +4076,7 @@ internal static class ExpressionScanner
         if (TextScanner.CharAhead(line, varTypeName.Length) == '[' || TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(line.Substring(varTypeName.Length)), "*["))
         {
             int varOpenIndex = line.IndexOf('[');
-            int varCloseIndex = Copyright_LorriVik_g261._g289(line, varOpenIndex);
+            int varCloseIndex = Brackets.FindAdjacentGroupsEnd(line, varOpenIndex);
             if (varCloseIndex > -1)
             {
                 if (!Scanner.IsFirstNameChar(TextScanner.CharAhead(line, varCloseIndex + 1)))
@@ -4188,7 +4188,7 @@ internal static class ExpressionScanner
         if (TextUtil.StartsWithChar(line, '('))
         {
             int varOpenParenIndex = line.IndexOf('(');
-            int varCloseParenIndex = Copyright_LorriVik_g261._g269(line, varOpenParenIndex);
+            int varCloseParenIndex = Brackets.FindClosing(line, varOpenParenIndex);
             if (varCloseParenIndex > -1 && varCloseParenIndex + 1 < line.Length)
             {
                 char varCharAfter = TextScanner.CharAhead(line, varCloseParenIndex + 1);
@@ -4201,7 +4201,7 @@ internal static class ExpressionScanner
                 if (varCharAfter == '[')
                 {
                     int varOpenSquareIndex = line.IndexOf('[', varCloseParenIndex + 1);
-                    int varCloseSquareIndex = Copyright_LorriVik_g261._g289(line, varOpenSquareIndex);
+                    int varCloseSquareIndex = Brackets.FindAdjacentGroupsEnd(line, varOpenSquareIndex);
                     if (varCloseSquareIndex == -1)
                     {
                         return false;
@@ -4235,7 +4235,7 @@ internal static class ExpressionScanner
         if (TextScanner.CharAhead(line, varTypeName.Length) == '[')
         {
             int varOpenIndex = line.IndexOf('[');
-            int varCloseIndex = Copyright_LorriVik_g261._g289(line, varOpenIndex);
+            int varCloseIndex = Brackets.FindAdjacentGroupsEnd(line, varOpenIndex);
             if (varCloseIndex > -1)
             {
                 varFullType = line.Substring(0, 1 + varCloseIndex);
@@ -4298,7 +4298,7 @@ internal static class ExpressionScanner
     /// </summary>
     public static bool IsFullyParenthesized(string expression)
     {
-        if (expression.Length > 1 && expression[0] == '(' && Copyright_LorriVik_g261._g269(expression, 0) == expression.Length - 1)
+        if (expression.Length > 1 && expression[0] == '(' && Brackets.FindClosing(expression, 0) == expression.Length - 1)
         {
             return true;
         }
@@ -4336,13 +4336,13 @@ internal static class ExpressionScanner
 
         if (TextUtil.EndsWithChar(expression, ')'))
         {
-            int varOpenIndex = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+            int varOpenIndex = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
             if (varOpenIndex > 0)
             {
                 string varBeforeParens = expression.Substring(0, varOpenIndex).Trim();
                 if (TextUtil.EndsWithChar(varBeforeParens, '>'))
                 {
-                    int varAngleIndex = Copyright_LorriVik_g261._g292(varBeforeParens, varBeforeParens.Length - 1);
+                    int varAngleIndex = Brackets.FindOpeningAngle(varBeforeParens, varBeforeParens.Length - 1);
                     if (varAngleIndex > -1 && Scanner.IsValidIdentifierName(varBeforeParens.Substring(0, varAngleIndex).TrimEnd()))
                     {
                         return false;
@@ -4356,7 +4356,7 @@ internal static class ExpressionScanner
         }
         else if (TextUtil.EndsWithChar(expression, ']'))
         {
-            int varOpenIndex = Copyright_LorriVik_g261._g279(expression, expression.Length - 1);
+            int varOpenIndex = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
             if (varOpenIndex > 0 && Scanner.IsValidIdentifierName(expression.Substring(0, varOpenIndex).Trim()))
             {
                 return false;
@@ -4952,7 +4952,7 @@ internal static class ExpressionScanner
                 return "";
             }
         }
-        while (Copyright_LorriVik_g261._g280(expression, varDotIndex, BracketKind.Round) || Copyright_LorriVik_g261._g280(expression, varDotIndex, BracketKind.Square));
+        while (Brackets.IsInside(expression, varDotIndex, BracketKind.Round) || Brackets.IsInside(expression, varDotIndex, BracketKind.Square));
 
         if (varDotIndex > 0)
         {

@@ -857,7 +857,7 @@ public static partial class ConverterOptions
                     // This is the first '(' in the original line, which opens the condition. A
                     // line whose condition parenthesis never closes is left as it is.
                     int callArgsPosition = line.IndexOf('(');
-                    if (Copyright_LorriVik_g261._g269(line, callArgsPosition) == -1)
+                    if (Brackets.FindClosing(line, callArgsPosition) == -1)
                         return;
                     // A do-while tail starts with '}', which is one extra character before the
                     // condition. The depth check below measures such a line with that brace
@@ -889,7 +889,7 @@ public static partial class ConverterOptions
                             // Only operators directly inside the condition parentheses (depth 1)
                             // split the line. Operators nested in calls or sub-expressions stay
                             // inside their condition.
-                            if ((!doWhileBrace && Copyright_LorriVik_g261.GetParenthesisDepth(line, position) == 1) || (doWhileBrace && Copyright_LorriVik_g261.GetParenthesisDepth(line.Trim()[1..], position) == 1))
+                            if ((!doWhileBrace && Brackets.GetParenthesisDepth(line, position) == 1) || (doWhileBrace && Brackets.GetParenthesisDepth(line.Trim()[1..], position) == 1))
                             {
                                 conditionsCount++;
                                 // When the second condition is found, the position of the first
@@ -1012,10 +1012,10 @@ public static partial class ConverterOptions
                 if (Common.AppCore.CancelRequested)
                     return;
                 int lines = lineIndex;
-                int endParamsPosition = Copyright_LorriVik_g261._g269(line, position);
+                int endParamsPosition = Brackets.FindClosing(line, position);
                 if (endParamsPosition > -1)
                 {
-                    string parameters = Copyright_LorriVik_g261._g267(line, position, endParamsPosition);
+                    string parameters = Brackets.GetContents(line, position, endParamsPosition);
                     if (parameters.Length > 0)
                     {
                         string[] parameterArr = TextScanner.SplitTopLevel(parameters, ',', false);
@@ -1175,10 +1175,10 @@ public static partial class ConverterOptions
                 if (Common.AppCore.CancelRequested)
                     return;
                 int lines = lineIndex;
-                int endParamsPosition = Copyright_LorriVik_g261._g269(line, position);
+                int endParamsPosition = Brackets.FindClosing(line, position);
                 if (endParamsPosition > -1)
                 {
-                    string parameters = Copyright_LorriVik_g261._g267(line, position, endParamsPosition);
+                    string parameters = Brackets.GetContents(line, position, endParamsPosition);
                     if (parameters.Length > 0)
                     {
                         string[] parameterArr = TextScanner.SplitTopLevel(parameters, ',', false);
@@ -1346,7 +1346,7 @@ public static partial class ConverterOptions
                 // bracket found at index 0 is left in place.
                 if (possibleFullType.EndsWith(']'))
                 {
-                    int braceStart = Copyright_LorriVik_g261._g274(possibleFullType, possibleFullType.Length - 1);
+                    int braceStart = Brackets.FindOpening(possibleFullType, possibleFullType.Length - 1);
                     if (braceStart > 0)
                         possibleFullType = possibleFullType[..braceStart].TrimEnd();
                 }
@@ -1355,7 +1355,7 @@ public static partial class ConverterOptions
                 // before the identifier test.
                 if (possibleFullType.EndsWith('>'))
                 {
-                    int bracketStart = Copyright_LorriVik_g261._g292(possibleFullType, possibleFullType.Length - 1);
+                    int bracketStart = Brackets.FindOpeningAngle(possibleFullType, possibleFullType.Length - 1);
                     if (bracketStart > 0)
                         possibleFullType = possibleFullType[..bracketStart].TrimEnd();
                 }

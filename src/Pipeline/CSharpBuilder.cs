@@ -248,18 +248,18 @@ internal static class CSharpBuilder
 			int window = Math.Max(0, m.Index - 60);
 			Match header = Regex.Match(body.Substring(window, m.Index - window), @"\b(for|catch)\s*\(\s*(?:final\s+)?(?:[\w$.]+\s*\|\s*)*$");
 			int start = header.Success ? window + header.Index : body.LastIndexOf('{', m.Index), end;
-			while (!header.Success && start >= 0 && (!code[start] || Copyright_LorriVik_g261._g269(body, start, code) < m.Index))
+			while (!header.Success && start >= 0 && (!code[start] || Brackets.FindClosing(body, start, code) < m.Index))
 				start = start == 0 ? -1 : body.LastIndexOf('{', start - 1);
 			if (header.Success)
 			{
-				int close = Copyright_LorriVik_g261._g269(body, body.IndexOf('(', start), code);
+				int close = Brackets.FindClosing(body, body.IndexOf('(', start), code);
 				int open = close < 0 ? -1 : close + 1;
 				while (open > 0 && open < body.Length && char.IsWhiteSpace(body[open]))
 					open++;
-				end = open <= 0 || open >= body.Length ? -1 : body[open] == '{' ? Copyright_LorriVik_g261._g269(body, open, code) : body.IndexOf(';', open);
+				end = open <= 0 || open >= body.Length ? -1 : body[open] == '{' ? Brackets.FindClosing(body, open, code) : body.IndexOf(';', open);
 			}
 			else
-				end = start < 0 ? body.Length : Copyright_LorriVik_g261._g269(body, start, code);
+				end = start < 0 ? body.Length : Brackets.FindClosing(body, start, code);
 			if (end <= m.Index)
 				continue;
 			declarations.Add((m.Groups[2].Value, m.Groups[2].Index, Math.Max(start, 0), end, Regex.IsMatch(body.Substring(Math.Max(0, m.Index - 40), Math.Min(40, m.Index)), @"\binstanceof\s+(?:final\s+)?$")));
@@ -281,7 +281,7 @@ internal static class CSharpBuilder
 				open++;
 			int end = open;
 			if (open < body.Length && body[open] == '{')
-				end = Copyright_LorriVik_g261._g269(body, open, code);
+				end = Brackets.FindClosing(body, open, code);
 			else
 				for (int depth = 0; end < body.Length && !(code[end] && depth == 0 && ";,)}".Contains(body[end])); end++)
 					depth += !code[end] ? 0 : "([{".IndexOf(body[end]) >= 0 ? 1 : ")]}".IndexOf(body[end]) >= 0 ? -1 : 0;
@@ -579,9 +579,9 @@ internal static class CSharpBuilder
 			int open = m.Index + m.Length;
 			while (open < body.Length && char.IsWhiteSpace(body[open]))
 				open++;
-			if (!m.Groups[1].Success && open < body.Length && body[open] == '(' && Regex.IsMatch(body.Substring(Math.Max(open, Copyright_LorriVik_g261._g269(body, open, code) + 1)), @"^\s*\."))
+			if (!m.Groups[1].Success && open < body.Length && body[open] == '(' && Regex.IsMatch(body.Substring(Math.Max(open, Brackets.FindClosing(body, open, code) + 1)), @"^\s*\."))
 				target = "";
-			int close = !target.EndsWith(">") && !m.Groups[1].Success && open < body.Length && body[open] == '(' ? Copyright_LorriVik_g261._g269(body, open, code) : -1;
+			int close = !target.EndsWith(">") && !m.Groups[1].Success && open < body.Length && body[open] == '(' ? Brackets.FindClosing(body, open, code) : -1;
 			if (close > open + 1 && JavaParser.SplitTopLevel(body.Substring(open + 1, close - open - 1), ',').Count == 1)
 			{
 				(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, open);
@@ -653,7 +653,7 @@ internal static class CSharpBuilder
 		List<Edit> edits = new();
 		foreach (Match value in Regex.Matches(body, @"(?<![\w$.])(?:new\s+([A-Za-z_$][\w$]*)\s*\(|([A-Za-z_$][\w$]*)(?=\s*[,);]))"))
 		{
-			int end = value.Groups[1].Success ? Copyright_LorriVik_g261._g269(body, value.Index + value.Length - 1, code) + 1 : value.Index + value.Length;
+			int end = value.Groups[1].Success ? Brackets.FindClosing(body, value.Index + value.Length - 1, code) + 1 : value.Index + value.Length;
 			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, value.Index);
 			string name = value.Groups[1].Success ? value.Groups[1].Value : ConversionContext.Current.TypeOf(value.Groups[2].Value).Split('<')[0].Trim();
 			ConversionContext.Current.ScopeText = null;
@@ -680,7 +680,7 @@ internal static class CSharpBuilder
 		{
 			// one whose block calls members that System.Exception lacks stays under its note
 			int open = body.IndexOf('{', m.Index + m.Length);
-			int close = open < 0 ? -1 : Copyright_LorriVik_g261._g269(body, open);
+			int close = open < 0 ? -1 : Brackets.FindClosing(body, open);
 			if (close > 0 && Regex.Matches(body.Substring(open, close - open), @"(?<![\w$.])" + Regex.Escape(m.Groups[2].Value) + @"\s*\.\s*([\w$]+)\s*\(").Any(c => !exceptionMembers.Contains(c.Groups[1].Value)))
 			{
 				ConversionNotes.AddLineNote(body, m.Index, ConversionCommentType.MultiCatch);
@@ -776,7 +776,7 @@ internal static class CSharpBuilder
 		foreach (Match call in Regex.Matches(body, @"(?<![\w$.])(?:java\.util\.)?([A-Z][\w$]*\.[a-z][\w$]*)\s*\(").Reverse())
 		{
 			int open = call.Index + call.Length - 1;
-			int close = code[call.Index] ? Copyright_LorriVik_g261._g269(body, open) : -1;
+			int close = code[call.Index] ? Brackets.FindClosing(body, open) : -1;
 			if (close < 0)
 				continue;
 			string inside = body.Substring(open + 1, close - open - 1);
@@ -837,9 +837,9 @@ internal static class CSharpBuilder
 			if (match == null)
 				break;
 			at = match.Index;
-			int close = Copyright_LorriVik_g261._g269(body, match.Index + match.Length - 1, code);
+			int close = Brackets.FindClosing(body, match.Index + match.Length - 1, code);
 			int open = close < 0 ? -1 : body.IndexOf('{', close);
-			int end = open < 0 || body.Substring(close + 1, open - close - 1).Trim().Length > 0 ? -1 : Copyright_LorriVik_g261._g269(body, open, code);
+			int end = open < 0 || body.Substring(close + 1, open - close - 1).Trim().Length > 0 ? -1 : Brackets.FindClosing(body, open, code);
 			if (end < 0)
 				continue;
 			string block = body.Substring(open + 1, end - open - 1);
@@ -879,7 +879,7 @@ internal static class CSharpBuilder
 			string receiver = dot < 0 ? "" : name.Substring(0, dot);
 			string member = name.Substring(dot + 1);
 			// the methods every object has
-			int close = Copyright_LorriVik_g261._g269(body, match.Index + match.Length - 1);
+			int close = Brackets.FindClosing(body, match.Index + match.Length - 1);
 			int count = close < 0 ? -1 : body.Substring(match.Index + match.Length, close - match.Index - match.Length).Trim().Length == 0 ? 0 : TextScanner.SplitTopLevel(body.Substring(match.Index + match.Length, close - match.Index - match.Length), ',', false).Length;
 			// a Java API type's own mapping of the member comes first (a string's compareTo, a list's equals); the receiver is of its declaration nearest before
 			(ConversionContext.Current.ScopeText, ConversionContext.Current.ScopePosition) = (body, match.Index);
@@ -1151,7 +1151,7 @@ internal static class CSharpBuilder
 					int open = match.Index + match.Length - 1;
 					if (!unit.Code[match.Index] || edits.Any(e => e.Start <= match.Index && match.Index < e.End))
 						continue;
-					int close = Copyright_LorriVik_g261._g269(unit.Text, open, unit.Code);
+					int close = Brackets.FindClosing(unit.Text, open, unit.Code);
 					if (close < 0 || close > codeEnd)
 						continue;
 					string typeName = match.Groups[1].Value;
@@ -1237,7 +1237,7 @@ internal static class CSharpBuilder
 					string body;
 					if (text[start] == '{')
 					{
-						end = Copyright_LorriVik_g261._g269(text, start, unit.Code) + 1;
+						end = Brackets.FindClosing(text, start, unit.Code) + 1;
 						body = text.Substring(start, end - start);
 					}
 					else
@@ -1301,7 +1301,7 @@ internal static class CSharpBuilder
 				continue;
 			string element = (match.Groups[1].Length > 0 ? match.Groups[1].Value : match.Groups[3].Value) + dimensions.Substring(2);
 			int open = match.Index + match.Length - 1;
-			int close = Copyright_LorriVik_g261._g269(text, open, code);
+			int close = Brackets.FindClosing(text, open, code);
 			for (int i = open + 1; close > 0 && i < close; i++)
 			{
 				// an element of the initializer that is an initializer itself
@@ -1309,7 +1309,7 @@ internal static class CSharpBuilder
 				{
 					if (Regex.IsMatch(text.Substring(0, i), @"[{,]\s*$"))
 						edits.Add(new Edit { Start = i, End = i, Text = "new " + element + " " });
-					i = Copyright_LorriVik_g261._g269(text, i, code);
+					i = Brackets.FindClosing(text, i, code);
 					if (i < 0)
 						break;
 				}
@@ -1331,7 +1331,7 @@ internal static class CSharpBuilder
 		foreach (Match match in collectionFactory.Matches(text))
 		{
 			Group factory = match.Groups["factory"];
-			int close = Copyright_LorriVik_g261._g269(text, factory.Index + factory.Length - 1, code);
+			int close = Brackets.FindClosing(text, factory.Index + factory.Length - 1, code);
 			if (!code[match.Index] || close < 0)
 				continue;
 			string expression = text.Substring(factory.Index, close + 1 - factory.Index);
@@ -1389,7 +1389,7 @@ internal static class CSharpBuilder
 				int open = text.IndexOf('(', constructor.TypeStart);
 				edits.Add(new Edit { Start = open + 1, End = open + 1, Text = SelfType(outer) + " outerInstance" + (constructor.ParameterList.Count > 0 ? ", " : "") });
 				Match call = Regex.Match(text.Substring(constructor.HeaderEnd + 1, constructor.BodyEnd - constructor.HeaderEnd - 1), @"^\s*(this|super)\s*\(");
-				int callEnd = !call.Success ? -1 : text.IndexOf(';', Copyright_LorriVik_g261._g269(text, constructor.HeaderEnd + call.Length, unit.Code));
+				int callEnd = !call.Success ? -1 : text.IndexOf(';', Brackets.FindClosing(text, constructor.HeaderEnd + call.Length, unit.Code));
 				// this(...), and super(...) of a base that takes the outer instance too, are given it
 				if (call.Success && (call.Groups[1].Value == "this" || handsOn))
 					edits.Add(new Edit { Start = constructor.HeaderEnd + 1 + call.Length, End = constructor.HeaderEnd + 1 + call.Length, Text = "outerInstance" + (Regex.IsMatch(text.Substring(constructor.HeaderEnd + 1 + call.Length), @"^\s*\)") ? "" : ", ") });
@@ -1422,7 +1422,7 @@ internal static class CSharpBuilder
 			foreach (Match named in Regex.Matches(text.Substring(0, type.BodyEnd), @"(?<![\w$.])" + Regex.Escape(type.Name) + @"\s*\.\s*this\b").Where(n => n.Index > type.HeaderEnd && unit.Code[n.Index]
 				&& unit.AllTypes.LastOrDefault(t => t.Start <= n.Index && n.Index <= t.BodyEnd) == type && !edits.Any(e => e.Start == n.Index)
 				// in an anonymous class's body it is the outer instance that the anonymous class step hands it
-				&& !AnonymousClass.Matches(text.Substring(0, n.Index)).Any(a => unit.Code[a.Index] && Copyright_LorriVik_g261._g269(text, a.Index + a.Length - 1, unit.Code) > n.Index)))
+				&& !AnonymousClass.Matches(text.Substring(0, n.Index)).Any(a => unit.Code[a.Index] && Brackets.FindClosing(text, a.Index + a.Length - 1, unit.Code) > n.Index)))
 				edits.Add(new Edit { Start = named.Index, End = named.Index + named.Length, Text = "this" });
 		return Apply(text, edits);
 	}
@@ -1881,7 +1881,7 @@ internal static class CSharpBuilder
 			int open = end;
 			while (open < text.Length && text[open] == ' ')
 				open++;
-			int close = open < text.Length && text[open] == '<' ? Copyright_LorriVik_g261.Copyright_LorriVik_g291(text, open) : -1;
+			int close = open < text.Length && text[open] == '<' ? Brackets.FindClosingAngle(text, open) : -1;
 			List<string> arguments = close > open ? JavaParser.SplitTopLevel(GenericTypes(text.Substring(open + 1, close - open - 1)), ',') : new List<string>();
 			string target = ConversionTables.GetGenericTypeName(name.Value, arguments);
 			if (target.Length == 0)
@@ -1966,7 +1966,7 @@ internal static class CSharpBuilder
 		if (!call.Success)
 			return (-1, -1, "");
 		int open = constructor.HeaderEnd + call.Index + call.Length;
-		int close = Copyright_LorriVik_g261._g269(unit.Text, open, unit.Code);
+		int close = Brackets.FindClosing(unit.Text, open, unit.Code);
 		int semicolon = close < 0 ? -1 : unit.Text.IndexOf(';', close);
 		if (semicolon < 0 || semicolon > constructor.BodyEnd)
 			return (-1, -1, "");
@@ -2063,7 +2063,7 @@ internal static class CSharpBuilder
 			// a constant's class body, which is not converted, stands after it as it is
 			Match after = constant.HasBody ? Regex.Match(unit.Text.Substring(TextScanner.IndexOfWord(unit.Text, constant.Name, type.HeaderEnd, true) + constant.Name.Length), @"^\s*(?:\([^;{]*?\))?\s*\{") : Match.Empty;
 			int open = after.Success ? unit.Text.IndexOf('{', TextScanner.IndexOfWord(unit.Text, constant.Name, type.HeaderEnd, true) + constant.Name.Length + after.Index) : -1;
-			int close = open < 0 ? -1 : Copyright_LorriVik_g261._g269(unit.Text, open, unit.Code);
+			int close = open < 0 ? -1 : Brackets.FindClosing(unit.Text, open, unit.Code);
 			if (close > open)
 				text.Append(unit.Text.Substring(open, close + 1 - open) + nl);
 		}
@@ -2310,7 +2310,7 @@ internal static class CSharpBuilder
 		{
 			while (genericEnds.Count > 0 && i > genericEnds.Peek())
 				genericEnds.Pop();
-			if (code[i] && text[i] == '<' && Copyright_LorriVik_g261.Copyright_LorriVik_g291(text, i) is int close && close > i)
+			if (code[i] && text[i] == '<' && Brackets.FindClosingAngle(text, i) is int close && close > i)
 				genericEnds.Push(close);
 			if (code[i] && Scanner.IsNameChar(text[i]) && !char.IsDigit(text[i]) && (i == 0 || !Scanner.IsNameChar(text[i - 1]) && text[i - 1] != '.'))
 			{
@@ -2333,7 +2333,7 @@ internal static class CSharpBuilder
 		int j = end;
 		if (j < text.Length && text[j] == '<')
 		{
-			int close = Copyright_LorriVik_g261.Copyright_LorriVik_g291(text, j);
+			int close = Brackets.FindClosingAngle(text, j);
 			if (close < 0)
 				return false;
 			j = close + 1;

@@ -264,7 +264,7 @@ internal static class ConversionBase
 		if (line == "else" || line == "do")
 			return true;
 		System.Text.RegularExpressions.Match header = System.Text.RegularExpressions.Regex.Match(line, @"^(if|else\s+if|for|foreach|while|lock|using)\s*\(");
-		return header.Success && Copyright_LorriVik_g261._g269(line, header.Length - 1) == line.Length - 1;
+		return header.Success && Brackets.FindClosing(line, header.Length - 1) == line.Length - 1;
 	}
 
 	private static bool IsCaseLabel(string line) => line.StartsWith("case ") || line.StartsWith("default:") || line.StartsWith("default ->") || line == "default";

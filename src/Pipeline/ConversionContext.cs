@@ -124,10 +124,10 @@ internal sealed class ConversionContext
 			return "String";
 		System.Text.RegularExpressions.Match creation = System.Text.RegularExpressions.Regex.Match(e, @"^new\s+([\w.]+\s*(?:<.*>)?)\s*(\(|\[)");
 		// a creation, not a chain of calls on one
-		if (creation.Success && (creation.Groups[2].Value == "[" || Copyright_LorriVik_g261._g269(e, creation.Length - 1) is int end && (end == e.Length - 1 || e.Substring(end + 1).TrimStart().StartsWith('{') && e[^1] == '}')))
+		if (creation.Success && (creation.Groups[2].Value == "[" || Brackets.FindClosing(e, creation.Length - 1) is int end && (end == e.Length - 1 || e.Substring(end + 1).TrimStart().StartsWith('{') && e[^1] == '}')))
 			return creation.Groups[2].Value == "(" ? creation.Groups[1].Value : creation.Groups[1].Value + "[]";
 		bool[] code = JavaParser.CodeMask(e);
-		int open = Copyright_LorriVik_g261._g274(e, e.Length - 1);
+		int open = Brackets.FindOpening(e, e.Length - 1);
 		if (e[^1] == ']')
 		{
 			int bracket = e.LastIndexOf('[');
@@ -142,7 +142,7 @@ internal sealed class ConversionContext
 		if (callee.StartsWith("(", StringComparison.Ordinal))
 		{
 			// a cast: the type it names
-			int close = Copyright_LorriVik_g261._g269(callee, 0);
+			int close = Brackets.FindClosing(callee, 0);
 			if (close > 0 && close < callee.Length - 1 && callee[close + 1] != '.')
 				return callee.Substring(1, close - 1).Trim();
 		}

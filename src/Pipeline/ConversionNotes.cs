@@ -124,7 +124,7 @@ internal static class ConversionNotes
 				found.Add((call.Index, ConversionCommentType.BaseClassFinalizer));
 			if (!Options.ConversionOptions.ConvertFinalParamsToCSharpInParams && Regex.IsMatch(member.Parameters, @"(^|,)\s*(@[\w.]+\s*)*final\s"))
 				found.Add((member.Start, ConversionCommentType.FinalParameter));
-			int close = Copyright_LorriVik_g261._g269(text, text.IndexOf('(', member.TypeStart), unit.Code);
+			int close = Brackets.FindClosing(text, text.IndexOf('(', member.TypeStart), unit.Code);
 			if (close > 0 && close < member.HeaderEnd && Regex.IsMatch(text.Substring(close + 1, member.HeaderEnd - close - 1), @"^\s*throws\b"))
 				found.Add((member.Start, ConversionCommentType.MethodThrowsClause));
 			// a 'super' bound, of a parameter's wildcard or of a type parameter, has no C# form
@@ -153,7 +153,7 @@ internal static class ConversionNotes
 			foreach (Match expression in switchExpression.Matches(body, start))
 			{
 				int open = body.IndexOf('{', expression.Index);
-				int close = open < 0 ? -1 : Copyright_LorriVik_g261._g269(text, open, unit.Code);
+				int close = open < 0 ? -1 : Brackets.FindClosing(text, open, unit.Code);
 				if (unit.Code[expression.Index] && close > 0 && Regex.IsMatch(text.Substring(open, close - open), @"->\s*\{|\byield\b"))
 					found.Add((expression.Index, ConversionCommentType.SwitchExpressionNotConverted));
 			}

@@ -235,7 +235,7 @@ internal static class ConstraintCorrection
 				names.Add(m.Groups[3].Success && m.Groups[2].Value == "extends" ? name + " extends " + m.Groups[3].Value : name);
 				return name;
 			});
-			int closeParen = Copyright_LorriVik_g261._g269(text, open, unit.Code);
+			int closeParen = Brackets.FindClosing(text, open, unit.Code);
 			if (closeParen < 0)
 				continue;
 			result.Remove(open + 1, closeParen - open - 1).Insert(open + 1, parameters);

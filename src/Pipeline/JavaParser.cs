@@ -281,7 +281,7 @@ internal static class JavaParser
 		/// <summary>The bracket that closes the one at open, or end when it is not closed before end.</summary>
 		private int Close(int open, int end)
 		{
-			int close = Copyright_LorriVik_g261._g269(text, open, code);
+			int close = Brackets.FindClosing(text, open, code);
 			return close >= 0 && close < end ? close : end;
 		}
 

@@ -168,7 +168,7 @@ internal static class PassConverter
 			if (type == "var" && equals >= 0 && !(colon >= 0 && colon < equals))
 				type = Regex.Match(statement.Substring(equals + 1).Trim(), @"^new\s+(.+)$") is { Success: true } creation ? creation.Groups[1].Value.Trim() : ConversionContext.Current.TypeOf(Whole().Substring(Whole().IndexOf('=') + 1));
 			// a var of an enhanced for takes the element type of what it loops over
-			else if (type == "var" && colon >= 0 && (equals < 0 || colon < equals) && statementStart > 0 && body[statementStart - 1] == '(' && Copyright_LorriVik_g261._g269(body, statementStart - 1, code) is int close && close > i - statement.Length + colon)
+			else if (type == "var" && colon >= 0 && (equals < 0 || colon < equals) && statementStart > 0 && body[statementStart - 1] == '(' && Brackets.FindClosing(body, statementStart - 1, code) is int close && close > i - statement.Length + colon)
 			{
 				string over = ConversionContext.Current.TypeOf(body.Substring(i - statement.Length + colon + 1, close - (i - statement.Length + colon + 1)));
 				type = over.EndsWith("[]") ? over[..^2].Trim() : over.EndsWith(">") && JavaParser.SplitTopLevel(over.Substring(over.IndexOf('<') + 1, over.Length - over.IndexOf('<') - 2), ',') is { Count: 1 } element ? element[0].Trim() : type;

@@ -133,7 +133,7 @@ internal static class PropertyConversion
 					break;
 				}
 				int open = text.IndexOf('(', use.Index);
-				int close = Copyright_LorriVik_g261._g269(text, open, unit.Code);
+				int close = Brackets.FindClosing(text, open, unit.Code);
 				if (close < 0)
 					break;
 				string arguments = text.Substring(open + 1, close - open - 1).Trim();

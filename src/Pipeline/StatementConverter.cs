@@ -57,7 +57,7 @@ internal static class StatementConverter
 			else if (Regex.IsMatch(t, @"^switch\s*\("))
 			{
 				header = BlockTypes.SwitchBlock;
-				SwitchContext.Push(Copyright_LorriVik_g261._g267(t, t.IndexOf('(')));
+				SwitchContext.Push(Brackets.GetContents(t, t.IndexOf('(')));
 			}
 
 			if (t == "{")
@@ -105,7 +105,7 @@ internal static class StatementConverter
 		bool[] code = JavaParser.CodeMask(body);
 		foreach (Match m in Regex.Matches(body, @"(?<![\w$.])[A-Za-z_$][\w$]*\s*:\s*(?:for|while)\s*\(").Reverse())
 		{
-			int close = code[m.Index] ? Copyright_LorriVik_g261._g269(body, m.Index + m.Length - 1, code) : -1;
+			int close = code[m.Index] ? Brackets.FindClosing(body, m.Index + m.Length - 1, code) : -1;
 			int start = close < 0 ? -1 : SkipWhiteSpace(body, close + 1);
 			int end = start < 0 || start >= body.Length || body[start] == '{' ? -1 : StatementEnd(body, code, start);
 			if (end < 0)
@@ -130,16 +130,16 @@ internal static class StatementConverter
 		if (start >= text.Length)
 			return -1;
 		if (text[start] == '{')
-			return Copyright_LorriVik_g261._g269(text, start, code);
+			return Brackets.FindClosing(text, start, code);
 		Match control = Regex.Match(text.Substring(start, System.Math.Min(20, text.Length - start)), @"^(?:(if|for|while|switch|synchronized)\s*\(|do\b)");
 		if (control.Success)
 		{
-			int close = control.Groups[1].Success ? Copyright_LorriVik_g261._g269(text, start + control.Length - 1, code) : start + 1;
+			int close = control.Groups[1].Success ? Brackets.FindClosing(text, start + control.Length - 1, code) : start + 1;
 			int end = close < 0 ? -1 : StatementEnd(text, code, close + 1);
 			if (end >= 0 && control.Groups[1].Value == "if" && Regex.Match(text.Substring(end + 1), @"^\s*else\b") is { Success: true } otherwise)
 				end = StatementEnd(text, code, end + 1 + otherwise.Length);
 			if (end >= 0 && !control.Groups[1].Success)
-				end = Regex.Match(text.Substring(end + 1), @"^\s*while\s*\(") is { Success: true } condition && Copyright_LorriVik_g261._g269(text, end + condition.Length, code) is int after && after > 0 ? text.IndexOf(';', after) : -1;
+				end = Regex.Match(text.Substring(end + 1), @"^\s*while\s*\(") is { Success: true } condition && Brackets.FindClosing(text, end + condition.Length, code) is int after && after > 0 ? text.IndexOf(';', after) : -1;
 			return end;
 		}
 		int depth = 0;
@@ -170,7 +170,7 @@ internal static class StatementConverter
 				continue;
 			bool assignment = i + 3 < line.Length && line[i + 3] == '=';
 			// the closing brackets of nested type arguments are no shift
-			if (!assignment && Copyright_LorriVik_g261._g292(line, i + 2) >= 0)
+			if (!assignment && Brackets.FindOpeningAngle(line, i + 2) >= 0)
 				continue;
 			string left = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, i, assignment ? OperationPrecedence.UnaryOps : OperationPrecedence.BitShiftsOrHigher).Trim();
 			// the end of the right operand (exclusive): the statement's end for an assignment
@@ -222,7 +222,7 @@ internal static class StatementConverter
 		bool[] code = JavaParser.CodeMask(line);
 		foreach (Match header in Regex.Matches(line, @"(?<![\w$.])for\s*\(").Reverse())
 		{
-			int close = code[header.Index] ? Copyright_LorriVik_g261._g269(line, header.Index + header.Length - 1, code) : -1;
+			int close = code[header.Index] ? Brackets.FindClosing(line, header.Index + header.Length - 1, code) : -1;
 			Match loop = close < 0 ? Match.Empty : Regex.Match(line.Substring(header.Index + header.Length, close - header.Index - header.Length), @"^\s*(?:final\s+)?([^;()]+?)\s+(\w+)\s*:(?!:)\s*([^;]+)$");
 			if (loop.Success)
 				line = line.Substring(0, header.Index) + Keywords.Foreach + " (" + loop.Groups[1].Value + " " + loop.Groups[2].Value + " in " + loop.Groups[3].Value.Trim() + ")" + line.Substring(close + 1);
@@ -270,7 +270,7 @@ internal static class StatementConverter
 			block.CheckSwitchOnEnum(ref enumLine);
 			string enumName = block.SwitchEnumTypeName;
 			if (block.SwitchOnEnumClass)
-				subject = Copyright_LorriVik_g261._g267(enumLine, enumLine.IndexOf('('));
+				subject = Brackets.GetContents(enumLine, enumLine.IndexOf('('));
 			// the switches within it first
 			List<string> inner = ConvertSwitches(lines.GetRange(i + 2, end - i - 2));
 			bool isExpression = header.Groups["prefix"].Value.Length > 0 || end + 1 < lines.Count && lines[end] == "};";

@@ -245,7 +245,7 @@ internal sealed class _g1473
 			open++;
 		if (open >= code.Length || code[open] != '(')
 			return false;
-		int close = Copyright_LorriVik_g261._g269(code, open);
+		int close = Brackets.FindClosing(code, open);
 		if (close < 0)
 			return false;
 		string inside = code.Substring(open + 1, close - open - 1);
@@ -331,13 +331,13 @@ internal sealed class _g1473
 	{
 		foreach (System.Text.RegularExpressions.Match loop in System.Text.RegularExpressions.Regex.Matches(code.Substring(0, position), @"\b(?:while|for)\s*\("))
 		{
-			int close = Copyright_LorriVik_g261._g269(code, loop.Index + loop.Length - 1);
+			int close = Brackets.FindClosing(code, loop.Index + loop.Length - 1);
 			if (close < 0 || close > position || !System.Text.RegularExpressions.Regex.IsMatch(code.Substring(loop.Index, close - loop.Index), @"(?<![\w$.])" + System.Text.RegularExpressions.Regex.Escape(receiver) + @"\s*\.\s*(?:hasNext|MoveNext)\s*\("))
 				continue;
 			int start = close + 1;
 			while (start < code.Length && char.IsWhiteSpace(code[start]))
 				start++;
-			int end = start < code.Length && code[start] == '{' ? Copyright_LorriVik_g261._g269(code, start) : code.IndexOf(';', start);
+			int end = start < code.Length && code[start] == '{' ? Brackets.FindClosing(code, start) : code.IndexOf(';', start);
 			if (end > position)
 				return true;
 		}
@@ -352,7 +352,7 @@ internal sealed class _g1473
 		receiver = System.Text.RegularExpressions.Regex.Replace(receiver, @"^(?:[^()]*?[-=]>)?\s*(?:[!~+-]+\s*)?", "");
 		if (receiver.StartsWith('('))
 		{
-			int close = Copyright_LorriVik_g261._g269(receiver, 0);
+			int close = Brackets.FindClosing(receiver, 0);
 			if (close > 0 && close < receiver.Length - 1 && receiver[close + 1] != '.')
 				receiver = receiver.Substring(close + 1).Trim();
 		}

@@ -4,7 +4,7 @@ using System;
 /// Bracket matching outside string and char literals. Each search gives -1 when there is no match
 /// or the index given is not a bracket.
 /// </summary>
-internal static class Copyright_LorriVik_g261
+internal static class Brackets
 {
 	/// <summary>The characters that may stand inside a generic type argument list.</summary>
 	private const string GenericListChars = " \t\r\n.,?[]&$_";
@@ -13,26 +13,26 @@ internal static class Copyright_LorriVik_g261
 	private static bool IsClose(char c) => c == ')' || c == ']' || c == '}';
 
 	/// <summary>The text between the two brackets, as it stands.</summary>
-	public static string Copyright_LorriVik_g266(string text, int openIndex, int closeIndex) => text.Substring(openIndex + 1, closeIndex - openIndex - 1);
+	public static string GetTextBetween(string text, int openIndex, int closeIndex) => text.Substring(openIndex + 1, closeIndex - openIndex - 1);
 
 	/// <summary>The text between the bracket at openIndex ('(', '[', '{' or a generic '&lt;') and its partner, trimmed; "" without a partner.</summary>
-	public static string _g267(string text, int openIndex)
+	public static string GetContents(string text, int openIndex)
 	{
 		if (openIndex < 0 || openIndex >= text.Length)
 			return "";
-		int close = text[openIndex] == '<' ? Copyright_LorriVik_g291(text, openIndex) : _g269(text, openIndex);
-		return close < 0 ? "" : _g267(text, openIndex, close);
+		int close = text[openIndex] == '<' ? FindClosingAngle(text, openIndex) : FindClosing(text, openIndex);
+		return close < 0 ? "" : GetContents(text, openIndex, close);
 	}
 
 	/// <summary>The text between the two indexes, trimmed.</summary>
-	public static string _g267(string text, int openIndex, int closeIndex) => Copyright_LorriVik_g266(text, openIndex, closeIndex).Trim();
+	public static string GetContents(string text, int openIndex, int closeIndex) => GetTextBetween(text, openIndex, closeIndex).Trim();
 
 	/// <summary>
 	/// The bracket that closes the '(', '[', '{' or '&lt;' at openIndex, counting only the code characters
 	/// of the text (its code mask where none is given), or -1. Angle brackets count only themselves and
 	/// end at ';', '{' or '}'; the others count all three kinds.
 	/// </summary>
-	public static int _g269(string text, int openIndex, bool[] code = null)
+	public static int FindClosing(string text, int openIndex, bool[] code = null)
 	{
 		if (openIndex < 0 || openIndex >= text.Length || !IsOpen(text[openIndex]) && text[openIndex] != '<')
 			return -1;
@@ -62,7 +62,7 @@ internal static class Copyright_LorriVik_g261
 	}
 
 	/// <summary>The bracket that opens the ')', ']' or '}' at closeIndex.</summary>
-	public static int _g274(string text, int closeIndex)
+	public static int FindOpening(string text, int closeIndex)
 	{
 		if (closeIndex < 0 || closeIndex >= text.Length || !IsClose(text[closeIndex]))
 			return -1;
@@ -85,12 +85,12 @@ internal static class Copyright_LorriVik_g261
 	/// The start of the run of adjacent bracket groups that ends at closeIndex: "a[1][2]" gives the
 	/// first '[', "f(a)(b)" the '(' after f. With one group it is the group's opening bracket.
 	/// </summary>
-	public static int _g279(string text, int closeIndex)
+	public static int FindAdjacentGroupsStart(string text, int closeIndex)
 	{
-		int open = _g274(text, closeIndex);
+		int open = FindOpening(text, closeIndex);
 		while (open > 0 && (text[open - 1] == ']' || text[open - 1] == ')'))
 		{
-			int previous = _g274(text, open - 1);
+			int previous = FindOpening(text, open - 1);
 			if (previous < 0)
 				break;
 			open = previous;
@@ -99,13 +99,13 @@ internal static class Copyright_LorriVik_g261
 	}
 
 	/// <summary>True when index lies inside a pair of brackets of that kind.</summary>
-	public static bool _g280(string text, int index, BracketType kind)
+	public static bool IsInside(string text, int index, BracketType kind)
 	{
 		bool[] inside = TextScanner.LiteralMask(text);
 		if (kind == BracketType.Angle)
 		{
 			for (int i = Math.Min(index, text.Length) - 1; i >= 0; i--)
-				if (text[i] == '<' && !inside[i] && Copyright_LorriVik_g291(text, i) >= index)
+				if (text[i] == '<' && !inside[i] && FindClosingAngle(text, i) >= index)
 					return true;
 			return false;
 		}
@@ -114,7 +114,7 @@ internal static class Copyright_LorriVik_g261
 		{
 			if (text[i] == open && !inside[i])
 			{
-				int close = _g269(text, i);
+				int close = FindClosing(text, i);
 				if (close < 0 || close >= index)
 					return true;
 			}
@@ -123,12 +123,12 @@ internal static class Copyright_LorriVik_g261
 	}
 
 	/// <summary>The closing index of the last group in the run of adjacent bracket groups that starts at openIndex.</summary>
-	public static int _g289(string text, int openIndex)
+	public static int FindAdjacentGroupsEnd(string text, int openIndex)
 	{
-		int close = _g269(text, openIndex);
+		int close = FindClosing(text, openIndex);
 		while (close >= 0 && close + 1 < text.Length && (text[close + 1] == '(' || text[close + 1] == '['))
 		{
-			int next = _g269(text, close + 1);
+			int next = FindClosing(text, close + 1);
 			if (next < 0)
 				break;
 			close = next;
@@ -137,7 +137,7 @@ internal static class Copyright_LorriVik_g261
 	}
 
 	/// <summary>The '&gt;' that closes the generic list opening at openIndex, or -1 when that '&lt;' is an operator.</summary>
-	public static int Copyright_LorriVik_g291(string text, int openIndex)
+	public static int FindClosingAngle(string text, int openIndex)
 	{
 		if (openIndex < 0 || openIndex >= text.Length || text[openIndex] != '<')
 			return -1;
@@ -161,7 +161,7 @@ internal static class Copyright_LorriVik_g261
 	}
 
 	/// <summary>The '&lt;' that opens the generic list closing at closeIndex, or -1 when that '&gt;' is an operator.</summary>
-	public static int _g292(string text, int closeIndex)
+	public static int FindOpeningAngle(string text, int closeIndex)
 	{
 		if (closeIndex < 0 || closeIndex >= text.Length || text[closeIndex] != '>' || (closeIndex > 0 && text[closeIndex - 1] == '-'))
 			return -1;
@@ -191,10 +191,10 @@ internal static class Copyright_LorriVik_g261
 			return -1;
 		return text[index] switch
 		{
-			'<' => Copyright_LorriVik_g291(text, index),
-			'>' => _g292(text, index),
-			')' or ']' or '}' => _g274(text, index),
-			_ => _g269(text, index)
+			'<' => FindClosingAngle(text, index),
+			'>' => FindOpeningAngle(text, index),
+			')' or ']' or '}' => FindOpening(text, index),
+			_ => FindClosing(text, index)
 		};
 	}
 
