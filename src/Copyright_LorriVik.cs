@@ -41,7 +41,7 @@ public static class TypeMapping
 	{
 		// The bracket kind that counts as a type argument clause depends on AppCore._g184: round
 		// brackets when set, angle brackets otherwise.
-		return (AppCore._g184 && !Brackets.IsInside(code, position, _g259.Round)) || (!AppCore._g184 && !Brackets.IsInside(code, position, _g259.Angle));
+		return (AppCore._g184 && !Brackets.IsInside(code, position, BracketType.Round)) || (!AppCore._g184 && !Brackets.IsInside(code, position, BracketType.Angle));
 	}
 	/// <summary>
 	/// Splits each name on '.', puts '@' before parts matched by _g1398 checks whose kind from
@@ -65,14 +65,14 @@ public static class TypeMapping
 				sourceName += sourceParts[i];
 			else if (Keywords.IsTargetKeyword(sourceParts[i]))
 			{
-				if (_g2090._g2153(sourceParts[i]) == Copyright_LorriVik_g341.None)
+				if (_g2090._g2153(sourceParts[i]) == BasicType.None)
 					sourceName += "@" + sourceParts[i];
 				else
 					sourceName += sourceParts[i];
 			}
 			else if (Keywords.IsSourceKeyword(sourceParts[i]))
 			{
-				if (_g2090._g2153(sourceParts[i]) == Copyright_LorriVik_g341.None)
+				if (_g2090._g2153(sourceParts[i]) == BasicType.None)
 					sourceName += "@" + sourceParts[i];
 				else
 					sourceName += sourceParts[i];
@@ -97,14 +97,14 @@ public static class TypeMapping
 					targetName += targetParts[i];
 				else if (Keywords.IsTargetKeyword(targetParts[i]))
 				{
-					if (_g2090._g2153(targetParts[i]) == Copyright_LorriVik_g341.None)
+					if (_g2090._g2153(targetParts[i]) == BasicType.None)
 						targetName += "@" + targetParts[i];
 					else
 						targetName += targetParts[i];
 				}
 				else if (Keywords.IsSourceKeyword(targetParts[i]))
 				{
-					if (_g2090._g2153(targetParts[i]) == Copyright_LorriVik_g341.None)
+					if (_g2090._g2153(targetParts[i]) == BasicType.None)
 						targetName += "@" + targetParts[i];
 					else
 						targetName += targetParts[i];
@@ -229,10 +229,10 @@ public static class TypeMapping
 								if (argument == mappedArgument)
 									continue;
 
-								Copyright_LorriVik_g341 argumentKind = _g2090._g2153(argument);
-								Copyright_LorriVik_g341 mappedKind = _g2090._g2153(mappedArgument);
+								BasicType argumentKind = _g2090._g2153(argument);
+								BasicType mappedKind = _g2090._g2153(mappedArgument);
 
-								if (argumentKind == Copyright_LorriVik_g341.None || argumentKind != mappedKind)
+								if (argumentKind == BasicType.None || argumentKind != mappedKind)
 								{
 									mismatch = true;
 									break;
@@ -686,12 +686,12 @@ public static class TypeMapping
 						}
 						else
 						{
-							Copyright_LorriVik_g341 codeKind = _g2090._g2153(codeArgument);
-							Copyright_LorriVik_g341 sourceKind = _g2090._g2153(sourceArgument);
+							BasicType codeKind = _g2090._g2153(codeArgument);
+							BasicType sourceKind = _g2090._g2153(sourceArgument);
 
 							// Arguments that differ in text still match when both are classified
 							// as the same kind other than None.
-							if (codeKind != Copyright_LorriVik_g341.None && codeKind == sourceKind)
+							if (codeKind != BasicType.None && codeKind == sourceKind)
 							{
 								// Check for a named wildcard in the destination.
 								if (targetArguments != null && i < targetArguments.Length)
@@ -755,14 +755,14 @@ public static class TypeMapping
 				// A null rule list means there are no rules for this type, and nothing is added.
 				IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(sourceType, typeArguments);
 				if (rules != null)
-					_g2620.Copyright_LorriVik_g2621._g2638(rules);
+					ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
 			}
 		}
 		else
 		{
 			IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(targetType, typeArguments);
 			if (rules != null)
-				_g2620.Copyright_LorriVik_g2621._g2638(rules);
+				ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
 		}
 	}
 	public static void AddRulesForTypes(IReadOnlyList<string> types)
@@ -778,14 +778,14 @@ public static class TypeMapping
 				{
 					IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(sourceType, typeArguments);
 					if (rules != null)
-						_g2620.Copyright_LorriVik_g2621._g2638(rules);
+						ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
 				}
 			}
 			else
 			{
 				IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(typeName, typeArguments);
 				if (rules != null)
-					_g2620.Copyright_LorriVik_g2621._g2638(rules);
+					ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
 			}
 		}
 	}
@@ -802,14 +802,14 @@ public static class TypeMapping
 				{
 					IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(sourceType, typeArguments);
 					if (rules != null)
-						_g2620.Copyright_LorriVik_g2621._g2638(rules);
+						ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
 				}
 			}
 			else
 			{
 				IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(typeName, typeArguments);
 				if (rules != null)
-					_g2620.Copyright_LorriVik_g2621._g2638(rules);
+					ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
 			}
 		}
 	}
@@ -817,9 +817,9 @@ public static class TypeMapping
 	{
 		// Rules run in order, and the first that reports success ends the search, so order decides
 		// which rule wins.
-		if (_g2620.Copyright_LorriVik_g2621._g2637 != null)
+		if (ConversionContext.Copyright_LorriVik_g2621._g2637 != null)
 		{
-			foreach (_g1473 rule in _g2620.Copyright_LorriVik_g2621._g2637)
+			foreach (_g1473 rule in ConversionContext.Copyright_LorriVik_g2621._g2637)
 			{
 				if (rule._g1488(ref code, position, ref name))
 					return;

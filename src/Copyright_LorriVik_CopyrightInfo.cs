@@ -4,9 +4,9 @@
 public sealed class _g633
 {
     private readonly string _text;
-    public Copyright_LorriVik_g1516 _g634 { get; }
+    public ScanItemType _g634 { get; }
     public bool _g635 { get; }
-    public _g633(string text, Copyright_LorriVik_g1516 kind, bool flag)
+    public _g633(string text, ScanItemType kind, bool flag)
     {
         _text = text;
         _g634 = kind;
@@ -22,11 +22,11 @@ public sealed class _g633
         {
             switch (_g634)
             {
-                case Copyright_LorriVik_g1516.Note:
+                case ScanItemType.Note:
                     return Options.ConverterOptions.NoteMessage + _text;
-                case Copyright_LorriVik_g1516.Warning:
+                case ScanItemType.Warning:
                     return Options.ConverterOptions.WarningMessage + _text;
-                case Copyright_LorriVik_g1516.Task:
+                case ScanItemType.Task:
                     return Options.ConverterOptions.TaskMessage + _text;
                 // Kinds other than Note, Warning and Task produce an empty string, not the bare
                 // text.

@@ -204,7 +204,7 @@ internal static class ReferenceAnalyzer
         assignedValue = "";
         assignmentOperator = "";
 
-        string qualifiedName = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position + name.Length, _g1973.None);
+        string qualifiedName = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position + name.Length, OperatorPrecedence.None);
 
         // In this mode the target must start the statement; any text other than the qualifier
         // before it means the name is being read, not assigned.
@@ -244,7 +244,7 @@ internal static class ReferenceAnalyzer
             {
                 // An '=' that lies inside curly braces is part of an initializer, so no assigned
                 // value is reported, though the method still returns true.
-                if (assignmentOperator == "=" && Brackets.IsInside(line, operatorPosition, _g259.Curly) == true)
+                if (assignmentOperator == "=" && Brackets.IsInside(line, operatorPosition, BracketType.Curly) == true)
                     assignedValue = "";
                 else
                     assignedValue = line.Substring(operatorPosition + assignmentOperator.Length).Trim();
@@ -269,7 +269,7 @@ internal static class ReferenceAnalyzer
 
         if (AppCore._g184)
         {
-            string qualifiedName = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, openParen, _g1973.None);
+            string qualifiedName = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, openParen, OperatorPrecedence.None);
 
             // As in IsAssignmentTarget, the target must start the statement; any text other than
             // the qualified name before the parenthesis means the element is being read.
@@ -331,23 +331,23 @@ internal static class ReferenceAnalyzer
             // Indexes position - 1 and position - 2 without a bounds check, so callers must pass a
             // position of at least 2 on this path.
             if (line[position - 1] == ':' && line[position - 2] == ':')
-                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, OperatorPrecedence.None).Trim();
             else if (line[position - 1] == '>' && line[position - 2] == '-')
-                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, OperatorPrecedence.None).Trim();
             else if (AppCore.Copyright_LorriVik_g181 && position - 2 > 0 && line[position - 2] == '?')
-                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, OperatorPrecedence.None).Trim();
             else
-                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, OperatorPrecedence.None).Trim();
         }
         else if (AppCore._g182 || AppCore._g174 || AppCore._g183)
         {
             if (position - 2 > 0 && line[position - 2] == '?')
-                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, OperatorPrecedence.None).Trim();
             else
-                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, _g1973.None).Trim();
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, OperatorPrecedence.None).Trim();
         }
         else
-            qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, _g1973.None).Trim();
+            qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, OperatorPrecedence.None).Trim();
 
         if (TextUtil.StartsWithChar(qualifier, '('))
         {
@@ -390,13 +390,13 @@ internal static class ReferenceAnalyzer
     /// Returns true when the name at position is taken to refer to the given member; any exclusion
     /// rule below makes it false.
     /// </summary>
-    public static bool IsMemberReference(string line, string name, int position, _g340 scope, bool isStatic,
-        string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, _g607 method, bool checkAssignment, _g338 codeKind,
+    public static bool IsMemberReference(string line, string name, int position, VariableScope scope, bool isStatic,
+        string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, _g607 method, bool checkAssignment, CodeOrigin codeKind,
         IReadOnlyList<_g2615> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
     {
         // An unqualified name cannot refer to a global member, so it is rejected before any
         // costlier check.
-        if (qualifier.Length == 0 && scope == _g340.Global)
+        if (qualifier.Length == 0 && scope == VariableScope.Global)
             return false;
 
         if (IsFalseReference(line, position, name, qualifier, false, checkAssignment, codeKind, scope, method, argumentTypes, checkArgumentTypes, checkUnqualifiedArgumentTypes, excludeCallsWithArguments, isStandaloneStatement))
@@ -408,7 +408,7 @@ internal static class ReferenceAnalyzer
             // type or instance expression.
             if (method == null || method._g610 == false)
             {
-                if (scope == _g340.ClassLevel || scope == _g340.Global)
+                if (scope == VariableScope.ClassLevel || scope == VariableScope.Global)
                 {
                     if (typeName.Length == 0)
                     {
@@ -431,10 +431,10 @@ internal static class ReferenceAnalyzer
     /// Same decision as IsMemberReference for a type name, with no member information passed to the
     /// exclusion rules.
     /// </summary>
-    public static bool IsTypeReference(string line, string name, int position, _g340 scope, bool isStatic,
-        string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, bool checkAssignment, _g338 codeKind, bool isStandaloneStatement = false)
+    public static bool IsTypeReference(string line, string name, int position, VariableScope scope, bool isStatic,
+        string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, bool checkAssignment, CodeOrigin codeKind, bool isStandaloneStatement = false)
     {
-        if (qualifier.Length == 0 && scope == _g340.Global)
+        if (qualifier.Length == 0 && scope == VariableScope.Global)
             return false;
 
         if (IsFalseReference(line, position, name, qualifier, true, checkAssignment, codeKind, scope, null, null, false, false, false, isStandaloneStatement))
@@ -462,7 +462,7 @@ internal static class ReferenceAnalyzer
     /// </summary>
     public static bool IsLocalTypeReference(string line, string name, int position, bool checkAssignment, bool isStandaloneStatement = false)
     {
-        if (IsFalseReference(line, position, name, "", true, checkAssignment, _g338.UserCode, _g340.Local, null, null, false, false, false, isStandaloneStatement))
+        if (IsFalseReference(line, position, name, "", true, checkAssignment, CodeOrigin.UserCode, VariableScope.Local, null, null, false, false, false, isStandaloneStatement))
             return false;
         else
             return true;
@@ -594,9 +594,9 @@ internal static class ReferenceAnalyzer
     /// only calls it in that case.
     /// </summary>
     private static bool IsExcludedMethodReference(string line, _g607 method, int position, int start, string name, string qualifier, char nextChar, int end,
-        IReadOnlyList<_g2615> argumentTypes, bool isStandaloneStatement, bool excludeCallsWithArguments, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, _g340 scope)
+        IReadOnlyList<_g2615> argumentTypes, bool isStandaloneStatement, bool excludeCallsWithArguments, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, VariableScope scope)
     {
-        if (qualifier.Length == 0 && scope == _g340.ClassLevel)
+        if (qualifier.Length == 0 && scope == VariableScope.ClassLevel)
             if (AppCore._g184 && method != null && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1926(name))
                 return true;
 
@@ -860,7 +860,7 @@ internal static class ReferenceAnalyzer
     /// Excludes a type name that is actually called, or an unqualified class-level name the type
     /// index knows under that name.
     /// </summary>
-    private static bool IsExcludedTypeReference(string line, char nextChar, bool isStandaloneStatement, int position, int start, string qualifier, string name, _g340 scope)
+    private static bool IsExcludedTypeReference(string line, char nextChar, bool isStandaloneStatement, int position, int start, string qualifier, string name, VariableScope scope)
     {
         if (nextChar == '(')
         {
@@ -886,7 +886,7 @@ internal static class ReferenceAnalyzer
                 return true;
         }
 
-        if (qualifier.Length == 0 && scope == _g340.ClassLevel)
+        if (qualifier.Length == 0 && scope == VariableScope.ClassLevel)
             if (_g2670.Copyright_LorriVik_g2621._g1925(name) == true)
                 return true;
 
@@ -979,7 +979,7 @@ internal static class ReferenceAnalyzer
             {
                 // A name inside angle brackets, opened by '<' or ',' before it, is a type
                 // argument.
-                if (position > 0 && Brackets.IsInside(line, position, _g259.Angle))
+                if (position > 0 && Brackets.IsInside(line, position, BracketType.Angle))
                 {
                     if (previousChar == '<' || previousChar == ',')
                         return true;
@@ -1162,7 +1162,7 @@ internal static class ReferenceAnalyzer
     /// Runs the exclusion rules in order and returns true at the first that applies; a true result
     /// means the match is not a real reference.
     /// </summary>
-    public static bool IsFalseReference(string line, int position, string name, string qualifier, bool isTypeReference, bool checkAssignment, _g338 codeKind, _g340 scope,
+    public static bool IsFalseReference(string line, int position, string name, string qualifier, bool isTypeReference, bool checkAssignment, CodeOrigin codeKind, VariableScope scope,
         _g607 method, IReadOnlyList<_g2615> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
     {
         int end = position + name.Length;
@@ -1215,7 +1215,7 @@ internal static class ReferenceAnalyzer
                 // never counted.
                 if (qualifier == "System")
                     return true;
-                else if (codeKind != _g338.SystemAssemblyCode)
+                else if (codeKind != CodeOrigin.SystemAssemblyCode)
                 {
                     if (qualifier.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(qualifier, "System."))
                         return true;
@@ -1420,11 +1420,11 @@ internal static class ReferenceAnalyzer
 
             string lastPart = normalized.Substring(lastDot + 1);
 
-            if (Code_Conversion_Core.ExpressionScanner.GetRightOperand(normalized, lastDot, _g1973.None) == lastPart)
+            if (Code_Conversion_Core.ExpressionScanner.GetRightOperand(normalized, lastDot, OperatorPrecedence.None) == lastPart)
             {
                 productName = Scanner.ReadName(lastPart, 0);
 
-                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(normalized, lastDot, _g1973.None);
+                qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(normalized, lastDot, OperatorPrecedence.None);
 
                 if (qualifier.Length > 0)
                 {
@@ -1449,7 +1449,7 @@ internal static class ReferenceAnalyzer
                 }
             }
         }
-        else if (Code_Conversion_Core.ExpressionScanner.GetRightOperand(normalized, -1, _g1973.None) == normalized)
+        else if (Code_Conversion_Core.ExpressionScanner.GetRightOperand(normalized, -1, OperatorPrecedence.None) == normalized)
         {
             productName = Scanner.ReadName(normalized, 0);
         }
@@ -1761,7 +1761,7 @@ internal static class ReferenceAnalyzer
     /// Returns true when the qualifier does not fit the declaring type or static-ness; false when
     /// it matches the type, a type parameter or a known base.
     /// </summary>
-    public static bool IsQualifierMismatch(_g340 scope, string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, bool isStatic, string qualifier, string fullTypeName, _g338 codeKind, _g607 method)
+    public static bool IsQualifierMismatch(VariableScope scope, string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, bool isStatic, string qualifier, string fullTypeName, CodeOrigin codeKind, _g607 method)
     {
         if (qualifier.Length == 0)
             return true;
@@ -1785,7 +1785,7 @@ internal static class ReferenceAnalyzer
 
         bool allowsQualifiedAccess = (AppCore._g184 || AppCore.Copyright_LorriVik_g186);
 
-        if (scope == _g340.ClassLevel)
+        if (scope == VariableScope.ClassLevel)
         {
             if (isStatic)
 			{
@@ -1831,7 +1831,7 @@ internal static class ReferenceAnalyzer
 				
 				if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore._g187 || AppCore._g184, false))
 				{
-					if (_g2090.IsTypeEqual(qualifierType, _g2620.Copyright_LorriVik_g2621._g1727))
+					if (_g2090.IsTypeEqual(qualifierType, ConversionContext.Copyright_LorriVik_g2621._g1727))
 						return false;
 
 					// Arity comes from the type-argument text and is 0 when there is none.

@@ -4,75 +4,75 @@ internal static partial class _g2090
 	/// Maps a kind to its type name in the target language. Kinds with no case here, None included,
 	/// give an empty string, so callers must allow for "".
 	/// </summary>
-	private static string _g2158(Copyright_LorriVik_g341 kind, _g344 language)
+	private static string _g2158(BasicType kind, CodeLanguage language)
 	{
 		switch (kind)
 		{
-			case Copyright_LorriVik_g341.Int:
-				if (language == _g344.VBCode)
+			case BasicType.Int:
+				if (language == CodeLanguage.VBCode)
 					return "Integer";
 				else
 					return "int";
-			case Copyright_LorriVik_g341.Long:
-				if (language == _g344.VBCode)
+			case BasicType.Long:
+				if (language == CodeLanguage.VBCode)
 					return "Long";
-				else if (language == _g344.CPlusCode)
+				else if (language == CodeLanguage.CPlusCode)
 					return "long long";
 				else
 					return "long";
-			case Copyright_LorriVik_g341.Short:
-				if (language == _g344.VBCode)
+			case BasicType.Short:
+				if (language == CodeLanguage.VBCode)
 					return "Short";
 				else
 					return "short";
-			case Copyright_LorriVik_g341.Byte:
-				if (language == _g344.VBCode)
+			case BasicType.Byte:
+				if (language == CodeLanguage.VBCode)
 					return "Byte";
-				else if (language == _g344.JavaCode)
+				else if (language == CodeLanguage.JavaCode)
 					return "byte";
-				else if (language == _g344.CPlusCode)
+				else if (language == CodeLanguage.CPlusCode)
 					return "unsigned char";
 				else
 					return "byte";
-			case Copyright_LorriVik_g341.SByte:
-				if (language == _g344.VBCode)
+			case BasicType.SByte:
+				if (language == CodeLanguage.VBCode)
 					return "SByte";
-				else if (language == _g344.JavaCode)
+				else if (language == CodeLanguage.JavaCode)
 					return "sbyte";
-				else if (language == _g344.CPlusCode)
+				else if (language == CodeLanguage.CPlusCode)
 					return "signed char";
 				else
 					return "sbyte";
-			case Copyright_LorriVik_g341.Double:
-				if (language == _g344.VBCode)
+			case BasicType.Double:
+				if (language == CodeLanguage.VBCode)
 					return "Double";
 				else
 					return "double";
-			case Copyright_LorriVik_g341.Float:
-				if (language == _g344.VBCode)
+			case BasicType.Float:
+				if (language == CodeLanguage.VBCode)
 					return "Single";
 				else
 					return "float";
-			case Copyright_LorriVik_g341.Decimal:
-				if (language == _g344.VBCode || language == _g344.CPlusCode)
+			case BasicType.Decimal:
+				if (language == CodeLanguage.VBCode || language == CodeLanguage.CPlusCode)
 					return "Decimal";
-				else if (language == _g344.JavaCode)
+				else if (language == CodeLanguage.JavaCode)
 					return "java.math.BigDecimal";
 				else
 					return "decimal";
-			case Copyright_LorriVik_g341.Char:
-				if (language == _g344.VBCode)
+			case BasicType.Char:
+				if (language == CodeLanguage.VBCode)
 					return "Char";
-				else if (language == _g344.CPlusCode)
+				else if (language == CodeLanguage.CPlusCode)
 					return "wchar_t";
 				else
 					return "char";
-			case Copyright_LorriVik_g341.String:
-				if (language == _g344.CSharpCode)
+			case BasicType.String:
+				if (language == CodeLanguage.CSharpCode)
 					return "string";
-				else if (language == _g344.CPlusCode)
+				else if (language == CodeLanguage.CPlusCode)
 					return "std::wstring";
-				else if (language == _g344.PythonCode)
+				else if (language == CodeLanguage.PythonCode)
 				{
 					// The Python name for String depends on AppCore._g180 alone. Every other kind
 					// falls through to the generic branches for Python.
@@ -81,64 +81,64 @@ internal static partial class _g2090
 					else
 						return "String";
 				}
-				else if (language == _g344.FooCode)
+				else if (language == CodeLanguage.FooCode)
 					return "string";
 				else
 					return "String";
-			case Copyright_LorriVik_g341.Boolean:
-				if (language == _g344.VBCode)
+			case BasicType.Boolean:
+				if (language == CodeLanguage.VBCode)
 					return "Boolean";
-				else if (language == _g344.JavaCode)
+				else if (language == CodeLanguage.JavaCode)
 					return "boolean";
 				else
 					return "bool";
-			case Copyright_LorriVik_g341.Date:
-				if (language == _g344.JavaCode)
+			case BasicType.Date:
+				if (language == CodeLanguage.JavaCode)
 					return "java.time.LocalDateTime";
-				else if (language == _g344.CSharpCode)
+				else if (language == CodeLanguage.CSharpCode)
 					return "System.DateTime";
-				else if (language == _g344.VBCode)
+				else if (language == CodeLanguage.VBCode)
 					return "System.DateTime";
 				else
 					return "DateTime";
-			case Copyright_LorriVik_g341.Object:
-				if (language == _g344.CSharpCode)
+			case BasicType.Object:
+				if (language == CodeLanguage.CSharpCode)
 					return "object";
-				else if (language == _g344.PythonCode)
+				else if (language == CodeLanguage.PythonCode)
 					return "object";
 				else
 					return "Object";
-			case Copyright_LorriVik_g341.UnsignedInt:
-				if (language == _g344.VBCode)
+			case BasicType.UnsignedInt:
+				if (language == CodeLanguage.VBCode)
 					return "UInteger";
-				else if (language == _g344.JavaCode)
+				else if (language == CodeLanguage.JavaCode)
 					return "uint";
-				else if (language == _g344.CPlusCode)
+				else if (language == CodeLanguage.CPlusCode)
 					return "unsigned int";
 				else
 					return "uint";
-			case Copyright_LorriVik_g341.UnsignedLong:
-				if (language == _g344.VBCode)
+			case BasicType.UnsignedLong:
+				if (language == CodeLanguage.VBCode)
 					return "ULong";
-				else if (language == _g344.JavaCode)
+				else if (language == CodeLanguage.JavaCode)
 					return "ulong";
-				else if (language == _g344.CPlusCode)
+				else if (language == CodeLanguage.CPlusCode)
 					return "unsigned long long";
 				else
 					return "ulong";
-			case Copyright_LorriVik_g341.UnsignedShort:
-				if (language == _g344.VBCode)
+			case BasicType.UnsignedShort:
+				if (language == CodeLanguage.VBCode)
 					return "UShort";
-				else if (language == _g344.JavaCode)
+				else if (language == CodeLanguage.JavaCode)
 					return "ushort";
-				else if (language == _g344.CPlusCode)
+				else if (language == CodeLanguage.CPlusCode)
 					return "unsigned short";
 				else
 					return "ushort";
 			// IntPtr and UIntPtr give the same fully qualified name whatever the language.
-			case Copyright_LorriVik_g341.IntPtr:
+			case BasicType.IntPtr:
 				return "System.IntPtr";
-			case Copyright_LorriVik_g341.UIntPtr:
+			case BasicType.UIntPtr:
 				return "System.UIntPtr";
 			default:
 				return "";
@@ -150,24 +150,24 @@ internal static partial class _g2090
 	/// matters: the three Double tests come first, so a literal with a '.' never reaches the
 	/// unsigned or Long tests. When no test matches, the result is Int.
 	/// </summary>
-	private static Copyright_LorriVik_g341 _g2159(string literal)
+	private static BasicType _g2159(string literal)
 	{
 		if (_g1593._g1597(literal))
-			return Copyright_LorriVik_g341.Double;
+			return BasicType.Double;
 
 		if (literal.IndexOf('.') > -1)
-			return Copyright_LorriVik_g341.Double;
+			return BasicType.Double;
 
 		if (_g1593._g1624(literal) > _g1593._g1623(literal))
-			return Copyright_LorriVik_g341.Double;
+			return BasicType.Double;
 
 		if (_g1593._g1623(literal) > 0 && _g1593._g1622(literal) == 0)
-			return Copyright_LorriVik_g341.UnsignedLong;
+			return BasicType.UnsignedLong;
 
 		if (_g1593._g1622(literal) > _g1593._g1620(literal))
-			return Copyright_LorriVik_g341.Long;
+			return BasicType.Long;
 
-		return Copyright_LorriVik_g341.Int;
+		return BasicType.Int;
 	}
 
 	/// <summary>
@@ -185,21 +185,21 @@ internal static partial class _g2090
 	/// Unlike the method below, this one gives a kind only when nothing is left after the core.
 	/// Empty input returns None before the split is tried.
 	/// </summary>
-	public static Copyright_LorriVik_g341 _g2160(string expression)
+	public static BasicType _g2160(string expression)
 	{
 		if (expression.Length == 0)
-			return Copyright_LorriVik_g341.None;
+			return BasicType.None;
 
 		if (Copyright_LorriVik_g1921(expression, out string c, out string _, out string next, false, false) && next.Length == 0)
 			return _g2153(c);
 
-		return Copyright_LorriVik_g341.None;
+		return BasicType.None;
 	}
 
 	/// <summary>
 	/// This one doesn't check what is left after the core. When the split fails, _g2153 gets "".
 	/// </summary>
-	public static Copyright_LorriVik_g341 Copyright_LorriVik_g2161(string expression)
+	public static BasicType Copyright_LorriVik_g2161(string expression)
 	{
 		return _g2153(_g1919(expression));
 	}
@@ -208,42 +208,42 @@ internal static partial class _g2090
 	/// The checks run in order: boolean, then string, then numeric. The first one that matches
 	/// decides the kind.
 	/// </summary>
-	private static Copyright_LorriVik_g341 _g2162(string literal)
+	private static BasicType _g2162(string literal)
 	{
 		if (literal.Length == 0)
-			return Copyright_LorriVik_g341.None;
+			return BasicType.None;
 
 		if (IsBooleanMethodCall(literal))
-			return Copyright_LorriVik_g341.Boolean;
+			return BasicType.Boolean;
 		if (_g2137(literal))
-			return Copyright_LorriVik_g341.String;
-		if (_g2142(literal, out Copyright_LorriVik_g341 x))
+			return BasicType.String;
+		if (_g2142(literal, out BasicType x))
 			return x;
 
-		return Copyright_LorriVik_g341.None;
+		return BasicType.None;
 	}
 
 	/// <summary>
 	/// Works out a kind from the shape of the expression. The first check that matches wins, so
 	/// moving a block changes the result for text that more than one block accepts.
 	/// </summary>
-	private static Copyright_LorriVik_g341 _g2174(string expression, bool option)
+	private static BasicType _g2174(string expression, bool option)
 	{
 		if (IsBooleanExpression(expression, option))
-			return Copyright_LorriVik_g341.Boolean;
+			return BasicType.Boolean;
 		if (IsStringCode(expression))
-			return Copyright_LorriVik_g341.String;
+			return BasicType.String;
 		if (IsCharExpression(expression))
-			return Copyright_LorriVik_g341.Char;
-		Copyright_LorriVik_g341 kind = Copyright_LorriVik_g341.None;
-		if (_g2139(expression, option, ref kind, out Copyright_LorriVik_g341 _))
+			return BasicType.Char;
+		BasicType kind = BasicType.None;
+		if (_g2139(expression, option, ref kind, out BasicType _))
 			return kind;
 
 		// When the parser accepts the text but reports None, _g2159 picks the kind from the text
 		// itself.
-		if (_g1593.Copyright_LorriVik_g1596(expression, out Copyright_LorriVik_g341 num1))
+		if (_g1593.Copyright_LorriVik_g1596(expression, out BasicType num1))
 		{
-			if (num1 != Copyright_LorriVik_g341.None)
+			if (num1 != BasicType.None)
 				return num1;
 			return _g2159(expression);
 		}
@@ -253,9 +253,9 @@ internal static partial class _g2090
 		if (_g2147 && expression.IndexOf('.') > 0 && TextUtil.EndsWithOrdinal(expression, ".Zero"))
 		{
 			if (expression == "IntPtr.Zero" || expression == "System.IntPtr.Zero")
-				return Copyright_LorriVik_g341.IntPtr;
+				return BasicType.IntPtr;
 			else if (expression == "UIntPtr.Zero" || expression == "System.UIntPtr.Zero")
-				return Copyright_LorriVik_g341.UIntPtr;
+				return BasicType.UIntPtr;
 		}
 
 		// The position FindClosing returns for the opening parenthesis must be the last index. For
@@ -264,7 +264,7 @@ internal static partial class _g2090
 		{
 			int from = expression.IndexOf('(');
 			if (Brackets.FindClosing(expression, from) == expression.Length - 1)
-				return Copyright_LorriVik_g341.Double;
+				return BasicType.Double;
 		}
 
 		// Each family table is tried in turn, and the first prefix that matches decides the kind.
@@ -278,35 +278,35 @@ internal static partial class _g2090
 					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".E" || expression == s + ".Pi")
-							return Copyright_LorriVik_g341.Double;
+							return BasicType.Double;
 						// Only the last character is checked here, not the position from FindClosing as
 						// in the Math blocks.
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 							foreach (string method in _g2110)
 								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-									return Copyright_LorriVik_g341.Double;
+									return BasicType.Double;
 					}
 
 				foreach (string s in _g2164)
 					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".E" || expression == s + ".Pi")
-							return Copyright_LorriVik_g341.Float;
+							return BasicType.Float;
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 							foreach (string method in _g2110)
 								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-									return Copyright_LorriVik_g341.Float;
+									return BasicType.Float;
 					}
 
 				foreach (string s in _g2165)
 					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".One" || expression == s + ".Zero" || expression == s + ".MinusOne")
-							return Copyright_LorriVik_g341.Decimal;
+							return BasicType.Decimal;
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 							foreach (string method in Copyright_LorriVik_g2111)
 								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-									return Copyright_LorriVik_g341.Decimal;
+									return BasicType.Decimal;
 					}
 
 				// The signed integer families share method table _g2112. Byte and the unsigned
@@ -315,49 +315,49 @@ internal static partial class _g2090
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2112)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-								return Copyright_LorriVik_g341.SByte;
+								return BasicType.SByte;
 
 				foreach (string s in _g2167)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2112)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-								return Copyright_LorriVik_g341.Short;
+								return BasicType.Short;
 
 				foreach (string s in _g2168)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2112)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-								return Copyright_LorriVik_g341.Int;
+								return BasicType.Int;
 
 				foreach (string s in _g2169)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2112)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-								return Copyright_LorriVik_g341.Long;
+								return BasicType.Long;
 
 				foreach (string s in _g2170)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2113)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-								return Copyright_LorriVik_g341.Byte;
+								return BasicType.Byte;
 
 				foreach (string s in Copyright_LorriVik_g2171)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2113)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-								return Copyright_LorriVik_g341.UnsignedShort;
+								return BasicType.UnsignedShort;
 
 				foreach (string s in _g2172)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2113)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-								return Copyright_LorriVik_g341.UnsignedInt;
+								return BasicType.UnsignedInt;
 
 				foreach (string s in _g2173)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
 						foreach (string method in _g2113)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
-								return Copyright_LorriVik_g341.UnsignedLong;
+								return BasicType.UnsignedLong;
 			}
 		}
 
@@ -369,7 +369,7 @@ internal static partial class _g2090
 			if (TextUtil.StartsWithOrdinal(expression, "Math.") || TextUtil.StartsWithOrdinal(expression, "System.Math."))
 			{
 				if (expression == "Math.E" || expression == "System.Math.E" || expression == "Math.PI" || expression == "System.Math.PI")
-					return Copyright_LorriVik_g341.Double;
+					return BasicType.Double;
 
 				if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 					foreach (string s in _g2108)
@@ -401,17 +401,17 @@ internal static partial class _g2090
 				if (TextUtil.StartsWithOrdinal(expression, "MathF.") || TextUtil.StartsWithOrdinal(expression, "System.MathF."))
 				{
 					if (expression == "MathF.E" || expression == "System.MathF.E" || expression == "MathF.PI" || expression == "System.MathF.PI")
-						return Copyright_LorriVik_g341.Float;
+						return BasicType.Float;
 
 					if (expression.IndexOf('(') > -1 && expression[^1] == ')')
 					{
 						if (TextUtil.StartsWithOrdinal(expression, "MathF.Sign(") || TextUtil.StartsWithOrdinal(expression, "System.MathF.Sign("))
-							return Copyright_LorriVik_g341.Int;
+							return BasicType.Int;
 						if (TextUtil.StartsWithOrdinal(expression, "MathF.ILogB(") || TextUtil.StartsWithOrdinal(expression, "System.MathF.ILogB("))
-							return Copyright_LorriVik_g341.Int;
+							return BasicType.Int;
 						if (TextUtil.StartsWithOrdinal(expression, "MathF.SinCos(") || TextUtil.StartsWithOrdinal(expression, "System.MathF.SinCos("))
-							return Copyright_LorriVik_g341.None;
-						return Copyright_LorriVik_g341.Float;
+							return BasicType.None;
+						return BasicType.Float;
 					}
 				}
 			}
@@ -422,7 +422,7 @@ internal static partial class _g2090
 		if (expression.IndexOf('.') > -1)
 		{
 			if (expression == "Math.E" || expression == "Math.PI")
-				return Copyright_LorriVik_g341.Double;
+				return BasicType.Double;
 
 			if (expression.IndexOf('(') > -1 && expression[^1] == ')' && TextUtil.StartsWithOrdinal(expression, "Math."))
 			{
@@ -432,7 +432,7 @@ internal static partial class _g2090
 				{
 					int from = expression.IndexOf('(');
 					if (Brackets.FindClosing(expression, from) == expression.Length - 1)
-						return Copyright_LorriVik_g341.Double;
+						return BasicType.Double;
 				}
 				foreach (string s in _g2109)
 					if (TextUtil.StartsWithOrdinal(expression, "Math." + s + "("))
@@ -453,7 +453,7 @@ internal static partial class _g2090
 		}
 
 		// None means no rule matched. It doesn't mean the text was rejected.
-		return Copyright_LorriVik_g341.None;
+		return BasicType.None;
 	}
 
 	/// <summary>

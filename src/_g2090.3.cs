@@ -34,7 +34,7 @@ internal static partial class _g2090
         // callers pass in even after unary and postfix operators are stripped below.
         string originalExpression = expression;
 
-        _g344 storedTypes;
+        CodeLanguage storedTypes;
         // When the flag is off, left-hand-side guesses are refused outright, but right-hand-side
         // guesses still use the common stored type table.
         if (AppCore._g197)
@@ -59,13 +59,13 @@ internal static partial class _g2090
 
         //check if expression has already been guessed
         bool exprReturnedNone;
-        Copyright_LorriVik_g341 expType;
+        BasicType expType;
         // The first cache keys on the expression and holds only a type kind. A None entry does not
         // end the search; it only skips the costly string method return check further down.
         if (_g2114.TryGetValue(originalExpression, out expType))
         {
             //None means the expression has already been checked and its type could not be determined
-            if (expType != Copyright_LorriVik_g341.None)
+            if (expType != BasicType.None)
             {
                 typeName = _g2158(expType, storedTypes);
                 return true;
@@ -147,12 +147,12 @@ internal static partial class _g2090
                 string rhsOperand = expression.Substring(0, index).TrimEnd();
                 if (rhsOperand == "!") //bool cast
                 {
-                    typeName = _g2158(Copyright_LorriVik_g341.Boolean, storedTypes);
+                    typeName = _g2158(BasicType.Boolean, storedTypes);
                     return true;
                 }
                 if (rhsOperand == "~") //int cast
                 {
-                    typeName = _g2158(Copyright_LorriVik_g341.Int, storedTypes);
+                    typeName = _g2158(BasicType.Int, storedTypes);
                     return true;
                 }
             }
@@ -303,7 +303,7 @@ internal static partial class _g2090
             {
                 if (isNegatedNumericalConstant && _g2145(typeName)) //char
                 {
-                    typeName = _g2158(Copyright_LorriVik_g341.Int, storedTypes);
+                    typeName = _g2158(BasicType.Int, storedTypes);
                 }
             }
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
@@ -373,7 +373,7 @@ internal static partial class _g2090
                 // name the parser reports for it, the expression is one call such as "Check(a ? b
                 // : c)". The '?' and '=' inside its arguments must then not be read as a top-level
                 // conditional or assignment.
-                if (testStr.Length > 0 && testStr.TrimStart(new[] { '!', ' ' }) == Code_Conversion_Core.ExpressionScanner.GetLeftOperand(expression, index, _g1973.None))
+                if (testStr.Length > 0 && testStr.TrimStart(new[] { '!', ' ' }) == Code_Conversion_Core.ExpressionScanner.GetLeftOperand(expression, index, OperatorPrecedence.None))
                 {
                     isCondExpr = true;
                 }
@@ -396,7 +396,7 @@ internal static partial class _g2090
             isFromExpr = false;
         }
 
-        Copyright_LorriVik_g341 strMethodRetType;
+        BasicType strMethodRetType;
         //skip when the expression was already found to have no known type
         if (!exprReturnedNone)
         {
@@ -404,7 +404,7 @@ internal static partial class _g2090
             // this check once it has failed.
             strMethodRetType = _g2174(expression, isFromExpr);
 
-            if (strMethodRetType != Copyright_LorriVik_g341.None)
+            if (strMethodRetType != BasicType.None)
             {
                 if (AppCore._g188)
                 {
@@ -412,7 +412,7 @@ internal static partial class _g2090
                 }
                 else if (isNegatedNumericalConstant && _g2145(strMethodRetType))
                 {
-                    typeName = _g2158(Copyright_LorriVik_g341.Int, storedTypes);
+                    typeName = _g2158(BasicType.Int, storedTypes);
                 }
                 else
                 {
@@ -426,7 +426,7 @@ internal static partial class _g2090
             }
             else
             {
-                _g2114.TryAdd(originalExpression, Copyright_LorriVik_g341.None);
+                _g2114.TryAdd(originalExpression, BasicType.None);
             }
         }
 
@@ -495,7 +495,7 @@ internal static partial class _g2090
             {
                 if (isNegatedNumericalConstant && _g2145(typeName)) //char
                 {
-                    typeName = _g2158(Copyright_LorriVik_g341.Int, storedTypes);
+                    typeName = _g2158(BasicType.Int, storedTypes);
                 }
             }
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
@@ -511,14 +511,14 @@ internal static partial class _g2090
         //now if the operand is a single numerical literal whose type has to be determined through the context of its usage
         if (isAssignmtExpr && ((AppCore._g184 & isNegatedNumericalConstant) || (!AppCore._g184 && (isPostfixExpression | isNegatedNumericalConstant))))
         {
-            typeName = _g2158(Copyright_LorriVik_g341.Int, storedTypes);
+            typeName = _g2158(BasicType.Int, storedTypes);
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
             return true;
         }
 
         //last attempt, a negated char yields an int
-        Copyright_LorriVik_g341 type = _g2162(expression);
-        if (type != Copyright_LorriVik_g341.None)
+        BasicType type = _g2162(expression);
+        if (type != BasicType.None)
         {
             if (AppCore._g188)
             {
@@ -526,7 +526,7 @@ internal static partial class _g2090
             }
             else if (isNegatedNumericalConstant && _g2145(type))
             {
-                typeName = _g2158(Copyright_LorriVik_g341.Int, storedTypes);
+                typeName = _g2158(BasicType.Int, storedTypes);
             }
             else
             {
@@ -544,7 +544,7 @@ internal static partial class _g2090
     /// Guesses the type of LINQ or string conversion calls from the last member name only, so
     /// element types are unknown and default to object.
     /// </summary>
-    private static bool _g2175(string expression, _g344 storedTypes, out string typeName, out string typeArguments,
+    private static bool _g2175(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
                               out string arraySuffix)
     {
         typeName = "";
@@ -581,7 +581,7 @@ internal static partial class _g2090
                 {
                     string lhsOperand = expression.Substring(0, indexOfLastArg).Trim();
 
-                    if (Scanner.IsValidIdentifierName(lhsOperand) || (Code_Conversion_Core.ExpressionScanner.GetLeftOperand(expression, indexOfLastArg, _g1973.None).Trim() == lhsOperand))
+                    if (Scanner.IsValidIdentifierName(lhsOperand) || (Code_Conversion_Core.ExpressionScanner.GetLeftOperand(expression, indexOfLastArg, OperatorPrecedence.None).Trim() == lhsOperand))
                     {
                         // Generic arguments are written in the target language's syntax. For
                         // example, VB gets "(Of Object, Object)" and the others get angle
@@ -624,7 +624,7 @@ internal static partial class _g2090
                         }
                         if (TextUtil.EndsWithOrdinal(lhsOperand, ".ToArray"))
                         {
-                            typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
+                            typeName = _g2158(BasicType.Object, storedTypes);
                             if (AppCore._g188)
                             {
                                 arraySuffix = "()";
@@ -672,7 +672,7 @@ internal static partial class _g2090
                 }
                 if (TextUtil.EndsWithOrdinal(expression, ".ToArray"))
                 {
-                    typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
+                    typeName = _g2158(BasicType.Object, storedTypes);
                     arraySuffix = "[]";
                     return true;
                 }
@@ -773,7 +773,7 @@ internal static partial class _g2090
     /// braces for the rank. For example, "{{1,2},{3,4}}" has two leading braces, so the rank is 2
     /// and the suffix is "[,]".
     /// </summary>
-    private static bool _g2177(string expression, _g344 storedTypes, out string typeName, out string typeArguments,
+    private static bool _g2177(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
                               out string arraySuffix)
     {
         typeName = "";
@@ -869,7 +869,7 @@ internal static partial class _g2090
                     }
                     else
                     {
-                        typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
+                        typeName = _g2158(BasicType.Object, storedTypes);
                     }
 
                     if (!isJaggedArray)
@@ -898,7 +898,7 @@ internal static partial class _g2090
     /// Types VB If(...) and IIf(...) calls. With two arguments the second argument's type is used.
     /// With three, the types of the two branches are joined.
     /// </summary>
-    private static bool _g2178(string expression, _g344 storedTypes, out string typeName, out string typeArguments,
+    private static bool _g2178(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
                               out string arraySuffix)
     {
         typeName = "";
@@ -966,13 +966,13 @@ internal static partial class _g2090
                         arg2Ret = Copyright_LorriVik_g1921(arg2, out string strArg2, out string arg2TypeArguments,
                                            out string arg2ArraySuffix);
 
-                        Copyright_LorriVik_g341
+                        BasicType
                             iifArg2Type = _g2153(strArg2);
                         // If either branch is Object the result is Object, because no narrower
                         // common type exists.
-                        if (iifArg2Type == Copyright_LorriVik_g341.Object)
+                        if (iifArg2Type == BasicType.Object)
                         {
-                            typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
+                            typeName = _g2158(BasicType.Object, storedTypes);
                             arraySuffix = arg2ArraySuffix;
                             return true;
                         }
@@ -986,41 +986,41 @@ internal static partial class _g2090
                         arg3Ret = Copyright_LorriVik_g1921(arg3, out string strArg3, out string arg3TypeArguments,
                                            out string arg3ArraySuffix);
 
-                        Copyright_LorriVik_g341
+                        BasicType
                             iifArg3Type = _g2153(strArg3);
-                        if (iifArg3Type == Copyright_LorriVik_g341.Object)
+                        if (iifArg3Type == BasicType.Object)
                         {
-                            typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
+                            typeName = _g2158(BasicType.Object, storedTypes);
                             arraySuffix = arg3ArraySuffix;
                             return true;
                         }
 
                         //both operands typed, with the same dimensions
-                        if (arg2Ret & arg3Ret && iifArg2Type != Copyright_LorriVik_g341.None &&
-                           iifArg3Type != Copyright_LorriVik_g341.None &&
+                        if (arg2Ret & arg3Ret && iifArg2Type != BasicType.None &&
+                           iifArg3Type != BasicType.None &&
                            arg2ArraySuffix == arg3ArraySuffix)
                         {
                             bool arg2IsNumeric = _g2144(iifArg2Type);
                             bool arg3IsNumeric = _g2144(iifArg3Type);
 
-                            if ((arg2IsNumeric && iifArg3Type == Copyright_LorriVik_g341.Double) ||
-                               (arg3IsNumeric && iifArg2Type == Copyright_LorriVik_g341.Double))
+                            if ((arg2IsNumeric && iifArg3Type == BasicType.Double) ||
+                               (arg3IsNumeric && iifArg2Type == BasicType.Double))
                             {
-                                typeName = _g2158(Copyright_LorriVik_g341.Double, storedTypes);
+                                typeName = _g2158(BasicType.Double, storedTypes);
                                 arraySuffix = arg2ArraySuffix;
                                 return true;
                             }
-                            if ((arg2IsNumeric && iifArg3Type == Copyright_LorriVik_g341.Float) ||
-                               (arg3IsNumeric && iifArg2Type == Copyright_LorriVik_g341.Float))
+                            if ((arg2IsNumeric && iifArg3Type == BasicType.Float) ||
+                               (arg3IsNumeric && iifArg2Type == BasicType.Float))
                             {
-                                typeName = _g2158(Copyright_LorriVik_g341.Float, storedTypes);
+                                typeName = _g2158(BasicType.Float, storedTypes);
                                 arraySuffix = arg2ArraySuffix;
                                 return true;
                             }
                             if (arg2IsNumeric & arg3IsNumeric)
                             //both numeric, take the wider of the two
                             {
-                                Copyright_LorriVik_g341 bestType =
+                                BasicType bestType =
                                     Copyright_LorriVik_g2141(iifArg2Type, iifArg3Type);
                                 typeName = _g2158(bestType, storedTypes);
                                 arraySuffix = arg2ArraySuffix;
@@ -1031,7 +1031,7 @@ internal static partial class _g2090
                             // arguments.
                             if (iifArg2Type != iifArg3Type)
                             {
-                                typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
+                                typeName = _g2158(BasicType.Object, storedTypes);
                                 arraySuffix = arg2ArraySuffix;
                                 return true;
                             }
@@ -1055,7 +1055,7 @@ internal static partial class _g2090
 
                         // Neither branch could be typed, but a conditional still has a value, so
                         // Object is returned as the fallback.
-                        typeName = _g2158(Copyright_LorriVik_g341.Object, storedTypes);
+                        typeName = _g2158(BasicType.Object, storedTypes);
                         return true;
                     }
                 }
@@ -1134,11 +1134,11 @@ internal static partial class _g2090
                            trueStr,
                            out string trueTypeName,
                            out string trueTypeArguments, out string trueArraySuffix);
-                if (_g2153(trueTypeName) == Copyright_LorriVik_g341.Object)
+                if (_g2153(trueTypeName) == BasicType.Object)
                 {
                     // The common stored type table is used here no matter which side the caller is
                     // guessing for.
-                    typeName = _g2158(Copyright_LorriVik_g341.Object, AppCore._g243);
+                    typeName = _g2158(BasicType.Object, AppCore._g243);
                     arraySuffix = trueArraySuffix;
                     return true;
                 }
@@ -1162,9 +1162,9 @@ internal static partial class _g2090
                            falseStr,
                            out string falseTypeName,
                            out string falseTypeArguments, out string falseArraySuffix);
-                if (_g2153(falseTypeName) == Copyright_LorriVik_g341.Object)
+                if (_g2153(falseTypeName) == BasicType.Object)
                 {
-                    typeName = _g2158(Copyright_LorriVik_g341.Object, AppCore._g243);
+                    typeName = _g2158(BasicType.Object, AppCore._g243);
                     arraySuffix = falseArraySuffix;
                     return true;
                 }

@@ -22,7 +22,7 @@ internal static partial class _g2090
         {
             // Empty text before the token means it starts the line; only then does a token equal
             // to structName read as a pointer, as in ADDRESS(*this).
-            string structName = _g2620.Copyright_LorriVik_g2621._g1718();
+            string structName = ConversionContext.Copyright_LorriVik_g2621._g1718();
             if (textBefore.Trim().Length == 0)
             {
                 if (structName == token) // e.g. ADDRESS(*this) -> ADDRESSOF(this)
@@ -81,7 +81,7 @@ internal static partial class _g2090
             {
                 // A comma inside angle brackets separates template arguments, so the
                 // list-of-arguments rule applies only outside them.
-                if (!Brackets.IsInside(line, index, _g259.Angle))
+                if (!Brackets.IsInside(line, index, BracketType.Angle))
                 {
                     if (AppCore._g195)
                     {
@@ -356,17 +356,17 @@ internal static partial class _g2090
     private sealed class SuffixMatcher
     {
         private readonly string suffix;
-        private readonly Copyright_LorriVik_g341 kind;
+        private readonly BasicType kind;
         private readonly bool qualifiedOnly;
 
-        public SuffixMatcher(string suffix, Copyright_LorriVik_g341 kind, bool qualifiedOnly)
+        public SuffixMatcher(string suffix, BasicType kind, bool qualifiedOnly)
         {
             this.suffix = suffix;
             this.kind = kind;
             this.qualifiedOnly = qualifiedOnly;
         }
 
-        public bool TryMatch(string text, out Copyright_LorriVik_g341 result)
+        public bool TryMatch(string text, out BasicType result)
         {
             // A qualified name must match ".suffix" so that the suffix is a whole last segment.
             if (text.IndexOf('.') > -1)
@@ -406,7 +406,7 @@ internal static partial class _g2090
             }
 
             // result is always assigned, as the out parameter requires.
-            result = Copyright_LorriVik_g341.None;
+            result = BasicType.None;
             return false;
         }
     }

@@ -125,9 +125,9 @@ static partial class _g2090
     /// resultType is filled only while it is still None, so the first finding across repeated calls
     /// is the one kept.
     /// </summary>
-    private static bool _g2139(string expression, bool skipShifts, ref Copyright_LorriVik_g341 resultType, out Copyright_LorriVik_g341 foundType)
+    private static bool _g2139(string expression, bool skipShifts, ref BasicType resultType, out BasicType foundType)
     {
-        foundType = Copyright_LorriVik_g341.None;
+        foundType = BasicType.None;
         int shiftRightIndex;
         int shiftLeftIndex;
         if (expression.Length == 0)
@@ -145,7 +145,7 @@ static partial class _g2090
                 {
                     // Only a shift at the outer level decides the type. A shift inside a call
                     // argument or an index does not type the whole expression.
-                    if (!Brackets.IsInside(expression, shiftRightIndex, _g259.Round) && !Brackets.IsInside(expression, shiftRightIndex, _g259.Square) && Brackets.FindOpeningAngle(expression, shiftRightIndex) == -1)
+                    if (!Brackets.IsInside(expression, shiftRightIndex, BracketType.Round) && !Brackets.IsInside(expression, shiftRightIndex, BracketType.Square) && Brackets.FindOpeningAngle(expression, shiftRightIndex) == -1)
                     {
                         // For this flag, a ">>" whose left side is exactly "cin" is a stream read,
                         // not a shift, so nothing is inferred.
@@ -153,8 +153,8 @@ static partial class _g2090
                             return false;
                         else
                         {
-                            foundType = Copyright_LorriVik_g341.Int;
-                            if (resultType == Copyright_LorriVik_g341.None)
+                            foundType = BasicType.Int;
+                            if (resultType == BasicType.None)
                                 resultType = foundType;
                             return true;
                         }
@@ -166,10 +166,10 @@ static partial class _g2090
                 shiftLeftIndex = -1;
                 while ((shiftLeftIndex = TextScanner.IndexOfCode(expression, "<<", shiftLeftIndex + 1, true)) > -1)
                 {
-                    if (!Brackets.IsInside(expression, shiftLeftIndex, _g259.Round) && !Brackets.IsInside(expression, shiftLeftIndex, _g259.Square) && Brackets.FindClosingAngle(expression, shiftLeftIndex) == -1)
+                    if (!Brackets.IsInside(expression, shiftLeftIndex, BracketType.Round) && !Brackets.IsInside(expression, shiftLeftIndex, BracketType.Square) && Brackets.FindClosingAngle(expression, shiftLeftIndex) == -1)
                     {
-                        foundType = Copyright_LorriVik_g341.Int;
-                        if (resultType == Copyright_LorriVik_g341.None)
+                        foundType = BasicType.Int;
+                        if (resultType == BasicType.None)
                             resultType = foundType;
                         return true;
                     }
@@ -180,7 +180,7 @@ static partial class _g2090
         // the same first-finding-wins rule.
         if (_g1593._g1598(expression, out foundType))
         {
-            if (resultType == Copyright_LorriVik_g341.None)
+            if (resultType == BasicType.None)
                 resultType = foundType;
             return true;
         }
@@ -191,42 +191,42 @@ static partial class _g2090
     /// moves up. A candidate that ranks below the current value, or a non-integer candidate, leaves
     /// current unchanged. None is replaced by the candidate whatever it is.
     /// </summary>
-    private static void _g2140(Copyright_LorriVik_g341 candidate, ref Copyright_LorriVik_g341 current)
+    private static void _g2140(BasicType candidate, ref BasicType current)
     {
-        if (current == Copyright_LorriVik_g341.None)
+        if (current == BasicType.None)
             current = candidate;
-        else if (current != Copyright_LorriVik_g341.UnsignedLong)
+        else if (current != BasicType.UnsignedLong)
         {
-            if (candidate == Copyright_LorriVik_g341.UnsignedLong)
-                current = Copyright_LorriVik_g341.UnsignedLong;
-            else if (current != Copyright_LorriVik_g341.Long)
+            if (candidate == BasicType.UnsignedLong)
+                current = BasicType.UnsignedLong;
+            else if (current != BasicType.Long)
             {
-                if (candidate == Copyright_LorriVik_g341.Long)
-                    current = Copyright_LorriVik_g341.Long;
-                else if (current != Copyright_LorriVik_g341.UnsignedInt)
+                if (candidate == BasicType.Long)
+                    current = BasicType.Long;
+                else if (current != BasicType.UnsignedInt)
                 {
-                    if (candidate == Copyright_LorriVik_g341.UnsignedInt)
-                        current = Copyright_LorriVik_g341.UnsignedInt;
-                    else if (current != Copyright_LorriVik_g341.Int)
+                    if (candidate == BasicType.UnsignedInt)
+                        current = BasicType.UnsignedInt;
+                    else if (current != BasicType.Int)
                     {
-                        if (candidate == Copyright_LorriVik_g341.Int)
-                            current = Copyright_LorriVik_g341.Int;
-                        else if (current != Copyright_LorriVik_g341.UnsignedShort)
+                        if (candidate == BasicType.Int)
+                            current = BasicType.Int;
+                        else if (current != BasicType.UnsignedShort)
                         {
-                            if (candidate == Copyright_LorriVik_g341.UnsignedShort)
-                                current = Copyright_LorriVik_g341.UnsignedShort;
-                            else if (current != Copyright_LorriVik_g341.Short)
+                            if (candidate == BasicType.UnsignedShort)
+                                current = BasicType.UnsignedShort;
+                            else if (current != BasicType.Short)
                             {
-                                if (candidate == Copyright_LorriVik_g341.Short)
-                                    current = Copyright_LorriVik_g341.Short;
-                                else if (current != Copyright_LorriVik_g341.Byte)
+                                if (candidate == BasicType.Short)
+                                    current = BasicType.Short;
+                                else if (current != BasicType.Byte)
                                 {
-                                    if (candidate == Copyright_LorriVik_g341.Byte)
-                                        current = Copyright_LorriVik_g341.Byte;
-                                    else if (current != Copyright_LorriVik_g341.SByte)
+                                    if (candidate == BasicType.Byte)
+                                        current = BasicType.Byte;
+                                    else if (current != BasicType.SByte)
                                     {
-                                        if (candidate == Copyright_LorriVik_g341.SByte)
-                                            current = Copyright_LorriVik_g341.SByte;
+                                        if (candidate == BasicType.SByte)
+                                            current = BasicType.SByte;
                                     }
                                 }
                             }
@@ -241,36 +241,36 @@ static partial class _g2090
     /// UnsignedShort, Short, Byte, SByte. For example, Int with UnsignedShort gives Int, and Short
     /// with Long gives Long.
     /// </summary>
-    public static Copyright_LorriVik_g341 Copyright_LorriVik_g2141(Copyright_LorriVik_g341 first, Copyright_LorriVik_g341 second)
+    public static BasicType Copyright_LorriVik_g2141(BasicType first, BasicType second)
     {
-        if (first == Copyright_LorriVik_g341.UnsignedLong || second == Copyright_LorriVik_g341.UnsignedLong)
-            return Copyright_LorriVik_g341.UnsignedLong;
-        else if (first == Copyright_LorriVik_g341.Long || second == Copyright_LorriVik_g341.Long)
-            return Copyright_LorriVik_g341.Long;
-        else if (first == Copyright_LorriVik_g341.UnsignedInt || second == Copyright_LorriVik_g341.UnsignedInt)
-            return Copyright_LorriVik_g341.UnsignedInt;
-        else if (first == Copyright_LorriVik_g341.Int || second == Copyright_LorriVik_g341.Int)
-            return Copyright_LorriVik_g341.Int;
-        else if (first == Copyright_LorriVik_g341.UnsignedShort || second == Copyright_LorriVik_g341.UnsignedShort)
-            return Copyright_LorriVik_g341.UnsignedShort;
-        else if (first == Copyright_LorriVik_g341.Short || second == Copyright_LorriVik_g341.Short)
-            return Copyright_LorriVik_g341.Short;
-        else if (first == Copyright_LorriVik_g341.Byte || second == Copyright_LorriVik_g341.Byte)
-            return Copyright_LorriVik_g341.Byte;
-        else if (first == Copyright_LorriVik_g341.SByte || second == Copyright_LorriVik_g341.SByte)
-            return Copyright_LorriVik_g341.SByte;
+        if (first == BasicType.UnsignedLong || second == BasicType.UnsignedLong)
+            return BasicType.UnsignedLong;
+        else if (first == BasicType.Long || second == BasicType.Long)
+            return BasicType.Long;
+        else if (first == BasicType.UnsignedInt || second == BasicType.UnsignedInt)
+            return BasicType.UnsignedInt;
+        else if (first == BasicType.Int || second == BasicType.Int)
+            return BasicType.Int;
+        else if (first == BasicType.UnsignedShort || second == BasicType.UnsignedShort)
+            return BasicType.UnsignedShort;
+        else if (first == BasicType.Short || second == BasicType.Short)
+            return BasicType.Short;
+        else if (first == BasicType.Byte || second == BasicType.Byte)
+            return BasicType.Byte;
+        else if (first == BasicType.SByte || second == BasicType.SByte)
+            return BasicType.SByte;
         // Reached when neither argument is one of the ranked integer kinds, including when both
         // are None, so the caller still gets Short rather than None.
-        return Copyright_LorriVik_g341.Short;
+        return BasicType.Short;
     }
     /// <summary>
     /// Infers Int or another rule type for a call or a member read. Any comparison, assignment or
     /// logical operator in the callee makes the result None, so a boolean expression ending in a
     /// call is not typed as that call.
     /// </summary>
-    private static bool _g2142(string expression, out Copyright_LorriVik_g341 type)
+    private static bool _g2142(string expression, out BasicType type)
     {
-        type = Copyright_LorriVik_g341.None;
+        type = BasicType.None;
         if (expression.Length == 0)
             return false;
         if (AppCore._g189)
@@ -305,7 +305,7 @@ static partial class _g2090
                         string owner = expression.Substring(0, expression.Length - ("." + member).Length);
                         if (!_g2670.Copyright_LorriVik_g2621._g1918(owner))
                         {
-                            type = Copyright_LorriVik_g341.Int;
+                            type = BasicType.Int;
                             return true;
                         }
                     }
@@ -319,7 +319,7 @@ static partial class _g2090
     /// </summary>
     public static bool _g2143(string expression)
     {
-        Copyright_LorriVik_g341 type;
+        BasicType type;
         if (_g2142(expression, out type))
             return true;
         if (TextUtil.EndsWithOrdinal(expression, ".Value"))
@@ -340,33 +340,33 @@ static partial class _g2090
             return false;
         return _g2144(_g2153(typeName));
     }
-    public static bool _g2144(string typeName, out Copyright_LorriVik_g341 type)
+    public static bool _g2144(string typeName, out BasicType type)
     {
-        Copyright_LorriVik_g341 found = _g2153(typeName);
+        BasicType found = _g2153(typeName);
         if (_g2144(found))
         {
             type = found;
             return true;
         }
-        type = Copyright_LorriVik_g341.None;
+        type = BasicType.None;
         return false;
     }
     /// <summary>
     /// Byte, SByte and UnsignedShort do not count as integral here, though Short does. Char and
     /// Boolean do not count either.
     /// </summary>
-    public static bool _g2144(Copyright_LorriVik_g341 type)
+    public static bool _g2144(BasicType type)
     {
-        if (type == Copyright_LorriVik_g341.Int || type == Copyright_LorriVik_g341.UnsignedInt || type == Copyright_LorriVik_g341.Long || type == Copyright_LorriVik_g341.UnsignedLong || type == Copyright_LorriVik_g341.Short || type == Copyright_LorriVik_g341.IntPtr || type == Copyright_LorriVik_g341.UIntPtr)
+        if (type == BasicType.Int || type == BasicType.UnsignedInt || type == BasicType.Long || type == BasicType.UnsignedLong || type == BasicType.Short || type == BasicType.IntPtr || type == BasicType.UIntPtr)
             return true;
         return false;
     }
     /// <summary>
     /// Covers the four narrow integer kinds, both signed and unsigned.
     /// </summary>
-    private static bool _g2145(Copyright_LorriVik_g341 type)
+    private static bool _g2145(BasicType type)
     {
-        if (type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.SByte || type == Copyright_LorriVik_g341.Short || type == Copyright_LorriVik_g341.UnsignedShort)
+        if (type == BasicType.Byte || type == BasicType.SByte || type == BasicType.Short || type == BasicType.UnsignedShort)
             return true;
         return false;
     }
@@ -391,44 +391,44 @@ static partial class _g2090
             return "";
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return "";
-        Copyright_LorriVik_g341 type = _g2153(typeName);
+        BasicType type = _g2153(typeName);
         switch (type)
         {
-            case Copyright_LorriVik_g341.String:
+            case BasicType.String:
                 return "System.String";
-            case Copyright_LorriVik_g341.Boolean:
+            case BasicType.Boolean:
                 return "System.Boolean";
-            case Copyright_LorriVik_g341.Byte:
+            case BasicType.Byte:
                 return "System.Byte";
-            case Copyright_LorriVik_g341.Char:
+            case BasicType.Char:
                 return "System.Char";
-            case Copyright_LorriVik_g341.Date:
+            case BasicType.Date:
                 return "System.DateTime";
-            case Copyright_LorriVik_g341.Decimal:
+            case BasicType.Decimal:
                 return "System.Decimal";
-            case Copyright_LorriVik_g341.Double:
+            case BasicType.Double:
                 return "System.Double";
-            case Copyright_LorriVik_g341.Float:
+            case BasicType.Float:
                 return "System.Single";
-            case Copyright_LorriVik_g341.Int:
+            case BasicType.Int:
                 return "System.Int32";
-            case Copyright_LorriVik_g341.Long:
+            case BasicType.Long:
                 return "System.Int64";
-            case Copyright_LorriVik_g341.Object:
+            case BasicType.Object:
                 return "System.Object";
-            case Copyright_LorriVik_g341.SByte:
+            case BasicType.SByte:
                 return "System.SByte";
-            case Copyright_LorriVik_g341.Short:
+            case BasicType.Short:
                 return "System.Int16";
-            case Copyright_LorriVik_g341.UnsignedInt:
+            case BasicType.UnsignedInt:
                 return "System.UInt32";
-            case Copyright_LorriVik_g341.UnsignedLong:
+            case BasicType.UnsignedLong:
                 return "System.UInt64";
-            case Copyright_LorriVik_g341.UnsignedShort:
+            case BasicType.UnsignedShort:
                 return "System.UInt16";
-            case Copyright_LorriVik_g341.IntPtr:
+            case BasicType.IntPtr:
                 return "System.IntPtr";
-            case Copyright_LorriVik_g341.UIntPtr:
+            case BasicType.UIntPtr:
                 return "System.UIntPtr";
         }
         return "";
@@ -448,31 +448,31 @@ static partial class _g2090
     /// Accepts every integer kind plus Boolean and Char. Float, Double and Decimal are not
     /// included.
     /// </summary>
-    public static bool _g2148(Copyright_LorriVik_g341 type)
+    public static bool _g2148(BasicType type)
     {
-        if (type == Copyright_LorriVik_g341.Boolean || type == Copyright_LorriVik_g341.Int || type == Copyright_LorriVik_g341.UnsignedInt || type == Copyright_LorriVik_g341.Long || type == Copyright_LorriVik_g341.UnsignedLong || type == Copyright_LorriVik_g341.UnsignedShort || type == Copyright_LorriVik_g341.Short || type == Copyright_LorriVik_g341.IntPtr || type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.UIntPtr || type == Copyright_LorriVik_g341.SByte || type == Copyright_LorriVik_g341.Char)
+        if (type == BasicType.Boolean || type == BasicType.Int || type == BasicType.UnsignedInt || type == BasicType.Long || type == BasicType.UnsignedLong || type == BasicType.UnsignedShort || type == BasicType.Short || type == BasicType.IntPtr || type == BasicType.Byte || type == BasicType.UIntPtr || type == BasicType.SByte || type == BasicType.Char)
             return true;
         return false;
     }
     public static bool _g2149(string typeName)
     {
-        Copyright_LorriVik_g341 type = _g2153(typeName);
-        if (type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.Long || type == Copyright_LorriVik_g341.UnsignedLong)
+        BasicType type = _g2153(typeName);
+        if (type == BasicType.Byte || type == BasicType.Long || type == BasicType.UnsignedLong)
             return true;
         return false;
     }
-    public static bool _g2149(Copyright_LorriVik_g341 type)
+    public static bool _g2149(BasicType type)
     {
-        if (type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.Long || type == Copyright_LorriVik_g341.UnsignedLong)
+        if (type == BasicType.Byte || type == BasicType.Long || type == BasicType.UnsignedLong)
             return true;
         return false;
     }
     /// <summary>
     /// Only Byte, UnsignedShort and SByte are accepted. Short is not.
     /// </summary>
-    public static bool _g2150(Copyright_LorriVik_g341 type)
+    public static bool _g2150(BasicType type)
     {
-        if (type == Copyright_LorriVik_g341.Byte || type == Copyright_LorriVik_g341.UnsignedShort || type == Copyright_LorriVik_g341.SByte)
+        if (type == BasicType.Byte || type == BasicType.UnsignedShort || type == BasicType.SByte)
             return true;
         return false;
     }
@@ -486,7 +486,7 @@ static partial class _g2090
             return false;
         if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
             return false;
-        return _g2153(typeName) != Copyright_LorriVik_g341.None;
+        return _g2153(typeName) != BasicType.None;
     }
     public static bool _g2152(string typeName)
     {
@@ -496,20 +496,20 @@ static partial class _g2090
     /// Any integral type, or a floating, decimal, character, boolean, pointer-sized or date type,
     /// counts as numeric here.
     /// </summary>
-    public static bool _g2152(Copyright_LorriVik_g341 type)
+    public static bool _g2152(BasicType type)
     {
         if (_g2144(type))
             return true;
         switch (type)
         {
-            case Copyright_LorriVik_g341.Double:
-            case Copyright_LorriVik_g341.Float:
-            case Copyright_LorriVik_g341.Decimal:
-            case Copyright_LorriVik_g341.Char:
-            case Copyright_LorriVik_g341.Boolean:
-            case Copyright_LorriVik_g341.IntPtr:
-            case Copyright_LorriVik_g341.UIntPtr:
-            case Copyright_LorriVik_g341.Date:
+            case BasicType.Double:
+            case BasicType.Float:
+            case BasicType.Decimal:
+            case BasicType.Char:
+            case BasicType.Boolean:
+            case BasicType.IntPtr:
+            case BasicType.UIntPtr:
+            case BasicType.Date:
                 return true;
         }
         return false;
@@ -519,17 +519,17 @@ static partial class _g2090
     /// and has the name. Empty, generic, array and, under this flag, parenthesised names give None.
     /// "::" is turned into "." before the lookup.
     /// </summary>
-    public static Copyright_LorriVik_g341 _g2153(string typeName)
+    public static BasicType _g2153(string typeName)
     {
         if (typeName.Length == 0)
-            return Copyright_LorriVik_g341.None;
+            return BasicType.None;
         if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
-            return Copyright_LorriVik_g341.None;
+            return BasicType.None;
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
-            return Copyright_LorriVik_g341.None;
+            return BasicType.None;
         if (AppCore._g189)
             typeName = typeName.Replace("::", ".");
-        Copyright_LorriVik_g341 type;
+        BasicType type;
         if (AppCore._g184 && _g2098.TryGetValue(typeName, out type))
             return type;
         else if (AppCore._g188 && _g2099.TryGetValue(typeName, out type))
@@ -546,22 +546,22 @@ static partial class _g2090
             return type;
         else if (AppCore.Copyright_LorriVik_g191 && _g2095.TryGetValue(typeName, out type))
             return type;
-        return Copyright_LorriVik_g341.None;
+        return BasicType.None;
     }
     /// <summary>
     /// Unlike the lookup above, this uses one table whatever the language, and it does not reject
     /// generic or array names.
     /// </summary>
-    public static Copyright_LorriVik_g341 _g2154(string typeName)
+    public static BasicType _g2154(string typeName)
     {
         if (typeName.Length == 0)
-            return Copyright_LorriVik_g341.None;
+            return BasicType.None;
         if (AppCore._g189)
             typeName = typeName.Replace("::", ".");
-        Copyright_LorriVik_g341 type;
+        BasicType type;
         if (_g2119.TryGetValue(typeName, out type))
             return type;
-        return Copyright_LorriVik_g341.None;
+        return BasicType.None;
     }
     /// <summary>
     /// True when the name is a primitive keyword or alias for the active language. Only the first
@@ -854,12 +854,12 @@ static partial class _g2090
     /// <summary>
     /// Formats the type with the AppCore setting _g244. The other variant below uses _g243.
     /// </summary>
-    public static string Copyright_LorriVik_g2156(Copyright_LorriVik_g341 type)
+    public static string Copyright_LorriVik_g2156(BasicType type)
     {
         return _g2158(type, AppCore._g244);
     }
 
-    public static string _g2157(Copyright_LorriVik_g341 type)
+    public static string _g2157(BasicType type)
     {
         return _g2158(type, AppCore._g243);
     }

@@ -127,13 +127,13 @@ static class _g498
                             else if (AppCore._g177)
                             {
                                 string typeArgsStr = listArgs.Substring(leftSquareBracket + 1, rightSquareBracket - leftSquareBracket - 1);
-                                Copyright_LorriVik_g341 valueType = _g2090._g2153(newClassName);
+                                BasicType valueType = _g2090._g2153(newClassName);
                                 string initialVal;
                                 if (_g2090._g2148(valueType))
                                     initialVal = "0";
-                                else if (valueType == Copyright_LorriVik_g341.Boolean)
+                                else if (valueType == BasicType.Boolean)
                                     initialVal = "False";
-                                else if (valueType == Copyright_LorriVik_g341.Char)
+                                else if (valueType == BasicType.Char)
                                     initialVal = @"'\0'";
                                 else
                                     initialVal = "None";
@@ -157,7 +157,7 @@ static class _g498
                                 string initializerCombined = "{" + initializer + "}";
                                 int newArrayInitializerEnd = initializerCombined.Length - 1;
                                 _g1270._g1283(ref initializerCombined,
-                                    Util.GetElementTypeArgument(typeArguments), "", _g337.ListType, 1,
+                                    Util.GetElementTypeArgument(typeArguments), "", InitializerTargetType.ListType, 1,
                                     0,
                                     ref newArrayInitializerEnd);
                                 // Strips the braces added around the initializer so that _g1283
@@ -211,7 +211,7 @@ static class _g498
                     initializer = "{" + listArgs + "}";
                     int newArrayInit_End = initializer.Length - 1;
                     _g1270._g1283(ref initializer,
-                        Util.GetElementTypeArgument(typeArguments), "", _g337.ListType, 1,
+                        Util.GetElementTypeArgument(typeArguments), "", InitializerTargetType.ListType, 1,
                         0,
                         ref newArrayInit_End);
                     listArgs = initializer.Substring(1, initializer.Length - 2);

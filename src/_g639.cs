@@ -85,40 +85,40 @@ static partial class _g639
     /// Default-value literal for a built-in type; types matched by _g2144 all get "0" before the
     /// switch is reached.
     /// </summary>
-    public static string _g644(Copyright_LorriVik_g341 type)
+    public static string _g644(BasicType type)
     {
         if (_g2090._g2144(type))
             return "0";
 
         switch (type)
         {
-            case Copyright_LorriVik_g341.String:
+            case BasicType.String:
                 return "null";
-            case Copyright_LorriVik_g341.Double:
+            case BasicType.Double:
                 // The Double suffix depends on the target mode: "0R" under AppCore._g173, "0D"
                 // otherwise.
                 if (AppCore._g173)
                     return "0R";
                 return "0D";
-            case Copyright_LorriVik_g341.Float:
+            case BasicType.Float:
                 return "0F";
-            case Copyright_LorriVik_g341.Boolean:
+            case BasicType.Boolean:
                 return "false";
-            case Copyright_LorriVik_g341.Object:
+            case BasicType.Object:
                 return "null";
-            case Copyright_LorriVik_g341.Char:
+            case BasicType.Char:
                 if (AppCore._g184)
                     return "Microsoft.VisualBasic.ControlChars.NullChar";
                 return @"'\0'";
-            case Copyright_LorriVik_g341.Decimal:
+            case BasicType.Decimal:
                 return "0";
-            case Copyright_LorriVik_g341.Date:
+            case BasicType.Date:
                 if (AppCore._g173)
                     return "default(System.DateTime)";
                 return "default(DateTime)";
-            case Copyright_LorriVik_g341.IntPtr:
+            case BasicType.IntPtr:
                 return "System.IntPtr.Zero";
-            case Copyright_LorriVik_g341.UIntPtr:
+            case BasicType.UIntPtr:
                 return "System.UIntPtr.Zero";
             // Any type not listed defaults to "null".
             default:
@@ -133,7 +133,7 @@ static partial class _g639
     {
         if (!skipBuiltInTypes)
         {
-            Copyright_LorriVik_g341 csharpType = _g2090._g2153(typeName);
+            BasicType csharpType = _g2090._g2153(typeName);
             // A value of 0 from _g2153 means the name is not a built-in type.
             if ((int)csharpType != 0)
                 return _g644(csharpType);
