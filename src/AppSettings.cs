@@ -14,7 +14,7 @@ namespace Common
 		private static Dictionary<string, string> values;
 		private static string loadedFrom;
 
-		private static string FilePath => Path.Combine(AppCore._g252, "settings.txt");
+		private static string FilePath => Path.Combine(AppCore.DataFolder, "settings.txt");
 
 		public static string GetString(string key, string defaultValue)
 		{
@@ -27,7 +27,7 @@ namespace Common
 			lock (sync)
 			{
 				Values[key] = value ?? "";
-				Directory.CreateDirectory(AppCore._g252);
+				Directory.CreateDirectory(AppCore.DataFolder);
 				StringBuilder text = new();
 				foreach (KeyValuePair<string, string> pair in values)
 					text.Append(Escape(pair.Key)).Append('\t').Append(Escape(pair.Value)).Append('\n');

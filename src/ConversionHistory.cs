@@ -39,7 +39,7 @@ public static class ConversionHistory
         {
             // Both paths are computed once on first access, so a later change to the base
             // directory is not picked up.
-            lastLinesConvertedPath ??= $"{AppCore._g252}{Path.DirectorySeparatorChar}last_lines_converted.txt";
+            lastLinesConvertedPath ??= $"{AppCore.DataFolder}{Path.DirectorySeparatorChar}last_lines_converted.txt";
             return lastLinesConvertedPath;
         }
     }
@@ -48,7 +48,7 @@ public static class ConversionHistory
     {
         get
         {
-            conversionProcessPath ??= $"{AppCore._g252}{Path.DirectorySeparatorChar}conversion_process.txt";
+            conversionProcessPath ??= $"{AppCore.DataFolder}{Path.DirectorySeparatorChar}conversion_process.txt";
             return conversionProcessPath;
         }
     }
@@ -75,7 +75,7 @@ public static class ConversionHistory
     {
         get
         {
-            string t = $"build date: {AppCore._g205}\n";
+            string t = $"build date: {AppCore.BuildDate}\n";
 
             foreach (string s in treeLines)
                 t += "\n" + s;
@@ -137,7 +137,7 @@ public static class ConversionHistory
                 text += "\r\n" + lastLines[i];
 
             // Only the last caller is written; the caller of each earlier line is not kept.
-            text += "\r\n" + _g322._g324 + lastCaller;
+            text += "\r\n" + TargetLanguage.CommentPrefix + lastCaller;
 
             _g982.ElvaLin_g996(LastLinesConvertedPath, text, System.Text.Encoding.UTF8);
 

@@ -102,7 +102,7 @@ internal static class Copyright
         {
             if (helperClasses[key].NeedsInsertion)
             {
-                string copyright = "\r\n\r\n" + _g322._g324 + " Helper class added by " + AppCore.ProductName + ":";
+                string copyright = "\r\n\r\n" + TargetLanguage.CommentPrefix + " Helper class added by " + AppCore.ProductName + ":";
                 if (key == HelperClassType.ThreadHelper)
                 {
                     copyright += "\r\n\r\n" + ConverterHelper.ThreadHelperClassText;

@@ -39,9 +39,9 @@ public static class TypeMapping
 {
 	public static bool IsOutsideTypeArguments(string code, int position)
 	{
-		// The bracket kind that counts as a type argument clause depends on AppCore._g184: round
+		// The bracket kind that counts as a type argument clause depends on AppCore.SourceIsVB: round
 		// brackets when set, angle brackets otherwise.
-		return (AppCore._g184 && !Brackets.IsInside(code, position, BracketType.Round)) || (!AppCore._g184 && !Brackets.IsInside(code, position, BracketType.Angle));
+		return (AppCore.SourceIsVB && !Brackets.IsInside(code, position, BracketType.Round)) || (!AppCore.SourceIsVB && !Brackets.IsInside(code, position, BracketType.Angle));
 	}
 	/// <summary>
 	/// Splits each name on '.', puts '@' before parts matched by _g1398 checks whose kind from
@@ -49,7 +49,7 @@ public static class TypeMapping
 	/// </summary>
 	public static void EscapeKeywordNames(ref string sourceName, ref string targetName)
 	{
-		if (AppCore._g185)
+		if (AppCore.SourceIsCpp)
 		{
 			sourceName = sourceName.Replace("::", ".");
 		}
@@ -84,7 +84,7 @@ public static class TypeMapping
 		// An empty target name is left empty; only the source name is always rebuilt.
 		if (targetName.Length > 0)
 		{
-			if (AppCore._g189)
+			if (AppCore.TargetIsCpp)
 				targetName = targetName.Replace("::", ".");
 
 			string[] targetParts = TextScanner.SplitTopLevel(targetName, '.', false);
@@ -114,9 +114,9 @@ public static class TypeMapping
 			}
 		}
 
-		if (AppCore._g189)
+		if (AppCore.TargetIsCpp)
 			targetName = targetName.Replace(".", "::");
-		else if (AppCore._g185)
+		else if (AppCore.SourceIsCpp)
 			sourceName = sourceName.Replace(".", "::");
 	}
 	// Return a read-only list that contains all the defined type names.
@@ -158,7 +158,7 @@ public static class TypeMapping
 		string replacedText = typeText;
 
 		// A C++ source's names are also replaced around "::" scope qualifiers.
-		if (AppCore._g185)
+		if (AppCore.SourceIsCpp)
 			ReplaceTypeNames(ref replacedText, true);
 		else
 			ReplaceTypeNames(ref replacedText, false);
@@ -171,7 +171,7 @@ public static class TypeMapping
 			Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(replacedText, out newTypeName, out newTypeArguments, out remainder);
 			// When the mapped and original clauses use different bracket styles, the new clause is
 			// converted to the original style.
-			if (AppCore._g193 && newTypeArguments.Length > 0)
+			if (AppCore.EitherSideIsVB && newTypeArguments.Length > 0)
 			{
 				if (TextUtil.StartsWithChar(newTypeArguments, '<') && TextUtil.StartsWithChar(typeArguments, '('))
 					newTypeArguments = Util.ConvTypeArgCase(newTypeArguments);
@@ -200,7 +200,7 @@ public static class TypeMapping
 			{
 				// Mappings without an argument clause match only a bare target name with no
 				// arguments.
-				if ((AppCore._g188 && !mappedType.Contains("(Of ")) || (!AppCore._g188 && mappedType.IndexOf('<') == -1))
+				if ((AppCore.TargetIsVB && !mappedType.Contains("(Of ")) || (!AppCore.TargetIsVB && mappedType.IndexOf('<') == -1))
 				{
 					if (targetType == mappedType && typeArguments.Length == 0)
 						sourceTypes.Add(sourceType);
@@ -272,7 +272,7 @@ public static class TypeMapping
 				// Normalize the name separator.
 				string targetType;
 
-				if (AppCore._g189)
+				if (AppCore.TargetIsCpp)
 					targetType = _g1024._g1092[sourceType].Replace(".", "::");
 				else
 					targetType = _g1024._g1092[sourceType];
@@ -289,7 +289,7 @@ public static class TypeMapping
 
 				// Check for an earlier replacement into which this type name needs to blend.
 				bool blendsIntoEarlier = false;
-				if (AppCore._g194)
+				if (AppCore.EitherSideIsCpp)
 				{
 					foreach (string replacedType in replacedTypes)
 					{
@@ -325,11 +325,11 @@ public static class TypeMapping
 					{
 						// Checked on every hit so a long replacement can stop as soon as this flag
 						// is raised; the code is left partly converted.
-						if (AppCore.Copyright_LorriVik_g216)
+						if (AppCore.StopRequested)
 							return;
 
 						// Check for a qualified constructor name or a scope qualifier after the type name.
-						if (AppCore._g185)
+						if (AppCore.SourceIsCpp)
 						{
 							if (replaceScopedNames)
 							{
@@ -363,19 +363,19 @@ public static class TypeMapping
 							// has one; otherwise this occurrence is left as it is.
 							if (MatchTypeArguments(code, index + sourceBase.Length, sourceArguments, targetArguments, out int clauseStart, out int clauseEnd, out string newArguments, out bool isEmptyClause))
 							{
-								if (newArguments.Length > 0 || (AppCore.Copyright_LorriVik_g186 && isEmptyClause))
+								if (newArguments.Length > 0 || (AppCore.SourceIsJava && isEmptyClause))
 								{
 									// The clause is rewritten before the name itself, because
 									// replacing the name first would shift clauseStart and
 									// clauseEnd when the base names differ in length.
 									if (clauseStart > -1 && clauseEnd > -1)
 									{
-										if (AppCore._g184)
+										if (AppCore.SourceIsVB)
 											code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
 										else
 											code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
 									}
-									else if (AppCore._g184)
+									else if (AppCore.SourceIsVB)
 										code = code.Insert(index + sourceBase.Length, "(Of " + newArguments + ")");
 									else
 										code = code.Insert(index + sourceBase.Length, "<" + newArguments + ">");
@@ -401,13 +401,13 @@ public static class TypeMapping
 
 					// Scoped spellings of a dotted name are searched for separately, since the
 					// first pass only finds the '.' form.
-					if (AppCore._g194)
+					if (AppCore.EitherSideIsCpp)
 					{
 						string scopedSourceBase = sourceBase.Replace(".", "::");
 						index = -1;
 						while ((index = TextScanner.IndexOfWord(code, scopedSourceBase, index + 1, true)) > -1)
 						{
-							if (AppCore.Copyright_LorriVik_g216)
+							if (AppCore.StopRequested)
 								return;
 
 							// Check whether there's an 'Of ' clause to blend into the previous type change.
@@ -415,16 +415,16 @@ public static class TypeMapping
 							{
 								if (MatchTypeArguments(code, index + scopedSourceBase.Length, sourceArguments, targetArguments, out int clauseStart, out int clauseEnd, out string newArguments, out bool isEmptyClause))
 								{
-									if (newArguments.Length > 0 || (AppCore.Copyright_LorriVik_g186 && isEmptyClause))
+									if (newArguments.Length > 0 || (AppCore.SourceIsJava && isEmptyClause))
 									{
 										if (clauseStart > -1 && clauseEnd > -1)
 										{
-											if (AppCore._g184)
+											if (AppCore.SourceIsVB)
 												code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
 											else
 												code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
 										}
-										else if (AppCore._g184)
+										else if (AppCore.SourceIsVB)
 											code = code.Insert(index + scopedSourceBase.Length, "(Of " + newArguments + ")");
 										else
 											code = code.Insert(index + scopedSourceBase.Length, "<" + newArguments + ">");
@@ -456,7 +456,7 @@ public static class TypeMapping
 
 					// Only qualified names have a shorter inner name that can also appear alone in
 					// the code.
-					if (sourceBase.IndexOf('.') > -1 || (AppCore._g185 && sourceBase.Contains("::")))
+					if (sourceBase.IndexOf('.') > -1 || (AppCore.SourceIsCpp && sourceBase.Contains("::")))
 					{
 						// Check whether type name is an inner type that is marked to blend into a previous type.
 						string innerName = Code_Conversion_Core.ExpressionScanner.GetShortTypeName(sourceBase);
@@ -466,7 +466,7 @@ public static class TypeMapping
 							int innerIndex = -1;
 							while ((innerIndex = TextScanner.IndexOfWord(code, innerName, innerIndex + 1, true)) > -1)
 							{
-								if (AppCore.Copyright_LorriVik_g216)
+								if (AppCore.StopRequested)
 									return;
 
 								// Verify that it is a standalone type name.
@@ -475,16 +475,16 @@ public static class TypeMapping
 									// Check whether there's an 'Of ' clause to blend into the previous type change.
 									if (MatchTypeArguments(code, innerIndex + innerName.Length, sourceArguments, targetArguments, out int clauseStart, out int clauseEnd, out string newArguments, out bool isEmptyClause))
 									{
-										if (newArguments.Length > 0 || (AppCore.Copyright_LorriVik_g186 && isEmptyClause))
+										if (newArguments.Length > 0 || (AppCore.SourceIsJava && isEmptyClause))
 										{
 											if (clauseStart > -1 && clauseEnd > -1)
 											{
-												if (AppCore._g184)
+												if (AppCore.SourceIsVB)
 													code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "(Of " + newArguments + ")");
 												else
 													code = TextUtil.ReplaceAt(code, clauseStart, 1 + clauseEnd - clauseStart, "<" + newArguments + ">");
 											}
-											else if (AppCore._g184)
+											else if (AppCore.SourceIsVB)
 												code = code.Insert(innerIndex + innerName.Length, "(Of " + newArguments + ")");
 											else
 												code = code.Insert(innerIndex + innerName.Length, "<" + newArguments + ">");
@@ -496,13 +496,13 @@ public static class TypeMapping
 										// decides if the inner name is replaced by the inner part
 										// of the target or by the full target.
 										bool declaresType = false;
-										if (AppCore.Copyright_LorriVik_g186)
+										if (AppCore.SourceIsJava)
 											declaresType = TextScanner.IndexOfWord(code, "class", 0, true) > -1 || TextScanner.IndexOfWord(code, "interface", 0, true) > -1;
-										else if (AppCore._g187)
+										else if (AppCore.SourceIsCSharp)
 											declaresType = TextScanner.IndexOfWord(code, "class", 0, true) > -1 || TextScanner.IndexOfWord(code, "struct", 0, true) > -1 || TextScanner.IndexOfWord(code, "interface", 0, true) > -1;
-										else if (AppCore._g184)
+										else if (AppCore.SourceIsVB)
 											declaresType = TextScanner.IndexOfWord(code, "Class", 0, true) > -1 || TextScanner.IndexOfWord(code, "Structure", 0, true) > -1 || TextScanner.IndexOfWord(code, "Interface", 0, true) > -1;
-										else if (AppCore._g185)
+										else if (AppCore.SourceIsCpp)
 											declaresType = TextScanner.IndexOfWord(code, "class", 0, true) > -1 || TextScanner.IndexOfWord(code, "struct", 0, true) > -1;
 
 										if (declaresType)
@@ -636,7 +636,7 @@ public static class TypeMapping
 			return false;
 		if (sourceArguments != null && codeArguments != null)
 		{
-			if (AppCore.Copyright_LorriVik_g186 && codeArguments.Length == 1 && codeArguments[0].Length == 0)
+			if (AppCore.SourceIsJava && codeArguments.Length == 1 && codeArguments[0].Length == 0)
 			{
 				isEmptyClause = true;
 				newArguments = "";
@@ -651,7 +651,7 @@ public static class TypeMapping
 					string sourceArgument = sourceArguments[i].Trim();
 					string codeArgument;
 
-					if (AppCore._g194)
+					if (AppCore.EitherSideIsCpp)
 						codeArgument = codeArguments[i].Trim().TrimEnd('*', '&', ' ');
 					else
 						codeArgument = codeArguments[i].Trim();

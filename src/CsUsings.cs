@@ -21,7 +21,7 @@ internal sealed class CsUsings
     {
         usesLinq = false;
 
-        if (AppCore._g173)
+        if (AppCore.VBToCSharp)
         {
             namespaces = new()
             {
@@ -29,7 +29,7 @@ internal sealed class CsUsings
                 new Util("System.Windows.Forms", new List<string>(new[] { "MessageBox", "DialogResult" } ) )
             };
         }
-        else if (AppCore._g174)
+        else if (AppCore.CSharpToVB)
         {
             namespaces = new()
             {
@@ -37,7 +37,7 @@ internal sealed class CsUsings
                 new Util("Microsoft.VisualBasic", new List<string>(new[] { "Constants", "ControlChars", "Strings" }))
             };
         }
-        else if (AppCore._g175)
+        else if (AppCore.JavaToCSharp)
         {
             // Namespaces with an empty member list, such as InteropServices here, are never
             // matched member by member. RemoveQualifier then treats any qualified use of them as
@@ -68,7 +68,7 @@ internal sealed class CsUsings
             namespaces.Add(new Util("System.Text.RegularExpressions", new List<string>(new[] { "Regex" })));
             namespaces.Add(new Util("System.Threading", new List<string>(new[] { "Monitor", "Thread", "ThreadStart" })));
         }
-        else if (AppCore._g178)
+        else if (AppCore.CppToCSharp)
         {
             namespaces = new List<Util>()
             {
@@ -100,7 +100,7 @@ internal sealed class CsUsings
     /// </summary>
     public void ActivateCollectionsGeneric()
     {
-        if (AppCore._g175)
+        if (AppCore.JavaToCSharp)
         {
             foreach (Util c in namespaces)
             {
@@ -115,7 +115,7 @@ internal sealed class CsUsings
 
     public void ActivateInteropServices()
     {
-        if (AppCore._g175)
+        if (AppCore.JavaToCSharp)
         {
             foreach (Util c in namespaces)
             {
@@ -135,7 +135,7 @@ internal sealed class CsUsings
     /// </summary>
     public void RemoveQualifiers(ref string code)
     {
-        if (AppCore._g188 && TextUtil.StartsWithOrdinal(code, "Imports "))
+        if (AppCore.TargetIsVB && TextUtil.StartsWithOrdinal(code, "Imports "))
             return;
 
         foreach (Util c in namespaces)
@@ -161,7 +161,7 @@ internal sealed class CsUsings
         {
             // When this flag is set the method returns false straight away, even if earlier
             // matches were already removed from code.
-            if (AppCore.ElvaLin_g216)
+            if (AppCore.StopRequested)
                 return false;
 
             // The namespace must be followed by a dot. For example, "System" found in "SystemX" is
@@ -218,16 +218,16 @@ internal sealed class CsUsings
             {
                 if (util._active)
                 {
-                    if (AppCore.ElvaLin_g191)
+                    if (AppCore.TargetIsCSharp)
                         decls.Add("using " + util.Name + ";");
-                    else if (AppCore._g188)
+                    else if (AppCore.TargetIsVB)
                         decls.Add("Imports " + util.Name);
                 }
             }
             // LINQ is added after the active namespaces unless RemoveQualifiers activated it already.
             if (usesLinq && !LinqActive)
             {
-                if (AppCore.ElvaLin_g191)
+                if (AppCore.TargetIsCSharp)
                     decls.Add("using System.Linq;");
                 else
                     decls.Add("Imports System.Linq");
@@ -248,7 +248,7 @@ internal sealed class CsUsings
         {
             if (util._active)
             {
-                if (AppCore.ElvaLin_g191)
+                if (AppCore.TargetIsCSharp)
                 {
                     string decl = "using " + util.Name + ";";
                     if (TextScanner.IndexOfCode(code.ToString(), decl, 0, true) == -1)
@@ -258,7 +258,7 @@ internal sealed class CsUsings
                         u += decl;
                     }
                 }
-                else if (AppCore._g188)
+                else if (AppCore.TargetIsVB)
                 {
                     string decl = "Imports " + util.Name;
                     // Appending CRLF to the search text keeps a longer namespace from counting as
@@ -277,7 +277,7 @@ internal sealed class CsUsings
         {
             if (u.Length > 0)
                 u += "\r\n";
-            if (AppCore.ElvaLin_g191)
+            if (AppCore.TargetIsCSharp)
                 u += "using System.Linq;";
             else
                 u += "Imports System.Linq";

@@ -17,7 +17,7 @@ internal static partial class _g2090 {
 			_g2100.Add("Height");
 		}
 
-		if (AppCore._g192) {
+		if (AppCore.TargetIsPython) {
 			_g2104.Add("str");
 		}
 
@@ -31,7 +31,7 @@ internal static partial class _g2090 {
 			_g2104.Add("ToString");
 		}
 
-		if (AppCore._g192) {
+		if (AppCore.TargetIsPython) {
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("int", BasicType.Int, false));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("len", BasicType.Int, false));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("find", BasicType.Int, true));
@@ -54,7 +54,7 @@ internal static partial class _g2090 {
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("LastIndexOfAny", BasicType.Int, true));
 		}
 
-		if (AppCore._g184) {
+		if (AppCore.SourceIsVB) {
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Asc", BasicType.Int, false));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("AscW", BasicType.Int, false));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Len", BasicType.Int, false));
@@ -64,7 +64,7 @@ internal static partial class _g2090 {
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("UBound", BasicType.Int, false));
 		}
 
-		if (AppCore._g192) {
+		if (AppCore.TargetIsPython) {
 			_g2103.Add("casefold");
 			_g2103.Add("lstrip");
 			_g2103.Add("rstrip");
@@ -81,7 +81,7 @@ internal static partial class _g2090 {
 			_g2103.Add("ToString");
 		}
 
-		if (AppCore._g192) {
+		if (AppCore.TargetIsPython) {
 			_g2107.Add("endswith");
 			_g2107.Add("isalpha");
 			_g2107.Add("isalnum");
@@ -101,24 +101,24 @@ internal static partial class _g2090 {
 			_g2107.Add("ToBoolean");
 		}
 
-		if (AppCore._g189) {
+		if (AppCore.TargetIsCpp) {
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoi", BasicType.Int, false));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoll", BasicType.Long, false));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoul", BasicType.UnsignedInt, false));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoull", BasicType.UnsignedLong, false));
 		}
 
-		if (AppCore._g175) {
+		if (AppCore.JavaToCSharp) {
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("DateTimeHelperClass.CurrentUnixTimeMillis", BasicType.Long, false));
 		}
 
-		if (AppCore.Copyright_LorriVik_g181 || AppCore._g178) {
+		if (AppCore.CSharpToCpp || AppCore.CppToCSharp) {
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("length", BasicType.Int, true));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("size", BasicType.Int, true));
 		}
 
-		if (AppCore._g195) {
-			// For _g195, "length" is both a string property in _g2100 and an int conversion below,
+		if (AppCore.EitherSideIsJava) {
+			// For EitherSideIsJava, "length" is both a string property in _g2100 and an int conversion below,
 			// since it appears with and without a call.
 			_g2100.Add("length");
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("length", BasicType.Int, true));
@@ -131,8 +131,8 @@ internal static partial class _g2090 {
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseShort", BasicType.Short, true));
 			Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseLong", BasicType.Long, true));
 
-			// These three parse entries are added only when _g190 is also set, on top of _g195.
-			if (AppCore._g190) {
+			// These three parse entries are added only when TargetIsJava is also set, on top of EitherSideIsJava.
+			if (AppCore.TargetIsJava) {
 				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseUInt", BasicType.UnsignedInt, true));
 				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseUShort", BasicType.UnsignedShort, true));
 				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseULong", BasicType.UnsignedLong, true));
@@ -192,30 +192,30 @@ internal static partial class _g2090 {
 			return true;
 		}
 
-		if (AppCore._g193) {
+		if (AppCore.EitherSideIsVB) {
 			if (TextScanner.IsVBCharLiteral(expression)) {
 				return true;
 			}
 			// Each length check runs before the fully qualified prefix test, so a text shorter
 			// than the qualified name never reaches that comparison.
-			if (TextScanner.StartsWithTokenAt(expression, 0, "ChrW", false, !AppCore._g184) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.ChrW".Length && TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Strings.ChrW", false, !AppCore._g184) || TextScanner.StartsWithTokenAt(expression, 0, "Chr", false, !AppCore._g184) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.Chr".Length && TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Strings.Chr", false, !AppCore._g184)) {
+			if (TextScanner.StartsWithTokenAt(expression, 0, "ChrW", false, !AppCore.SourceIsVB) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.ChrW".Length && TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Strings.ChrW", false, !AppCore.SourceIsVB) || TextScanner.StartsWithTokenAt(expression, 0, "Chr", false, !AppCore.SourceIsVB) || expression.IndexOf('.') > -1 && expression.Length > "Microsoft.VisualBasic.Strings.Chr".Length && TextScanner.StartsWithTokenAt(expression, 0, "Microsoft.VisualBasic.Strings.Chr", false, !AppCore.SourceIsVB)) {
 				return true;
 			}
 		}
 
-		// A trailing ']' (or ')' in the _g184 mode) is taken as an index into a string-typed
+		// A trailing ']' (or ')' in the SourceIsVB mode) is taken as an index into a string-typed
 		// expression, which yields one character.
-		if (TextUtil.EndsWithChar(expression, ']') || AppCore._g184 && TextUtil.EndsWithChar(expression, ')')) {
+		if (TextUtil.EndsWithChar(expression, ']') || AppCore.SourceIsVB && TextUtil.EndsWithChar(expression, ')')) {
 			var lastLeftParenthesis = Brackets.FindOpening(expression, expression.Length - 1);
 			// A result above zero leaves room for the expression being indexed, so a text that
 			// opens with its own bracket is not treated as indexing.
 			if (lastLeftParenthesis > 0) {
 				var beforeLeftParenthesis = expression.Substring(0, lastLeftParenthesis).TrimEnd();
 				if (IsStringCode(beforeLeftParenthesis)) {
-					// In the _g184 mode a call like s.Trim()(0) ends in ')' too. When the part
+					// In the SourceIsVB mode a call like s.Trim()(0) ends in ')' too. When the part
 					// before the last '(' ends in one of the _g2103 method names, it returns false
 					// at once instead of trying the checks below.
-					if (AppCore._g184) {
+					if (AppCore.SourceIsVB) {
 						foreach (var charAt in _g2103) {
 							if (TextScanner.EndsWithTokenAt(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + charAt, false, false)) {
 								return false;
@@ -230,7 +230,7 @@ internal static partial class _g2090 {
 		if (expression.IndexOf('.') > -1) {
 			// CrLf and NewLine are excluded here because IsStringCode reports those two as
 			// strings. Every other ControlChars member counts as a char.
-			if (AppCore._g184 && expression.Length > "Microsoft.VisualBasic.ControlChars.".Length) {
+			if (AppCore.SourceIsVB && expression.Length > "Microsoft.VisualBasic.ControlChars.".Length) {
 				// VBConstants.vbNewLine.ToString()
 				if (TextUtil.EndsWithOrdinal(expression, ".ToString()")) {
 					return false;
@@ -239,7 +239,7 @@ internal static partial class _g2090 {
 					return true;
 				}
 			}
-			if (AppCore._g193 && expression[expression.Length - 1] == ']') {
+			if (AppCore.EitherSideIsVB && expression[expression.Length - 1] == ']') {
 				// This finds the opening bracket that matches the final ']', so the test can look
 				// for ".Chars" just before it, as in s.Chars[3].
 				var lastRightBracket = Brackets.FindOpening(expression, expression.Length - 1);
@@ -250,10 +250,10 @@ internal static partial class _g2090 {
 			if (expression[expression.Length - 1] == ')') {
 				var lastLeftParenthesis = Brackets.FindOpening(expression, expression.Length - 1);
 				if (lastLeftParenthesis > -1) {
-					if (AppCore._g195 && TextScanner.EndsWithTokenAt(expression, lastLeftParenthesis - 1, ".charAt", true, true)) {
+					if (AppCore.EitherSideIsJava && TextScanner.EndsWithTokenAt(expression, lastLeftParenthesis - 1, ".charAt", true, true)) {
 						return true;
 					}
-					if (AppCore._g193 && TextScanner.EndsWithTokenAt(expression, lastLeftParenthesis - 1, ".Chars", true, true)) {
+					if (AppCore.EitherSideIsVB && TextScanner.EndsWithTokenAt(expression, lastLeftParenthesis - 1, ".Chars", true, true)) {
 						return true;
 					}
 				}
@@ -291,7 +291,7 @@ internal static partial class _g2090 {
 			//remove outer parentheses
 			expression = expression.Substring(1, expression.Length - 2).Trim();
 			//remove pointer dereference
-			if (AppCore._g189 && TextUtil.StartsWithChar(expression, '*')) {
+			if (AppCore.TargetIsCpp && TextUtil.StartsWithChar(expression, '*')) {
 				expression = expression.TrimStart('*', ' ');
 			}
 		}
@@ -307,7 +307,7 @@ internal static partial class _g2090 {
 			return true;
 		}
 
-		if (AppCore._g184) {
+		if (AppCore.SourceIsVB) {
 			// If(IsNothing(text), "Default", MyClass.getDefaultText());
 			if (TextUtil.StartsWithOrdinal(expression, "IsNothing(") || TextUtil.StartsWithOrdinal(expression, "IsDBNull(") || TextUtil.StartsWithOrdinal(expression, "IsNumeric(") || TextUtil.StartsWithOrdinal(expression, "IsError(") || TextUtil.StartsWithOrdinal(expression, "IsDate(") || TextUtil.StartsWithOrdinal(expression, "IsArray(") || TextUtil.StartsWithOrdinal(expression, "IsReference(")) {
 				return true;
@@ -315,10 +315,10 @@ internal static partial class _g2090 {
 		}
 
 		if (!skipOperatorChecks) {
-			if (AppCore._g193 && TextUtil.StartsWithOrdinal(expression, "TypeOf ")) {
+			if (AppCore.EitherSideIsVB && TextUtil.StartsWithOrdinal(expression, "TypeOf ")) {
 				return true;
 			}
-			if (AppCore.Copyright_LorriVik_g196 || AppCore._g192) {
+			if (AppCore.EitherSideIsCSharp || AppCore.TargetIsPython) {
 				int index = -1;
 				// The same rule applies to every keyword scan below. A match counts only outside
 				// round brackets, and only when no '?' follows it outside round brackets. A
@@ -330,8 +330,8 @@ internal static partial class _g2090 {
 						int nextIndex = expression.IndexOf('?', index + 1);
 						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
 							if (!Brackets.IsInside(expression, index, BracketType.Round)) {
-								if (AppCore._g192) {
-									// For _g192 a later "else" means the match is in the condition
+								if (AppCore.TargetIsPython) {
+									// For TargetIsPython a later "else" means the match is in the condition
 									// of an "a if cond else b" form, so the value is a branch
 									// rather than a bool.
 									if (TextScanner.IndexOfWord(expression, "else", index, true) == -1) {
@@ -347,7 +347,7 @@ internal static partial class _g2090 {
 				}
 			}
 			// return foo instanceof Reader;
-			if (AppCore._g195) {
+			if (AppCore.EitherSideIsJava) {
 				int index = -1;
 				while ((index = TextScanner.IndexOfCode(expression, "instanceof", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
@@ -361,12 +361,12 @@ internal static partial class _g2090 {
 				}
 			}
 			// if not isinstance(value, int):
-			if (AppCore._g192 && TextUtil.StartsWithOrdinal(expression, "isinstance(")) {
+			if (AppCore.TargetIsPython && TextUtil.StartsWithOrdinal(expression, "isinstance(")) {
 				return true;
 			}
 			// if myvar is not null then
 			// if myvar is @not null then		
-			if (AppCore._g174) {
+			if (AppCore.CSharpToVB) {
 				int index = -1;
 				while ((index = TextScanner.IndexOfCode(expression, "is @not", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
@@ -379,14 +379,14 @@ internal static partial class _g2090 {
 					}
 				}
 			}
-			else if (AppCore.Copyright_LorriVik_g196 || AppCore._g192) {
+			else if (AppCore.EitherSideIsCSharp || AppCore.TargetIsPython) {
 				int index = -1;
 				while ((index = TextScanner.IndexOfCode(expression, "is not", index + 1, true)) > 0) {
 					if (index < expression.Length - 1) {
 						int nextIndex = expression.IndexOf('?', index + 1);
 						if (nextIndex <= -1 || Brackets.IsInside(expression, nextIndex, BracketType.Round)) {
 							if (!Brackets.IsInside(expression, index, BracketType.Round)) {
-								if (AppCore._g192) {
+								if (AppCore.TargetIsPython) {
 									if (TextScanner.IndexOfWord(expression, "else", index, true) == -1) {
 										return true;
 									}
@@ -400,7 +400,7 @@ internal static partial class _g2090 {
 				}
 			}
 
-			if (AppCore._g192) {
+			if (AppCore.TargetIsPython) {
 				int index = -1;
 				// The same "else" guard keeps "a if x in y else b" from being read as a membership
 				// test.
@@ -416,7 +416,7 @@ internal static partial class _g2090 {
 				}
 			}
 
-			if (AppCore._g193) {
+			if (AppCore.EitherSideIsVB) {
 				{
 					int index = -1;
 					while ((index = TextScanner.IndexOfCode(expression, "Is", index + 1, true)) > 0) {
@@ -447,7 +447,7 @@ internal static partial class _g2090 {
 				}
 			}
 
-			if (AppCore._g184) {
+			if (AppCore.SourceIsVB) {
 				//VB.NET uses the single '=' operator for comparing
 				int index = -1;
 				while ((index = TextScanner.IndexOfCode(expression, '=', index + 1)) > 0) {
@@ -547,7 +547,7 @@ internal static partial class _g2090 {
 			return false;
 		}
 
-		if (AppCore._g189) {
+		if (AppCore.TargetIsCpp) {
 			//Convert pointer member access
 			expression = expression.Replace("->", ".");
 		}
@@ -563,8 +563,8 @@ internal static partial class _g2090 {
 			if (lastLeftParenthesis > -1 && Brackets.GetContents(expression, lastLeftParenthesis, expression.Length - 1).Length > 0) {
 				var beforeLeftParenthesis = expression.Substring(0, lastLeftParenthesis).TrimEnd();
 				foreach (var method in _g2107) {
-					if (AppCore._g184) {
-						// The _g184 mode uses SyntaxMatcher for the name match, and the other
+					if (AppCore.SourceIsVB) {
+						// The SourceIsVB mode uses SyntaxMatcher for the name match, and the other
 						// modes use a plain suffix test.
 						if (!TextScanner.EndsWithTokenAt(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + method, false, false)) {
 							continue;
@@ -579,7 +579,7 @@ internal static partial class _g2090 {
 		}
 		else {
 			foreach (var staticClass in Copyright_LorriVik_g2106) {
-				if (AppCore._g184 && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + staticClass, false, false) || (!AppCore._g184 && TextUtil.EndsWithOrdinal(expression, "." + staticClass))) {
+				if (AppCore.SourceIsVB && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + staticClass, false, false) || (!AppCore.SourceIsVB && TextUtil.EndsWithOrdinal(expression, "." + staticClass))) {
 					//Make sure it's not a Static field encountered on a Class
 					int lastIndex = expression.LastIndexOf('.');
 					var objectReference = expression.Substring(0, lastIndex);
@@ -609,7 +609,7 @@ internal static partial class _g2090 {
 			return true;
 		}
 
-		if (AppCore._g192 && TextUtil.StartsWithOrdinal(expression, "str(")) {
+		if (AppCore.TargetIsPython && TextUtil.StartsWithOrdinal(expression, "str(")) {
 			return true;
 		}
 
@@ -617,7 +617,7 @@ internal static partial class _g2090 {
 			return true;
 		}
 
-		if (AppCore._g189 && TextUtil.EndsWithChar(expression, ')')) {
+		if (AppCore.TargetIsCpp && TextUtil.EndsWithChar(expression, ')')) {
 			// "::" is rewritten to "." so std::string(...) and std::wstring(...) match the dotted
 			// prefixes.
 			if (TextUtil.StartsWithOrdinal(expression.Replace("::", "."), "std.string(") || TextUtil.StartsWithOrdinal(expression.Replace("::", "."), "std.wstring(")) {
@@ -625,11 +625,11 @@ internal static partial class _g2090 {
 			}
 		}
 
-		if (AppCore._g193 && _g2105.Contains(expression)) {
+		if (AppCore.EitherSideIsVB && _g2105.Contains(expression)) {
 			return true;
 		}
 
-		if (AppCore._g174) {
+		if (AppCore.CSharpToVB) {
 			if (TextUtil.StartsWithOrdinal(expression, "NameOf(")) {
 				int index = expression.IndexOf('(');
 				// The nameof call must span the whole expression. nameof(x) + y is left to the
@@ -639,7 +639,7 @@ internal static partial class _g2090 {
 				}
 			}
 		}
-		else if (AppCore._g173) {
+		else if (AppCore.VBToCSharp) {
 			if (TextUtil.StartsWithOrdinal(expression, "nameof(")) {
 				int index = expression.IndexOf('(');
 				if (Brackets.FindClosing(expression, index) == expression.Length - 1) {
@@ -653,7 +653,7 @@ internal static partial class _g2090 {
 			return true;
 		}
 
-		if (AppCore._g184 && expression.IndexOf('.') > -1) {
+		if (AppCore.SourceIsVB && expression.IndexOf('.') > -1) {
 			if (expression.Length > "My.MyApplication".Length && TextUtil.StartsWithOrdinal(expression, "My.MyApplication")) {
 				// Any My.MyApplication expression ends the method here, so names not listed return
 				// false without reaching the later checks.

@@ -62,7 +62,7 @@ internal sealed class Expression
 
 		if (trailingComment.Length > 0)
 		{
-			output.Append(" " + _g322._g324 + trailingComment);
+			output.Append(" " + TargetLanguage.CommentPrefix + trailingComment);
 			trailingComment = "";
 		}
 

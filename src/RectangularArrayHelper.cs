@@ -32,13 +32,13 @@ internal static class RectangularArrayHelper
 	{
 		get
 		{
-			if (AppCore.Copyright_LorriVik_g176)
+			if (AppCore.JavaToCpp)
 			{
 				return "contoso_rectangular_arrays.h";
 			}
 			else
 			{
-				return "ContosoRectangularArrays" + AppCore._g248;
+				return "ContosoRectangularArrays" + AppCore.CodeFileExtension;
 			}
 		}
 	}
@@ -64,7 +64,7 @@ internal static class RectangularArrayHelper
 		return "Rectangular" + typeName + "Array";
 	}
 
-	static string Header => _g322._g324 + " ----------------------------------------------------------------------------------------\r\n" + _g322._g324 + " Copyright © " + CopyrightInfo.CopyrightYearRange(AppCore.ProductName) + " LorriVik, Inc.\r\n" + _g322._g324 + " This class can be used by anyone provided that the copyright notice remains intact.\r\n" + _g322._g324 + "\r\n" + _g322._g324 + " This class includes methods to convert Java rectangular arrays (jagged arrays\r\n" + _g322._g324 + " with inner arrays of the same length).\r\n" + _g322._g324 + " ----------------------------------------------------------------------------------------";
+	static string Header => TargetLanguage.CommentPrefix + " ----------------------------------------------------------------------------------------\r\n" + TargetLanguage.CommentPrefix + " Copyright © " + CopyrightInfo.CopyrightYearRange(AppCore.ProductName) + " LorriVik, Inc.\r\n" + TargetLanguage.CommentPrefix + " This class can be used by anyone provided that the copyright notice remains intact.\r\n" + TargetLanguage.CommentPrefix + "\r\n" + TargetLanguage.CommentPrefix + " This class includes methods to convert Java rectangular arrays (jagged arrays\r\n" + TargetLanguage.CommentPrefix + " with inner arrays of the same length).\r\n" + TargetLanguage.CommentPrefix + " ----------------------------------------------------------------------------------------";
 
 	public static string SupportClass
 	{
@@ -77,11 +77,11 @@ internal static class RectangularArrayHelper
 				string supportClass = "";
 				supportClass += Header;
 
-				if (AppCore._g175) // C#
+				if (AppCore.JavaToCSharp) // C#
 				{
 					supportClass += "\r\ninternal static class " + ClassName + "\r\n{";
 				}
-				else if (AppCore.Copyright_LorriVik_g176) // C++
+				else if (AppCore.JavaToCpp) // C++
 				{
 					supportClass += "\r\nclass ";
 					supportClass += ClassName + "\r\n{";
@@ -105,11 +105,11 @@ internal static class RectangularArrayHelper
 					supportClass += "\r\n" + arrayTypes[key].GetMethodCode();
 				}
 
-				if (AppCore._g175) // C#
+				if (AppCore.JavaToCSharp) // C#
 				{
 					supportClass += "\r\n}";
 				}
-				else if (AppCore.Copyright_LorriVik_g176) // C++
+				else if (AppCore.JavaToCpp) // C++
 				{
 					supportClass += "\r\n};";
 				}
@@ -151,13 +151,13 @@ internal static class RectangularArrayHelper
 
 			string result = "";
 			string cppCoreType = "";
-			if (AppCore._g175) // C#
+			if (AppCore.JavaToCSharp) // C#
 			{
 				cppCoreType = typeName + TextScanner.Repeat(dimensions, "[]");
 				result = _g2208.Indent + "public static " + cppCoreType;
 				result += " " + RectangularArrayHelper.GetMethodName(this.typeName) + genericConstraint + "(";
 			}
-			else if (AppCore.Copyright_LorriVik_g176) // C++
+			else if (AppCore.JavaToCpp) // C++
 			{
 				if (omitExtraPointer)
 				{
@@ -211,7 +211,7 @@ internal static class RectangularArrayHelper
 				string arrayIndexVarName = "array" + dimension.ToString();
 				string currentSizeVarName = "size" + dimension.ToString();
 
-				if (AppCore._g175) // C#
+				if (AppCore.JavaToCSharp) // C#
 				{
 					if (dimension == 1)
 					{
@@ -232,7 +232,7 @@ internal static class RectangularArrayHelper
 					// unsized and are filled in by the nested loops.
 					result += " = new " + typeName + "[" + currentSizeVarName + "]" + TextScanner.Repeat(dimensions - dimension, "[]") + ";";
 				}
-				else if (AppCore.Copyright_LorriVik_g176) // C++
+				else if (AppCore.JavaToCpp) // C++
 				{
 					if (dimension == 1)
 					{

@@ -74,7 +74,7 @@ internal static class ReferenceAnalyzer
             start = position;
         }
 
-        if (AppCore._g184)
+        if (AppCore.SourceIsVB)
         {
             typeArguments = "";
 
@@ -208,7 +208,7 @@ internal static class ReferenceAnalyzer
 
         // In this mode the target must start the statement; any text other than the qualifier
         // before it means the name is being read, not assigned.
-        if (AppCore._g184 &&
+        if (AppCore.SourceIsVB &&
             line.Substring(0, position - (qualifiedName.Length - name.Length)).Trim().Length > 0)
             return false;
 
@@ -225,7 +225,7 @@ internal static class ReferenceAnalyzer
             assignmentOperator = "*=";
         else if (TextUtil.StartsWithOrdinal(rest, "/="))
             assignmentOperator = "/=";
-        else if (AppCore._g184 && TextUtil.StartsWithOrdinal(rest, "\\="))
+        else if (AppCore.SourceIsVB && TextUtil.StartsWithOrdinal(rest, "\\="))
             assignmentOperator = "\\=";
         else if (TextUtil.StartsWithOrdinal(rest, "&="))
             assignmentOperator = "&=";
@@ -240,7 +240,7 @@ internal static class ReferenceAnalyzer
             // earlier in the line is not picked up.
             int operatorPosition = TextUtil.IndexOfOrdinal(line, assignmentOperator, position + name.Length);
 
-            if (AppCore._g187)
+            if (AppCore.SourceIsCSharp)
             {
                 // An '=' that lies inside curly braces is part of an initializer, so no assigned
                 // value is reported, though the method still returns true.
@@ -267,7 +267,7 @@ internal static class ReferenceAnalyzer
         assignedValue = "";
         assignmentOperator = "";
 
-        if (AppCore._g184)
+        if (AppCore.SourceIsVB)
         {
             string qualifiedName = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, openParen, OperatorPrecedence.None);
 
@@ -295,7 +295,7 @@ internal static class ReferenceAnalyzer
                 assignmentOperator = "*=";
             else if (TextUtil.StartsWithOrdinal(rest, "/="))
                 assignmentOperator = "/=";
-            else if (AppCore._g184 && TextUtil.StartsWithOrdinal(rest, "\\="))
+            else if (AppCore.SourceIsVB && TextUtil.StartsWithOrdinal(rest, "\\="))
                 assignmentOperator = "\\=";
             else if (TextUtil.StartsWithOrdinal(rest, "&="))
                 assignmentOperator = "&=";
@@ -326,7 +326,7 @@ internal static class ReferenceAnalyzer
 
         string qualifier;
 
-        if (AppCore._g194)
+        if (AppCore.EitherSideIsCpp)
         {
             // Indexes position - 1 and position - 2 without a bounds check, so callers must pass a
             // position of at least 2 on this path.
@@ -334,12 +334,12 @@ internal static class ReferenceAnalyzer
                 qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, OperatorPrecedence.None).Trim();
             else if (line[position - 1] == '>' && line[position - 2] == '-')
                 qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, OperatorPrecedence.None).Trim();
-            else if (AppCore.Copyright_LorriVik_g181 && position - 2 > 0 && line[position - 2] == '?')
+            else if (AppCore.CSharpToCpp && position - 2 > 0 && line[position - 2] == '?')
                 qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, OperatorPrecedence.None).Trim();
             else
                 qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 1, OperatorPrecedence.None).Trim();
         }
-        else if (AppCore._g182 || AppCore._g174 || AppCore._g183)
+        else if (AppCore.CSharpToJava || AppCore.CSharpToVB || AppCore.CSharpToPython)
         {
             if (position - 2 > 0 && line[position - 2] == '?')
                 qualifier = Code_Conversion_Core.ExpressionScanner.GetLeftOperand(line, position - 2, OperatorPrecedence.None).Trim();
@@ -476,7 +476,7 @@ internal static class ReferenceAnalyzer
     {
         if (isTypeReference)
         {
-            if (AppCore._g188 == false)
+            if (AppCore.TargetIsVB == false)
             {
                 int equalsPosition = TextScanner.IndexOfCode(line, '=', 0);
 
@@ -518,7 +518,7 @@ internal static class ReferenceAnalyzer
                     return true;
             }
 
-            if (AppCore._g188)
+            if (AppCore.TargetIsVB)
             {
                 if (precedingWord == "As")
                     return true;
@@ -549,14 +549,14 @@ internal static class ReferenceAnalyzer
                 }
             }
 
-            if (AppCore.Copyright_LorriVik_g191)
+            if (AppCore.TargetIsCSharp)
             {
                 if (precedingWord == "readonly" || precedingWord == "as" ||
                     precedingWord == "is" || precedingWord == "sealed" ||
                     precedingWord == "override")
                     return true;
             }
-            else if (AppCore._g190)
+            else if (AppCore.TargetIsJava)
             {
                 if (precedingWord == "instanceof" || precedingWord == "final")
                     return true;
@@ -564,7 +564,7 @@ internal static class ReferenceAnalyzer
 
         }
 
-        if (AppCore._g184)
+        if (AppCore.SourceIsVB)
         {
             if (precedingWord == "AddressOf")
                 return true;
@@ -597,7 +597,7 @@ internal static class ReferenceAnalyzer
         IReadOnlyList<_g2615> argumentTypes, bool isStandaloneStatement, bool excludeCallsWithArguments, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, VariableScope scope)
     {
         if (qualifier.Length == 0 && scope == VariableScope.ClassLevel)
-            if (AppCore._g184 && method != null && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1926(name))
+            if (AppCore.SourceIsVB && method != null && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1926(name))
                 return true;
 
         if (start > 0)
@@ -610,7 +610,7 @@ internal static class ReferenceAnalyzer
 
                 if (preceding.Length > 0)
                 {
-                    if (AppCore._g188)
+                    if (AppCore.TargetIsVB)
                     {
                         bool followsLambdaHeader = false;
 
@@ -659,7 +659,7 @@ internal static class ReferenceAnalyzer
 
         if (method._g613 == false)
         {
-            if (nextChar == '(' && AppCore._g184 && isStandaloneStatement)
+            if (nextChar == '(' && AppCore.SourceIsVB && isStandaloneStatement)
             {
                 int openParen = line.IndexOf('(', position);
                 int closeParen = Brackets.FindClosing(line, openParen);
@@ -681,7 +681,7 @@ internal static class ReferenceAnalyzer
                 }
             }
             else if (nextChar == '(' &&
-                        AppCore._g184 && isStandaloneStatement == false)
+                        AppCore.SourceIsVB && isStandaloneStatement == false)
             {
                 int openParen = line.IndexOf('(', position);
 
@@ -690,7 +690,7 @@ internal static class ReferenceAnalyzer
                 if (Brackets.GetContents(line, openParen).Length > 0)
                     return true;
             }
-            else if (nextChar == '(' && AppCore._g184 == false)
+            else if (nextChar == '(' && AppCore.SourceIsVB == false)
             {
                 if (method.Copyright_LorriVik_g611)
                     return true;
@@ -702,7 +702,7 @@ internal static class ReferenceAnalyzer
             }
             else
             {
-                if (AppCore._g184 == false && method.Copyright_LorriVik_g611 == false)
+                if (AppCore.SourceIsVB == false && method.Copyright_LorriVik_g611 == false)
                     return true;
 
                 if (qualifier.Length > 0)
@@ -711,7 +711,7 @@ internal static class ReferenceAnalyzer
                     // "->" separators are normalised to '.' first.
                     string reference = line.Substring(start, end - start);
 
-                    if (AppCore._g189)
+                    if (AppCore.TargetIsCpp)
                         reference = reference.Replace("::", ".").Replace("->", ".");
 
                     if (_g2670.Copyright_LorriVik_g2621._g1950(reference) == true)
@@ -728,13 +728,13 @@ internal static class ReferenceAnalyzer
             }
         }
 
-        bool isParameterizedProperty = (AppCore._g184 && method.Copyright_LorriVik_g611 == true && method._g613 == true);
+        bool isParameterizedProperty = (AppCore.SourceIsVB && method.Copyright_LorriVik_g611 == true && method._g613 == true);
 
         if (method.Copyright_LorriVik_g611 == false || isParameterizedProperty == true)
         {
             if (line.Length > end)
             {
-                if (AppCore._g184)
+                if (AppCore.SourceIsVB)
                 {
                     string rest = line.Substring(end).Trim();
 
@@ -808,7 +808,7 @@ internal static class ReferenceAnalyzer
                         // for non-property members.
                         if (argumentsClose > -1 && argumentsClose + 1 < line.Length)
                         {
-                            if (AppCore._g189)
+                            if (AppCore.TargetIsCpp)
                             {
                                 if (line[argumentsClose + 1] == '.' || TextScanner.StartsWithTokenAt(line, argumentsClose + 1, "->", false, true) ||
                                     TextScanner.StartsWithTokenAt(line, argumentsClose + 1, "::", false, true) == true)
@@ -826,7 +826,7 @@ internal static class ReferenceAnalyzer
                 }
                 else
                 {
-                    if (AppCore._g184)
+                    if (AppCore.SourceIsVB)
                     {
                         // With no argument list, a member that needs at least one argument cannot
                         // be the target.
@@ -842,7 +842,7 @@ internal static class ReferenceAnalyzer
                     }
                 }
             }
-            else if (AppCore._g184)
+            else if (AppCore.SourceIsVB)
             {
                 if (method._g615 > 0)
                     return true;
@@ -899,7 +899,7 @@ internal static class ReferenceAnalyzer
     /// </summary>
     private static bool IsExcludedByContext(string line, _g607 method, bool isTypeReference, char nextChar, int position, string name, int end, string precedingWord)
     {
-        if (AppCore._g184)
+        if (AppCore.SourceIsVB)
         {
             if (isTypeReference == false && (method == null || (method.Copyright_LorriVik_g611 == false && method._g615 != 0)))
                 return false;
@@ -914,7 +914,7 @@ internal static class ReferenceAnalyzer
 
         // A known type followed by '.' and a member that type declares is a static access, not a
         // reference to this member.
-        if (AppCore._g184 == false && nextChar == '.' && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1906(name, out typeInfo) == true)
+        if (AppCore.SourceIsVB == false && nextChar == '.' && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1906(name, out typeInfo) == true)
         {
             string following = Scanner.ReadName(line, end + 1);
 
@@ -942,7 +942,7 @@ internal static class ReferenceAnalyzer
             previousChar = '\0';
         }
 
-        if (AppCore._g193)
+        if (AppCore.EitherSideIsVB)
         {
             if (previousChar == '=')
             {
@@ -963,11 +963,11 @@ internal static class ReferenceAnalyzer
                     }
                 }
             }
-            else if (AppCore._g173 && isTypeReference && previousChar == '(' && TextScanner.EndsWithTokenAt(preceding, preceding.Length - 1, "default(", false, true) == true)
+            else if (AppCore.VBToCSharp && isTypeReference && previousChar == '(' && TextScanner.EndsWithTokenAt(preceding, preceding.Length - 1, "default(", false, true) == true)
                 return true;
         }
 
-        if (isTypeReference && AppCore.Copyright_LorriVik_g196)
+        if (isTypeReference && AppCore.EitherSideIsCSharp)
         {
             if (previousChar == '(' && TextScanner.EndsWithTokenAt(preceding, preceding.Length - 1, "foreach (", false, true) == true)
                 return true;
@@ -985,7 +985,7 @@ internal static class ReferenceAnalyzer
                         return true;
                 }
             }
-            else if (AppCore._g188 == false &&
+            else if (AppCore.TargetIsVB == false &&
                nextChar == ')' && position > 0 && previousChar == '(')
             {
                 int closeParen = line.IndexOf(')', end);
@@ -994,12 +994,12 @@ internal static class ReferenceAnalyzer
                 {
                     string nextWord = Scanner.ReadFullyQualifiedIdentifier(line, closeParen + 1);
 
-                    if (AppCore._g173 || AppCore.Copyright_LorriVik_g181 || AppCore._g182 || AppCore._g183)
+                    if (AppCore.VBToCSharp || AppCore.CSharpToCpp || AppCore.CSharpToJava || AppCore.CSharpToPython)
                     {
                         if (Keywords.IsTargetKeyword(nextWord) == false && Keywords.IsQueryKeyword(nextWord) == false)
                             return true;
                     }
-                    else if (AppCore._g174)
+                    else if (AppCore.CSharpToVB)
                     {
                         if (Keywords.IsTargetKeyword(nextWord) == false && Keywords.IsVBQueryKeyword(nextWord) == false)
                             return true;
@@ -1015,22 +1015,22 @@ internal static class ReferenceAnalyzer
 
         if (position > 1)
         {
-            if (AppCore.Copyright_LorriVik_g196 && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "typeof(", false, true))
+            if (AppCore.EitherSideIsCSharp && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "typeof(", false, true))
             {
                 if (TextScanner.EndsWithTokenAt(line, position - 1, ".typeof(", false, true) == false)
                     return true;
             }
 
-            if (AppCore._g193 && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "GetType(", false, true))
+            if (AppCore.EitherSideIsVB && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "GetType(", false, true))
             {
                 if (TextScanner.EndsWithTokenAt(line, position - 1, ".GetType(", false, true) == false)
                     return true;
             }
 
-            if (AppCore._g194 && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "typeid(", false, true) == true)
+            if (AppCore.EitherSideIsCpp && TextScanner.CharBehind(line, position - 1) == '(' && TextScanner.EndsWithTokenAt(line, position - 1, "typeid(", false, true) == true)
                 return true;
 
-            if (AppCore._g195 && end < line.Length && line[end] == '.' && TextScanner.StartsWithTokenAt(line, end, ".class", false, true))
+            if (AppCore.EitherSideIsJava && end < line.Length && line[end] == '.' && TextScanner.StartsWithTokenAt(line, end, ".class", false, true))
                 return true;
 
             // With no keyword before it, a name followed by a word is a declaration unless that
@@ -1045,14 +1045,14 @@ internal static class ReferenceAnalyzer
 
                 bool isOperatorKeyword = false;
 
-                if (AppCore._g192 && nextWord == "is")
+                if (AppCore.TargetIsPython && nextWord == "is")
                     isOperatorKeyword = true;
 
-                if (isOperatorKeyword == false && AppCore._g195)
+                if (isOperatorKeyword == false && AppCore.EitherSideIsJava)
                     if (nextWord == "instanceof" || nextWord == "is")
                         isOperatorKeyword = true;
 
-                if (isOperatorKeyword == false && AppCore.Copyright_LorriVik_g196)
+                if (isOperatorKeyword == false && AppCore.EitherSideIsCSharp)
                 {
                     if (nextWord == "is" || nextWord == "as" ||
                         nextWord == "in" || nextWord == "switch")
@@ -1061,7 +1061,7 @@ internal static class ReferenceAnalyzer
                     }
                 }
 
-                if (isOperatorKeyword == false && AppCore._g193)
+                if (isOperatorKeyword == false && AppCore.EitherSideIsVB)
                 {
                     if (nextWord == "Is" ||
                         nextWord == "In" ||
@@ -1093,7 +1093,7 @@ internal static class ReferenceAnalyzer
     {
 		if (precedingWord.Length == 0)
 		{
-            if (AppCore._g188)
+            if (AppCore.TargetIsVB)
 			{
 				if (name != "Me.New" &&
                     name != "MyBase.New")
@@ -1141,7 +1141,7 @@ internal static class ReferenceAnalyzer
                     return true;
                 }
             }
-            else if (AppCore._g193 && nextChar == '(' && TextScanner.StartsWithTokenAt(line, end, "(Of ", true, true))
+            else if (AppCore.EitherSideIsVB && nextChar == '(' && TextScanner.StartsWithTokenAt(line, end, "(Of ", true, true))
             {
                 int openParen = line.IndexOf('(', end);
                 int closeParen = Brackets.FindClosing(line, openParen);
@@ -1183,14 +1183,14 @@ internal static class ReferenceAnalyzer
                 return true;
         }
 
-        if (AppCore._g184 && nextChar == ':')
+        if (AppCore.SourceIsVB && nextChar == ':')
         {
             // ":=" after the name is a named argument, not a reference.
             if (TextScanner.StartsWithTokenAt(line, end, ":=", true, true))
                 return true;
         }
 
-        if (AppCore._g189)
+        if (AppCore.TargetIsCpp)
         {
             if (isTypeReference && nextChar == '*')
             {
@@ -1209,7 +1209,7 @@ internal static class ReferenceAnalyzer
 
         if (qualifier.Length > 0)
         {
-            if (AppCore._g187 || AppCore._g184)
+            if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
             {
                 // Qualifiers naming the System namespace refer to library members, so they are
                 // never counted.
@@ -1219,7 +1219,7 @@ internal static class ReferenceAnalyzer
                 {
                     if (qualifier.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(qualifier, "System."))
                         return true;
-                    else if (AppCore._g189)
+                    else if (AppCore.TargetIsCpp)
                     {
                         if (qualifier.IndexOf(':') > -1 && TextUtil.StartsWithOrdinal(qualifier, "System::"))
                             return true;
@@ -1301,11 +1301,11 @@ internal static class ReferenceAnalyzer
         if (expression.Length == 0)
             return;
 
-        if (AppCore._g195)
+        if (AppCore.EitherSideIsJava)
         {
             isElementAccess = RemoveGetCall(ref expression);
         }
-        else if (AppCore._g173)
+        else if (AppCore.VBToCSharp)
         {
             isElementAccess = RemoveElementAtCall(ref expression);
         }
@@ -1314,7 +1314,7 @@ internal static class ReferenceAnalyzer
             isElementAccess = false;
         }
 
-        if (AppCore._g185)
+        if (AppCore.SourceIsCpp)
         {
             if (isElementAccess == false)
                 isElementAccess = RemoveAtCall(ref expression);
@@ -1342,7 +1342,7 @@ internal static class ReferenceAnalyzer
 
         string normalized = expression;
 
-        if (AppCore._g194)
+        if (AppCore.EitherSideIsCpp)
             normalized = normalized.Replace("::", ".").Replace("->", ".");
 
         SplitResult cached;
@@ -1389,7 +1389,7 @@ internal static class ReferenceAnalyzer
                 if (angleOpen > -1)
                     normalized = normalized.Substring(0, angleOpen).TrimEnd();
             }
-            else if (AppCore._g193 && normalized[normalized.Length - 1] == ')')
+            else if (AppCore.EitherSideIsVB && normalized[normalized.Length - 1] == ')')
             {
                 int parenOpen = Brackets.FindOpening(normalized, normalized.Length - 1);
 
@@ -1405,7 +1405,7 @@ internal static class ReferenceAnalyzer
 
         if (lastDot > -1)
         {
-            if (AppCore._g187 || AppCore._g184)
+            if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
             {
                 // A dotted name the type index knows as a whole is returned entirely as the name,
                 // with no qualifier.
@@ -1550,7 +1550,7 @@ internal static class ReferenceAnalyzer
             isIndexed = true;
         }
 
-        if (AppCore._g193 && expression[expression.Length - 1] == ')')
+        if (AppCore.EitherSideIsVB && expression[expression.Length - 1] == ')')
         {
             int typeArgumentsOpen = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
 
@@ -1572,7 +1572,7 @@ internal static class ReferenceAnalyzer
             if (openParen == -1)
                 return false;
 
-            if (AppCore._g193)
+            if (AppCore.EitherSideIsVB)
             {
                 int lastOpen = Brackets.FindAdjacentGroupsStart(expression, expression.Length - 1);
 
@@ -1621,7 +1621,7 @@ internal static class ReferenceAnalyzer
         }
         else
         {
-            if (AppCore._g184)
+            if (AppCore.SourceIsVB)
             {
                 if (minArguments > 0)
                     return false;
@@ -1659,7 +1659,7 @@ internal static class ReferenceAnalyzer
             if (TextUtil.StartsWithOrdinal(name, "get") || TextUtil.StartsWithOrdinal(name, "Get"))
                 return true;
 
-            if (AppCore._g184)
+            if (AppCore.SourceIsVB)
             {
                 int openParen = Brackets.FindOpening(expression, expression.Length - 1);
 
@@ -1707,7 +1707,7 @@ internal static class ReferenceAnalyzer
 
         if (expression[expression.Length - 1] == ')')
         {
-            if (AppCore._g184)
+            if (AppCore.SourceIsVB)
             {
                 int openParen = Brackets.FindOpening(expression, expression.Length - 1);
 
@@ -1770,7 +1770,7 @@ internal static class ReferenceAnalyzer
         // form checked below, where the whole qualifier is one group.
         if (isStatic && TextUtil.EndsWithChar(qualifier, ')'))
         {
-            if (AppCore._g185 && TextUtil.StartsWithOrdinal(qualifier, "(" + Keywords.New + " " + typeName + "("))
+            if (AppCore.SourceIsCpp && TextUtil.StartsWithOrdinal(qualifier, "(" + Keywords.New + " " + typeName + "("))
             {
                 int openParen = qualifier.IndexOf('(');
 
@@ -1783,7 +1783,7 @@ internal static class ReferenceAnalyzer
             return true;
         }
 
-        bool allowsQualifiedAccess = (AppCore._g184 || AppCore.Copyright_LorriVik_g186);
+        bool allowsQualifiedAccess = (AppCore.SourceIsVB || AppCore.SourceIsJava);
 
         if (scope == VariableScope.ClassLevel)
         {
@@ -1800,7 +1800,7 @@ internal static class ReferenceAnalyzer
 
                     string qualifierType, typeArguments, pointerPart;
 
-                    if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore._g187 || AppCore._g184, false))
+                    if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
                         if (_g2090.IsTypeEqual(qualifierType, typeName))
                             return false;
                 }
@@ -1829,7 +1829,7 @@ internal static class ReferenceAnalyzer
 
 				string qualifierType, typeArguments, pointerPart;
 				
-				if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore._g187 || AppCore._g184, false))
+				if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
 				{
 					if (_g2090.IsTypeEqual(qualifierType, ConversionContext.Copyright_LorriVik_g2621._g1727))
 						return false;
@@ -1885,7 +1885,7 @@ internal static class ReferenceAnalyzer
 
         if (isStatic == false || allowsQualifiedAccess)
         {
-            if (AppCore._g185)
+            if (AppCore.SourceIsCpp)
             {
                 if (TextUtil.StartsWithOrdinal(qualifier, "(" + Keywords.New + " " + typeName + "("))
                 {

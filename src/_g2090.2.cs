@@ -74,9 +74,9 @@ internal static partial class _g2090
 					return "std::wstring";
 				else if (language == CodeLanguage.PythonCode)
 				{
-					// The Python name for String depends on AppCore._g180 alone. Every other kind
+					// The Python name for String depends on AppCore.CppToPython alone. Every other kind
 					// falls through to the generic branches for Python.
-					if (AppCore._g180)
+					if (AppCore.CppToPython)
 						return "str";
 					else
 						return "String";
@@ -260,7 +260,7 @@ internal static partial class _g2090
 
 		// The position FindClosing returns for the opening parenthesis must be the last index. For
 		// "math.pow(2,3)", which has length 13, that is 12.
-		if (AppCore._g192 && expression.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(expression, "math.pow("))
+		if (AppCore.TargetIsPython && expression.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(expression, "math.pow("))
 		{
 			int from = expression.IndexOf('(');
 			if (Brackets.FindClosing(expression, from) == expression.Length - 1)
@@ -270,7 +270,7 @@ internal static partial class _g2090
 		// Each family table is tried in turn, and the first prefix that matches decides the kind.
 		// The "." added to each prefix stops one name from matching a longer name that starts with
 		// it.
-		if (AppCore._g187 || AppCore._g184)
+		if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
 		{
 			if (expression.IndexOf('.') > -1)
 			{
@@ -394,7 +394,7 @@ internal static partial class _g2090
 
 		// MathF.Sign and MathF.ILogB return int. MathF.SinCos returns a tuple, so it gets None.
 		// Any other MathF call is taken as Float.
-		if (AppCore._g187 || AppCore._g184 || AppCore._g178)
+		if (AppCore.SourceIsCSharp || AppCore.SourceIsVB || AppCore.CppToCSharp)
 		{
 			if (expression.IndexOf('.') > -1)
 			{
@@ -457,14 +457,14 @@ internal static partial class _g2090
 	}
 
 	/// <summary>
-	/// Empties the tables. _g2117 and _g2118 are cleared only when AppCore._g187 or AppCore._g184
+	/// Empties the tables. _g2117 and _g2118 are cleared only when AppCore.SourceIsCSharp or AppCore.SourceIsVB
 	/// is set; otherwise they keep their contents.
 	/// </summary>
 	public static void _g297()
 	{
 		_g2115.Clear();
 		Copyright_LorriVik_g2116.Clear();
-		if (AppCore._g187 || AppCore._g184)
+		if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
 		{
 			_g2117.Clear();
 			_g2118.Clear();

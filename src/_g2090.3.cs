@@ -37,20 +37,20 @@ internal static partial class _g2090
         CodeLanguage storedTypes;
         // When the flag is off, left-hand-side guesses are refused outright, but right-hand-side
         // guesses still use the common stored type table.
-        if (AppCore._g197)
+        if (AppCore.GuessLeftHandSideTypes)
         {
             if (isLeftHandSide) //if lhs
             {
-                storedTypes = AppCore._g244;
+                storedTypes = AppCore.SourceCodeLanguage;
             }
             else
             {
-                storedTypes = AppCore._g243;
+                storedTypes = AppCore.TargetCodeLanguage;
             }
         }
         else
         {
-            storedTypes = AppCore._g243;
+            storedTypes = AppCore.TargetCodeLanguage;
             if (isLeftHandSide) //if lhs
             {
                 return false;
@@ -123,7 +123,7 @@ internal static partial class _g2090
         }
 
         //treat scope resolution and pointer member access like Node::NODE_TYPE_NAME or Node->NODE_TYPE_NAME as member access
-        if (AppCore._g189) //c++
+        if (AppCore.TargetIsCpp) //c++
         {
             // Rewriting both operators to '.' lets the dot-based member access and method checks
             // below handle C++ scope and pointer access without their own parsing.
@@ -212,7 +212,7 @@ internal static partial class _g2090
             isNegatedNumericalConstant = true;
             RemoveOuterParentheses(ref expression);
         }
-        else if (AppCore._g193 && TextScanner.StartsWithTokenAt(expression, 0, "Not", false, true)) //negating, must be a bool
+        else if (AppCore.EitherSideIsVB && TextScanner.StartsWithTokenAt(expression, 0, "Not", false, true)) //negating, must be a bool
         {
             // VB's Not yields a boolean or integer of the operand's type, so the operand is
             // guessed on its own and the negation flag is left unset.
@@ -223,7 +223,7 @@ internal static partial class _g2090
                 return false;
             }
         }
-        else if (AppCore._g185) //c++ pointer deref/address of operators
+        else if (AppCore.SourceIsCpp) //c++ pointer deref/address of operators
         {
             // Dereference and address-of only strip the symbol. The pointer level is not carried
             // into the guessed type.
@@ -239,7 +239,7 @@ internal static partial class _g2090
         }
 
         //ignore '++' and '--' operators at the end of the expression
-        if (AppCore._g184)
+        if (AppCore.SourceIsVB)
         {
             isPostfixExpression = false;
         }
@@ -272,7 +272,7 @@ internal static partial class _g2090
         }
 
         //cs/cpp default(type)
-        if (AppCore._g187 || AppCore._g173)
+        if (AppCore.SourceIsCSharp || AppCore.VBToCSharp)
         {
             // Only a leading "default(" counts. The text between the parentheses is parsed as the
             // type, so "default(List<int>)" yields List with type arguments "<int>".
@@ -299,7 +299,7 @@ internal static partial class _g2090
             // A negated or complemented char is promoted to int. This applies only to a plain
             // scalar type with no generic arguments or array suffix, and never in the VB target
             // mode.
-            if (!AppCore._g188 && typeArguments.Length == 0 && arraySuffix.Length == 0)
+            if (!AppCore.TargetIsVB && typeArguments.Length == 0 && arraySuffix.Length == 0)
             {
                 if (isNegatedNumericalConstant && _g2145(typeName)) //char
                 {
@@ -312,7 +312,7 @@ internal static partial class _g2090
 
         //extra check for new expression that could be shadowed by a method call with the same name as the type, such as bool(...)
         if (TextUtil.StartsWithOrdinal(expression, "new ") && !TextUtil.StartsWithOrdinal(expression, "new {") ||
-           AppCore._g188 && TextUtil.StartsWithOrdinal(expression, "New ") && !TextUtil.StartsWithOrdinal(expression, "New {"))
+           AppCore.TargetIsVB && TextUtil.StartsWithOrdinal(expression, "New ") && !TextUtil.StartsWithOrdinal(expression, "New {"))
         {
             if (TryGetNewExpressionType(expression, out typeName, out typeArguments, out arraySuffix))
             {
@@ -322,7 +322,7 @@ internal static partial class _g2090
         }
 
         //java function pointers
-        if (AppCore._g194)
+        if (AppCore.EitherSideIsCpp)
         {
             string funcName = Scanner.ReadFullyQualifiedIdentifier(expression, 0);
             // The name must be followed directly by '(' whose matching ')' ends the expression,
@@ -346,7 +346,7 @@ internal static partial class _g2090
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
             return true;
         }
-        if (AppCore._g193 && expression.IndexOf('(') > -1)
+        if (AppCore.EitherSideIsVB && expression.IndexOf('(') > -1)
         {
             if (_g2178(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
             {
@@ -381,13 +381,13 @@ internal static partial class _g2090
         }
 
         bool isFromExpr;
-        if (AppCore._g184)
+        if (AppCore.SourceIsVB)
         {
             // In the VB target mode, query expressions may start with either From or Aggregate,
             // matched case-insensitively. The other target mode only accepts a lowercase "from ".
             isFromExpr = TextScanner.StartsWithTokenAt(expression, 0, "from ", false, false) || TextScanner.StartsWithTokenAt(expression, 0, "aggregate ", false, false);
         }
-        else if (AppCore._g187)
+        else if (AppCore.SourceIsCSharp)
         {
             isFromExpr = TextUtil.StartsWithOrdinal(expression, "from ");
         }
@@ -406,7 +406,7 @@ internal static partial class _g2090
 
             if (strMethodRetType != BasicType.None)
             {
-                if (AppCore._g188)
+                if (AppCore.TargetIsVB)
                 {
                     typeName = _g2158(strMethodRetType, storedTypes);
                 }
@@ -435,7 +435,7 @@ internal static partial class _g2090
         {
             // Null coalescing is tried before the ternary parse because "??" also holds '?'
             // characters that the ternary parser would misread.
-            if (AppCore._g187 || AppCore._g184)
+            if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
             {
                 if (_g2180(expression, out typeName, out typeArguments, out arraySuffix))
                 {
@@ -466,7 +466,7 @@ internal static partial class _g2090
             return true;
         }
 
-        if (AppCore._g187 || AppCore._g184)
+        if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
         {
             if (isFromExpr && TryGetQueryExpressionType(expression, out typeName, out typeArguments, out arraySuffix))
             {
@@ -476,7 +476,7 @@ internal static partial class _g2090
         }
 
         // LINQ-style conversions need a member access, so text with no dot skips the check.
-        if (expression.IndexOf('.') > -1 && !AppCore._g179)
+        if (expression.IndexOf('.') > -1 && !AppCore.CppToJava)
         {
             if (_g2175(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
             {
@@ -491,7 +491,7 @@ internal static partial class _g2090
         if (isMemberAccess)
         {
             //chars need to be guessed as ints when negated
-            if (!AppCore._g188 && typeArguments.Length == 0 && arraySuffix.Length == 0)
+            if (!AppCore.TargetIsVB && typeArguments.Length == 0 && arraySuffix.Length == 0)
             {
                 if (isNegatedNumericalConstant && _g2145(typeName)) //char
                 {
@@ -501,7 +501,7 @@ internal static partial class _g2090
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
             return true;
         }
-        else if (AppCore._g184 && TryGetDataTableItemType(expression, storedTypes, out string foundTypeName))
+        else if (AppCore.SourceIsVB && TryGetDataTableItemType(expression, storedTypes, out string foundTypeName))
         {
             typeName = foundTypeName;
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
@@ -509,7 +509,7 @@ internal static partial class _g2090
         }
 
         //now if the operand is a single numerical literal whose type has to be determined through the context of its usage
-        if (isAssignmtExpr && ((AppCore._g184 & isNegatedNumericalConstant) || (!AppCore._g184 && (isPostfixExpression | isNegatedNumericalConstant))))
+        if (isAssignmtExpr && ((AppCore.SourceIsVB & isNegatedNumericalConstant) || (!AppCore.SourceIsVB && (isPostfixExpression | isNegatedNumericalConstant))))
         {
             typeName = _g2158(BasicType.Int, storedTypes);
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
@@ -520,7 +520,7 @@ internal static partial class _g2090
         BasicType type = _g2162(expression);
         if (type != BasicType.None)
         {
-            if (AppCore._g188)
+            if (AppCore.TargetIsVB)
             {
                 typeName = _g2158(type, storedTypes);
             }
@@ -557,7 +557,7 @@ internal static partial class _g2090
             if (expression[expression.Length - 1] == ')')
             {
                 //conversions from strings to arrays of chars or bytes
-                if (AppCore.Copyright_LorriVik_g186) //java
+                if (AppCore.SourceIsJava) //java
                 {
                     //byte[] toByteArray in java
                     if (TextUtil.EndsWithOrdinal(expression, ".toByteArray()"))
@@ -590,11 +590,11 @@ internal static partial class _g2090
                         {
                             //will always be Dictionary
                             typeName = "Dictionary";
-                            if (AppCore.Copyright_LorriVik_g191 || AppCore._g192)
+                            if (AppCore.TargetIsCSharp || AppCore.TargetIsPython)
                             {
                                 typeArguments = "<object, object>";
                             }
-                            else if (AppCore._g188)
+                            else if (AppCore.TargetIsVB)
                             {
                                 typeArguments = "(Of Object, Object)";
                             }
@@ -607,11 +607,11 @@ internal static partial class _g2090
                         if (TextUtil.EndsWithOrdinal(lhsOperand, ".ToList"))
                         {
                             typeName = "List";
-                            if ((AppCore.Copyright_LorriVik_g191 || AppCore._g192))
+                            if ((AppCore.TargetIsCSharp || AppCore.TargetIsPython))
                             {
                                 typeArguments = "<object>";
                             }
-                            else if (AppCore._g188)
+                            else if (AppCore.TargetIsVB)
                             {
                                 typeArguments = "(Of Object)";
                             }
@@ -625,7 +625,7 @@ internal static partial class _g2090
                         if (TextUtil.EndsWithOrdinal(lhsOperand, ".ToArray"))
                         {
                             typeName = _g2158(BasicType.Object, storedTypes);
-                            if (AppCore._g188)
+                            if (AppCore.TargetIsVB)
                             {
                                 arraySuffix = "()";
                             }
@@ -638,7 +638,7 @@ internal static partial class _g2090
                     }
                 }
             }
-            else if (AppCore._g184) //no parentheses
+            else if (AppCore.SourceIsVB) //no parentheses
             {
                 // VB allows calling a method with no parentheses, so "x.ToList" without a call
                 // group still matches here.
@@ -646,7 +646,7 @@ internal static partial class _g2090
                 {
                     //will always be Dictionary
                     typeName = "Dictionary";
-                    if (AppCore._g173)
+                    if (AppCore.VBToCSharp)
                     {
                         typeArguments = "<object, object>";
                     }
@@ -659,7 +659,7 @@ internal static partial class _g2090
                 if (TextUtil.EndsWithOrdinal(expression, ".ToList"))
                 {
                     typeName = "List";
-                    if (AppCore._g173)
+                    if (AppCore.VBToCSharp)
                     {
                         typeArguments = "<object>";
                     }
@@ -691,13 +691,13 @@ internal static partial class _g2090
         typeName = "";
 
         //instance's or static's get type methods
-        if (AppCore._g184 && TextUtil.EndsWithOrdinal(expression, ".GetType"))
+        if (AppCore.SourceIsVB && TextUtil.EndsWithOrdinal(expression, ".GetType"))
         {
             typeName = "System.Type";
             return true;
         }
 
-        if (AppCore._g187 || AppCore._g184)
+        if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
         {
             if (TextUtil.EndsWithChar(expression, ')'))
             {
@@ -720,7 +720,7 @@ internal static partial class _g2090
             }
         }
 
-        if (AppCore._g193 && TextUtil.EndsWithChar(expression, ')') && TextUtil.StartsWithOrdinal(expression, "GetType("))
+        if (AppCore.EitherSideIsVB && TextUtil.EndsWithChar(expression, ')') && TextUtil.StartsWithOrdinal(expression, "GetType("))
         {
             //GetType(...)
             int indexOfOpenParen = expression.IndexOf('(');
@@ -738,7 +738,7 @@ internal static partial class _g2090
         }
 
         //c# typeof expression
-        if (AppCore.Copyright_LorriVik_g196 && TextUtil.EndsWithChar(expression, ')') && TextUtil.StartsWithOrdinal(expression, "typeof("))
+        if (AppCore.EitherSideIsCSharp && TextUtil.EndsWithChar(expression, ')') && TextUtil.StartsWithOrdinal(expression, "typeof("))
         {
             int indexOfOpenParen = expression.IndexOf('(');
             // The parenthesis opened by "typeof(" must close at the end. Otherwise text such as
@@ -751,7 +751,7 @@ internal static partial class _g2090
         }
 
         //java class
-        if (AppCore._g195 && TextUtil.EndsWithOrdinal(expression, ".class"))
+        if (AppCore.EitherSideIsJava && TextUtil.EndsWithOrdinal(expression, ".class"))
         {
             typeName = "java.lang.Class";
             return true;
@@ -759,7 +759,7 @@ internal static partial class _g2090
 
         // Only the prefix is checked, so a member access on the typeid result still yields
         // std::type_info.
-        if (AppCore._g189 && TextUtil.StartsWithOrdinal(expression, "typeid("))
+        if (AppCore.TargetIsCpp && TextUtil.StartsWithOrdinal(expression, "typeid("))
         {
             typeName = "std::type_info";
             return true;
@@ -781,11 +781,11 @@ internal static partial class _g2090
         arraySuffix = "";
 
         if ((expression[0] == '{') ||
-            (AppCore._g187 && expression.IndexOf('[') > -1 && TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(expression), Keywords.New + "[")))
+            (AppCore.SourceIsCSharp && expression.IndexOf('[') > -1 && TextUtil.StartsWithOrdinal(TextUtil.RemoveWhitespace(expression), Keywords.New + "[")))
         {
             string str;
             bool isJaggedArray = false;
-            if (AppCore._g187)
+            if (AppCore.SourceIsCSharp)
             {
                 int indexOfBracket = expression.IndexOf('[');
                 if (indexOfBracket > -1)
@@ -846,9 +846,9 @@ internal static partial class _g2090
                 string firstElemOfRowAsText = TextScanner.SplitTopLevel(firstElem, ',', false)[0].Trim();
 
                 //ignore elements of the form new With {...}
-                if (!AppCore._g184 || !TextUtil.StartsWithOrdinal(firstElemOfRowAsText, "new With"))
+                if (!AppCore.SourceIsVB || !TextUtil.StartsWithOrdinal(firstElemOfRowAsText, "new With"))
                 {
-                    if (AppCore.Copyright_LorriVik_g216)
+                    if (AppCore.StopRequested)
                     {
                         return false;
                     }
@@ -874,7 +874,7 @@ internal static partial class _g2090
 
                     if (!isJaggedArray)
                     {
-                        if (AppCore._g184)
+                        if (AppCore.SourceIsVB)
                         {
                             // The rank becomes commas inside the brackets. For example, rank 3
                             // gives "(,,)" in VB and "[,,]" otherwise.
@@ -909,11 +909,11 @@ internal static partial class _g2090
         {
             bool isIfExpr = false;
 
-            if (TextScanner.StartsWithTokenAt(expression, 0, "If(", false, AppCore._g188))
+            if (TextScanner.StartsWithTokenAt(expression, 0, "If(", false, AppCore.TargetIsVB))
             {
                 isIfExpr = true;
             }
-            else if (AppCore._g184)
+            else if (AppCore.SourceIsVB)
             {
                 if (TextScanner.StartsWithTokenAt(expression, 0, "IIf(", false, false))
                 {
@@ -953,7 +953,7 @@ internal static partial class _g2090
                     }
                     else if (iifArgTxt.Length == 3)
                     {
-                        if (AppCore.Copyright_LorriVik_g216)
+                        if (AppCore.StopRequested)
                         {
                             return false;
                         }
@@ -977,7 +977,7 @@ internal static partial class _g2090
                             return true;
                         }
 
-                        if (AppCore.Copyright_LorriVik_g216)
+                        if (AppCore.StopRequested)
                         {
                             return false;
                         }
@@ -1122,7 +1122,7 @@ internal static partial class _g2090
                     }
                 }
 
-                if (AppCore.Copyright_LorriVik_g216)
+                if (AppCore.StopRequested)
                 {
                     return false;
                 }
@@ -1138,12 +1138,12 @@ internal static partial class _g2090
                 {
                     // The common stored type table is used here no matter which side the caller is
                     // guessing for.
-                    typeName = _g2158(BasicType.Object, AppCore._g243);
+                    typeName = _g2158(BasicType.Object, AppCore.TargetCodeLanguage);
                     arraySuffix = trueArraySuffix;
                     return true;
                 }
 
-                if (AppCore.Copyright_LorriVik_g216)
+                if (AppCore.StopRequested)
                 {
                     return false;
                 }
@@ -1164,7 +1164,7 @@ internal static partial class _g2090
                            out string falseTypeArguments, out string falseArraySuffix);
                 if (_g2153(falseTypeName) == BasicType.Object)
                 {
-                    typeName = _g2158(BasicType.Object, AppCore._g243);
+                    typeName = _g2158(BasicType.Object, AppCore.TargetCodeLanguage);
                     arraySuffix = falseArraySuffix;
                     return true;
                 }
@@ -1219,7 +1219,7 @@ internal static partial class _g2090
             }
 
 
-            if (AppCore.Copyright_LorriVik_g216)
+            if (AppCore.StopRequested)
             {
                 return false;
             }

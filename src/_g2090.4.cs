@@ -18,7 +18,7 @@ internal static partial class _g2090
         if (index > 0 && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, Keywords.New + " ", false, true))
             return false;
 
-        if (AppCore._g185)
+        if (AppCore.SourceIsCpp)
         {
             // Empty text before the token means it starts the line; only then does a token equal
             // to structName read as a pointer, as in ADDRESS(*this).
@@ -34,7 +34,7 @@ internal static partial class _g2090
 
         if (index > 0)
         {
-            if (AppCore.Copyright_LorriVik_g196)
+            if (AppCore.EitherSideIsCSharp)
             {
                 // After "as" or "is" the token names a type, so the asterisk belongs to a pointer
                 // type.
@@ -49,7 +49,7 @@ internal static partial class _g2090
                     && (endIndex >= line.Length || line[endIndex] != '.'))
                     return true;
             }
-            if (AppCore._g195)
+            if (AppCore.EitherSideIsJava)
             {
                 if (TextScanner.EndsWithTokenAt(line, index - 1, "instanceof", true, true))
                     return false;
@@ -64,7 +64,7 @@ internal static partial class _g2090
             c = TextScanner.CharAhead(line, endIndex);
             // An operator character right after the token means the asterisk joins two operands,
             // as in "a * b - c".
-            if (AppCore._g193 && c == '\\')
+            if (AppCore.EitherSideIsVB && c == '\\')
                 return true;
             else if (c == '-') // e.g. "(A * b) - c"
                 return true;
@@ -72,9 +72,9 @@ internal static partial class _g2090
                 return true;
             else if (c == '*' || (c == '&' && !TextScanner.StartsWithTokenAt(line, endIndex, "&&", true, true)))
             {
-                // A doubled '*' or a single '&' counts as multiplication only when the _g194
+                // A doubled '*' or a single '&' counts as multiplication only when the EitherSideIsCpp
                 // language setting is off.
-                if (!AppCore._g194)
+                if (!AppCore.EitherSideIsCpp)
                     return true;
             }
             else if (c == ',') // e.g. method((count * width), height)
@@ -83,19 +83,19 @@ internal static partial class _g2090
                 // list-of-arguments rule applies only outside them.
                 if (!Brackets.IsInside(line, index, BracketType.Angle))
                 {
-                    if (AppCore._g195)
+                    if (AppCore.EitherSideIsJava)
                     {
                         if (TextScanner.IndexOfWord(line, Keywords.Extends, 0, true) > -1 && (TextScanner.IndexOfWord(line, Keywords.Class, 0, true) > -1 || TextScanner.IndexOfWord(line, Keywords.Interface, 0, true) > -1))
                             return false;
                     }
 
-                    if (AppCore.Copyright_LorriVik_g196 && line.IndexOf(':') > -1)
+                    if (AppCore.EitherSideIsCSharp && line.IndexOf(':') > -1)
                     {
                         if (TextScanner.IndexOfWord(line, Keywords.Class, 0, true) > -1 || TextScanner.IndexOfWord(line, Keywords.Struct, 0, true) > -1 || TextScanner.IndexOfWord(line, Keywords.Interface, 0, true) > -1)
                             return false;
                     }
 
-                    if (AppCore._g188)
+                    if (AppCore.TargetIsVB)
                     {
                         // In an Inherits or Implements list the comma separates type names, not
                         // expressions.
@@ -119,12 +119,12 @@ internal static partial class _g2090
                 int openParen = Brackets.FindOpening(line, closeParen);
                 if (openParen > 0)
                 {
-                    if (AppCore._g194 || AppCore.Copyright_LorriVik_g196)
+                    if (AppCore.EitherSideIsCpp || AppCore.EitherSideIsCSharp)
                     {
                         if (TextScanner.EndsWithTokenAt(line, openParen - 1, "sizeof", true, true))
                             return false;
                     }
-                    if (AppCore.Copyright_LorriVik_g196)
+                    if (AppCore.EitherSideIsCSharp)
                     {
                         if (TextScanner.EndsWithTokenAt(line, openParen - 1, "typeof", true, true))
                             return false;
@@ -140,7 +140,7 @@ internal static partial class _g2090
             }
             else if (c == '(')
             {
-                if (AppCore._g194)
+                if (AppCore.EitherSideIsCpp)
                 {
                     // Inside std::function<...> the asterisk belongs to a parameter type.
                     if (TextUtil.EndsWithOrdinal(textBefore, "std::function<")) // e.g. "std::function<void (int*)> ptr;"
@@ -242,7 +242,7 @@ internal static partial class _g2090
         if (index > 0)
         {
             char charBefore = TextScanner.CharBehind(line, index - 1);
-            if (AppCore._g194)
+            if (AppCore.EitherSideIsCpp)
             {
                 // Two asterisks in a row, as in "(T*)*vft[i]", put multiplication on the second.
                 if (charBefore == '*') // for example in multiplication in a function pointer declaration: "(VoidFuncInt*)*vft[(int)E.D]"
@@ -267,11 +267,11 @@ internal static partial class _g2090
             {
                 // A cast inside default(...), foreach (...) or for (...) starts with a pointer
                 // type.
-                if (AppCore._g173 && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "default(", false, true)) // e.g. "default((int *) 0)"
+                if (AppCore.VBToCSharp && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "default(", false, true)) // e.g. "default((int *) 0)"
                     return false;
-                if (AppCore.Copyright_LorriVik_g196 && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "foreach (", false, true)) // e.g. "foreach (int *i in test)"
+                if (AppCore.EitherSideIsCSharp && TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "foreach (", false, true)) // e.g. "foreach (int *i in test)"
                     return false;
-                if (AppCore._g195 || AppCore._g194)
+                if (AppCore.EitherSideIsJava || AppCore.EitherSideIsCpp)
                 {
                     if (TextScanner.EndsWithTokenAt(textBefore, textBefore.Length - 1, "for (", false, true))
                         return false;
@@ -290,7 +290,7 @@ internal static partial class _g2090
                 // After a type-declaring keyword the token is a type name.
                 if (wordBefore == "class" || wordBefore == "struct" || wordBefore == "interface" || wordBefore == "enum" || wordBefore == "delegate")
                     return false;
-                if (AppCore._g193)
+                if (AppCore.EitherSideIsVB)
                 {
                     switch (wordBefore)
                     {
@@ -317,13 +317,13 @@ internal static partial class _g2090
                 {
                     if (Copyright_LorriVik_g2151(wordBefore))
                         return true;
-                    if (AppCore._g184 && c != '.' && wordBefore == "In")
+                    if (AppCore.SourceIsVB && c != '.' && wordBefore == "In")
                         return true;
-                    if (AppCore._g187 && c != '.' && wordBefore == "in")
+                    if (AppCore.SourceIsCSharp && c != '.' && wordBefore == "in")
                         return true;
-                    if (AppCore._g184 && wordBefore == "Select")
+                    if (AppCore.SourceIsVB && wordBefore == "Select")
                         return true;
-                    if (AppCore._g184 && wordBefore == "Each")
+                    if (AppCore.SourceIsVB && wordBefore == "Each")
                         return true;
                     return false;
                 }
@@ -331,13 +331,13 @@ internal static partial class _g2090
                 {
                     if (Copyright_LorriVik_g2151(wordBefore))
                         return true;
-                    if (AppCore._g188 && c != '.' && wordBefore == "In")
+                    if (AppCore.TargetIsVB && c != '.' && wordBefore == "In")
                         return true;
-                    if (AppCore.Copyright_LorriVik_g191 && c != '.' && wordBefore == "in")
+                    if (AppCore.TargetIsCSharp && c != '.' && wordBefore == "in")
                         return true;
-                    if (AppCore._g188 && wordBefore == "Select")
+                    if (AppCore.TargetIsVB && wordBefore == "Select")
                         return true;
-                    if (AppCore._g188 && wordBefore == "Each")
+                    if (AppCore.TargetIsVB && wordBefore == "Each")
                         return true;
                     return false;
                 }
@@ -371,8 +371,8 @@ internal static partial class _g2090
             // A qualified name must match ".suffix" so that the suffix is a whole last segment.
             if (text.IndexOf('.') > -1)
             {
-                // When _g184 is set, the end test goes through _g1807 rather than TextUtil.EndsWithOrdinal.
-                if (AppCore._g184)
+                // When SourceIsVB is set, the end test goes through _g1807 rather than TextUtil.EndsWithOrdinal.
+                if (AppCore.SourceIsVB)
                 {
                     if (TextScanner.EndsWithTokenAt(text, text.Length - 1, "." + suffix, false, false))
                     {
@@ -390,7 +390,7 @@ internal static partial class _g2090
             // When qualifiedOnly is set, an unqualified match is never accepted.
             if (!qualifiedOnly)
             {
-                if (AppCore._g184)
+                if (AppCore.SourceIsVB)
                 {
                     if (TextScanner.EndsWithTokenAt(text, text.Length - 1, suffix, false, false))
                     {

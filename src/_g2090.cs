@@ -14,11 +14,11 @@ static partial class _g2090
             return false;
         // For this flag, "->" is turned into "." first, so the dot test and the suffix tables
         // apply to pointer member access too.
-        if (AppCore._g189)
+        if (AppCore.TargetIsCpp)
             expression = expression.Replace("->", ".");
         if (expression.IndexOf('.') == -1)
             return false;
-        if (AppCore._g187 || AppCore._g184)
+        if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
         {
             if (TextUtil.StartsWithOrdinal(expression, "System"))
             {
@@ -34,7 +34,7 @@ static partial class _g2090
             {
                 foreach (string methodName in _g2103)
                 {
-                    if (AppCore._g184)
+                    if (AppCore.SourceIsVB)
                     {
                         // Under this flag the suffix is compared through the helper that scans
                         // back from the last character with two false options, instead of the
@@ -54,17 +54,17 @@ static partial class _g2090
                 string callee = expression.Substring(0, openParenIndex).TrimEnd();
                 // The format method's spelling depends on the source language, so each spelling is
                 // accepted only under its own flag.
-                if (AppCore.Copyright_LorriVik_g196 && callee == "string.Format")
+                if (AppCore.EitherSideIsCSharp && callee == "string.Format")
                     return true;
-                else if (AppCore._g193 && callee == "String.Format")
+                else if (AppCore.EitherSideIsVB && callee == "String.Format")
                     return true;
-                else if (AppCore._g195 && callee == "String.format")
+                else if (AppCore.EitherSideIsJava && callee == "String.format")
                     return true;
                 else
                 {
                     foreach (string formatName in _g2104)
                     {
-                        if (AppCore._g184)
+                        if (AppCore.SourceIsVB)
                         {
                             if (TextScanner.EndsWithTokenAt(callee, callee.Length - 1, "." + formatName, false, false))
                                 return true;
@@ -79,7 +79,7 @@ static partial class _g2090
         {
             foreach (string property in _g2102)
             {
-                if (AppCore._g184 && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + property, false, false) || !AppCore._g184 && TextUtil.EndsWithOrdinal(expression, "." + property))
+                if (AppCore.SourceIsVB && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + property, false, false) || !AppCore.SourceIsVB && TextUtil.EndsWithOrdinal(expression, "." + property))
                 {
                     int dotIndex = expression.LastIndexOf('.');
                     string owner = expression.Substring(0, dotIndex);
@@ -149,7 +149,7 @@ static partial class _g2090
                     {
                         // For this flag, a ">>" whose left side is exactly "cin" is a stream read,
                         // not a shift, so nothing is inferred.
-                        if (AppCore._g185 && expression.Substring(0, shiftRightIndex).TrimEnd() == "cin")
+                        if (AppCore.SourceIsCpp && expression.Substring(0, shiftRightIndex).TrimEnd() == "cin")
                             return false;
                         else
                         {
@@ -273,7 +273,7 @@ static partial class _g2090
         type = BasicType.None;
         if (expression.Length == 0)
             return false;
-        if (AppCore._g189)
+        if (AppCore.TargetIsCpp)
             expression = expression.Replace("->", ".");
         if (expression[expression.Length - 1] == ')')
         {
@@ -283,7 +283,7 @@ static partial class _g2090
             if (openParenIndex == -1)
                 return false;
             string callee = expression.Substring(0, openParenIndex);
-            if (callee.IndexOf('<') == -1 && callee.IndexOf('>') == -1 && callee.IndexOf('=') == -1 && TextScanner.IndexOfCode(callee, "&&", 0, true) == -1 && TextScanner.IndexOfCode(callee, "||", 0, true) == -1 && (!AppCore._g184 || TextScanner.IndexOfWord(callee, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(callee, "OrElse", 0, true) == -1))
+            if (callee.IndexOf('<') == -1 && callee.IndexOf('>') == -1 && callee.IndexOf('=') == -1 && TextScanner.IndexOfCode(callee, "&&", 0, true) == -1 && TextScanner.IndexOfCode(callee, "||", 0, true) == -1 && (!AppCore.SourceIsVB || TextScanner.IndexOfWord(callee, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(callee, "OrElse", 0, true) == -1))
             {
                 foreach (_g2090.SuffixMatcher rule in Copyright_LorriVik_g2101)
                 {
@@ -294,7 +294,7 @@ static partial class _g2090
         }
         else if (expression.IndexOf('<') == -1 && expression.IndexOf('>') == -1 && expression.IndexOf('=') == -1 && TextScanner.IndexOfCode(expression, "&&", 0, true) == -1 && TextScanner.IndexOfCode(expression, "||", 0, true) == -1)
         {
-            if (!AppCore._g184 || TextScanner.IndexOfWord(expression, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(expression, "OrElse", 0, true) == -1)
+            if (!AppCore.SourceIsVB || TextScanner.IndexOfWord(expression, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(expression, "OrElse", 0, true) == -1)
             {
                 foreach (string member in _g2100)
                 {
@@ -324,7 +324,7 @@ static partial class _g2090
             return true;
         if (TextUtil.EndsWithOrdinal(expression, ".Value"))
             return true;
-        if (AppCore._g189 && TextUtil.EndsWithOrdinal(expression, "->Value"))
+        if (AppCore.TargetIsCpp && TextUtil.EndsWithOrdinal(expression, "->Value"))
             return true;
         return false;
     }
@@ -336,7 +336,7 @@ static partial class _g2090
     {
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return false;
-        if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
+        if (AppCore.SourceIsVB && TextUtil.EndsWithChar(typeName, ')'))
             return false;
         return _g2144(_g2153(typeName));
     }
@@ -383,11 +383,11 @@ static partial class _g2090
     {
         if (typeName.Length == 0)
             return "";
-        if (AppCore._g189)
+        if (AppCore.TargetIsCpp)
             typeName = typeName.Replace("::", ".");
         if (TextUtil.StartsWithOrdinal(typeName, "System."))
             return typeName;
-        if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
+        if (AppCore.SourceIsVB && TextUtil.EndsWithChar(typeName, ')'))
             return "";
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return "";
@@ -438,7 +438,7 @@ static partial class _g2090
     /// </summary>
     private static bool _g2147
     {
-        get { return !AppCore.Copyright_LorriVik_g186 && !AppCore._g179 && !AppCore._g180; }
+        get { return !AppCore.SourceIsJava && !AppCore.CppToJava && !AppCore.CppToPython; }
     }
     public static bool _g2148(string typeName)
     {
@@ -484,7 +484,7 @@ static partial class _g2090
     {
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return false;
-        if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
+        if (AppCore.SourceIsVB && TextUtil.EndsWithChar(typeName, ')'))
             return false;
         return _g2153(typeName) != BasicType.None;
     }
@@ -523,28 +523,28 @@ static partial class _g2090
     {
         if (typeName.Length == 0)
             return BasicType.None;
-        if (AppCore._g184 && TextUtil.EndsWithChar(typeName, ')'))
+        if (AppCore.SourceIsVB && TextUtil.EndsWithChar(typeName, ')'))
             return BasicType.None;
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return BasicType.None;
-        if (AppCore._g189)
+        if (AppCore.TargetIsCpp)
             typeName = typeName.Replace("::", ".");
         BasicType type;
-        if (AppCore._g184 && _g2098.TryGetValue(typeName, out type))
+        if (AppCore.SourceIsVB && _g2098.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore._g188 && _g2099.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsVB && _g2099.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore._g192 && _g2093.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsPython && _g2093.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore._g189 && _g2092.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsCpp && _g2092.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.Copyright_LorriVik_g186 && Copyright_LorriVik_g2096.TryGetValue(typeName, out type))
+        else if (AppCore.SourceIsJava && Copyright_LorriVik_g2096.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore._g190 && _g2097.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsJava && _g2097.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore._g187 && _g2094.TryGetValue(typeName, out type))
+        else if (AppCore.SourceIsCSharp && _g2094.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.Copyright_LorriVik_g191 && _g2095.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsCSharp && _g2095.TryGetValue(typeName, out type))
             return type;
         return BasicType.None;
     }
@@ -556,7 +556,7 @@ static partial class _g2090
     {
         if (typeName.Length == 0)
             return BasicType.None;
-        if (AppCore._g189)
+        if (AppCore.TargetIsCpp)
             typeName = typeName.Replace("::", ".");
         BasicType type;
         if (_g2119.TryGetValue(typeName, out type))
@@ -569,7 +569,7 @@ static partial class _g2090
     /// </summary>
     public static bool _g2155(string typeName)
     {
-        if (AppCore._g190)
+        if (AppCore.TargetIsJava)
         {
             switch (typeName)
             {
@@ -602,7 +602,7 @@ static partial class _g2090
                     return true;
             }
         }
-        else if (AppCore._g192)
+        else if (AppCore.TargetIsPython)
         {
             switch (typeName)
             {
@@ -626,7 +626,7 @@ static partial class _g2090
             }
             // The framework names such as Int32 and System.Int32 are accepted under this language
             // only when this extra flag is set.
-            if (AppCore._g183)
+            if (AppCore.CSharpToPython)
             {
                 switch (typeName)
                 {
@@ -667,7 +667,7 @@ static partial class _g2090
                     case "System.Boolean":
                         return true;
                     default:
-                        if (AppCore._g183)
+                        if (AppCore.CSharpToPython)
                         {
                             if (typeName == "uint" || typeName == "ulong" || typeName == "ushort")
                                 return true;
@@ -676,7 +676,7 @@ static partial class _g2090
                 }
             }
         }
-        else if (AppCore._g189)
+        else if (AppCore.TargetIsCpp)
         {
             switch (typeName)
             {
@@ -724,7 +724,7 @@ static partial class _g2090
                     return true;
             }
         }
-        else if (AppCore.Copyright_LorriVik_g191)
+        else if (AppCore.TargetIsCSharp)
         {
             switch (typeName)
             {
@@ -789,7 +789,7 @@ static partial class _g2090
                     return true;
             }
         }
-        else if (AppCore._g188)
+        else if (AppCore.TargetIsVB)
         {
             switch (typeName)
             {
@@ -852,15 +852,15 @@ static partial class _g2090
     }
 
     /// <summary>
-    /// Formats the type with the AppCore setting _g244. The other variant below uses _g243.
+    /// Formats the type with the AppCore setting SourceCodeLanguage. The other variant below uses TargetCodeLanguage.
     /// </summary>
     public static string Copyright_LorriVik_g2156(BasicType type)
     {
-        return _g2158(type, AppCore._g244);
+        return _g2158(type, AppCore.SourceCodeLanguage);
     }
 
     public static string _g2157(BasicType type)
     {
-        return _g2158(type, AppCore._g243);
+        return _g2158(type, AppCore.TargetCodeLanguage);
     }
 }

@@ -43,13 +43,13 @@ public static class _g2208
 
     public static bool HasInterruptedStatements(out string message)
     {
-        // The two lists are read in parallel, so AppCore._g220 must hold at least as many entries
-        // as AppCore._g219.
-        IReadOnlyList<string> statements = AppCore._g219;
+        // The two lists are read in parallel, so AppCore.InterruptedStatementFiles must hold at least as many entries
+        // as AppCore.InterruptedStatements.
+        IReadOnlyList<string> statements = AppCore.InterruptedStatements;
         if (statements.Count > 0)
         {
             message = "The conversion input contains statements interrupted by preprocessor statements. These cannot be handled by this converter.\r\n\r\nThe original statements start with:";
-            IReadOnlyList<string> files = AppCore._g220;
+            IReadOnlyList<string> files = AppCore.InterruptedStatementFiles;
             for (int i = 0; i < statements.Count; i++)
             {
                 message = message + "\r\n" + statements[i];
@@ -93,9 +93,9 @@ public static class _g2208
     {
         get
         {
-            if (AppCore._g192)
+            if (AppCore.TargetIsPython)
                 return "_initialize_instance_fields";
-            if (AppCore._g173)
+            if (AppCore.VBToCSharp)
                 return "InitializeInstanceData";
             return "InitializeInstanceFields";
         }
@@ -179,7 +179,7 @@ public static class _g2208
         get
         {
             string name;
-            if (AppCore._g189 || AppCore._g192)
+            if (AppCore.TargetIsCpp || AppCore.TargetIsPython)
                 name = "temp_var";
             else
                 name = "tempVar";
@@ -221,10 +221,10 @@ public static class _g2208
                     text = TextUtil.ReplaceCharAt(text, pos, ' ');
             }
 
-            // Curly double quotes become straight quotes; when _g184 is not set they are replaced
+            // Curly double quotes become straight quotes; when SourceIsVB is not set they are replaced
             // back to front through a marker text, then the marker is turned into '"'.
             int[] doubleQuotes = new int[] { 8220, 8221 };
-            if (AppCore._g184)
+            if (AppCore.SourceIsVB)
             {
                 foreach (int quote in doubleQuotes)
                     text = text.Replace(((char)quote).ToString(), "\"");
@@ -240,8 +240,8 @@ public static class _g2208
                 text = text.Replace("Xlat_temp_double_quote", "\"");
             }
 
-            // Curly single quotes are replaced only when _g184 is not set.
-            if (!AppCore._g184)
+            // Curly single quotes are replaced only when SourceIsVB is not set.
+            if (!AppCore.SourceIsVB)
             {
                 foreach (int quote in new int[] { 8217, 8216 }) // the closing one first, while the opening one does not yet start a literal
                 {

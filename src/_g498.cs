@@ -82,7 +82,7 @@ static class _g498
                     posNew = (Keywords.New + " ArrayList" + leftJava + rightJava).Length;
                 else if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " java.util.ArrayList" + leftJava + rightJava))
                     posNew = (Keywords.New + " java.util.ArrayList" + leftJava + rightJava).Length;
-                else if (AppCore._g175)
+                else if (AppCore.JavaToCSharp)
                 {
                     if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " System.Nullable<" + rightCSharp + ">"))
                         posNew = (Keywords.New + " System.Nullable<" + rightCSharp + ">").Length;
@@ -91,7 +91,7 @@ static class _g498
                     else if (TextUtil.StartsWithOrdinal(listArgs, Keywords.New + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">"))
                         posNew = (Keywords.New + " System.Nullable<" + "java.util.ArrayList" + leftJava + rightJava + ">").Length;
                 }
-                else if (AppCore.Copyright_LorriVik_g176)
+                else if (AppCore.JavaToCpp)
                 {
                     // The prefix tested here starts with a literal "new", while posNew is measured
                     // with Keywords.New; the two lengths agree only when that token is "new".
@@ -104,7 +104,7 @@ static class _g498
                 }
                 // An IList target cannot be instantiated, so the concrete List is used in the C#
                 // output.
-                if (AppCore._g175 && typeName == "System.Collections.Generic.IList")
+                if (AppCore.JavaToCSharp && typeName == "System.Collections.Generic.IList")
                     typeName = "System.Collections.Generic.List";
                 if (posNew > -1 && posNew < listArgs.Length && TextScanner.CharAhead(listArgs, posNew) == '[')
                 {
@@ -117,14 +117,14 @@ static class _g498
                         // comprehension of default values of that length.
                         if (rightSquareBracket + 1 == listArgs.Length)
                         {
-                            if (AppCore._g175)
+                            if (AppCore.JavaToCSharp)
                                 expression = Keywords.New + " " + typeName + typeArguments + "(" + listArgs + ")";
-                            else if (AppCore.Copyright_LorriVik_g176)
+                            else if (AppCore.JavaToCpp)
                             {
                                 string typeArgsStr = listArgs.Substring(leftSquareBracket + 1, rightSquareBracket - leftSquareBracket - 1);
                                 expression = Keywords.New + " " + typeName + typeArguments + "(" + typeArgsStr + ")";
                             }
-                            else if (AppCore._g177)
+                            else if (AppCore.JavaToPython)
                             {
                                 string typeArgsStr = listArgs.Substring(leftSquareBracket + 1, rightSquareBracket - leftSquareBracket - 1);
                                 BasicType valueType = _g2090._g2153(newClassName);
@@ -164,11 +164,11 @@ static class _g498
                                 // could convert it as an array initializer.
                                 initializer = initializerCombined.Substring(1, initializerCombined.Length - 2);
 
-                                if (AppCore._g175)
+                                if (AppCore.JavaToCSharp)
                                     expression = Keywords.New + " " + typeName + typeArguments + " {" + initializer + "}";
-                                else if (AppCore.Copyright_LorriVik_g176)
+                                else if (AppCore.JavaToCpp)
                                     expression = Keywords.New + " " + typeName + typeArguments + " {" + initializer + "}";
-                                else if (AppCore._g177)
+                                else if (AppCore.JavaToPython)
                                     expression = "[" + initializer + "]";
                                 return true;
                             }
@@ -184,9 +184,9 @@ static class _g498
                         // Nested collections: each element is converted recursively with the inner
                         // type's brackets, so List.of(List.of(1), List.of(2)) becomes a nested
                         // initializer.
-                        if (AppCore._g175 && TextUtil.StartsWithOrdinal(collectionType, "System.Collections.Generic.List<") ||
-                            (AppCore.Copyright_LorriVik_g176 && TextUtil.StartsWithOrdinal(collectionType, "std::vector<")) ||
-                            (AppCore._g177 && (TextUtil.StartsWithOrdinal(collectionType, "ArrayList<") || TextUtil.StartsWithOrdinal(collectionType, "java.util.ArrayList<"))))
+                        if (AppCore.JavaToCSharp && TextUtil.StartsWithOrdinal(collectionType, "System.Collections.Generic.List<") ||
+                            (AppCore.JavaToCpp && TextUtil.StartsWithOrdinal(collectionType, "std::vector<")) ||
+                            (AppCore.JavaToPython && (TextUtil.StartsWithOrdinal(collectionType, "ArrayList<") || TextUtil.StartsWithOrdinal(collectionType, "java.util.ArrayList<"))))
                         {
                             string leftJavaCollection;
                             string rightJavaCollection;
@@ -216,11 +216,11 @@ static class _g498
                         ref newArrayInit_End);
                     listArgs = initializer.Substring(1, initializer.Length - 2);
 
-                    if (AppCore._g175)
+                    if (AppCore.JavaToCSharp)
                         expression = Keywords.New + " " + typeName + typeArguments + " {" + listArgs + "}";
-                    else if (AppCore.Copyright_LorriVik_g176)
+                    else if (AppCore.JavaToCpp)
                         expression = Keywords.New + " " + typeName + typeArguments + " {" + listArgs + "}";
-                    else if (AppCore._g177)
+                    else if (AppCore.JavaToPython)
                         expression = "[" + listArgs + "]";
                     // An empty argument list also reaches here and gives an empty initializer,
                     // e.g. "{}" or "[]".
@@ -298,16 +298,16 @@ static class _g498
                             return false;
                     }
 
-                    if (AppCore._g175)
+                    if (AppCore.JavaToCSharp)
                     {
                         // If the member is declared as an interface, change it to the corresponding initializer type:
                         if (typeName == "System.Collections.Generic.IDictionary")
                             typeName = "System.Collections.Generic.Dictionary";
                         expression = Keywords.New + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
                     }
-                    else if (AppCore.Copyright_LorriVik_g176)
+                    else if (AppCore.JavaToCpp)
                         expression = Keywords.New + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
-                    else if (AppCore._g177)
+                    else if (AppCore.JavaToPython)
                         expression = "{ " + csharpInitVal + " }";
                     return true;
                 }
@@ -357,16 +357,16 @@ static class _g498
                         csharpInitVal += "{" + key + ", " + value + "}";
                     }
 
-                    if (AppCore._g175)
+                    if (AppCore.JavaToCSharp)
                     {
                         // If the member is declared as an interface, change it to the corresponding initializer type:
                         if (typeName == "System.Collections.Generic.IDictionary")
                             typeName = "System.Collections.Generic.Dictionary";
                         expression = Keywords.New + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
                     }
-                    else if (AppCore.Copyright_LorriVik_g176)
+                    else if (AppCore.JavaToCpp)
                         expression = Keywords.New + " " + typeName + typeArguments + " { " + csharpInitVal + " }";
-                    else if (AppCore._g177)
+                    else if (AppCore.JavaToPython)
                         expression = "{ " + csharpInitVal + " }";
                     return true;
                 }

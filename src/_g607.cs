@@ -28,7 +28,7 @@ internal sealed class _g607
         _g617 = sixthOption;
         // In the modes gated by these two flags a status of -1 also counts as on, so -1 gives true
         // there and false otherwise; zero and other negatives are always false.
-        if (AppCore._g185 || AppCore._g184)
+        if (AppCore.SourceIsCpp || AppCore.SourceIsVB)
             _g613 = status > 0 || status == -1;
         else
             _g613 = status > 0;

@@ -73,12 +73,12 @@ static partial class _g639
     }
 
     /// <summary>
-    /// "private protected" is accepted only in the mode gated by AppCore._g173; the other combined
+    /// "private protected" is accepted only in the mode gated by AppCore.VBToCSharp; the other combined
     /// forms are always accepted.
     /// </summary>
     public static bool _g643(string modifier)
     {
-        return modifier == "public" || modifier == "private" || modifier == "internal" || modifier == "protected" || (AppCore._g173 && modifier == "private protected") || modifier == "protected internal" || modifier == "internal protected";
+        return modifier == "public" || modifier == "private" || modifier == "internal" || modifier == "protected" || (AppCore.VBToCSharp && modifier == "private protected") || modifier == "protected internal" || modifier == "internal protected";
     }
 
     /// <summary>
@@ -95,9 +95,9 @@ static partial class _g639
             case BasicType.String:
                 return "null";
             case BasicType.Double:
-                // The Double suffix depends on the target mode: "0R" under AppCore._g173, "0D"
+                // The Double suffix depends on the target mode: "0R" under AppCore.VBToCSharp, "0D"
                 // otherwise.
-                if (AppCore._g173)
+                if (AppCore.VBToCSharp)
                     return "0R";
                 return "0D";
             case BasicType.Float:
@@ -107,13 +107,13 @@ static partial class _g639
             case BasicType.Object:
                 return "null";
             case BasicType.Char:
-                if (AppCore._g184)
+                if (AppCore.SourceIsVB)
                     return "Microsoft.VisualBasic.ControlChars.NullChar";
                 return @"'\0'";
             case BasicType.Decimal:
                 return "0";
             case BasicType.Date:
-                if (AppCore._g173)
+                if (AppCore.VBToCSharp)
                     return "default(System.DateTime)";
                 return "default(DateTime)";
             case BasicType.IntPtr:

@@ -154,8 +154,8 @@ public class OptionTests
 	{
 		Run.WithSettings(() =>
 		{
-			System.IO.Directory.CreateDirectory(AppCore._g252);
-			System.IO.File.WriteAllText(System.IO.Path.Combine(AppCore._g252, "settings.txt"), "add_to_top_of_files\t// header\n");
+			System.IO.Directory.CreateDirectory(AppCore.DataFolder);
+			System.IO.File.WriteAllText(System.IO.Path.Combine(AppCore.DataFolder, "settings.txt"), "add_to_top_of_files\t// header\n");
 		}, () =>
 		{
 			string folder = Run.Folder(out _, ("H.java", "class H { }\n", null));

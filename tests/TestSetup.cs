@@ -16,7 +16,7 @@ internal static class TestSetup
 	[ModuleInitializer]
 	internal static void UseFreshDataFolder()
 	{
-		AppCore._g252 = Path.Combine(Path.GetTempPath(), "converter-tests-" + Guid.NewGuid().ToString("N"));
+		AppCore.DataFolder = Path.Combine(Path.GetTempPath(), "converter-tests-" + Guid.NewGuid().ToString("N"));
 	}
 }
 
@@ -26,8 +26,8 @@ internal static class Run
 	/// <summary>Runs the test with the settings that set makes, in a fresh data folder of its own, so that no other test sees them.</summary>
 	public static void WithSettings(Action set, Action test)
 	{
-		string folder = AppCore._g252;
-		AppCore._g252 = Path.Combine(Path.GetTempPath(), "converter-tests-" + Guid.NewGuid().ToString("N"));
+		string folder = AppCore.DataFolder;
+		AppCore.DataFolder = Path.Combine(Path.GetTempPath(), "converter-tests-" + Guid.NewGuid().ToString("N"));
 		try
 		{
 			set();
@@ -35,7 +35,7 @@ internal static class Run
 		}
 		finally
 		{
-			AppCore._g252 = folder;
+			AppCore.DataFolder = folder;
 		}
 	}
 

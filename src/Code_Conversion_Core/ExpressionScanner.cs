@@ -1351,7 +1351,7 @@ internal static class ExpressionScanner
                             // Any trailing comment goes on the last emitted line.
                             if (trailingComment.Length > 0)
                             {
-                                lines.Insert(lineIndex, varNewLines[varI] + " " + _g322._g324 + trailingComment);
+                                lines.Insert(lineIndex, varNewLines[varI] + " " + TargetLanguage.CommentPrefix + trailingComment);
                             }
                             else
                             {
@@ -1459,7 +1459,7 @@ internal static class ExpressionScanner
 
                             // Any trailing comment goes on the last emitted line.
                             lineIndex++;
-                            lines.Insert(lineIndex, varIndentation + varLineAfterInitString + (trailingComment.Length > 0 ? " " + _g322._g324 + trailingComment : ""));
+                            lines.Insert(lineIndex, varIndentation + varLineAfterInitString + (trailingComment.Length > 0 ? " " + TargetLanguage.CommentPrefix + trailingComment : ""));
 
                             return true;
                         }
@@ -4429,7 +4429,7 @@ internal static class ExpressionScanner
         {
             if (TextUtil.StartsWithOrdinal(line.TrimStart(), "..") || !TextScanner.ContainsCharsOtherThan(line.Trim(), ". "))
             {
-                line = TextScanner.GetIndentation(line) + _g322._g324 + line.TrimStart();
+                line = TextScanner.GetIndentation(line) + TargetLanguage.CommentPrefix + line.TrimStart();
                 return true;
             }
         }

@@ -112,9 +112,9 @@ internal static class _g1593
 }
 
 /// <summary>The single-line comment of the target language.</summary>
-internal static class _g322
+internal static class TargetLanguage
 {
-	public static string _g324 => AppCore.IsTargetVB ? "'" : AppCore.IsTargetPython ? "#" : "//";
+	public static string CommentPrefix => AppCore.IsTargetVB ? "'" : AppCore.IsTargetPython ? "#" : "//";
 }
 
 /// <summary>Comments in the lines being scanned.</summary>

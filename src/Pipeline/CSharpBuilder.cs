@@ -1037,7 +1037,7 @@ internal static class CSharpBuilder
 				{
 					// the notes met on the way (an element type without a .NET target) stand above it
 					string usage = AttributeUsage(annotationType);
-					string notes = string.Concat(ConversionNotes.Pending.Select(n => _g322._g324 + n + "\n"));
+					string notes = string.Concat(ConversionNotes.Pending.Select(n => TargetLanguage.CommentPrefix + n + "\n"));
 					ConversionNotes.BuildNotes += ConversionNotes.Pending.Count;
 					ConversionNotes.Pending.Clear();
 					edits.Add(new Edit { Start = annotation.Start, End = annotation.End, Text = notes + usage });
@@ -2056,9 +2056,9 @@ internal static class CSharpBuilder
 		{
 			// the notes the first pass wrote among the constants stand before their instances
 			if (constant.HasBody)
-				text.Append(_g322._g324 + ConversionNotes.Messages[ConversionCommentType.EnumMemberValueSpecificClassBody].Copyright_LorriVik_g636 + nl);
+				text.Append(TargetLanguage.CommentPrefix + ConversionNotes.Messages[ConversionCommentType.EnumMemberValueSpecificClassBody].Copyright_LorriVik_g636 + nl);
 			else if (constant.Arguments != null && constant.Arguments.Contains("->"))
-				text.Append(_g322._g324 + ConversionNotes.Messages[ConversionCommentType.EnumMemberLambdaInConstructorCall].Copyright_LorriVik_g636 + nl);
+				text.Append(TargetLanguage.CommentPrefix + ConversionNotes.Messages[ConversionCommentType.EnumMemberLambdaInConstructorCall].Copyright_LorriVik_g636 + nl);
 			text.Append("public static readonly " + name + " " + constant.Name + " = new " + name + "(\"" + constant.Name + "\", InnerEnum." + constant.Name + (string.IsNullOrWhiteSpace(constant.Arguments) ? "" : ", " + constant.Arguments.Trim()) + ");" + nl);
 			// a constant's class body, which is not converted, stands after it as it is
 			Match after = constant.HasBody ? Regex.Match(unit.Text.Substring(TextScanner.IndexOfWord(unit.Text, constant.Name, type.HeaderEnd, true) + constant.Name.Length), @"^\s*(?:\([^;{]*?\))?\s*\{") : Match.Empty;

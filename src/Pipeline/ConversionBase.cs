@@ -274,6 +274,6 @@ internal static class ConversionBase
 	{
 		string code = line;
 		Comments.SplitTrailingComment(ref code, out string comment);
-		return code == line || code.Length == 0 ? line : code + " " + _g322._g324 + comment;
+		return code == line || code.Length == 0 ? line : code + " " + TargetLanguage.CommentPrefix + comment;
 	}
 }

@@ -39,7 +39,7 @@ internal static class ConversionNotes
 	public static string BuildNote(ConversionCommentType kind)
 	{
 		BuildNotes++;
-		return _g322._g324 + Messages[kind].Copyright_LorriVik_g636 + "\n";
+		return TargetLanguage.CommentPrefix + Messages[kind].Copyright_LorriVik_g636 + "\n";
 	}
 
 	/// <summary>The notes the build step met in a method body, each with the index of the line it goes before.</summary>
@@ -270,7 +270,7 @@ internal static class ConversionNotes
 			if (!lineStarts.Add(lineStart * 100 + (int)kind))
 				continue;
 			string indentation = TextScanner.GetIndentation(text.Substring(lineStart));
-			text = text.Insert(lineStart, indentation + _g322._g324 + Messages[kind].Copyright_LorriVik_g636 + newLine);
+			text = text.Insert(lineStart, indentation + TargetLanguage.CommentPrefix + Messages[kind].Copyright_LorriVik_g636 + newLine);
 			count++;
 		}
 		return text;
