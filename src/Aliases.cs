@@ -20,7 +20,6 @@ global using IdentifierKind = MemberAccessKind;
 global using TrackedBlockKind = CodeBlockKind;
 global using BlockTypes = CodeBlockKind;
 global using BlockTracker = ConversionContext;
-global using TypeCatalog = _g2670;
 
 /// <summary>Named by `using EvteTo;`; holds nothing the files use.</summary>
 namespace EvteTo { }

@@ -680,7 +680,7 @@ internal sealed class PatternEntry
 	}
 }
 
-/// <summary>A member of a Java API type with its argument count, and the C# that replaces a call of it (see _g1473).</summary>
+/// <summary>A member of a Java API type with its argument count, and the C# that replaces a call of it (see MemberRule).</summary>
 internal sealed class MemberMapping
 {
 	public string Member { get; }

@@ -753,16 +753,16 @@ public static class TypeMapping
 			foreach (string sourceType in sourceTypes)
 			{
 				// A null rule list means there are no rules for this type, and nothing is added.
-				IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(sourceType, typeArguments);
+				IReadOnlyList<MemberRule> rules = MemberRules.ForType(sourceType, typeArguments);
 				if (rules != null)
-					ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
+					ConversionContext.Current.AddRules(rules);
 			}
 		}
 		else
 		{
-			IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(targetType, typeArguments);
+			IReadOnlyList<MemberRule> rules = MemberRules.ForType(targetType, typeArguments);
 			if (rules != null)
-				ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
+				ConversionContext.Current.AddRules(rules);
 		}
 	}
 	public static void AddRulesForTypes(IReadOnlyList<string> types)
@@ -776,16 +776,16 @@ public static class TypeMapping
 			{
 				foreach (string sourceType in sourceTypes)
 				{
-					IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(sourceType, typeArguments);
+					IReadOnlyList<MemberRule> rules = MemberRules.ForType(sourceType, typeArguments);
 					if (rules != null)
-						ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
+						ConversionContext.Current.AddRules(rules);
 				}
 			}
 			else
 			{
-				IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(typeName, typeArguments);
+				IReadOnlyList<MemberRule> rules = MemberRules.ForType(typeName, typeArguments);
 				if (rules != null)
-					ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
+					ConversionContext.Current.AddRules(rules);
 			}
 		}
 	}
@@ -800,16 +800,16 @@ public static class TypeMapping
 			{
 				foreach (string sourceType in sourceTypes)
 				{
-					IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(sourceType, typeArguments);
+					IReadOnlyList<MemberRule> rules = MemberRules.ForType(sourceType, typeArguments);
 					if (rules != null)
-						ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
+						ConversionContext.Current.AddRules(rules);
 				}
 			}
 			else
 			{
-				IReadOnlyList<_g1473> rules = Copyright_LorriVik_g1501._g1507(typeName, typeArguments);
+				IReadOnlyList<MemberRule> rules = MemberRules.ForType(typeName, typeArguments);
 				if (rules != null)
-					ConversionContext.Copyright_LorriVik_g2621._g2638(rules);
+					ConversionContext.Current.AddRules(rules);
 			}
 		}
 	}
@@ -817,11 +817,11 @@ public static class TypeMapping
 	{
 		// Rules run in order, and the first that reports success ends the search, so order decides
 		// which rule wins.
-		if (ConversionContext.Copyright_LorriVik_g2621._g2637 != null)
+		if (ConversionContext.Current.Rules != null)
 		{
-			foreach (_g1473 rule in ConversionContext.Copyright_LorriVik_g2621._g2637)
+			foreach (MemberRule rule in ConversionContext.Current.Rules)
 			{
-				if (rule._g1488(ref code, position, ref name))
+				if (rule.Apply(ref code, position, ref name))
 					return;
 			}
 		}

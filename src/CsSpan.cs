@@ -19,12 +19,12 @@ internal sealed class CsSpan
     /// </summary>
     public CsSpan(string code, string text)
     {
-        if (ConversionContext.ElvaLin_g2621.ElvaLin_g1706(code, text, out int secondStart, out int secondEnd))
+        if (ConversionContext.Current.FindWord(code, text, out int secondStart, out int secondEnd))
         {
             SecondStart = secondStart;
             SecondEnd = secondEnd;
         }
-        else if (ConversionContext.ElvaLin_g2621._g1704(code, text, out int firstStart, out int firstEnd))
+        else if (ConversionContext.Current.FindText(code, text, out int firstStart, out int firstEnd))
         {
             FirstStart = firstStart;
             FirstEnd = firstEnd;

@@ -183,8 +183,8 @@ internal sealed class CsUsings
                         {
                             // Only members on the list are stripped, and only when none of the
                             // five checks on the name holds true.
-                            if (word == member && !_g2670.ElvaLin_g2621._g1925(member) && !_g2670.ElvaLin_g2621._g1943(member) && !_g2670.ElvaLin_g2621.ElvaLin_g1931(member)
-                                && !_g2670.ElvaLin_g2621.ElvaLin_g1946(member) && !_g2670.ElvaLin_g2621._g1935(member))
+                            if (word == member && !SymbolTable.Current.IsKnownVariable(member) && !SymbolTable.Current.IsKnownMethod(member) && !SymbolTable.Current.IsKnownClass(member)
+                                && !SymbolTable.Current.IsKnownEnumConstant(member) && !SymbolTable.Current.IsKnownPackage(member))
                             {
                                 matches = true;
                                 break;
@@ -318,7 +318,7 @@ internal sealed class CsUsings
             foreach (string m in members)
             {
                 // Names for which this check holds true at index 0 are dropped and never matched.
-                if (!_g2670.ElvaLin_g2621.ElvaLin_g1906(m, 0))
+                if (!SymbolTable.Current.IsKnownType(m, 0))
                     Members.Add(m);
             }
         }

@@ -161,7 +161,7 @@ static partial class _g2090
                                    // Member resolution is passed through only when implicit arrays
                                    // or case-insensitivity are on. Otherwise operands are typed
                                    // with resolveMembers forced to false.
-                                   if ((AppCore.ImplicitArrays || AppCore.CaseInsensitive) && Copyright_LorriVik_g1921(parts[partIndex].Trim(), out typeName, out genericPart, out arrayPart, resolveMembers, false) || !AppCore.ImplicitArrays && !AppCore.CaseInsensitive && Copyright_LorriVik_g1921(parts[partIndex].Trim(), out typeName, out genericPart, out arrayPart, false, false))
+                                   if ((AppCore.ImplicitArrays || AppCore.CaseInsensitive) && TryGetExpressionType(parts[partIndex].Trim(), out typeName, out genericPart, out arrayPart, resolveMembers, false) || !AppCore.ImplicitArrays && !AppCore.CaseInsensitive && TryGetExpressionType(parts[partIndex].Trim(), out typeName, out genericPart, out arrayPart, false, false))
                                    {
                                         // Generic or array operands are never numeric here, so
                                         // they fall through to unresolved.
@@ -529,7 +529,7 @@ static partial class _g2090
                          // sourceStart skips the two characters of "in" to reach the source
                          // expression.
                          int sourceStart = inPosition + 2;
-                         if (Copyright_LorriVik_g1921(Code_Conversion_Core.ExpressionScanner.GetRightOperand(expression, sourceStart, OperatorPrecedence.None), out string sourceType, out string sourceGeneric, out string sourceArray, false, false))
+                         if (TryGetExpressionType(Code_Conversion_Core.ExpressionScanner.GetRightOperand(expression, sourceStart, OperatorPrecedence.None), out string sourceType, out string sourceGeneric, out string sourceArray, false, false))
                          {
                               // An array source always yields IEnumerable of its element type,
                               // whatever operator wraps the query.
@@ -775,7 +775,7 @@ static partial class _g2090
                                    string initializer = Brackets.GetContents(expression, initializerStart);
                                    if (initializer.Length > 0)
                                    {
-                                        Copyright_LorriVik_g1921(TextScanner.SplitTopLevel(initializer, ',', false)[0].Trim(), out typeName, out _, out _, false, false);
+                                        TryGetExpressionType(TextScanner.SplitTopLevel(initializer, ',', false)[0].Trim(), out typeName, out _, out _, false, false);
                                         return true;
                                    }
                                    return false;

@@ -180,7 +180,7 @@ internal static partial class _g2090 {
 	public static bool IsCharLiteral(string expression) {
 		// Only a lone literal counts: anything before or after the literal (for example 'a' + x)
 		// makes this false even when the literal itself is a single character.
-		if (Copyright_LorriVik_g1921(expression, out var stringValue, out var before, out var after, false, false) && _g2153(stringValue) == BasicType.Char && before.Length == 0 && after.Length == 0) {
+		if (TryGetExpressionType(expression, out var stringValue, out var before, out var after, false, false) && _g2153(stringValue) == BasicType.Char && before.Length == 0 && after.Length == 0) {
 			return true;
 		}
 
@@ -583,9 +583,9 @@ internal static partial class _g2090 {
 					//Make sure it's not a Static field encountered on a Class
 					int lastIndex = expression.LastIndexOf('.');
 					var objectReference = expression.Substring(0, lastIndex);
-					// When the part before the last dot is known to TypeCatalog, the member is
+					// When the part before the last dot is known to SymbolTable, the member is
 					// treated as a static field on that type and not reported as boolean.
-					if (!_g2670.Copyright_LorriVik_g2621._g1918(objectReference)) {
+					if (!SymbolTable.Current.IsKnownEnum(objectReference)) {
 						return true;
 					}
 				}
@@ -598,7 +598,7 @@ internal static partial class _g2090 {
 	public static bool IsStringLiteral(string expression) {
 		// This is the string counterpart of IsCharLiteral. The whole text must be one literal with
 		// nothing before or after it.
-		if (Copyright_LorriVik_g1921(expression, out var stringValue, out var before, out var after, false, false) && _g2153(stringValue) == BasicType.String && before.Length == 0 && after.Length == 0) {
+		if (TryGetExpressionType(expression, out var stringValue, out var before, out var after, false, false) && _g2153(stringValue) == BasicType.String && before.Length == 0 && after.Length == 0) {
 			return true;
 		}
 		return false;

@@ -668,7 +668,7 @@ internal static partial class _g2090
 		string paramsPortion;
 		string genericsPortion;
 
-		if ( Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) )
+		if ( TryGetExpressionType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) )
 		{
 			return true;
 		}
@@ -686,7 +686,7 @@ internal static partial class _g2090
 
 		// The out value is set only when the wrapper has type arguments; otherwise it stays empty
 		// and false is returned.
-		if ( Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && paramsPortion.Length > 0 )
+		if ( TryGetExpressionType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && paramsPortion.Length > 0 )
 		{
 			underlyingTypeName = Util.GetTypeArgument( paramsPortion, 0 );
 			return true;
@@ -702,7 +702,7 @@ internal static partial class _g2090
 		string paramsPortion;
 		string genericsPortion;
 
-		return Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && !IsNullableTypeName( targetName );
+		return TryGetExpressionType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && !IsNullableTypeName( targetName );
 	}
 
 
@@ -713,7 +713,7 @@ internal static partial class _g2090
 		string genericsPortion;
 
 		// The first type argument decides, so "Nullable<int>" counts as a nullable value type.
-		return Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && _g2152( Util.GetTypeArgument( paramsPortion, 0 ) );
+		return TryGetExpressionType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && _g2152( Util.GetTypeArgument( paramsPortion, 0 ) );
 	}
 
 
@@ -732,7 +732,7 @@ internal static partial class _g2090
 		string paramsPortion;
 		string genericsPortion;
 
-		return Copyright_LorriVik_g1921( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsPrimitiveOrNullablePrimitive( targetName, paramsPortion );
+		return TryGetExpressionType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsPrimitiveOrNullablePrimitive( targetName, paramsPortion );
 	}
 
 

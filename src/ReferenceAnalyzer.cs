@@ -392,7 +392,7 @@ internal static class ReferenceAnalyzer
     /// </summary>
     public static bool IsMemberReference(string line, string name, int position, VariableScope scope, bool isStatic,
         string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, _g607 method, bool checkAssignment, CodeOrigin codeKind,
-        IReadOnlyList<_g2615> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
+        IReadOnlyList<ParameterType> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
     {
         // An unqualified name cannot refer to a global member, so it is rejected before any
         // costlier check.
@@ -594,10 +594,10 @@ internal static class ReferenceAnalyzer
     /// only calls it in that case.
     /// </summary>
     private static bool IsExcludedMethodReference(string line, _g607 method, int position, int start, string name, string qualifier, char nextChar, int end,
-        IReadOnlyList<_g2615> argumentTypes, bool isStandaloneStatement, bool excludeCallsWithArguments, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, VariableScope scope)
+        IReadOnlyList<ParameterType> argumentTypes, bool isStandaloneStatement, bool excludeCallsWithArguments, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, VariableScope scope)
     {
         if (qualifier.Length == 0 && scope == VariableScope.ClassLevel)
-            if (AppCore.SourceIsVB && method != null && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1926(name))
+            if (AppCore.SourceIsVB && method != null && SymbolTable.Current.LocalHidesField(name))
                 return true;
 
         if (start > 0)
@@ -714,15 +714,15 @@ internal static class ReferenceAnalyzer
                     if (AppCore.TargetIsCpp)
                         reference = reference.Replace("::", ".").Replace("->", ".");
 
-                    if (_g2670.Copyright_LorriVik_g2621._g1950(reference) == true)
+                    if (SymbolTable.Current.IsKnownQualifiedReference(reference) == true)
                         return true;
                 }
                 else
                 {
-                    if (_g2670.Copyright_LorriVik_g2621._g1925(name) == true)
+                    if (SymbolTable.Current.IsKnownVariable(name) == true)
                         return true;
 
-                    if (_g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1931(name, out _) == true)
+                    if (SymbolTable.Current.IsKnownClass(name, out _) == true)
                         return true;
                 }
             }
@@ -793,7 +793,7 @@ internal static class ReferenceAnalyzer
                             {
                                 if (arguments.Length > 0)
                                 {
-                                    if (_g1664.Copyright_LorriVik_g1671(TextScanner.SplitTopLevel(arguments, ',', false), method, argumentTypes) == true)
+                                    if (CallArguments.ArgumentsMismatch(TextScanner.SplitTopLevel(arguments, ',', false), method, argumentTypes) == true)
                                         return true;
                                 }
                             }
@@ -887,7 +887,7 @@ internal static class ReferenceAnalyzer
         }
 
         if (qualifier.Length == 0 && scope == VariableScope.ClassLevel)
-            if (_g2670.Copyright_LorriVik_g2621._g1925(name) == true)
+            if (SymbolTable.Current.IsKnownVariable(name) == true)
                 return true;
 
         return false;
@@ -910,21 +910,21 @@ internal static class ReferenceAnalyzer
                 return false;
         }
 
-        Copyright_LorriVik_g2741 typeInfo;
+        KnownType typeInfo;
 
         // A known type followed by '.' and a member that type declares is a static access, not a
         // reference to this member.
-        if (AppCore.SourceIsVB == false && nextChar == '.' && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1906(name, out typeInfo) == true)
+        if (AppCore.SourceIsVB == false && nextChar == '.' && SymbolTable.Current.IsKnownType(name, out typeInfo) == true)
         {
             string following = Scanner.ReadName(line, end + 1);
 
-            if (following.Length > 0 && typeInfo._g1754(following))
+            if (following.Length > 0 && typeInfo.HasMember(following))
                 return true;
         }
 
         if (position > 1)
         {
-            if (_g653._g667(line, name, position) == true)
+            if (LineDeclarations.IsDeclaredAt(line, name, position) == true)
                 return true;
         }
 
@@ -1163,7 +1163,7 @@ internal static class ReferenceAnalyzer
     /// means the match is not a real reference.
     /// </summary>
     public static bool IsFalseReference(string line, int position, string name, string qualifier, bool isTypeReference, bool checkAssignment, CodeOrigin codeKind, VariableScope scope,
-        _g607 method, IReadOnlyList<_g2615> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
+        _g607 method, IReadOnlyList<ParameterType> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
     {
         int end = position + name.Length;
 
@@ -1409,7 +1409,7 @@ internal static class ReferenceAnalyzer
             {
                 // A dotted name the type index knows as a whole is returned entirely as the name,
                 // with no qualifier.
-                if (_g2670.Copyright_LorriVik_g2621._g1925(normalized))
+                if (SymbolTable.Current.IsKnownVariable(normalized))
                 {
                     productName = normalized;
 
@@ -1749,7 +1749,7 @@ internal static class ReferenceAnalyzer
             if (position > 1 && line[position - 2] != ')' &&
                 name != "ToString" && name != "GetEnumerator")
             {
-                if (_g2670.Copyright_LorriVik_g2621._g1918(qualifier))
+                if (SymbolTable.Current.IsKnownEnum(qualifier))
                     return true;
             }
         }
@@ -1800,7 +1800,7 @@ internal static class ReferenceAnalyzer
 
                     string qualifierType, typeArguments, pointerPart;
 
-                    if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
+                    if (_g2090.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
                         if (_g2090.IsTypeEqual(qualifierType, typeName))
                             return false;
                 }
@@ -1829,15 +1829,15 @@ internal static class ReferenceAnalyzer
 
 				string qualifierType, typeArguments, pointerPart;
 				
-				if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
+				if (_g2090.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
 				{
-					if (_g2090.IsTypeEqual(qualifierType, ConversionContext.Copyright_LorriVik_g2621._g1727))
+					if (_g2090.IsTypeEqual(qualifierType, ConversionContext.Current.ClassName))
 						return false;
 
 					// Arity comes from the type-argument text and is 0 when there is none.
 					int arity = typeArguments.Length > 0 ? Util.GetTypeArgumentCount(typeArguments) : 0;
 
-					if (_g2670.Copyright_LorriVik_g2621._g1913(qualifierType, arity, fullTypeName, typeParameterCount))
+					if (SymbolTable.Current.IsTypeOrDerivedWithTypeParameters(qualifierType, arity, fullTypeName, typeParameterCount))
 						return false;
 				}
 
@@ -1876,7 +1876,7 @@ internal static class ReferenceAnalyzer
                 return false;
             }
             
-            if (_g2670.Copyright_LorriVik_g2621._g1913(baseName, 0, typeName, typeParameterCount))
+            if (SymbolTable.Current.IsTypeOrDerivedWithTypeParameters(baseName, 0, typeName, typeParameterCount))
                 return false;
 
             if (allowsQualifiedAccess == false)
@@ -1900,7 +1900,7 @@ internal static class ReferenceAnalyzer
 
             string qualifierType, typeArguments, pointerPart;
 
-            if (_g2090.Copyright_LorriVik_g1921(qualifier, out qualifierType, out typeArguments, out pointerPart, false, false))
+            if (_g2090.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, false, false))
             {
                 int arity = typeArguments.Length > 0 ? Util.GetTypeArgumentCount(typeArguments) : 0;
 
@@ -1916,10 +1916,10 @@ internal static class ReferenceAnalyzer
                 if (_g2090.IsTypeEqual(qualifierType, typeName))
                     return false;
 
-                if (_g2670.Copyright_LorriVik_g2621._g1913(qualifierType, arity, typeName, typeParameterCount))
+                if (SymbolTable.Current.IsTypeOrDerivedWithTypeParameters(qualifierType, arity, typeName, typeParameterCount))
                     return false;
 
-                if (_g2670.Copyright_LorriVik_g2621._g1910(qualifierType, arity, typeName))
+                if (SymbolTable.Current.IsTypeOrDerived(qualifierType, arity, typeName))
                     return false;
             }
 

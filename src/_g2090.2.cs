@@ -176,7 +176,7 @@ internal static partial class _g2090
 	/// </summary>
 	public static string _g1919(string expression, bool option = false)
 	{
-		if (Copyright_LorriVik_g1921(expression, out string core, out _, out _, option, false))
+		if (TryGetExpressionType(expression, out string core, out _, out _, option, false))
 			return core;
 		return "";
 	}
@@ -190,7 +190,7 @@ internal static partial class _g2090
 		if (expression.Length == 0)
 			return BasicType.None;
 
-		if (Copyright_LorriVik_g1921(expression, out string c, out string _, out string next, false, false) && next.Length == 0)
+		if (TryGetExpressionType(expression, out string c, out string _, out string next, false, false) && next.Length == 0)
 			return _g2153(c);
 
 		return BasicType.None;

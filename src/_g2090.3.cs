@@ -17,7 +17,7 @@ internal static partial class _g2090
     /// Assignment Expressions - i = 5, someVar = +14, someVar = -"text", someVar = "text" + 3 + 'c'
     /// Conditional Expressions - num1 > 2 ? true : false, s == "text" ? num1 = (int) -34.8 : -1, a == 1 || a = 2 ? d(a + 3,  "" + a + 'f') : b + 'c', someBoolValue || anotherBool && bool2 ? "" : "test" + 4
     /// </summary>
-    public static bool Copyright_LorriVik_g1921(string expression, out string typeName, out string typeArguments,
+    public static bool TryGetExpressionType(string expression, out string typeName, out string typeArguments,
                               out string arraySuffix, bool assignmentFlag = false, bool isLeftHandSide = false)
     {
         typeName = "";
@@ -486,8 +486,8 @@ internal static partial class _g2090
         }
 
         //check for a member access expr
-        bool isMemberAccess = (isLeftHandSide && _g2670.Copyright_LorriVik_g2621._g1922(expression, out typeName, out typeArguments, out arraySuffix)) ||
-                              (!isLeftHandSide && _g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1921(expression, out typeName, out typeArguments, out arraySuffix));
+        bool isMemberAccess = (isLeftHandSide && SymbolTable.Current.TryGetLeftHandSideType(expression, out typeName, out typeArguments, out arraySuffix)) ||
+                              (!isLeftHandSide && SymbolTable.Current.TryGetExpressionType(expression, out typeName, out typeArguments, out arraySuffix));
         if (isMemberAccess)
         {
             //chars need to be guessed as ints when negated
@@ -855,7 +855,7 @@ internal static partial class _g2090
 
                     // This recursive call uses the right-hand-side defaults and shares the caches,
                     // so elements already typed are looked up, not parsed again.
-                    if (Copyright_LorriVik_g1921(firstElemOfRowAsText, out string elemTypeName, out string elemTypeArguments,
+                    if (TryGetExpressionType(firstElemOfRowAsText, out string elemTypeName, out string elemTypeArguments,
                                out string elemArraySuffix))
                     {
                         typeName = elemTypeName;
@@ -940,7 +940,7 @@ internal static partial class _g2090
                     {
                         //Dim name = If(test, "tstr")
 
-                        if (Copyright_LorriVik_g1921(
+                        if (TryGetExpressionType(
                                iifArgTxt[1].Trim(),
                                out string strDomType, out string domTypeArguments,
                                out string domArraySuffix))
@@ -963,7 +963,7 @@ internal static partial class _g2090
                         string arg3 = iifArgTxt[2].Trim();
 
                         bool arg2Ret;
-                        arg2Ret = Copyright_LorriVik_g1921(arg2, out string strArg2, out string arg2TypeArguments,
+                        arg2Ret = TryGetExpressionType(arg2, out string strArg2, out string arg2TypeArguments,
                                            out string arg2ArraySuffix);
 
                         BasicType
@@ -983,7 +983,7 @@ internal static partial class _g2090
                         }
 
                         bool arg3Ret;
-                        arg3Ret = Copyright_LorriVik_g1921(arg3, out string strArg3, out string arg3TypeArguments,
+                        arg3Ret = TryGetExpressionType(arg3, out string strArg3, out string arg3TypeArguments,
                                            out string arg3ArraySuffix);
 
                         BasicType
@@ -1130,7 +1130,7 @@ internal static partial class _g2090
                 string trueStr = expression.Substring(indexOfQus + 1, indexOfCol - indexOfQus - 1).Trim();
                 string falseStr = expression.Substring(indexOfCol + 1).Trim();
 
-                bool trueRet = Copyright_LorriVik_g1921(
+                bool trueRet = TryGetExpressionType(
                            trueStr,
                            out string trueTypeName,
                            out string trueTypeArguments, out string trueArraySuffix);
@@ -1158,7 +1158,7 @@ internal static partial class _g2090
                     falseStr = falseStr.Remove(falseStr.Length - 1, 1);
                 }
 
-                bool falseRet = Copyright_LorriVik_g1921(
+                bool falseRet = TryGetExpressionType(
                            falseStr,
                            out string falseTypeName,
                            out string falseTypeArguments, out string falseArraySuffix);
@@ -1226,7 +1226,7 @@ internal static partial class _g2090
 
             // The result type is taken from the right operand alone, since it is the value used
             // when the left operand is null.
-            if (Copyright_LorriVik_g1921(potIfExpr, out typeName,
+            if (TryGetExpressionType(potIfExpr, out typeName,
                        out typeArguments, out arraySuffix) == true)
             {
                 return true;

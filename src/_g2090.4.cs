@@ -22,7 +22,7 @@ internal static partial class _g2090
         {
             // Empty text before the token means it starts the line; only then does a token equal
             // to structName read as a pointer, as in ADDRESS(*this).
-            string structName = ConversionContext.Copyright_LorriVik_g2621._g1718();
+            string structName = ConversionContext.Current.ClassName;
             if (textBefore.Trim().Length == 0)
             {
                 if (structName == token) // e.g. ADDRESS(*this) -> ADDRESSOF(this)
@@ -108,9 +108,9 @@ internal static partial class _g2090
             }
             else if (c == ')')
             {
-                // This check runs first; when _g653._g667 matches, the other ')' rules are
+                // This check runs first; when LineDeclarations.IsDeclaredAt matches, the other ')' rules are
                 // skipped.
-                if (_g653._g667(line, token, index))
+                if (LineDeclarations.IsDeclaredAt(line, token, index))
                     return false;
 
                 int closeParen = line.IndexOf(')', endIndex);
@@ -201,10 +201,10 @@ internal static partial class _g2090
             string memberName = Scanner.ReadName(line, (endIndex + 1));
             if (memberName.Length > 0)
             {
-                Copyright_LorriVik_g2741 typeInfo;
-                if (_g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1906(token, out typeInfo))
+                KnownType typeInfo;
+                if (SymbolTable.Current.IsKnownType(token, out typeInfo))
                 {
-                    if (typeInfo._g1754(memberName))
+                    if (typeInfo.HasMember(memberName))
                         return false;
                     return true;
                 }
@@ -215,19 +215,19 @@ internal static partial class _g2090
         if (token.IndexOf('.') == -1)
         {
             // A token already known by that name is a variable, so the asterisk multiplies it.
-            if (_g2670.Copyright_LorriVik_g2621._g1925(token))
+            if (SymbolTable.Current.IsKnownVariable(token))
                 return true;
 
-            _g2745 classInfo;
-            if (_g2670.Copyright_LorriVik_g2621.Copyright_LorriVik_g1931(token, out classInfo))
+            KnownClass classInfo;
+            if (SymbolTable.Current.IsKnownClass(token, out classInfo))
             {
                 if (endIndex < line.Length)
                 {
                     string textAfter = line.Substring(endIndex).TrimStart();
-                    // A token followed by its own name again, or by its _g2719 name, is a
+                    // A token followed by its own name again, or by its AliasName name, is a
                     // declaration of that type.
                     if (TextScanner.StartsWithTokenAt(textAfter, 0, token, false, true) ||
-                       (classInfo._g2719.Length > 0 && TextScanner.StartsWithTokenAt(textAfter, 0, classInfo._g2719, false, true))
+                       (classInfo.AliasName.Length > 0 && TextScanner.StartsWithTokenAt(textAfter, 0, classInfo.AliasName, false, true))
                        )
                         return false;
                     else if (Scanner.IsFirstNameChar(c) && !Keywords.IsTargetKeyword(Scanner.ReadFullyQualifiedIdentifier(line, endIndex)))

@@ -85,7 +85,7 @@ static partial class _g2090
                     string owner = expression.Substring(0, dotIndex);
                     // The owner before the last dot is checked as well, and a match is rejected
                     // when that check returns true for the owner.
-                    if (!_g2670.Copyright_LorriVik_g2621._g1918(owner))
+                    if (!SymbolTable.Current.IsKnownEnum(owner))
                         return true;
                 }
             }
@@ -107,7 +107,7 @@ static partial class _g2090
         string typeName;
         string typeSuffix;
         string remainder;
-        bool parsed = Copyright_LorriVik_g1921(expression, out typeName, out typeSuffix, out remainder, false, false);
+        bool parsed = TryGetExpressionType(expression, out typeName, out typeSuffix, out remainder, false, false);
         if (parsed)
         {
             if (Copyright_LorriVik_g2091)
@@ -303,7 +303,7 @@ static partial class _g2090
                         // The owner is the text before ".member". Its length is worked out from
                         // the suffix so that only the final member is removed.
                         string owner = expression.Substring(0, expression.Length - ("." + member).Length);
-                        if (!_g2670.Copyright_LorriVik_g2621._g1918(owner))
+                        if (!SymbolTable.Current.IsKnownEnum(owner))
                         {
                             type = BasicType.Int;
                             return true;

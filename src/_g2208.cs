@@ -198,7 +198,7 @@ public static class _g2208
             // use are skipped.
             tempVarCounter++;
             string name;
-            while (_g2670.Copyright_LorriVik_g2621._g1925(name = TempVarBaseName + (tempVarCounter > 1 ? tempVarCounter.ToString() : "")))
+            while (SymbolTable.Current.IsKnownVariable(name = TempVarBaseName + (tempVarCounter > 1 ? tempVarCounter.ToString() : "")))
                 tempVarCounter++;
             return name;
         }

@@ -127,7 +127,7 @@ static partial class _g639
     }
     /// <summary>
     /// Default value for a type name: built-in types first (unless skipped), then "0" for names
-    /// _g1918 matches, then "default(T)" or "null" depending on the _g843 lookup.
+    /// IsKnownEnum matches, then "default(T)" or "null" depending on the TypeParameterPositions lookup.
     /// </summary>
     public static string _g644(string typeName, string scope, bool skipBuiltInTypes)
     {
@@ -139,14 +139,14 @@ static partial class _g639
                 return _g644(csharpType);
         }
 
-        if (_g2670.Copyright_LorriVik_g2621._g1918(typeName))
+        if (SymbolTable.Current.IsKnownEnum(typeName))
             return "0";
 
-        _g843 tp = new _g843(typeName, scope);
+        TypeParameterPositions tp = new TypeParameterPositions(typeName, scope);
 
         // A non-negative index in either field of the lookup selects "default(T)"; otherwise the
         // default is "null".
-        if (tp.Copyright_LorriVik_g846 > -1 || tp._g844 > -1)
+        if (tp.MethodPosition > -1 || tp.TypePosition > -1)
             return "default(" + typeName + ")";
         return "null";
     }

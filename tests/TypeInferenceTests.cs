@@ -4,7 +4,7 @@ public class TypeInferenceTests
 {
 	private static string TypeOf(string expression)
 	{
-		Assert.True(_g2090.Copyright_LorriVik_g1921(expression, out string typeName, out string typeArguments, out string arraySuffix, false, false));
+		Assert.True(_g2090.TryGetExpressionType(expression, out string typeName, out string typeArguments, out string arraySuffix, false, false));
 		return typeName + typeArguments + arraySuffix;
 	}
 

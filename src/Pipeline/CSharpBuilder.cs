@@ -364,10 +364,10 @@ internal static class CSharpBuilder
 			if (name.Length == 0 || TextScanner.IsInsideLiteral(body, dot))
 				continue;
 			// an array's length
-			if (name == "length" && !Regex.IsMatch(body.Substring(dot + 7), @"^\s*\(") && ConversionContext.Current.TypeOf(_g1473.Receiver(body, dot + 1)).EndsWith("[]", StringComparison.Ordinal))
+			if (name == "length" && !Regex.IsMatch(body.Substring(dot + 7), @"^\s*\(") && ConversionContext.Current.TypeOf(MemberRule.Receiver(body, dot + 1)).EndsWith("[]", StringComparison.Ordinal))
 				body = body.Substring(0, dot + 1) + "Length" + body.Substring(dot + 7);
 			// an array's copy, of its type
-			else if (name == "clone" && Regex.Match(body.Substring(dot + 6), @"^\s*\(\s*\)") is { Success: true } call && _g1473.Receiver(body, dot + 1) is string array
+			else if (name == "clone" && Regex.Match(body.Substring(dot + 6), @"^\s*\(\s*\)") is { Success: true } call && MemberRule.Receiver(body, dot + 1) is string array
 				&& ConversionContext.Current.TypeOf(array) is string arrayType && arrayType.EndsWith("[]", StringComparison.Ordinal) && string.CompareOrdinal(body, dot - array.Length, array, 0, array.Length) == 0)
 				body = body.Substring(0, dot - array.Length) + "((" + arrayType + ")" + array + ".Clone())" + body.Substring(dot + 6 + call.Length);
 			else
@@ -476,7 +476,7 @@ internal static class CSharpBuilder
 				index++;
 		}
 		Match call = open < 0 || before[open] != '(' ? Match.Empty : Regex.Match(before.Substring(0, open), @"(\.\s*)?([\w$]+)\s*$");
-		string receiverType = call.Success && call.Groups[1].Success ? context.TypeOf(_g1473.Receiver(before, call.Groups[1].Index + 1)) : "";
+		string receiverType = call.Success && call.Groups[1].Success ? context.TypeOf(MemberRule.Receiver(before, call.Groups[1].Index + 1)) : "";
 		List<string> typeArguments = receiverType.Contains('<') ? JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',').Select(a => a.Trim()).ToList() : new List<string>();
 		string member = call.Success ? call.Groups[2].Value : "";
 		// a constructor's call of another of its type's or of its base's
@@ -614,7 +614,7 @@ internal static class CSharpBuilder
 			if (mapped.Length == 0 && regrouped != null)
 			{
 				string[] parameters = Enumerable.Range(1, regrouped.Arity).Select(i => "p" + i).ToArray();
-				return "(" + string.Join(", ", parameters) + ") -> " + _g1473.Substitute(regrouped.Template, parameters, "");
+				return "(" + string.Join(", ", parameters) + ") -> " + MemberRule.Substitute(regrouped.Template, parameters, "");
 			}
 			// one of an object of the Java API is the lambda of its call, which takes the call's mapping, of as many parameters as the interface received has
 			string javaType = mapped.Length > 0 || qualifier is "this" or "super" ? "" : ConversionTables.QualifiedJavaName(ConversionContext.Current.TypeOf(qualifier).Split('<')[0].Trim());
@@ -795,7 +795,7 @@ internal static class CSharpBuilder
 			if (!arrays && template.Contains("new[] { $* }") && classes.Count > 1 && classes.All(c => c != null) && classes.Distinct().Count() > 1
 				&& Enumerable.Aggregate(classes.Select(c => Bases(c).ToList()), (common, next) => common.Intersect(next).ToList()).FirstOrDefault() is string common)
 				template = template.Replace("new[] { $* }", "new " + common + "[] { $* }");
-			string replaced = _g1473.Substitute(template, arguments, "");
+			string replaced = MemberRule.Substitute(template, arguments, "");
 			// a form of several operands whose member or element is read is grouped
 			if (Regex.IsMatch(body.Substring(close + 1), @"^\s*[.\[]") && Code_Conversion_Core.ExpressionScanner.IsComplexExpression(replaced))
 				replaced = "(" + replaced + ")";
@@ -923,7 +923,7 @@ internal static class CSharpBuilder
 		code = JavaParser.CodeMask(body);
 		body = Regex.Replace(body, @"(?<=[)\]](?:\s*\.\s*[A-Za-z_$][\w$]*)*)\s*\.\s*([A-Za-z_$][\w$]*)\s*\(", m =>
 		{
-			if (!code[m.Index] || ConversionContext.FindType(ConversionContext.Current.TypeOf(_g1473.Receiver(body, m.Groups[1].Index))) is not JavaType owner)
+			if (!code[m.Index] || ConversionContext.FindType(ConversionContext.Current.TypeOf(MemberRule.Receiver(body, m.Groups[1].Index))) is not JavaType owner)
 				return m.Value;
 			if (owner.IsDelegate && owner.Methods.Any(x => x.Name == m.Groups[1].Value))
 				return "(";
@@ -939,7 +939,7 @@ internal static class CSharpBuilder
 		// a simple enum's number, on a call's or an element's value too
 		code = JavaParser.CodeMask(body);
 		foreach (Match ordinal in Regex.Matches(body, @"(?<=[)\]])\s*\.\s*ordinal\s*\(\s*\)").Reverse())
-			if (code[ordinal.Index] && _g1473.Receiver(body, ordinal.Index + ordinal.Value.IndexOf('o')) is string receiver && TypeRegistry.Enums.IsSimpleEnum(ConversionContext.Current.TypeOf(receiver))
+			if (code[ordinal.Index] && MemberRule.Receiver(body, ordinal.Index + ordinal.Value.IndexOf('o')) is string receiver && TypeRegistry.Enums.IsSimpleEnum(ConversionContext.Current.TypeOf(receiver))
 				&& string.CompareOrdinal(body, ordinal.Index - receiver.Length, receiver, 0, receiver.Length) == 0)
 				body = body.Substring(0, ordinal.Index - receiver.Length) + "((int)" + receiver + ")" + body.Substring(ordinal.Index + ordinal.Length);
 		return Regex.Replace(Regex.Replace(body, "\u0001\\s*\\)", ""), "\u0002\\s*\\)", ")");
@@ -1407,7 +1407,7 @@ internal static class CSharpBuilder
 					continue;
 				// the instance it is created on ("o.new Inner()"): any operand before the '.'
 				Match dot = Regex.Match(text.Substring(0, creation.Index), @"\.\s*$");
-				string on = dot.Success ? _g1473.Receiver(text, dot.Index + 1) : "";
+				string on = dot.Success ? MemberRule.Receiver(text, dot.Index + 1) : "";
 				int start = on.Length > 0 ? text.LastIndexOf(on, dot.Index, StringComparison.Ordinal) : creation.Index;
 				bool own = inner.File == unit.File;
 				// the outer instance named by its class ("Outer.this.new Inner()") is the inner class's own outer instance within it

@@ -11,17 +11,11 @@ internal sealed class ConversionContext
 {
 	private static readonly Dictionary<string, JavaUnit> units = new();
 
-	/// <summary>The context of the conversion under way, under its other names.</summary>
-	public static ConversionContext Copyright_LorriVik_g2621 => Current;
-	public static ConversionContext ElvaLin_g2621 => Current;
-
 	/// <summary>The package of the file, and the type and method, that the build step is in.</summary>
 	public string PackageName { get; set; } = "";
 	public JavaType CurrentType { get; set; }
 	public JavaMember CurrentMethod { get; set; }
 	public string ClassName => CurrentType?.Name ?? "";
-
-	public string _g1727 => ClassName;
 
 	/// <summary>The names of the inner classes that the Java of the conversion creates on an instance of their outer class ("s.new In()").</summary>
 	public HashSet<string> CreatedOnInstances { get; } = new();
@@ -40,19 +34,19 @@ internal sealed class ConversionContext
 	}
 
 	/// <summary>The member rules that apply to the code (TypeMapping.AddRulesForType adds them); null when none.</summary>
-	public IReadOnlyList<_g1473> _g2637 => rules.Count == 0 ? null : rules;
-	private readonly List<_g1473> rules = new();
-	private readonly HashSet<_g1473> ruleSet = new();
+	public IReadOnlyList<MemberRule> Rules => rules.Count == 0 ? null : rules;
+	private readonly List<MemberRule> rules = new();
+	private readonly HashSet<MemberRule> ruleSet = new();
 
-	public void _g2638(IReadOnlyList<_g1473> typeRules)
+	public void AddRules(IReadOnlyList<MemberRule> typeRules)
 	{
-		foreach (_g1473 rule in typeRules)
+		foreach (MemberRule rule in typeRules)
 			if (ruleSet.Add(rule))
 				rules.Add(rule);
 	}
 
 	/// <summary>Where the name stands in the code as a whole word, outside literals.</summary>
-	public bool ElvaLin_g1706(string code, string text, out int start, out int end)
+	public bool FindWord(string code, string text, out int start, out int end)
 	{
 		start = TextScanner.IndexOfWord(code, text, 0, true);
 		end = start < 0 ? -1 : start + text.Length - 1;
@@ -60,15 +54,12 @@ internal sealed class ConversionContext
 	}
 
 	/// <summary>Where the text stands in the code, outside literals.</summary>
-	public bool _g1704(string code, string text, out int start, out int end)
+	public bool FindText(string code, string text, out int start, out int end)
 	{
 		start = TextScanner.IndexOfCode(code, text, 0, true);
 		end = start < 0 ? -1 : start + text.Length - 1;
 		return start >= 0;
 	}
-
-	/// <summary>The name of the struct or class the build step is in.</summary>
-	public string _g1718() => ClassName;
 
 	/// <summary>The candidate names the member of the current type: "x", "this.x" or "Foo.x".</summary>
 	public bool MatchesMember(string memberName, string candidateName) =>
@@ -197,7 +188,7 @@ internal sealed class ConversionContext
 			string element = JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',')[0].Trim();
 			string body = System.Text.RegularExpressions.Regex.Replace(lambda.Groups[3].Success ? lambda.Groups[3].Value : lambda.Groups[4].Value, @"(?<![\w$.])" + System.Text.RegularExpressions.Regex.Escape(parameter) + @"(?![\w$])", "((" + element + ")" + parameter + ")");
 			string returned = TypeOf(body);
-			if (returned.Length > 0 || _g2090.Copyright_LorriVik_g1921(body, out returned, out _, out _, false, false) && returned.Length > 0)
+			if (returned.Length > 0 || _g2090.TryGetExpressionType(body, out returned, out _, out _, false, false) && returned.Length > 0)
 				return "Stream<" + returned + ">";
 		}
 		return receiverType.Length == 0 ? "" : ConversionTables.GetReturnType(receiverType, member, count);

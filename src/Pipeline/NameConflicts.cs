@@ -96,7 +96,7 @@ internal static class NameConflicts
 		ReferenceAnalyzer.GetReferenceBounds(text.Substring(lineStart, after - lineStart), name, position - lineStart, out string qualifier, out _, out _);
 		// an operand before the qualifier that it reads too ("(T x : xs) t += x" for "x") leaves the receiver alone
 		if (!Regex.IsMatch(qualifier, @"^[\w$.]+$") && position > 0 && text[position - 1] == '.')
-			qualifier = _g1473.Receiver(text.Substring(lineStart, after - lineStart), position - lineStart);
+			qualifier = MemberRule.Receiver(text.Substring(lineStart, after - lineStart), position - lineStart);
 		List<string> owners = new();
 		if (qualifier.Length == 0 || qualifier == "this")
 		{

@@ -238,7 +238,7 @@ internal static class PassConverter
 		if (!call.Success)
 			return null;
 		string member = call.Groups[2].Value;
-		string receiver = call.Groups[1].Success ? _g1473.Receiver(before.Substring(0, open), call.Groups[1].Index + 1) : "";
+		string receiver = call.Groups[1].Success ? MemberRule.Receiver(before.Substring(0, open), call.Groups[1].Index + 1) : "";
 		if (receiver == "Collections" && (member == "sort" || member == "max" || member == "min"))
 			receiver = JavaParser.SplitTopLevel(before.Substring(open + 1), ',').FirstOrDefault() ?? "";
 		string receiverType = receiver.Length > 0 ? context.TypeOf(receiver) : "";

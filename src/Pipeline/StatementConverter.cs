@@ -179,7 +179,7 @@ internal static class StatementConverter
 			if (left.Length == 0 || end <= rightStart || line.Substring(rightStart, end - rightStart).Trim().Length == 0)
 				continue;
 			string right = line.Substring(rightStart, end - rightStart).Trim();
-			bool isLong = ConversionContext.Current.TypeOf(left) is "long" or "Long" || _g2090.Copyright_LorriVik_g1921(left, out string inferred, out _, out _, false, false) && inferred == "long"
+			bool isLong = ConversionContext.Current.TypeOf(left) is "long" or "Long" || _g2090.TryGetExpressionType(left, out string inferred, out _, out _, false, false) && inferred == "long"
 				|| Regex.IsMatch(left, @"^(?:long\.(?:Min|Max)Value|Long\.(?:MIN|MAX)_VALUE|\(?\s*-?\s*\d+[lL]\)?)$");
 			// an assignment to a target that has side effects (an index's increment, a call) reads and writes it once, through a reference
 			bool once = assignment && Regex.IsMatch(left, @"\+\+|--|\(") && Regex.IsMatch(line.Substring(end), @"^\s*;\s*$") && line.Substring(0, line.LastIndexOf(left, i, System.StringComparison.Ordinal)).Trim().Length == 0;

@@ -5,14 +5,13 @@ using System.Linq;
 /// The symbol table of the conversion: what the recording phases found in every file, asked
 /// by name.
 /// </summary>
-internal sealed class _g2670
+internal sealed class SymbolTable
 {
 	/// <summary>The table of the conversion under way.</summary>
-	public static _g2670 Copyright_LorriVik_g2621 { get; } = new();
-	public static _g2670 ElvaLin_g2621 => Copyright_LorriVik_g2621;
+	public static SymbolTable Current { get; } = new();
 
 	/// <summary>The name is a type of the conversion with that many type parameters.</summary>
-	public bool ElvaLin_g1906(string name, int typeParameterCount)
+	public bool IsKnownType(string name, int typeParameterCount)
 	{
 		JavaType type = ConversionContext.FindType(name);
 		if (type == null || type.Name != name.Split('<')[0].Split('.')[^1])
@@ -22,19 +21,19 @@ internal sealed class _g2670
 	}
 
 	/// <summary>The name is a type (of any kind) of the conversion.</summary>
-	public bool ElvaLin_g1931(string name) => ConversionContext.FindType(name) is JavaType t && t.Name == name;
+	public bool IsKnownClass(string name) => ConversionContext.FindType(name) is JavaType t && t.Name == name;
 
 	/// <summary>The name is a method of a type of the conversion.</summary>
-	public bool _g1943(string name) => ConversionContext.AllTypes.Any(t => t.Methods.Any(m => m.Name == name));
+	public bool IsKnownMethod(string name) => ConversionContext.AllTypes.Any(t => t.Methods.Any(m => m.Name == name));
 
 	/// <summary>The name is an enum constant of the conversion.</summary>
-	public bool ElvaLin_g1946(string name) => ConversionContext.AllTypes.Any(t => t.EnumConstants.Any(c => c.Name == name));
+	public bool IsKnownEnumConstant(string name) => ConversionContext.AllTypes.Any(t => t.EnumConstants.Any(c => c.Name == name));
 
 	/// <summary>The name is a package of the conversion, or its first part.</summary>
-	public bool _g1935(string name) => ConversionContext.Packages.Any(p => p == name || p.StartsWith(name + ".", System.StringComparison.Ordinal));
+	public bool IsKnownPackage(string name) => ConversionContext.Packages.Any(p => p == name || p.StartsWith(name + ".", System.StringComparison.Ordinal));
 
 	/// <summary>The qualifier's type is the type, or derives from it, within the conversion (the arity is the qualifier's type argument count).</summary>
-	public bool _g1910(string qualifierType, int arity, string typeName)
+	public bool IsTypeOrDerived(string qualifierType, int arity, string typeName)
 	{
 		for (JavaType t = ConversionContext.FindType(qualifierType); t != null; t = t.BaseClass)
 			if (t.Name == typeName.Split('<')[0].Split('.')[^1])
@@ -43,11 +42,11 @@ internal sealed class _g2670
 	}
 
 	/// <summary>The same, where the type also has that many type parameters.</summary>
-	public bool _g1913(string qualifierType, int arity, string typeName, int typeParameterCount) =>
-		_g1910(qualifierType, arity, typeName) && ElvaLin_g1906(typeName, typeParameterCount);
+	public bool IsTypeOrDerivedWithTypeParameters(string qualifierType, int arity, string typeName, int typeParameterCount) =>
+		IsTypeOrDerived(qualifierType, arity, typeName) && IsKnownType(typeName, typeParameterCount);
 
 	/// <summary>The whole dotted reference names a type of the conversion, or a field of one.</summary>
-	public bool _g1950(string qualifiedReference)
+	public bool IsKnownQualifiedReference(string qualifiedReference)
 	{
 		if (ConversionContext.FindType(qualifiedReference) is JavaType t && qualifiedReference.EndsWith(t.FullName, System.StringComparison.Ordinal))
 			return true;
@@ -56,32 +55,32 @@ internal sealed class _g2670
 	}
 
 	/// <summary>A parameter or local of the current method has the name of a field of the current type.</summary>
-	public bool Copyright_LorriVik_g1926(string name)
+	public bool LocalHidesField(string name)
 	{
 		ConversionContext context = ConversionContext.Current;
 		return context.CurrentMethod != null && context.CurrentMethod.Locals.ContainsKey(name) && context.CurrentType != null && context.CurrentType.FieldTypes.ContainsKey(name);
 	}
 
 	/// <summary>The name is an enum of the conversion.</summary>
-	public bool _g1918(string name) => ConversionContext.FindType(name)?.Kind == TypeDeclarationKind.EnumType;
+	public bool IsKnownEnum(string name) => ConversionContext.FindType(name)?.Kind == TypeDeclarationKind.EnumType;
 
 	/// <summary>The name is a type of the conversion.</summary>
-	public bool Copyright_LorriVik_g1906(string name, out Copyright_LorriVik_g2741 typeInfo)
+	public bool IsKnownType(string name, out KnownType typeInfo)
 	{
 		JavaType type = ConversionContext.FindType(name);
-		typeInfo = type == null ? null : new Copyright_LorriVik_g2741(type);
+		typeInfo = type == null ? null : new KnownType(type);
 		return type != null;
 	}
 
 	/// <summary>The name is a class of the conversion.</summary>
-	public bool Copyright_LorriVik_g1931(string name, out _g2745 classInfo)
+	public bool IsKnownClass(string name, out KnownClass classInfo)
 	{
-		classInfo = ConversionContext.FindType(name)?.Kind == TypeDeclarationKind.ClassType ? new _g2745() : null;
+		classInfo = ConversionContext.FindType(name)?.Kind == TypeDeclarationKind.ClassType ? new KnownClass() : null;
 		return classInfo != null;
 	}
 
 	/// <summary>The declared type of a name or member access, split into name, type arguments and array brackets.</summary>
-	public bool Copyright_LorriVik_g1921(string expression, out string typeName, out string typeArguments, out string arraySuffix)
+	public bool TryGetExpressionType(string expression, out string typeName, out string typeArguments, out string arraySuffix)
 	{
 		string type = ConversionContext.Current.TypeOf(expression);
 		Code_Conversion_Core.ExpressionScanner.SplitDeclaratorName(type, out typeName, out typeArguments, out arraySuffix);
@@ -89,39 +88,39 @@ internal sealed class _g2670
 	}
 
 	/// <summary>The same for the left-hand side of an assignment.</summary>
-	public bool _g1922(string expression, out string typeName, out string typeArguments, out string arraySuffix) =>
-		Copyright_LorriVik_g1921(expression, out typeName, out typeArguments, out arraySuffix);
+	public bool TryGetLeftHandSideType(string expression, out string typeName, out string typeArguments, out string arraySuffix) =>
+		TryGetExpressionType(expression, out typeName, out typeArguments, out arraySuffix);
 
 	/// <summary>The name is a field of a type, or a parameter or local of a method, of the conversion.</summary>
-	public bool _g1925(string name)
+	public bool IsKnownVariable(string name)
 	{
 		return ConversionContext.AllTypes.Any(t => t.FieldTypes.ContainsKey(name) || t.Methods.Any(m => m.Locals.ContainsKey(name)));
 	}
 }
 
 /// <summary>A type of the conversion, asked for its members.</summary>
-internal sealed class Copyright_LorriVik_g2741
+internal sealed class KnownType
 {
 	private readonly JavaType type;
 
-	public Copyright_LorriVik_g2741(JavaType type) => this.type = type;
+	public KnownType(JavaType type) => this.type = type;
 
 	/// <summary>The type declares a field, method or enum constant of that name.</summary>
-	public bool _g1754(string memberName) =>
+	public bool HasMember(string memberName) =>
 		type.Members.Any(m => m.Name == memberName) || type.EnumConstants.Any(c => c.Name == memberName);
 }
 
-/// <summary>A class of the conversion; _g2719 is its second name (a Java class has none).</summary>
-internal sealed class _g2745
+/// <summary>A class of the conversion; AliasName is its second name (a Java class has none).</summary>
+internal sealed class KnownClass
 {
-	public string _g2719 { get; } = "";
+	public string AliasName { get; } = "";
 }
 
 /// <summary>Declarations in a line of code.</summary>
-internal static class _g653
+internal static class LineDeclarations
 {
 	/// <summary>The word at position is being declared there: a type stands before it, so it is no reference.</summary>
-	public static bool _g667(string line, string name, int position)
+	public static bool IsDeclaredAt(string line, string name, int position)
 	{
 		if (position <= 0 || position > line.Length)
 			return false;
@@ -131,16 +130,16 @@ internal static class _g653
 	}
 }
 
-/// <summary>Where a type name stands among the type parameters of the current type (_g844) and of the current method (Copyright_LorriVik_g846); -1 when it is none of them.</summary>
-internal sealed class _g843
+/// <summary>Where a type name stands among the type parameters of the current type (TypePosition) and of the current method (MethodPosition); -1 when it is none of them.</summary>
+internal sealed class TypeParameterPositions
 {
-	public int _g844 { get; }
-	public int Copyright_LorriVik_g846 { get; }
+	public int TypePosition { get; }
+	public int MethodPosition { get; }
 
-	public _g843(string typeName, string scope)
+	public TypeParameterPositions(string typeName, string scope)
 	{
-		_g844 = Position(ConversionContext.Current.CurrentType?.TypeParameters, typeName);
-		Copyright_LorriVik_g846 = Position(ConversionContext.Current.CurrentMethod?.TypeParameters, typeName);
+		TypePosition = Position(ConversionContext.Current.CurrentType?.TypeParameters, typeName);
+		MethodPosition = Position(ConversionContext.Current.CurrentMethod?.TypeParameters, typeName);
 	}
 
 	private static int Position(string typeParameters, string typeName)
@@ -159,7 +158,7 @@ internal static class TypeRegistry
 
 	internal sealed class EnumRegistry
 	{
-		public bool Contains(string typeName) => _g2670.Copyright_LorriVik_g2621._g1918(typeName);
+		public bool Contains(string typeName) => SymbolTable.Current.IsKnownEnum(typeName);
 
 		/// <summary>An enum with neither constructor arguments, bodies, fields nor methods.</summary>
 		public bool IsSimpleEnum(string typeName) => Contains(typeName) && !ConversionContext.FindType(typeName).IsComplexEnum;
@@ -177,21 +176,21 @@ internal static class UsedTypes
 }
 
 /// <summary>The declared type of one parameter of a method, against which call arguments are checked.</summary>
-internal sealed class _g2615
+internal sealed class ParameterType
 {
 	public string TypeName { get; }
 
-	public _g2615(string typeName) => TypeName = typeName;
+	public ParameterType(string typeName) => TypeName = typeName;
 }
 
 /// <summary>Calls checked against the methods they may call.</summary>
-internal static class _g1664
+internal static class CallArguments
 {
 	/// <summary>
 	/// True when the arguments cannot be those of the method: their count differs from its
 	/// parameters', or an argument whose type is known is of another basic type than its parameter.
 	/// </summary>
-	public static bool Copyright_LorriVik_g1671(string[] arguments, _g607 method, IReadOnlyList<_g2615> argumentTypes)
+	public static bool ArgumentsMismatch(string[] arguments, _g607 method, IReadOnlyList<ParameterType> argumentTypes)
 	{
 		if (argumentTypes == null)
 			return false;
@@ -201,7 +200,7 @@ internal static class _g1664
 		for (int i = 0; i < count; i++)
 		{
 			BasicType parameter = _g2090._g2153(argumentTypes[i].TypeName);
-			if (parameter == BasicType.None || !_g2090.Copyright_LorriVik_g1921(arguments[i].Trim(), out string typeName, out string typeArguments, out string arraySuffix, false, false))
+			if (parameter == BasicType.None || !_g2090.TryGetExpressionType(arguments[i].Trim(), out string typeName, out string typeArguments, out string arraySuffix, false, false))
 				continue;
 			BasicType argument = _g2090._g2153(typeName);
 			if (argument != BasicType.None && argument != parameter && (argument == BasicType.String || parameter == BasicType.String || argument == BasicType.Boolean || parameter == BasicType.Boolean))
@@ -216,7 +215,7 @@ internal static class _g1664
 /// the type becomes the template, in which $1, $2 ... stand for the arguments. The template
 /// replaces the call from its '.': ".Add($1)", "[$1] = $2", ".Count".
 /// </summary>
-internal sealed class _g1473
+internal sealed class MemberRule
 {
 	private readonly string javaType;
 	private readonly string member;
@@ -224,7 +223,7 @@ internal sealed class _g1473
 	private readonly string template;
 	private readonly MemberMapping mapping;
 
-	public _g1473(string javaType, MemberMapping mapping)
+	public MemberRule(string javaType, MemberMapping mapping)
 	{
 		this.javaType = javaType;
 		this.mapping = mapping;
@@ -234,7 +233,7 @@ internal sealed class _g1473
 	}
 
 	/// <summary>Applies the rule to the call whose member name starts at position, when the receiver is of the rule's type.</summary>
-	public bool _g1488(ref string code, int position, ref string name)
+	public bool Apply(ref string code, int position, ref string name)
 	{
 		if (mapping.When != null && !mapping.When())
 			return false;
@@ -255,7 +254,7 @@ internal sealed class _g1473
 		// the first argument's declared type, or for a literal or call the type inference's; "Object": a known type that is no int
 		string declaredType = ConversionContext.Current.TypeOf(arguments.Length > 0 ? arguments[0].Trim() : "");
 		string argumentType = "";
-		bool known = arguments.Length > 0 && _g2090.Copyright_LorriVik_g1921(arguments[0].Trim(), out argumentType, out _, out _, false, false);
+		bool known = arguments.Length > 0 && _g2090.TryGetExpressionType(arguments[0].Trim(), out argumentType, out _, out _, false, false);
 		if (mapping.FirstArgumentType == "null" ? arguments[0].Trim() != "null" : mapping.FirstArgumentType == "Object" ? declaredType.Length == 0 && !known || declaredType is "int" or "Integer" || declaredType.Length == 0 && argumentType == "int" :
 			mapping.FirstArgumentType.Length > 0 && declaredType != mapping.FirstArgumentType && !(known && argumentType == _g2090._g2157(_g2090._g2153(mapping.FirstArgumentType))))
 			return false;
@@ -282,7 +281,7 @@ internal sealed class _g1473
 		}
 		string simpleType = javaType.Substring(javaType.LastIndexOf('.') + 1);
 		// a receiver that is no declared name (a literal, a call) is typed by the type inference, which spells its types in C#
-		if (receiverType.Length == 0 && _g2090.Copyright_LorriVik_g1921(receiver, out string inferred, out _, out _, false, false) && inferred == _g2090._g2157(_g2090._g2153(simpleType)))
+		if (receiverType.Length == 0 && _g2090.TryGetExpressionType(receiver, out string inferred, out _, out _, false, false) && inferred == _g2090._g2157(_g2090._g2153(simpleType)))
 			receiverType = simpleType;
 		if (receiverType.Length == 0 || receiverType != javaType && receiverType != simpleType && !javaType.EndsWith("." + receiverType, System.StringComparison.Ordinal))
 			return false;
@@ -386,17 +385,17 @@ internal sealed class _g1473
 }
 
 /// <summary>The member rules of the Java API types, made from the mapping tables.</summary>
-internal static class Copyright_LorriVik_g1501
+internal static class MemberRules
 {
-	private static readonly Dictionary<string, IReadOnlyList<_g1473>> cache = new();
+	private static readonly Dictionary<string, IReadOnlyList<MemberRule>> cache = new();
 
 	/// <summary>The rules for the members of the Java type, or null when it has none.</summary>
-	public static IReadOnlyList<_g1473> _g1507(string typeName, string typeArguments)
+	public static IReadOnlyList<MemberRule> ForType(string typeName, string typeArguments)
 	{
 		string javaType = ConversionTables.QualifiedJavaName(typeName);
-		if (!cache.TryGetValue(javaType, out IReadOnlyList<_g1473> rules))
+		if (!cache.TryGetValue(javaType, out IReadOnlyList<MemberRule> rules))
 		{
-			rules = ConversionTables.GetMemberMappings(javaType).Select(m => new _g1473(javaType, m)).ToList();
+			rules = ConversionTables.GetMemberMappings(javaType).Select(m => new MemberRule(javaType, m)).ToList();
 			cache[javaType] = rules.Count == 0 ? null : rules;
 		}
 		return cache[javaType];
