@@ -45,7 +45,7 @@ public static class TypeMapping
 	}
 	/// <summary>
 	/// Splits each name on '.', puts '@' before parts matched by _g1398 checks whose kind from
-	/// _g2090._g2153 is None, then restores "::" for the side that uses it.
+	/// ExpressionTypes.GetBasicType is None, then restores "::" for the side that uses it.
 	/// </summary>
 	public static void EscapeKeywordNames(ref string sourceName, ref string targetName)
 	{
@@ -65,14 +65,14 @@ public static class TypeMapping
 				sourceName += sourceParts[i];
 			else if (Keywords.IsTargetKeyword(sourceParts[i]))
 			{
-				if (_g2090._g2153(sourceParts[i]) == BasicType.None)
+				if (ExpressionTypes.GetBasicType(sourceParts[i]) == BasicType.None)
 					sourceName += "@" + sourceParts[i];
 				else
 					sourceName += sourceParts[i];
 			}
 			else if (Keywords.IsSourceKeyword(sourceParts[i]))
 			{
-				if (_g2090._g2153(sourceParts[i]) == BasicType.None)
+				if (ExpressionTypes.GetBasicType(sourceParts[i]) == BasicType.None)
 					sourceName += "@" + sourceParts[i];
 				else
 					sourceName += sourceParts[i];
@@ -97,14 +97,14 @@ public static class TypeMapping
 					targetName += targetParts[i];
 				else if (Keywords.IsTargetKeyword(targetParts[i]))
 				{
-					if (_g2090._g2153(targetParts[i]) == BasicType.None)
+					if (ExpressionTypes.GetBasicType(targetParts[i]) == BasicType.None)
 						targetName += "@" + targetParts[i];
 					else
 						targetName += targetParts[i];
 				}
 				else if (Keywords.IsSourceKeyword(targetParts[i]))
 				{
-					if (_g2090._g2153(targetParts[i]) == BasicType.None)
+					if (ExpressionTypes.GetBasicType(targetParts[i]) == BasicType.None)
 						targetName += "@" + targetParts[i];
 					else
 						targetName += targetParts[i];
@@ -229,8 +229,8 @@ public static class TypeMapping
 								if (argument == mappedArgument)
 									continue;
 
-								BasicType argumentKind = _g2090._g2153(argument);
-								BasicType mappedKind = _g2090._g2153(mappedArgument);
+								BasicType argumentKind = ExpressionTypes.GetBasicType(argument);
+								BasicType mappedKind = ExpressionTypes.GetBasicType(mappedArgument);
 
 								if (argumentKind == BasicType.None || argumentKind != mappedKind)
 								{
@@ -356,7 +356,7 @@ public static class TypeMapping
 						}
 
 						// Check whether there's an 'Of ' clause to blend into the previous type change.
-						if (!_g2090.IsMultiplication(code, index, sourceBase, false))
+						if (!ExpressionTypes.IsMultiplication(code, index, sourceBase, false))
 						{
 							// A match only counts when the text after the name is an argument
 							// clause that agrees with the source arguments, or when neither side
@@ -411,7 +411,7 @@ public static class TypeMapping
 								return;
 
 							// Check whether there's an 'Of ' clause to blend into the previous type change.
-							if (!_g2090.IsMultiplication(code, index, scopedSourceBase, false))
+							if (!ExpressionTypes.IsMultiplication(code, index, scopedSourceBase, false))
 							{
 								if (MatchTypeArguments(code, index + scopedSourceBase.Length, sourceArguments, targetArguments, out int clauseStart, out int clauseEnd, out string newArguments, out bool isEmptyClause))
 								{
@@ -461,7 +461,7 @@ public static class TypeMapping
 						// Check whether type name is an inner type that is marked to blend into a previous type.
 						string innerName = Code_Conversion_Core.ExpressionScanner.GetShortTypeName(sourceBase);
 
-						if (_g2090.IsTypeEqual(innerName, sourceBase))
+						if (ExpressionTypes.IsTypeEqual(innerName, sourceBase))
 						{
 							int innerIndex = -1;
 							while ((innerIndex = TextScanner.IndexOfWord(code, innerName, innerIndex + 1, true)) > -1)
@@ -470,7 +470,7 @@ public static class TypeMapping
 									return;
 
 								// Verify that it is a standalone type name.
-								if (!_g2090.IsMultiplication(code, innerIndex, innerName, false))
+								if (!ExpressionTypes.IsMultiplication(code, innerIndex, innerName, false))
 								{
 									// Check whether there's an 'Of ' clause to blend into the previous type change.
 									if (MatchTypeArguments(code, innerIndex + innerName.Length, sourceArguments, targetArguments, out int clauseStart, out int clauseEnd, out string newArguments, out bool isEmptyClause))
@@ -686,8 +686,8 @@ public static class TypeMapping
 						}
 						else
 						{
-							BasicType codeKind = _g2090._g2153(codeArgument);
-							BasicType sourceKind = _g2090._g2153(sourceArgument);
+							BasicType codeKind = ExpressionTypes.GetBasicType(codeArgument);
+							BasicType sourceKind = ExpressionTypes.GetBasicType(sourceArgument);
 
 							// Arguments that differ in text still match when both are classified
 							// as the same kind other than None.

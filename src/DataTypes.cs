@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-static partial class _g2090
+static partial class ExpressionTypes
 {
      /// <summary>
      /// Infers the result type of an infix expression by splitting on the first operator that
@@ -19,7 +19,7 @@ static partial class _g2090
           // Each separator that directly follows an arithmetic operator is deleted before
           // splitting. Without this, the separator would stay attached to the next operand and
           // that part would fail to resolve.
-          foreach (char separator in Copyright_LorriVik_g2181)
+          foreach (char separator in SignChars)
           {
                int position = -1;
                // The search starts at position + 1 and requires a result above zero, so a
@@ -49,7 +49,7 @@ static partial class _g2090
           // mistaken for an operator. The length check rejects a bare "&H" with no digits.
           if (AppCore.VbSyntax && expression.Length > 2 && TextUtil.StartsWithOrdinal(expression, "&H"))
           {
-               typeName = _g2158(BasicType.Int, naming);
+               typeName = GetStyledTypeName(BasicType.Int, naming);
                return true;
           }
           // A top-level "&&" or "||" makes the whole expression boolean. An occurrence inside
@@ -58,13 +58,13 @@ static partial class _g2090
           int andPosition = TextScanner.IndexOfCode(expression, "&&", 0, true);
           if (andPosition > -1 && !Brackets.IsInside(expression, andPosition, BracketType.Round))
           {
-               typeName = _g2158(BasicType.Boolean, naming);
+               typeName = GetStyledTypeName(BasicType.Boolean, naming);
                return true;
           }
           int orPosition = TextScanner.IndexOfCode(expression, "||", 0, true);
           if (orPosition > -1 && !Brackets.IsInside(expression, orPosition, BracketType.Round))
           {
-               typeName = _g2158(BasicType.Boolean, naming);
+               typeName = GetStyledTypeName(BasicType.Boolean, naming);
                return true;
           }
           // The order of this array decides which operator splits the expression first. '-' and
@@ -124,7 +124,7 @@ static partial class _g2090
                               // typed as Int.
                               if (hasEmptyPart && AppCore.VbSyntax && op == '&' && parts.Length == 2)
                               {
-                                   typeName = _g2158(BasicType.Int, naming);
+                                   typeName = GetStyledTypeName(BasicType.Int, naming);
                                    return true;
                               }
                               bool isBitwise = false;
@@ -167,7 +167,7 @@ static partial class _g2090
                                         // they fall through to unresolved.
                                         if (genericPart.Length == 0 && arrayPart.Length == 0)
                                         {
-                                             BasicType partType = _g2153(typeName);
+                                             BasicType partType = GetBasicType(typeName);
                                              if (partType == BasicType.String)
                                              {
                                                   // A string operand joined with '+' or '&' means
@@ -193,14 +193,14 @@ static partial class _g2090
                                                   hasDecimal = true;
                                                   continue;
                                              }
-                                             else if (_g2144(partType))
+                                             else if (IsIntegralType(partType))
                                              {
                                                   // Once a double or float has been seen, later
                                                   // integral parts cannot change the result, so they
                                                   // are not widened or flagged.
                                                   if (hasDouble || hasFloat)
                                                        continue;
-                                                  _g2140(partType, ref widestType);
+                                                  WidenType(partType, ref widestType);
                                                   switch (partType)
                                                   {
                                                        case BasicType.Byte:
@@ -237,7 +237,7 @@ static partial class _g2090
                                                   // whole expression a string.
                                                   if (AppCore.CaseInsensitive)
                                                   {
-                                                       typeName = _g2158(BasicType.String, naming);
+                                                       typeName = GetStyledTypeName(BasicType.String, naming);
                                                        return true;
                                                   }
                                                   charCount++;
@@ -270,12 +270,12 @@ static partial class _g2090
                               {
                                    if (hasDouble)
                                    {
-                                        typeName = _g2158(BasicType.Double, naming);
+                                        typeName = GetStyledTypeName(BasicType.Double, naming);
                                         return true;
                                    }
                                    if (isBitwise)
                                    {
-                                        typeName = _g2158(BasicType.Int, naming);
+                                        typeName = GetStyledTypeName(BasicType.Int, naming);
                                         return true;
                                    }
                                    break;
@@ -288,7 +288,7 @@ static partial class _g2090
                               {
                                    if (hasDouble || hasFloat)
                                    {
-                                        typeName = _g2158(BasicType.Long, naming);
+                                        typeName = GetStyledTypeName(BasicType.Long, naming);
                                         return true;
                                    }
                                    if (widestType != BasicType.None)
@@ -296,45 +296,45 @@ static partial class _g2090
                                         switch (widestType)
                                         {
                                              case BasicType.UnsignedLong:
-                                                  typeName = _g2158((hasSByte || hasShort || hasInt || hasLong) ? BasicType.Long : BasicType.UnsignedLong, naming);
+                                                  typeName = GetStyledTypeName((hasSByte || hasShort || hasInt || hasLong) ? BasicType.Long : BasicType.UnsignedLong, naming);
                                                   break;
                                              case BasicType.Long:
-                                                  typeName = _g2158(BasicType.Long, naming);
+                                                  typeName = GetStyledTypeName(BasicType.Long, naming);
                                                   break;
                                              case BasicType.UnsignedInt:
-                                                  typeName = _g2158((hasSByte || hasShort || hasInt) ? BasicType.Long : BasicType.UnsignedInt, naming);
+                                                  typeName = GetStyledTypeName((hasSByte || hasShort || hasInt) ? BasicType.Long : BasicType.UnsignedInt, naming);
                                                   break;
                                              default:
-                                                  typeName = _g2158(BasicType.Int, naming);
+                                                  typeName = GetStyledTypeName(BasicType.Int, naming);
                                                   break;
                                         }
                                    }
                                    else
-                                        typeName = _g2158(BasicType.Int, naming);
+                                        typeName = GetStyledTypeName(BasicType.Int, naming);
                                    return true;
                               }
                               // Floating and decimal operands take precedence over integral ones
                               // in this order: Double, then Float, then Decimal.
                               if (hasDouble)
                               {
-                                   typeName = _g2158(BasicType.Double, naming);
+                                   typeName = GetStyledTypeName(BasicType.Double, naming);
                                    return true;
                               }
                               if (hasFloat)
                               {
-                                   typeName = _g2158(BasicType.Float, naming);
+                                   typeName = GetStyledTypeName(BasicType.Float, naming);
                                    return true;
                               }
                               if (hasDecimal)
                               {
-                                   typeName = _g2158(BasicType.Decimal, naming);
+                                   typeName = GetStyledTypeName(BasicType.Decimal, naming);
                                    return true;
                               }
                               // VB '/' always performs floating division, so integer operands
                               // still produce Double.
                               if (AppCore.VbRules && op == '/' && widestType != BasicType.None)
                               {
-                                   typeName = _g2158(BasicType.Double, naming);
+                                   typeName = GetStyledTypeName(BasicType.Double, naming);
                                    return true;
                               }
                               // Under VB rules, ulong combined with any signed type has no common
@@ -342,12 +342,12 @@ static partial class _g2090
                               // Decimal.
                               if (AppCore.VbRules && hasUnsignedLong && (hasSByte || hasShort || hasInt || hasLong))
                               {
-                                   typeName = _g2158(BasicType.Decimal, naming);
+                                   typeName = GetStyledTypeName(BasicType.Decimal, naming);
                                    return true;
                               }
                               if (AppCore.VbRules && hasUnsignedInt && hasIntLiteral)
                               {
-                                   typeName = _g2158(BasicType.Long, naming);
+                                   typeName = GetStyledTypeName(BasicType.Long, naming);
                                    return true;
                               }
                               if (widestType != BasicType.None)
@@ -369,25 +369,25 @@ static partial class _g2090
                                                   case '&':
                                                   case '^':
                                                   case '|':
-                                                       typeName = _g2158(BasicType.Int, naming);
+                                                       typeName = GetStyledTypeName(BasicType.Int, naming);
                                                        break;
                                                   default:
-                                                       typeName = _g2158(widestType, naming);
+                                                       typeName = GetStyledTypeName(widestType, naming);
                                                        break;
                                              }
                                         }
                                         else
-                                             typeName = _g2158(widestType, naming);
+                                             typeName = GetStyledTypeName(widestType, naming);
                                    }
                                    else
-                                        typeName = _g2158(widestType, naming);
+                                        typeName = GetStyledTypeName(widestType, naming);
                                    return true;
                               }
                               // Only chars, such as 'a' - 'b', promote to Int when
                               // case-insensitive mode is off.
                               if (!AppCore.CaseInsensitive && charCount == parts.Length)
                               {
-                                   typeName = _g2158(BasicType.Int, naming);
+                                   typeName = GetStyledTypeName(BasicType.Int, naming);
                                    return true;
                               }
                          }
@@ -448,17 +448,17 @@ static partial class _g2090
                          switch (methodName)
                          {
                               case "Count":
-                                   typeName = _g2157(BasicType.Int);
+                                   typeName = GetTypeName(BasicType.Int);
                                    return true;
                               case "LongCount":
-                                   typeName = _g2157(BasicType.Long);
+                                   typeName = GetTypeName(BasicType.Long);
                                    return true;
                               case "All":
                               case "Any":
                               case "Contains":
                               case "Equals":
                               case "SequenceEqual":
-                                   typeName = _g2157(BasicType.Boolean);
+                                   typeName = GetTypeName(BasicType.Boolean);
                                    return true;
                               case "AsParallel":
                                    isParallel = true;
@@ -680,16 +680,16 @@ static partial class _g2090
                               tableExpression = rowsExpression.Substring(0, rowsExpression.Length - ".AsEnumerable().ElementAtOrDefault".Length);
                          else
                               tableExpression = rowsExpression;
-                         string tableType = _g1919(tableExpression, true);
+                         string tableType = GetExpressionTypeName(tableExpression, true);
                          if (tableType == "DataTable" || tableType == "System.Data.DataTable")
                          {
-                              typeName = _g2158(BasicType.Object, naming);
+                              typeName = GetStyledTypeName(BasicType.Object, naming);
                               return true;
                          }
                     }
                     else
                     {
-                         string targetType = _g1919(target, true);
+                         string targetType = GetExpressionTypeName(target, true);
                          if (targetType == "DataTable" || targetType == "System.Data.DataTable")
                          {
                               typeName = "System.Data.DataRow";

@@ -2,156 +2,156 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal static partial class _g2090 {
+internal static partial class ExpressionTypes {
 	private static void InitializeTypeLists() {
-		if (Copyright_LorriVik_g2091) {
-			_g2102.Add("Name");
-			_g2102.Add("Text");
-			Copyright_LorriVik_g2106.Add("Enabled");
-			Copyright_LorriVik_g2106.Add("Visible");
-			_g2100.Add("Capacity");
-			_g2100.Add("Count");
-			_g2100.Add("Length");
-			_g2100.Add("Index");
-			_g2100.Add("Width");
-			_g2100.Add("Height");
+		if (IsDotNetSource) {
+			StringProperties.Add("Name");
+			StringProperties.Add("Text");
+			BoolProperties.Add("Enabled");
+			BoolProperties.Add("Visible");
+			IntMembers.Add("Capacity");
+			IntMembers.Add("Count");
+			IntMembers.Add("Length");
+			IntMembers.Add("Index");
+			IntMembers.Add("Width");
+			IntMembers.Add("Height");
 		}
 
 		if (AppCore.TargetIsPython) {
-			_g2104.Add("str");
+			StringFunctions.Add("str");
 		}
 
-		if (Copyright_LorriVik_g2091) {
-			// Trim, TrimEnd, TrimStart and ToString also go into _g2103 below. One name can sit in
+		if (IsDotNetSource) {
+			// Trim, TrimEnd, TrimStart and ToString also go into StringMethods below. One name can sit in
 			// both the function and method lists.
-			_g2104.Add("Substring");
-			_g2104.Add("Trim");
-			_g2104.Add("TrimEnd");
-			_g2104.Add("TrimStart");
-			_g2104.Add("ToString");
+			StringFunctions.Add("Substring");
+			StringFunctions.Add("Trim");
+			StringFunctions.Add("TrimEnd");
+			StringFunctions.Add("TrimStart");
+			StringFunctions.Add("ToString");
 		}
 
 		if (AppCore.TargetIsPython) {
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("int", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("len", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("find", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("rfind", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("int", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("len", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("find", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("rfind", BasicType.Int, true));
 		}
 
-		if (Copyright_LorriVik_g2091) {
+		if (IsDotNetSource) {
 			// The third argument differs per entry here. These are true while the bare-name
 			// entries like Asc or std.stoi are false.
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Count", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToInt16", BasicType.Short, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToInt32", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToInt64", BasicType.Long, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToUInt16", BasicType.UnsignedShort, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToUInt32", BasicType.UnsignedInt, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("ToUInt64", BasicType.UnsignedLong, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("IndexOf", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("IndexOfAny", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("LastIndexOf", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("LastIndexOfAny", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("Count", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("ToInt16", BasicType.Short, true));
+			MappedMembers.Add(new SuffixMatcher("ToInt32", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("ToInt64", BasicType.Long, true));
+			MappedMembers.Add(new SuffixMatcher("ToUInt16", BasicType.UnsignedShort, true));
+			MappedMembers.Add(new SuffixMatcher("ToUInt32", BasicType.UnsignedInt, true));
+			MappedMembers.Add(new SuffixMatcher("ToUInt64", BasicType.UnsignedLong, true));
+			MappedMembers.Add(new SuffixMatcher("IndexOf", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("IndexOfAny", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("LastIndexOf", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("LastIndexOfAny", BasicType.Int, true));
 		}
 
 		if (AppCore.SourceIsVB) {
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Asc", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("AscW", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Len", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("InStr", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("InStrRev", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("LBound", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("UBound", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("Asc", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("AscW", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("Len", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("InStr", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("InStrRev", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("LBound", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("UBound", BasicType.Int, false));
 		}
 
 		if (AppCore.TargetIsPython) {
-			_g2103.Add("casefold");
-			_g2103.Add("lstrip");
-			_g2103.Add("rstrip");
-			_g2103.Add("strip");
-			_g2103.Add("upper");
+			StringMethods.Add("casefold");
+			StringMethods.Add("lstrip");
+			StringMethods.Add("rstrip");
+			StringMethods.Add("strip");
+			StringMethods.Add("upper");
 		}
 
-		if (Copyright_LorriVik_g2091) {
-			_g2103.Add("Trim");
-			_g2103.Add("TrimEnd");
-			_g2103.Add("TrimStart");
-			_g2103.Add("ToUpper");
-			_g2103.Add("ToLower");
-			_g2103.Add("ToString");
+		if (IsDotNetSource) {
+			StringMethods.Add("Trim");
+			StringMethods.Add("TrimEnd");
+			StringMethods.Add("TrimStart");
+			StringMethods.Add("ToUpper");
+			StringMethods.Add("ToLower");
+			StringMethods.Add("ToString");
 		}
 
 		if (AppCore.TargetIsPython) {
-			_g2107.Add("endswith");
-			_g2107.Add("isalpha");
-			_g2107.Add("isalnum");
-			_g2107.Add("isdigit");
-			_g2107.Add("islower");
-			_g2107.Add("isspace");
-			_g2107.Add("isupper");
-			_g2107.Add("startswith");
+			BoolMethods.Add("endswith");
+			BoolMethods.Add("isalpha");
+			BoolMethods.Add("isalnum");
+			BoolMethods.Add("isdigit");
+			BoolMethods.Add("islower");
+			BoolMethods.Add("isspace");
+			BoolMethods.Add("isupper");
+			BoolMethods.Add("startswith");
 		}
 
-		if (Copyright_LorriVik_g2091) {
-			_g2107.Add("Contains");
-			_g2107.Add("Equals");
-			_g2107.Add("Exists");
-			_g2107.Add("StartsWith");
-			_g2107.Add("EndsWith");
-			_g2107.Add("ToBoolean");
+		if (IsDotNetSource) {
+			BoolMethods.Add("Contains");
+			BoolMethods.Add("Equals");
+			BoolMethods.Add("Exists");
+			BoolMethods.Add("StartsWith");
+			BoolMethods.Add("EndsWith");
+			BoolMethods.Add("ToBoolean");
 		}
 
 		if (AppCore.TargetIsCpp) {
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoi", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoll", BasicType.Long, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoul", BasicType.UnsignedInt, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("std.stoull", BasicType.UnsignedLong, false));
+			MappedMembers.Add(new SuffixMatcher("std.stoi", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("std.stoll", BasicType.Long, false));
+			MappedMembers.Add(new SuffixMatcher("std.stoul", BasicType.UnsignedInt, false));
+			MappedMembers.Add(new SuffixMatcher("std.stoull", BasicType.UnsignedLong, false));
 		}
 
 		if (AppCore.JavaToCSharp) {
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("DateTimeHelperClass.CurrentUnixTimeMillis", BasicType.Long, false));
+			MappedMembers.Add(new SuffixMatcher("DateTimeHelperClass.CurrentUnixTimeMillis", BasicType.Long, false));
 		}
 
 		if (AppCore.CSharpToCpp || AppCore.CppToCSharp) {
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("length", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("size", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("length", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("size", BasicType.Int, true));
 		}
 
 		if (AppCore.EitherSideIsJava) {
-			// For EitherSideIsJava, "length" is both a string property in _g2100 and an int conversion below,
+			// For EitherSideIsJava, "length" is both a string property in IntMembers and an int conversion below,
 			// since it appears with and without a call.
-			_g2100.Add("length");
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("length", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("size", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("getLength", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Integer.valueOf", BasicType.Int, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Short.valueOf", BasicType.Short, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("Long.valueOf", BasicType.Long, false));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseInt", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseShort", BasicType.Short, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseLong", BasicType.Long, true));
+			IntMembers.Add("length");
+			MappedMembers.Add(new SuffixMatcher("length", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("size", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("getLength", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("Integer.valueOf", BasicType.Int, false));
+			MappedMembers.Add(new SuffixMatcher("Short.valueOf", BasicType.Short, false));
+			MappedMembers.Add(new SuffixMatcher("Long.valueOf", BasicType.Long, false));
+			MappedMembers.Add(new SuffixMatcher("parseInt", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("parseShort", BasicType.Short, true));
+			MappedMembers.Add(new SuffixMatcher("parseLong", BasicType.Long, true));
 
 			// These three parse entries are added only when TargetIsJava is also set, on top of EitherSideIsJava.
 			if (AppCore.TargetIsJava) {
-				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseUInt", BasicType.UnsignedInt, true));
-				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseUShort", BasicType.UnsignedShort, true));
-				Copyright_LorriVik_g2101.Add(new SuffixMatcher("parseULong", BasicType.UnsignedLong, true));
+				MappedMembers.Add(new SuffixMatcher("parseUInt", BasicType.UnsignedInt, true));
+				MappedMembers.Add(new SuffixMatcher("parseUShort", BasicType.UnsignedShort, true));
+				MappedMembers.Add(new SuffixMatcher("parseULong", BasicType.UnsignedLong, true));
 			}
 
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("indexOf", BasicType.Int, true));
-			Copyright_LorriVik_g2101.Add(new SuffixMatcher("lastIndexOf", BasicType.Int, true));
-			_g2103.Add("trim");
-			_g2103.Add("toLowerCase");
-			_g2103.Add("toUpperCase");
-			_g2103.Add("toString");
-			_g2103.Add("substring");
+			MappedMembers.Add(new SuffixMatcher("indexOf", BasicType.Int, true));
+			MappedMembers.Add(new SuffixMatcher("lastIndexOf", BasicType.Int, true));
+			StringMethods.Add("trim");
+			StringMethods.Add("toLowerCase");
+			StringMethods.Add("toUpperCase");
+			StringMethods.Add("toString");
+			StringMethods.Add("substring");
 			// "substring" is registered both as a method and as a function name.
-			_g2104.Add("substring");
-			_g2107.Add("contains");
-			_g2107.Add("equals");
-			_g2107.Add("exists");
-			_g2107.Add("startsWith");
-			_g2107.Add("endsWith");
+			StringFunctions.Add("substring");
+			BoolMethods.Add("contains");
+			BoolMethods.Add("equals");
+			BoolMethods.Add("exists");
+			BoolMethods.Add("startsWith");
+			BoolMethods.Add("endsWith");
 		}
 	}
 
@@ -161,26 +161,26 @@ internal static partial class _g2090 {
 	/// </summary>
 	public static IReadOnlyList<string> StringPropertyNames {
 		get {
-			return _g2102;
+			return StringProperties;
 		}
 	}
 
 	public static IReadOnlyList<string> StringMethodNames {
 		get {
-			return _g2103;
+			return StringMethods;
 		}
 	}
 
 	public static IReadOnlyList<string> StringFunctionNames {
 		get {
-			return _g2104;
+			return StringFunctions;
 		}
 	}
 
 	public static bool IsCharLiteral(string expression) {
 		// Only a lone literal counts: anything before or after the literal (for example 'a' + x)
 		// makes this false even when the literal itself is a single character.
-		if (TryGetExpressionType(expression, out var stringValue, out var before, out var after, false, false) && _g2153(stringValue) == BasicType.Char && before.Length == 0 && after.Length == 0) {
+		if (TryGetExpressionType(expression, out var stringValue, out var before, out var after, false, false) && GetBasicType(stringValue) == BasicType.Char && before.Length == 0 && after.Length == 0) {
 			return true;
 		}
 
@@ -213,10 +213,10 @@ internal static partial class _g2090 {
 				var beforeLeftParenthesis = expression.Substring(0, lastLeftParenthesis).TrimEnd();
 				if (IsStringCode(beforeLeftParenthesis)) {
 					// In the SourceIsVB mode a call like s.Trim()(0) ends in ')' too. When the part
-					// before the last '(' ends in one of the _g2103 method names, it returns false
+					// before the last '(' ends in one of the StringMethods method names, it returns false
 					// at once instead of trying the checks below.
 					if (AppCore.SourceIsVB) {
-						foreach (var charAt in _g2103) {
+						foreach (var charAt in StringMethods) {
 							if (TextScanner.EndsWithTokenAt(beforeLeftParenthesis, beforeLeftParenthesis.Length - 1, "." + charAt, false, false)) {
 								return false;
 							}
@@ -258,7 +258,7 @@ internal static partial class _g2090 {
 					}
 				}
 				//char.ToUpper() and char.ToLower()
-				if (Copyright_LorriVik_g2091 && expression.IndexOf('(') > -1) {
+				if (IsDotNetSource && expression.IndexOf('(') > -1) {
 					bool getCharType = false;
 					if (TextUtil.StartsWithOrdinal(expression, "System.Char.ToUpper(") || TextUtil.StartsWithOrdinal(expression, "System.Char.ToLower(")) {
 						getCharType = true;
@@ -562,7 +562,7 @@ internal static partial class _g2090 {
 			// non-empty is checked here. For example, x.Contains(y) qualifies.
 			if (lastLeftParenthesis > -1 && Brackets.GetContents(expression, lastLeftParenthesis, expression.Length - 1).Length > 0) {
 				var beforeLeftParenthesis = expression.Substring(0, lastLeftParenthesis).TrimEnd();
-				foreach (var method in _g2107) {
+				foreach (var method in BoolMethods) {
 					if (AppCore.SourceIsVB) {
 						// The SourceIsVB mode uses SyntaxMatcher for the name match, and the other
 						// modes use a plain suffix test.
@@ -578,7 +578,7 @@ internal static partial class _g2090 {
 			}
 		}
 		else {
-			foreach (var staticClass in Copyright_LorriVik_g2106) {
+			foreach (var staticClass in BoolProperties) {
 				if (AppCore.SourceIsVB && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + staticClass, false, false) || (!AppCore.SourceIsVB && TextUtil.EndsWithOrdinal(expression, "." + staticClass))) {
 					//Make sure it's not a Static field encountered on a Class
 					int lastIndex = expression.LastIndexOf('.');
@@ -598,7 +598,7 @@ internal static partial class _g2090 {
 	public static bool IsStringLiteral(string expression) {
 		// This is the string counterpart of IsCharLiteral. The whole text must be one literal with
 		// nothing before or after it.
-		if (TryGetExpressionType(expression, out var stringValue, out var before, out var after, false, false) && _g2153(stringValue) == BasicType.String && before.Length == 0 && after.Length == 0) {
+		if (TryGetExpressionType(expression, out var stringValue, out var before, out var after, false, false) && GetBasicType(stringValue) == BasicType.String && before.Length == 0 && after.Length == 0) {
 			return true;
 		}
 		return false;
@@ -625,7 +625,7 @@ internal static partial class _g2090 {
 			}
 		}
 
-		if (AppCore.EitherSideIsVB && _g2105.Contains(expression)) {
+		if (AppCore.EitherSideIsVB && VisualBasicConstants.Contains(expression)) {
 			return true;
 		}
 

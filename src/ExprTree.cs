@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal static partial class _g2090
+internal static partial class ExpressionTypes
 {
 	private static bool TypeNameMatches( string typeName, string candidateName, string namespaceName )
 	{
@@ -713,7 +713,7 @@ internal static partial class _g2090
 		string genericsPortion;
 
 		// The first type argument decides, so "Nullable<int>" counts as a nullable value type.
-		return TryGetExpressionType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && _g2152( Util.GetTypeArgument( paramsPortion, 0 ) );
+		return TryGetExpressionType( typeName, out targetName, out paramsPortion, out genericsPortion, false, false ) && IsNullableTypeName( targetName ) && IsPrimitiveValueType( Util.GetTypeArgument( paramsPortion, 0 ) );
 	}
 
 
@@ -722,7 +722,7 @@ internal static partial class _g2090
 		string paramsPortion
 	)
 	{
-		return IsNullableTypeName( targetName ) && _g2152( Util.GetTypeArgument( paramsPortion, 0 ) );
+		return IsNullableTypeName( targetName ) && IsPrimitiveValueType( Util.GetTypeArgument( paramsPortion, 0 ) );
 	}
 
 
@@ -765,7 +765,7 @@ internal static partial class _g2090
 			firstGeneric = targetName;
 		}
 
-		return _g2144( firstGeneric, out primitiveDataType );
+		return IsIntegralType( firstGeneric, out primitiveDataType );
 	}
 
 
@@ -792,7 +792,7 @@ internal static partial class _g2090
 			firstGeneric = targetName;
 		}
 
-		return _g2153( firstGeneric ) == PrimitiveType.Boolean;
+		return GetBasicType( firstGeneric ) == PrimitiveType.Boolean;
 	}
 
 
@@ -819,6 +819,6 @@ internal static partial class _g2090
 			firstGeneric = targetName;
 		}
 
-		return _g2153( firstGeneric ) == PrimitiveType.Char;
+		return GetBasicType( firstGeneric ) == PrimitiveType.Char;
 	}
 }

@@ -73,7 +73,7 @@ internal sealed class Expression
 	public void CheckSwitchOnEnum(ref string line)
 	{
 		int openParenthesisIndex = line.IndexOf('(');
-		if (openParenthesisIndex > -1 && _g2090.TryGetExpressionType(Brackets.GetContents(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
+		if (openParenthesisIndex > -1 && ExpressionTypes.TryGetExpressionType(Brackets.GetContents(line, openParenthesisIndex), out string typeName, out string generics, out _, false, false))
 		{
 			if (Options.ConversionOptions.EnumTypesToNullableTypes && typeName == "System.Nullable" && generics.Length > 0)
 			{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal static partial class _g2090
+internal static partial class ExpressionTypes
 {
         // this method parses a cast expression or some other expressions that looks like a cast expression
         private static bool TryParseCastExpression(string str, out string type, out string exprPart, out string endChar)
@@ -25,9 +25,9 @@ internal static partial class _g2090
             }
             if (str.IndexOf('(') == -1)
                 return false;
-            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(str, "System."))
+            if (IsDotNetSource && str.IndexOf('.') > -1 && TextUtil.StartsWithOrdinal(str, "System."))
                 str = str.Substring("System.".Length);
-            if (str.IndexOf('.') > -1 && Copyright_LorriVik_g2091)
+            if (str.IndexOf('.') > -1 && IsDotNetSource)
                 if (TextUtil.StartsWithOrdinal(str, "Convert.To") || TextUtil.StartsWithOrdinal(str, "System.Convert.To"))
                 {
                     int index = TextUtil.IndexOfOrdinal(str, ".To");
@@ -37,49 +37,49 @@ internal static partial class _g2090
                     switch (Scanner.ReadName(str, index + 1))
                     {
                         case "ToString":
-                            type = Copyright_LorriVik_g2156(TypeInfo.String);
+                            type = GetNetType(TypeInfo.String);
                             break;
                         case "ToBoolean":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
+                            type = GetNetType(TypeInfo.Boolean);
                             break;
                         case "ToDouble":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Double);
+                            type = GetNetType(TypeInfo.Double);
                             break;
                         case "ToSingle":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Float);
+                            type = GetNetType(TypeInfo.Float);
                             break;
                         case "ToChar":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Char);
+                            type = GetNetType(TypeInfo.Char);
                             break;
                         case "ToDateTime":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Date);
+                            type = GetNetType(TypeInfo.Date);
                             break;
                         case "ToDecimal":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Decimal);
+                            type = GetNetType(TypeInfo.Decimal);
                             break;
                         case "ToInt32":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Int);
+                            type = GetNetType(TypeInfo.Int);
                             break;
                         case "ToInt16":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Short);
+                            type = GetNetType(TypeInfo.Short);
                             break;
                         case "ToInt64":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Long);
+                            type = GetNetType(TypeInfo.Long);
                             break;
                         case "ToByte":
-                            type = Copyright_LorriVik_g2156(TypeInfo.Byte);
+                            type = GetNetType(TypeInfo.Byte);
                             break;
                         case "ToSByte":
-                            type = Copyright_LorriVik_g2156(TypeInfo.SByte);
+                            type = GetNetType(TypeInfo.SByte);
                             break;
                         case "ToUInt32":
-                            type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
+                            type = GetNetType(TypeInfo.UnsignedInt);
                             break;
                         case "ToUInt16":
-                            type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
+                            type = GetNetType(TypeInfo.UnsignedShort);
                             break;
                         case "ToUInt64":
-                            type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
+                            type = GetNetType(TypeInfo.UnsignedLong);
                             break;
                     }
                     // The conversion call must span the whole string. "Convert.ToInt32(a) + 1"
@@ -100,27 +100,27 @@ internal static partial class _g2090
             if (AppCore.JAVATOCSHARPCONVERT && str.IndexOf('.') > -1 && TextUtil.IndexOfOrdinal(str, ".parse") > -1)
             {
                 if (TextUtil.StartsWithOrdinal(str, "Boolean.parseBoolean("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
+                    type = GetNetType(TypeInfo.Boolean);
                 else if (TextUtil.StartsWithOrdinal(str, "Double.parseDouble("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Double);
+                    type = GetNetType(TypeInfo.Double);
                 else if (TextUtil.StartsWithOrdinal(str, "Float.parseFloat("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Float);
+                    type = GetNetType(TypeInfo.Float);
                 else if (TextUtil.StartsWithOrdinal(str, "Integer.parseInt("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Int);
+                    type = GetNetType(TypeInfo.Int);
                 else if (TextUtil.StartsWithOrdinal(str, "Short.parseShort("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Short);
+                    type = GetNetType(TypeInfo.Short);
                 else if (TextUtil.StartsWithOrdinal(str, "Long.parseLong("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Long);
+                    type = GetNetType(TypeInfo.Long);
                 else if (TextUtil.StartsWithOrdinal(str, "UInteger.parseUInt("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
+                    type = GetNetType(TypeInfo.UnsignedInt);
                 else if (TextUtil.StartsWithOrdinal(str, "UShort.parseUShort("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
+                    type = GetNetType(TypeInfo.UnsignedShort);
                 else if (TextUtil.StartsWithOrdinal(str, "ULong.parseULong("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
+                    type = GetNetType(TypeInfo.UnsignedLong);
                 else if (TextUtil.StartsWithOrdinal(str, "Byte.parseByte("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Byte);
+                    type = GetNetType(TypeInfo.Byte);
                 else if (TextUtil.StartsWithOrdinal(str, "SByte.parseSByte("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.SByte);
+                    type = GetNetType(TypeInfo.SByte);
                 if (type.Length > 0)
                 {
                     int index = str.IndexOf('(');
@@ -133,54 +133,54 @@ internal static partial class _g2090
             }
             // Both the keyword spelling and the framework type name are accepted for each type,
             // e.g. "int.Parse(" and "Int32.Parse(" both give Int.
-            if (Copyright_LorriVik_g2091 && str.IndexOf('.') > -1 && TextUtil.IndexOfOrdinal(str, ".Parse") > -1)
+            if (IsDotNetSource && str.IndexOf('.') > -1 && TextUtil.IndexOfOrdinal(str, ".Parse") > -1)
             {
                 if (TextUtil.StartsWithOrdinal(str, "bool.Parse(") || TextUtil.StartsWithOrdinal(str, "Boolean.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
+                    type = GetNetType(TypeInfo.Boolean);
                 else if (TextUtil.StartsWithOrdinal(str, "double.Parse(") || TextUtil.StartsWithOrdinal(str, "Double.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Double);
+                    type = GetNetType(TypeInfo.Double);
                 else if (TextUtil.StartsWithOrdinal(str, "float.Parse(") || TextUtil.StartsWithOrdinal(str, "Single.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Float);
+                    type = GetNetType(TypeInfo.Float);
                 else if (TextUtil.StartsWithOrdinal(str, "char.Parse(") || TextUtil.StartsWithOrdinal(str, "Char.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Char);
+                    type = GetNetType(TypeInfo.Char);
                 else if (TextUtil.StartsWithOrdinal(str, "Date.Parse(") || TextUtil.StartsWithOrdinal(str, "DateTime.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Date);
+                    type = GetNetType(TypeInfo.Date);
                 else if (TextUtil.StartsWithOrdinal(str, "decimal.Parse(") || TextUtil.StartsWithOrdinal(str, "Decimal.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Decimal);
+                    type = GetNetType(TypeInfo.Decimal);
                 else if (TextUtil.StartsWithOrdinal(str, "int.Parse(") || TextUtil.StartsWithOrdinal(str, "Integer.Parse(") || TextUtil.StartsWithOrdinal(str, "Int32.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Int);
+                    type = GetNetType(TypeInfo.Int);
                 else if (TextUtil.StartsWithOrdinal(str, "short.Parse(") || TextUtil.StartsWithOrdinal(str, "Short.Parse(") || TextUtil.StartsWithOrdinal(str, "Int16.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Short);
+                    type = GetNetType(TypeInfo.Short);
                 else if (TextUtil.StartsWithOrdinal(str, "long.Parse(") || TextUtil.StartsWithOrdinal(str, "Long.Parse(") || TextUtil.StartsWithOrdinal(str, "Int64.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Long);
+                    type = GetNetType(TypeInfo.Long);
                 else if (TextUtil.StartsWithOrdinal(str, "byte.Parse(") || TextUtil.StartsWithOrdinal(str, "Byte.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Byte);
+                    type = GetNetType(TypeInfo.Byte);
                 else if (TextUtil.StartsWithOrdinal(str, "sbyte.Parse(") || TextUtil.StartsWithOrdinal(str, "SByte.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.SByte);
+                    type = GetNetType(TypeInfo.SByte);
                 else if (TextUtil.StartsWithOrdinal(str, "uint.Parse(") || TextUtil.StartsWithOrdinal(str, "UInteger.Parse(") || TextUtil.StartsWithOrdinal(str, "UInt32.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
+                    type = GetNetType(TypeInfo.UnsignedInt);
                 else if (TextUtil.StartsWithOrdinal(str, "ushort.Parse(") || TextUtil.StartsWithOrdinal(str, "UShort.Parse(") || TextUtil.StartsWithOrdinal(str, "UInt16.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
+                    type = GetNetType(TypeInfo.UnsignedShort);
                 else if (TextUtil.StartsWithOrdinal(str, "ulong.Parse(") || TextUtil.StartsWithOrdinal(str, "ULong.Parse(") || TextUtil.StartsWithOrdinal(str, "UInt64.Parse("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
+                    type = GetNetType(TypeInfo.UnsignedLong);
                 else if (AppCore.ConvertHelpMethods)
                 {
                     if (TextUtil.StartsWithOrdinal(str, "int.Parse("))
-                        type = Copyright_LorriVik_g2156(TypeInfo.Int);
+                        type = GetNetType(TypeInfo.Int);
                     else if (TextUtil.StartsWithOrdinal(str, "short.Parse("))
-                        type = Copyright_LorriVik_g2156(TypeInfo.Short);
+                        type = GetNetType(TypeInfo.Short);
                     else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempLong.Parse("))
-                        type = Copyright_LorriVik_g2156(TypeInfo.Long);
+                        type = GetNetType(TypeInfo.Long);
                     else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedChar.Parse("))
-                        type = Copyright_LorriVik_g2156(TypeInfo.Byte);
+                        type = GetNetType(TypeInfo.Byte);
                     else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempSignedChar.Parse("))
-                        type = Copyright_LorriVik_g2156(TypeInfo.SByte);
+                        type = GetNetType(TypeInfo.SByte);
                     else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedInt.Parse("))
-                        type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
+                        type = GetNetType(TypeInfo.UnsignedInt);
                     else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedShort.Parse("))
-                        type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
+                        type = GetNetType(TypeInfo.UnsignedShort);
                     else if (TextUtil.StartsWithOrdinal(str, "DorbevoCoreTempUnsignedLong.Parse("))
-                        type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
+                        type = GetNetType(TypeInfo.UnsignedLong);
                 }
                 // As with the other call forms, a parse call followed by more text, such as
                 // "int.Parse(s).ToString()", returns false.
@@ -298,37 +298,37 @@ internal static partial class _g2090
                 // The single-argument VB conversion functions have a fixed target type. They only
                 // count when the call is the whole expression.
                 if (TextUtil.StartsWithOrdinal(str, "CStr("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.String);
+                    type = GetNetType(TypeInfo.String);
                 else if (TextUtil.StartsWithOrdinal(str, "CObj("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Object);
+                    type = GetNetType(TypeInfo.Object);
                 else if (TextUtil.StartsWithOrdinal(str, "CBool("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Boolean);
+                    type = GetNetType(TypeInfo.Boolean);
                 else if (TextUtil.StartsWithOrdinal(str, "CDbl("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Double);
+                    type = GetNetType(TypeInfo.Double);
                 else if (TextUtil.StartsWithOrdinal(str, "CSng("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Float);
+                    type = GetNetType(TypeInfo.Float);
                 else if (TextUtil.StartsWithOrdinal(str, "CChar("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Char);
+                    type = GetNetType(TypeInfo.Char);
                 else if (TextUtil.StartsWithOrdinal(str, "CDate("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Date);
+                    type = GetNetType(TypeInfo.Date);
                 else if (TextUtil.StartsWithOrdinal(str, "CDec("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Decimal);
+                    type = GetNetType(TypeInfo.Decimal);
                 else if (TextUtil.StartsWithOrdinal(str, "CInt("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Int);
+                    type = GetNetType(TypeInfo.Int);
                 else if (TextUtil.StartsWithOrdinal(str, "CShort("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Short);
+                    type = GetNetType(TypeInfo.Short);
                 else if (TextUtil.StartsWithOrdinal(str, "CLng("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Long);
+                    type = GetNetType(TypeInfo.Long);
                 else if (TextUtil.StartsWithOrdinal(str, "CByte("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.Byte);
+                    type = GetNetType(TypeInfo.Byte);
                 else if (TextUtil.StartsWithOrdinal(str, "CSByte("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.SByte);
+                    type = GetNetType(TypeInfo.SByte);
                 else if (TextUtil.StartsWithOrdinal(str, "CUInt("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedInt);
+                    type = GetNetType(TypeInfo.UnsignedInt);
                 else if (TextUtil.StartsWithOrdinal(str, "CUShort("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedShort);
+                    type = GetNetType(TypeInfo.UnsignedShort);
                 else if (TextUtil.StartsWithOrdinal(str, "CULng("))
-                    type = Copyright_LorriVik_g2156(TypeInfo.UnsignedLong);
+                    type = GetNetType(TypeInfo.UnsignedLong);
                 if (type.Length > 0)
                 {
                     int index = str.IndexOf('(');
@@ -542,10 +542,10 @@ internal static partial class _g2090
 
         private static bool IsTypeConversionConsistentForMatch(string noteName, string replacement)
         {
-            TypeInfo type1 = _g2160(noteName);
+            TypeInfo type1 = GetTypeFromExpression(noteName);
             if (type1 != TypeInfo.None)
             {
-                if (_g2160(replacement) == type1)
+                if (GetTypeFromExpression(replacement) == type1)
                     return true;
             }
             return false;

@@ -138,7 +138,7 @@ internal static class RectangularArrayHelper
 			this.genericConstraint = genericConstraint;
 			this.dimensionCount = dimensionCount;
 			// In C++ the leaves of a value type's array are its values; those of other types are pointers.
-			this.omitExtraPointer = _g2090._g2152(typeName);
+			this.omitExtraPointer = ExpressionTypes.IsPrimitiveValueType(typeName);
 		}
 
 		public string GetMethodCode()

@@ -1789,7 +1789,7 @@ internal static class ReferenceAnalyzer
         {
             if (isStatic)
 			{
-				if (_g2090.IsTypeEqual(qualifier, typeName))
+				if (ExpressionTypes.IsTypeEqual(qualifier, typeName))
 				{
 					return false;
 				}
@@ -1800,8 +1800,8 @@ internal static class ReferenceAnalyzer
 
                     string qualifierType, typeArguments, pointerPart;
 
-                    if (_g2090.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
-                        if (_g2090.IsTypeEqual(qualifierType, typeName))
+                    if (ExpressionTypes.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
+                        if (ExpressionTypes.IsTypeEqual(qualifierType, typeName))
                             return false;
                 }
 
@@ -1809,7 +1809,7 @@ internal static class ReferenceAnalyzer
 				{
 					for (int index = typeParameters.Count - 1; index >= 0; index--)
 					{
-						if (_g2090.IsTypeEqual(qualifier, typeParameters[index]))
+						if (ExpressionTypes.IsTypeEqual(qualifier, typeParameters[index]))
 						{
                             return false;
 						}
@@ -1829,9 +1829,9 @@ internal static class ReferenceAnalyzer
 
 				string qualifierType, typeArguments, pointerPart;
 				
-				if (_g2090.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
+				if (ExpressionTypes.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, AppCore.SourceIsCSharp || AppCore.SourceIsVB, false))
 				{
-					if (_g2090.IsTypeEqual(qualifierType, ConversionContext.Current.ClassName))
+					if (ExpressionTypes.IsTypeEqual(qualifierType, ConversionContext.Current.ClassName))
 						return false;
 
 					// Arity comes from the type-argument text and is 0 when there is none.
@@ -1871,7 +1871,7 @@ internal static class ReferenceAnalyzer
                 baseName = qualifier;
             }
 
-            if (_g2090.IsTypeEqual(baseName, typeName))
+            if (ExpressionTypes.IsTypeEqual(baseName, typeName))
             {
                 return false;
             }
@@ -1900,7 +1900,7 @@ internal static class ReferenceAnalyzer
 
             string qualifierType, typeArguments, pointerPart;
 
-            if (_g2090.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, false, false))
+            if (ExpressionTypes.TryGetExpressionType(qualifier, out qualifierType, out typeArguments, out pointerPart, false, false))
             {
                 int arity = typeArguments.Length > 0 ? Util.GetTypeArgumentCount(typeArguments) : 0;
 
@@ -1913,7 +1913,7 @@ internal static class ReferenceAnalyzer
                 else if (typeParameterCount > 0 && typeArguments.Length == 0)
                     return true;
 
-                if (_g2090.IsTypeEqual(qualifierType, typeName))
+                if (ExpressionTypes.IsTypeEqual(qualifierType, typeName))
                     return false;
 
                 if (SymbolTable.Current.IsTypeOrDerivedWithTypeParameters(qualifierType, arity, typeName, typeParameterCount))

@@ -30,7 +30,7 @@ internal sealed class NameReplacer
 
 	public bool TryGetTypeReplacement(string name, int position, out TypeReplacement replacement)
 	{
-		string target = _g2090.GetBestMatch(name, _g1024._g1092);
+		string target = ExpressionTypes.GetBestMatch(name, _g1024._g1092);
 		replacement = string.IsNullOrEmpty(target) ? null : new TypeReplacement(-1, target);
 		return replacement != null;
 	}
@@ -139,7 +139,7 @@ internal static class StringExpressions
 	}
 }
 
-internal static partial class _g2090
+internal static partial class ExpressionTypes
 {
 	/// <summary>The name ends with "." and the other name.</summary>
 	private static bool EndsWithName(string name, string other, StringComparison comparison) =>
@@ -169,7 +169,7 @@ internal static partial class _g2090
 	}
 
 	/// <summary>The type of an expression whose form tells it: a cast.</summary>
-	private static bool _g2187(string expression, out string typeName, out string typeArguments, out string arraySuffix)
+	private static bool TryGetCastType(string expression, out string typeName, out string typeArguments, out string arraySuffix)
 	{
 		typeName = typeArguments = arraySuffix = "";
 		if (!TryParseCastExpression(expression, out string castType, out _, out _))
@@ -196,7 +196,7 @@ internal sealed class _g2554
 	public void _g2563(ref string value, bool withCast)
 	{
 		string v = value.Trim();
-		BasicType kind = _g2090._g2153(typeName);
+		BasicType kind = ExpressionTypes.GetBasicType(typeName);
 		if (_g1593.Copyright_LorriVik_g1596(v, out BasicType literalKind))
 		{
 			if (literalKind != BasicType.None)

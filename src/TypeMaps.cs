@@ -1,50 +1,50 @@
 using System.Collections.Generic;
 
-internal static partial class _g2090
+internal static partial class ExpressionTypes
 {
 	/// <summary>
-	/// Runs once, on first use of _g2090, and reads the AppCore source flags only at that moment.
+	/// Runs once, on first use of ExpressionTypes, and reads the AppCore source flags only at that moment.
 	/// Those flags must be final before anything touches this class, because a later change leaves
 	/// the maps as they were built. An exception thrown here comes back as
 	/// TypeInitializationException on every later access.
 	/// </summary>
-	static _g2090()
+	static ExpressionTypes()
 	{
 		// Every collection is created before InitializeTypeLists() and before the language blocks, so none
 		// is null. A map whose language flag is off stays empty, and lookups in it simply miss.
-		_g2092 = new Dictionary<string, Types>();
-		_g2093 = new Dictionary<string, Types>();
-		_g2094 = new Dictionary<string, Types>();
-		_g2095 = new Dictionary<string, Types>();
-		Copyright_LorriVik_g2096 = new Dictionary<string, Types>();
-		_g2097 = new Dictionary<string, Types>();
-		_g2098 = new Dictionary<string, Types>();
-		_g2099 = new Dictionary<string, Types>();
-		_g2100 = new List<string>();
-		Copyright_LorriVik_g2101 = new List<SuffixMatcher>();
-		_g2102 = new List<string>();
-		_g2103 = new List<string>();
-		_g2104 = new List<string>();
-		_g2105 = new List<string>() { "vbTab", "vbVerticalTab", "vbFormFeed", "vbBack", "vbNullChar", "vbCr", "vbLf", "vbNewLine", "vbCrLf" };
-		Copyright_LorriVik_g2106 = new List<string>();
-		_g2107 = new List<string>();
+		CppTypesMap = new Dictionary<string, Types>();
+		PythonTypesMap = new Dictionary<string, Types>();
+		CSharpTypesMap = new Dictionary<string, Types>();
+		CSharpTargetTypesMap = new Dictionary<string, Types>();
+		JavaTypesMap = new Dictionary<string, Types>();
+		JavaTargetTypesMap = new Dictionary<string, Types>();
+		VBTypesMap = new Dictionary<string, Types>();
+		VBTargetTypesMap = new Dictionary<string, Types>();
+		IntMembers = new List<string>();
+		MappedMembers = new List<SuffixMatcher>();
+		StringProperties = new List<string>();
+		StringMethods = new List<string>();
+		StringFunctions = new List<string>();
+		VisualBasicConstants = new List<string>() { "vbTab", "vbVerticalTab", "vbFormFeed", "vbBack", "vbNullChar", "vbCr", "vbLf", "vbNewLine", "vbCrLf" };
+		BoolProperties = new List<string>();
+		BoolMethods = new List<string>();
 		// Lookups in these sets are case-sensitive: "Abs" is found in this set and in
-		// _g2110, while the lowercase set below holds "abs".
-		_g2108 = new HashSet<string>() { "Abs", "Ceiling", "DivRem", "Floor", "Max", "Min", "Round", "Truncate" };
-		_g2109 = new HashSet<string>() { "abs", "max", "min", "round" };
-		_g2110 = new HashSet<string>() { "Abs", "Acos", "Asin", "Atan", "Atan2", "Cbrt", "Ceiling", "CopySign", "Cos", "Cosh", "Exp", "ExpM1", "Floor", "Log", "Log2", "Log10", "Pow", "ScaleB", "Sin", "Sinh", "Sqrt", "Tan", "Tanh" };
-		Copyright_LorriVik_g2111 = new HashSet<string>() { "Abs", "CopySign", "Floor", "Max", "Min", "Round", "Truncate" };
-		// "Log2" is in the integer and unsigned sets but not in Copyright_LorriVik_g2111, and
+		// StaticSystemMathMethods, while the lowercase set below holds "abs".
+		StaticMethodsInMath = new HashSet<string>() { "Abs", "Ceiling", "DivRem", "Floor", "Max", "Min", "Round", "Truncate" };
+		StaticMathMethods = new HashSet<string>() { "abs", "max", "min", "round" };
+		StaticSystemMathMethods = new HashSet<string>() { "Abs", "Acos", "Asin", "Atan", "Atan2", "Cbrt", "Ceiling", "CopySign", "Cos", "Cosh", "Exp", "ExpM1", "Floor", "Log", "Log2", "Log10", "Pow", "ScaleB", "Sin", "Sinh", "Sqrt", "Tan", "Tanh" };
+		FloatCompliantMethods = new HashSet<string>() { "Abs", "CopySign", "Floor", "Max", "Min", "Round", "Truncate" };
+		// "Log2" is in the integer and unsigned sets but not in FloatCompliantMethods, and
 		// "CopySign" is absent from the unsigned set. Membership is by exact name only.
-		_g2112 = new HashSet<string>() { "Abs", "CopySign", "Log2", "Max", "Min" };
-		_g2113 = new HashSet<string>() { "Log2", "Max", "Min" };
-		_g2114 = new Dictionary<string, Types>();
-		_g2115 = new Dictionary<string, TypeCategory>();
-		Copyright_LorriVik_g2116 = new Dictionary<string, TypeCategory>();
-		_g2117 = new Dictionary<string, TypeCategory>();
-		_g2118 = new Dictionary<string, TypeCategory>();
+		IntegerCompliantMethods = new HashSet<string>() { "Abs", "CopySign", "Log2", "Max", "Min" };
+		UnsignedIntegerCompliantMethods = new HashSet<string>() { "Log2", "Max", "Min" };
+		ExpressionKindCache = new Dictionary<string, Types>();
+		RightHandSideTypeCache = new Dictionary<string, TypeCategory>();
+		LeftHandSideTypeCache = new Dictionary<string, TypeCategory>();
+		TypeCategoryMap3 = new Dictionary<string, TypeCategory>();
+		TypeCategoryMap4 = new Dictionary<string, TypeCategory>();
 		// Keys are fully qualified only: "System.Int32" matches, but "Int32" does not.
-		_g2119 = new Dictionary<string, Types>()
+		FullTypeNamesMap = new Dictionary<string, Types>()
 		{
 			{ "System.Int32", Types.Int },
 			{ "System.Int64", Types.Long },
@@ -67,66 +67,66 @@ internal static partial class _g2090
 		};
 		// Each list holds the C# keyword, the qualified name and the bare type name for one
 		// numeric kind.
-		_g2163 = new List<string>() { "double", "System.Double", "Double" };
-		_g2164 = new List<string>() { "float", "System.Single", "Single" };
-		_g2165 = new List<string>() { "decimal", "System.Decimal", "Decimal" };
-		Copyright_LorriVik_g2166 = new List<string>() { "sbyte", "System.SByte", "SByte" };
-		_g2167 = new List<string>() { "short", "System.Int16", "Int16" };
-		_g2168 = new List<string>() { "int", "System.Int32", "Int32" };
-		_g2169 = new List<string>() { "long", "System.Int64", "Int64" };
-		_g2170 = new List<string>() { "byte", "System.Byte", "Byte" };
-		Copyright_LorriVik_g2171 = new List<string>() { "ushort", "System.UInt16", "UInt16" };
-		_g2172 = new List<string>() { "uint", "System.UInt32", "UInt32" };
-		_g2173 = new List<string>() { "ulong", "System.UInt64", "UInt64" };
-		Copyright_LorriVik_g2181 = new List<char>() { '+', '-' };
+		DoubleNames = new List<string>() { "double", "System.Double", "Double" };
+		FloatNames = new List<string>() { "float", "System.Single", "Single" };
+		DecimalNames = new List<string>() { "decimal", "System.Decimal", "Decimal" };
+		SByteNames = new List<string>() { "sbyte", "System.SByte", "SByte" };
+		ShortNames = new List<string>() { "short", "System.Int16", "Int16" };
+		IntNames = new List<string>() { "int", "System.Int32", "Int32" };
+		LongNames = new List<string>() { "long", "System.Int64", "Int64" };
+		ByteNames = new List<string>() { "byte", "System.Byte", "Byte" };
+		UShortNames = new List<string>() { "ushort", "System.UInt16", "UInt16" };
+		UIntNames = new List<string>() { "uint", "System.UInt32", "UInt32" };
+		ULongNames = new List<string>() { "ulong", "System.UInt64", "UInt64" };
+		SignChars = new List<char>() { '+', '-' };
 		// Set before InitializeTypeLists() runs, so that call already sees the final value.
-		Copyright_LorriVik_g2091 = AppCore.CSharpSourcePrimary || AppCore.VBSourcePrimary || AppCore.CSharpSourceSecondary || AppCore.VBSourceSecondary;
+		IsDotNetSource = AppCore.CSharpSourcePrimary || AppCore.VBSourcePrimary || AppCore.CSharpSourceSecondary || AppCore.VBSourceSecondary;
 		InitializeTypeLists();
 
-		// Python is tested before C++, so at most one of _g2093 and _g2092 is filled;
+		// Python is tested before C++, so at most one of PythonTypesMap and CppTypesMap is filled;
 		// the other stays empty.
 		if (AppCore.PythonSource)
 		{
 			// Add throws on a repeated key, unlike the TryAdd loops below. Every spelling in this
 			// block and in the C++ block must therefore be distinct and not already in the map.
-			_g2093.Add("int", Types.Int);
-			_g2093.Add("long", Types.Long);
-			_g2093.Add("short", Types.Short);
-			_g2093.Add("str", Types.String);
-			_g2093.Add("String", Types.String);
-			_g2093.Add("char", Types.Char);
-			_g2093.Add("bool", Types.Boolean);
-			_g2093.Add("double", Types.Double);
-			_g2093.Add("float", Types.Float);
-			_g2093.Add("byte", Types.Byte);
-			_g2093.Add("sbyte", Types.SByte);
-			_g2093.Add("uint", Types.UnsignedInt);
-			_g2093.Add("ulong", Types.UnsignedLong);
-			_g2093.Add("ushort", Types.UnsignedShort);
-			_g2093.Add("object", Types.Object);
+			PythonTypesMap.Add("int", Types.Int);
+			PythonTypesMap.Add("long", Types.Long);
+			PythonTypesMap.Add("short", Types.Short);
+			PythonTypesMap.Add("str", Types.String);
+			PythonTypesMap.Add("String", Types.String);
+			PythonTypesMap.Add("char", Types.Char);
+			PythonTypesMap.Add("bool", Types.Boolean);
+			PythonTypesMap.Add("double", Types.Double);
+			PythonTypesMap.Add("float", Types.Float);
+			PythonTypesMap.Add("byte", Types.Byte);
+			PythonTypesMap.Add("sbyte", Types.SByte);
+			PythonTypesMap.Add("uint", Types.UnsignedInt);
+			PythonTypesMap.Add("ulong", Types.UnsignedLong);
+			PythonTypesMap.Add("ushort", Types.UnsignedShort);
+			PythonTypesMap.Add("object", Types.Object);
 		}
 		else if (AppCore.CppSource)
 		{
-			_g2092.Add("int", Types.Int);
-			_g2092.Add("long", Types.Long);
-			_g2092.Add("TangibleCoreTempLong", Types.Long);
-			_g2092.Add("short", Types.Short);
-			_g2092.Add("char", Types.Char);
-			_g2092.Add("wchar_t", Types.Char);
-			_g2092.Add("string", Types.String);
+			CppTypesMap.Add("int", Types.Int);
+			CppTypesMap.Add("long", Types.Long);
+			CppTypesMap.Add("TangibleCoreTempLong", Types.Long);
+			CppTypesMap.Add("short", Types.Short);
+			CppTypesMap.Add("char", Types.Char);
+			CppTypesMap.Add("wchar_t", Types.Char);
+			CppTypesMap.Add("string", Types.String);
 			// Keys use '.' as the scope separator, so a lookup must pass "std.string" rather than
 			// the "::" form.
-			_g2092.Add("std.string", Types.String);
-			_g2092.Add("std.wstring", Types.String);
-			_g2092.Add("bool", Types.Boolean);
-			_g2092.Add("std.any", Types.Object);
-			_g2092.Add("float", Types.Float);
-			_g2092.Add("double", Types.Double);
-			_g2092.Add("TangibleCoreTempUnsignedChar", Types.Byte);
-			_g2092.Add("TangibleCoreTempSignedChar", Types.SByte);
-			_g2092.Add("TangibleCoreTempUnsignedInt", Types.UnsignedInt);
-			_g2092.Add("TangibleCoreTempUnsignedLong", Types.UnsignedLong);
-			_g2092.Add("TangibleCoreTempUnsignedShort", Types.UnsignedShort);
+			CppTypesMap.Add("std.string", Types.String);
+			CppTypesMap.Add("std.wstring", Types.String);
+			CppTypesMap.Add("bool", Types.Boolean);
+			CppTypesMap.Add("std.any", Types.Object);
+			CppTypesMap.Add("float", Types.Float);
+			CppTypesMap.Add("double", Types.Double);
+			CppTypesMap.Add("TangibleCoreTempUnsignedChar", Types.Byte);
+			CppTypesMap.Add("TangibleCoreTempSignedChar", Types.SByte);
+			CppTypesMap.Add("TangibleCoreTempUnsignedInt", Types.UnsignedInt);
+			CppTypesMap.Add("TangibleCoreTempUnsignedLong", Types.UnsignedLong);
+			CppTypesMap.Add("TangibleCoreTempUnsignedShort", Types.UnsignedShort);
 		}
 
 		// The unsuffixed lists feed the Java maps, the "2" lists the C# maps and the "3" lists the
@@ -194,66 +194,66 @@ internal static partial class _g2090
 		if (AppCore.JavaSourcePrimary)
 		{
 			foreach (string s in intStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Int);
+				JavaTypesMap.TryAdd(s, Types.Int);
 			foreach (string s in shortStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Short);
+				JavaTypesMap.TryAdd(s, Types.Short);
 			foreach (string s in longStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Long);
+				JavaTypesMap.TryAdd(s, Types.Long);
 			foreach (string s in charStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Char);
+				JavaTypesMap.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Decimal);
+				JavaTypesMap.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.String);
+				JavaTypesMap.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Boolean);
+				JavaTypesMap.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Object);
+				JavaTypesMap.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Float);
+				JavaTypesMap.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Double);
+				JavaTypesMap.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Byte);
+				JavaTypesMap.TryAdd(s, Types.Byte);
 			foreach (string s in dateStrings)
-				Copyright_LorriVik_g2096.TryAdd(s, Types.Date);
+				JavaTypesMap.TryAdd(s, Types.Date);
 		}
 		else if (AppCore.JavaSourceSecondary)
 		{
 			foreach (string s in intStrings)
-				_g2097.TryAdd(s, Types.Int);
+				JavaTargetTypesMap.TryAdd(s, Types.Int);
 			foreach (string s in shortStrings)
-				_g2097.TryAdd(s, Types.Short);
+				JavaTargetTypesMap.TryAdd(s, Types.Short);
 			foreach (string s in longStrings)
-				_g2097.TryAdd(s, Types.Long);
+				JavaTargetTypesMap.TryAdd(s, Types.Long);
 			foreach (string s in charStrings)
-				_g2097.TryAdd(s, Types.Char);
+				JavaTargetTypesMap.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings)
-				_g2097.TryAdd(s, Types.Decimal);
+				JavaTargetTypesMap.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings)
-				_g2097.TryAdd(s, Types.String);
+				JavaTargetTypesMap.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings)
-				_g2097.TryAdd(s, Types.Boolean);
+				JavaTargetTypesMap.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings)
-				_g2097.TryAdd(s, Types.Object);
+				JavaTargetTypesMap.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings)
-				_g2097.TryAdd(s, Types.Float);
+				JavaTargetTypesMap.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings)
-				_g2097.TryAdd(s, Types.Double);
+				JavaTargetTypesMap.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings)
-				_g2097.TryAdd(s, Types.Byte);
+				JavaTargetTypesMap.TryAdd(s, Types.Byte);
 			// Only the secondary Java map receives these sbyte and unsigned spellings, so looking
-			// up "uint" in Copyright_LorriVik_g2096 finds nothing.
+			// up "uint" in JavaTypesMap finds nothing.
 			foreach (string s in sbyteStrings)
-				_g2097.TryAdd(s, Types.SByte);
+				JavaTargetTypesMap.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings)
-				_g2097.TryAdd(s, Types.UnsignedInt);
+				JavaTargetTypesMap.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings)
-				_g2097.TryAdd(s, Types.UnsignedLong);
+				JavaTargetTypesMap.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings)
-				_g2097.TryAdd(s, Types.UnsignedShort);
+				JavaTargetTypesMap.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings)
-				_g2097.TryAdd(s, Types.Date);
+				JavaTargetTypesMap.TryAdd(s, Types.Date);
 		}
 
 		// These dictionaries use the default case-sensitive comparer. For VB this means only the
@@ -262,161 +262,161 @@ internal static partial class _g2090
 		if (AppCore.CSharpSourcePrimary)
 		{
 			foreach (string s in intStrings2)
-				_g2094.TryAdd(s, Types.Int);
+				CSharpTypesMap.TryAdd(s, Types.Int);
 			foreach (string s in longStrings2)
-				_g2094.TryAdd(s, Types.Long);
+				CSharpTypesMap.TryAdd(s, Types.Long);
 			foreach (string s in shortStrings2)
-				_g2094.TryAdd(s, Types.Short);
+				CSharpTypesMap.TryAdd(s, Types.Short);
 			foreach (string s in charStrings2)
-				_g2094.TryAdd(s, Types.Char);
+				CSharpTypesMap.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings2)
-				_g2094.TryAdd(s, Types.Decimal);
+				CSharpTypesMap.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings2)
-				_g2094.TryAdd(s, Types.String);
+				CSharpTypesMap.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings2)
-				_g2094.TryAdd(s, Types.Boolean);
+				CSharpTypesMap.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings2)
-				_g2094.TryAdd(s, Types.Object);
+				CSharpTypesMap.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings2)
-				_g2094.TryAdd(s, Types.Float);
+				CSharpTypesMap.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings2)
-				_g2094.TryAdd(s, Types.Double);
+				CSharpTypesMap.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings2)
-				_g2094.TryAdd(s, Types.Byte);
+				CSharpTypesMap.TryAdd(s, Types.Byte);
 			foreach (string s in sbyteStrings2)
-				_g2094.TryAdd(s, Types.SByte);
+				CSharpTypesMap.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings2)
-				_g2094.TryAdd(s, Types.UnsignedInt);
+				CSharpTypesMap.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings2)
-				_g2094.TryAdd(s, Types.UnsignedLong);
+				CSharpTypesMap.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings2)
-				_g2094.TryAdd(s, Types.UnsignedShort);
+				CSharpTypesMap.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings2)
-				_g2094.TryAdd(s, Types.Date);
+				CSharpTypesMap.TryAdd(s, Types.Date);
 			// The C# maps take the "nint" and "nuint" spellings. The VB maps use intPtrStrings2
 			// and uintPtrStrings2, which have "intptr" and "uintptr" instead.
 			foreach (string s in intPtrStrings)
-				_g2094.TryAdd(s, Types.IntPtr);
+				CSharpTypesMap.TryAdd(s, Types.IntPtr);
 			foreach (string s in uintPtrStrings)
-				_g2094.TryAdd(s, Types.UIntPtr);
+				CSharpTypesMap.TryAdd(s, Types.UIntPtr);
 		}
 		else if (AppCore.CSharpSourceSecondary)
 		{
 			foreach (string s in intStrings2)
-				_g2095.TryAdd(s, Types.Int);
+				CSharpTargetTypesMap.TryAdd(s, Types.Int);
 			foreach (string s in longStrings2)
-				_g2095.TryAdd(s, Types.Long);
+				CSharpTargetTypesMap.TryAdd(s, Types.Long);
 			foreach (string s in shortStrings2)
-				_g2095.TryAdd(s, Types.Short);
+				CSharpTargetTypesMap.TryAdd(s, Types.Short);
 			foreach (string s in charStrings2)
-				_g2095.TryAdd(s, Types.Char);
+				CSharpTargetTypesMap.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings2)
-				_g2095.TryAdd(s, Types.Decimal);
+				CSharpTargetTypesMap.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings2)
-				_g2095.TryAdd(s, Types.String);
+				CSharpTargetTypesMap.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings2)
-				_g2095.TryAdd(s, Types.Boolean);
+				CSharpTargetTypesMap.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings2)
-				_g2095.TryAdd(s, Types.Object);
+				CSharpTargetTypesMap.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings2)
-				_g2095.TryAdd(s, Types.Float);
+				CSharpTargetTypesMap.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings2)
-				_g2095.TryAdd(s, Types.Double);
+				CSharpTargetTypesMap.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings2)
-				_g2095.TryAdd(s, Types.Byte);
+				CSharpTargetTypesMap.TryAdd(s, Types.Byte);
 			foreach (string s in sbyteStrings2)
-				_g2095.TryAdd(s, Types.SByte);
+				CSharpTargetTypesMap.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings2)
-				_g2095.TryAdd(s, Types.UnsignedInt);
+				CSharpTargetTypesMap.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings2)
-				_g2095.TryAdd(s, Types.UnsignedLong);
+				CSharpTargetTypesMap.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings2)
-				_g2095.TryAdd(s, Types.UnsignedShort);
+				CSharpTargetTypesMap.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings2)
-				_g2095.TryAdd(s, Types.Date);
+				CSharpTargetTypesMap.TryAdd(s, Types.Date);
 			foreach (string s in intPtrStrings)
-				_g2095.TryAdd(s, Types.IntPtr);
+				CSharpTargetTypesMap.TryAdd(s, Types.IntPtr);
 			foreach (string s in uintPtrStrings)
-				_g2095.TryAdd(s, Types.UIntPtr);
+				CSharpTargetTypesMap.TryAdd(s, Types.UIntPtr);
 		}
 
 		if (AppCore.VBSourcePrimary)
 		{
 			foreach (string s in intStrings3)
-				_g2098.TryAdd(s, Types.Int);
+				VBTypesMap.TryAdd(s, Types.Int);
 			foreach (string s in longStrings3)
-				_g2098.TryAdd(s, Types.Long);
+				VBTypesMap.TryAdd(s, Types.Long);
 			foreach (string s in shortStrings3)
-				_g2098.TryAdd(s, Types.Short);
+				VBTypesMap.TryAdd(s, Types.Short);
 			foreach (string s in charStrings3)
-				_g2098.TryAdd(s, Types.Char);
+				VBTypesMap.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings3)
-				_g2098.TryAdd(s, Types.Decimal);
+				VBTypesMap.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings3)
-				_g2098.TryAdd(s, Types.String);
+				VBTypesMap.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings3)
-				_g2098.TryAdd(s, Types.Boolean);
+				VBTypesMap.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings3)
-				_g2098.TryAdd(s, Types.Object);
+				VBTypesMap.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings3)
-				_g2098.TryAdd(s, Types.Float);
+				VBTypesMap.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings3)
-				_g2098.TryAdd(s, Types.Double);
+				VBTypesMap.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings3)
-				_g2098.TryAdd(s, Types.Byte);
+				VBTypesMap.TryAdd(s, Types.Byte);
 			foreach (string s in sbyteStrings3)
-				_g2098.TryAdd(s, Types.SByte);
+				VBTypesMap.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings3)
-				_g2098.TryAdd(s, Types.UnsignedInt);
+				VBTypesMap.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings3)
-				_g2098.TryAdd(s, Types.UnsignedLong);
+				VBTypesMap.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings3)
-				_g2098.TryAdd(s, Types.UnsignedShort);
+				VBTypesMap.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings3)
-				_g2098.TryAdd(s, Types.Date);
+				VBTypesMap.TryAdd(s, Types.Date);
 			foreach (string s in intPtrStrings2)
-				_g2098.TryAdd(s, Types.IntPtr);
+				VBTypesMap.TryAdd(s, Types.IntPtr);
 			foreach (string s in uintPtrStrings2)
-				_g2098.TryAdd(s, Types.UIntPtr);
+				VBTypesMap.TryAdd(s, Types.UIntPtr);
 		}
 		else if (AppCore.VBSourceSecondary)
 		{
 			foreach (string s in intStrings3)
-				_g2099.TryAdd(s, Types.Int);
+				VBTargetTypesMap.TryAdd(s, Types.Int);
 			foreach (string s in longStrings3)
-				_g2099.TryAdd(s, Types.Long);
+				VBTargetTypesMap.TryAdd(s, Types.Long);
 			foreach (string s in shortStrings3)
-				_g2099.TryAdd(s, Types.Short);
+				VBTargetTypesMap.TryAdd(s, Types.Short);
 			foreach (string s in charStrings3)
-				_g2099.TryAdd(s, Types.Char);
+				VBTargetTypesMap.TryAdd(s, Types.Char);
 			foreach (string s in decimalStrings3)
-				_g2099.TryAdd(s, Types.Decimal);
+				VBTargetTypesMap.TryAdd(s, Types.Decimal);
 			foreach (string s in stringStrings3)
-				_g2099.TryAdd(s, Types.String);
+				VBTargetTypesMap.TryAdd(s, Types.String);
 			foreach (string s in booleanStrings3)
-				_g2099.TryAdd(s, Types.Boolean);
+				VBTargetTypesMap.TryAdd(s, Types.Boolean);
 			foreach (string s in objectStrings3)
-				_g2099.TryAdd(s, Types.Object);
+				VBTargetTypesMap.TryAdd(s, Types.Object);
 			foreach (string s in floatStrings3)
-				_g2099.TryAdd(s, Types.Float);
+				VBTargetTypesMap.TryAdd(s, Types.Float);
 			foreach (string s in doubleStrings3)
-				_g2099.TryAdd(s, Types.Double);
+				VBTargetTypesMap.TryAdd(s, Types.Double);
 			foreach (string s in byteStrings3)
-				_g2099.TryAdd(s, Types.Byte);
+				VBTargetTypesMap.TryAdd(s, Types.Byte);
 			foreach (string s in sbyteStrings3)
-				_g2099.TryAdd(s, Types.SByte);
+				VBTargetTypesMap.TryAdd(s, Types.SByte);
 			foreach (string s in uintStrings3)
-				_g2099.TryAdd(s, Types.UnsignedInt);
+				VBTargetTypesMap.TryAdd(s, Types.UnsignedInt);
 			foreach (string s in ulongStrings3)
-				_g2099.TryAdd(s, Types.UnsignedLong);
+				VBTargetTypesMap.TryAdd(s, Types.UnsignedLong);
 			foreach (string s in ushortStrings3)
-				_g2099.TryAdd(s, Types.UnsignedShort);
+				VBTargetTypesMap.TryAdd(s, Types.UnsignedShort);
 			foreach (string s in dateStrings3)
-				_g2099.TryAdd(s, Types.Date);
+				VBTargetTypesMap.TryAdd(s, Types.Date);
 			foreach (string s in intPtrStrings2)
-				_g2099.TryAdd(s, Types.IntPtr);
+				VBTargetTypesMap.TryAdd(s, Types.IntPtr);
 			foreach (string s in uintPtrStrings2)
-				_g2099.TryAdd(s, Types.UIntPtr);
+				VBTargetTypesMap.TryAdd(s, Types.UIntPtr);
 		}
 	}
 }

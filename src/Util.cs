@@ -105,7 +105,7 @@ static class Util
 			if (typeUsage.PositionInTypeArguments > -1 || typeUsage.ElementPositionInTypeArguments > -1)
 			{
 				string typeName, typeArgs, arrayDims;
-				if (i < argumentTypes.Length && _g2090.TryGetExpressionType(argumentTypes[i].Trim(), out typeName, out typeArgs, out arrayDims, false, false))
+				if (i < argumentTypes.Length && ExpressionTypes.TryGetExpressionType(argumentTypes[i].Trim(), out typeName, out typeArgs, out arrayDims, false, false))
 				{
 					// Basic array dimensions are normalized first, so that the appended dims use
 					// bracket form.

@@ -127,9 +127,9 @@ static class _g498
                             else if (AppCore.JavaToPython)
                             {
                                 string typeArgsStr = listArgs.Substring(leftSquareBracket + 1, rightSquareBracket - leftSquareBracket - 1);
-                                BasicType valueType = _g2090._g2153(newClassName);
+                                BasicType valueType = ExpressionTypes.GetBasicType(newClassName);
                                 string initialVal;
-                                if (_g2090._g2148(valueType))
+                                if (ExpressionTypes.IsIntegerCharOrBoolType(valueType))
                                     initialVal = "0";
                                 else if (valueType == BasicType.Boolean)
                                     initialVal = "False";

@@ -82,12 +82,12 @@ static partial class _g639
     }
 
     /// <summary>
-    /// Default-value literal for a built-in type; types matched by _g2144 all get "0" before the
+    /// Default-value literal for a built-in type; types matched by IsIntegralType all get "0" before the
     /// switch is reached.
     /// </summary>
     public static string _g644(BasicType type)
     {
-        if (_g2090._g2144(type))
+        if (ExpressionTypes.IsIntegralType(type))
             return "0";
 
         switch (type)
@@ -133,8 +133,8 @@ static partial class _g639
     {
         if (!skipBuiltInTypes)
         {
-            BasicType csharpType = _g2090._g2153(typeName);
-            // A value of 0 from _g2153 means the name is not a built-in type.
+            BasicType csharpType = ExpressionTypes.GetBasicType(typeName);
+            // A value of 0 from GetBasicType means the name is not a built-in type.
             if ((int)csharpType != 0)
                 return _g644(csharpType);
         }

@@ -4,7 +4,7 @@ public class TypeInferenceTests
 {
 	private static string TypeOf(string expression)
 	{
-		Assert.True(_g2090.TryGetExpressionType(expression, out string typeName, out string typeArguments, out string arraySuffix, false, false));
+		Assert.True(ExpressionTypes.TryGetExpressionType(expression, out string typeName, out string typeArguments, out string arraySuffix, false, false));
 		return typeName + typeArguments + arraySuffix;
 	}
 

@@ -336,7 +336,7 @@ internal static class CSharpBuilder
 	{
 		ConversionContext.Current.CurrentType = type;
 		ConversionContext.Current.CurrentMethod = method;
-		_g2090._g297();
+		ExpressionTypes.ClearTypeCaches();
 		body = ConversionTables.ReplacePatterns(CallForms(MethodReferences(method, FormatStrings(MultiCatch(TryWithResources(DiamondArguments(CreatedCollections(TypeParameterNulls(InterfaceConstants(StaticCalls(StaticImportMembers(body, unit, method), true), type, method), type, method), method), method))))), type, method));
 		body = Regex.Replace(body, @"\bsynchronized\s*\(", m => JavaParser.CodeMask(body)[m.Index] ? "lock (" : m.Value);
 		// a local's annotation, which C# has no attribute of: Java's own go, the others under their note
@@ -1536,7 +1536,7 @@ internal static class CSharpBuilder
 				&& Regex.Match(text.Substring(method.TypeStart, method.HeaderEnd - method.TypeStart), @"(?<![\w$.])(?:java\.lang\.)?(?:" + Wrappers + @")\b") is { Success: true } returned)
 			{
 				nullableMethods.Add(method.Name);
-				edits.Add(new Edit { Start = method.TypeStart + returned.Index, End = method.TypeStart + returned.Index + returned.Length, Text = _g2090._g2157(_g2090._g2153(returned.Value.Split('.')[^1])) + "?" });
+				edits.Add(new Edit { Start = method.TypeStart + returned.Index, End = method.TypeStart + returned.Index + returned.Length, Text = ExpressionTypes.GetTypeName(ExpressionTypes.GetBasicType(returned.Value.Split('.')[^1])) + "?" });
 			}
 		foreach (JavaType type in unit.AllTypes)
 			foreach (JavaMember method in type.Methods.Where(m => m.BodyEnd > m.HeaderEnd))
@@ -1552,7 +1552,7 @@ internal static class CSharpBuilder
 					bool fromMap = get.Success && Options.ConversionOptions.ConvertHashMapGetToStrictEquivalent && Regex.IsMatch(context.TypeOf(get.Groups[1].Value), @"^(?:java\.util\.)?\w*Map\b");
 					if (!fromMap && !(Regex.Match(initializer, @"^(?:[\w$.]+\.)?([\w$]+)\s*\(") is { Success: true } call && nullableMethods.Contains(call.Groups[1].Value)))
 						continue;
-					string primitive = _g2090._g2157(_g2090._g2153(declaration.Groups[1].Value));
+					string primitive = ExpressionTypes.GetTypeName(ExpressionTypes.GetBasicType(declaration.Groups[1].Value));
 					nullable[declaration.Groups[3].Value] = primitive;
 					edits.Add(new Edit { Start = bodyStart + declaration.Index, End = bodyStart + declaration.Groups[2].Index, Text = primitive + "?" });
 					// a missing key is null
@@ -1850,7 +1850,7 @@ internal static class CSharpBuilder
 			!code[m.Index] ? m.Value : System.Convert.ToInt64(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, 8) + m.Groups[3].Value);
 		code = JavaParser.CodeMask(text);
 		return Regex.Replace(text, @"(?<![\w.$<,])(" + Wrappers + @")(?=\s+[\w$]+\s*=\s*null\s*[;,)])", m =>
-			code[m.Index] ? _g2090._g2157(_g2090._g2153(m.Value)) + "?" : m.Value);
+			code[m.Index] ? ExpressionTypes.GetTypeName(ExpressionTypes.GetBasicType(m.Value)) + "?" : m.Value);
 	}
 
 	/// <summary>The constants of the interfaces the type implements, which its body uses without their interface's name, qualified by it.</summary>
@@ -2296,7 +2296,7 @@ internal static class CSharpBuilder
 	/// <summary>
 	/// Spells the Java type names of the code (not of comments and literals) in C#: the Java API
 	/// types through the mapping tables (TypeConverter), the primitive and wrapper types through the
-	/// type inference's tables (_g2090). A wrapper type that is a generic type argument becomes the
+	/// type inference's tables (ExpressionTypes). A wrapper type that is a generic type argument becomes the
 	/// primitive, or its nullable form when the option to use primitives there is off. Names the
 	/// conversion declares itself stay as they are.
 	/// </summary>
@@ -2376,10 +2376,10 @@ internal static class CSharpBuilder
 		string converted = TypeConverter.ConvertAnySpecifiedSymbol(name);
 		if (converted != name)
 			return converted;
-		BasicType kind = _g2090._g2153(name);
+		BasicType kind = ExpressionTypes.GetBasicType(name);
 		if (kind == BasicType.None)
 			return name;
-		string spelled = _g2090._g2157(kind);
+		string spelled = ExpressionTypes.GetTypeName(kind);
 		bool wrapper = char.IsUpper(name[name.LastIndexOf('.') + 1]) && kind != BasicType.String && kind != BasicType.Object && kind != BasicType.Date && kind != BasicType.Decimal;
 		return wrapper && isTypeArgument && !Options.ConverterOptions.Use_primitives_for_generic_type_args ? spelled + "?" : spelled;
 	}

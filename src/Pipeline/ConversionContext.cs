@@ -188,7 +188,7 @@ internal sealed class ConversionContext
 			string element = JavaParser.SplitTopLevel(receiverType.Substring(receiverType.IndexOf('<') + 1, receiverType.Length - receiverType.IndexOf('<') - 2), ',')[0].Trim();
 			string body = System.Text.RegularExpressions.Regex.Replace(lambda.Groups[3].Success ? lambda.Groups[3].Value : lambda.Groups[4].Value, @"(?<![\w$.])" + System.Text.RegularExpressions.Regex.Escape(parameter) + @"(?![\w$])", "((" + element + ")" + parameter + ")");
 			string returned = TypeOf(body);
-			if (returned.Length > 0 || _g2090.TryGetExpressionType(body, out returned, out _, out _, false, false) && returned.Length > 0)
+			if (returned.Length > 0 || ExpressionTypes.TryGetExpressionType(body, out returned, out _, out _, false, false) && returned.Length > 0)
 				return "Stream<" + returned + ">";
 		}
 		return receiverType.Length == 0 ? "" : ConversionTables.GetReturnType(receiverType, member, count);

@@ -199,7 +199,7 @@ internal static class ConversionNotes
 			|| Enumerable.Range(0, 4).Any(arity => ConversionTables.GetStaticMethodMapping(simple + "." + method, arity) != null))
 			return false;
 		JavaType declared = unit?.AllTypes.FirstOrDefault(t => t.Name == simple) ?? ConversionContext.FindType(qualifier);
-		return declared == null ? _g2090._g2153(simple) != BasicType.None || ConversionTables.QualifiedJavaName(simple) != simple : declared.Methods.Any(m => m.Name == method && !m.Has("static"));
+		return declared == null ? ExpressionTypes.GetBasicType(simple) != BasicType.None || ConversionTables.QualifiedJavaName(simple) != simple : declared.Methods.Any(m => m.Name == method && !m.Has("static"));
 	}
 
 	/// <summary>Writes a note before each construct of the Java that the conversion cannot convert; gives their number.</summary>

@@ -179,7 +179,7 @@ internal static class StatementConverter
 			if (left.Length == 0 || end <= rightStart || line.Substring(rightStart, end - rightStart).Trim().Length == 0)
 				continue;
 			string right = line.Substring(rightStart, end - rightStart).Trim();
-			bool isLong = ConversionContext.Current.TypeOf(left) is "long" or "Long" || _g2090.TryGetExpressionType(left, out string inferred, out _, out _, false, false) && inferred == "long"
+			bool isLong = ConversionContext.Current.TypeOf(left) is "long" or "Long" || ExpressionTypes.TryGetExpressionType(left, out string inferred, out _, out _, false, false) && inferred == "long"
 				|| Regex.IsMatch(left, @"^(?:long\.(?:Min|Max)Value|Long\.(?:MIN|MAX)_VALUE|\(?\s*-?\s*\d+[lL]\)?)$");
 			// an assignment to a target that has side effects (an index's increment, a call) reads and writes it once, through a reference
 			bool once = assignment && Regex.IsMatch(left, @"\+\+|--|\(") && Regex.IsMatch(line.Substring(end), @"^\s*;\s*$") && line.Substring(0, line.LastIndexOf(left, i, System.StringComparison.Ordinal)).Trim().Length == 0;
@@ -413,7 +413,7 @@ internal static class StatementConverter
 		// the helper's methods are written in C#, of C#'s names of the primitive types
 		string typeName = TypeConverter.ConvertAnySpecifiedSymbol(match.Groups[1].Value);
 		if (Keywords.IsPrimitiveType(typeName) || typeName == "String")
-			typeName = _g2090._g2157(_g2090._g2153(typeName));
+			typeName = ExpressionTypes.GetTypeName(ExpressionTypes.GetBasicType(typeName));
 		List<string> sizes = Regex.Matches(match.Groups[2].Value, @"\[([^\[\]]+)\]").Select(m => m.Groups[1].Value.Trim()).ToList();
 		RectangularArrayHelper.AddArrayType(typeName, "", sizes);
 		return RectangularArrayHelper.ClassName + "." + RectangularArrayHelper.GetMethodName(typeName) + "(" + string.Join(", ", sizes) + ")";

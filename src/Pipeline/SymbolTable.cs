@@ -199,10 +199,10 @@ internal static class CallArguments
 			return true;
 		for (int i = 0; i < count; i++)
 		{
-			BasicType parameter = _g2090._g2153(argumentTypes[i].TypeName);
-			if (parameter == BasicType.None || !_g2090.TryGetExpressionType(arguments[i].Trim(), out string typeName, out string typeArguments, out string arraySuffix, false, false))
+			BasicType parameter = ExpressionTypes.GetBasicType(argumentTypes[i].TypeName);
+			if (parameter == BasicType.None || !ExpressionTypes.TryGetExpressionType(arguments[i].Trim(), out string typeName, out string typeArguments, out string arraySuffix, false, false))
 				continue;
-			BasicType argument = _g2090._g2153(typeName);
+			BasicType argument = ExpressionTypes.GetBasicType(typeName);
 			if (argument != BasicType.None && argument != parameter && (argument == BasicType.String || parameter == BasicType.String || argument == BasicType.Boolean || parameter == BasicType.Boolean))
 				return true;
 		}
@@ -254,9 +254,9 @@ internal sealed class MemberRule
 		// the first argument's declared type, or for a literal or call the type inference's; "Object": a known type that is no int
 		string declaredType = ConversionContext.Current.TypeOf(arguments.Length > 0 ? arguments[0].Trim() : "");
 		string argumentType = "";
-		bool known = arguments.Length > 0 && _g2090.TryGetExpressionType(arguments[0].Trim(), out argumentType, out _, out _, false, false);
+		bool known = arguments.Length > 0 && ExpressionTypes.TryGetExpressionType(arguments[0].Trim(), out argumentType, out _, out _, false, false);
 		if (mapping.FirstArgumentType == "null" ? arguments[0].Trim() != "null" : mapping.FirstArgumentType == "Object" ? declaredType.Length == 0 && !known || declaredType is "int" or "Integer" || declaredType.Length == 0 && argumentType == "int" :
-			mapping.FirstArgumentType.Length > 0 && declaredType != mapping.FirstArgumentType && !(known && argumentType == _g2090._g2157(_g2090._g2153(mapping.FirstArgumentType))))
+			mapping.FirstArgumentType.Length > 0 && declaredType != mapping.FirstArgumentType && !(known && argumentType == ExpressionTypes.GetTypeName(ExpressionTypes.GetBasicType(mapping.FirstArgumentType))))
 			return false;
 		if (mapping.ResultUsed && !IsResultUsed(code, position, close))
 			return false;
@@ -281,7 +281,7 @@ internal sealed class MemberRule
 		}
 		string simpleType = javaType.Substring(javaType.LastIndexOf('.') + 1);
 		// a receiver that is no declared name (a literal, a call) is typed by the type inference, which spells its types in C#
-		if (receiverType.Length == 0 && _g2090.TryGetExpressionType(receiver, out string inferred, out _, out _, false, false) && inferred == _g2090._g2157(_g2090._g2153(simpleType)))
+		if (receiverType.Length == 0 && ExpressionTypes.TryGetExpressionType(receiver, out string inferred, out _, out _, false, false) && inferred == ExpressionTypes.GetTypeName(ExpressionTypes.GetBasicType(simpleType)))
 			receiverType = simpleType;
 		if (receiverType.Length == 0 || receiverType != javaType && receiverType != simpleType && !javaType.EndsWith("." + receiverType, System.StringComparison.Ordinal))
 			return false;

@@ -1,10 +1,10 @@
-internal static partial class _g2090
+internal static partial class ExpressionTypes
 {
 	/// <summary>
 	/// Maps a kind to its type name in the target language. Kinds with no case here, None included,
 	/// give an empty string, so callers must allow for "".
 	/// </summary>
-	private static string _g2158(BasicType kind, CodeLanguage language)
+	private static string GetStyledTypeName(BasicType kind, CodeLanguage language)
 	{
 		switch (kind)
 		{
@@ -150,7 +150,7 @@ internal static partial class _g2090
 	/// matters: the three Double tests come first, so a literal with a '.' never reaches the
 	/// unsigned or Long tests. When no test matches, the result is Int.
 	/// </summary>
-	private static BasicType _g2159(string literal)
+	private static BasicType GetNumericLiteralKind(string literal)
 	{
 		if (_g1593._g1597(literal))
 			return BasicType.Double;
@@ -174,7 +174,7 @@ internal static partial class _g2090
 	/// Gives the core part of the expression, or "" when it can't be split. The other two outputs
 	/// are thrown away, so text after the core is ignored.
 	/// </summary>
-	public static string _g1919(string expression, bool option = false)
+	public static string GetExpressionTypeName(string expression, bool option = false)
 	{
 		if (TryGetExpressionType(expression, out string core, out _, out _, option, false))
 			return core;
@@ -185,39 +185,39 @@ internal static partial class _g2090
 	/// Unlike the method below, this one gives a kind only when nothing is left after the core.
 	/// Empty input returns None before the split is tried.
 	/// </summary>
-	public static BasicType _g2160(string expression)
+	public static BasicType GetTypeFromExpression(string expression)
 	{
 		if (expression.Length == 0)
 			return BasicType.None;
 
 		if (TryGetExpressionType(expression, out string c, out string _, out string next, false, false) && next.Length == 0)
-			return _g2153(c);
+			return GetBasicType(c);
 
 		return BasicType.None;
 	}
 
 	/// <summary>
-	/// This one doesn't check what is left after the core. When the split fails, _g2153 gets "".
+	/// This one doesn't check what is left after the core. When the split fails, GetBasicType gets "".
 	/// </summary>
-	public static BasicType Copyright_LorriVik_g2161(string expression)
+	public static BasicType GetExpressionKind(string expression)
 	{
-		return _g2153(_g1919(expression));
+		return GetBasicType(GetExpressionTypeName(expression));
 	}
 
 	/// <summary>
 	/// The checks run in order: boolean, then string, then numeric. The first one that matches
 	/// decides the kind.
 	/// </summary>
-	private static BasicType _g2162(string literal)
+	private static BasicType GetMemberExpressionKind(string literal)
 	{
 		if (literal.Length == 0)
 			return BasicType.None;
 
 		if (IsBooleanMethodCall(literal))
 			return BasicType.Boolean;
-		if (_g2137(literal))
+		if (IsStringMemberExpression(literal))
 			return BasicType.String;
-		if (_g2142(literal, out BasicType x))
+		if (TryGetMemberCallKind(literal, out BasicType x))
 			return x;
 
 		return BasicType.None;
@@ -227,7 +227,7 @@ internal static partial class _g2090
 	/// Works out a kind from the shape of the expression. The first check that matches wins, so
 	/// moving a block changes the result for text that more than one block accepts.
 	/// </summary>
-	private static BasicType _g2174(string expression, bool option)
+	private static BasicType GetKindFromShape(string expression, bool option)
 	{
 		if (IsBooleanExpression(expression, option))
 			return BasicType.Boolean;
@@ -236,21 +236,21 @@ internal static partial class _g2090
 		if (IsCharExpression(expression))
 			return BasicType.Char;
 		BasicType kind = BasicType.None;
-		if (_g2139(expression, option, ref kind, out BasicType _))
+		if (TryGetNumericExpressionKind(expression, option, ref kind, out BasicType _))
 			return kind;
 
-		// When the parser accepts the text but reports None, _g2159 picks the kind from the text
+		// When the parser accepts the text but reports None, GetNumericLiteralKind picks the kind from the text
 		// itself.
 		if (_g1593.Copyright_LorriVik_g1596(expression, out BasicType num1))
 		{
 			if (num1 != BasicType.None)
 				return num1;
-			return _g2159(expression);
+			return GetNumericLiteralKind(expression);
 		}
 
 		// IndexOf('.') > 0 means the text can't start with the dot. Any other ".Zero" text goes on
 		// to the later checks.
-		if (_g2147 && expression.IndexOf('.') > 0 && TextUtil.EndsWithOrdinal(expression, ".Zero"))
+		if (UsesDotNetFramework && expression.IndexOf('.') > 0 && TextUtil.EndsWithOrdinal(expression, ".Zero"))
 		{
 			if (expression == "IntPtr.Zero" || expression == "System.IntPtr.Zero")
 				return BasicType.IntPtr;
@@ -274,7 +274,7 @@ internal static partial class _g2090
 		{
 			if (expression.IndexOf('.') > -1)
 			{
-				foreach (string s in _g2163)
+				foreach (string s in DoubleNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".E" || expression == s + ".Pi")
@@ -282,80 +282,80 @@ internal static partial class _g2090
 						// Only the last character is checked here, not the position from FindClosing as
 						// in the Math blocks.
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
-							foreach (string method in _g2110)
+							foreach (string method in StaticSystemMathMethods)
 								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 									return BasicType.Double;
 					}
 
-				foreach (string s in _g2164)
+				foreach (string s in FloatNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".E" || expression == s + ".Pi")
 							return BasicType.Float;
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
-							foreach (string method in _g2110)
+							foreach (string method in StaticSystemMathMethods)
 								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 									return BasicType.Float;
 					}
 
-				foreach (string s in _g2165)
+				foreach (string s in DecimalNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + "."))
 					{
 						if (expression == s + ".One" || expression == s + ".Zero" || expression == s + ".MinusOne")
 							return BasicType.Decimal;
 						if (expression.IndexOf('(') > -1 && expression[^1] == ')')
-							foreach (string method in Copyright_LorriVik_g2111)
+							foreach (string method in FloatCompliantMethods)
 								if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 									return BasicType.Decimal;
 					}
 
-				// The signed integer families share method table _g2112. Byte and the unsigned
-				// families share _g2113.
-				foreach (string s in Copyright_LorriVik_g2166)
+				// The signed integer families share method table IntegerCompliantMethods. Byte and the unsigned
+				// families share UnsignedIntegerCompliantMethods.
+				foreach (string s in SByteNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
-						foreach (string method in _g2112)
+						foreach (string method in IntegerCompliantMethods)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return BasicType.SByte;
 
-				foreach (string s in _g2167)
+				foreach (string s in ShortNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
-						foreach (string method in _g2112)
+						foreach (string method in IntegerCompliantMethods)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return BasicType.Short;
 
-				foreach (string s in _g2168)
+				foreach (string s in IntNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
-						foreach (string method in _g2112)
+						foreach (string method in IntegerCompliantMethods)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return BasicType.Int;
 
-				foreach (string s in _g2169)
+				foreach (string s in LongNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
-						foreach (string method in _g2112)
+						foreach (string method in IntegerCompliantMethods)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return BasicType.Long;
 
-				foreach (string s in _g2170)
+				foreach (string s in ByteNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
-						foreach (string method in _g2113)
+						foreach (string method in UnsignedIntegerCompliantMethods)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return BasicType.Byte;
 
-				foreach (string s in Copyright_LorriVik_g2171)
+				foreach (string s in UShortNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
-						foreach (string method in _g2113)
+						foreach (string method in UnsignedIntegerCompliantMethods)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return BasicType.UnsignedShort;
 
-				foreach (string s in _g2172)
+				foreach (string s in UIntNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
-						foreach (string method in _g2113)
+						foreach (string method in UnsignedIntegerCompliantMethods)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return BasicType.UnsignedInt;
 
-				foreach (string s in _g2173)
+				foreach (string s in ULongNames)
 					if (TextUtil.StartsWithOrdinal(expression, s + ".") && expression.IndexOf('(') > -1 && expression[^1] == ')')
-						foreach (string method in _g2113)
+						foreach (string method in UnsignedIntegerCompliantMethods)
 							if (TextUtil.StartsWithOrdinal(expression, s + "." + method + "("))
 								return BasicType.UnsignedLong;
 			}
@@ -364,7 +364,7 @@ internal static partial class _g2090
 		// A Math call takes the kind of its first argument, worked out through the public method
 		// above. So "Math.<name>(a, b)" gets the kind of "a", and nested calls resolve one level
 		// at a time.
-		if (Copyright_LorriVik_g2091 && expression.IndexOf('.') > -1)
+		if (IsDotNetSource && expression.IndexOf('.') > -1)
 		{
 			if (TextUtil.StartsWithOrdinal(expression, "Math.") || TextUtil.StartsWithOrdinal(expression, "System.Math."))
 			{
@@ -372,7 +372,7 @@ internal static partial class _g2090
 					return BasicType.Double;
 
 				if (expression.IndexOf('(') > -1 && expression[^1] == ')')
-					foreach (string s in _g2108)
+					foreach (string s in StaticMethodsInMath)
 						if (TextUtil.StartsWithOrdinal(expression, "Math." + s + "(") || TextUtil.StartsWithOrdinal(expression, "System.Math." + s + "("))
 						{
 							int from = expression.IndexOf('(');
@@ -385,7 +385,7 @@ internal static partial class _g2090
 								if (s2.Length > 0)
 								{
 									var list = TextScanner.SplitTopLevel(s2, ',', false);
-									return Copyright_LorriVik_g2161(list[0]);
+									return GetExpressionKind(list[0]);
 								}
 							}
 						}
@@ -434,7 +434,7 @@ internal static partial class _g2090
 					if (Brackets.FindClosing(expression, from) == expression.Length - 1)
 						return BasicType.Double;
 				}
-				foreach (string s in _g2109)
+				foreach (string s in StaticMathMethods)
 					if (TextUtil.StartsWithOrdinal(expression, "Math." + s + "("))
 					{
 						int from = expression.IndexOf('(');
@@ -445,7 +445,7 @@ internal static partial class _g2090
 							if (s2.Length > 0)
 							{
 								var list = TextScanner.SplitTopLevel(s2, ',', false);
-								return Copyright_LorriVik_g2161(list[0]);
+								return GetExpressionKind(list[0]);
 							}
 						}
 					}
@@ -457,17 +457,17 @@ internal static partial class _g2090
 	}
 
 	/// <summary>
-	/// Empties the tables. _g2117 and _g2118 are cleared only when AppCore.SourceIsCSharp or AppCore.SourceIsVB
+	/// Empties the tables. TypeCategoryMap3 and TypeCategoryMap4 are cleared only when AppCore.SourceIsCSharp or AppCore.SourceIsVB
 	/// is set; otherwise they keep their contents.
 	/// </summary>
-	public static void _g297()
+	public static void ClearTypeCaches()
 	{
-		_g2115.Clear();
-		Copyright_LorriVik_g2116.Clear();
+		RightHandSideTypeCache.Clear();
+		LeftHandSideTypeCache.Clear();
 		if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
 		{
-			_g2117.Clear();
-			_g2118.Clear();
+			TypeCategoryMap3.Clear();
+			TypeCategoryMap4.Clear();
 		}
 	}
 }

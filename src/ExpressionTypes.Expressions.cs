@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-internal static partial class _g2090
+internal static partial class ExpressionTypes
 {
     //////////////////////////////////////////////////
     //Expression Type Guessing Methods
@@ -62,12 +62,12 @@ internal static partial class _g2090
         BasicType expType;
         // The first cache keys on the expression and holds only a type kind. A None entry does not
         // end the search; it only skips the costly string method return check further down.
-        if (_g2114.TryGetValue(originalExpression, out expType))
+        if (ExpressionKindCache.TryGetValue(originalExpression, out expType))
         {
             //None means the expression has already been checked and its type could not be determined
             if (expType != BasicType.None)
             {
-                typeName = _g2158(expType, storedTypes);
+                typeName = GetStyledTypeName(expType, storedTypes);
                 return true;
             }
             else
@@ -85,11 +85,11 @@ internal static partial class _g2090
         Dictionary<string, Copyright_LorriVik_g621> expressionCache;
         if (isLeftHandSide)
         {
-            expressionCache = Copyright_LorriVik_g2116;
+            expressionCache = LeftHandSideTypeCache;
         }
         else
         {
-            expressionCache = _g2115;
+            expressionCache = RightHandSideTypeCache;
         }
         Copyright_LorriVik_g621 expInfo;
         if (expressionCache.TryGetValue(originalExpression, out expInfo))
@@ -147,12 +147,12 @@ internal static partial class _g2090
                 string rhsOperand = expression.Substring(0, index).TrimEnd();
                 if (rhsOperand == "!") //bool cast
                 {
-                    typeName = _g2158(BasicType.Boolean, storedTypes);
+                    typeName = GetStyledTypeName(BasicType.Boolean, storedTypes);
                     return true;
                 }
                 if (rhsOperand == "~") //int cast
                 {
-                    typeName = _g2158(BasicType.Int, storedTypes);
+                    typeName = GetStyledTypeName(BasicType.Int, storedTypes);
                     return true;
                 }
             }
@@ -290,7 +290,7 @@ internal static partial class _g2090
 
         // Known expressions are tried before the more general checks so that their exact types win
         // over heuristic guesses.
-        bool isKnownExpression = _g2187(expression, out typeName, out typeArguments, out arraySuffix);
+        bool isKnownExpression = TryGetCastType(expression, out typeName, out typeArguments, out arraySuffix);
 
         //a negated char yields an int
 
@@ -301,9 +301,9 @@ internal static partial class _g2090
             // mode.
             if (!AppCore.TargetIsVB && typeArguments.Length == 0 && arraySuffix.Length == 0)
             {
-                if (isNegatedNumericalConstant && _g2145(typeName)) //char
+                if (isNegatedNumericalConstant && IsNarrowIntegerType(typeName)) //char
                 {
-                    typeName = _g2158(BasicType.Int, storedTypes);
+                    typeName = GetStyledTypeName(BasicType.Int, storedTypes);
                 }
             }
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
@@ -330,7 +330,7 @@ internal static partial class _g2090
             if (funcName.Length > 0 && expression.Length > funcName.Length && TextScanner.CharAhead(expression, funcName.Length) == '(')
             {
                 int openParenIndex = expression.IndexOf('(', funcName.Length);
-                if (Brackets.FindClosing(expression, openParenIndex) == expression.Length - 1 && _g2152(funcName))
+                if (Brackets.FindClosing(expression, openParenIndex) == expression.Length - 1 && IsPrimitiveValueType(funcName))
                 {
                     typeName = funcName;
                     expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
@@ -341,14 +341,14 @@ internal static partial class _g2090
 
         // Array initializers are checked before method calls because their leading '{' is not
         // handled by the later string and member checks.
-        if (_g2177(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
+        if (TryGetArrayInitializerType(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
         {
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
             return true;
         }
         if (AppCore.EitherSideIsVB && expression.IndexOf('(') > -1)
         {
-            if (_g2178(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
+            if (TryGetVBConditionalType(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
             {
                 expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
                 return true;
@@ -356,7 +356,7 @@ internal static partial class _g2090
         }
 
         //GetType()
-        if (Copyright_LorriVik_g2176(expression, out typeName))
+        if (TryGetTypeQueryType(expression, out typeName))
         {
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
             return true;
@@ -402,31 +402,31 @@ internal static partial class _g2090
         {
             // Each result, including None, is stored in the first cache, so a later call skips
             // this check once it has failed.
-            strMethodRetType = _g2174(expression, isFromExpr);
+            strMethodRetType = GetKindFromShape(expression, isFromExpr);
 
             if (strMethodRetType != BasicType.None)
             {
                 if (AppCore.TargetIsVB)
                 {
-                    typeName = _g2158(strMethodRetType, storedTypes);
+                    typeName = GetStyledTypeName(strMethodRetType, storedTypes);
                 }
-                else if (isNegatedNumericalConstant && _g2145(strMethodRetType))
+                else if (isNegatedNumericalConstant && IsNarrowIntegerType(strMethodRetType))
                 {
-                    typeName = _g2158(BasicType.Int, storedTypes);
+                    typeName = GetStyledTypeName(BasicType.Int, storedTypes);
                 }
                 else
                 {
-                    typeName = _g2158(strMethodRetType, storedTypes);
+                    typeName = GetStyledTypeName(strMethodRetType, storedTypes);
                 }
 
                 // TryAdd is used because a recursive guess on the same text may already have added
                 // an entry.
-                _g2114.TryAdd(originalExpression, strMethodRetType);
+                ExpressionKindCache.TryAdd(originalExpression, strMethodRetType);
                 return true;
             }
             else
             {
-                _g2114.TryAdd(originalExpression, BasicType.None);
+                ExpressionKindCache.TryAdd(originalExpression, BasicType.None);
             }
         }
 
@@ -437,14 +437,14 @@ internal static partial class _g2090
             // characters that the ternary parser would misread.
             if (AppCore.SourceIsCSharp || AppCore.SourceIsVB)
             {
-                if (_g2180(expression, out typeName, out typeArguments, out arraySuffix))
+                if (TryGetNullCoalescingType(expression, out typeName, out typeArguments, out arraySuffix))
                 {
                     expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
                     return true;
                 }
             }
             bool isFailedConditional;
-            if (_g2179(expression, out typeName, out typeArguments, out arraySuffix, out isFailedConditional))
+            if (TryGetConditionalType(expression, out typeName, out typeArguments, out arraySuffix, out isFailedConditional))
             {
                 expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
                 return true;
@@ -478,7 +478,7 @@ internal static partial class _g2090
         // LINQ-style conversions need a member access, so text with no dot skips the check.
         if (expression.IndexOf('.') > -1 && !AppCore.CppToJava)
         {
-            if (_g2175(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
+            if (TryGetConversionCallType(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
             {
                 expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
                 return true;
@@ -493,9 +493,9 @@ internal static partial class _g2090
             //chars need to be guessed as ints when negated
             if (!AppCore.TargetIsVB && typeArguments.Length == 0 && arraySuffix.Length == 0)
             {
-                if (isNegatedNumericalConstant && _g2145(typeName)) //char
+                if (isNegatedNumericalConstant && IsNarrowIntegerType(typeName)) //char
                 {
-                    typeName = _g2158(BasicType.Int, storedTypes);
+                    typeName = GetStyledTypeName(BasicType.Int, storedTypes);
                 }
             }
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
@@ -511,26 +511,26 @@ internal static partial class _g2090
         //now if the operand is a single numerical literal whose type has to be determined through the context of its usage
         if (isAssignmtExpr && ((AppCore.SourceIsVB & isNegatedNumericalConstant) || (!AppCore.SourceIsVB && (isPostfixExpression | isNegatedNumericalConstant))))
         {
-            typeName = _g2158(BasicType.Int, storedTypes);
+            typeName = GetStyledTypeName(BasicType.Int, storedTypes);
             expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
             return true;
         }
 
         //last attempt, a negated char yields an int
-        BasicType type = _g2162(expression);
+        BasicType type = GetMemberExpressionKind(expression);
         if (type != BasicType.None)
         {
             if (AppCore.TargetIsVB)
             {
-                typeName = _g2158(type, storedTypes);
+                typeName = GetStyledTypeName(type, storedTypes);
             }
-            else if (isNegatedNumericalConstant && _g2145(type))
+            else if (isNegatedNumericalConstant && IsNarrowIntegerType(type))
             {
-                typeName = _g2158(BasicType.Int, storedTypes);
+                typeName = GetStyledTypeName(BasicType.Int, storedTypes);
             }
             else
             {
-                typeName = _g2158(type, storedTypes);
+                typeName = GetStyledTypeName(type, storedTypes);
             }
             return true;
         }
@@ -544,7 +544,7 @@ internal static partial class _g2090
     /// Guesses the type of LINQ or string conversion calls from the last member name only, so
     /// element types are unknown and default to object.
     /// </summary>
-    private static bool _g2175(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
+    private static bool TryGetConversionCallType(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
                               out string arraySuffix)
     {
         typeName = "";
@@ -624,7 +624,7 @@ internal static partial class _g2090
                         }
                         if (TextUtil.EndsWithOrdinal(lhsOperand, ".ToArray"))
                         {
-                            typeName = _g2158(BasicType.Object, storedTypes);
+                            typeName = GetStyledTypeName(BasicType.Object, storedTypes);
                             if (AppCore.TargetIsVB)
                             {
                                 arraySuffix = "()";
@@ -672,7 +672,7 @@ internal static partial class _g2090
                 }
                 if (TextUtil.EndsWithOrdinal(expression, ".ToArray"))
                 {
-                    typeName = _g2158(BasicType.Object, storedTypes);
+                    typeName = GetStyledTypeName(BasicType.Object, storedTypes);
                     arraySuffix = "[]";
                     return true;
                 }
@@ -686,7 +686,7 @@ internal static partial class _g2090
     /// Detects reflection type queries (GetType, typeof, .class, typeid) for each target language.
     /// Each returns a fixed type name, with no type arguments.
     /// </summary>
-    private static bool Copyright_LorriVik_g2176(string expression, out string typeName)
+    private static bool TryGetTypeQueryType(string expression, out string typeName)
     {
         typeName = "";
 
@@ -773,7 +773,7 @@ internal static partial class _g2090
     /// braces for the rank. For example, "{{1,2},{3,4}}" has two leading braces, so the rank is 2
     /// and the suffix is "[,]".
     /// </summary>
-    private static bool _g2177(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
+    private static bool TryGetArrayInitializerType(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
                               out string arraySuffix)
     {
         typeName = "";
@@ -869,7 +869,7 @@ internal static partial class _g2090
                     }
                     else
                     {
-                        typeName = _g2158(BasicType.Object, storedTypes);
+                        typeName = GetStyledTypeName(BasicType.Object, storedTypes);
                     }
 
                     if (!isJaggedArray)
@@ -898,7 +898,7 @@ internal static partial class _g2090
     /// Types VB If(...) and IIf(...) calls. With two arguments the second argument's type is used.
     /// With three, the types of the two branches are joined.
     /// </summary>
-    private static bool _g2178(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
+    private static bool TryGetVBConditionalType(string expression, CodeLanguage storedTypes, out string typeName, out string typeArguments,
                               out string arraySuffix)
     {
         typeName = "";
@@ -967,12 +967,12 @@ internal static partial class _g2090
                                            out string arg2ArraySuffix);
 
                         BasicType
-                            iifArg2Type = _g2153(strArg2);
+                            iifArg2Type = GetBasicType(strArg2);
                         // If either branch is Object the result is Object, because no narrower
                         // common type exists.
                         if (iifArg2Type == BasicType.Object)
                         {
-                            typeName = _g2158(BasicType.Object, storedTypes);
+                            typeName = GetStyledTypeName(BasicType.Object, storedTypes);
                             arraySuffix = arg2ArraySuffix;
                             return true;
                         }
@@ -987,10 +987,10 @@ internal static partial class _g2090
                                            out string arg3ArraySuffix);
 
                         BasicType
-                            iifArg3Type = _g2153(strArg3);
+                            iifArg3Type = GetBasicType(strArg3);
                         if (iifArg3Type == BasicType.Object)
                         {
-                            typeName = _g2158(BasicType.Object, storedTypes);
+                            typeName = GetStyledTypeName(BasicType.Object, storedTypes);
                             arraySuffix = arg3ArraySuffix;
                             return true;
                         }
@@ -1000,20 +1000,20 @@ internal static partial class _g2090
                            iifArg3Type != BasicType.None &&
                            arg2ArraySuffix == arg3ArraySuffix)
                         {
-                            bool arg2IsNumeric = _g2144(iifArg2Type);
-                            bool arg3IsNumeric = _g2144(iifArg3Type);
+                            bool arg2IsNumeric = IsIntegralType(iifArg2Type);
+                            bool arg3IsNumeric = IsIntegralType(iifArg3Type);
 
                             if ((arg2IsNumeric && iifArg3Type == BasicType.Double) ||
                                (arg3IsNumeric && iifArg2Type == BasicType.Double))
                             {
-                                typeName = _g2158(BasicType.Double, storedTypes);
+                                typeName = GetStyledTypeName(BasicType.Double, storedTypes);
                                 arraySuffix = arg2ArraySuffix;
                                 return true;
                             }
                             if ((arg2IsNumeric && iifArg3Type == BasicType.Float) ||
                                (arg3IsNumeric && iifArg2Type == BasicType.Float))
                             {
-                                typeName = _g2158(BasicType.Float, storedTypes);
+                                typeName = GetStyledTypeName(BasicType.Float, storedTypes);
                                 arraySuffix = arg2ArraySuffix;
                                 return true;
                             }
@@ -1021,8 +1021,8 @@ internal static partial class _g2090
                             //both numeric, take the wider of the two
                             {
                                 BasicType bestType =
-                                    Copyright_LorriVik_g2141(iifArg2Type, iifArg3Type);
-                                typeName = _g2158(bestType, storedTypes);
+                                    WiderIntegerKind(iifArg2Type, iifArg3Type);
+                                typeName = GetStyledTypeName(bestType, storedTypes);
                                 arraySuffix = arg2ArraySuffix;
                                 return true;
                             }
@@ -1031,7 +1031,7 @@ internal static partial class _g2090
                             // arguments.
                             if (iifArg2Type != iifArg3Type)
                             {
-                                typeName = _g2158(BasicType.Object, storedTypes);
+                                typeName = GetStyledTypeName(BasicType.Object, storedTypes);
                                 arraySuffix = arg2ArraySuffix;
                                 return true;
                             }
@@ -1055,7 +1055,7 @@ internal static partial class _g2090
 
                         // Neither branch could be typed, but a conditional still has a value, so
                         // Object is returned as the fallback.
-                        typeName = _g2158(BasicType.Object, storedTypes);
+                        typeName = GetStyledTypeName(BasicType.Object, storedTypes);
                         return true;
                     }
                 }
@@ -1069,7 +1069,7 @@ internal static partial class _g2090
     /// Types a top-level ternary from its branches. isFailedConditional is set only when both
     /// branches were parsed but neither could be typed.
     /// </summary>
-    private static bool _g2179(string expression, out string typeName, out string typeArguments,
+    private static bool TryGetConditionalType(string expression, out string typeName, out string typeArguments,
                               out string arraySuffix, out bool isFailedConditional)
     {
         typeName = "";
@@ -1134,11 +1134,11 @@ internal static partial class _g2090
                            trueStr,
                            out string trueTypeName,
                            out string trueTypeArguments, out string trueArraySuffix);
-                if (_g2153(trueTypeName) == BasicType.Object)
+                if (GetBasicType(trueTypeName) == BasicType.Object)
                 {
                     // The common stored type table is used here no matter which side the caller is
                     // guessing for.
-                    typeName = _g2158(BasicType.Object, AppCore.TargetCodeLanguage);
+                    typeName = GetStyledTypeName(BasicType.Object, AppCore.TargetCodeLanguage);
                     arraySuffix = trueArraySuffix;
                     return true;
                 }
@@ -1162,9 +1162,9 @@ internal static partial class _g2090
                            falseStr,
                            out string falseTypeName,
                            out string falseTypeArguments, out string falseArraySuffix);
-                if (_g2153(falseTypeName) == BasicType.Object)
+                if (GetBasicType(falseTypeName) == BasicType.Object)
                 {
-                    typeName = _g2158(BasicType.Object, AppCore.TargetCodeLanguage);
+                    typeName = GetStyledTypeName(BasicType.Object, AppCore.TargetCodeLanguage);
                     arraySuffix = falseArraySuffix;
                     return true;
                 }
@@ -1193,7 +1193,7 @@ internal static partial class _g2090
         return false;
     }
 
-    private static bool _g2180(string expression, out string typeName, out string typeArguments,
+    private static bool TryGetNullCoalescingType(string expression, out string typeName, out string typeArguments,
                               out string arraySuffix)
     {
         //null coalescing operator

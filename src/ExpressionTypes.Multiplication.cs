@@ -1,5 +1,5 @@
 using System;
-internal static partial class _g2090
+internal static partial class ExpressionTypes
 {
     // Determines if the current index is for a Pointer in C++ that's likely the joining of multiplication with a variable.
     // For example:  a * b = c
@@ -315,7 +315,7 @@ internal static partial class _g2090
                 // the listed keywords; "In" and "in" count only when no member access follows.
                 if (Keywords.IsSourceKeyword(wordBefore))
                 {
-                    if (Copyright_LorriVik_g2151(wordBefore))
+                    if (IsPrimitiveTypeName(wordBefore))
                         return true;
                     if (AppCore.SourceIsVB && c != '.' && wordBefore == "In")
                         return true;
@@ -329,7 +329,7 @@ internal static partial class _g2090
                 }
                 if (Keywords.IsTargetKeyword(wordBefore))
                 {
-                    if (Copyright_LorriVik_g2151(wordBefore))
+                    if (IsPrimitiveTypeName(wordBefore))
                         return true;
                     if (AppCore.TargetIsVB && c != '.' && wordBefore == "In")
                         return true;

@@ -1,13 +1,13 @@
 using System;
 
-static partial class _g2090
+static partial class ExpressionTypes
 {
     /// <summary>
     /// Returns true when the expression looks like a member access, a parameterless method call or
     /// a format call listed in the configured tables. A name with no dot is never a match, nor is
     /// the empty string.
     /// </summary>
-    public static bool _g2137(string expression)
+    public static bool IsStringMemberExpression(string expression)
     {
         int openParenIndex;
         if (expression.Length == 0)
@@ -32,7 +32,7 @@ static partial class _g2090
         {
             if (TextUtil.EndsWithOrdinal(expression, "()"))
             {
-                foreach (string methodName in _g2103)
+                foreach (string methodName in StringMethods)
                 {
                     if (AppCore.SourceIsVB)
                     {
@@ -62,7 +62,7 @@ static partial class _g2090
                     return true;
                 else
                 {
-                    foreach (string formatName in _g2104)
+                    foreach (string formatName in StringFunctions)
                     {
                         if (AppCore.SourceIsVB)
                         {
@@ -77,7 +77,7 @@ static partial class _g2090
         }
         else
         {
-            foreach (string property in _g2102)
+            foreach (string property in StringProperties)
             {
                 if (AppCore.SourceIsVB && TextScanner.EndsWithTokenAt(expression, expression.Length - 1, "." + property, false, false) || !AppCore.SourceIsVB && TextUtil.EndsWithOrdinal(expression, "." + property))
                 {
@@ -89,7 +89,7 @@ static partial class _g2090
                         return true;
                 }
             }
-            if (Copyright_LorriVik_g2091)
+            if (IsDotNetSource)
             {
                 if (expression == "Environment.NewLine" || expression == "System.Environment.NewLine")
                     return true;
@@ -98,11 +98,11 @@ static partial class _g2090
         return false;
     }
     /// <summary>
-    /// True only when the parsed text is a type name with nothing left over. Under the g2091
-    /// setting a suffix may be part of the type. Otherwise the name has to pass the integral test
+    /// True only when the parsed text is a type name with nothing left over. When IsDotNetSource is
+    /// set, a suffix may be part of the type. Otherwise the name has to pass the integral test
     /// and carry no suffix.
     /// </summary>
-    public static bool _g2138(string expression)
+    public static bool HasIntegralType(string expression)
     {
         string typeName;
         string typeSuffix;
@@ -110,12 +110,12 @@ static partial class _g2090
         bool parsed = TryGetExpressionType(expression, out typeName, out typeSuffix, out remainder, false, false);
         if (parsed)
         {
-            if (Copyright_LorriVik_g2091)
+            if (IsDotNetSource)
             {
                 if (IsPrimitiveOrNullablePrimitive(typeName, typeSuffix) && remainder.Length == 0)
                     return true;
             }
-            else if (_g2144(typeName) && typeSuffix.Length == 0 && remainder.Length == 0)
+            else if (IsIntegralType(typeName) && typeSuffix.Length == 0 && remainder.Length == 0)
                 return true;
         }
         return false;
@@ -125,7 +125,7 @@ static partial class _g2090
     /// resultType is filled only while it is still None, so the first finding across repeated calls
     /// is the one kept.
     /// </summary>
-    private static bool _g2139(string expression, bool skipShifts, ref BasicType resultType, out BasicType foundType)
+    private static bool TryGetNumericExpressionKind(string expression, bool skipShifts, ref BasicType resultType, out BasicType foundType)
     {
         foundType = BasicType.None;
         int shiftRightIndex;
@@ -191,7 +191,7 @@ static partial class _g2090
     /// moves up. A candidate that ranks below the current value, or a non-integer candidate, leaves
     /// current unchanged. None is replaced by the candidate whatever it is.
     /// </summary>
-    private static void _g2140(BasicType candidate, ref BasicType current)
+    private static void WidenType(BasicType candidate, ref BasicType current)
     {
         if (current == BasicType.None)
             current = candidate;
@@ -241,7 +241,7 @@ static partial class _g2090
     /// UnsignedShort, Short, Byte, SByte. For example, Int with UnsignedShort gives Int, and Short
     /// with Long gives Long.
     /// </summary>
-    public static BasicType Copyright_LorriVik_g2141(BasicType first, BasicType second)
+    public static BasicType WiderIntegerKind(BasicType first, BasicType second)
     {
         if (first == BasicType.UnsignedLong || second == BasicType.UnsignedLong)
             return BasicType.UnsignedLong;
@@ -268,7 +268,7 @@ static partial class _g2090
     /// logical operator in the callee makes the result None, so a boolean expression ending in a
     /// call is not typed as that call.
     /// </summary>
-    private static bool _g2142(string expression, out BasicType type)
+    private static bool TryGetMemberCallKind(string expression, out BasicType type)
     {
         type = BasicType.None;
         if (expression.Length == 0)
@@ -285,7 +285,7 @@ static partial class _g2090
             string callee = expression.Substring(0, openParenIndex);
             if (callee.IndexOf('<') == -1 && callee.IndexOf('>') == -1 && callee.IndexOf('=') == -1 && TextScanner.IndexOfCode(callee, "&&", 0, true) == -1 && TextScanner.IndexOfCode(callee, "||", 0, true) == -1 && (!AppCore.SourceIsVB || TextScanner.IndexOfWord(callee, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(callee, "OrElse", 0, true) == -1))
             {
-                foreach (_g2090.SuffixMatcher rule in Copyright_LorriVik_g2101)
+                foreach (ExpressionTypes.SuffixMatcher rule in MappedMembers)
                 {
                     if (rule.TryMatch(callee, out type))
                         return true;
@@ -296,7 +296,7 @@ static partial class _g2090
         {
             if (!AppCore.SourceIsVB || TextScanner.IndexOfWord(expression, "AndAlso", 0, true) == -1 && TextScanner.IndexOfWord(expression, "OrElse", 0, true) == -1)
             {
-                foreach (string member in _g2100)
+                foreach (string member in IntMembers)
                 {
                     if (TextUtil.EndsWithOrdinal(expression, "." + member))
                     {
@@ -317,10 +317,10 @@ static partial class _g2090
     /// <summary>
     /// Also true for any trailing .Value or -&gt;Value, whatever the owner is.
     /// </summary>
-    public static bool _g2143(string expression)
+    public static bool IsMemberWithKnownKind(string expression)
     {
         BasicType type;
-        if (_g2142(expression, out type))
+        if (TryGetMemberCallKind(expression, out type))
             return true;
         if (TextUtil.EndsWithOrdinal(expression, ".Value"))
             return true;
@@ -332,18 +332,18 @@ static partial class _g2090
     /// Generic, array and, under this flag, parenthesised type names are never integral. This guard
     /// returns before the name is looked up.
     /// </summary>
-    public static bool _g2144(string typeName)
+    public static bool IsIntegralType(string typeName)
     {
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return false;
         if (AppCore.SourceIsVB && TextUtil.EndsWithChar(typeName, ')'))
             return false;
-        return _g2144(_g2153(typeName));
+        return IsIntegralType(GetBasicType(typeName));
     }
-    public static bool _g2144(string typeName, out BasicType type)
+    public static bool IsIntegralType(string typeName, out BasicType type)
     {
-        BasicType found = _g2153(typeName);
-        if (_g2144(found))
+        BasicType found = GetBasicType(typeName);
+        if (IsIntegralType(found))
         {
             type = found;
             return true;
@@ -355,7 +355,7 @@ static partial class _g2090
     /// Byte, SByte and UnsignedShort do not count as integral here, though Short does. Char and
     /// Boolean do not count either.
     /// </summary>
-    public static bool _g2144(BasicType type)
+    public static bool IsIntegralType(BasicType type)
     {
         if (type == BasicType.Int || type == BasicType.UnsignedInt || type == BasicType.Long || type == BasicType.UnsignedLong || type == BasicType.Short || type == BasicType.IntPtr || type == BasicType.UIntPtr)
             return true;
@@ -364,22 +364,22 @@ static partial class _g2090
     /// <summary>
     /// Covers the four narrow integer kinds, both signed and unsigned.
     /// </summary>
-    private static bool _g2145(BasicType type)
+    private static bool IsNarrowIntegerType(BasicType type)
     {
         if (type == BasicType.Byte || type == BasicType.SByte || type == BasicType.Short || type == BasicType.UnsignedShort)
             return true;
         return false;
     }
-    private static bool _g2145(string typeName)
+    private static bool IsNarrowIntegerType(string typeName)
     {
-        return _g2145(_g2153(typeName));
+        return IsNarrowIntegerType(GetBasicType(typeName));
     }
     /// <summary>
     /// Maps a source type name to its framework name. A name that already starts with "System." is
     /// returned unchanged, after "::" has been turned into "." for this flag. A generic, array or
     /// unknown name gives "".
     /// </summary>
-    public static string Copyright_LorriVik_g2146(string typeName)
+    public static string GetFrameworkTypeName(string typeName)
     {
         if (typeName.Length == 0)
             return "";
@@ -391,7 +391,7 @@ static partial class _g2090
             return "";
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return "";
-        BasicType type = _g2153(typeName);
+        BasicType type = GetBasicType(typeName);
         switch (type)
         {
             case BasicType.String:
@@ -436,32 +436,32 @@ static partial class _g2090
     /// <summary>
     /// True only when none of the three listed language flags is set.
     /// </summary>
-    private static bool _g2147
+    private static bool UsesDotNetFramework
     {
         get { return !AppCore.SourceIsJava && !AppCore.CppToJava && !AppCore.CppToPython; }
     }
-    public static bool _g2148(string typeName)
+    public static bool IsIntegerCharOrBoolType(string typeName)
     {
-        return _g2148(_g2153(typeName));
+        return IsIntegerCharOrBoolType(GetBasicType(typeName));
     }
     /// <summary>
     /// Accepts every integer kind plus Boolean and Char. Float, Double and Decimal are not
     /// included.
     /// </summary>
-    public static bool _g2148(BasicType type)
+    public static bool IsIntegerCharOrBoolType(BasicType type)
     {
         if (type == BasicType.Boolean || type == BasicType.Int || type == BasicType.UnsignedInt || type == BasicType.Long || type == BasicType.UnsignedLong || type == BasicType.UnsignedShort || type == BasicType.Short || type == BasicType.IntPtr || type == BasicType.Byte || type == BasicType.UIntPtr || type == BasicType.SByte || type == BasicType.Char)
             return true;
         return false;
     }
-    public static bool _g2149(string typeName)
+    public static bool IsByteOrLongType(string typeName)
     {
-        BasicType type = _g2153(typeName);
+        BasicType type = GetBasicType(typeName);
         if (type == BasicType.Byte || type == BasicType.Long || type == BasicType.UnsignedLong)
             return true;
         return false;
     }
-    public static bool _g2149(BasicType type)
+    public static bool IsByteOrLongType(BasicType type)
     {
         if (type == BasicType.Byte || type == BasicType.Long || type == BasicType.UnsignedLong)
             return true;
@@ -470,7 +470,7 @@ static partial class _g2090
     /// <summary>
     /// Only Byte, UnsignedShort and SByte are accepted. Short is not.
     /// </summary>
-    public static bool _g2150(BasicType type)
+    public static bool IsByteOrUnsignedShortType(BasicType type)
     {
         if (type == BasicType.Byte || type == BasicType.UnsignedShort || type == BasicType.SByte)
             return true;
@@ -480,25 +480,25 @@ static partial class _g2090
     /// True for any name that the lookup maps to a primitive type. Generic, array and, under this
     /// flag, parenthesised names are excluded.
     /// </summary>
-    public static bool Copyright_LorriVik_g2151(string typeName)
+    public static bool IsPrimitiveTypeName(string typeName)
     {
         if (TextUtil.EndsWithChar(typeName, '>') || TextUtil.EndsWithChar(typeName, ']'))
             return false;
         if (AppCore.SourceIsVB && TextUtil.EndsWithChar(typeName, ')'))
             return false;
-        return _g2153(typeName) != BasicType.None;
+        return GetBasicType(typeName) != BasicType.None;
     }
-    public static bool _g2152(string typeName)
+    public static bool IsPrimitiveValueType(string typeName)
     {
-        return _g2152(_g2153(typeName));
+        return IsPrimitiveValueType(GetBasicType(typeName));
     }
     /// <summary>
     /// Any integral type, or a floating, decimal, character, boolean, pointer-sized or date type,
     /// counts as numeric here.
     /// </summary>
-    public static bool _g2152(BasicType type)
+    public static bool IsPrimitiveValueType(BasicType type)
     {
-        if (_g2144(type))
+        if (IsIntegralType(type))
             return true;
         switch (type)
         {
@@ -519,7 +519,7 @@ static partial class _g2090
     /// and has the name. Empty, generic, array and, under this flag, parenthesised names give None.
     /// "::" is turned into "." before the lookup.
     /// </summary>
-    public static BasicType _g2153(string typeName)
+    public static BasicType GetBasicType(string typeName)
     {
         if (typeName.Length == 0)
             return BasicType.None;
@@ -530,21 +530,21 @@ static partial class _g2090
         if (AppCore.TargetIsCpp)
             typeName = typeName.Replace("::", ".");
         BasicType type;
-        if (AppCore.SourceIsVB && _g2098.TryGetValue(typeName, out type))
+        if (AppCore.SourceIsVB && VBTypesMap.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.TargetIsVB && _g2099.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsVB && VBTargetTypesMap.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.TargetIsPython && _g2093.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsPython && PythonTypesMap.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.TargetIsCpp && _g2092.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsCpp && CppTypesMap.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.SourceIsJava && Copyright_LorriVik_g2096.TryGetValue(typeName, out type))
+        else if (AppCore.SourceIsJava && JavaTypesMap.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.TargetIsJava && _g2097.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsJava && JavaTargetTypesMap.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.SourceIsCSharp && _g2094.TryGetValue(typeName, out type))
+        else if (AppCore.SourceIsCSharp && CSharpTypesMap.TryGetValue(typeName, out type))
             return type;
-        else if (AppCore.TargetIsCSharp && _g2095.TryGetValue(typeName, out type))
+        else if (AppCore.TargetIsCSharp && CSharpTargetTypesMap.TryGetValue(typeName, out type))
             return type;
         return BasicType.None;
     }
@@ -552,14 +552,14 @@ static partial class _g2090
     /// Unlike the lookup above, this uses one table whatever the language, and it does not reject
     /// generic or array names.
     /// </summary>
-    public static BasicType _g2154(string typeName)
+    public static BasicType GetBasicTypeOfFrameworkName(string typeName)
     {
         if (typeName.Length == 0)
             return BasicType.None;
         if (AppCore.TargetIsCpp)
             typeName = typeName.Replace("::", ".");
         BasicType type;
-        if (_g2119.TryGetValue(typeName, out type))
+        if (FullTypeNamesMap.TryGetValue(typeName, out type))
             return type;
         return BasicType.None;
     }
@@ -567,7 +567,7 @@ static partial class _g2090
     /// True when the name is a primitive keyword or alias for the active language. Only the first
     /// matching flag branch is checked, so the order of the flags sets which language wins.
     /// </summary>
-    public static bool _g2155(string typeName)
+    public static bool IsPrimitiveKeyword(string typeName)
     {
         if (AppCore.TargetIsJava)
         {
@@ -854,13 +854,13 @@ static partial class _g2090
     /// <summary>
     /// Formats the type with the AppCore setting SourceCodeLanguage. The other variant below uses TargetCodeLanguage.
     /// </summary>
-    public static string Copyright_LorriVik_g2156(BasicType type)
+    public static string GetNetType(BasicType type)
     {
-        return _g2158(type, AppCore.SourceCodeLanguage);
+        return GetStyledTypeName(type, AppCore.SourceCodeLanguage);
     }
 
-    public static string _g2157(BasicType type)
+    public static string GetTypeName(BasicType type)
     {
-        return _g2158(type, AppCore.TargetCodeLanguage);
+        return GetStyledTypeName(type, AppCore.TargetCodeLanguage);
     }
 }
