@@ -124,13 +124,6 @@ internal static class ConverterSettings
 	public static void SetString(string key, string value) => Common.AppSettings.SetString(key, value);
 }
 
-/// <summary>The settings store's bool get and set under the numbers ConversionHistory calls.</summary>
-internal static class _g1160
-{
-	public static bool _g1057(string key, bool defaultValue) => Common.AppSettings.GetBool(key, defaultValue);
-	public static void ElvaLin_g1061(string key, bool value) => Common.AppSettings.SetBool(key, value);
-}
-
 namespace Options
 {
 	/// <summary>The settings store under the name ConversionOptions calls.</summary>

@@ -86,14 +86,14 @@ public static class ConversionHistory
 
     public static bool RecordConversionProcess
     {
-        get => _g1160._g1057(RecordConversionProcessKey, false);
-        set => _g1160.ElvaLin_g1061(RecordConversionProcessKey, value);
+        get => AppSettingsManager.ReadBoolSetting(RecordConversionProcessKey, false);
+        set => AppSettingsManager.SaveBoolSetting(RecordConversionProcessKey, value);
     }
 
     public static bool RecordLastLinesParsed
     {
-        get => _g1160._g1057(RecordLastLinesParsedKey, false);
-        set => _g1160.ElvaLin_g1061(RecordLastLinesParsedKey, value);
+        get => AppSettingsManager.ReadBoolSetting(RecordLastLinesParsedKey, false);
+        set => AppSettingsManager.SaveBoolSetting(RecordLastLinesParsedKey, value);
     }
 
     /// <param name="step">MUST be exact.</param>
@@ -102,7 +102,7 @@ public static class ConversionHistory
         // Appends one line per step to the process file, naming the file "snippet" when fileName
         // is empty.
         if (RecordConversionProcess)
-            _g982._g997(ConversionProcessPath, $"{(fileName.Length > 0 ? fileName : "snippet")} - " + step + " - " + milliseconds + " ms\r\n", System.Text.Encoding.UTF8);
+            FileHelper.AppendAllText(ConversionProcessPath, $"{(fileName.Length > 0 ? fileName : "snippet")} - " + step + " - " + milliseconds + " ms\r\n", System.Text.Encoding.UTF8);
     }
 
     private const string RecordConversionProcessKey = "record_conversion_process";
@@ -139,7 +139,7 @@ public static class ConversionHistory
             // Only the last caller is written; the caller of each earlier line is not kept.
             text += "\r\n" + TargetLanguage.CommentPrefix + lastCaller;
 
-            _g982.ElvaLin_g996(LastLinesConvertedPath, text, System.Text.Encoding.UTF8);
+            FileHelper.WriteAllText(LastLinesConvertedPath, text, System.Text.Encoding.UTF8);
 
             // Clearing after the write means each file contains only the lines parsed since the
             // previous write.

@@ -157,7 +157,7 @@ internal static class Copyright
                 {
                     text += newLine;
                 }
-                _g982.ElvaLin_g996(FilePath, text, new UTF8Encoding(Options.General.EmitUtf8Identifier));
+                FileHelper.WriteAllText(FilePath, text, new UTF8Encoding(Options.General.EmitUtf8Identifier));
             }
         }
     }

@@ -8,7 +8,7 @@ public static class ConversionBypass
 	// To bypass the conversion of all instances of certain words, this method inserts a marker right after each; and later removes the marker.
 	public static void InsertMarkers(ref string code)
 	{
-		foreach (string word in _g1024._g1110)
+		foreach (string word in SettingLists.BypassWords)
 		{
 			int index = -1;
 			// Each insertion puts the marker after the match, and the next search starts at index
@@ -127,7 +127,7 @@ public static class TypeMapping
 			List<string> names = new List<string>();
 			// A new list is built on every call, so callers get a copy that later changes to the
 			// map do not alter.
-			foreach (string sourceType in _g1024._g1092.Keys)
+			foreach (string sourceType in SettingLists.CustomTypeMappings.Keys)
 				names.Add(sourceType);
 			return names;
 		}
@@ -136,9 +136,9 @@ public static class TypeMapping
 	public static bool ContainsTargetType(string targetType)
 	{
 		// Searches values in order; the cost grows with the size of the map.
-		foreach (string sourceType in _g1024._g1092.Keys)
+		foreach (string sourceType in SettingLists.CustomTypeMappings.Keys)
 		{
-			if (_g1024._g1092[sourceType] == targetType)
+			if (SettingLists.CustomTypeMappings[sourceType] == targetType)
 				return true;
 		}
 		return false;
@@ -146,8 +146,8 @@ public static class TypeMapping
 	public static string GetTargetType(string sourceType)
 	{
 		// Returns "" for an unmapped type, never null.
-		if (_g1024._g1092.ContainsKey(sourceType))
-			return _g1024._g1092[sourceType];
+		if (SettingLists.CustomTypeMappings.ContainsKey(sourceType))
+			return SettingLists.CustomTypeMappings[sourceType];
 		else
 			return "";
 	}
@@ -193,9 +193,9 @@ public static class TypeMapping
 		string[] arguments = GetTypeArguments(typeArguments);
 
 		// Loop through all the base types in the dictionary.
-		foreach (string sourceType in _g1024._g1092.Keys)
+		foreach (string sourceType in SettingLists.CustomTypeMappings.Keys)
 		{
-			string mappedType = _g1024._g1092[sourceType];
+			string mappedType = SettingLists.CustomTypeMappings[sourceType];
 			if (mappedType.Length > 0)
 			{
 				// Mappings without an argument clause match only a bare target name with no
@@ -264,18 +264,18 @@ public static class TypeMapping
 		HashSet<string> replacedTypes = new HashSet<string>();
 
 		// Loop through each defined type.
-		foreach (string sourceType in _g1024._g1092.Keys)
+		foreach (string sourceType in SettingLists.CustomTypeMappings.Keys)
 		{
 			// Entries mapped to "" are skipped, so they never remove a name from the code.
-			if (_g1024._g1092[sourceType].Length > 0)
+			if (SettingLists.CustomTypeMappings[sourceType].Length > 0)
 			{
 				// Normalize the name separator.
 				string targetType;
 
 				if (AppCore.TargetIsCpp)
-					targetType = _g1024._g1092[sourceType].Replace(".", "::");
+					targetType = SettingLists.CustomTypeMappings[sourceType].Replace(".", "::");
 				else
-					targetType = _g1024._g1092[sourceType];
+					targetType = SettingLists.CustomTypeMappings[sourceType];
 
 				// Divide the type from the 'Of ' or '<> template parts.
 				string sourceBase, sourceClause;

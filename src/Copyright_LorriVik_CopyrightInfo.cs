@@ -1,26 +1,26 @@
 /// <summary>
 /// Text tagged with a kind; the kind picks the prefix used when the text is emitted.
 /// </summary>
-public sealed class _g633
+public sealed class Msg
 {
     private readonly string _text;
-    public ScanItemType _g634 { get; }
+    public ScanItemType Kind { get; }
     public bool _g635 { get; }
-    public _g633(string text, ScanItemType kind, bool flag)
+    public Msg(string text, ScanItemType kind, bool flag)
     {
         _text = text;
-        _g634 = kind;
+        Kind = kind;
         _g635 = flag;
     }
     public override string ToString()
     {
-        return _text + " (" + _g634.ToString() + ")";
+        return _text + " (" + Kind.ToString() + ")";
     }
-    public string Copyright_LorriVik_g636
+    public string PrefixedText
     {
         get
         {
-            switch (_g634)
+            switch (Kind)
             {
                 case ScanItemType.Note:
                     return Options.ConverterOptions.NoteMessage + _text;

@@ -63,7 +63,7 @@ internal static class CsharpConverter
             foreach (string s in defaultSwitchBlocks[currentSwitchBlockSection])
             {
                 insertionIndex++;
-                lines.Insert(insertionIndex, padding + _g2208.Indent + s);
+                lines.Insert(insertionIndex, padding + CodeStyle.Indent + s);
             }
             insertionIndex++;
             lines.Insert(insertionIndex, padding + "}");

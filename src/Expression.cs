@@ -53,7 +53,7 @@ internal sealed class Expression
 		// The continue label goes before the closing line, one indent deeper, so it stays inside
 		// the loop body. The break label is placed after the closing line.
 		if (IsLoop(BlockType) && _label.Length > 0)
-			AppendLabel(output, _g2208.Indent + _label + PassConverter.ContinueLabelSuffix + ":", true, lines, lineIndex);
+			AppendLabel(output, CodeStyle.Indent + _label + PassConverter.ContinueLabelSuffix + ":", true, lines, lineIndex);
 
 		if (keepSemicolon)
 			output.Append("\r\n" + line);

@@ -82,7 +82,7 @@ internal static partial class ExpressionTypes
 
         // Left-hand and right-hand guesses use separate caches, because the same text can resolve
         // differently depending on which side of an assignment it sits on.
-        Dictionary<string, Copyright_LorriVik_g621> expressionCache;
+        Dictionary<string, GuessedType> expressionCache;
         if (isLeftHandSide)
         {
             expressionCache = LeftHandSideTypeCache;
@@ -91,7 +91,7 @@ internal static partial class ExpressionTypes
         {
             expressionCache = RightHandSideTypeCache;
         }
-        Copyright_LorriVik_g621 expInfo;
+        GuessedType expInfo;
         if (expressionCache.TryGetValue(originalExpression, out expInfo))
         {
             // A null entry records an earlier failed attempt, so a repeat lookup returns false
@@ -101,9 +101,9 @@ internal static partial class ExpressionTypes
                 //already attempted, not found
                 return false;
             }
-            typeName = expInfo._g622;
-            typeArguments = expInfo._g623;
-            arraySuffix = expInfo._g624;
+            typeName = expInfo.TypeName;
+            typeArguments = expInfo.TypeArguments;
+            arraySuffix = expInfo.ArraySuffix;
             return true;
         }
 
@@ -306,7 +306,7 @@ internal static partial class ExpressionTypes
                     typeName = GetStyledTypeName(BasicType.Int, storedTypes);
                 }
             }
-            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+            expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
             return true;
         }
 
@@ -316,7 +316,7 @@ internal static partial class ExpressionTypes
         {
             if (TryGetNewExpressionType(expression, out typeName, out typeArguments, out arraySuffix))
             {
-                expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+                expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
                 return true;
             }
         }
@@ -333,7 +333,7 @@ internal static partial class ExpressionTypes
                 if (Brackets.FindClosing(expression, openParenIndex) == expression.Length - 1 && IsPrimitiveValueType(funcName))
                 {
                     typeName = funcName;
-                    expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+                    expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
                     return true;
                 }
             }
@@ -343,14 +343,14 @@ internal static partial class ExpressionTypes
         // handled by the later string and member checks.
         if (TryGetArrayInitializerType(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
         {
-            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+            expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
             return true;
         }
         if (AppCore.EitherSideIsVB && expression.IndexOf('(') > -1)
         {
             if (TryGetVBConditionalType(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
             {
-                expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+                expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
                 return true;
             }
         }
@@ -358,7 +358,7 @@ internal static partial class ExpressionTypes
         //GetType()
         if (TryGetTypeQueryType(expression, out typeName))
         {
-            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
+            expressionCache.Add(originalExpression, new GuessedType(typeName, "", ""));
             return true;
         }
 
@@ -439,14 +439,14 @@ internal static partial class ExpressionTypes
             {
                 if (TryGetNullCoalescingType(expression, out typeName, out typeArguments, out arraySuffix))
                 {
-                    expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+                    expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
                     return true;
                 }
             }
             bool isFailedConditional;
             if (TryGetConditionalType(expression, out typeName, out typeArguments, out arraySuffix, out isFailedConditional))
             {
-                expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+                expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
                 return true;
             }
             // A failed ternary is cached as a failure and ends the search. Letting its ':' or '='
@@ -462,7 +462,7 @@ internal static partial class ExpressionTypes
         isAssignmtExpr = TextScanner.IndexOfCode(expression, '=', 0) == -1;
         if (!isFromExpr && !isCondExpr && TryGetBinaryExpressionType(expression, storedTypes, ref isAssignmtExpr, out typeName, out typeArguments, out arraySuffix, assignmentFlag))
         {
-            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+            expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
             return true;
         }
 
@@ -470,7 +470,7 @@ internal static partial class ExpressionTypes
         {
             if (isFromExpr && TryGetQueryExpressionType(expression, out typeName, out typeArguments, out arraySuffix))
             {
-                expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+                expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
                 return true;
             }
         }
@@ -480,7 +480,7 @@ internal static partial class ExpressionTypes
         {
             if (TryGetConversionCallType(expression, storedTypes, out typeName, out typeArguments, out arraySuffix))
             {
-                expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+                expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
                 return true;
             }
         }
@@ -498,13 +498,13 @@ internal static partial class ExpressionTypes
                     typeName = GetStyledTypeName(BasicType.Int, storedTypes);
                 }
             }
-            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, typeArguments, arraySuffix));
+            expressionCache.Add(originalExpression, new GuessedType(typeName, typeArguments, arraySuffix));
             return true;
         }
         else if (AppCore.SourceIsVB && TryGetDataTableItemType(expression, storedTypes, out string foundTypeName))
         {
             typeName = foundTypeName;
-            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
+            expressionCache.Add(originalExpression, new GuessedType(typeName, "", ""));
             return true;
         }
 
@@ -512,7 +512,7 @@ internal static partial class ExpressionTypes
         if (isAssignmtExpr && ((AppCore.SourceIsVB & isNegatedNumericalConstant) || (!AppCore.SourceIsVB && (isPostfixExpression | isNegatedNumericalConstant))))
         {
             typeName = GetStyledTypeName(BasicType.Int, storedTypes);
-            expressionCache.Add(originalExpression, new Copyright_LorriVik_g621(typeName, "", ""));
+            expressionCache.Add(originalExpression, new GuessedType(typeName, "", ""));
             return true;
         }
 

@@ -178,7 +178,7 @@ static partial class ExpressionTypes
         }
         // With no outer shift, the type comes from the expression inferrer, and resultType follows
         // the same first-finding-wins rule.
-        if (_g1593._g1598(expression, out foundType))
+        if (NumericText.TryGetArithmeticKind(expression, out foundType))
         {
             if (resultType == BasicType.None)
                 resultType = foundType;

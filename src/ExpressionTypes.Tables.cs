@@ -42,10 +42,10 @@ internal static partial class ExpressionTypes
 	/// <summary>Expression to kind, as found before.</summary>
 	private static readonly Dictionary<string, Types> ExpressionKindCache;
 	// expression to type, as found before: right-hand side, left-hand side, and two more
-	private static readonly Dictionary<string, TypeCategory> RightHandSideTypeCache;
-	private static readonly Dictionary<string, TypeCategory> LeftHandSideTypeCache;
-	private static readonly Dictionary<string, TypeCategory> TypeCategoryMap3;
-	private static readonly Dictionary<string, TypeCategory> TypeCategoryMap4;
+	private static readonly Dictionary<string, GuessedType> RightHandSideTypeCache;
+	private static readonly Dictionary<string, GuessedType> LeftHandSideTypeCache;
+	private static readonly Dictionary<string, GuessedType> TypeCategoryMap3;
+	private static readonly Dictionary<string, GuessedType> TypeCategoryMap4;
 	/// <summary>Qualified .NET type name to kind.</summary>
 	private static readonly Dictionary<string, Types> FullTypeNamesMap;
 

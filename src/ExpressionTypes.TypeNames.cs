@@ -152,19 +152,19 @@ internal static partial class ExpressionTypes
 	/// </summary>
 	private static BasicType GetNumericLiteralKind(string literal)
 	{
-		if (_g1593._g1597(literal))
+		if (NumericText.IsExponentLiteral(literal))
 			return BasicType.Double;
 
 		if (literal.IndexOf('.') > -1)
 			return BasicType.Double;
 
-		if (_g1593._g1624(literal) > _g1593._g1623(literal))
+		if (NumericText.ToDouble(literal) > NumericText.ToULong(literal))
 			return BasicType.Double;
 
-		if (_g1593._g1623(literal) > 0 && _g1593._g1622(literal) == 0)
+		if (NumericText.ToULong(literal) > 0 && NumericText.ToLong(literal) == 0)
 			return BasicType.UnsignedLong;
 
-		if (_g1593._g1622(literal) > _g1593._g1620(literal))
+		if (NumericText.ToLong(literal) > NumericText.ToInt(literal))
 			return BasicType.Long;
 
 		return BasicType.Int;
@@ -241,7 +241,7 @@ internal static partial class ExpressionTypes
 
 		// When the parser accepts the text but reports None, GetNumericLiteralKind picks the kind from the text
 		// itself.
-		if (_g1593.Copyright_LorriVik_g1596(expression, out BasicType num1))
+		if (NumericText.TryGetLiteralKind(expression, out BasicType num1))
 		{
 			if (num1 != BasicType.None)
 				return num1;

@@ -154,7 +154,7 @@ internal static class RectangularArrayHelper
 			if (AppCore.JavaToCSharp) // C#
 			{
 				cppCoreType = typeName + TextScanner.Repeat(dimensions, "[]");
-				result = _g2208.Indent + "public static " + cppCoreType;
+				result = CodeStyle.Indent + "public static " + cppCoreType;
 				result += " " + RectangularArrayHelper.GetMethodName(this.typeName) + genericConstraint + "(";
 			}
 			else if (AppCore.JavaToCpp) // C++
@@ -172,10 +172,10 @@ internal static class RectangularArrayHelper
 
 				if (genericConstraint.Length > 0)
 				{
-					result = _g2208.Indent + "template<typename T>\r\n";
+					result = CodeStyle.Indent + "template<typename T>\r\n";
 				}
 
-				result += _g2208.Indent + "static " + cppCoreType;
+				result += CodeStyle.Indent + "static " + cppCoreType;
 				result += " " + RectangularArrayHelper.GetMethodName(this.typeName) + "(";
 			}
 
@@ -191,7 +191,7 @@ internal static class RectangularArrayHelper
 
 			result += ")";
 
-			result += "\r\n" + _g2208.Indent + "{";
+			result += "\r\n" + CodeStyle.Indent + "{";
 			string newArrayName = "newArray";
 
 			string extraIndent = "";
@@ -201,11 +201,11 @@ internal static class RectangularArrayHelper
 				// level 3 on each loop is wrapped in an extra if block.
 				if (dimension == 1 || dimension == 2)
 				{
-					extraIndent += _g2208.Indent;
+					extraIndent += CodeStyle.Indent;
 				}
 				else
 				{
-					extraIndent += TextScanner.Repeat(2, _g2208.Indent);
+					extraIndent += TextScanner.Repeat(2, CodeStyle.Indent);
 				}
 
 				string arrayIndexVarName = "array" + dimension.ToString();
@@ -215,7 +215,7 @@ internal static class RectangularArrayHelper
 				{
 					if (dimension == 1)
 					{
-						result += "\r\n" + _g2208.Indent + _g2208.Indent + cppCoreType + " " + newArrayName;
+						result += "\r\n" + CodeStyle.Indent + CodeStyle.Indent + cppCoreType + " " + newArrayName;
 					}
 					else
 					{
@@ -225,7 +225,7 @@ internal static class RectangularArrayHelper
 							numArrayElements += "[array" + j.ToString() + "]";
 						}
 
-						result += "\r\n" + extraIndent + _g2208.Indent + newArrayName + numArrayElements;
+						result += "\r\n" + extraIndent + CodeStyle.Indent + newArrayName + numArrayElements;
 					}
 
 					// Only the outermost remaining dimension gets a size. The inner levels stay
@@ -236,7 +236,7 @@ internal static class RectangularArrayHelper
 				{
 					if (dimension == 1)
 					{
-						result += "\r\n" + _g2208.Indent + _g2208.Indent + cppCoreType + " " + newArrayName;
+						result += "\r\n" + CodeStyle.Indent + CodeStyle.Indent + cppCoreType + " " + newArrayName;
 					}
 					else
 					{
@@ -246,7 +246,7 @@ internal static class RectangularArrayHelper
 							numArrayElements += "[array" + j.ToString() + "]";
 						}
 
-						result += "\r\n" + extraIndent + _g2208.Indent + newArrayName + numArrayElements;
+						result += "\r\n" + extraIndent + CodeStyle.Indent + newArrayName + numArrayElements;
 					}
 
 					if (omitExtraPointer)
@@ -273,19 +273,19 @@ internal static class RectangularArrayHelper
 					string indent;
 					if (dimension + 1 > 2)
 					{
-						indent = extraIndent + _g2208.Indent + _g2208.Indent;
+						indent = extraIndent + CodeStyle.Indent + CodeStyle.Indent;
 					}
 					else
 					{
-						indent = extraIndent + _g2208.Indent;
+						indent = extraIndent + CodeStyle.Indent;
 					}
 					string nextSizeVarName = "size" + (dimension + 1).ToString();
 					// From the third dimension on, the loop is skipped when the next size is
 					// negative, so callers can leave the deeper levels unallocated.
 					if (dimension + 1 > 2)
 					{
-						result += "\r\n" + extraIndent + _g2208.Indent + "if (" + nextSizeVarName + " > -1)";
-						result += "\r\n" + extraIndent + _g2208.Indent + "{";
+						result += "\r\n" + extraIndent + CodeStyle.Indent + "if (" + nextSizeVarName + " > -1)";
+						result += "\r\n" + extraIndent + CodeStyle.Indent + "{";
 					}
 					result += "\r\n" + indent + "for (int " + arrayIndexVarName + " = 0; " + arrayIndexVarName + " < " + currentSizeVarName + "; " + arrayIndexVarName + "++)";
 					result += "\r\n" + indent + "{";
@@ -301,42 +301,42 @@ internal static class RectangularArrayHelper
 				{
 					// The length checks keep Substring from throwing if the indent is already
 					// shorter than the amount being removed.
-					if (extraIndent.Length >= _g2208.Indent.Length)
+					if (extraIndent.Length >= CodeStyle.Indent.Length)
 					{
-						extraIndent = extraIndent.Substring(_g2208.Indent.Length);
+						extraIndent = extraIndent.Substring(CodeStyle.Indent.Length);
 					}
 				}
 				else
 				{
-					if (extraIndent.Length >= _g2208.Indent.Length * 2)
+					if (extraIndent.Length >= CodeStyle.Indent.Length * 2)
 					{
-						extraIndent = extraIndent.Substring(_g2208.Indent.Length * 2);
+						extraIndent = extraIndent.Substring(CodeStyle.Indent.Length * 2);
 					}
 				}
 
 				string indent;
 				if (dimension > 2)
 				{
-					indent = extraIndent + _g2208.Indent + _g2208.Indent;
+					indent = extraIndent + CodeStyle.Indent + CodeStyle.Indent;
 				}
 				else
 				{
-					indent = extraIndent + _g2208.Indent;
+					indent = extraIndent + CodeStyle.Indent;
 				}
 
 				result += "\r\n" + indent + "}";
 
 				if (dimension > 2)
 				{
-					result += "\r\n" + extraIndent + _g2208.Indent + "}";
+					result += "\r\n" + extraIndent + CodeStyle.Indent + "}";
 				}
 			}
 
 			result += "\r\n";
 
-			result += "\r\n" + _g2208.Indent + _g2208.Indent + "return " + newArrayName + ";";
+			result += "\r\n" + CodeStyle.Indent + CodeStyle.Indent + "return " + newArrayName + ";";
 
-			result += "\r\n" + _g2208.Indent + "}";
+			result += "\r\n" + CodeStyle.Indent + "}";
 
 			return result;
 		}

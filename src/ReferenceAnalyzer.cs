@@ -50,7 +50,7 @@ internal static class ReferenceAnalyzer
     /// Finds the span of a call including its argument list and any type arguments; returns false
     /// when no end beyond position can be determined.
     /// </summary>
-    public static bool GetCallBounds(string line, string name, int position, _g607 method,
+    public static bool GetCallBounds(string line, string name, int position, MethodDescription method,
         out string qualifier, out int start, out int end, out string typeArguments)
     {
         if (Scanner.EndsIdentifier(line, position) == true)
@@ -80,13 +80,13 @@ internal static class ReferenceAnalyzer
 
             // A property that takes no parameters ends at its name unless it is written with an
             // empty "()" directly after it.
-            if (method != null && method.Copyright_LorriVik_g611 == true && method._g613 == false)
+            if (method != null && method.IsProperty == true && method.HasParameters == false)
             {
                 if (position + name.Length < line.Length && TextScanner.CharAhead(line, position + name.Length) == '(')
                 {
                     int openParen = line.IndexOf('(', position + name.Length);
 
-                    if (method != null && method._g614 == 0)
+                    if (method != null && method.ParameterCount == 0)
                     {
                         // With zero parameters, only an empty argument list is absorbed into the
                         // span; any non-empty list after the name is left outside it.
@@ -170,7 +170,7 @@ internal static class ReferenceAnalyzer
                     end = afterName;
             }
         }
-        else if (method != null && method.Copyright_LorriVik_g611 == true)
+        else if (method != null && method.IsProperty == true)
         {
             end = position + name.Length;
             typeArguments = "";
@@ -391,7 +391,7 @@ internal static class ReferenceAnalyzer
     /// rule below makes it false.
     /// </summary>
     public static bool IsMemberReference(string line, string name, int position, VariableScope scope, bool isStatic,
-        string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, _g607 method, bool checkAssignment, CodeOrigin codeKind,
+        string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, string qualifier, string fullTypeName, MethodDescription method, bool checkAssignment, CodeOrigin codeKind,
         IReadOnlyList<ParameterType> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
     {
         // An unqualified name cannot refer to a global member, so it is rejected before any
@@ -406,7 +406,7 @@ internal static class ReferenceAnalyzer
         {
             // Constructor-like members skip the qualifier checks, because their qualifier is not a
             // type or instance expression.
-            if (method == null || method._g610 == false)
+            if (method == null || method.IsConstructor == false)
             {
                 if (scope == VariableScope.ClassLevel || scope == VariableScope.Global)
                 {
@@ -508,11 +508,11 @@ internal static class ReferenceAnalyzer
     /// Returns true when the word before the name marks a declaration, a modifier or an operator
     /// context in which the name is not a reference.
     /// </summary>
-    private static bool IsPrecededByKeyword(string line, string precedingWord, _g607 method, string name, int position)
+    private static bool IsPrecededByKeyword(string line, string precedingWord, MethodDescription method, string name, int position)
     {
         if (Keywords.IsTargetKeyword(precedingWord))
         {
-            if (method == null || method._g610 == false)
+            if (method == null || method.IsConstructor == false)
             {
                 if (precedingWord == Keywords.New)
                     return true;
@@ -593,7 +593,7 @@ internal static class ReferenceAnalyzer
     /// Applies the method-specific exclusion rules. Assumes method is non-null, as IsFalseReference
     /// only calls it in that case.
     /// </summary>
-    private static bool IsExcludedMethodReference(string line, _g607 method, int position, int start, string name, string qualifier, char nextChar, int end,
+    private static bool IsExcludedMethodReference(string line, MethodDescription method, int position, int start, string name, string qualifier, char nextChar, int end,
         IReadOnlyList<ParameterType> argumentTypes, bool isStandaloneStatement, bool excludeCallsWithArguments, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, VariableScope scope)
     {
         if (qualifier.Length == 0 && scope == VariableScope.ClassLevel)
@@ -604,7 +604,7 @@ internal static class ReferenceAnalyzer
         {
             // For ordinary methods, any text before the qualified name means the call is part of a
             // larger expression, except after a lambda header.
-            if (method.Copyright_LorriVik_g611 == false && method._g609 == false && method._g610 == false)
+            if (method.IsProperty == false && method.IsFunction == false && method.IsConstructor == false)
             {
                 string preceding = line.Substring(0, start).Trim();
 
@@ -648,7 +648,7 @@ internal static class ReferenceAnalyzer
                 }
             }
 
-            if (method._g610 == false)
+            if (method.IsConstructor == false)
             {
                 // A keyword directly before the start of the name means an object is being created
                 // rather than a method called, except for constructor-like members.
@@ -657,7 +657,7 @@ internal static class ReferenceAnalyzer
             }
         }
 
-        if (method._g613 == false)
+        if (method.HasParameters == false)
         {
             if (nextChar == '(' && AppCore.SourceIsVB && isStandaloneStatement)
             {
@@ -692,7 +692,7 @@ internal static class ReferenceAnalyzer
             }
             else if (nextChar == '(' && AppCore.SourceIsVB == false)
             {
-                if (method.Copyright_LorriVik_g611)
+                if (method.IsProperty)
                     return true;
 
                 int openParen = line.IndexOf('(', position);
@@ -702,7 +702,7 @@ internal static class ReferenceAnalyzer
             }
             else
             {
-                if (AppCore.SourceIsVB == false && method.Copyright_LorriVik_g611 == false)
+                if (AppCore.SourceIsVB == false && method.IsProperty == false)
                     return true;
 
                 if (qualifier.Length > 0)
@@ -728,9 +728,9 @@ internal static class ReferenceAnalyzer
             }
         }
 
-        bool isParameterizedProperty = (AppCore.SourceIsVB && method.Copyright_LorriVik_g611 == true && method._g613 == true);
+        bool isParameterizedProperty = (AppCore.SourceIsVB && method.IsProperty == true && method.HasParameters == true);
 
-        if (method.Copyright_LorriVik_g611 == false || isParameterizedProperty == true)
+        if (method.IsProperty == false || isParameterizedProperty == true)
         {
             if (line.Length > end)
             {
@@ -741,12 +741,12 @@ internal static class ReferenceAnalyzer
                     if (rest.Length >= 2)
                     {
                         // A second character of '=' marks a comparison or a compound assignment;
-                        // comparisons exclude only non-property members.
+                        // comparisons exclude only members that return no value.
                         if (rest[1] == '=')
                         {
                             if (rest[0] == '=' || rest[0] == '!' || rest[0] == '<' || rest[0] == '>')
                             {
-                                if (method._g609 == false && isParameterizedProperty == false)
+                                if (method.IsFunction == false && isParameterizedProperty == false)
                                     return true;
                             }
                             else
@@ -763,7 +763,7 @@ internal static class ReferenceAnalyzer
 
                 if (argumentsOpen > -1)
                 {
-                    if (method._g614 > 0)
+                    if (method.ParameterCount > 0)
                     {
                         string arguments = Brackets.GetContents(line, argumentsOpen);
                         int argumentCount;
@@ -777,12 +777,12 @@ internal static class ReferenceAnalyzer
 
                         // Fewer arguments than required rules the call out; more than allowed is
                         // accepted only when the member has a variable argument list.
-                        if (argumentCount < method._g615)
+                        if (argumentCount < method.RequiredParameterCount)
                             return true;
 
-                        if (argumentCount > method._g614)
+                        if (argumentCount > method.ParameterCount)
                         {
-                            if (method.Copyright_LorriVik_g616 == false)
+                            if (method.HasParamArray == false)
                                 return true;
                         }
                         else if (argumentTypes != null)
@@ -800,12 +800,12 @@ internal static class ReferenceAnalyzer
                         }
                     }
 
-                    if (method._g609 == false && isParameterizedProperty == false)
+                    if (method.IsFunction == false && isParameterizedProperty == false)
                     {
                         int argumentsClose = Brackets.FindClosing(line, argumentsOpen);
 
                         // A member access chained directly onto the call result excludes the match
-                        // for non-property members.
+                        // for members that return no value.
                         if (argumentsClose > -1 && argumentsClose + 1 < line.Length)
                         {
                             if (AppCore.TargetIsCpp)
@@ -830,10 +830,10 @@ internal static class ReferenceAnalyzer
                     {
                         // With no argument list, a member that needs at least one argument cannot
                         // be the target.
-                        if (method._g615 > 0)
+                        if (method.RequiredParameterCount > 0)
                             return true;
 
-                        if (method._g609 == false && method.Copyright_LorriVik_g611 == false)
+                        if (method.IsFunction == false && method.IsProperty == false)
                             return true;
                     }
                     else
@@ -844,7 +844,7 @@ internal static class ReferenceAnalyzer
             }
             else if (AppCore.SourceIsVB)
             {
-                if (method._g615 > 0)
+                if (method.RequiredParameterCount > 0)
                     return true;
             }
             else
@@ -897,16 +897,16 @@ internal static class ReferenceAnalyzer
     /// Context rules for unqualified names. Non-type names are only checked when the member is
     /// property-like; members with required parameters return early.
     /// </summary>
-    private static bool IsExcludedByContext(string line, _g607 method, bool isTypeReference, char nextChar, int position, string name, int end, string precedingWord)
+    private static bool IsExcludedByContext(string line, MethodDescription method, bool isTypeReference, char nextChar, int position, string name, int end, string precedingWord)
     {
         if (AppCore.SourceIsVB)
         {
-            if (isTypeReference == false && (method == null || (method.Copyright_LorriVik_g611 == false && method._g615 != 0)))
+            if (isTypeReference == false && (method == null || (method.IsProperty == false && method.RequiredParameterCount != 0)))
                 return false;
         }
         else
         {
-            if (isTypeReference == false && (method == null || method.Copyright_LorriVik_g611 == false))
+            if (isTypeReference == false && (method == null || method.IsProperty == false))
                 return false;
         }
 
@@ -1163,7 +1163,7 @@ internal static class ReferenceAnalyzer
     /// means the match is not a real reference.
     /// </summary>
     public static bool IsFalseReference(string line, int position, string name, string qualifier, bool isTypeReference, bool checkAssignment, CodeOrigin codeKind, VariableScope scope,
-        _g607 method, IReadOnlyList<ParameterType> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
+        MethodDescription method, IReadOnlyList<ParameterType> argumentTypes, bool checkArgumentTypes, bool checkUnqualifiedArgumentTypes, bool excludeCallsWithArguments = false, bool isStandaloneStatement = false)
     {
         int end = position + name.Length;
 
@@ -1173,9 +1173,9 @@ internal static class ReferenceAnalyzer
         // remain references; nextChar is re-read from the shortened line.
         if (RemoveTypeArguments(ref line, end, nextChar))
         {
-            if (method == null || method.Copyright_LorriVik_g611)
+            if (method == null || method.IsProperty)
                 return true;
-            else if (method._g617 || method._g610)
+            else if (method.IsGeneric || method.IsConstructor)
             {
                 nextChar = TextScanner.CharAhead(line, end);
             }
@@ -1241,7 +1241,7 @@ internal static class ReferenceAnalyzer
 
                 // qualifier.Length is always positive here, so the preceding word is read only for
                 // constructor-like members.
-                if (qualifier.Length == 0 || (method != null && method._g610))
+                if (qualifier.Length == 0 || (method != null && method.IsConstructor))
                 {
                     precedingWord = Scanner.ReadFullyQualifiedIdentifierBackwards(line, qualifierStart - 1);
                 }
@@ -1260,7 +1260,7 @@ internal static class ReferenceAnalyzer
             start = position;
         }
 
-        if (method != null && method._g610 == true)
+        if (method != null && method.IsConstructor == true)
         {
             if (IsExcludedConstructorCall(line, precedingWord, name))
                 return true;
@@ -1761,7 +1761,7 @@ internal static class ReferenceAnalyzer
     /// Returns true when the qualifier does not fit the declaring type or static-ness; false when
     /// it matches the type, a type parameter or a known base.
     /// </summary>
-    public static bool IsQualifierMismatch(VariableScope scope, string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, bool isStatic, string qualifier, string fullTypeName, CodeOrigin codeKind, _g607 method)
+    public static bool IsQualifierMismatch(VariableScope scope, string typeName, int typeParameterCount, IReadOnlyList<string> typeParameters, bool isStatic, string qualifier, string fullTypeName, CodeOrigin codeKind, MethodDescription method)
     {
         if (qualifier.Length == 0)
             return true;

@@ -30,7 +30,7 @@ internal sealed class NameReplacer
 
 	public bool TryGetTypeReplacement(string name, int position, out TypeReplacement replacement)
 	{
-		string target = ExpressionTypes.GetBestMatch(name, _g1024._g1092);
+		string target = ExpressionTypes.GetBestMatch(name, SettingLists.CustomTypeMappings);
 		replacement = string.IsNullOrEmpty(target) ? null : new TypeReplacement(-1, target);
 		return replacement != null;
 	}
@@ -41,9 +41,9 @@ internal sealed class NameReplacer
 /// line, under custom_type_mappings) and the words whose conversion is bypassed (one a line, under
 /// bypass_words).
 /// </summary>
-internal static class _g1024
+internal static class SettingLists
 {
-	public static IReadOnlyDictionary<string, string> _g1092
+	public static IReadOnlyDictionary<string, string> CustomTypeMappings
 	{
 		get
 		{
@@ -58,7 +58,7 @@ internal static class _g1024
 		}
 	}
 
-	public static IReadOnlyList<string> _g1110 => Lines("bypass_words").ToList();
+	public static IReadOnlyList<string> BypassWords => Lines("bypass_words").ToList();
 
 	private static IEnumerable<string> Lines(string key) =>
 		Common.AppSettings.GetString(key, "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0);
@@ -180,11 +180,11 @@ internal static partial class ExpressionTypes
 }
 
 /// <summary>A value's target type, which makes a literal value fit it.</summary>
-internal sealed class _g2554
+internal sealed class ValueTargetType
 {
 	private readonly string typeName;
 
-	public _g2554(string typeName, string typeArguments, string arraySuffix)
+	public ValueTargetType(string typeName, string typeArguments, string arraySuffix)
 	{
 		this.typeName = arraySuffix.Length == 0 && typeArguments.Length == 0 ? typeName.Trim() : "";
 	}
@@ -193,11 +193,11 @@ internal sealed class _g2554
 	/// Gives a numeric literal the suffix its type needs in C#: 1 for a long is 1L, 1.5 for a float
 	/// is 1.5f, for a decimal 1.5m. With withCast, a value that is no literal is cast to the type.
 	/// </summary>
-	public void _g2563(ref string value, bool withCast)
+	public void FitValue(ref string value, bool withCast)
 	{
 		string v = value.Trim();
 		BasicType kind = ExpressionTypes.GetBasicType(typeName);
-		if (_g1593.Copyright_LorriVik_g1596(v, out BasicType literalKind))
+		if (NumericText.TryGetLiteralKind(v, out BasicType literalKind))
 		{
 			if (literalKind != BasicType.None)
 				return;
@@ -217,13 +217,13 @@ internal sealed class _g2554
 }
 
 /// <summary>Brace initializers.</summary>
-internal static class _g1270
+internal static class BraceInitializers
 {
 	/// <summary>
 	/// Converts the brace initializer that starts at start in place: each element is made to fit the
 	/// element type, nested braces being the rows of a higher rank. initializerEnd ends at its '}'.
 	/// </summary>
-	public static void _g1283(ref string initializer, string elementType, string arraySuffix, InitializerTargetType kind, int rank, int start, ref int initializerEnd)
+	public static void ConvertInitializer(ref string initializer, string elementType, string arraySuffix, InitializerTargetType kind, int rank, int start, ref int initializerEnd)
 	{
 		int close = Brackets.FindClosing(initializer, start);
 		if (close < 0)
@@ -235,10 +235,10 @@ internal static class _g1270
 			if (value.StartsWith('{') && rank > 1)
 			{
 				int nestedEnd = value.Length - 1;
-				_g1283(ref value, elementType, arraySuffix, kind, rank - 1, 0, ref nestedEnd);
+				ConvertInitializer(ref value, elementType, arraySuffix, kind, rank - 1, 0, ref nestedEnd);
 			}
 			else if (value.Length > 0)
-				new _g2554(elementType, "", arraySuffix)._g2563(ref value, false);
+				new ValueTargetType(elementType, "", arraySuffix).FitValue(ref value, false);
 			elements.Add(value);
 		}
 		string converted = "{" + string.Join(", ", elements) + "}";
@@ -250,12 +250,12 @@ internal static class _g1270
 namespace Options
 {
 	/// <summary>Options of how objects are created.</summary>
-	public static class Copyright_LorriVik_g646
+	public static class ObjectCreationOptions
 	{
 		private const string TargetTypedNewKey = "use_target_typed_new";
 
 		/// <summary>When set, "new T(...)" after a declaration that names T becomes "new(...)".</summary>
-		public static bool _g648
+		public static bool UseTargetTypedNew
 		{
 			get { return Common.AppSettings.GetBool(TargetTypedNewKey, false); }
 			set { Common.AppSettings.SetBool(TargetTypedNewKey, value); }

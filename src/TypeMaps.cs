@@ -39,10 +39,10 @@ internal static partial class ExpressionTypes
 		IntegerCompliantMethods = new HashSet<string>() { "Abs", "CopySign", "Log2", "Max", "Min" };
 		UnsignedIntegerCompliantMethods = new HashSet<string>() { "Log2", "Max", "Min" };
 		ExpressionKindCache = new Dictionary<string, Types>();
-		RightHandSideTypeCache = new Dictionary<string, TypeCategory>();
-		LeftHandSideTypeCache = new Dictionary<string, TypeCategory>();
-		TypeCategoryMap3 = new Dictionary<string, TypeCategory>();
-		TypeCategoryMap4 = new Dictionary<string, TypeCategory>();
+		RightHandSideTypeCache = new Dictionary<string, GuessedType>();
+		LeftHandSideTypeCache = new Dictionary<string, GuessedType>();
+		TypeCategoryMap3 = new Dictionary<string, GuessedType>();
+		TypeCategoryMap4 = new Dictionary<string, GuessedType>();
 		// Keys are fully qualified only: "System.Int32" matches, but "Int32" does not.
 		FullTypeNamesMap = new Dictionary<string, Types>()
 		{

@@ -46,7 +46,7 @@ public class JoinedPartsTests
 	public void TargetTypedNewDropsTheTypeThatTheDeclarationNames()
 	{
 		string java = "class A {\n    StringBuilder b = new StringBuilder();\n    void f() {\n        StringBuilder c = new StringBuilder();\n        Object o = new StringBuilder();\n    }\n}\n";
-		Run.WithSettings(() => Copyright_LorriVik_g646._g648 = true, () => Assert.Equal("using System.Text;\n\ninternal class A\n{\n\tinternal StringBuilder b = new();\n\tinternal virtual void f()\n\t{\n" +
+		Run.WithSettings(() => ObjectCreationOptions.UseTargetTypedNew = true, () => Assert.Equal("using System.Text;\n\ninternal class A\n{\n\tinternal StringBuilder b = new();\n\tinternal virtual void f()\n\t{\n" +
 			"\t\tStringBuilder c = new();\n\t\tobject o = new StringBuilder();\n\t}\n}", Run.Snippet(java)));
 	}
 

@@ -1449,11 +1449,11 @@ internal static class ExpressionScanner
                                 lineIndex++;
                                 if (varI < varParts.Length - 1)
                                 {
-                                    lines.Insert(lineIndex, varIndentation + _g2208.Indent + varParts[varI].Trim() + ",");
+                                    lines.Insert(lineIndex, varIndentation + CodeStyle.Indent + varParts[varI].Trim() + ",");
                                 }
                                 else
                                 {
-                                    lines.Insert(lineIndex, varIndentation + _g2208.Indent + varParts[varI].Trim());
+                                    lines.Insert(lineIndex, varIndentation + CodeStyle.Indent + varParts[varI].Trim());
                                 }
                             }
 
@@ -4469,7 +4469,7 @@ internal static class ExpressionScanner
         {
             if (!TextUtil.StartsWithChar(lines[varI], '#'))
             {
-                lines[varI] = _g2208.Indent + lines[varI];
+                lines[varI] = CodeStyle.Indent + lines[varI];
             }
         }
 
@@ -4525,7 +4525,7 @@ internal static class ExpressionScanner
         {
             if (!TextUtil.StartsWithChar(lines[varI], '#'))
             {
-                lines[varI] = _g2208.Indent + lines[varI];
+                lines[varI] = CodeStyle.Indent + lines[varI];
             }
         }
 
@@ -4696,15 +4696,15 @@ internal static class ExpressionScanner
 
             if (AppCore.IsTargetPython && TextUtil.StartsWithOrdinal(line.TrimStart(), "elif"))
             {
-                line = varIndentation + _g2208.Indent + "if " + line.TrimStart().Substring("elif".Length).TrimStart();
+                line = varIndentation + CodeStyle.Indent + "if " + line.TrimStart().Substring("elif".Length).TrimStart();
             }
             else if (AppCore.IsTargetVB && TextUtil.StartsWithOrdinal(line.TrimStart(), "ElseIf"))
             {
-                line = varIndentation + _g2208.Indent + "If " + line.TrimStart().Substring("ElseIf".Length).TrimStart();
+                line = varIndentation + CodeStyle.Indent + "If " + line.TrimStart().Substring("ElseIf".Length).TrimStart();
             }
             else if (TextUtil.StartsWithOrdinal(line.TrimStart(), "else if"))
             {
-                line = varIndentation + _g2208.Indent + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
+                line = varIndentation + CodeStyle.Indent + "if " + line.TrimStart().Substring("else if".Length).TrimStart();
             }
 
             nestedElseIf = true;
@@ -4722,7 +4722,7 @@ internal static class ExpressionScanner
             int varBlockEnd = BlockLocator.FindWhileBlockEnd(lines, index, out bool _);
             if (varBlockEnd > -1)
             {
-                lines.Insert(varBlockEnd, varIndentation + _g2208.Indent + loopStatement);
+                lines.Insert(varBlockEnd, varIndentation + CodeStyle.Indent + loopStatement);
             }
         }
         else if (kind == BlockKind.ForBlock && loopStatement.Length > 0 && lines != null)
@@ -4731,14 +4731,14 @@ internal static class ExpressionScanner
             int varBlockEnd = BlockLocator.FindForBlockEnd(lines, index);
             if (varBlockEnd > -1)
             {
-                lines.Insert(varBlockEnd, varIndentation + _g2208.Indent + loopStatement);
+                lines.Insert(varBlockEnd, varIndentation + CodeStyle.Indent + loopStatement);
             }
         }
 
         string varExtraIndentation;
         if (kind == BlockKind.ElseIfBlock || kind == BlockKind.DoWhileBlock)
         {
-            varExtraIndentation = _g2208.Indent;
+            varExtraIndentation = CodeStyle.Indent;
         }
         else
         {
@@ -4780,7 +4780,7 @@ internal static class ExpressionScanner
 
         // Statements that go inside the block body get one extra indent. Copies placed after a
         // loop remove it again below.
-        statement = varIndentation + (kind == BlockKind.IfBlock || kind == BlockKind.ElseIfBlock || kind == BlockKind.WhileBlock || kind == BlockKind.ForBlock ? _g2208.Indent : "") + statement;
+        statement = varIndentation + (kind == BlockKind.IfBlock || kind == BlockKind.ElseIfBlock || kind == BlockKind.WhileBlock || kind == BlockKind.ForBlock ? CodeStyle.Indent : "") + statement;
 
         int varInsertIndex = index + 1;
         int varNextIndex = NextStatementIndex(lines, varInsertIndex, true);
@@ -4793,7 +4793,7 @@ internal static class ExpressionScanner
 
         if (varIsReturn)
         {
-            string varTempName = _g2208.NextTempVarName;
+            string varTempName = CodeStyle.NextTempVarName;
             if (AppCore.IsTargetCSharp)
             {
                 line = TextScanner.GetIndentation(line) + "var " + varTempName + " = " + varTrimmed.Substring("return".Length).TrimStart();
@@ -4828,7 +4828,7 @@ internal static class ExpressionScanner
             int varBlockEnd = BlockLocator.FindWhileBlockEnd(lines, index, out bool _);
             if (varBlockEnd > -1)
             {
-                statement = TextScanner.RemoveIndentation(statement, _g2208.Indent.Length);
+                statement = TextScanner.RemoveIndentation(statement, CodeStyle.Indent.Length);
                 lines.Insert(varBlockEnd + 1, statement);
                 return;
             }
@@ -4839,7 +4839,7 @@ internal static class ExpressionScanner
             int varBlockEnd = BlockLocator.FindForBlockEnd(lines, index);
             if (varBlockEnd > -1)
             {
-                statement = TextScanner.RemoveIndentation(statement, _g2208.Indent.Length);
+                statement = TextScanner.RemoveIndentation(statement, CodeStyle.Indent.Length);
                 lines.Insert(varBlockEnd + 1, statement);
                 return;
             }

@@ -50,22 +50,22 @@ internal static class NumberLiterals
 }
 
 /// <summary>Parsing numeric text.</summary>
-internal static class _g1593
+internal static class NumericText
 {
 	/// <summary>The integer the text stands for, or 0 when it is not one or does not fit.</summary>
-	public static int _g1620(string text) => int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) ? value : 0;
+	public static int ToInt(string text) => int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) ? value : 0;
 
-	public static long _g1622(string text) => long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long value) ? value : 0;
+	public static long ToLong(string text) => long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long value) ? value : 0;
 
-	public static ulong _g1623(string text) => ulong.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out ulong value) ? value : 0;
+	public static ulong ToULong(string text) => ulong.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out ulong value) ? value : 0;
 
-	public static double _g1624(string text) => double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double value) ? value : 0;
+	public static double ToDouble(string text) => double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double value) ? value : 0;
 
 	/// <summary>
 	/// A numeric literal, with the kind its suffix gives (L long, F float, D double, M decimal, U
 	/// unsigned), or None when it has no suffix.
 	/// </summary>
-	public static bool Copyright_LorriVik_g1596(string text, out BasicType kind)
+	public static bool TryGetLiteralKind(string text, out BasicType kind)
 	{
 		kind = BasicType.None;
 		string t = text.Trim();
@@ -88,10 +88,10 @@ internal static class _g1593
 	}
 
 	/// <summary>A floating-point literal by its form: with an exponent.</summary>
-	public static bool _g1597(string literal) => System.Text.RegularExpressions.Regex.IsMatch(literal.Trim(), @"^[+-]?(\d+\.?\d*|\.\d+)[eE][+-]?\d+[fFdD]?$");
+	public static bool IsExponentLiteral(string literal) => System.Text.RegularExpressions.Regex.IsMatch(literal.Trim(), @"^[+-]?(\d+\.?\d*|\.\d+)[eE][+-]?\d+[fFdD]?$");
 
 	/// <summary>The kind of a numeric expression: a literal, or literals joined by arithmetic operators, of the widest kind among them.</summary>
-	public static bool _g1598(string expression, out BasicType type)
+	public static bool TryGetArithmeticKind(string expression, out BasicType type)
 	{
 		type = BasicType.None;
 		string[] parts = System.Text.RegularExpressions.Regex.Split(expression.Trim(), @"\s*[-+*/%]\s*").Where(p => p.Length > 0).ToArray();
@@ -100,10 +100,10 @@ internal static class _g1593
 		BasicType[] order = { BasicType.Int, BasicType.UnsignedInt, BasicType.Long, BasicType.UnsignedLong, BasicType.Float, BasicType.Double, BasicType.Decimal };
 		foreach (string part in parts)
 		{
-			if (!Copyright_LorriVik_g1596(part.Trim('(', ')'), out BasicType kind))
+			if (!TryGetLiteralKind(part.Trim('(', ')'), out BasicType kind))
 				return false;
 			if (kind == BasicType.None)
-				kind = part.IndexOf('.') >= 0 || _g1597(part) ? BasicType.Double : _g1622(part) > int.MaxValue ? BasicType.Long : BasicType.Int;
+				kind = part.IndexOf('.') >= 0 || IsExponentLiteral(part) ? BasicType.Double : ToLong(part) > int.MaxValue ? BasicType.Long : BasicType.Int;
 			if (Array.IndexOf(order, kind) > Array.IndexOf(order, type))
 				type = kind;
 		}
@@ -342,10 +342,10 @@ internal sealed class MethodParameter
 }
 
 /// <summary>The names the user gives the names the conversion makes up (such as "tempVar").</summary>
-internal static class _g859
+internal static class GeneratedNames
 {
 	/// <summary>The replacement set in the settings for the generated name, if there is one.</summary>
-	public static bool Copyright_LorriVik_g911(string name, out string replacement)
+	public static bool TryGetReplacement(string name, out string replacement)
 	{
 		replacement = Common.AppSettings.GetString("generated_name_" + name, "");
 		return replacement.Length > 0;

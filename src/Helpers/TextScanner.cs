@@ -169,7 +169,7 @@ internal static class TextScanner
 		return text;
 	}
 
-	public static string GetIndentForLevel(int level) => Repeat(level, _g2208.Indent);
+	public static string GetIndentForLevel(int level) => Repeat(level, CodeStyle.Indent);
 
 	/// <summary>The leading whitespace of the line.</summary>
 	public static string GetIndentation(string line)

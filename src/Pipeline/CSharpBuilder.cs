@@ -169,7 +169,7 @@ internal static class CSharpBuilder
 			if (!trimmed.StartsWith("//") && !trimmed.StartsWith("*") && !trimmed.StartsWith("/*"))
 			{
 				csUsings.RemoveQualifiers(ref lines[i]);
-				_g639.Copyright_LorriVik_g641(ref lines[i]);
+				DeclarationHelper.MakeNewTargetTyped(ref lines[i]);
 			}
 		}
 		text = string.Join("\n", lines);
@@ -1322,7 +1322,7 @@ internal static class CSharpBuilder
 
 	/// <summary>
 	/// The List.of, Arrays.asList, Map.of and Map.ofEntries calls that initialize a declared field
-	/// or local become collection initializers of the declared type (_g498).
+	/// or local become collection initializers of the declared type (CollectionFactories).
 	/// </summary>
 	private static string CollectionInitializers(string text)
 	{
@@ -1338,7 +1338,7 @@ internal static class CSharpBuilder
 			string type = match.Groups["type"].Value, arguments = match.Groups["arguments"].Value;
 			if (IsArrayOfObjects(text, factory.Index + factory.Length, close))
 				continue;
-			if (factory.Value.Contains("Map.") ? _g498._g500(ref expression, type, arguments) : _g498._g499(ref expression, type, arguments))
+			if (factory.Value.Contains("Map.") ? CollectionFactories.ConvertMapFactory(ref expression, type, arguments) : CollectionFactories.ConvertListFactory(ref expression, type, arguments))
 				edits.Add(new Edit { Start = factory.Index, End = close + 1, Text = expression });
 		}
 		return Apply(text, edits);
@@ -1948,14 +1948,14 @@ internal static class CSharpBuilder
 		string text = nl + "private bool " + CsharpConverter.InstanceFieldsInitialized + " = false;" + nl;
 		if (!type.Members.Any(m => m.IsConstructor))
 			text += nl + "public " + type.Name + "()" + nl + "{" + nl + InitializeCall(nl) + instanceInitializers + "}" + nl;
-		text += nl + "private void " + _g2208.InitializeInstanceFieldsName + "()" + nl + "{" + nl;
+		text += nl + "private void " + CodeStyle.InitializeInstanceFieldsName + "()" + nl + "{" + nl;
 		foreach (JavaMember field in deferred)
 			text += field.Name + " = " + FieldInitializer(unit, type, field, type.FieldInitializers[field.Name]) + ";" + nl;
 		return text + "}" + nl;
 	}
 
 	private static string InitializeCall(string nl) =>
-		"if (!" + CsharpConverter.InstanceFieldsInitialized + ")" + nl + "{" + nl + _g2208.InitializeInstanceFieldsName + "();" + nl + CsharpConverter.InstanceFieldsInitialized + " = true;" + nl + "}" + nl;
+		"if (!" + CsharpConverter.InstanceFieldsInitialized + ")" + nl + "{" + nl + CodeStyle.InitializeInstanceFieldsName + "();" + nl + CsharpConverter.InstanceFieldsInitialized + " = true;" + nl + "}" + nl;
 
 	/// <summary>The constructor call a constructor's body starts with ("this(...)" or "super(...)"), its range, and the C# initializer it becomes (": this(...)", ": base(...)").</summary>
 	private static (int Start, int End, string Initializer) ConstructorCall(JavaUnit unit, JavaMember constructor)
@@ -2056,9 +2056,9 @@ internal static class CSharpBuilder
 		{
 			// the notes the first pass wrote among the constants stand before their instances
 			if (constant.HasBody)
-				text.Append(TargetLanguage.CommentPrefix + ConversionNotes.Messages[ConversionCommentType.EnumMemberValueSpecificClassBody].Copyright_LorriVik_g636 + nl);
+				text.Append(TargetLanguage.CommentPrefix + ConversionNotes.Messages[ConversionCommentType.EnumMemberValueSpecificClassBody].PrefixedText + nl);
 			else if (constant.Arguments != null && constant.Arguments.Contains("->"))
-				text.Append(TargetLanguage.CommentPrefix + ConversionNotes.Messages[ConversionCommentType.EnumMemberLambdaInConstructorCall].Copyright_LorriVik_g636 + nl);
+				text.Append(TargetLanguage.CommentPrefix + ConversionNotes.Messages[ConversionCommentType.EnumMemberLambdaInConstructorCall].PrefixedText + nl);
 			text.Append("public static readonly " + name + " " + constant.Name + " = new " + name + "(\"" + constant.Name + "\", InnerEnum." + constant.Name + (string.IsNullOrWhiteSpace(constant.Arguments) ? "" : ", " + constant.Arguments.Trim()) + ");" + nl);
 			// a constant's class body, which is not converted, stands after it as it is
 			Match after = constant.HasBody ? Regex.Match(unit.Text.Substring(TextScanner.IndexOfWord(unit.Text, constant.Name, type.HeaderEnd, true) + constant.Name.Length), @"^\s*(?:\([^;{]*?\))?\s*\{") : Match.Empty;

@@ -157,7 +157,7 @@ internal static class ConversionBase
 
 	private static string Indent(List<Line> lines, string newLine)
 	{
-		string unit = Options.ConverterOptions.LeadingWhiteSpaceTabs ? "\t" : _g2208.Indent;
+		string unit = Options.ConverterOptions.LeadingWhiteSpaceTabs ? "\t" : CodeStyle.Indent;
 		List<string> result = new();
 		Stack<Block> blocks = new();
 		Stack<int> parens = new(); // the number of open blocks where each open parenthesis stands
@@ -252,7 +252,7 @@ internal static class ConversionBase
 		List<string> broken = line.Split("\r\n").Concat(result.Skip(at + 1)).Select(l =>
 		{
 			string indentation = TextScanner.GetIndentation(l);
-			return indentation.Replace(_g2208.Indent, unit) + l.Substring(indentation.Length);
+			return indentation.Replace(CodeStyle.Indent, unit) + l.Substring(indentation.Length);
 		}).ToList();
 		result.RemoveRange(at, result.Count - at);
 		result.AddRange(broken);

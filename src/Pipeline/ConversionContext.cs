@@ -293,7 +293,7 @@ internal sealed class ConversionContext
 		Copyright.ResetChanges();
 		CsharpConverter.Reset();
 		RectangularArrayHelper.Clear();
-		_g2208.ResetTempVarCounter();
+		CodeStyle.ResetTempVarCounter();
 		ConversionNotes.Pending.Clear();
 		ConversionNotes.BuildNotes = 0;
 		IsSnippet = isSnippet;

@@ -9,16 +9,16 @@ using System.Text.RegularExpressions;
 /// </summary>
 internal static class ConversionNotes
 {
-	private static Dictionary<ConversionCommentType, _g633> messages;
+	private static Dictionary<ConversionCommentType, Msg> messages;
 
 	/// <summary>The note texts, from both message files.</summary>
-	public static IReadOnlyDictionary<ConversionCommentType, _g633> Messages
+	public static IReadOnlyDictionary<ConversionCommentType, Msg> Messages
 	{
 		get
 		{
 			if (messages == null)
 			{
-				Dictionary<ConversionCommentType, _g633> all = new();
+				Dictionary<ConversionCommentType, Msg> all = new();
 				InitializeMessageDictionaries.PopulateJavaConversionNotesDictionary(all);
 				messages = all;
 			}
@@ -27,9 +27,9 @@ internal static class ConversionNotes
 	}
 
 	/// <summary>The notes common to every conversion.</summary>
-	public static void PopulateGeneralNotesDictionary(Dictionary<ConversionCommentType, _g633> notes)
+	public static void PopulateGeneralNotesDictionary(Dictionary<ConversionCommentType, Msg> notes)
 	{
-		notes.Add(ConversionCommentType.InvalidSyntax, new _g633("The following code has unbalanced braces and may be converted incorrectly:", ScanItemType.Warning, true));
+		notes.Add(ConversionCommentType.InvalidSyntax, new Msg("The following code has unbalanced braces and may be converted incorrectly:", ScanItemType.Warning, true));
 	}
 
 	/// <summary>The number of notes the build step wrote in the conversion under way.</summary>
@@ -39,7 +39,7 @@ internal static class ConversionNotes
 	public static string BuildNote(ConversionCommentType kind)
 	{
 		BuildNotes++;
-		return TargetLanguage.CommentPrefix + Messages[kind].Copyright_LorriVik_g636 + "\n";
+		return TargetLanguage.CommentPrefix + Messages[kind].PrefixedText + "\n";
 	}
 
 	/// <summary>The notes the build step met in a method body, each with the index of the line it goes before.</summary>
@@ -69,7 +69,7 @@ internal static class ConversionNotes
 
 	public static void AddNote(ScanItemType kind, string text)
 	{
-		current = new _g633(text, kind, false).Copyright_LorriVik_g636;
+		current = new Msg(text, kind, false).PrefixedText;
 	}
 
 	public static void FinishNote()
@@ -270,7 +270,7 @@ internal static class ConversionNotes
 			if (!lineStarts.Add(lineStart * 100 + (int)kind))
 				continue;
 			string indentation = TextScanner.GetIndentation(text.Substring(lineStart));
-			text = text.Insert(lineStart, indentation + TargetLanguage.CommentPrefix + Messages[kind].Copyright_LorriVik_g636 + newLine);
+			text = text.Insert(lineStart, indentation + TargetLanguage.CommentPrefix + Messages[kind].PrefixedText + newLine);
 			count++;
 		}
 		return text;

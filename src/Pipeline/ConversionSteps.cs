@@ -23,7 +23,7 @@ internal static class FirstPassConversion
 		{
 			RecordParsedLines(text, file);
 			string java = text;
-			_g2208.ReplaceTypographicCharacters(ref java);
+			CodeStyle.ReplaceTypographicCharacters(ref java);
 			string translated = ConversionNotes.InsertNotes(TranslateUnicodeEscapes(TextBlocks(UncommentTaggedCode(java))), out notes, isSnippet);
 			ConversionBypass.InsertMarkers(ref translated);
 			return KeywordIdentifiers.Mark(translated);
@@ -379,7 +379,7 @@ internal static class CommonConversion
 		string newLine = JavaParser.NewLineOf(File.ReadAllText(WrittenFiles[0].Path, WrittenFiles[0].Encoding));
 		Copyright.CreateHelperClassFiles(folder, newLine);
 		if (RectangularArrayHelper.SupportClass.Length > 0)
-			_g982.ElvaLin_g996(Path.Combine(folder, RectangularArrayHelper.FileName), Regex.Replace(RectangularArrayHelper.SupportClass, "\r\n|\r|\n", newLine) + newLine, new UTF8Encoding(Options.General.EmitUtf8Identifier));
+			FileHelper.WriteAllText(Path.Combine(folder, RectangularArrayHelper.FileName), Regex.Replace(RectangularArrayHelper.SupportClass, "\r\n|\r|\n", newLine) + newLine, new UTF8Encoding(Options.General.EmitUtf8Identifier));
 	}
 }
 

@@ -494,11 +494,11 @@ internal static class ConverterHelper
 }
 
 /// <summary>Whole-file writes and appends.</summary>
-internal static class _g982
+internal static class FileHelper
 {
-	public static void ElvaLin_g996(string path, string text, Encoding encoding) => System.IO.File.WriteAllText(path, text, encoding);
+	public static void WriteAllText(string path, string text, Encoding encoding) => System.IO.File.WriteAllText(path, text, encoding);
 
-	public static void _g997(string path, string text, Encoding encoding) => System.IO.File.AppendAllText(path, text, encoding);
+	public static void AppendAllText(string path, string text, Encoding encoding) => System.IO.File.AppendAllText(path, text, encoding);
 }
 
 /// <summary>The status line: the console's error stream, so that it does not mix with the converted code.</summary>

@@ -190,7 +190,7 @@ internal static class CallArguments
 	/// True when the arguments cannot be those of the method: their count differs from its
 	/// parameters', or an argument whose type is known is of another basic type than its parameter.
 	/// </summary>
-	public static bool ArgumentsMismatch(string[] arguments, _g607 method, IReadOnlyList<ParameterType> argumentTypes)
+	public static bool ArgumentsMismatch(string[] arguments, MethodDescription method, IReadOnlyList<ParameterType> argumentTypes)
 	{
 		if (argumentTypes == null)
 			return false;

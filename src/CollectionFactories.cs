@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Turns Java list and map factory calls into target-language collection initializers.
 /// </summary>
-static class _g498
+static class CollectionFactories
 {
 
     /// <summary>
@@ -13,7 +13,7 @@ static class _g498
     /// "new"-wrapped form) can become an initializer; otherwise returns false, though the java.util
     /// prefixes may already have been shortened.
     /// </summary>
-    public static bool _g499(ref string expression, string typeName, string typeArguments)
+    public static bool ConvertListFactory(ref string expression, string typeName, string typeArguments)
     {
         /* this function looks at patterns of the form:
          * 
@@ -156,11 +156,11 @@ static class _g498
 
                                 string initializerCombined = "{" + initializer + "}";
                                 int newArrayInitializerEnd = initializerCombined.Length - 1;
-                                _g1270._g1283(ref initializerCombined,
+                                BraceInitializers.ConvertInitializer(ref initializerCombined,
                                     Util.GetElementTypeArgument(typeArguments), "", InitializerTargetType.ListType, 1,
                                     0,
                                     ref newArrayInitializerEnd);
-                                // Strips the braces added around the initializer so that _g1283
+                                // Strips the braces added around the initializer so that ConvertInitializer
                                 // could convert it as an array initializer.
                                 initializer = initializerCombined.Substring(1, initializerCombined.Length - 2);
 
@@ -199,18 +199,18 @@ static class _g498
                                 if (i > 0)
                                     initStr += ", ";
                                 string initVal = initializerArr[i].Trim();
-                                _g499(ref initVal, leftJavaCollection, rightJavaCollection);
+                                ConvertListFactory(ref initVal, leftJavaCollection, rightJavaCollection);
                                 initStr += initVal;
                             }
                             listArgs = initStr;
                         }
                     }
 
-                    // Braces are added only so _g1283 sees an array initializer, and are stripped
+                    // Braces are added only so ConvertInitializer sees an array initializer, and are stripped
                     // again after conversion.
                     initializer = "{" + listArgs + "}";
                     int newArrayInit_End = initializer.Length - 1;
-                    _g1270._g1283(ref initializer,
+                    BraceInitializers.ConvertInitializer(ref initializer,
                         Util.GetElementTypeArgument(typeArguments), "", InitializerTargetType.ListType, 1,
                         0,
                         ref newArrayInit_End);
@@ -234,7 +234,7 @@ static class _g498
     /// Returns true and replaces expression when a Map.ofEntries or Map.of call can become a
     /// dictionary initializer; any malformed entry or odd argument count makes it return false.
     /// </summary>
-    public static bool _g500(ref string expression, string typeName, string typeArguments)
+    public static bool ConvertMapFactory(ref string expression, string typeName, string typeArguments)
     {
         /* this function looks at patterns of the form:
          * 
@@ -269,7 +269,7 @@ static class _g498
                 {
                     // The second type argument is the value type; values are converted through it
                     // while keys are copied as written.
-                    _g2554 keyValueTypeArg = new _g2554(Util.BreakUpClassMembershipInfo(typeArguments)[1], "", "");
+                    ValueTargetType keyValueTypeArg = new ValueTargetType(Util.BreakUpClassMembershipInfo(typeArguments)[1], "", "");
                     string[] mapArr = TextScanner.SplitTopLevel(mapArgs, ',', false);
                     string csharpInitVal = "";
                     for (int i = 0; i < mapArr.Length; ++i)
@@ -290,7 +290,7 @@ static class _g498
                             if (i > 0)
                                 csharpInitVal += ", ";
                             string valueArg = entryArr[1].Trim();
-                            keyValueTypeArg._g2563(ref valueArg, false); // convert any unconverted value types
+                            keyValueTypeArg.FitValue(ref valueArg, false); // convert any unconverted value types
                             // Example: entry(1, "a"), entry(2, "b") gives {1, "a"}, {2, "b"}.
                             csharpInitVal += "{" + entryArr[0].Trim() + ", " + valueArg + "}";
                         }
@@ -345,7 +345,7 @@ static class _g498
                     // e.g. Map.of(1, "a", 2, "b") gives {1, "a"}, {2, "b"}.
                     if (mapArr.Length % 2 != 0)
                         return false;
-                    _g2554 keyValueTypeArg = new _g2554(Util.BreakUpClassMembershipInfo(typeArguments)[1], "", "");
+                    ValueTargetType keyValueTypeArg = new ValueTargetType(Util.BreakUpClassMembershipInfo(typeArguments)[1], "", "");
                     string csharpInitVal = "";
                     for (int i = 0; i < mapArr.Length; i += 2)
                     {
@@ -353,7 +353,7 @@ static class _g498
                         string value = mapArr[i + 1].Trim();
                         if (i > 0)
                             csharpInitVal += ", ";
-                        keyValueTypeArg._g2563(ref value, false); // convert any unconverted value types
+                        keyValueTypeArg.FitValue(ref value, false); // convert any unconverted value types
                         csharpInitVal += "{" + key + ", " + value + "}";
                     }
 

@@ -5,18 +5,18 @@ using static System.Math;
 
 using System.Runtime.CompilerServices;
 
-static partial class _g363
+static partial class OperatorCallRewriter
 {
-    private sealed partial class _g383
+    private sealed partial class MethodCallRewrite
     {
         /// <summary>
         /// Rewrites ".name(...)" after operand into the replacement form: with no arguments and an
         /// expected count of 0 it becomes the replacement followed by operand; with the expected
         /// argument count it becomes "operand replacement arg".
         /// </summary>
-        public void _g387(ref string text, string operand, ref int start, ref int pos)
+        public void Rewrite(ref string text, string operand, ref int start, ref int pos)
         {
-            if (pos < text.Length && TextScanner.StartsWithTokenAt(text, pos, "." + _g384, false, true) && TextScanner.CharAhead(text, pos + 1 + _g384.Length) == '(')
+            if (pos < text.Length && TextScanner.StartsWithTokenAt(text, pos, "." + methodName, false, true) && TextScanner.CharAhead(text, pos + 1 + methodName.Length) == '(')
             {
                 int leftParen = text.IndexOf('(', pos);
 
@@ -31,16 +31,16 @@ static partial class _g363
                 // if there are no params on the method call (e.g. "some_expression.get()")
                 if (args.Length == 0)
                 {
-                    if (Copyright_LorriVik_g386 == 0)
+                    if (argumentCount == 0)
                     {
                         // rewrite the opening parenthesis and the property name:
-                        text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, _g385 + operand);
+                        text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, replacement + operand);
 
                         // After a zero-argument rewrite the text before the cursor grows by the
                         // replacement length, so both indices move by that amount to stay on the
                         // same content.
-                        start = start + _g385.Length;
-                        pos = pos + _g385.Length;
+                        start = start + replacement.Length;
+                        pos = pos + replacement.Length;
                     }
                 }
                 else
@@ -48,16 +48,16 @@ static partial class _g363
                     string[] argArr = TextScanner.SplitTopLevel(args, ',', false);
                     // A call whose argument count differs from the expected count is not
                     // rewritten.
-                    if (argArr.Length == Copyright_LorriVik_g386)
+                    if (argArr.Length == argumentCount)
                     {
                         string rewriteArg = argArr[0].Trim();
 
                         // When _g2047 holds for the argument it is wrapped in parentheses, so the
                         // emitted operator cannot absorb part of it.
                         if (Code_Conversion_Core.ExpressionScanner.IsComplexExpression(rewriteArg))
-                            text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + _g385 + " (" + rewriteArg + ")");
+                            text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + replacement + " (" + rewriteArg + ")");
                         else
-                            text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + _g385 + " " + rewriteArg);
+                            text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + replacement + " " + rewriteArg);
                     }
                 }
             }
@@ -65,23 +65,23 @@ static partial class _g363
     }
 
     /// <summary>
-    /// Same rewrite as _g387, but the method name, replacement and expected argument count are
+    /// Same rewrite as Rewrite, but the method name, replacement and expected argument count are
     /// given per instance and the match is tested at dotPos.
     /// </summary>
-    private sealed class _g388
+    private sealed class MethodCallRewriteAtDot
     {
         private readonly string methodName;
         private readonly string replacement;
         private readonly int argumentCount;
 
-        public _g388(string methodName, string replacement, int argumentCount)
+        public MethodCallRewriteAtDot(string methodName, string replacement, int argumentCount)
         {
             this.methodName = methodName;
             this.replacement = replacement;
             this.argumentCount = argumentCount;
         }
 
-        public void _g389(ref string text, int dotPos, string operand, ref int start, ref int pos)
+        public void RewriteAt(ref string text, int dotPos, string operand, ref int start, ref int pos)
         {
             if (TextScanner.StartsWithTokenAt(text, dotPos, "." + methodName, false, true) && TextScanner.CharAhead(text, dotPos + 1 + methodName.Length) == '(')
             {

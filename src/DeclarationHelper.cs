@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System;
 
-static partial class _g639
+static partial class DeclarationHelper
 {
     /// <summary>
     /// Returns the longest run of consecutive double quotes in text, 0 when there are none; e.g.
     /// a"""b""c gives 3.
     /// </summary>
-    public static int _g640(string text)
+    public static int LongestQuoteRun(string text)
     {
         int maxCount = 0;
 
@@ -37,9 +37,9 @@ static partial class _g639
     /// When the option is on, drops the type written between "new" and "(" after an '=', leaving a
     /// target-typed "new(...)".
     /// </summary>
-    public static void Copyright_LorriVik_g641(ref string line)
+    public static void MakeNewTargetTyped(ref string line)
     {
-        if (Options.Copyright_LorriVik_g646._g648)
+        if (Options.ObjectCreationOptions.UseTargetTypedNew)
         {
             int pos = TextScanner.IndexOfWord(line, "new", 0, true);
             // pos > 0 is needed so pos - 1 is a valid index; only assignments, not bare "new"
@@ -65,7 +65,7 @@ static partial class _g639
     /// True when the line, ignoring leading whitespace, starts with one of the four access keywords
     /// followed by a space.
     /// </summary>
-    public static bool _g642(string line)
+    public static bool StartsWithAccessModifier(string line)
     {
         string trimmed = line.TrimStart();
         return TextUtil.StartsWithOrdinal(trimmed, "private ") || TextUtil.StartsWithOrdinal(trimmed, "public ") ||
@@ -76,7 +76,7 @@ static partial class _g639
     /// "private protected" is accepted only in the mode gated by AppCore.VBToCSharp; the other combined
     /// forms are always accepted.
     /// </summary>
-    public static bool _g643(string modifier)
+    public static bool IsAccessModifier(string modifier)
     {
         return modifier == "public" || modifier == "private" || modifier == "internal" || modifier == "protected" || (AppCore.VBToCSharp && modifier == "private protected") || modifier == "protected internal" || modifier == "internal protected";
     }
@@ -85,7 +85,7 @@ static partial class _g639
     /// Default-value literal for a built-in type; types matched by IsIntegralType all get "0" before the
     /// switch is reached.
     /// </summary>
-    public static string _g644(BasicType type)
+    public static string GetDefaultValue(BasicType type)
     {
         if (ExpressionTypes.IsIntegralType(type))
             return "0";
@@ -129,14 +129,14 @@ static partial class _g639
     /// Default value for a type name: built-in types first (unless skipped), then "0" for names
     /// IsKnownEnum matches, then "default(T)" or "null" depending on the TypeParameterPositions lookup.
     /// </summary>
-    public static string _g644(string typeName, string scope, bool skipBuiltInTypes)
+    public static string GetDefaultValue(string typeName, string scope, bool skipBuiltInTypes)
     {
         if (!skipBuiltInTypes)
         {
             BasicType csharpType = ExpressionTypes.GetBasicType(typeName);
             // A value of 0 from GetBasicType means the name is not a built-in type.
             if ((int)csharpType != 0)
-                return _g644(csharpType);
+                return GetDefaultValue(csharpType);
         }
 
         if (SymbolTable.Current.IsKnownEnum(typeName))

@@ -2,7 +2,7 @@
 /// One find-and-replace rule, fixed at construction; the timing label is derived from the
 /// post-conversion flag so the two never disagree.
 /// </summary>
-public sealed class _g603
+public sealed class FindReplaceRule
 {
     private const string PostConversion = "Post-conversion";
     private const string PreConversion = "Pre-conversion";
@@ -10,7 +10,7 @@ public sealed class _g603
     public string _find { get; }
     public string _replace { get; }
     public bool _active { get; }
-    public bool _g604 { get; }
+    public bool _postConversion { get; }
     public string _timing { get; }
     public bool _matchCase { get; }
     public bool _matchWholeWord { get; }
@@ -18,12 +18,12 @@ public sealed class _g603
     public bool _matchInStringLiterals { get; }
     public bool _regex { get; }
 
-    public _g603(string find, string replace, bool active, bool postConversion, bool matchCase, bool matchWholeWord, bool matchInComments, bool matchInStringLiterals, bool regex)
+    public FindReplaceRule(string find, string replace, bool active, bool postConversion, bool matchCase, bool matchWholeWord, bool matchInComments, bool matchInStringLiterals, bool regex)
     {
         _find = find;
         _replace = replace;
         _active = active;
-        _g604 = postConversion;
+        _postConversion = postConversion;
         // Only the two constant labels are ever stored, so comparing _timing against them is
         // exact.
         _timing = postConversion ? PostConversion : PreConversion;

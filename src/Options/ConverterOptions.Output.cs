@@ -229,7 +229,7 @@ public static partial class ConverterOptions
         set
         {
             Common.AppSettings.SetInt(TabSizeKey, value);
-            _g2208.SetIndent(value);
+            CodeStyle.SetIndent(value);
         }
     }
 
@@ -904,9 +904,9 @@ public static partial class ConverterOptions
                                         // becomes its own indented line.
                                         firstCondition = line[..(callArgsPosition + 1)];
                                         if (BreakControlStructuresLogicalOpsAtStart)
-                                            conditions.Add(indentation + _g2208.Indent + line[(callArgsPosition + 1)..position].TrimEnd());
+                                            conditions.Add(indentation + CodeStyle.Indent + line[(callArgsPosition + 1)..position].TrimEnd());
                                         else
-                                            conditions.Add(indentation + _g2208.Indent + line[(callArgsPosition + 1)..(position + 2)].TrimStart().TrimEnd());
+                                            conditions.Add(indentation + CodeStyle.Indent + line[(callArgsPosition + 1)..(position + 2)].TrimStart().TrimEnd());
                                     }
                                     else
                                     {
@@ -919,9 +919,9 @@ public static partial class ConverterOptions
                                 else
                                 {
                                     if (BreakControlStructuresLogicalOpsAtStart)
-                                        conditions.Add(indentation + _g2208.Indent + line[startOfCondition..(position - 1)].TrimEnd());
+                                        conditions.Add(indentation + CodeStyle.Indent + line[startOfCondition..(position - 1)].TrimEnd());
                                     else
-                                        conditions.Add(indentation + _g2208.Indent + line[(startOfCondition + 2)..(1 + position + 2)].TrimStart().TrimEnd());
+                                        conditions.Add(indentation + CodeStyle.Indent + line[(startOfCondition + 2)..(1 + position + 2)].TrimStart().TrimEnd());
                                 }
 
                                 // The next condition slice starts from this operator.
@@ -949,9 +949,9 @@ public static partial class ConverterOptions
                         // condition. With operators at end, the operator is cut off because it
                         // already ends the previous line.
                         if (BreakControlStructuresLogicalOpsAtStart)
-                            lastCondition = indentation + _g2208.Indent + line[startOfCondition..];
+                            lastCondition = indentation + CodeStyle.Indent + line[startOfCondition..];
                         else
-                            lastCondition = indentation + _g2208.Indent + line[(startOfCondition + 2)..].TrimStart().TrimEnd();
+                            lastCondition = indentation + CodeStyle.Indent + line[(startOfCondition + 2)..].TrimStart().TrimEnd();
 
                         bool colonNeeded = false;
                         bool semicolonNeeded = false;
@@ -985,7 +985,7 @@ public static partial class ConverterOptions
                             // The closing parenthesis sits at the statement's indentation, or one
                             // unit deeper when indenting is on. Any ';' or " {" removed above is
                             // put back after it.
-                            codeLines.Insert(lines, indentation + (BreakControlStructuresIndentClosingParenthesis ? _g2208.Indent : "") + ")" + (semicolonNeeded ? ";" : "") + (colonNeeded ? " {" : ""));
+                            codeLines.Insert(lines, indentation + (BreakControlStructuresIndentClosingParenthesis ? CodeStyle.Indent : "") + ")" + (semicolonNeeded ? ";" : "") + (colonNeeded ? " {" : ""));
                         }
                         else
                         {
@@ -1057,16 +1057,16 @@ public static partial class ConverterOptions
                                                     // here, which keeps them apart from the indented
                                                     // function body.
                                                     if (Common.AppCore.IsPython)
-                                                        codeLines.Insert(lines, indentation + _g2208.Indent + _g2208.Indent + paramLine);
+                                                        codeLines.Insert(lines, indentation + CodeStyle.Indent + CodeStyle.Indent + paramLine);
                                                     else
-                                                        codeLines.Insert(lines, indentation + _g2208.Indent + paramLine);
+                                                        codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine);
                                                     lines++;
                                                     if (BreakMethodDeclarationsIndentClosingParenthesis)
                                                     {
                                                         if (Common.AppCore.IsPython)
-                                                            codeLines.Insert(lines, indentation + _g2208.Indent + _g2208.Indent + ")" + endCondition);
+                                                            codeLines.Insert(lines, indentation + CodeStyle.Indent + CodeStyle.Indent + ")" + endCondition);
                                                         else
-                                                            codeLines.Insert(lines, indentation + _g2208.Indent + ")" + endCondition);
+                                                            codeLines.Insert(lines, indentation + CodeStyle.Indent + ")" + endCondition);
                                                     }
                                                     else
                                                         codeLines.Insert(lines, indentation + ")" + endCondition);
@@ -1074,17 +1074,17 @@ public static partial class ConverterOptions
                                                 else
                                                 {
                                                     if (Common.AppCore.IsPython)
-                                                        codeLines.Insert(lines, indentation + _g2208.Indent + _g2208.Indent + paramLine + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + CodeStyle.Indent + CodeStyle.Indent + paramLine + ")" + endCondition);
                                                     else
-                                                        codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine + ")" + endCondition);
                                                 }
                                             }
                                             else
                                             {
                                                 if (Common.AppCore.IsPython)
-                                                    codeLines.Insert(lines, indentation + _g2208.Indent + _g2208.Indent + paramLine + ",");
+                                                    codeLines.Insert(lines, indentation + CodeStyle.Indent + CodeStyle.Indent + paramLine + ",");
                                                 else
-                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ",");
+                                                    codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine + ",");
                                             }
 
                                             // paramLine is cleared only when more parameters
@@ -1124,14 +1124,14 @@ public static partial class ConverterOptions
                                                     if (Common.AppCore.IsPython)
                                                         codeLines.Insert(lines, indentation2 + paramLine);
                                                     else
-                                                        codeLines.Insert(lines, indentation + _g2208.Indent + paramLine);
+                                                        codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine);
                                                     lines++;
                                                     if (BreakMethodDeclarationsIndentClosingParenthesis)
                                                     {
                                                         if (Common.AppCore.IsPython)
                                                             codeLines.Insert(lines, indentation2 + ")" + endCondition);
                                                         else
-                                                            codeLines.Insert(lines, indentation + _g2208.Indent + ")" + endCondition);
+                                                            codeLines.Insert(lines, indentation + CodeStyle.Indent + ")" + endCondition);
                                                     }
                                                     else
                                                         codeLines.Insert(lines, indentation + ")" + endCondition);
@@ -1141,7 +1141,7 @@ public static partial class ConverterOptions
                                                     if (Common.AppCore.IsPython)
                                                         codeLines.Insert(lines, indentation2 + paramLine + ")" + endCondition);
                                                     else
-                                                        codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine + ")" + endCondition);
                                                 }
                                             }
                                             else
@@ -1149,7 +1149,7 @@ public static partial class ConverterOptions
                                                 if (Common.AppCore.IsPython)
                                                     codeLines.Insert(lines, indentation2 + paramLine + ",");
                                                 else
-                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ",");
+                                                    codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine + ",");
                                             }
 
                                             if (paramIndex + 1 < parameterArr.Length)
@@ -1211,18 +1211,18 @@ public static partial class ConverterOptions
                                             {
                                                 if (BreakMethodCallsClosingParenthesisOnNewLine)
                                                 {
-                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine);
+                                                    codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine);
                                                     lines++;
                                                     if (BreakMethodCallsIndentClosingParenthesis)
-                                                        codeLines.Insert(lines, indentation + _g2208.Indent + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + CodeStyle.Indent + ")" + endCondition);
                                                     else
                                                         codeLines.Insert(lines, indentation + ")" + endCondition);
                                                 }
                                                 else
-                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ")" + endCondition);
+                                                    codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine + ")" + endCondition);
                                             }
                                             else
-                                                codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ",");
+                                                codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine + ",");
 
                                             if (paramIndex + 1 < parameterArr.Length)
                                                 paramLine = "";
@@ -1247,18 +1247,18 @@ public static partial class ConverterOptions
                                             {
                                                 if (BreakMethodCallsClosingParenthesisOnNewLine)
                                                 {
-                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine);
+                                                    codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine);
                                                     lines++;
                                                     if (BreakMethodCallsIndentClosingParenthesis)
-                                                        codeLines.Insert(lines, indentation + _g2208.Indent + ")" + endCondition);
+                                                        codeLines.Insert(lines, indentation + CodeStyle.Indent + ")" + endCondition);
                                                     else
                                                         codeLines.Insert(lines, indentation + ")" + endCondition);
                                                 }
                                                 else
-                                                    codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ")" + endCondition);
+                                                    codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine + ")" + endCondition);
                                             }
                                             else
-                                                codeLines.Insert(lines, indentation + _g2208.Indent + paramLine + ",");
+                                                codeLines.Insert(lines, indentation + CodeStyle.Indent + paramLine + ",");
 
                                             if (paramIndex + 1 < parameterArr.Length)
                                                 paramLine = "";
@@ -1312,7 +1312,7 @@ public static partial class ConverterOptions
                     // Indentation is taken from the start of the line, which is the original
                     // statement's indentation even after earlier CRLF breaks have been added.
                     string indentation = TextScanner.GetIndentation(line);
-                    line = line + "\r\n" + TextScanner.FormatContinuationLine(indentation + _g2208.Indent + operatorAndQuotes);
+                    line = line + "\r\n" + TextScanner.FormatContinuationLine(indentation + CodeStyle.Indent + operatorAndQuotes);
                     // The text before position is unchanged, so this finds the same '+' again, or
                     // the moved one at the start of the new continuation. The next search then
                     // starts just past it.

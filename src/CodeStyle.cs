@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-public static class _g2208
+public static class CodeStyle
 {
     public const string IgnoreFlag = "ignore";
     public const string TempFlagPrefix = "XlatTempFlag_";
@@ -184,7 +184,7 @@ public static class _g2208
             else
                 name = "tempVar";
             string replacement;
-            if (_g859.Copyright_LorriVik_g911(name, out replacement))
+            if (GeneratedNames.TryGetReplacement(name, out replacement))
                 return replacement;
             return name;
         }
@@ -345,10 +345,10 @@ public static class _g2208
         // two-digit numbers, positions 5, 6 and 10 to 12 passing Scanner.IsLetterChar, digit 9 even,
         // digit 13 less than digit 14, and the first and last digits together forming a prime.
         if (serial.Length == SerialNumberLength && Char.IsDigit(serial[0]) && Char.IsDigit(serial[1]) && Char.IsDigit(serial[2])
-        && _g1593._g1620(serial[0].ToString()) > _g1593._g1620(serial[1].ToString()) && _g1593._g1620(serial[1].ToString()) > _g1593._g1620(serial[2].ToString())
-        && Char.IsDigit(serial[3]) && Char.IsDigit(serial[4]) && IsPrime(_g1593._g1620(serial.Substring(3, 2))) && Scanner.IsLetterChar(serial[5]) && Scanner.IsLetterChar(serial[6]) && Char.IsDigit(serial[7]) && Char.IsDigit(serial[8]) && IsPrime(_g1593._g1620(serial.Substring(7, 2)))
-        && _g1593._g1620(serial[9].ToString()) % 2 == 0 && Scanner.IsLetterChar(serial[10]) && Scanner.IsLetterChar(serial[11]) && Scanner.IsLetterChar(serial[12])
-        && _g1593._g1620(serial[13].ToString()) < _g1593._g1620(serial[14].ToString()) && IsPrime(_g1593._g1620(serial[0].ToString() + serial[14])))
+        && NumericText.ToInt(serial[0].ToString()) > NumericText.ToInt(serial[1].ToString()) && NumericText.ToInt(serial[1].ToString()) > NumericText.ToInt(serial[2].ToString())
+        && Char.IsDigit(serial[3]) && Char.IsDigit(serial[4]) && IsPrime(NumericText.ToInt(serial.Substring(3, 2))) && Scanner.IsLetterChar(serial[5]) && Scanner.IsLetterChar(serial[6]) && Char.IsDigit(serial[7]) && Char.IsDigit(serial[8]) && IsPrime(NumericText.ToInt(serial.Substring(7, 2)))
+        && NumericText.ToInt(serial[9].ToString()) % 2 == 0 && Scanner.IsLetterChar(serial[10]) && Scanner.IsLetterChar(serial[11]) && Scanner.IsLetterChar(serial[12])
+        && NumericText.ToInt(serial[13].ToString()) < NumericText.ToInt(serial[14].ToString()) && IsPrime(NumericText.ToInt(serial[0].ToString() + serial[14])))
             return true;
         return false;
     }
