@@ -44,8 +44,8 @@ public static class TypeMapping
 		return (AppCore.SourceIsVB && !Brackets.IsInside(code, position, BracketType.Round)) || (!AppCore.SourceIsVB && !Brackets.IsInside(code, position, BracketType.Angle));
 	}
 	/// <summary>
-	/// Splits each name on '.', puts '@' before parts matched by _g1398 checks whose kind from
-	/// ExpressionTypes.GetBasicType is None, then restores "::" for the side that uses it.
+	/// Splits each name on '.', puts '@' before parts that are target or source keywords whose kind
+	/// from ExpressionTypes.GetBasicType is None, then restores "::" for the side that uses it.
 	/// </summary>
 	public static void EscapeKeywordNames(ref string sourceName, ref string targetName)
 	{

@@ -299,8 +299,8 @@ internal static partial class ExpressionTypes {
 
 	/// <summary>
 	/// This expects a non-empty expression, because the first character is read without a length
-	/// check. With skipOperatorChecks set, the operator scans are skipped but the _g1839 test at
-	/// the end still runs.
+	/// check. With skipOperatorChecks set, the operator scans are skipped but the boolean literal
+	/// test at the end still runs.
 	/// </summary>
 	private static bool IsBooleanExpression(string expression, bool skipOperatorChecks) {
 		if (expression[0] == '!') {
@@ -613,7 +613,7 @@ internal static partial class ExpressionTypes {
 			return true;
 		}
 
-		if (StringExpressions._g1249(expression)) {
+		if (StringExpressions.IsTextBlockOrVerbatimString(expression)) {
 			return true;
 		}
 

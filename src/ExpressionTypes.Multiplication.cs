@@ -130,7 +130,7 @@ internal static partial class ExpressionTypes
                             return false;
                         if (TextScanner.EndsWithTokenAt(line, openParen - 1, Keywords.Default, true, true))
                             return false;
-                        // A parenthesized group holding nothing but the token after the _g749
+                        // A parenthesized group holding nothing but the token after the catch
                         // keyword is a type operand, not a product.
                         if ((Brackets.GetTextBetween(line, openParen, closeParen)).Trim() == token && (TextScanner.EndsWithTokenAt(line, openParen - 1, Keywords.Catch, true, true)))
                             return false;
@@ -371,7 +371,8 @@ internal static partial class ExpressionTypes
             // A qualified name must match ".suffix" so that the suffix is a whole last segment.
             if (text.IndexOf('.') > -1)
             {
-                // When SourceIsVB is set, the end test goes through _g1807 rather than TextUtil.EndsWithOrdinal.
+                // When SourceIsVB is set, the end test goes through TextScanner.EndsWithTokenAt
+                // rather than TextUtil.EndsWithOrdinal.
                 if (AppCore.SourceIsVB)
                 {
                     if (TextScanner.EndsWithTokenAt(text, text.Length - 1, "." + suffix, false, false))

@@ -52,8 +52,8 @@ static partial class OperatorCallRewriter
                     {
                         string rewriteArg = argArr[0].Trim();
 
-                        // When _g2047 holds for the argument it is wrapped in parentheses, so the
-                        // emitted operator cannot absorb part of it.
+                        // When IsComplexExpression holds for the argument it is wrapped in
+                        // parentheses, so the emitted operator cannot absorb part of it.
                         if (Code_Conversion_Core.ExpressionScanner.IsComplexExpression(rewriteArg))
                             text = TextUtil.ReplaceAt(text, start, 1 + rightParen - start, operand + " " + replacement + " (" + rewriteArg + ")");
                         else

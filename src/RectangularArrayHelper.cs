@@ -45,8 +45,8 @@ internal static class RectangularArrayHelper
 
 	public static string GetMethodName(string typeName)
 	{
-		// Each dotted segment is trimmed and passed through _g1842 separately before the pieces
-		// are joined, so qualified names produce one identifier with no dots.
+		// Each dotted segment is trimmed and passed through UpperCaseFirst separately before the
+		// pieces are joined, so qualified names produce one identifier with no dots.
 		if (typeName.IndexOf('.') > -1)
 		{
 			string[] names = TextScanner.SplitTopLevel(typeName, '.', false);

@@ -131,7 +131,7 @@ internal static class KnownTokens
 internal static class StringExpressions
 {
 	/// <summary>A string literal in one of its other forms: a Java text block ("""...""") or a C# verbatim string (@"...").</summary>
-	public static bool _g1249(string expression)
+	public static bool IsTextBlockOrVerbatimString(string expression)
 	{
 		string e = expression.Trim();
 		return e.Length >= 6 && e.StartsWith("\"\"\"", StringComparison.Ordinal) && e.EndsWith("\"\"\"", StringComparison.Ordinal)

@@ -1,22 +1,24 @@
 /// <summary>
-/// Immutable four-string record; _g630 is computed from the fourth string.
+/// Immutable four-string record; TypeArgumentCount is computed from the fourth string, a type
+/// argument list.
 /// </summary>
 internal sealed class _g625
 {
     public string Copyright_LorriVik_g626 { get; }
     public string _g627 { get; }
     public string _g628 { get; }
-    public string _g629 { get; }
-    public int _g630 { get; }
-    public _g625(string first, string second, string third, string fourth)
+    public string TypeArguments { get; }
+    public int TypeArgumentCount { get; }
+    public _g625(string first, string second, string third, string typeArguments)
     {
         Copyright_LorriVik_g626 = first;
         _g627 = second;
         _g628 = third;
-        _g629 = fourth;
+        TypeArguments = typeArguments;
 
-        // An empty fourth string leaves _g630 at its default of 0 without calling _g1213.
-        if (fourth.Length > 0)
-            _g630 = Util.GetTypeArgumentCount(fourth);
+        // An empty type argument list leaves TypeArgumentCount at its default of 0 without calling
+        // GetTypeArgumentCount.
+        if (typeArguments.Length > 0)
+            TypeArgumentCount = Util.GetTypeArgumentCount(typeArguments);
     }
 }
