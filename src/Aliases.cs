@@ -1,4 +1,4 @@
-// Names under which the first-commit files reach types that exist under another name.
+// Other names under which the code reaches types that exist under another name.
 global using OperationPrecedence = OperatorPrecedence;
 global using PrimitiveType = BasicType;
 global using Types = BasicType;

@@ -322,7 +322,7 @@ public static class CodeStyle
             for (int i = 0; i < first.Count; i++)
             {
                 // Elements are compared with Equals, so a null element in first throws.
-                if (!first[i].Equals((object)second[i]))
+                if (!first[i].Equals(second[i]))
                     return false;
             }
             return true;

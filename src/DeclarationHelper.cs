@@ -134,8 +134,8 @@ static partial class DeclarationHelper
         if (!skipBuiltInTypes)
         {
             BasicType csharpType = ExpressionTypes.GetBasicType(typeName);
-            // A value of 0 from GetBasicType means the name is not a built-in type.
-            if ((int)csharpType != 0)
+            // None from GetBasicType means the name is not a built-in type.
+            if (csharpType != BasicType.None)
                 return GetDefaultValue(csharpType);
         }
 
