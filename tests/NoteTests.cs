@@ -1,7 +1,7 @@
 using Options;
 using Xunit;
 
-/// <summary>The notes the first commit defines, each written where its construct is met, with the conversion its text describes.</summary>
+/// <summary>The notes of the conversion, each written where its construct is met, with the conversion its text describes.</summary>
 public class NoteTests
 {
 	[Fact]

@@ -1,8 +1,8 @@
 using Options;
 using Xunit;
 
-/// <summary>The first-commit parts that the conversion calls at their steps, each with its option turned from its default.</summary>
-public class JoinedPartsTests
+/// <summary>The conversion steps that an option governs, each with its option turned from its default.</summary>
+public class OptionalStepTests
 {
 	[Fact]
 	public void TheBreakOptionsBreakLongCodeLinesWithContinuationsInTheOutputsIndentation()
