@@ -120,7 +120,6 @@ namespace Common
 		public static bool IsTargetCpp => TargetIsCpp;
 		public static bool CppOutput => TargetIsCpp;
 		public static bool IsCPlusPlus => TargetIsCpp;
-		public static bool CppSource => TargetIsCpp;
 		public static bool MapJavaOptionalToCSharpNullable => TargetIsCpp;
 		public static bool IsTargetJava => TargetIsJava;
 		public static bool JavaSourceSecondary => TargetIsJava;
@@ -128,7 +127,6 @@ namespace Common
 		public static bool CSharpSourceSecondary => TargetIsCSharp;
 		public static bool IsTargetPython => TargetIsPython;
 		public static bool IsPython => TargetIsPython;
-		public static bool PythonSource => TargetIsPython;
 		public static bool PythonSyntax => TargetIsPython;
 
 		public static bool IsVBSyntax => EitherSideIsVB;

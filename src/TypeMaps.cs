@@ -85,7 +85,7 @@ internal static partial class ExpressionTypes
 
 		// Python is tested before C++, so at most one of PythonTypesMap and CppTypesMap is filled;
 		// the other stays empty.
-		if (AppCore.PythonSource)
+		if (AppCore.TargetIsPython)
 		{
 			// Add throws on a repeated key, unlike the TryAdd loops below. Every spelling in this
 			// block and in the C++ block must therefore be distinct and not already in the map.
@@ -105,7 +105,7 @@ internal static partial class ExpressionTypes
 			PythonTypesMap.Add("ushort", Types.UnsignedShort);
 			PythonTypesMap.Add("object", Types.Object);
 		}
-		else if (AppCore.CppSource)
+		else if (AppCore.TargetIsCpp)
 		{
 			CppTypesMap.Add("int", Types.Int);
 			CppTypesMap.Add("long", Types.Long);
